@@ -1,0 +1,8 @@
+namespace ZenteRix.Plugins.Dashboard.Viewer.Interfaces
+{
+	internal enum SortDirection
+	{
+		Ascending,
+		Descending
+	}
+}

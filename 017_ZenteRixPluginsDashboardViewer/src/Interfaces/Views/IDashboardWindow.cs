@@ -1,0 +1,15 @@
+using ZenteRix.Api.Presentation.Windows;
+using System.Diagnostics.CodeAnalysis;
+using System.Windows.Threading;
+
+namespace ZenteRix.Plugins.Dashboard.Viewer.Interfaces.Views
+{
+    /// <summary>
+    /// Marker interface adding nothing to IWindow, so the dashboard window can be resolved by its
+    /// own type.
+    /// </summary>
+    [ExcludeFromCodeCoverage]
+    internal interface IDashboardWindow : IWindow
+    {
+    }
+}

@@ -1,0 +1,32 @@
+namespace ZenteRix.Plugins.Recorders.Common.Configuration.File
+{
+    using System.Collections.Generic;
+    using PRIDETIX.SqlRace.Enumerators;
+
+    /// <summary>
+    /// Maps byte order names from the configuration file onto store byte order values.
+    /// </summary>
+    internal static class ByteOrderConversion
+    {
+        private static readonly Dictionary<string, ByteOrderType> ByteOrderConversions;
+
+        static ByteOrderConversion()
+        {
+            Dictionary<string, ByteOrderType> dictionary = new Dictionary<string, ByteOrderType>();
+            string key = ByteOrderType.MsbFirst.ToString();
+            dictionary[key] = ByteOrderType.MsbFirst;
+            string str2 = ByteOrderType.MsbLast.ToString();
+            dictionary[str2] = ByteOrderType.MsbLast;
+            ByteOrderConversions = dictionary;
+        }
+
+        /// <summary>
+        /// An unknown name returns the enum default, not an error. A null name throws.
+        /// </summary>
+        public static ByteOrderType GetByteOrderType(string byteOrderName)
+        {
+            ByteOrderConversions.TryGetValue(byteOrderName, out ByteOrderType type);
+            return type;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+namespace ZenteRix.Plugins.Recorders.Common.SessionDetails
+{
+    using System.ComponentModel;
+
+    /// <summary>
+    /// The Description text is what the user sees for each value.
+    /// </summary>
+    [TypeConverter(typeof(EnumDescriptionTypeConverter))]
+    public enum SessionDetailsSource
+    {
+        [Description("Data Server")]
+        DataServer,
+        [Description("Logging Config")]
+        LoggingConfig,
+        [Description("Manual Entry")]
+        ManualEntry,
+        [Description("Broker")]
+        Broker
+
+    }
+}

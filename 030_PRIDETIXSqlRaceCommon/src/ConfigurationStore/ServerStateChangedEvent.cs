@@ -1,0 +1,11 @@
+using PRIDETIX.SqlRace.Common.Events;
+
+namespace PRIDETIX.SqlRace.Common.ConfigurationStore
+{
+	/// <summary>
+	/// Represents an event aggregator that fires when a ServerSetting is changed. 
+	/// </summary>
+	internal class ServerStateChangedEvent : CompositePresentationEvent<ServerSettings>
+	{
+	}
+}

@@ -1,0 +1,50 @@
+namespace PRIDETIX.SqlRace.Common.Diagnostics
+{
+    internal static class MessagingDiagnostics
+    {
+        private const string EncryptionKey = "MESSAGING_DIAGNOSTICS_ENCRYPTION_KEY_PLACEHOLDER";
+        private const string ConfigurationIdentifier = "MessagingDiagnostics";
+        private static ITimingsDiagnostics diagnostics;
+        private static readonly TimingsDiagnosticsSettings DiagnosticsSettings;
+
+        static MessagingDiagnostics()
+        {
+            DiagnosticsSettings = new TimingsDiagnosticsSettings(EncryptionKey, ConfigurationIdentifier, ConfigurationIdentifier);
+            Initialize();
+        }
+
+        public static long NanoSeconds
+        {
+            get
+            {
+                if (diagnostics == null)
+                {
+                    Initialize();
+                }
+                // ReSharper disable once PossibleNullReferenceException
+                return diagnostics.NanoSeconds;
+            }
+        }
+
+        private static void Initialize()
+        {
+            if (DiagnosticsSettings.Enabled)
+            {
+                diagnostics = new TimingsDiagnostics(DiagnosticsSettings.BaseFileName, DiagnosticsSettings.SampleTime);
+                return;
+            }
+
+            diagnostics = new NullTimingsDiagnostics();
+        }
+
+        public static void LogTime(string methodName, long startTime)
+        {
+            if (diagnostics == null)
+            {
+                Initialize();
+            }
+            // ReSharper disable once PossibleNullReferenceException
+            diagnostics.LogDetails(methodName, startTime);
+        }
+    }
+}

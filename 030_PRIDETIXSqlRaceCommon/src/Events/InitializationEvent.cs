@@ -1,0 +1,9 @@
+namespace PRIDETIX.SqlRace.Common.Events
+{
+    internal class InitializationEvent : CompositePresentationEvent<bool>
+    {
+        public InitializationEvent()
+        {
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace PRIDETIX.SqlRace.Common.Threading
+{
+    internal class KeyedTaskExecutor
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Windows.Controls;
+using ZenteRix.Api.Presentation.Commands;
+using ZenteRix.Plugins.MarkersEditor.ViewModels;
+
+namespace ZenteRix.Plugins.MarkersEditor.Views
+{
+    public partial class LapMarkersView : UserControl
+    {
+        public LapMarkersView()
+        {
+            // Loads the XAML layout; commands are bound from the view model.
+            InitializeComponent();
+        }
+    }
+}

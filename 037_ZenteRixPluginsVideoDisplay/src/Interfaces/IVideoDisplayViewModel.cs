@@ -1,0 +1,15 @@
+using ZenteRix.Plugins.VideoDisplay.Helpers;
+
+namespace ZenteRix.Plugins.VideoDisplay.Interfaces
+{
+    /// <summary>
+    /// View model for the display that hosts the video players.
+    /// </summary>
+    internal interface IVideoDisplayViewModel
+    {
+        /// <summary>
+        /// Direction in which the players are stacked.
+        /// </summary>
+        StackOrientation StackOrientation { get; set; }
+    }
+}

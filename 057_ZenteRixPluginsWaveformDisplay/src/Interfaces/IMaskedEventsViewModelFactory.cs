@@ -1,0 +1,7 @@
+namespace ZenteRix.Plugins.WaveformDisplay.Interfaces
+{
+    internal interface IMaskedEventsViewModelFactory
+    {
+        IMaskedEventsViewModel Create();
+    }
+}

@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+
+namespace ZenteRix.Automation.Api.Faults
+{
+    /// <summary>
+    /// Empty marker payload; the fault type identifies the update loop statistics service as the
+    /// source.
+    /// </summary>
+    [DataContract]
+    public sealed class UpdateLoopStatisticsServiceFault
+    {
+    }
+}

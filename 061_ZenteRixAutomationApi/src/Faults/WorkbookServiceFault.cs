@@ -1,0 +1,12 @@
+using System.Runtime.Serialization;
+
+namespace ZenteRix.Automation.Api.Faults
+{
+    /// <summary>
+    /// Empty marker payload; the fault type identifies the workbook service as the source.
+    /// </summary>
+    [DataContract]
+    public sealed class WorkbookServiceFault
+    {
+    }
+}

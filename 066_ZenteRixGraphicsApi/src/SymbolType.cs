@@ -1,0 +1,14 @@
+namespace ZenteRix.Graphics.Api
+{
+    /// <summary>
+    /// Symbols that GraphicsExtensions.HalfSize gives a size for.
+    /// </summary>
+    public enum SymbolType
+    {
+        Box,
+        Cross,
+        SmallPlus,
+        Plus,
+        Point
+    }
+}

@@ -1,0 +1,19 @@
+namespace ZenteRix.Plugins.BitDisplay.Views
+{
+    using System.Windows.Controls;
+
+    /// <summary>
+    /// Interaction logic for BitDisplayConfigurationView.xaml
+    /// </summary>
+    internal partial class BitDisplayConfigurationView
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="BitDisplayConfigurationView"/> class.
+        /// </summary>
+        public BitDisplayConfigurationView()
+        {
+            // Loads the XAML markup, which has no content of its own.
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using ZenteRix.Api.AxisMapping;
+
+namespace ZenteRix.Plugins.DistanceModeMapping;
+
+/// <summary>
+/// Produces the axis for the distance mapping.
+/// </summary>
+public interface IDistanceModeAxisFactory
+{
+    IAxis CreateAxis();
+}

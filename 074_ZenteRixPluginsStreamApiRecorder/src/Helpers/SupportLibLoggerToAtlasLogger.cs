@@ -1,0 +1,53 @@
+using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Abstractions;
+
+using ZenteRix.Plugins.Recorders.Common.Helpers;
+
+using MELRONIX.DataPlatforms.Abstractions.Logging;
+
+namespace ZenteRix.Plugins.StreamApiRecorder.Helpers
+{
+    /// <summary>
+    /// Adapts both support library logger interfaces onto a single logger that forwards to the host
+    /// application.
+    /// </summary>
+    internal class SupportLibLoggerToAtlasLogger : ISupportLibLogger, MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Shared.Abstractions.ILogger
+    {
+        private readonly ISecuLoggerToAtlasLogger secuLoggerToAtlasLogger;
+
+        public SupportLibLoggerToAtlasLogger(ISecuLoggerToAtlasLogger secuLoggerToAtlasLogger)
+        {
+            this.secuLoggerToAtlasLogger = secuLoggerToAtlasLogger;
+        }
+
+        /// <summary>
+        /// The explicit casts pick the ILogger implementation of the wrapped logger for each level.
+        /// </summary>
+        public void Debug(string message)
+        {
+            ((ILogger) secuLoggerToAtlasLogger).Debug(message);
+        }
+
+        public void Error(string message)
+        {
+            ((ILogger)secuLoggerToAtlasLogger).Error(message);
+        }
+
+        public void Info(string message)
+        {
+            ((ILogger)secuLoggerToAtlasLogger).Info(message);
+        }
+
+        public void Warning(string message)
+        {
+            ((ILogger)secuLoggerToAtlasLogger).Warning(message);
+        }
+
+        /// <summary>
+        /// Trace bypasses the cast and writes directly to the underlying host logger.
+        /// </summary>
+        public void Trace(string message)
+        {
+            secuLoggerToAtlasLogger.AtlasLogger.Trace(message);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using SELNEVO.Indexing.Interfaces;
+
+namespace SELNEVO.Indexing.Util.Interfaces
+{
+    public interface IIndexFactory
+    {
+        IIndex CreateIndex();
+    }
+}

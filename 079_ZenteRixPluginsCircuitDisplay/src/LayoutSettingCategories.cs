@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace ZenteRix.Plugins.CircuitDisplay
+{
+    /// <summary>
+    /// Keys used to store circuit editor layout settings. Changing a value orphans settings already
+    /// saved under the old key.
+    /// </summary>
+    public static class LayoutSettingCategories
+    {
+        /// <summary>
+        /// The window key is the prefix of every other key here, with dot-separated sub-areas.
+        /// </summary>
+        public const string Window = "CircuitEditor";
+        public const string TableArea = "CircuitEditor.TableArea";
+        public const string SectorIsNameVisibleColumn = "CircuitEditor.Sectors.IsNameVisibleColumn";
+        public const string SectorNameColumn = "CircuitEditor.Sectors.NameColumn";
+        public const string SectorDistanceColumn = "CircuitEditor.Sectors.DistanceColumn";
+
+        public const string SegmentIsNameVisibleColumn = "CircuitEditor.Segment.IsNameVisibleColumn";
+        public const string SegmentNameColumn = "CircuitEditor.Segment.NameColumn";
+        public const string SegmentDistanceColumn = "CircuitEditor.Segment.DistanceColumn";
+        public const string SegmentTypeColumn = "CircuitEditor.Segment.TypeColumn";
+
+        /// <summary>
+        /// Key for the saved state of the show-other-layers check box.
+        /// </summary>
+        public const string ShowOtherLayersCheckBox = "CircuitEditor.ShowOtherLayers";
+
+        /// <summary>
+        /// Builds the list from reflected members of this type, so it reflects whatever members
+        /// exist when it runs.
+        /// </summary>
+        public static List<string> GetNames()
+        {
+            return typeof (LayoutSettingCategories).GetProperties().Select(p => p.Name).ToList();
+        }
+    }
+}

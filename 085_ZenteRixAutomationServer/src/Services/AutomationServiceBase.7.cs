@@ -1,0 +1,3 @@
+namespace ZenteRix.Automation.Server.Services;
+
+public partial class AutomationServiceBase { }

@@ -1,0 +1,8 @@
+using ZenteRix.Plugins.Alarm.Models;
+
+namespace ZenteRix.Plugins.Alarm.Interfaces;
+
+internal interface IAlarmGroupFactory
+{
+    AlarmGroup Create();
+}

@@ -1,0 +1,12 @@
+using SELNEVO.Core;
+using ZenteRix.Plugins.Alarm.Models;
+
+namespace ZenteRix.Plugins.Alarm.Interfaces;
+
+/// <summary>
+/// Turns raw parameter values into timed sample data.
+/// </summary>
+internal interface IAlarmTimedSampleDataResultFactory
+{
+    ITimedSampleDataResult Create(ParameterValues values);
+}

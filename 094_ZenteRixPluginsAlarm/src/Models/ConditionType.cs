@@ -1,0 +1,10 @@
+namespace ZenteRix.Plugins.Alarm.Models;
+
+/// <summary>
+/// What an alarm condition tests.
+/// </summary>
+internal enum ConditionType
+{
+    Parameter,
+    Event
+}

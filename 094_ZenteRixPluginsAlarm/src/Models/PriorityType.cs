@@ -1,0 +1,9 @@
+namespace ZenteRix.Plugins.Alarm.Models;
+
+/// <summary>
+/// Declared in order High, Medium, Low.
+/// </summary>
+internal enum PriorityType
+{
+    High, Medium, Low 
+}

@@ -1,0 +1,11 @@
+namespace MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.DataPackets
+{
+    /// <summary>
+    /// Direction of a CAN frame on the bus.
+    /// </summary>
+    public enum CanType
+    {
+        Receive, 
+        Transmit
+    }
+}

@@ -1,0 +1,28 @@
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Session;
+using MELRONIX.DataPlatforms.Abstractions.Logging;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Dto;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Writers;
+
+namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
+{
+    /// <summary>
+    /// Shared base for writers that write DTOs through one client session. It only holds the
+    /// session wrapper and logger for subclasses.
+    /// </summary>
+    internal abstract class BaseSqlRaceWriter : ISqlRaceWriter
+    {
+        protected readonly ILogger Logger;
+        protected readonly IClientSessionWrapper ClientSessionWrapper;
+
+        protected BaseSqlRaceWriter(IClientSessionWrapper clientSessionWrapper, ILogger logger)
+        {
+            this.Logger = logger;
+            this.ClientSessionWrapper = clientSessionWrapper;
+        }
+
+        /// <summary>
+        /// Each subclass decides which DTOs it handles and what the returned bool reports.
+        /// </summary>
+        public abstract bool TryWrite(ISqlRaceDto data);
+    }
+}

@@ -1,0 +1,18 @@
+namespace PRIDETIX.SqlRace.Domain.Infrastructure.Enumerators
+{
+    /// <summary>
+    /// The byte values are fixed, so they stay stable if the direction is stored or sent.
+    /// </summary>
+    public enum StepDirection : byte
+    {
+        /// <summary>
+        /// Forwards in time
+        /// </summary>
+        Forward = 0,
+
+        /// <summary>
+        /// Backwards in time
+        /// </summary>
+        Reverse = 1,
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+
+namespace PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces
+{
+    /// <summary>
+    /// Links a parameter identifier to its conversion, its channels and a bit masker.
+    /// </summary>
+    internal interface IParameter
+    {
+        string Identifier { get; }
+        ConversionBase ConversionFunction { get; }
+        List<IChannel> Channels { get; }
+        byte[] QualifiedParameterIdentifier { get; }
+        BitMasker BitMasker { get; set; }
+    }
+}

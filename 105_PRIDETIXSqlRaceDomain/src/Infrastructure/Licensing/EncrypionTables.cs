@@ -1,0 +1,6 @@
+namespace PRIDETIX.SqlRace.Domain.Infrastructure.Licensing
+{
+    class EncrypionTables
+    {
+    }
+}

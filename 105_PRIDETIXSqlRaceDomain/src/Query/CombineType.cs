@@ -1,0 +1,8 @@
+namespace PRIDETIX.SqlRace.Domain.Query
+{
+    public enum CombineType
+    {
+        AND,
+        OR
+    }
+}

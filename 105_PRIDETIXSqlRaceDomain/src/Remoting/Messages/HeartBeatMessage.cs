@@ -1,0 +1,22 @@
+using SELNEVO.Core;
+using PRIDETIX.SqlRace.Messaging.Interface;
+
+namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
+{
+   /// <summary>
+   /// Data is stored as given, not copied, so the caller can still change the bytes afterwards.
+   /// </summary>
+   internal class HeartBeatMessage : MessageBase
+   {
+      public HeartBeatMessage(SessionKey sessionKey, byte[] data) : base(MessageEntityType.HeartBeat, sessionKey)
+      {
+         Data = data;
+      }
+
+       public byte[] Data
+      {
+         get;
+         private set;
+      }
+   }
+}

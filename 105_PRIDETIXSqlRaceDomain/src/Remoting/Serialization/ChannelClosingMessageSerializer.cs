@@ -1,0 +1,26 @@
+using PRIDETIX.SqlRace.Domain.Remoting.Messages;
+using PRIDETIX.SqlRace.Messaging.Interface;
+using PRIDETIX.SqlRace.Messaging.Interface.Serializers;
+
+namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
+{
+    /// <summary>
+    /// Closing carries no payload; an empty array is sent and Deserialize ignores the bytes.
+    /// </summary>
+    class ChannelClosingMessageSerializer : IMessageSerializer, ISelectableSerializer
+    {
+        public DataMessage Serialize(MessageBase message)
+        {
+            return new DataMessage(message.MessageKey, message.MessageType, MessageVersion, new byte[] { });
+        }
+
+        public MessageBase Deserialize(DataMessage data)
+        {
+            return new ChannelClosingMessage();
+        }
+
+        public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.CHANNELCLOSING, MessageVersion);
+
+        public MessageVersion MessageVersion => MessageVersion.SQLRACE_VERSION_1_0_0_0;
+    }
+}

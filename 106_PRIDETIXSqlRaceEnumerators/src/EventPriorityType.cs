@@ -1,0 +1,12 @@
+namespace PRIDETIX.SqlRace.Enumerators;
+
+/// <summary>
+/// Ordered from most to least urgent, so High has the lowest underlying value.
+/// </summary>
+public enum EventPriorityType
+{
+    High,
+    Medium,
+    Low,
+    Debug
+}
