@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using SELNEVO.Configuration;
-using SELNEVO.Configuration.Format;
 using SELNEVO.FFC.ConfigSerializer.Ser;
 using SELNEVO.FFC.Configuration.Format;
 using SELNEVO.FFC.Configuration.Format.Protobuf;
@@ -281,7 +280,7 @@ namespace SELNEVO.FFC.ConfigSerializer
                     if (rdaInfo != null)
                     {
                         appLayout.OwnerId = (long)rdaInfo.OwnerId;
-                        appLayout.RdaSupport = rdaInfo.RdaSupport;
+                        appLayout.RdaSupport = (Configuration.Format.Protobuf.RdaSupport)rdaInfo.RdaSupport;
                     }
                     // A protobuf map's Add throws on a duplicate key, so application names must be
                     // unique.
@@ -292,7 +291,7 @@ namespace SELNEVO.FFC.ConfigSerializer
                 var flags = (FastConfigFlags)0;
                 if (sourceChannelDescriptions != null)
                 {
-                    flags |= FastConfigFlags.HasSourceChannelDescriptions;
+                    flags |= FastConfigFlags.HasSourceChannels;
                 }
                 ffcLayout.Metadata = new FFCLayout.Types.Metadata
                 {
@@ -384,8 +383,8 @@ namespace SELNEVO.FFC.ConfigSerializer
                 {
                     Id = channel.Id,
                     Name = channel.Name,
-                    DataSource = channel.DataSource,
-                    DataType = channel.DataType,
+                    DataSource = (Configuration.Format.Protobuf.Channel.Types.DataSource)channel.DataSource,
+                    DataType = (Configuration.Format.Protobuf.Channel.Types.DataType)channel.DataType,
                     Interval = (ulong)channel.Interval
                 };
 
@@ -485,7 +484,7 @@ namespace SELNEVO.FFC.ConfigSerializer
                     ApplicationGroupIndex = serEventDefinition.ApplicationGroupIndex,
                     Description = eventDefinition.Description,
                     Id = eventDefinition.Id,
-                    Priority = eventDefinition.Priority,
+                    Priority = (Configuration.Format.Protobuf.EventDefinition.Types.Priority)eventDefinition.Priority,
                     IdCode = eventDefinition.IdCode
                 };
                 // Conversion names are copied as a repeated field. The event record only keeps the
@@ -852,11 +851,11 @@ namespace SELNEVO.FFC.ConfigSerializer
                     var parameterLayout = new SELNEVO.FFC.Configuration.Format.Protobuf.Parameter
                     {
                         ApplicationGroupIndex = serParameter.ApplicationGroupIndex,
-                        Type = parameter.Type,
+                        Type = (Configuration.Format.Protobuf.ParameterType)parameter.Type,
                         Identifier = parameter.Identifier,
                         Name = parameter.Name,
                         Description = parameter.Description,
-                        ByteOrder = parameter.ByteOrder,
+                        ByteOrder = (Configuration.Format.Protobuf.ByteOrder)parameter.ByteOrder,
                         ConversionName = parameter.ConversionName,
                         MinimumValue = parameter.MinimumValue,
                         MaximumValue = parameter.MaximumValue,
@@ -885,7 +884,7 @@ namespace SELNEVO.FFC.ConfigSerializer
                     {
                         parameterLayout.Function = new SELNEVO.FFC.Configuration.Format.Protobuf.Parameter.Types.FunctionDef
                         {
-                            FunctionLanguageType = parameter.Function.LanguageType,
+                            FunctionLanguageType = (Configuration.Format.Protobuf.FunctionLanguageType)parameter.Function.LanguageType,
                             FunctionCode = parameter.Function.FunctionCode
                         };
                     }
@@ -902,7 +901,7 @@ namespace SELNEVO.FFC.ConfigSerializer
             SourceChannelMappings sourceChannelMappings)
         {
             // When SourceChannels was never called, or the mappings are empty, no section is
-            // produced and the HasSourceChannelDescriptions flag stays clear.
+            // produced and the HasSourceChannels flag stays clear.
             if (sourceChannelMappings == null)
             {
                 return null;
@@ -955,15 +954,15 @@ namespace SELNEVO.FFC.ConfigSerializer
 
                 var chDescView = new Configuration.Format.Protobuf.SourceChannelDescription
                 {
-                    DataType = sourceChannelDesc.DataType,
+                    DataType = (Configuration.Format.Protobuf.SourceChannelDescription.Types.SourceDataType)sourceChannelDesc.DataType,
                     Interval = sourceChannelDesc.Interval,
-                    ChannelByteOrder = sourceChannelDesc.ByteOrder,
+                    ChannelByteOrder = (Configuration.Format.Protobuf.ByteOrder)sourceChannelDesc.ByteOrder,
                     ChannelId = sourceChannelDesc.ChannelId,
                     HighByte = sourceChannelDesc.HighByte,
                     SourceChannelAddress = sourceChannelDesc.SourceChannelAddress,
                     SourceChannelControllerId = sourceChannelDesc.SourceChannelControllerId,
                     SourceChannelId = sourceChannelDesc.SourceChannelId,
-                    UnitByteOrder = sourceChannelDesc.UnitByteOrder
+                    UnitByteOrder = (Configuration.Format.Protobuf.ByteOrder)sourceChannelDesc.UnitByteOrder
                 };
 
                 serSourceChannelDesc.RecordRef = blockListCommitter.WriteRecord(chDescView);

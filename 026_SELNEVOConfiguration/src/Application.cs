@@ -242,7 +242,7 @@ namespace SELNEVO.Configuration
         /// <summary>
         /// Creates a NotSupported instance.
         /// </summary>
-        public static readonly ApplicationRda NotSupported = new ApplicationRda(Configuration.ApplicationRda.DefaultOwnerId, RdaSupport.NotSupported);
+        public static readonly ApplicationRda NotSupported = new ApplicationRda(ApplicationRda.DefaultOwnerId, RdaSupport.NotSupported);
 
         /// <summary>
         /// The default owner Id.

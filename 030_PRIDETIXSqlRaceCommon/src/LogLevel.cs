@@ -10,6 +10,7 @@ namespace PRIDETIX.SqlRace.Common
         Info,
         Warn,
         Error,
+        NotSet = 5,
         Off = 6
     }
 }

@@ -139,7 +139,7 @@ namespace PRIDETIX.SqlRace.Messaging
                     var errorMessage = string.Format(
                         signaled ? "ClientChannel:SendAndReceiveMessage: No response received for: {0}" : "ClientChannel:SendAndReceiveMessage: timeout for: {0}",
                         message);
-                    RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs(errorMessage, MessagingErrorEventType.ServerNotResponding));
+                    RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs(errorMessage, MessagingErrorEventType.ClientMessageReceiveError));
                     Log.Error(errorMessage);
                     return null;
                 }
@@ -326,7 +326,7 @@ namespace PRIDETIX.SqlRace.Messaging
         {
             if (clientSocket.Closed)
             {
-                RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs("ClientChannel:ReceiveCallBack, socket not connected", MessagingErrorEventType.ServerNotResponding));
+                RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs("ClientChannel:ReceiveCallBack, socket not connected", MessagingErrorEventType.ClientMessageReceiveError));
                 return;
             }
 
@@ -343,7 +343,7 @@ namespace PRIDETIX.SqlRace.Messaging
                     clientSocket.Close();
                     responseReceived = false;
                     Log.Warn(errorMessage);
-                    RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs(errorMessage, MessagingErrorEventType.ConnectionClosed));
+                    RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs(errorMessage, MessagingErrorEventType.ClientConnectionError));
                     responseReceivedBlocker.Signal();
                 }
 
@@ -402,7 +402,7 @@ namespace PRIDETIX.SqlRace.Messaging
             {
                 Log.Warn(ex, "ClientChannel:ReceiveCallback exception");
                 responseReceived = false;
-                RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs("ClientChannel:ReceiveCallback exception", MessagingErrorEventType.ServerNotResponding, ex));
+                RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs("ClientChannel:ReceiveCallback exception", MessagingErrorEventType.ClientMessageReceiveError, ex));
                 // signal failure only for incoming messages - to avoid signalling for server callbacks
                 if (!isOneWayMessage)
                 {
@@ -464,7 +464,7 @@ namespace PRIDETIX.SqlRace.Messaging
             {
                 var errorMessage = string.Format("ClientChannel:SendMessage exception sending message {0}", messageType);
                 Log.Error(ex, errorMessage);
-                RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs(errorMessage, MessagingErrorEventType.MessageSending, ex));
+                RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs(errorMessage, MessagingErrorEventType.ClientMessageSendError, ex));
             }
         }
     }

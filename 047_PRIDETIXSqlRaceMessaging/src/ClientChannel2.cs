@@ -132,7 +132,7 @@ namespace PRIDETIX.SqlRace.Messaging
                     var errorMessage = string.Format(wait
                         ? "ClientChannel:SendAndReceiveMessage: No response received for: {0}"
                         : "ClientChannel:SendAndReceiveMessage: timeout for: {0}", message);
-                    RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs(errorMessage, MessagingErrorEventType.Error));
+                    RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs(errorMessage, MessagingErrorEventType.ClientMessageReceiveError));
                     Log.Error(errorMessage);
                     
                     return null;
@@ -210,7 +210,7 @@ namespace PRIDETIX.SqlRace.Messaging
                 Log.Debug("ClientChannel:ConnectToServer succeeded: {0}:{1}", ClientInformation.RemoteEndPoint.Address, ClientInformation.RemoteEndPoint.Port);
                 
                 //V29 and higher supports supportedMessages request/response
-                if (Client.TargetVersion >= MessageVersion.V29)
+                if (Client.TargetVersion >= MessageVersion.Version29)
                     supportedMessages = (SupportedMessagesResponse)SendAndReceiveMessage(new SupportedMessagesRequest());
             }
         }
@@ -276,7 +276,7 @@ namespace PRIDETIX.SqlRace.Messaging
 
                     // Nothing has been received yet at this point, so messageFromServer is
                     // normally null and this gives V2.
-                    Client.ServerVersion = messageFromServer?.MessageVersion ?? MessageVersion.V2;
+                    Client.ServerVersion = messageFromServer?.MessageVersion ?? MessageVersion.Version2;
 
                     Log.Info("ClientChannel:ConnectCallBack {0}, Server version: {1}", Client, Client.TargetVersion);
 
@@ -298,7 +298,7 @@ namespace PRIDETIX.SqlRace.Messaging
         {
             if (Client.Closed)
             {
-                RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs("ClientChannel:ReceiveCallBack, socket not connected", MessagingErrorEventType.Error));
+                RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs("ClientChannel:ReceiveCallBack, socket not connected", MessagingErrorEventType.ClientMessageReceiveError));
                 return;
             }
 
@@ -310,7 +310,7 @@ namespace PRIDETIX.SqlRace.Messaging
             {
                 Log.Warn(ex, "ClientChannel:OnDataReceived exception");
                 responseReceived = false;
-                RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs("ClientChannel:OnDataReceived exception", MessagingErrorEventType.Error, ex));
+                RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs("ClientChannel:OnDataReceived exception", MessagingErrorEventType.ClientMessageReceiveError, ex));
                 // Only two-way failures wake the waiting request; a failed one-way message has no
                 // waiting caller.
                 if (!isOneWay)
@@ -327,7 +327,7 @@ namespace PRIDETIX.SqlRace.Messaging
             
             responseReceived = false;
             Log.Warn(msg);
-            RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs(msg, MessagingErrorEventType.SocketClosed, exception));
+            RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs(msg, MessagingErrorEventType.ClientConnectionError, exception));
             // The blocker is signalled with responseReceived false, so a pending request ends
             // early and returns null.
             responseReceivedBlocker.Signal();
@@ -413,7 +413,7 @@ namespace PRIDETIX.SqlRace.Messaging
             {
                 var errorMessage = $"ClientChannel:SendMessage exception sending message {messageType}";
                 Log.Error(ex, errorMessage);
-                RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs(errorMessage, MessagingErrorEventType.SendFailed, ex));
+                RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs(errorMessage, MessagingErrorEventType.ClientMessageSendError, ex));
             }
         }
     }

@@ -79,7 +79,7 @@ namespace PRIDETIX.SqlRace.Messaging
                 }
                 // The batch envelope is always tagged V2 whatever version the items use, so it can
                 // be read without version negotiation.
-                return new DataMessage(Guid.Empty, MessageEntityType.MessageBatch, MessageVersion.V2, stream.ToArray());
+                return new DataMessage(Guid.Empty, MessageEntityType.MessageBatch, MessageVersion.Version2, stream.ToArray());
             }
         }
         /// <summary>
@@ -96,7 +96,7 @@ namespace PRIDETIX.SqlRace.Messaging
                 foreach (var message in messages)
                     stream.WriteByteArray(message);
                 
-                return new DataMessage(Guid.Empty, MessageEntityType.MessageBatch, MessageVersion.V2, stream.ToArray());
+                return new DataMessage(Guid.Empty, MessageEntityType.MessageBatch, MessageVersion.Version2, stream.ToArray());
             }
         }
 

@@ -388,8 +388,8 @@ internal class SocketWrapper
 
 	/// <summary>
 	/// Listening is read before Close() resets it to false, otherwise a listening socket would
-	/// always report a send error. Listening sockets report FatalReceiveError and all others report
-	/// FatalSendError.
+	/// always report a send error. Listening sockets report ServerSocketException and all others report
+	/// ClientSocketException.
 	/// </summary>
 	private void Close(string message, Exception ex)
 	{
@@ -401,7 +401,7 @@ internal class SocketWrapper
 
 		SocketExceptionOccurred?.Invoke(this,
 			new MessagingErrorEventArgs(message, listening ?
-				MessagingErrorEventType.FatalReceiveError : MessagingErrorEventType.FatalSendError, ex));
+				MessagingErrorEventType.ServerSocketException : MessagingErrorEventType.ClientSocketException, ex));
 	}
 	#endregion Methods
 }

@@ -414,7 +414,7 @@ namespace PRIDETIX.SqlRace.Messaging
 
             SocketExceptionOccurred?.Invoke(this,
                 new MessagingErrorEventArgs(message,
-                    processTcpListener ? MessagingErrorEventType.ServerError : MessagingErrorEventType.ClientError, ex));
+                    processTcpListener ? MessagingErrorEventType.ServerSocketException : MessagingErrorEventType.ClientSocketException, ex));
         }
 
         private void CloseAndNotify(SocketError error, Exception exception)

@@ -10,12 +10,12 @@ namespace PRIDETIX.SqlRace.Messaging
 	internal class SupportedMessagesRequest : MessageBase
 	{
 		public SupportedMessagesRequest()
-            : base(MessageEntityType.SupportedMessagesRequestMessage, Guid.NewGuid())
+            : base(MessageEntityType.SupportedMessagesRequest, Guid.NewGuid())
 		{
 		}
 
         public SupportedMessagesRequest(Guid guid)
-            : base(MessageEntityType.SupportedMessagesRequestMessage, guid)
+            : base(MessageEntityType.SupportedMessagesRequest, guid)
 		{
 		}
 	}
@@ -46,9 +46,9 @@ namespace PRIDETIX.SqlRace.Messaging
             if (data == null)
                 throw new ArgumentException("Can not deserialize message null");
             
-            if (data.MessageType != MessageEntityType.SupportedMessagesRequestMessage)
+            if (data.MessageType != MessageEntityType.SupportedMessagesRequest)
             {
-                throw new ArgumentException("Can not deserialize message got type " + data.MessageType.ToString() + " expected " + (ushort)(MessageEntityType.SupportedMessagesRequestMessage));
+                throw new ArgumentException("Can not deserialize message got type " + data.MessageType.ToString() + " expected " + (ushort)(MessageEntityType.SupportedMessagesRequest));
             }
 
             using (var memStream = new MemoryStream(data.Message))
@@ -60,6 +60,6 @@ namespace PRIDETIX.SqlRace.Messaging
 
         public MessageVersion MessageVersion => MessageVersion.Version17;
 
-        public SerializerSelector selector => new SerializerSelector((ushort)MessageEntityType.SupportedMessagesRequestMessage, MessageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.SupportedMessagesRequest, MessageVersion);
     }
 }

@@ -14,12 +14,12 @@ namespace PRIDETIX.SqlRace.Messaging
         readonly List<MessageEntityType> oneWayMessagesSupported = new List<MessageEntityType>();
 
 		public SupportedMessagesResponse()
-            : base(MessageEntityType.SupportedMessagesResponseMessage, Guid.NewGuid())
+            : base(MessageEntityType.SupportedMessagesResponse, Guid.NewGuid())
 		{
 		}
 
         public SupportedMessagesResponse(Guid guid)
-            : base(MessageEntityType.SupportedMessagesResponseMessage, guid)
+            : base(MessageEntityType.SupportedMessagesResponse, guid)
 		{
 		}
 
@@ -91,9 +91,9 @@ namespace PRIDETIX.SqlRace.Messaging
             if (data == null)
                 throw new ArgumentException("Can not deserialize message null");
             
-            if (data.MessageType != MessageEntityType.SupportedMessagesResponseMessage)
+            if (data.MessageType != MessageEntityType.SupportedMessagesResponse)
             {
-                throw new ArgumentException("Can not deserialize message got type " + data.MessageType.ToString() + " expected " + (ushort)(MessageEntityType.SupportedMessagesResponseMessage));
+                throw new ArgumentException("Can not deserialize message got type " + data.MessageType.ToString() + " expected " + (ushort)(MessageEntityType.SupportedMessagesResponse));
             }
 
             using (var memStream = new MemoryStream(data.Message))
@@ -112,6 +112,6 @@ namespace PRIDETIX.SqlRace.Messaging
 
         public MessageVersion MessageVersion => MessageVersion.Version17;
 
-        public SerializerSelector selector => new SerializerSelector((ushort)MessageEntityType.SupportedMessagesResponseMessage, MessageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.SupportedMessagesResponse, MessageVersion);
     }
 }

@@ -12,7 +12,7 @@ namespace SELNEVO.Atlas.Indexing
     /// Index over CFG and PGV files, read from and written to a single serialized file at path,
     /// built by scanning rootPaths with both strategies.
     /// </summary>
-    public sealed class AtlasIndex : Index
+    public sealed class AtlasIndex : SELNEVO.Indexing.Index
     {
         public AtlasIndex(string path, string[] rootPaths) : 
                     base(new IndexSerializedFileReader(path),

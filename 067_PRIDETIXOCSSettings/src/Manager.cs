@@ -11,6 +11,7 @@ using PRIDETIX_OCS_ATLASCORE_INTEROP;
 using PRIDETIX_OCS_ATLASCORE_INTEROP_ENUMERATORS;
 using static PRIDETIX.OCS.Settings.Forms.Options;
 using PRIDETIX.OCS.Settings.Forms;
+using Path = System.IO.Path;
 
 namespace PRIDETIX.OCS.Settings;
 

@@ -189,12 +189,12 @@ namespace PRIDETIX.OCS.Settings
         }
 
         /// <summary>
-        /// System settings are always editable. Developer settings are editable only after an
-        /// update has made them Available. Unit settings are not editable here.
+        /// Local settings are always editable. Developer settings are editable only after an
+        /// update has made them Available. Global settings are not editable here.
         /// </summary>
         internal bool Enabled()
         {
-            return Source == Manager.SettingSource.System || (Source == Manager.SettingSource.Developer && Available);
+            return Source == Manager.SettingSource.Local || (Source == Manager.SettingSource.Developer && Available);
         }
 
         /// <summary>
@@ -225,7 +225,7 @@ namespace PRIDETIX.OCS.Settings
 
         /// <summary>
         /// The starting value is also kept as the default that Reset and IsDefault use. A source
-        /// outside System, Unit and Developer throws ArgumentException.
+        /// outside Local, Global and Developer throws ArgumentException.
         /// </summary>
         private void Initialise<T>(string identifier, T value, string descrtiption, SettingUnit unit, PRIDETIX_OCS_ATLASCORE_INTEROP_ENUMERATORS.ApplicationIdentifier applicationIdentifier, Manager.SettingSource settingSource, params string[] category)
         {
@@ -236,8 +236,8 @@ namespace PRIDETIX.OCS.Settings
             Source = settingSource;
             switch (Source)
             {
-                case Manager.SettingSource.System:
-                case Manager.SettingSource.Unit:
+                case Manager.SettingSource.Local:
+                case Manager.SettingSource.Global:
                     Available = true;
                     break;
                 case Manager.SettingSource.Developer:

@@ -806,9 +806,9 @@ namespace SELNEVO.Configuration.Json
         {
             writer.WriteStartObject();
 
-            // Type is written only when it is not Numeric, because the reader defaults a missing
-            // type to Numeric.
-            if (parameter.Type != ParameterType.Numeric)
+            // Type is written only when it is not StandardParameter, because the reader defaults a missing
+            // type to StandardParameter.
+            if (parameter.Type != ParameterType.StandardParameter)
             {
                 writer.WritePropertyName("type");
                 writer.WriteValue(JsonEnums.WriteParameterType(parameter.Type));
@@ -866,9 +866,9 @@ namespace SELNEVO.Configuration.Json
                 writer.WriteValue(unitOverride);
             }
 
-            // The reader defaults a missing byte order to Default, so only other orders are
+            // The reader defaults a missing byte order to LittleEndian, so only other orders are
             // written.
-            if (parameter.ByteOrder != ByteOrder.Default)
+            if (parameter.ByteOrder != ByteOrder.LittleEndian)
             {
                 writer.WritePropertyName("byteOrder");
                 writer.WriteValue(JsonEnums.WriteByteOrder(parameter.ByteOrder));
@@ -956,7 +956,7 @@ namespace SELNEVO.Configuration.Json
                 writer.WriteStartObject();
 
                 writer.WritePropertyName("lang");
-                writer.WriteValue(JsonEnums.WriteFunctionLanguageType(FunctionLanguageType.Json));
+                writer.WriteValue(JsonEnums.WriteFunctionLanguageType(function.LanguageType));
 
                 writer.WritePropertyName("code");
 
@@ -992,7 +992,7 @@ namespace SELNEVO.Configuration.Json
                 {
                     // Locals are declared inside the loop so each parameter starts from its own
                     // defaults.
-                    ParameterType type = ParameterType.Numeric;
+                    ParameterType type = ParameterType.StandardParameter;
                     string id = null;
                     string name = null;
                     string description = null;
@@ -1002,7 +1002,7 @@ namespace SELNEVO.Configuration.Json
                     double? warningMaxValue = null;
                     string formatOverride = null;
                     string unitOverride = null;
-                    ByteOrder byteOrder = ByteOrder.Default;
+                    ByteOrder byteOrder = ByteOrder.LittleEndian;
                     double? offsetValue = null;
                     string dataBitMaskString = null;
                     string errorBitMaskString = null;
@@ -1330,15 +1330,15 @@ namespace SELNEVO.Configuration.Json
             }
 
             // Source, type and interval are each written only when they differ from the defaults
-            // the reader applies (Application, Double and 0), so defaults round trip without being
+            // the reader applies (Periodic, Double64Bit and 0), so defaults round trip without being
             // stored.
-            if (channel.DataSource != ChannelDataSource.Application)
+            if (channel.DataSource != ChannelDataSource.Periodic)
             {
                 writer.WritePropertyName("source");
                 writer.WriteValue(JsonEnums.WriteChannelDataSource(channel.DataSource));
             }
 
-            if (channel.DataType != DataType.Double)
+            if (channel.DataType != DataType.Double64Bit)
             {
                 writer.WritePropertyName("type");
                 writer.WriteValue(JsonEnums.WriteDataType(channel.DataType));
@@ -1432,12 +1432,12 @@ namespace SELNEVO.Configuration.Json
 
                     if (!dataType.HasValue)
                     {
-                        dataType = DataType.Double;
+                        dataType = DataType.Double64Bit;
                     }
 
                     if (!dataSource.HasValue)
                     {
-                        dataSource = ChannelDataSource.Application;
+                        dataSource = ChannelDataSource.Periodic;
                     }
 
                     if (!interval.HasValue)
@@ -1879,7 +1879,7 @@ namespace SELNEVO.Configuration.Json
                     }
 
                     // Only the id is required; description, priority and conversion list fall back
-                    // to an empty string, Normal and an empty list.
+                    // to an empty string, Medium and an empty list.
                     if (!id.HasValue)
                     {
                         throw new JsonException("id property is undefined");
@@ -1892,7 +1892,7 @@ namespace SELNEVO.Configuration.Json
 
                     if (!priority.HasValue)
                     {
-                        priority = EventPriority.Normal;
+                        priority = EventPriority.Medium;
                     }
 
                     if (conversionNames == null)

@@ -14,25 +14,25 @@ namespace SELNEVO.Configuration.Json {
         /// </summary>
         internal static String WriteDataType( DataType type ) {
             switch ( type ) {
-                case DataType.U8:
+                case DataType.Unsigned8Bit:
                     return "u8";
-                case DataType.S8:
+                case DataType.Signed8Bit:
                     return "s8";
-                case DataType.U16:
+                case DataType.Unsigned16Bit:
                     return "u16";
-                case DataType.S16:
+                case DataType.Signed16Bit:
                     return "s16";
-                case DataType.U32:
+                case DataType.Unsigned32Bit:
                     return "u32";
-                case DataType.S32:
+                case DataType.Signed32Bit:
                     return "s32";
-                case DataType.F32:
+                case DataType.FloatingPoint32Bit:
                     return "f32";
-                case DataType.F64:
+                case DataType.Double64Bit:
                     return "f64";
                 // The token starts with a digit ("3f32"), unlike the member name F32x3.
                 // ReadDataType expects exactly this string.
-                case DataType.F32x3:
+                case DataType.TripleFloatingPoint32Bit:
                     return "3f32";
                 default:
                     throw new JsonException( String.Format( "No serialization for data type: {0}", type ) );
@@ -43,17 +43,17 @@ namespace SELNEVO.Configuration.Json {
             switch ( source ) {
                 case ChannelDataSource.Periodic:
                     return "periodic";
-                case ChannelDataSource.Row:
+                case ChannelDataSource.RowData:
                     return "row";
                 case ChannelDataSource.Synchro:
                     return "synchro";
                 case ChannelDataSource.SubSampledPeriodic:
                     return "subSampledPeriodic";
-                case ChannelDataSource.Event:
+                case ChannelDataSource.EventData:
                     return "event";
-                case ChannelDataSource.Can:
+                case ChannelDataSource.CanData:
                     return "can";
-                case ChannelDataSource.TimeStamped:
+                case ChannelDataSource.Timestamped:
                     return "timestamped";
                 default:
                     throw new JsonException( String.Format( "No serialization for channel data source: {0}", source ) );
@@ -77,9 +77,9 @@ namespace SELNEVO.Configuration.Json {
 
         internal static String WriteParameterType( ParameterType type ) {
             switch ( type ) {
-                case ParameterType.Std:
+                case ParameterType.StandardParameter:
                     return "std";
-                case ParameterType.Virt:
+                case ParameterType.VirtualParameter:
                     return "virt";
                 default:
                     throw new JsonException( String.Format( "No serialization for parameter type: {0}", type ) );
@@ -88,9 +88,9 @@ namespace SELNEVO.Configuration.Json {
 
         internal static String WriteByteOrder( ByteOrder byteOrder ) {
             switch ( byteOrder ) {
-                case ByteOrder.Big:
+                case ByteOrder.BigEndian:
                     return "be";
-                case ByteOrder.Little:
+                case ByteOrder.LittleEndian:
                     return "le";
                 default:
                     throw new JsonException( String.Format( "No serialization for byte order: {0}", byteOrder ) );
@@ -103,11 +103,11 @@ namespace SELNEVO.Configuration.Json {
         /// </summary>
         internal static String WriteFunctionLanguageType( FunctionLanguageType lang ) {
             switch ( lang ) {
-                case FunctionLanguageType.SFdl:
+                case FunctionLanguageType.Sfdl:
                     return "sfdl";
-                case FunctionLanguageType.Fdl:
+                case FunctionLanguageType.FdlSharp:
                     return "fdl#";
-                case FunctionLanguageType.FdlScript:
+                case FunctionLanguageType.FdlSharpScript:
                     return "fdl#Script";
                 case FunctionLanguageType.CSharp:
                     return "C#";
@@ -138,23 +138,23 @@ namespace SELNEVO.Configuration.Json {
         internal static DataType ReadDataType( String token ) {
             switch ( token ) {
                 case "u8":
-                    return DataType.U8;
+                    return DataType.Unsigned8Bit;
                 case "s8":
-                    return DataType.S8;
+                    return DataType.Signed8Bit;
                 case "u16":
-                    return DataType.U16;
+                    return DataType.Unsigned16Bit;
                 case "s16":
-                    return DataType.S16;
+                    return DataType.Signed16Bit;
                 case "u32":
-                    return DataType.U32;
+                    return DataType.Unsigned32Bit;
                 case "s32":
-                    return DataType.S32;
+                    return DataType.Signed32Bit;
                 case "f32":
-                    return DataType.F32;
+                    return DataType.FloatingPoint32Bit;
                 case "f64":
-                    return DataType.F64;
+                    return DataType.Double64Bit;
                 case "3f32":
-                    return DataType.F32x3;
+                    return DataType.TripleFloatingPoint32Bit;
                 default:
                     throw new JsonException( "No deserialization for data type: '" + token + "'" );
             }
@@ -165,17 +165,17 @@ namespace SELNEVO.Configuration.Json {
                 case "periodic":
                     return ChannelDataSource.Periodic;
                 case "row":
-                    return ChannelDataSource.Row;
+                    return ChannelDataSource.RowData;
                 case "synchro":
                     return ChannelDataSource.Synchro;
                 case "subSampledPeriodic":
                     return ChannelDataSource.SubSampledPeriodic;
                 case "event":
-                    return ChannelDataSource.Event;
+                    return ChannelDataSource.EventData;
                 case "can":
-                    return ChannelDataSource.Can;
+                    return ChannelDataSource.CanData;
                 case "timestamped":
-                    return ChannelDataSource.TimeStamped;
+                    return ChannelDataSource.Timestamped;
                 default:
                     throw new JsonException( "No deserialization for channel data source: '" + token + "'" );
             }
@@ -199,9 +199,9 @@ namespace SELNEVO.Configuration.Json {
         internal static ParameterType ReadParameterType( String token ) {
             switch ( token ) {
                 case "std":
-                    return ParameterType.Std;
+                    return ParameterType.StandardParameter;
                 case "virt":
-                    return ParameterType.Virt;
+                    return ParameterType.VirtualParameter;
                 default:
                     throw new JsonException( "No deserialization for parameter type: '" + token + "'" );
             }
@@ -214,9 +214,9 @@ namespace SELNEVO.Configuration.Json {
         internal static ByteOrder ReadByteOrder( String token ) {
             switch ( token ) {
                 case "le":
-                    return ByteOrder.Little;
+                    return ByteOrder.LittleEndian;
                 case "be":
-                    return ByteOrder.Big;
+                    return ByteOrder.BigEndian;
                 default:
                     throw new JsonException( "No deserialization for byte order: '" + token + "'" );
             }
@@ -231,11 +231,11 @@ namespace SELNEVO.Configuration.Json {
             switch ( token ) {
                 case "sfdl":
                 case "fdl":
-                    return FunctionLanguageType.SFdl;
+                    return FunctionLanguageType.Sfdl;
                 case "fdl#":
-                    return FunctionLanguageType.Fdl;
+                    return FunctionLanguageType.FdlSharp;
                 case "fdl#Script":
-                    return FunctionLanguageType.FdlScript;
+                    return FunctionLanguageType.FdlSharpScript;
                 case "C#":
                     return FunctionLanguageType.CSharp;
                 default:

@@ -72,7 +72,7 @@ namespace SELNEVO.FFC.Configuration
         public override ApplicationRda RdaInfo
         {
             get => (this.apbApplication.HasApplicationId && this.apbApplication.ApplicationId != 0) ?
-                        new ApplicationRda((uint)this.apbApplication.OwnerId, apbApplication.RdaSupport) :
+                        new ApplicationRda((uint)this.apbApplication.OwnerId, (RdaSupport)apbApplication.RdaSupport) :
                         null;
         }
 

@@ -27,7 +27,7 @@ namespace SELNEVO.FFC.Configuration
 
         public override ParameterType Type
         {
-            get => this.apbParameter.Type;
+            get => (ParameterType)this.apbParameter.Type;
         }
 
         public override string Identifier

@@ -26,7 +26,7 @@ namespace SELNEVO.FFC.Configuration
 
         public override FunctionLanguageType LanguageType
         {
-            get => this.apbFunction.FunctionLanguageType;
+            get => (FunctionLanguageType)this.apbFunction.FunctionLanguageType;
         }
 
         public override string FunctionCode

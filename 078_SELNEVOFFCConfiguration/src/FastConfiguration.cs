@@ -320,7 +320,7 @@ namespace SELNEVO.FFC.Configuration
                 // A null result means the current block is used up. The region then continues at
                 // the start of the next block number. Each returned record is tagged with the
                 // block it was actually found in.
-                while ((record = recordParser.ReadRecord(ref uncompressedOffset)) == null)
+                while ((record = recordParser.ReadRecord(out uncompressedOffset)) == null)
                 {
                     recordParser = parser.OfBlock(dataReader.GetBlock(blockList.BlockRef(++blockNumber)));
                 }
@@ -354,16 +354,16 @@ namespace SELNEVO.FFC.Configuration
         {
             var parameters = layout.Parameters;
             if (parameters == null) return ImmutableList<Parameter>.Empty;
-            if (types.Contains(ParameterType.Real) && types.Contains(ParameterType.Virtual))
+            if (types.Contains(ParameterType.StandardParameter) && types.Contains(ParameterType.VirtualParameter))
                 return GetParameters();
             var regions = new List<ScrollRegion>();
-            if (types.Contains(ParameterType.Real))
+            if (types.Contains(ParameterType.StandardParameter))
             {
                 // Each application group may lack a standard or virtual region. Null regions are
                 // dropped before scrolling.
                 regions.AddRange(parameters.ApplicationGroups.Select(a => a.StandardParameters).Where(r => r != null));
             }
-            if (types.Contains(ParameterType.Virtual))
+            if (types.Contains(ParameterType.VirtualParameter))
             {
                 regions.AddRange(parameters.ApplicationGroups.Select(a => a.VirtualParameters).Where(r => r != null));
             }
@@ -1109,7 +1109,7 @@ namespace SELNEVO.FFC.Configuration
                     // ReadRecord sets the offset of the record it returns. A null result ends the
                     // current block.
                     int uncompressedOffset = 0;
-                    T record = recordParser.ReadRecord(ref uncompressedOffset);
+                    T record = recordParser.ReadRecord(out uncompressedOffset);
                     if (record == null) break;
                     yield return (record, new RecordRef
                     {

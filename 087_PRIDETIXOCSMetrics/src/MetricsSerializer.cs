@@ -19,7 +19,7 @@ namespace PRIDETIX.OCS.Metrics
         {
             using (var stream = new MemoryStream())
             {
-                stream.WriteByte((byte)MessageType.MultipleMessages);
+                stream.WriteByte((byte)MetricsType.Batch);
                 // This writes the input count, while the loop below writes one record per distinct
                 // key, so the two can differ.
                 stream.WriteInt32(metricsBatch.Count);
@@ -97,7 +97,7 @@ namespace PRIDETIX.OCS.Metrics
             using (var stream = new MemoryStream(data))
             {
                 var messageType = stream.ReadByte();
-                if (messageType == (byte)MessageType.MultipleMessages)
+                if (messageType == (byte)MetricsType.Batch)
                 {
                     var numberOfMessages = stream.ReadInt32();
                     // Each record has at least a 4-byte length prefix, so a count above

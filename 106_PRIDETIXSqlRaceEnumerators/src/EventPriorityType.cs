@@ -8,5 +8,9 @@ public enum EventPriorityType
     High,
     Medium,
     Low,
-    Debug
+    Debug,
+    // Appended after Debug so the stored values of the members above stay as they were.
+    Critical,
+    Warning,
+    Informational
 }

@@ -46,9 +46,9 @@ namespace SELNEVO.FFC.ConfigSerializer.Ser
         /// Sizes the per-source buckets, so it must stay the highest ChannelDataSource value. A
         /// channel whose source lies above it would index past the array.
         /// </summary>
-        private const ChannelDataSource LastChannelDataSourceType = ChannelDataSource.Constant;
+        private const ChannelDataSource LastChannelDataSourceType = ChannelDataSource.Timestamped;
 
-        public SerChannels(Configuration.Configuration configuration)
+        public SerChannels(SELNEVO.Configuration.Configuration configuration)
         {
             var allChannels = configuration.GetChannels();
 

@@ -30,7 +30,7 @@ namespace SELNEVO.FFC.ConfigSerializer.Ser
 
     internal sealed class SerConversions : IEnumerable<SerConversion>
     {
-        public SerConversions(Configuration.Configuration configuration)
+        public SerConversions(SELNEVO.Configuration.Configuration configuration)
         {
             {
                 var conversions = configuration.GetConversions();

@@ -54,7 +54,7 @@ namespace SELNEVO.FFC.ConfigSerializer.Ser
 
     internal sealed class SerErrorDefinitions : IEnumerable<SerErrorDefinition>
     {
-        public SerErrorDefinitions(Configuration.Configuration configuration)
+        public SerErrorDefinitions(SELNEVO.Configuration.Configuration configuration)
         {
             {
                 var errorDefinitions = configuration.GetErrorDefinitions();

@@ -41,7 +41,7 @@ namespace SELNEVO.FFC.ConfigSerializer.Ser
 
     internal sealed class SerEventDefinitions : IEnumerable<SerEventDefinition>
     {
-        public SerEventDefinitions(Configuration.Configuration configuration)
+        public SerEventDefinitions(SELNEVO.Configuration.Configuration configuration)
         {
             {
                 var eventDefinitions = configuration.GetEventDefinitions();

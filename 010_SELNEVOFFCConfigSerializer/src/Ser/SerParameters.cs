@@ -4,13 +4,12 @@ using System.Collections.Generic;
 using System.Linq;
 
 using SELNEVO.Configuration;
-using SELNEVO.FFC.ConfigSerializer.Indextables;
 
 namespace SELNEVO.FFC.ConfigSerializer.Ser
 {
     internal sealed class SerParameters: IEnumerable<SerParameter>
     {
-        public SerParameters(Configuration configuration)
+        public SerParameters(SELNEVO.Configuration.Configuration configuration)
         {
             // Membership test only, so an identifier listed twice as an error parameter counts
             // once.
@@ -23,7 +22,7 @@ namespace SELNEVO.FFC.ConfigSerializer.Ser
                 .ToDictionary(p => p.Identifier);
 
             var serRootGroups = (from a in configuration.GetApplications() select new SerParameterGroup(a, uniqueParameters))
-                .ToDictionary(ap => ap.Source.Name);
+                .ToDictionary(ap => ap.Identifier);
 
             // The index is the position in ordinal name order, not in the configuration's own
             // order, so renaming an application can shift the index stamped on its parameters.
@@ -57,7 +56,7 @@ namespace SELNEVO.FFC.ConfigSerializer.Ser
                 ap.ApplicationGroupIndex = applicationGroupIndex;
                 switch (ap.Type)
                 {
-                    case ParameterType.Normal:
+                    case ParameterType.StandardParameter:
                         if (isErrorParameter)
                             errorParameters.Add(ap);
                         else
@@ -66,7 +65,7 @@ namespace SELNEVO.FFC.ConfigSerializer.Ser
 
                     // Virtual parameters are never split by error status; an error-listed virtual
                     // one still lands here.
-                    case ParameterType.Virtual:
+                    case ParameterType.VirtualParameter:
                         virtualParameters.Add(ap);
                         break;
 

@@ -1,9 +1,9 @@
 namespace SELNEVO.Configuration.Filter
 {
-    using RationalEntities = SELNEVO.Configuration.Rational;
-    using TableEntities = SELNEVO.Configuration.Table;
-    using TextEntities = SELNEVO.Configuration.Text;
-    using FormulaEntities = SELNEVO.Configuration.Formula;
+    using RationalEntities = SELNEVO.Configuration;
+    using TableEntities = SELNEVO.Configuration;
+    using TextEntities = SELNEVO.Configuration;
+    using FormulaEntities = SELNEVO.Configuration;
     using System;
     using System.Collections.Generic;
 

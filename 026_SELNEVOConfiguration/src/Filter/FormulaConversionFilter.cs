@@ -1,7 +1,7 @@
 namespace SELNEVO.Configuration.Filter
 {
     using System;
-    using FormulaEntities = SELNEVO.Configuration.Formula;
+    using FormulaEntities = SELNEVO.Configuration;
 
     /// <summary>
     /// Pass-through base for a formula conversion. A subclass can replace Formula while keeping the

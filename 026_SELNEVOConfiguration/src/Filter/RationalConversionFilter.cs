@@ -6,11 +6,11 @@ namespace SELNEVO.Configuration.Filter
     /// Pass-through base for a rational conversion. Subclasses override only the coefficients or
     /// texts they change, and everything else reads from the wrapped conversion.
     /// </summary>
-    public abstract class RationalConversionFilter : Rational.RationalConversion
+    public abstract class RationalConversionFilter : RationalConversion
     {
-        private readonly Rational.RationalConversion rationalConversion;
+        private readonly RationalConversion rationalConversion;
 
-        protected RationalConversionFilter(Rational.RationalConversion rationalConversion)
+        protected RationalConversionFilter(RationalConversion rationalConversion)
         {
             // A null wrapped conversion is rejected here, so no property getter can fail on it
             // later.

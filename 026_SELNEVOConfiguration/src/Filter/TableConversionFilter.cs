@@ -5,11 +5,11 @@ namespace SELNEVO.Configuration.Filter
     /// <summary>
     /// Pass-through base for a table conversion, with every member read from the wrapped instance.
     /// </summary>
-    public abstract class TableConversionFilter : Table.TableConversion
+    public abstract class TableConversionFilter : TableConversion
     {
-        private readonly Table.TableConversion tableConversion;
+        private readonly TableConversion tableConversion;
 
-        protected TableConversionFilter(Table.TableConversion tableConversion)
+        protected TableConversionFilter(TableConversion tableConversion)
         {
             this.tableConversion = tableConversion ?? throw new ArgumentNullException(nameof(tableConversion));
         }

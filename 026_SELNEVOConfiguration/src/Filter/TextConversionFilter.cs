@@ -2,7 +2,7 @@ namespace SELNEVO.Configuration.Filter
 {
     using System;
     using System.Collections.Generic;
-    using TextEntities = SELNEVO.Configuration.Text;
+    using TextEntities = SELNEVO.Configuration;
 
     /// <summary>
     /// Pass-through base for a text conversion. Name, unit, format, lookup table and default are

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
-using SELNEVO.Configuration.Utils;
 
 namespace SELNEVO.Configuration.Impl
 {

@@ -19,15 +19,4 @@ namespace PRIDETIX.SqlRace.Common.ConfigurationStore
         /// </summary>
         void CreateOrUpdateSetting(string configurationName, string encryptionKey, string settingName, object settingValue, SettingsType settingsType);
     }
-
-    public enum SettingsType
-    {
-        String,
-        Int,
-        Long,
-        Double,
-        DateTime,
-        Bool,
-        Byte
-    }
 }

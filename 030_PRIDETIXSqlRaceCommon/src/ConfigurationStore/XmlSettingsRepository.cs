@@ -39,7 +39,7 @@ namespace PRIDETIX.SqlRace.Common.ConfigurationStore
         public XmlSettingsRepository(string folderPath, string fileName)
         {
             this.folderPath = folderPath;
-            this.fileName = fileName;
+            this.fileName = Path.Combine(folderPath, fileName);
             fileMutex = new Mutex(false, "SqlRace_" + Path.GetFileName(this.fileName));
             CheckConfigDirectoryExists();
         }

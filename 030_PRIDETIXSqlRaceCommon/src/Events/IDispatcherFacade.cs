@@ -1,5 +1,3 @@
-using System.Windows.Threading;
-
 namespace PRIDETIX.SqlRace.Common.Events
 {
     /// <summary>

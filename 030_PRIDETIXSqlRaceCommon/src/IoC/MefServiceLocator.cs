@@ -5,6 +5,7 @@ namespace PRIDETIX.SqlRace.Common.IoC
     using System.ComponentModel.Composition;
     using System.ComponentModel.Composition.Hosting;
     using System.Linq;
+    using CommonServiceLocator;
 
     /// <summary>
     /// Resolves services from a MEF ExportProvider; a lookup without a key uses the contract name

@@ -62,7 +62,7 @@ namespace PRIDETIX.SqlRace.Common.Performance
             for (var i = 0; i < count; i++)
             {
                 // Every counter is read even after one succeeds; |= does not short-circuit.
-                atLeastOneValueRead |= counters[i].ReadCounterValue(out var value);
+                atLeastOneValueRead |= counters[i].ReadCounterValue(out float value);
                 // A failed read still stores whatever value the counter returned, so its slot is
                 // overwritten rather than keeping the previous reading.
                 currentValues[i] = value;

@@ -11,7 +11,7 @@ namespace PRIDETIX.SqlRace.Common.Threading
     /// Spreads items over degreeOfParallelisation groups by hashing a group id. Items in one group
     /// reach the observer in arrival order on one thread, while different groups run in parallel.
     /// </summary>
-    public sealed class GroupedParallelSubject<T> : ISubject<T>
+    public sealed class GroupedParallelSubject<T> : ISubject<T>, IDisposable
     {
         private readonly int degreeOfParallelisation;
         private readonly Func<T, object> getGroupId;

@@ -17,5 +17,9 @@ namespace RENVINIX.LicenceRoutines.Enumerators
         /// The trial licence has expired
         /// </summary>
         Expired = 2,
+        /// <summary>
+        /// The licence names the program but does not enable it
+        /// </summary>
+        NotSet = 3,
     }
 }

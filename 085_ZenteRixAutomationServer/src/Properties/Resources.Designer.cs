@@ -51,6 +51,69 @@ namespace ZenteRix.Automation.Server.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Already subscribed..
+        /// </summary>
+        internal static string AlreadySubscribed {
+            get {
+                return ResourceManager.GetString("AlreadySubscribed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Appending the sessions failed..
+        /// </summary>
+        internal static string AppendAsyncFatalError {
+            get {
+                return ResourceManager.GetString("AppendAsyncFatalError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The number of sessions with associates does not match the number of versions..
+        /// </summary>
+        internal static string AppendSessionsWithAssociatesAsyncSummariesWithAssociationsDoNotMatchNumberOfVersions {
+            get {
+                return ResourceManager.GetString("AppendSessionsWithAssociatesAsyncSummariesWithAssociationsDoNotMatchNumberOfVersions", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The data was not removed..
+        /// </summary>
+        internal static string DataNotRemoved {
+            get {
+                return ResourceManager.GetString("DataNotRemoved", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The end lap must be after the start lap..
+        /// </summary>
+        internal static string EndLapMustBeAfterTheStartLap {
+            get {
+                return ResourceManager.GetString("EndLapMustBeAfterTheStartLap", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The end time must be after the start time..
+        /// </summary>
+        internal static string EndTimeMustBeAfterTheStartTime {
+            get {
+                return ResourceManager.GetString("EndTimeMustBeAfterTheStartTime", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Failed to remove the session detail..
+        /// </summary>
+        internal static string FailedToRemoveSessionDetail {
+            get {
+                return ResourceManager.GetString("FailedToRemoveSessionDetail", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Must provide a File Path with read and write permissions..
         /// </summary>
         internal static string FilePathCannotBeEmpty {
@@ -60,11 +123,56 @@ namespace ZenteRix.Automation.Server.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The display is not valid..
+        /// </summary>
+        internal static string InvalidDisplay {
+            get {
+                return ResourceManager.GetString("InvalidDisplay", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The primary session is not valid..
+        /// </summary>
+        internal static string InvalidPrimarySession {
+            get {
+                return ResourceManager.GetString("InvalidPrimarySession", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The minimum number of sets is reached..
+        /// </summary>
+        internal static string MinimumSetsReached {
+            get {
+                return ResourceManager.GetString("MinimumSetsReached", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Cannot be empty..
         /// </summary>
         internal static string NameCannotBeEmpty {
             get {
                 return ResourceManager.GetString("NameCannotBeEmpty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No lap found..
+        /// </summary>
+        internal static string NoLapFound {
+            get {
+                return ResourceManager.GetString("NoLapFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No primary session found..
+        /// </summary>
+        internal static string NoPrimarySessionFound {
+            get {
+                return ResourceManager.GetString("NoPrimarySessionFound", resourceCulture);
             }
         }
         
@@ -87,6 +195,15 @@ namespace ZenteRix.Automation.Server.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The parameter was not removed..
+        /// </summary>
+        internal static string ParameterNotRemoved {
+            get {
+                return ResourceManager.GetString("ParameterNotRemoved", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Cannot be empty.
         ///
         ///Available properties are:
@@ -95,6 +212,24 @@ namespace ZenteRix.Automation.Server.Properties {
         internal static string PropertyNameCannotBeEmpty {
             get {
                 return ResourceManager.GetString("PropertyNameCannotBeEmpty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Queuing the append session request failed..
+        /// </summary>
+        internal static string QueueAppendSessionRequestFailed {
+            get {
+                return ResourceManager.GetString("QueueAppendSessionRequestFailed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The session detail is read-only..
+        /// </summary>
+        internal static string ReadOnlySessionDetail {
+            get {
+                return ResourceManager.GetString("ReadOnlySessionDetail", resourceCulture);
             }
         }
         

@@ -79,33 +79,12 @@ namespace ZenteRix.Automation.Server.Services
         IWaveformDisplayServiceDto,
         IWorkbookServiceDto
     {
-        private readonly ConcurrentDictionary<string, IApplicationCallbackService> clients = new();
 
         private readonly ConcurrentDictionary<DataGuid, IRecorderMappingItem> recorderMappingsWithTelemetry = new();
 
         private readonly ConcurrentDictionary<ObjectId, TimeBaseDataBase> timeBases = new();
 
-        protected readonly IActiveDisplayManager ActiveDisplayManager;
-        private readonly IDispatcherSchedulerProvider dispatcherSchedulerProvider;
-        private readonly IDisplayPropertiesController displayPropertiesController;
-        private readonly IAtlasEnvironmentInfoProvider environmentInfoProvider;
-        private readonly IFileSystemProvider fileSystemProvider;
-        private readonly ILogger logger;
-        private readonly IPageService pageService;
-        private readonly IParameterPropertiesController parameterPropertiesController;
-        private readonly IProgressSessionProcessingStatusUpdateFactory progressSessionProcessingStatusUpdateFactory;
-        private readonly ISessionService sessionService;
-        private readonly ISignalBus signalBus;
-        private readonly ISummarySnapshotService summarySnapshotService;
-        private readonly IUpdateLoop updateLoop;
-        private readonly IWorkbookService workbookService;
-        private readonly IXAxisMappingSelector xAxisMappingSelector;
-        private readonly IAutomationServicesRegistry servicesRegistry;
-        private readonly Lazy<IAlarmsAutomationServices> alarmsServices;
         private readonly Lazy<ITracerManager> manager = new(() => TracerManager.Instance);
-        private IRecordersMappingManager recorderMappingManager;
-        private ISessionLoadRequestFactory sessionLoadRequestFactory;
-        private IServiceConnectionController serviceConnectionController;
 
         /// <summary>
         /// Core services are resolved before the Init methods run, because those methods may use
@@ -200,8 +179,6 @@ namespace ZenteRix.Automation.Server.Services
             Load(setId, sessionSummaries);
         }
 
-        protected abstract IList<IDisplayViewModel> GetDisplaysOfActiveWorkbook();
-        protected abstract IList<IPageViewModel> GetPagesOfActiveWorkbook();
 
         #region Callback and Error Logging
 

@@ -17,20 +17,9 @@ namespace ZenteRix.Automation.Server.Services;
 
 public abstract partial class AutomationServiceBase : IAlarmsService, IAutomationService, IApplicationService, IApplicationServiceWeb, IDataSourceService, IDiagnosticsService, IDialogProviderService, IDisplayService, INumericDisplayService, IPageService, IParameterDataAccessService, IRecorderService, ZenteRix.Automation.Api.ISessionService, ISetService, ISummaryDisplayService, ITimeBaseService, ITimeBaseServiceWeb, ITracerService, IUpdateLoopStatisticsService, IWaveformDisplayService, IWorkbookService
 {
-    private ISessionLoadRequestFactory sessionLoadRequestFactory;
-    private readonly ILogger logger;
-    private readonly IProgressSessionProcessingStatusUpdateFactory progressSessionProcessingStatusUpdateFactory;
-    private readonly ZenteRix.Api.Data.Sessions.ISessionService sessionService;
-    private readonly ISignalBus signalBus;
-    private readonly ISummarySnapshotService summarySnapshotService;
-
-    private ISessionEventService sessionEventService;
-    private ZenteRix.Api.Data.ITransientDataService transientDataService;
 
 
-    private ISessionLoadRequestContextFactory sessionLoadRequestContextFactory;
-    private IInputValidationServiceForSqlRaceSessions inputValidationServiceForSqlRaceSessions;
-    private IAssociateFilterer associateFilterer;
+
 
     /// <summary>
     /// Returns one DTO per session controller in the composite session, in controller order; an

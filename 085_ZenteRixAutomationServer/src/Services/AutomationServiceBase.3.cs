@@ -39,15 +39,6 @@ namespace ZenteRix.Automation.Server.Services
             IParameterDataAccessService, IRecorderService, ISessionService, ISetService, ISummaryDisplayService,
             ITimeBaseService, ITimeBaseServiceWeb, ITracerService, IUpdateLoopStatisticsService, IWaveformDisplayService, IWorkbookService
     {
-        private ILicenceService licenseService;
-        protected readonly IActiveDisplayManager ActiveDisplayManager;
-        private readonly IDisplayPropertiesController displayPropertiesController;
-        private readonly IParameterPropertiesController parameterPropertiesController;
-        private readonly ZenteRix.Api.Data.Sessions.ISessionService sessionService;
-        private readonly ISignalBus signalBus;
-        private readonly IUpdateLoop updateLoop;
-        private readonly IXAxisMappingSelector xAxisMappingSelector;
-        private readonly IAutomationServicesRegistry servicesRegistry;
 
         #region UnsupportedFeature
 
@@ -231,8 +222,6 @@ namespace ZenteRix.Automation.Server.Services
         }
         #endregion UnsupportedFeature
 
-        private IServiceConnectionController serviceConnectionController;
-        private IProfilingService2 profilingService;
         public DiagnosticProfilingSettings GetProfilingSettings()
         {
             return profilingService.ToDto();

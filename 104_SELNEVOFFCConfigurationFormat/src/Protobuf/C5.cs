@@ -168,7 +168,7 @@ public sealed class Application : pb::IMessage<Application>, pb::IBufferMessage 
   /// The initial value must stay equal to the default checked in WriteTo, CalculateSize, MergeFrom
   /// and GetHashCode, or default values would be serialized.
   /// </summary>
-  private global::SELNEVO.FFC.Configuration.Format.Protobuf.RdaSupport rdaSupport_ = global::SELNEVO.FFC.Configuration.Format.Protobuf.RdaSupport.NoRda;
+  private global::SELNEVO.FFC.Configuration.Format.Protobuf.RdaSupport rdaSupport_ = global::SELNEVO.FFC.Configuration.Format.Protobuf.RdaSupport.Supported;
   [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
   public global::SELNEVO.FFC.Configuration.Format.Protobuf.RdaSupport RdaSupport {
     get { return rdaSupport_; }
@@ -215,7 +215,7 @@ public sealed class Application : pb::IMessage<Application>, pb::IBufferMessage 
     if (HasApplicationCommsPath != false) hash ^= HasApplicationCommsPath.GetHashCode();
     if (ApplicationCommsPath.Length != 0) hash ^= ApplicationCommsPath.GetHashCode();
     if (OwnerId != 0L) hash ^= OwnerId.GetHashCode();
-    if (RdaSupport != global::SELNEVO.FFC.Configuration.Format.Protobuf.RdaSupport.NoRda) hash ^= RdaSupport.GetHashCode();
+    if (RdaSupport != global::SELNEVO.FFC.Configuration.Format.Protobuf.RdaSupport.Supported) hash ^= RdaSupport.GetHashCode();
     if (_unknownFields != null) {
       hash ^= _unknownFields.GetHashCode();
     }
@@ -277,9 +277,9 @@ public sealed class Application : pb::IMessage<Application>, pb::IBufferMessage 
       output.WriteRawTag(66);
       output.WriteString(ApplicationCommsPath);
     }
-    // NoRda is the default and is never written. A reader that sees no field 9 leaves RdaSupport
-    // at NoRda, which gives the same value back.
-    if (RdaSupport != global::SELNEVO.FFC.Configuration.Format.Protobuf.RdaSupport.NoRda) {
+    // Supported is the default and is never written. A reader that sees no field 9 leaves RdaSupport
+    // at Supported, which gives the same value back.
+    if (RdaSupport != global::SELNEVO.FFC.Configuration.Format.Protobuf.RdaSupport.Supported) {
       output.WriteRawTag(72);
       output.WriteEnum((int) RdaSupport);
     }
@@ -320,7 +320,7 @@ public sealed class Application : pb::IMessage<Application>, pb::IBufferMessage 
     if (OwnerId != 0L) {
       size += 1 + pb::CodedOutputStream.ComputeInt64Size(OwnerId);
     }
-    if (RdaSupport != global::SELNEVO.FFC.Configuration.Format.Protobuf.RdaSupport.NoRda) {
+    if (RdaSupport != global::SELNEVO.FFC.Configuration.Format.Protobuf.RdaSupport.Supported) {
       size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) RdaSupport);
     }
     if (_unknownFields != null) {
@@ -362,7 +362,7 @@ public sealed class Application : pb::IMessage<Application>, pb::IBufferMessage 
     if (other.OwnerId != 0L) {
       OwnerId = other.OwnerId;
     }
-    if (other.RdaSupport != global::SELNEVO.FFC.Configuration.Format.Protobuf.RdaSupport.NoRda) {
+    if (other.RdaSupport != global::SELNEVO.FFC.Configuration.Format.Protobuf.RdaSupport.Supported) {
       RdaSupport = other.RdaSupport;
     }
     _unknownFields = pb::UnknownFieldSet.MergeFrom(_unknownFields, other._unknownFields);

@@ -26,7 +26,7 @@ namespace SELNEVO.FFC.Configuration.Format.Protobuf {
     private string identifier_ = "";
 
     public const int TypeFieldNumber = 3;
-    private global::SELNEVO.FFC.Configuration.Format.Protobuf.ParameterType type_ = global::SELNEVO.FFC.Configuration.Format.Protobuf.ParameterType.Unset;
+    private global::SELNEVO.FFC.Configuration.Format.Protobuf.ParameterType type_ = global::SELNEVO.FFC.Configuration.Format.Protobuf.ParameterType.Standard;
 
     public const int ChannelsFieldNumber = 4;
     /// <summary>
@@ -56,7 +56,7 @@ namespace SELNEVO.FFC.Configuration.Format.Protobuf {
     private double warningMaximumValue_;
 
     public const int ByteOrderFieldNumber = 11;
-    private global::SELNEVO.FFC.Configuration.Format.Protobuf.ByteOrder byteOrder_ = global::SELNEVO.FFC.Configuration.Format.Protobuf.ByteOrder.Default;
+    private global::SELNEVO.FFC.Configuration.Format.Protobuf.ByteOrder byteOrder_ = global::SELNEVO.FFC.Configuration.Format.Protobuf.ByteOrder.BigEndian;
 
     public const int ConversionNameFieldNumber = 12;
     private string conversionName_ = "";
@@ -367,7 +367,7 @@ namespace SELNEVO.FFC.Configuration.Format.Protobuf {
       int hash = 1;
       if (ApplicationGroupIndex != 0) hash ^= ApplicationGroupIndex.GetHashCode();
       if (Identifier.Length != 0) hash ^= Identifier.GetHashCode();
-      if (Type != global::SELNEVO.FFC.Configuration.Format.Protobuf.ParameterType.Unset) hash ^= Type.GetHashCode();
+      if (Type != global::SELNEVO.FFC.Configuration.Format.Protobuf.ParameterType.Standard) hash ^= Type.GetHashCode();
       hash ^= channels_.GetHashCode();
       if (Name.Length != 0) hash ^= Name.GetHashCode();
       if (Description.Length != 0) hash ^= Description.GetHashCode();
@@ -375,7 +375,7 @@ namespace SELNEVO.FFC.Configuration.Format.Protobuf {
       if (MaximumValue != 0D) hash ^= pbc::ProtobufEqualityComparers.BitwiseDoubleEqualityComparer.GetHashCode(MaximumValue);
       if (WarningMinimumValue != 0D) hash ^= pbc::ProtobufEqualityComparers.BitwiseDoubleEqualityComparer.GetHashCode(WarningMinimumValue);
       if (WarningMaximumValue != 0D) hash ^= pbc::ProtobufEqualityComparers.BitwiseDoubleEqualityComparer.GetHashCode(WarningMaximumValue);
-      if (ByteOrder != global::SELNEVO.FFC.Configuration.Format.Protobuf.ByteOrder.Default) hash ^= ByteOrder.GetHashCode();
+      if (ByteOrder != global::SELNEVO.FFC.Configuration.Format.Protobuf.ByteOrder.BigEndian) hash ^= ByteOrder.GetHashCode();
       if (ConversionName.Length != 0) hash ^= ConversionName.GetHashCode();
       if (DataBitMask != 0) hash ^= DataBitMask.GetHashCode();
       if (ErrorBitMask != 0) hash ^= ErrorBitMask.GetHashCode();
@@ -407,7 +407,7 @@ namespace SELNEVO.FFC.Configuration.Format.Protobuf {
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
     void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
       // A field holding its default is never written. Defaults are zero, the empty string, false,
-      // the Unset or Default enum and a null message. A reader therefore cannot tell an explicit
+      // the Standard or BigEndian enum and a null message. A reader therefore cannot tell an explicit
       // default from an absent field.
       if (ApplicationGroupIndex != 0) {
         output.WriteRawTag(8);
@@ -417,7 +417,7 @@ namespace SELNEVO.FFC.Configuration.Format.Protobuf {
         output.WriteRawTag(18);
         output.WriteString(Identifier);
       }
-      if (Type != global::SELNEVO.FFC.Configuration.Format.Protobuf.ParameterType.Unset) {
+      if (Type != global::SELNEVO.FFC.Configuration.Format.Protobuf.ParameterType.Standard) {
         output.WriteRawTag(24);
         output.WriteEnum((int) Type);
       }
@@ -451,7 +451,7 @@ namespace SELNEVO.FFC.Configuration.Format.Protobuf {
         output.WriteRawTag(81);
         output.WriteDouble(WarningMaximumValue);
       }
-      if (ByteOrder != global::SELNEVO.FFC.Configuration.Format.Protobuf.ByteOrder.Default) {
+      if (ByteOrder != global::SELNEVO.FFC.Configuration.Format.Protobuf.ByteOrder.BigEndian) {
         output.WriteRawTag(88);
         output.WriteEnum((int) ByteOrder);
       }
@@ -516,7 +516,7 @@ namespace SELNEVO.FFC.Configuration.Format.Protobuf {
       if (Identifier.Length != 0) {
         size += 1 + pb::CodedOutputStream.ComputeStringSize(Identifier);
       }
-      if (Type != global::SELNEVO.FFC.Configuration.Format.Protobuf.ParameterType.Unset) {
+      if (Type != global::SELNEVO.FFC.Configuration.Format.Protobuf.ParameterType.Standard) {
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) Type);
       }
       // An empty channel list adds 0 bytes.
@@ -540,7 +540,7 @@ namespace SELNEVO.FFC.Configuration.Format.Protobuf {
       if (WarningMaximumValue != 0D) {
         size += 1 + 8;
       }
-      if (ByteOrder != global::SELNEVO.FFC.Configuration.Format.Protobuf.ByteOrder.Default) {
+      if (ByteOrder != global::SELNEVO.FFC.Configuration.Format.Protobuf.ByteOrder.BigEndian) {
         size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) ByteOrder);
       }
       if (ConversionName.Length != 0) {
@@ -594,7 +594,7 @@ namespace SELNEVO.FFC.Configuration.Format.Protobuf {
       if (other.Identifier.Length != 0) {
         Identifier = other.Identifier;
       }
-      if (other.Type != global::SELNEVO.FFC.Configuration.Format.Protobuf.ParameterType.Unset) {
+      if (other.Type != global::SELNEVO.FFC.Configuration.Format.Protobuf.ParameterType.Standard) {
         Type = other.Type;
       }
       // Channels are appended, not replaced, and duplicate channel numbers are kept as they are.
@@ -619,7 +619,7 @@ namespace SELNEVO.FFC.Configuration.Format.Protobuf {
       if (other.WarningMaximumValue != 0D) {
         WarningMaximumValue = other.WarningMaximumValue;
       }
-      if (other.ByteOrder != global::SELNEVO.FFC.Configuration.Format.Protobuf.ByteOrder.Default) {
+      if (other.ByteOrder != global::SELNEVO.FFC.Configuration.Format.Protobuf.ByteOrder.BigEndian) {
         ByteOrder = other.ByteOrder;
       }
       if (other.ConversionName.Length != 0) {
@@ -786,10 +786,10 @@ namespace SELNEVO.FFC.Configuration.Format.Protobuf {
 
         public const int FunctionLanguageTypeFieldNumber = 1;
         /// <summary>
-        /// ExcelFormula is the default, so it is never written and an absent field reads back as
-        /// ExcelFormula.
+        /// Sfdl is the default, so it is never written and an absent field reads back as
+        /// Sfdl.
         /// </summary>
-        private global::SELNEVO.FFC.Configuration.Format.Protobuf.FunctionLanguageType functionLanguageType_ = global::SELNEVO.FFC.Configuration.Format.Protobuf.FunctionLanguageType.ExcelFormula;
+        private global::SELNEVO.FFC.Configuration.Format.Protobuf.FunctionLanguageType functionLanguageType_ = global::SELNEVO.FFC.Configuration.Format.Protobuf.FunctionLanguageType.Sfdl;
 
         public const int FunctionCodeFieldNumber = 2;
         private string functionCode_ = "";
@@ -865,9 +865,9 @@ namespace SELNEVO.FFC.Configuration.Format.Protobuf {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
         public override int GetHashCode() {
           int hash = 1;
-          // The default ExcelFormula adds nothing, so a FunctionDef with default language and
+          // The default Sfdl adds nothing, so a FunctionDef with default language and
           // empty code hashes to 1.
-          if (FunctionLanguageType != global::SELNEVO.FFC.Configuration.Format.Protobuf.FunctionLanguageType.ExcelFormula) hash ^= FunctionLanguageType.GetHashCode();
+          if (FunctionLanguageType != global::SELNEVO.FFC.Configuration.Format.Protobuf.FunctionLanguageType.Sfdl) hash ^= FunctionLanguageType.GetHashCode();
           if (FunctionCode.Length != 0) hash ^= FunctionCode.GetHashCode();
           if (_unknownFields != null) {
             hash ^= _unknownFields.GetHashCode();
@@ -886,7 +886,7 @@ namespace SELNEVO.FFC.Configuration.Format.Protobuf {
         }
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
         void pb::IBufferMessage.InternalWriteTo(ref pb::WriteContext output) {
-          if (FunctionLanguageType != global::SELNEVO.FFC.Configuration.Format.Protobuf.FunctionLanguageType.ExcelFormula) {
+          if (FunctionLanguageType != global::SELNEVO.FFC.Configuration.Format.Protobuf.FunctionLanguageType.Sfdl) {
             output.WriteRawTag(8);
             output.WriteEnum((int) FunctionLanguageType);
           }
@@ -902,7 +902,7 @@ namespace SELNEVO.FFC.Configuration.Format.Protobuf {
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute]
         public int CalculateSize() {
           int size = 0;
-          if (FunctionLanguageType != global::SELNEVO.FFC.Configuration.Format.Protobuf.FunctionLanguageType.ExcelFormula) {
+          if (FunctionLanguageType != global::SELNEVO.FFC.Configuration.Format.Protobuf.FunctionLanguageType.Sfdl) {
             size += 1 + pb::CodedOutputStream.ComputeEnumSize((int) FunctionLanguageType);
           }
           if (FunctionCode.Length != 0) {
@@ -919,9 +919,9 @@ namespace SELNEVO.FFC.Configuration.Format.Protobuf {
           if (other == null) {
             return;
           }
-          // As in Parameter, merging cannot set the language back to ExcelFormula or the code back
+          // As in Parameter, merging cannot set the language back to Sfdl or the code back
           // to empty.
-          if (other.FunctionLanguageType != global::SELNEVO.FFC.Configuration.Format.Protobuf.FunctionLanguageType.ExcelFormula) {
+          if (other.FunctionLanguageType != global::SELNEVO.FFC.Configuration.Format.Protobuf.FunctionLanguageType.Sfdl) {
             FunctionLanguageType = other.FunctionLanguageType;
           }
           if (other.FunctionCode.Length != 0) {

@@ -1,0 +1,19 @@
+using System;
+
+namespace SELNEVO.Core
+{
+    /// <summary>
+    /// Status flags that accompany each sample value. Missing is 0, so it can only be matched by equality.
+    /// </summary>
+    [Flags]
+    public enum DataStatusType : byte
+    {
+        Missing = 0x0,
+        Sample = 0x1,
+        Default = 0x2,
+        BeforeStart = 0x4,
+        AfterEnd = 0x8,
+        Incomplete = 0x10,
+        Interpolated = 0x20,
+    }
+}

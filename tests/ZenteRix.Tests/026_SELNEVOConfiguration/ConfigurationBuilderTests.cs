@@ -1,0 +1,18 @@
+using SELNEVO.Configuration.Builder;
+using Xunit;
+
+namespace ZenteRix.Tests.P026
+{
+    public class ConfigurationBuilderTests
+    {
+        [Fact]
+        public void ParameterNamingUndefinedConversion_IsRefused()
+        {
+            var app = new ApplicationBuilder("Chassis");
+            app.ChildParameters.Add(new ParameterBuilder("vCar:Chassis", "vCar", "Car speed") { ConversionName = "Nope:Chassis" });
+
+            var ex = Assert.Throws<ConfigurationValidationException>(() => app.BuildConfiguration());
+            Assert.Contains("undefined conversion 'Nope:Chassis'", ex.Message);
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using PRIDETIX.SqlRace.Common.ConfigurationStore;
+using Xunit;
+
+namespace ZenteRix.Tests.P030
+{
+    public class SettingsStoreTests
+    {
+        [Fact]
+        public void StoredSettingIsReadBackFromTheFileInTheGivenFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "p030-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                using (var repository = new XmlSettingsRepository(folder, "store.xml"))
+                {
+                    new SettingsStore(repository).CreateOrUpdateSetting("Server", "key", "Port", 6565, SettingsType.Int);
+                }
+
+                Assert.True(File.Exists(Path.Combine(folder, "store.xml")));
+                using (var repository = new XmlSettingsRepository(folder, "store.xml"))
+                {
+                    Assert.True(new SettingsStore(repository).TryGetSetting("Server", "key", "Port", out int port));
+                    Assert.Equal(6565, port);
+                    Assert.False(new SettingsStore(repository).TryGetSetting("Server", "other key", "Port", out int _));
+                }
+            }
+            finally
+            {
+                if (Directory.Exists(folder))
+                {
+                    Directory.Delete(folder, true);
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System;
+using System.ComponentModel;
+using Xunit;
+using ZenteRix.Automation.Api;
+using ZenteRix.Automation.Api.Constants;
+using ZenteRix.Automation.Api.Models;
+
+namespace ZenteRix.Tests.P061
+{
+    public class SessionIdConverterTests
+    {
+        [Fact]
+        public void SessionIdRoundTripsThroughItsTypeConverter()
+        {
+            var converter = TypeDescriptor.GetConverter(typeof(SessionId));
+            var id = new SessionId { CompositeSession = Guid.NewGuid(), Set = Guid.NewGuid(), Session = Guid.NewGuid() };
+
+            var text = converter.ConvertToInvariantString(id);
+            var back = (SessionId)converter.ConvertFromInvariantString(text);
+
+            Assert.Equal($"{id.CompositeSession.Id};{id.Set.Id};{id.Session.Id}", text);
+            Assert.Equal(id.CompositeSession, back.CompositeSession);
+            Assert.Equal(id.Set, back.Set);
+            Assert.Equal(id.Session, back.Session);
+        }
+
+        [Fact]
+        public void BlankPartsAreEmptyAndMalformedTextIsRefused()
+        {
+            var converter = TypeDescriptor.GetConverter(typeof(SessionId));
+            var set = Guid.NewGuid();
+
+            var setOnly = (SessionId)converter.ConvertFromInvariantString($";{set};");
+            Assert.True(setOnly.CompositeSession.IsEmpty);
+            Assert.Equal(set, setOnly.Set.Id);
+            Assert.True(setOnly.Session.IsEmpty);
+            Assert.True(((SessionId)converter.ConvertFromInvariantString(";;")).IsEmpty);
+
+            Assert.Throws<NotSupportedException>(() => converter.ConvertFromInvariantString($"{set};{set}"));
+            Assert.Throws<NotSupportedException>(() => converter.ConvertFromInvariantString($"{set};not-a-guid;"));
+        }
+
+        [Fact]
+        public void ContractAddressComesFromItsAttribute()
+        {
+            var address = AutomationSettings.GetEndPointAddress(AutomationSettings.NetTcpBinding, 9089, AutomationServices.GetAddress<IApplicationServiceWeb>());
+
+            Assert.Equal("net.tcp://127.0.0.1:9089/Atlas10Automation/Application", address.ToString());
+            Assert.Equal(string.Empty, AutomationServices.GetAddress<IAutomationService>());
+        }
+    }
+}
