@@ -61,12 +61,12 @@ namespace ZenteRix.WatchdogHost
                 && viewModel.OtherProcessState != OtherProcessState.Stopping
                 ) 
             { 
-                Atlas.Diagnostics.Watchdog.Logger.Log(NLog.LogLevel.Info, $"OnClosing: Shutdown");
+                Diagnostics.Watchdog.Logger.Log(NLog.LogLevel.Info, $"OnClosing: Shutdown");
                 Application.Current.Shutdown(0);
             }
             else
             {
-                Atlas.Diagnostics.Watchdog.Logger.Log(NLog.LogLevel.Info, $"OnClosing: Hide Window");
+                Diagnostics.Watchdog.Logger.Log(NLog.LogLevel.Info, $"OnClosing: Hide Window");
                 viewModel.IsVisible = false;
                 e.Cancel = true;
             }

@@ -265,7 +265,7 @@ namespace PRIDETIX.SqlRace.Domain
         /// <summary>
         /// Internal hook to apply RDA settings for one application id.
         /// </summary>
-        internal abstract void UpdateRdaSettings(uint applicationId, SELNEVO.RDA.RdaSettings rdaSettings);
+        internal abstract void UpdateRdaSettings(uint applicationId, PRIDETIX.SqlRace.Domain.Infrastructure.RdaSettings rdaSettings);
 
         public abstract EventDefinition GetEventDefinition(string key);
 

@@ -19,7 +19,7 @@ namespace ZenteRix.Graphics.Api.Interfaces
 
         ClientDetails ClientDetails { get; }
 
-        Graphics Graphics { get; }
+        System.Drawing.Graphics Graphics { get; }
 
         IntPtr Hdc { get; }
 

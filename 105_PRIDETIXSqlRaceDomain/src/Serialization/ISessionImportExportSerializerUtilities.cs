@@ -5,6 +5,7 @@ using PRIDETIX.SqlRace.Domain.Repositories.Filestream;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders;
 using SELNEVO.Core;
 using SELNEVO.RDA;
+using RdaSettings = PRIDETIX.SqlRace.Domain.Infrastructure.RdaSettings;
 
 namespace PRIDETIX.SqlRace.Domain.Serialization
 {

@@ -7,6 +7,7 @@ using PRIDETIX.SqlRace.Messaging.Interface;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using RdaSettings = PRIDETIX.SqlRace.Domain.Infrastructure.RdaSettings;
 
 namespace PRIDETIX.SqlRace.Domain.Serialization
 {

@@ -10,15 +10,14 @@ namespace ZenteRix.Tests.P061
     public class SessionIdConverterTests
     {
         [Fact]
-        public void SessionIdRoundTripsThroughItsTypeConverter()
+        public void SessionIdRoundTripsThroughAValue()
         {
-            var converter = TypeDescriptor.GetConverter(typeof(SessionId));
             var id = new SessionId { CompositeSession = Guid.NewGuid(), Set = Guid.NewGuid(), Session = Guid.NewGuid() };
 
-            var text = converter.ConvertToInvariantString(id);
-            var back = (SessionId)converter.ConvertFromInvariantString(text);
+            var value = Value.CreateFromInstance(id);
+            var back = (SessionId)value.GetInstance();
 
-            Assert.Equal($"{id.CompositeSession.Id};{id.Set.Id};{id.Session.Id}", text);
+            Assert.Equal($"{id.CompositeSession.Id};{id.Set.Id};{id.Session.Id}", value.Data);
             Assert.Equal(id.CompositeSession, back.CompositeSession);
             Assert.Equal(id.Set, back.Set);
             Assert.Equal(id.Session, back.Session);

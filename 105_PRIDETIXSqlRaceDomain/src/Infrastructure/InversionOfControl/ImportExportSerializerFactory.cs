@@ -210,7 +210,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl
             factory.RegisterFactory<IStreamSerializer2<Domain.Infrastructure.DataProviders.ScalarDataStoreInformation>, ScalarStoreInformationSerializer>(new Version(SerializerVersion1Point9), () => new ScalarStoreInformationSerializer());
 
             // Version 1.1
-            factory.RegisterFactory<IStreamSerializer2<SELNEVO.RDA.RdaSettings>, RdaSettingsSerializerV0>(new Version(SerializerVersion1Point1), (arg) => new RdaSettingsSerializerV0());
+            factory.RegisterFactory<IStreamSerializer2<PRIDETIX.SqlRace.Domain.Infrastructure.RdaSettings>, RdaSettingsSerializerV0>(new Version(SerializerVersion1Point1), (arg) => new RdaSettingsSerializerV0());
 
             //Version 1.14
             factory.RegisterFactory<IStreamSerializer3, RdaSettingsSerializerV1>(new Version(SerializerVersion1Point14), (arg) => new RdaSettingsSerializerV1());

@@ -1,0 +1,16 @@
+namespace ZenteRix.Diagnostics;
+
+/// <summary>
+/// State of the process the watchdog watches, as the watchdog host reports it to its listeners.
+/// Starting is the default, so the first change to Running is reported.
+/// </summary>
+public enum OtherProcessState
+{
+    Starting,
+    Running,
+    Frozen,
+    Stopping,
+    Exited,
+    Terminated,
+    Faulted
+}

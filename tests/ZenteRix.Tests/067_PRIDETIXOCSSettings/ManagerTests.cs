@@ -1,0 +1,108 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace ZenteRix.Tests.P067
+{
+    /// <summary>
+    /// The settings manager is Windows Forms code: it runs here in its net48 build under Mono,
+    /// through a small program that the test compiles with mcs. The program keeps both settings
+    /// files in a temp folder and prints one setting's value as the manager reads it.
+    /// </summary>
+    public class ManagerTests
+    {
+        private const string Program = @"
+using System;
+using System.IO;
+using PRIDETIX.OCS.Settings;
+using PRIDETIX_OCS_ATLASCORE_INTEROP_ENUMERATORS;
+
+class TempFolderManager : Manager
+{
+    static string folder;
+    TempFolderManager() : base(ApplicationIdentifier.OCS_Analysis) { }
+    protected override string GetFilePath(SettingSource settingSource)
+    {
+        return Path.Combine(folder, settingSource + "".settings"");
+    }
+    static void Main(string[] args)
+    {
+        folder = args[0];
+        Manager.SettingsUpdated += (sender, e) => { };
+        Console.WriteLine(new TempFolderManager().GetValue<int>(args[1]).Value);
+    }
+}";
+
+        private const string MinimumDiskSpace = "Minimum disk space";
+
+        [Fact]
+        public void Setting_IsWrittenToAndReadBackFromItsXmlFile()
+        {
+            var folder = Directory.CreateTempSubdirectory("p067").FullName;
+            var program = Compile(folder);
+            var local = Path.Combine(folder, "Local.settings");
+
+            Assert.Equal("500", Run(program, folder));
+            var written = File.ReadAllText(local);
+            Assert.Contains("<Setting Name=\"Minimum disk space\" Value=\"500\" />", written);
+
+            File.WriteAllText(local, written.Replace("Name=\"Minimum disk space\" Value=\"500\"", "Name=\"Minimum disk space\" Value=\"750\""));
+            Assert.Equal("750", Run(program, folder));
+        }
+
+        [Fact]
+        public void GlobalFile_IsAppliedAfterTheLocalFile()
+        {
+            var folder = Directory.CreateTempSubdirectory("p067").FullName;
+            var program = Compile(folder);
+            File.WriteAllText(Path.Combine(folder, "Local.settings"), "<Settings><Setting Name=\"Minimum disk space\" Value=\"750\" /></Settings>");
+            File.WriteAllText(Path.Combine(folder, "Global.settings"), "<Settings><Setting Name=\"Minimum disk space\" Value=\"900\" /></Settings>");
+
+            Assert.Equal("900", Run(program, folder));
+        }
+
+        private static string Net48Output()
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/'));
+            var configuration = dir.Parent.Name;
+            while (!File.Exists(Path.Combine(dir.FullName, "ZenteRix.slnx")))
+            {
+                dir = dir.Parent;
+            }
+            return Path.Combine(dir.FullName, "067_PRIDETIXOCSSettings", "bin", configuration, "net48");
+        }
+
+        private static string Compile(string folder)
+        {
+            var output = Net48Output();
+            var source = Path.Combine(folder, "program.cs");
+            var exe = Path.Combine(folder, "program.exe");
+            File.WriteAllText(source, Program);
+            Exec("mcs", $"-out:{exe} -r:{output}/PRIDETIX.OCS.Settings.dll -r:{output}/PRIDETIX_OCS_ATLASCORE_INTEROP.dll -r:System.Windows.Forms.dll {source}");
+            return exe;
+        }
+
+        private static string Run(string program, string folder)
+        {
+            return Exec("mono", $"{program} {folder} \"{MinimumDiskSpace}\"").Trim();
+        }
+
+        private static string Exec(string fileName, string arguments)
+        {
+            var startInfo = new ProcessStartInfo(fileName, arguments)
+            {
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                UseShellExecute = false
+            };
+            startInfo.Environment["MONO_PATH"] = Net48Output();
+            using var process = Process.Start(startInfo);
+            var stdout = process.StandardOutput.ReadToEndAsync();
+            var stderr = process.StandardError.ReadToEnd();
+            Assert.True(process.WaitForExit(60000), fileName + " did not finish");
+            Assert.True(process.ExitCode == 0, $"{fileName} {arguments} failed: {stdout.Result}{stderr}");
+            return stdout.Result;
+        }
+    }
+}
