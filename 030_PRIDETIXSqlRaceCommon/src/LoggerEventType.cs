@@ -8,6 +8,11 @@ namespace PRIDETIX.SqlRace.Common
         Verbose,
         Information,
         Warning,
-        Error
+        Error,
+        // Appended so the members above keep their values. Log.Write has no case for these and
+        // drops them.
+        Debug,
+        Info,
+        Critical
     }
 }

@@ -41,16 +41,14 @@ public sealed class FpsCalculator
         this.TotalFrameCount++;
         // The time from the last OnFrameStart to now, in milliseconds. It does not feed the Fps
         // average.
-        this.LastFrameDuration = TimeSpan.FromTicks(this.stopwatch.ElapsedTicks - this.frameStartTime).TotalMilliseconds;
+        this.LastFrameDuration = Stopwatch.GetElapsedTime(this.frameStartTime, this.stopwatch.ElapsedTicks).TotalMilliseconds;
     }
 
     public void OnFrameStart()
     {
         var t = this.stopwatch.ElapsedTicks;
 
-        // Stopwatch ticks are passed to TimeSpan.FromTicks, which assumes 100 ns units. This only
-        // matches when Stopwatch.Frequency is 10 MHz.
-        this.statistics.Push(TimeSpan.FromTicks(t - this.frameStartTime).TotalSeconds);
+        this.statistics.Push(Stopwatch.GetElapsedTime(this.frameStartTime, t).TotalSeconds);
 
         this.frameStartTime = t;
     }

@@ -163,6 +163,28 @@ namespace SELNEVO.Core
             }
         }
 
+        /// <summary>
+        /// Writes only the first maxCount values (all of them when there are fewer).
+        /// </summary>
+        public static void WriteDoubleArray(this Stream stream, double[] value, int maxCount)
+        {
+            int count = Math.Min(maxCount, value.Length);
+            stream.WriteInt32(count);
+            for (int i = 0; i < count; i++)
+            {
+                stream.WriteDouble(value[i]);
+            }
+        }
+
+        public static void WriteDoubleArray(this Stream stream, ICollection<double> values)
+        {
+            stream.WriteInt32(values.Count);
+            foreach (double item in values)
+            {
+                stream.WriteDouble(item);
+            }
+        }
+
         public static double[] ReadDoubleArray(this Stream stream)
         {
             int length = ReadLength(stream, 8);
@@ -181,6 +203,19 @@ namespace SELNEVO.Core
             foreach (long item in value)
             {
                 stream.WriteInt64(item);
+            }
+        }
+
+        /// <summary>
+        /// Writes only the first maxCount values (all of them when there are fewer).
+        /// </summary>
+        public static void WriteLongArray(this Stream stream, long[] value, int maxCount)
+        {
+            int count = Math.Min(maxCount, value.Length);
+            stream.WriteInt32(count);
+            for (int i = 0; i < count; i++)
+            {
+                stream.WriteInt64(value[i]);
             }
         }
 
@@ -275,6 +310,19 @@ namespace SELNEVO.Core
             foreach (DataStatusType item in value)
             {
                 stream.WriteByte((byte)item);
+            }
+        }
+
+        /// <summary>
+        /// Writes only the first maxCount values (all of them when there are fewer).
+        /// </summary>
+        public static void WriteStatusArray(this Stream stream, DataStatusType[] value, int maxCount)
+        {
+            int count = Math.Min(maxCount, value.Length);
+            stream.WriteInt32(count);
+            for (int i = 0; i < count; i++)
+            {
+                stream.WriteByte((byte)value[i]);
             }
         }
 

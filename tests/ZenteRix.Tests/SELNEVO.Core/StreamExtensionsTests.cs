@@ -29,6 +29,8 @@ namespace ZenteRix.Tests.SelnevoCore
             stream.WriteByteArray(new byte[] { 1, 2, 3 });
             stream.WriteDoubleArray(new[] { 0.5, -2.0 });
             stream.WriteLongArray(new[] { 7L, 8L });
+            stream.WriteLongArray(new[] { 1L, 2L, 3L }, 2);
+            stream.WriteDoubleArray(new List<double> { 3.0 });
             stream.WriteStringList(new List<string> { "x", "" });
             stream.WriteUInt16List(new List<ushort> { 1, 2 });
             stream.WriteUInt32List(new List<uint> { 3, 4 });
@@ -51,6 +53,8 @@ namespace ZenteRix.Tests.SelnevoCore
             Assert.Equal(new byte[] { 1, 2, 3 }, stream.ReadByteArray());
             Assert.Equal(new[] { 0.5, -2.0 }, stream.ReadDoubleArray());
             Assert.Equal(new[] { 7L, 8L }, stream.ReadLongArray());
+            Assert.Equal(new[] { 1L, 2L }, stream.ReadLongArray());
+            Assert.Equal(new[] { 3.0 }, stream.ReadDoubleArray());
             Assert.Equal(new List<string> { "x", "" }, stream.ReadStringList());
             Assert.Equal(new List<ushort> { 1, 2 }, stream.ReadUInt16List());
             Assert.Equal(new List<uint> { 3, 4 }, stream.ReadUInt32List());

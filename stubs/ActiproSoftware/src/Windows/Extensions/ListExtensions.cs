@@ -1,0 +1,19 @@
+// Stand-in for the list extension methods of ActiproSoftware.Windows.Extensions (Actipro WPF controls).
+using System.Collections.Generic;
+
+namespace ActiproSoftware.Windows.Extensions
+{
+    public static class ListExtensions
+    {
+        /// <summary>
+        /// Adds the items one by one, in order, to the end of the list.
+        /// </summary>
+        public static void AddRange<T>(this IList<T> list, IEnumerable<T> items)
+        {
+            foreach (T item in items)
+            {
+                list.Add(item);
+            }
+        }
+    }
+}
