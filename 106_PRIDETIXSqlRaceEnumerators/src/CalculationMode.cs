@@ -11,5 +11,10 @@ public enum CalculationMode
 
     [Description("Fixed frequency")] FixedFrequency,
 
-    [Description("Highest rate")] HighestRate
+    [Description("Highest rate")] HighestRate,
+
+    // Names that 105's virtual parameter processor uses, with the same values.
+    ForEachSamplePoint = EachSamplePoint,
+
+    HighestSampleRate = HighestRate
 }

@@ -13,5 +13,7 @@ public enum DataType : byte
     Signed32Bit,
     FloatingPoint32Bit,
     TripleFloatingPoint32Bit,
-    Double64Bit
+    Double64Bit,
+    // Name that 105's file loader and 019 use, with the stored value of Double64Bit.
+    Double = Double64Bit
 }

@@ -9,5 +9,13 @@ public enum ParameterType
     VirtualParameter,
     FunctionParameter,
     ScalarParameter,
-    ParameterInfoSummary
+    ParameterInfoSummary,
+    // Short names that 105 uses; same stored values as the long names (Discriminator column).
+    Virtual = VirtualParameter,
+    Function = FunctionParameter,
+    Scalar = ScalarParameter,
+    // A logged (data source, ground station) parameter is stored as Parameter.
+    DataSource = Parameter,
+    GroundStation = Parameter,
+    Standard = Parameter
 }

@@ -36,6 +36,11 @@ namespace SELNEVO.Core
         /// </summary>
         public double[] DataMax { get; set; }
 
+        /// <summary>
+        /// The first value within each sample's interval, when that sample mode is asked for.
+        /// </summary>
+        public double[] DataFirst { get; set; }
+
         public DataResultMode DataResultMode { get; private set; }
 
         /// <summary>
@@ -53,6 +58,7 @@ namespace SELNEVO.Core
             Data = data;
             DataMin = null;
             DataMax = null;
+            DataFirst = null;
             Timestamp = timestamp;
             DataStatus = dataStatus;
         }
@@ -65,6 +71,7 @@ namespace SELNEVO.Core
             DataResultMode = DataResultMode.MinMax;
             MaxLength = maxLength;
             Data = null;
+            DataFirst = null;
             DataMin = dataMin;
             DataMax = dataMax;
             Timestamp = timestamp;
@@ -72,20 +79,15 @@ namespace SELNEVO.Core
         }
 
         /// <summary>
-        /// Grows or shrinks every array in use to newLength, keeping the samples that fit.
+        /// Grows or shrinks every array in use to newLength, keeping the samples that fit. Arrays
+        /// that are not set stay unset.
         /// </summary>
         public void Resize(int newLength)
         {
-            if (DataResultMode == DataResultMode.MinMax)
-            {
-                DataMin = ResizeArray(DataMin, newLength);
-                DataMax = ResizeArray(DataMax, newLength);
-            }
-            else
-            {
-                Data = ResizeArray(Data, newLength);
-            }
-
+            Data = ResizeArray(Data, newLength);
+            DataMin = ResizeArray(DataMin, newLength);
+            DataMax = ResizeArray(DataMax, newLength);
+            DataFirst = ResizeArray(DataFirst, newLength);
             Timestamp = ResizeArray(Timestamp, newLength);
             DataStatus = ResizeArray(DataStatus, newLength);
             MaxLength = newLength;
@@ -100,6 +102,7 @@ namespace SELNEVO.Core
             Data = null;
             DataMin = null;
             DataMax = null;
+            DataFirst = null;
             Timestamp = null;
             DataStatus = null;
             SampleCount = 0;
@@ -117,7 +120,11 @@ namespace SELNEVO.Core
 
         private static T[] ResizeArray<T>(T[] array, int newLength)
         {
-            Array.Resize(ref array, newLength);
+            if (array != null)
+            {
+                Array.Resize(ref array, newLength);
+            }
+
             return array;
         }
     }

@@ -16,7 +16,7 @@ namespace PRIDETIX.SqlRace.Domain.Collections
     {
         private readonly ISessionRepository repository;
         private readonly SessionContext sessionContext;
-        private readonly ICounter associatesCounter;
+        private readonly IMetricsCounter2 associatesCounter;
 
         internal AssociateCollection(ISessionRepository sessionRepository, Session session):
             this(sessionRepository, session, new List<Guid>())

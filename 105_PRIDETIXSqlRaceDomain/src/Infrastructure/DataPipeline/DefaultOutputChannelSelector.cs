@@ -39,7 +39,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline
             for (var i = 0; i < count; i++)
             {
                 var channel = allChannels[i];
-                if (channel.DataSource == ChannelDataSourceType.Row)
+                if (channel.DataSource == ChannelDataSourceType.RowData)
                 {
                     channels.Add(channel);
                 }
@@ -56,7 +56,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline
             for (var i = 0; i < count; i++)
             {
                 var channel = allChannels[i];
-                if (channel.DataSource == ChannelDataSourceType.Scalar)
+                if (channel.DataSource == ChannelDataSourceType.ScalarData)
                 {
                     channels.Add(channel);
                 }

@@ -253,13 +253,13 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders
             {
                 case ChannelDataSourceType.Periodic:
                     return periodicDataProvider;
-                case ChannelDataSourceType.SubSampled:
+                case ChannelDataSourceType.SubSampledPeriodic:
                     return subSampledDataProvider;
-                case ChannelDataSourceType.Fast:
+                case ChannelDataSourceType.RowData:
                     return rowDataProvider;
                 case ChannelDataSourceType.Synchro:
                     return synchroDataProvider;
-                case ChannelDataSourceType.Scalar:
+                case ChannelDataSourceType.ScalarData:
                     return scalarDataProvider;
                 default:
                     return null;

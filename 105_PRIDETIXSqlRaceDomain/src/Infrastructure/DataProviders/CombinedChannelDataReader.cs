@@ -7,6 +7,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders
     using Infrastructure.Interfaces;
     using Infrastructure.Mappers;
     using Infrastructure.Merge;
+    using PRIDETIX.SqlRace.Enumerators;
 
     /// <summary>
     /// A channel data reader that one or more session specific channel data readers and provides overall facilities and reconciles them

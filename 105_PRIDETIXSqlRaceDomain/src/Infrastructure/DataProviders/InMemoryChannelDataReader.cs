@@ -173,7 +173,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders
 
         private IDataProvider GetProvider(ChannelDataSourceType type)
         {
-            if (type == ChannelDataSourceType.Row)
+            if (type == ChannelDataSourceType.RowData)
             {
                 return this.rowDataProvider;
             }

@@ -1,0 +1,10 @@
+namespace PRIDETIX.SqlRace.Domain.Repositories.Interfaces
+{
+    /// <summary>
+    /// Marks a service that is resolved once per connection context (ServiceLocator passes the
+    /// ConnectionContextBase as its constructor parameter).
+    /// </summary>
+    internal interface IConnectionSpecific
+    {
+    }
+}

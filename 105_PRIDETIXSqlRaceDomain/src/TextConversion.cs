@@ -1,0 +1,85 @@
+using System;
+using System.Linq;
+
+namespace PRIDETIX.SqlRace.Domain
+{
+    /// <summary>
+    /// Maps raw values to text labels; a value with no label shows DefaultValue.
+    /// </summary>
+    public class TextConversion : ConversionBase
+    {
+        public TextConversion(string name, string units, string formatString, string defaultValue)
+            : this(name, units, formatString, Array.Empty<double>(), Array.Empty<string>(), defaultValue)
+        {
+        }
+
+        public TextConversion(string name, string units, string formatString, double[] values, string[] stringValues, string defaultValue)
+            : base(name, units, formatString)
+        {
+            if (values == null)
+            {
+                throw new ArgumentNullException(nameof(values));
+            }
+
+            if (stringValues == null)
+            {
+                throw new ArgumentNullException(nameof(stringValues));
+            }
+
+            if (values.Length != stringValues.Length)
+            {
+                throw new ArgumentException("values and stringValues must have the same length");
+            }
+
+            Values = values;
+            StringValues = stringValues;
+            DefaultValue = defaultValue ?? string.Empty;
+        }
+
+        public int Id { get; set; }
+
+        public int SessionId { get; set; }
+
+        public double[] Values { get; internal set; }
+
+        public string[] StringValues { get; internal set; }
+
+        public string DefaultValue { get; }
+
+        /// <summary>
+        /// Adds one value/label row, as the table is read back row by row.
+        /// </summary>
+        internal void AddValue(double value, string stringValue)
+        {
+            Values = Values.Append(value).ToArray();
+            StringValues = StringValues.Append(stringValue).ToArray();
+        }
+
+        /// <summary>
+        /// The label for a raw value, or DefaultValue when none is set.
+        /// </summary>
+        public string GetText(double value)
+        {
+            int index = Array.IndexOf(Values, value);
+            return index < 0 ? DefaultValue : StringValues[index];
+        }
+
+        /// <summary>
+        /// Numerically a text conversion leaves the value as it is; the label comes from GetText.
+        /// </summary>
+        internal override double Calculate(double data)
+        {
+            return data;
+        }
+
+        internal override double CalculateRaw(double data)
+        {
+            return data;
+        }
+
+        internal override ConversionBase CreateCopy()
+        {
+            return new TextConversion(Name, Units, FormatString, (double[])Values.Clone(), (string[])StringValues.Clone(), DefaultValue);
+        }
+    }
+}

@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
+using System.IO;
+using System.Linq;
+using Autofac;
+using Autofac.Core;
+using ZenteRix.Api.Core.Autofac;
+using ZenteRix.Api.Core.Diagnostics;
+using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Exceptions;
+using ZenteRix.Api.Plugins;
+
+namespace ZenteRix.Api.Initialisation
+{
+    /// <summary>
+    /// Starts the program: builds the container (modules, then singletons, then transient types, each
+    /// step an override point), then runs start-up: the start-up progress initialisers are told that it
+    /// begins, every plug-in is initialised through the plug-in manager, the initialisers run by
+    /// priority, and the progress initialisers are told that it is complete.
+    /// </summary>
+    public abstract class Bootstrapper
+    {
+        /// <summary>
+        /// Plug-in assemblies are found by name in <see cref="PluginDirectory"/>.
+        /// </summary>
+        public const string PluginAssemblySearchPattern = "ZenteRix.Plugins.*.dll";
+
+        private const string LoggerClassNameParameter = "className";
+
+        public IContainer Container { get; private set; }
+
+        /// <summary>
+        /// True when Run was asked to register the program's core services (signal bus, resolver,
+        /// logger, plug-in manager, licence) before the overrides add theirs.
+        /// </summary>
+        protected bool RunWithDefaultConfiguration { get; private set; }
+
+        /// <summary>
+        /// The folder searched for plug-in assemblies: the program's own folder.
+        /// </summary>
+        protected virtual string PluginDirectory => AppContext.BaseDirectory;
+
+        public void Run(bool runWithDefaultConfiguration)
+        {
+            RunWithDefaultConfiguration = runWithDefaultConfiguration;
+
+            var containerBuilder = new ContainerBuilder();
+            OnRegisterModules(containerBuilder);
+            OnRegisterSingletons(containerBuilder);
+            OnRegisterTransientTypes(containerBuilder);
+
+            Container = containerBuilder.Build();
+            OnConfigurationComplete();
+
+            RunStartup();
+        }
+
+        /// <summary>
+        /// Registers the Autofac module of every plug-in assembly in the plug-in folder: each module a
+        /// plug-in exports through MEF as <see cref="IModule"/>.
+        /// </summary>
+        protected virtual void OnRegisterModules(ContainerBuilder containerBuilder)
+        {
+            foreach (var module in FindPluginModules())
+            {
+                containerBuilder.RegisterModule(module);
+            }
+        }
+
+        protected virtual void OnRegisterSingletons(ContainerBuilder containerBuilder)
+        {
+            if (!RunWithDefaultConfiguration)
+            {
+                return;
+            }
+
+            containerBuilder.RegisterSingleInstance<SignalBus, ISignalBus>();
+            containerBuilder.RegisterSingleInstance<ComponentResolver, IComponentResolver>();
+            containerBuilder.RegisterSingleInstance<AtlasPluginManager, IAtlasPluginManager>();
+            // The licence service is found in this assembly by its interface.
+            containerBuilder.RegisterAssemblyTypes(typeof(ILicenceService).Assembly)
+                .AssignableTo<ILicenceService>()
+                .As<ILicenceService>()
+                .SingleInstance();
+            containerBuilder.RegisterSingleInstance<AssemblyInfoProvider, IAssemblyInfoProvider>();
+            containerBuilder.RegisterSingleInstance<PluginVersion, IPluginVersion>();
+        }
+
+        protected virtual void OnRegisterTransientTypes(ContainerBuilder containerBuilder)
+        {
+            if (!RunWithDefaultConfiguration)
+            {
+                return;
+            }
+
+            // A logger is named after the class that asks for it by name; others log under the program's name.
+            containerBuilder.Register((c, p) => new Logger(
+                    p.OfType<NamedParameter>().FirstOrDefault(n => n.Name == LoggerClassNameParameter)?.Value as string))
+                .As<ILogger>();
+        }
+
+        protected virtual void OnConfigurationComplete()
+        {
+        }
+
+        private IEnumerable<IModule> FindPluginModules()
+        {
+            var directory = PluginDirectory;
+            if (!Directory.Exists(directory))
+            {
+                return Enumerable.Empty<IModule>();
+            }
+
+            using (var catalog = new DirectoryCatalog(directory, PluginAssemblySearchPattern))
+            using (var compositionContainer = new CompositionContainer(catalog))
+            {
+                return compositionContainer.GetExportedValues<IModule>().ToList();
+            }
+        }
+
+        private void RunStartup()
+        {
+            // Initialisers are registered as IInitialise; those that also follow start-up progress are told
+            // when it begins and ends.
+            var initialisers = Container.Resolve<IEnumerable<IInitialise>>().ToList();
+            var progressInitialisers = initialisers.OfType<IStartupProgressInitialiser>().ToList();
+            foreach (var progressInitialiser in progressInitialisers)
+            {
+                progressInitialiser.OnStartupBegin();
+            }
+
+            if (Container.IsRegistered<IAtlasPluginManager>())
+            {
+                Container.Resolve<IAtlasPluginManager>().InitialisePlugins();
+            }
+
+            // OrderByDescending is stable: initialisers of one priority run in registration order.
+            foreach (var initialiser in initialisers.OrderByDescending(i => i.InitialisationPriority))
+            {
+                var result = initialiser.Initialise();
+                if (result.Status != InitialisationStatus.Success)
+                {
+                    throw new FatalInitialisationException(result);
+                }
+            }
+
+            foreach (var progressInitialiser in progressInitialisers)
+            {
+                progressInitialiser.OnStartupComplete();
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace ZenteRix.Api.Initialisation
+{
+    public enum InitialisationStatus
+    {
+        Success,
+        Failure
+    }
+}

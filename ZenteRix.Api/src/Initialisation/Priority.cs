@@ -1,0 +1,13 @@
+namespace ZenteRix.Api.Initialisation
+{
+    /// <summary>
+    /// When an initialiser runs at start-up: higher priorities run first.
+    /// </summary>
+    public enum Priority
+    {
+        Low,
+        Normal,
+        High,
+        VeryHigh
+    }
+}

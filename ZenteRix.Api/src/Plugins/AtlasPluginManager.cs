@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autofac;
+using Autofac.Core;
+using ZenteRix.Api.Core.Diagnostics;
+
+namespace ZenteRix.Api.Plugins
+{
+    /// <summary>
+    /// Plug-ins register themselves under a plug-in interface (IAtlasDisplayPlugin, ...) that derives from
+    /// <see cref="IAtlasPlugin"/>. The manager resolves every such registration, initialises the plug-ins in
+    /// registration order and keeps those whose Initialise succeeded; a plug-in that throws (an unlicensed
+    /// one, for example) is logged and left out.
+    /// </summary>
+    public sealed class AtlasPluginManager : IAtlasPluginManager
+    {
+        private readonly ILifetimeScope lifetimeScope;
+        private readonly ILogger logger;
+        private readonly List<AtlasPluginGroup> groups = new List<AtlasPluginGroup>();
+
+        public AtlasPluginManager(ILifetimeScope lifetimeScope, ILogger logger)
+        {
+            this.lifetimeScope = lifetimeScope;
+            this.logger = logger;
+        }
+
+        public void InitialisePlugins()
+        {
+            groups.Clear();
+
+            var pluginServices = lifetimeScope.ComponentRegistry.Registrations
+                .SelectMany(r => r.Services.OfType<TypedService>().Select(s => new { Registration = r, s.ServiceType }))
+                .Where(x => typeof(IAtlasPlugin).IsAssignableFrom(x.ServiceType))
+                .GroupBy(x => x.Registration.Id)
+                .Select(g => g.First());
+
+            var initialised = new List<(Type ServiceType, IAtlasPlugin Plugin)>();
+            foreach (var pluginService in pluginServices)
+            {
+                IAtlasPlugin plugin;
+                try
+                {
+                    plugin = (IAtlasPlugin)lifetimeScope.Resolve(pluginService.ServiceType);
+                }
+                catch (DependencyResolutionException ex)
+                {
+                    logger.Error($"Unable to create plugin {pluginService.ServiceType.Name}", ex);
+                    continue;
+                }
+
+                try
+                {
+                    plugin.Initialise();
+                    initialised.Add((pluginService.ServiceType, plugin));
+                }
+                catch (Exception ex)
+                {
+                    logger.Error($"Plugin {plugin.GetType().FullName} did not initialise", ex);
+                }
+            }
+
+            groups.AddRange(initialised.GroupBy(p => p.ServiceType)
+                                       .Select(g => new AtlasPluginGroup(g.Key.Name, g.Select(p => p.Plugin).ToList())));
+        }
+
+        public IEnumerable<IAtlasPluginGroup> GetAllPluginGroups()
+        {
+            return groups.ToList();
+        }
+
+        public IEnumerable<T> GetAllPluginsOfType<T>()
+        {
+            return groups.SelectMany(g => g.AtlasPlugins).OfType<T>().Distinct().ToList();
+        }
+    }
+}
