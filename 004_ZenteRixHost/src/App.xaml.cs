@@ -434,7 +434,7 @@ namespace ZenteRix.Host
 
             // About or help requests lead to a normal shutdown. Every other CLI exit code forces
             // shutdown, passing that code on as the process exit code.
-            if (commandLineInterface.ExitCode == DexihRequestedExitCode.AboutOrHelpRequested)
+            if (commandLineInterface.ExitCode == ProgramExitCode.Normal)
             {
                 // ReSharper disable once ExceptionNotDocumented
                 SignalBus.Send(new SystemShutdownRequested());

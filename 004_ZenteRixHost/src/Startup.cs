@@ -9,7 +9,6 @@ using ZenteRix.Api.Configuration;
 using ZenteRix.Automation.Server;
 using CoreWCF.Configuration;
 using Microsoft.AspNetCore.Http;
-using CoreWCF.OpenApi;
 
 namespace ZenteRix.Host
 {

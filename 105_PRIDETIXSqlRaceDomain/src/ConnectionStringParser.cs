@@ -63,6 +63,45 @@ namespace PRIDETIX.SqlRace.Domain
         }
 
         /// <summary>
+        /// Builds the connection string for a database on the given server, logging in with the
+        /// given security mode.
+        /// </summary>
+        /// <param name="serverName">The server name, or the SQLite connection string.</param>
+        /// <param name="databaseName">The database name.</param>
+        /// <param name="securityMode">Windows authentication, or mixed mode with the user name and password.</param>
+        /// <param name="userName">The SQL Server login, used in mixed mode.</param>
+        /// <param name="password">The password of the login, used in mixed mode.</param>
+        /// <returns>The database connection string; empty if the database engine is not recognised.</returns>
+        public static string BuildDatabaseConnectionString(string serverName, string databaseName, Common.SecurityMode securityMode, string userName, string password)
+        {
+            switch (DatabaseConnectionManager.GetDbEngine(serverName))
+            {
+                case DbEngine.SqLite:
+                    return serverName;
+                case DbEngine.SQLServer:
+                    return string.Format("server={0};Initial Catalog={1};{2}", serverName, databaseName, BuildSecurity(securityMode, userName, password));
+                default:
+                    return string.Empty;
+            }
+        }
+
+        /// <summary>
+        /// Builds the connection string for the given SQL Server, logging in with the given
+        /// security mode.
+        /// </summary>
+        public static string BuildDatabaseConnectionString(string serverName, Common.SecurityMode securityMode, string userName, string password)
+        {
+            return string.Format("server={0};{1}", serverName, BuildSecurity(securityMode, userName, password));
+        }
+
+        private static string BuildSecurity(Common.SecurityMode securityMode, string userName, string password)
+        {
+            return securityMode == Common.SecurityMode.MixedMode
+                ? string.Format("User ID={0};Password={1};", userName, password)
+                : "Trusted_Connection=True;";
+        }
+
+        /// <summary>
         /// Indicates whether connection pooling is enabled for the connection string.
         /// </summary>
         /// <param name="connectionString">The connection string.</param>

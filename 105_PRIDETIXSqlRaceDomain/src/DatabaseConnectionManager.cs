@@ -20,7 +20,6 @@ using SELNEVO.Core.PathKinds;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Configuration;
 using PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl;
 using PRIDETIX.SqlRace.Domain.Repositories.BinaryData;
-using PRIDETIX.SqlRace.Domain.Repositories.Ssn2;
 using PRIDETIX.SqlRace.Enumerators;
 
 namespace PRIDETIX.SqlRace.Domain

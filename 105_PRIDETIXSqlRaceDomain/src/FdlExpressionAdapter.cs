@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using NCalc;
+using NCalc.Handlers;
 
 namespace PRIDETIX.SqlRace.Domain
 {
@@ -36,20 +37,16 @@ namespace PRIDETIX.SqlRace.Domain
 				throw new ArgumentException(FdlExpressionParameterName);
 			}
 
-			// The parsed expression is cached by text (nocache false), so copies of the same
-			// expression reuse the parse.
-			this.expression = new Expression(Expression.Compile(fdlExpression, nocache: false))
-			{
-				Parameters = new Dictionary<string, object>()
-			};
+			// The parsed expression is cached by text, so copies of the same expression reuse the
+			// parse.
+			this.expression = new Expression(fdlExpression);
 
 			this.expression.EvaluateFunction += HandleExpressionEvaluatingFunction;
 		}
 
 		public IDictionary<string, object> Parameters
 		{
-			// The cast is valid because the constructor always sets a Dictionary instance.
-			get { return (Dictionary<string, object>)expression.Parameters; }
+			get { return expression.Parameters; }
 		}
 
 		public FdlExpressionAdapter CreateCopy()
@@ -62,7 +59,7 @@ namespace PRIDETIX.SqlRace.Domain
 			return expression.Evaluate();
 		}
 
-		private static void HandleExpressionEvaluatingFunction(string name, FunctionArgs args)
+		private static void HandleExpressionEvaluatingFunction(string name, FunctionEventArgs args)
 		{
 			switch (name)
 			{
@@ -70,14 +67,14 @@ namespace PRIDETIX.SqlRace.Domain
 					{
 						// The cast requires the argument to evaluate to a double; an integer
 						// result makes it throw InvalidCastException.
-						args.Result = Math.Floor((double)args.Parameters[0].Evaluate());
+						args.Result = Math.Floor((double)args.Parameters.Evaluate(0));
 						return;
 					}
 
 				case "log":
 					{
 						// "log" here is base 10, not the natural log.
-						args.Result = Math.Log10((double)args.Parameters[0].Evaluate());
+						args.Result = Math.Log10((double)args.Parameters.Evaluate(0));
 						return;
 					}
 				default:

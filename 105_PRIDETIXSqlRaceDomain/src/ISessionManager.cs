@@ -14,7 +14,6 @@ using PRIDETIX.SqlRace.Common.Logger;
 using PRIDETIX.SqlRace.Domain.Infrastructure.TeamInformation;
 using System.Net;
 using System.Net.Http;
-using PRIDETIX.SqlRace.Domain.Repositories.Sessions.Sql;
 using System.Runtime.CompilerServices;
 
 namespace PRIDETIX.SqlRace.Domain

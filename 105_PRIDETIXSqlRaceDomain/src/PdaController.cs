@@ -18,7 +18,6 @@ using PRIDETIX.SqlRace.Domain.Infrastructure.Publish;
 using PRIDETIX.SqlRace.Domain.Interfaces;
 using PRIDETIX.SqlRace.Domain.Parameters;
 using PRIDETIX.SqlRace.Domain.Repositories.Statistics;
-using PRIDETIX.SqlRace.Domain.Repositories.TrendStatistics;
 using PRIDETIX.SqlRace.Domain.VirtualParameters;
 using PRIDETIX.SqlRace.Enumerators;
 using System;

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using PRIDETIX.SqlRace.Domain.Factories;
 using PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl;
 using PRIDETIX.SqlRace.Domain.Repositories.Sessions;
-using PRIDETIX.SqlRace.Domain.Repositories.Sessions.Local;
 
 namespace PRIDETIX.SqlRace.Domain
 {

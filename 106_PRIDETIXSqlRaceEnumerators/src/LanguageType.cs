@@ -8,5 +8,6 @@ public enum LanguageType
     Sfdl,
     FdlSharp,
     FdlSharpScript,
-    CSharp
+    CSharp,
+    ExpressionTree
 }

@@ -10,5 +10,9 @@ public enum RequestType : byte
     Samples,
     Statistics,
     FunctionSamples,
+    GetFuture,
+    GetPrevious,
+    GetAbsolute,
+    FixedNumber,
     Unknown = 255
 }

@@ -26,7 +26,7 @@ public interface ICommandLineInterface
     /// <summary>
     /// If the Atlas argument 'Config=file:section/key' was given on the command line, return the section and key.
     /// </summary>
-    (string section, string key) EnforcedConfig { get; }
+    (string sourceFolder, string profileName) EnforcedConfig { get; }
 
     /// <summary>
     /// Returns true if the argument 'Config=file:section/key' was given on the command line

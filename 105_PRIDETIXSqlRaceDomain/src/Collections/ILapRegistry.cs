@@ -1,6 +1,5 @@
 namespace PRIDETIX.SqlRace.Domain.Collections;
 
-using Messaging.Interface.Messages;
 
 /// <summary>
 /// Tracks what laps exist in the system, by lap id and by instance identifier.

@@ -3,7 +3,6 @@ namespace PRIDETIX.SqlRace.Domain.Collections;
 using System;
 using System.Collections.Generic;
 
-using Messaging.Interface.Messages;
 
 using SqlRace.Domain.Interfaces;
 

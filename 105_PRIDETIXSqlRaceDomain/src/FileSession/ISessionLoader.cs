@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using SELNEVO.Core;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline;
 
 namespace PRIDETIX.SqlRace.Domain.FileSession

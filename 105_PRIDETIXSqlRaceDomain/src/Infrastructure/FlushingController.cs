@@ -1,5 +1,6 @@
 using System;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders;
 using PRIDETIX.SqlRace.Domain.Interfaces;
 using PRIDETIX.SqlRace.Domain.Repositories.Events;

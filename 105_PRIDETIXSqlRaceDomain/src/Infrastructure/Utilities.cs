@@ -140,17 +140,17 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure
         {
             switch (dataType)
             {
-                case DataType.Enum8:
-                case DataType.SInt8:
+                case DataType.Unsigned8Bit:
+                case DataType.Signed8Bit:
                     return 1;
-                case DataType.Enum16:
-                case DataType.SInt16:
+                case DataType.Unsigned16Bit:
+                case DataType.Signed16Bit:
                     return 2;
-                case DataType.Enum32:
-                case DataType.SInt32:
-                case DataType.Float:
+                case DataType.Unsigned32Bit:
+                case DataType.Signed32Bit:
+                case DataType.FloatingPoint32Bit:
                     return 4;
-                case DataType.ComplexFloat:
+                case DataType.TripleFloatingPoint32Bit:
                     return 12;
                 case DataType.Double:
                     return 8;
@@ -182,19 +182,19 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure
         {
             switch (dataType)
             {
-                case DataType.Float:
+                case DataType.FloatingPoint32Bit:
                     return Convert.ToDouble(BitConverter.ToSingle(rawData, dataOffset));
-                case DataType.SInt16:
+                case DataType.Signed16Bit:
                     return Convert.ToDouble(BitConverter.ToInt16(rawData, dataOffset));
-                case DataType.SInt32:
+                case DataType.Signed32Bit:
                     return Convert.ToDouble(BitConverter.ToInt32(rawData, dataOffset));
-                case DataType.SInt8:
+                case DataType.Signed8Bit:
                     return Convert.ToDouble((sbyte)rawData[dataOffset]);
-                case DataType.Enum16:
+                case DataType.Unsigned16Bit:
                     return Convert.ToDouble(BitConverter.ToUInt16(rawData, dataOffset));
-                case DataType.Enum32:
+                case DataType.Unsigned32Bit:
                     return Convert.ToDouble(BitConverter.ToUInt32(rawData, dataOffset));
-                case DataType.Enum8:
+                case DataType.Unsigned8Bit:
                     return Convert.ToDouble((byte)rawData[dataOffset]);
                 case DataType.Double:
                     return BitConverter.ToDouble(rawData, dataOffset);

@@ -67,57 +67,57 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
             {
                 switch (messageBase.MessageType)
                 {
-                    case MessageEntityType.Lap:
+                    case MessageEntityType.LapMessage:
                         this.lapsProcessor.ProcessMessage((EntityMessage<Lap>)messageBase);
                         break;
 
-                    case MessageEntityType.Marker:
+                    case MessageEntityType.MarkerMessage:
                         this.markersProcessor.ProcessMessage((EntityMessage<Marker>)messageBase);
                         break;
 
-                    case MessageEntityType.Constant:
+                    case MessageEntityType.ConstantMessage:
                         this.constantsProcessor.ProcessMessage((EntityMessage<Constant>)messageBase);
                         break;
 
-                    case MessageEntityType.LapConstant:
+                    case MessageEntityType.LapConstantMessage:
                         this.lapConstantsProcessor.ProcessMessage((EntityMessage<LapConstant>)messageBase);
                         break;
 
-                    case MessageEntityType.SessionDataItem:
+                    case MessageEntityType.SessionDataItemMessage:
                         this.sessionDataItemsProcessor.ProcessMessage((EntityMessage<SessionDataItem>)messageBase);
                         break;
 
-                    case MessageEntityType.LapDataItem:
+                    case MessageEntityType.LapDataItemMessage:
                         this.lapDataItemsProcessor.ProcessMessage((EntityMessage<LapDataItem>)messageBase);
                         break;
 
-                    case MessageEntityType.LinearMap:
+                    case MessageEntityType.LinearMapMessage:
                         this.mapsProcessor.ProcessMessage((EntityMessage<LinearMap>)messageBase);
                         break;
 
-                    case MessageEntityType.BilinearMap:
+                    case MessageEntityType.BilinearMapMessage:
                         this.mapsProcessor.ProcessMessage((EntityMessage<BilinearMap>)messageBase);
                         break;
 
-                    case MessageEntityType.LapLinearMap:
+                    case MessageEntityType.LapLinearMapMessage:
                         this.lapMapsProcessor.ProcessMessage((EntityMessage<LapLinearMap>)messageBase);
                         break;
 
-                    case MessageEntityType.LapBilinearMap:
+                    case MessageEntityType.LapBilinearMapMessage:
                         this.lapMapsProcessor.ProcessMessage((EntityMessage<LapBilinearMap>)messageBase);
                         break;
 
-                    case MessageEntityType.Event:
+                    case MessageEntityType.EventDataMessage:
                         this.eventsProcessor.ProcessMessage((EntityMessage<Event>)messageBase);
                         break;
 
-                    case MessageEntityType.SessionInformationChanged:
+                    case MessageEntityType.SessionInformationChangedMessage:
                         // An "as" cast that fails passes null, and the dereference inside the
                         // handler then lands in the catch below.
                         this.ProcessSessionInformationChangedMessage(messageBase as SessionInformationChangedMessage);
                         break;
 
-                    case MessageEntityType.SessionStatusChanged:
+                    case MessageEntityType.StatusChangedMessage:
                         // Status and name changes are silently skipped when the message is not of
                         // the expected class, so they never reach the invalid-message counter.
                         var statusChangedMessage = (messageBase as SessionStatusChangedMessage);
@@ -129,7 +129,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
                         }
                         break;
 
-                    case MessageEntityType.SessionNameChanged:
+                    case MessageEntityType.SessionIdentifierChangedMessage:
                         var nameChangedMessage = (messageBase as SessionIdentifierChangedMessage);
                         if (nameChangedMessage != null)
                         {
@@ -140,17 +140,17 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
                     // The configuration is added before ConfigurationProcessed is raised, so
                     // listeners see the committed configuration. If the commit fails, the event is
                     // still raised, because AddConfigurationToSession swallows its own errors.
-                    case MessageEntityType.SessionConfigurationChanged:
+                    case MessageEntityType.SessionConfigurationMessage:
                         var configurationchangedmessage = (SessionConfigurationMessage)messageBase;
                         this.AddConfigurationToSession(configurationchangedmessage);
                         this.session.RaiseConfigurationEvent(SessionEventType.ConfigurationProcessed,messageBase);
                         break;
 
-                    case MessageEntityType.ErrorData:
+                    case MessageEntityType.ErrorDataMessage:
                         this.errorDataProcessor.ProcessMessage((EntityMessage<ErrorData>)messageBase);
                         break;
 
-                    case MessageEntityType.CanData:
+                    case MessageEntityType.CanDataMessage:
                         this.canDataProcessor.ProcessMessage((EntityMessage<Repositories.CAN.CanInstance>)messageBase);
                         break;
                     // Unknown types count as invalid messages, while exceptions count under a

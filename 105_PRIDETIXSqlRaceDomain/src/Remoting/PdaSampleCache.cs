@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
 using System.Timers;
+using Timer = System.Timers.Timer;
 
 namespace PRIDETIX.SqlRace.Domain.Remoting
 {

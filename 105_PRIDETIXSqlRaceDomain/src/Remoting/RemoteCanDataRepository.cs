@@ -24,7 +24,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
         /// </summary>
         public bool Add(ushort busId, CanInstance item)
         {
-            var message = new EntityMessage<CanInstance>(SessionContext.SessionKey, SessionContext.ConnectionString, item, ItemActionType.Add, MessageEntityType.CanData);
+            var message = new EntityMessage<CanInstance>(SessionContext.SessionKey, SessionContext.ConnectionString, item, ItemActionType.Add, MessageEntityType.CanDataMessage);
             SendMessage(message);
             return true;
         }
@@ -88,7 +88,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
 		/// </summary>
 		public void Remove(CanInstance item)
         {
-            var message = new EntityMessage<CanInstance>(SessionContext.SessionKey, SessionContext.ConnectionString, item, ItemActionType.Remove, MessageEntityType.CanData);
+            var message = new EntityMessage<CanInstance>(SessionContext.SessionKey, SessionContext.ConnectionString, item, ItemActionType.Remove, MessageEntityType.CanDataMessage);
             SendMessage(message);
         }
 

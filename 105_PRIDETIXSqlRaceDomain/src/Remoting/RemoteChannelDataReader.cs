@@ -87,7 +87,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
             // MappedValuesRequestMessage does not take parameterName; only the mapper name,
             // session key and connection string are sent.
             var mapperData = new MappedValuesRequestMessage(SessionContext.SessionKey, SessionContext.ConnectionString, mapperName,
-                                                            MappingRequestType.GetValues, times);
+                                                            MappingRequestType.Values, times);
 
             var response = (MappedValuesResponseMessage)SendAndReceiveMessage(mapperData);
 
@@ -101,7 +101,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
         public long[] GetMappedTimestamps(string mapperName, string parameterName, double[] values)
         {
             var mapperData = new MappedValuesRequestMessage(SessionContext.SessionKey, SessionContext.ConnectionString, mapperName,
-                                                            MappingRequestType.GetTimes, values);
+                                                            MappingRequestType.Timestamps, values);
 
             var response = (MappedValuesResponseMessage)SendAndReceiveMessage(mapperData);
 

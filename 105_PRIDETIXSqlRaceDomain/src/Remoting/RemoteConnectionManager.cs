@@ -15,9 +15,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
     using Microsoft.IO;
     using Domain.Repositories.Errors;
     using Domain.Repositories.Events;
-    using Domain.Repositories.Files;
     using Domain.Repositories.Interfaces;
-    using Domain.Repositories.Templates;
     using Messaging;
     using Messaging.Interface;
 

@@ -29,13 +29,13 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
 
         public void Add(Constant item)
         {
-            var message = new EntityMessage<Constant>(SessionContext.SessionKey, SessionContext.ConnectionString, item, ItemActionType.Add, MessageEntityType.Constant);
+            var message = new EntityMessage<Constant>(SessionContext.SessionKey, SessionContext.ConnectionString, item, ItemActionType.Add, MessageEntityType.ConstantMessage);
             SendMessage(message);
         }
 
         public void Remove(Constant item)
         {
-            var message = new EntityMessage<Constant>(SessionContext.SessionKey, SessionContext.ConnectionString, item, ItemActionType.Remove, MessageEntityType.Constant);
+            var message = new EntityMessage<Constant>(SessionContext.SessionKey, SessionContext.ConnectionString, item, ItemActionType.Remove, MessageEntityType.ConstantMessage);
             SendMessage(message);
         }
 
@@ -44,7 +44,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
         /// </summary>
         public void Remove(List<Constant> items)
         {
-            var message = new EntityMessage<Constant>(SessionContext.SessionKey, SessionContext.ConnectionString, items, ItemActionType.Remove, MessageEntityType.Constant);
+            var message = new EntityMessage<Constant>(SessionContext.SessionKey, SessionContext.ConnectionString, items, ItemActionType.Remove, MessageEntityType.ConstantMessage);
             SendMessage(message);
         }
 

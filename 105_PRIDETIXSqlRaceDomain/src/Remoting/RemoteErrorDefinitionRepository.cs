@@ -3,6 +3,7 @@ using System.Linq;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Performance;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
+using PRIDETIX.SqlRace.Messaging.Interface;
 using PRIDETIX.SqlRace.Domain.Repositories.Errors;
 
 namespace PRIDETIX.SqlRace.Domain.Remoting
@@ -26,7 +27,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
             SetupClientChannel();
             // The session key tags the message so the remote server applies the add to this
             // session.
-            var action = new EntityMessage<ErrorDefinition>(sessionContext.SessionKey, item, ItemActionType.Add, MessageEntityType.ErrorDefinition);
+            var action = new EntityMessage<ErrorDefinition>(sessionContext.SessionKey, item, ItemActionType.Add, MessageEntityType.ErrorDefinitionMessage);
 
             clientChannel.SendMessage(action);
         }
@@ -36,7 +37,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
         public void Remove(ErrorDefinition item)
         {
             SetupClientChannel();
-            var action = new EntityMessage<ErrorDefinition>(sessionContext.SessionKey, item, ItemActionType.Remove, MessageEntityType.ErrorDefinition);
+            var action = new EntityMessage<ErrorDefinition>(sessionContext.SessionKey, item, ItemActionType.Remove, MessageEntityType.ErrorDefinitionMessage);
 
             clientChannel.SendMessage(action);
         }
@@ -49,7 +50,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
         {
             SetupClientChannel();
             // The list is passed as given, unlike the IEnumerable overload of Add.
-            var action = new EntityMessage<ErrorDefinition>(sessionContext.SessionKey, items, ItemActionType.Remove, MessageEntityType.ErrorDefinition);
+            var action = new EntityMessage<ErrorDefinition>(sessionContext.SessionKey, items, ItemActionType.Remove, MessageEntityType.ErrorDefinitionMessage);
 
             clientChannel.SendMessage(action);
         }
@@ -61,7 +62,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
             SetupClientChannel();
             // The sequence is turned into a list before the message is built, so a lazy source is
             // enumerated once, here. A null items argument throws ArgumentNullException.
-            var action = new EntityMessage<ErrorDefinition>(sessionContext.SessionKey, items.ToList(), ItemActionType.Add, MessageEntityType.ErrorDefinition);
+            var action = new EntityMessage<ErrorDefinition>(sessionContext.SessionKey, items.ToList(), ItemActionType.Add, MessageEntityType.ErrorDefinitionMessage);
 
             clientChannel.SendMessage(action);
         }

@@ -24,7 +24,7 @@ internal class RemoteEventRepository : RemoteRepositoryBase, IEventRepository
     public bool Add(Event item)
     {
         EntityMessage<Event> message = new EntityMessage<Event>(SessionContext.SessionKey, SessionContext.ConnectionString, item,
-            Messages.ItemActionType.Add, MessageEntityType.EVENT);
+            Messages.ItemActionType.Add, MessageEntityType.EventDataMessage);
 
         SendMessage(message);
 
@@ -37,7 +37,7 @@ internal class RemoteEventRepository : RemoteRepositoryBase, IEventRepository
     public void Remove(Event item)
     {
         EntityMessage<Event> message = new EntityMessage<Event>(SessionContext.SessionKey, SessionContext.ConnectionString, item,
-            Messages.ItemActionType.Remove, MessageEntityType.EVENT);
+            Messages.ItemActionType.Remove, MessageEntityType.EventDataMessage);
 
         SendMessage(message);
     }

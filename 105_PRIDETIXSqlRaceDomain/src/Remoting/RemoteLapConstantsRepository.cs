@@ -32,7 +32,7 @@ internal class RemoteLapConstantsRepository : RemoteRepositoryBase, IBinaryItemR
     public void Add(LapConstant item)
     {
         EntityMessage<LapConstant> message = new EntityMessage<LapConstant>(SessionContext.SessionKey, SessionContext.ConnectionString, item,
-            Messages.ItemActionType.Add, MessageEntityType.LAP_CONSTANT);
+            Messages.ItemActionType.Add, MessageEntityType.LapConstantMessage);
 
         SendMessage(message);
     }
@@ -41,7 +41,7 @@ internal class RemoteLapConstantsRepository : RemoteRepositoryBase, IBinaryItemR
     public void Remove(LapConstant item)
     {
         EntityMessage<LapConstant> message = new EntityMessage<LapConstant>(SessionContext.SessionKey, SessionContext.ConnectionString, item,
-            Messages.ItemActionType.Remove, MessageEntityType.LAP_CONSTANT);
+            Messages.ItemActionType.Remove, MessageEntityType.LapConstantMessage);
 
         SendMessage(message);
     }
@@ -52,7 +52,7 @@ internal class RemoteLapConstantsRepository : RemoteRepositoryBase, IBinaryItemR
     public void Remove(List<LapConstant> items)
     {
         EntityMessage<LapConstant> message = new EntityMessage<LapConstant>(SessionContext.SessionKey, SessionContext.ConnectionString, items,
-                Messages.ItemActionType.Remove, MessageEntityType.LAP_CONSTANT);
+                Messages.ItemActionType.Remove, MessageEntityType.LapConstantMessage);
 
         SendMessage(message);
     }

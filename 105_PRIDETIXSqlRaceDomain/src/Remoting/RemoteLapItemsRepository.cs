@@ -31,7 +31,7 @@ internal class RemoteLapItemsRepository : RemoteRepositoryBase, IBinaryItemRepos
     public void Add(LapDataItem item)
     {
         EntityMessage<LapDataItem> message = new EntityMessage<LapDataItem>(SessionContext.SessionKey, SessionContext.ConnectionString, item,
-            Messages.ItemActionType.Add, MessageEntityType.LAP_ITEM);
+            Messages.ItemActionType.Add, MessageEntityType.LapDataItemMessage);
 
         SendMessage(message);
     }
@@ -40,7 +40,7 @@ internal class RemoteLapItemsRepository : RemoteRepositoryBase, IBinaryItemRepos
     public void Remove(LapDataItem item)
     {
         EntityMessage<LapDataItem> message = new EntityMessage<LapDataItem>(SessionContext.SessionKey, SessionContext.ConnectionString, item,
-            Messages.ItemActionType.Remove, MessageEntityType.LAP_ITEM);
+            Messages.ItemActionType.Remove, MessageEntityType.LapDataItemMessage);
 
         SendMessage(message);
     }
@@ -51,7 +51,7 @@ internal class RemoteLapItemsRepository : RemoteRepositoryBase, IBinaryItemRepos
     public void Remove(List<LapDataItem> items)
     {
         EntityMessage<LapDataItem> message = new EntityMessage<LapDataItem>(SessionContext.SessionKey, SessionContext.ConnectionString, items,
-                Messages.ItemActionType.Remove, MessageEntityType.LAP_ITEM);
+                Messages.ItemActionType.Remove, MessageEntityType.LapDataItemMessage);
 
         SendMessage(message);
     }
@@ -59,7 +59,7 @@ internal class RemoteLapItemsRepository : RemoteRepositoryBase, IBinaryItemRepos
     public byte[] GetBinaryData(LapDataItem item)
     {
         EntityMessage<LapDataItem> message = new EntityMessage<LapDataItem>(SessionContext.SessionKey, SessionContext.ConnectionString, item,
-            Messages.ItemActionType.GetBinaryData, MessageEntityType.LAP_ITEM);
+            Messages.ItemActionType.ReadBinary, MessageEntityType.LapDataItemMessage);
 
         DataItemGetBinaryDataMessageResponse response = SendAndReceiveMessage(message) as DataItemGetBinaryDataMessageResponse;
 

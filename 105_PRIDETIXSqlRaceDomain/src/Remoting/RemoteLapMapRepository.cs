@@ -35,12 +35,12 @@ internal class RemoteLapMapRepository : RemoteRepositoryBase, IMapRepository<Lap
         if (item is LapLinearMap)
         {
             message = new EntityMessage<LapLinearMap>(SessionContext.SessionKey, SessionContext.ConnectionString, item as LapLinearMap,
-            Messages.ItemActionType.Add, MessageEntityType.LAP_LINEAR_MAP);
+            Messages.ItemActionType.Add, MessageEntityType.LapLinearMapMessage);
         }
         else
         {
             message = new EntityMessage<LapBilinearMap>(SessionContext.SessionKey, SessionContext.ConnectionString, item as LapBilinearMap,
-            Messages.ItemActionType.Add, MessageEntityType.LAP_BILINEAR_MAP);
+            Messages.ItemActionType.Add, MessageEntityType.LapBilinearMapMessage);
         }
         SendMessage(message);
     }
@@ -55,12 +55,12 @@ internal class RemoteLapMapRepository : RemoteRepositoryBase, IMapRepository<Lap
         if (item is LapLinearMap)
         {
             message = new EntityMessage<LapLinearMap>(SessionContext.SessionKey, SessionContext.ConnectionString, item as LapLinearMap,
-            Messages.ItemActionType.Remove, MessageEntityType.LAP_LINEAR_MAP);
+            Messages.ItemActionType.Remove, MessageEntityType.LapLinearMapMessage);
         }
         else
         {
             message = new EntityMessage<LapBilinearMap>(SessionContext.SessionKey, SessionContext.ConnectionString, item as LapBilinearMap,
-            Messages.ItemActionType.Remove, MessageEntityType.LAP_BILINEAR_MAP);
+            Messages.ItemActionType.Remove, MessageEntityType.LapBilinearMapMessage);
         }
         SendMessage(message);
     }
@@ -71,7 +71,7 @@ internal class RemoteLapMapRepository : RemoteRepositoryBase, IMapRepository<Lap
         // of any other subtype are dropped.
         var linearMaps = items.Where(x => x is LapLinearMap).Select(x => x as LapLinearMap).ToList();
         EntityMessage<LapLinearMap> message1 = new EntityMessage<LapLinearMap>(SessionContext.SessionKey, SessionContext.ConnectionString, linearMaps,
-                            Messages.ItemActionType.Remove, MessageEntityType.LAP_LINEAR_MAP);
+                            Messages.ItemActionType.Remove, MessageEntityType.LapLinearMapMessage);
 
         // Skips the send when the list has no linear maps, so an empty removal is never sent.
         if (linearMaps.Count > 0)
@@ -84,7 +84,7 @@ internal class RemoteLapMapRepository : RemoteRepositoryBase, IMapRepository<Lap
         // Sent after the linear batch; with a mixed list of 2 linear and 3 bilinear maps, two
         // messages go out.
         EntityMessage<LapBilinearMap> message2 = new EntityMessage<LapBilinearMap>(SessionContext.SessionKey, SessionContext.ConnectionString, bilinearMaps,
-                            Messages.ItemActionType.Remove, MessageEntityType.LAP_BILINEAR_MAP);
+                            Messages.ItemActionType.Remove, MessageEntityType.LapBilinearMapMessage);
 
         if (bilinearMaps.Count > 0)
         {
@@ -101,12 +101,12 @@ internal class RemoteLapMapRepository : RemoteRepositoryBase, IMapRepository<Lap
         if (item is LapLinearMap)
         {
             message = new EntityMessage<LapLinearMap>(SessionContext.SessionKey, SessionContext.ConnectionString, item as LapLinearMap,
-            Messages.ItemActionType.PopulateMapData, MessageEntityType.LAP_LINEAR_MAP);
+            Messages.ItemActionType.PopulateMapData, MessageEntityType.LapLinearMapMessage);
         }
         else
         {
             message = new EntityMessage<LapBilinearMap>(SessionContext.SessionKey, SessionContext.ConnectionString, item as LapBilinearMap,
-            Messages.ItemActionType.PopulateMapData, MessageEntityType.LAP_BILINEAR_MAP);
+            Messages.ItemActionType.PopulateMapData, MessageEntityType.LapBilinearMapMessage);
         }
 
         PopulateMapDataMessageResponse response = SendAndReceiveMessage(message) as PopulateMapDataMessageResponse;

@@ -33,7 +33,7 @@ internal class RemoteLapRepository : RemoteRepositoryBase, ILapRepository
     public void Add(Lap item)
     {
         EntityMessage<Lap> message = new EntityMessage<Lap>(SessionContext.SessionKey, SessionContext.ConnectionString, item,
-            Messages.ItemActionType.Add, MessageEntityType.LAP);
+            Messages.ItemActionType.Add, MessageEntityType.LapMessage);
 
         SendMessage(message);
     }
@@ -42,7 +42,7 @@ internal class RemoteLapRepository : RemoteRepositoryBase, ILapRepository
     public void Remove(Lap item)
     {
         EntityMessage<Lap> message = new EntityMessage<Lap>(SessionContext.SessionKey, SessionContext.ConnectionString, item,
-            Messages.ItemActionType.Remove, MessageEntityType.LAP);
+            Messages.ItemActionType.Remove, MessageEntityType.LapMessage);
 
         SendMessage(message);
     }
@@ -53,7 +53,7 @@ internal class RemoteLapRepository : RemoteRepositoryBase, ILapRepository
     public void Remove(List<Lap> items)
     {
         EntityMessage<Lap> message = new EntityMessage<Lap>(SessionContext.SessionKey, SessionContext.ConnectionString, items,
-            Messages.ItemActionType.Remove, MessageEntityType.LAP);
+            Messages.ItemActionType.Remove, MessageEntityType.LapMessage);
 
         SendMessage(message);
     }
@@ -64,7 +64,7 @@ internal class RemoteLapRepository : RemoteRepositoryBase, ILapRepository
     public void Update(Lap lap)
     {
         EntityMessage<Lap> message = new EntityMessage<Lap>(SessionContext.SessionKey, SessionContext.ConnectionString, lap,
-            Messages.ItemActionType.Update, MessageEntityType.LAP);
+            Messages.ItemActionType.Update, MessageEntityType.LapMessage);
 
         SendMessage(message);
     }

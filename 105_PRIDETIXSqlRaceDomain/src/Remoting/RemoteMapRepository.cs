@@ -37,12 +37,12 @@ internal class RemoteMapRepository : RemoteRepositoryBase, IMapRepository<MapBas
         if (item is LinearMap)
         {
             message = new EntityMessage<LinearMap>(SessionContext.SessionKey, SessionContext.ConnectionString,  item as LinearMap,
-            Messages.ItemActionType.Add, MessageEntityType.LINEAR_MAP);
+            Messages.ItemActionType.Add, MessageEntityType.LinearMapMessage);
         }
         else
         {
             message = new EntityMessage<BilinearMap>(SessionContext.SessionKey, SessionContext.ConnectionString, item as BilinearMap,
-            Messages.ItemActionType.Add, MessageEntityType.BILINEAR_MAP);
+            Messages.ItemActionType.Add, MessageEntityType.BilinearMapMessage);
         }
         SendMessage(message);
     }
@@ -57,12 +57,12 @@ internal class RemoteMapRepository : RemoteRepositoryBase, IMapRepository<MapBas
         if (item is LinearMap)
         {
             message = new EntityMessage<LinearMap>(SessionContext.SessionKey, SessionContext.ConnectionString, item as LinearMap,
-            Messages.ItemActionType.Remove, MessageEntityType.LINEAR_MAP);
+            Messages.ItemActionType.Remove, MessageEntityType.LinearMapMessage);
         }
         else
         {
             message = new EntityMessage<BilinearMap>(SessionContext.SessionKey, SessionContext.ConnectionString, item as BilinearMap,
-            Messages.ItemActionType.Remove, MessageEntityType.BILINEAR_MAP);
+            Messages.ItemActionType.Remove, MessageEntityType.BilinearMapMessage);
         }
         SendMessage(message);
     }
@@ -73,7 +73,7 @@ internal class RemoteMapRepository : RemoteRepositoryBase, IMapRepository<MapBas
         // subtypes are not sent.
         var linearMaps = items.Where(x => x is LinearMap).Select(x => x as LinearMap).ToList();
         EntityMessage<LinearMap> message1 = new EntityMessage<LinearMap>(SessionContext.SessionKey, SessionContext.ConnectionString, linearMaps,
-                            Messages.ItemActionType.Remove, MessageEntityType.LINEAR_MAP);
+                            Messages.ItemActionType.Remove, MessageEntityType.LinearMapMessage);
 
         // No message is sent for an empty linear group, so removing only bilinear maps sends a
         // single message.
@@ -86,7 +86,7 @@ internal class RemoteMapRepository : RemoteRepositoryBase, IMapRepository<MapBas
         var bilinearMaps = items.Where(x => x is BilinearMap).Select(x => x as BilinearMap).ToList();
         // With 1 linear and 0 bilinear maps, only the first message is sent.
         EntityMessage<BilinearMap> message2 = new EntityMessage<BilinearMap>(SessionContext.SessionKey, SessionContext.ConnectionString, bilinearMaps,
-                            Messages.ItemActionType.Remove, MessageEntityType.BILINEAR_MAP);
+                            Messages.ItemActionType.Remove, MessageEntityType.BilinearMapMessage);
 
         if (bilinearMaps.Count > 0)
         {
@@ -103,12 +103,12 @@ internal class RemoteMapRepository : RemoteRepositoryBase, IMapRepository<MapBas
         if (item is LinearMap)
         {
             message = new EntityMessage<LinearMap>(SessionContext.SessionKey, SessionContext.ConnectionString, item as LinearMap,
-            Messages.ItemActionType.PopulateMapData, MessageEntityType.LINEAR_MAP);
+            Messages.ItemActionType.PopulateMapData, MessageEntityType.LinearMapMessage);
         }
         else
         {
             message = new EntityMessage<BilinearMap>(SessionContext.SessionKey, SessionContext.ConnectionString, item as BilinearMap,
-            Messages.ItemActionType.PopulateMapData, MessageEntityType.BILINEAR_MAP);
+            Messages.ItemActionType.PopulateMapData, MessageEntityType.BilinearMapMessage);
         }
 
         PopulateMapDataMessageResponse response = SendAndReceiveMessage(message) as PopulateMapDataMessageResponse;

@@ -31,7 +31,7 @@ internal class RemoteMarkerRepository : RemoteRepositoryBase, IItemRepository<Ma
     public void Add(Marker item)
     {
         EntityMessage<Marker> message = new EntityMessage<Marker>(SessionContext.SessionKey, SessionContext.ConnectionString, item,
-            Messages.ItemActionType.Add, MessageEntityType.MARKER);
+            Messages.ItemActionType.Add, MessageEntityType.MarkerMessage);
 
         SendMessage(message);
     }
@@ -40,7 +40,7 @@ internal class RemoteMarkerRepository : RemoteRepositoryBase, IItemRepository<Ma
     public void Remove(Marker item)
     {
         EntityMessage<Marker> message = new EntityMessage<Marker>(SessionContext.SessionKey, SessionContext.ConnectionString, item,
-            Messages.ItemActionType.Remove, MessageEntityType.MARKER);
+            Messages.ItemActionType.Remove, MessageEntityType.MarkerMessage);
 
         SendMessage(message);
     }
@@ -51,7 +51,7 @@ internal class RemoteMarkerRepository : RemoteRepositoryBase, IItemRepository<Ma
     public void Remove(List<Marker> items)
     {
         EntityMessage<Marker> message = new EntityMessage<Marker>(SessionContext.SessionKey, SessionContext.ConnectionString, items,
-            Messages.ItemActionType.Remove, MessageEntityType.MARKER);
+            Messages.ItemActionType.Remove, MessageEntityType.MarkerMessage);
 
         SendMessage(message);
     }

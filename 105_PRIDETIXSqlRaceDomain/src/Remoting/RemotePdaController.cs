@@ -185,7 +185,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
                 {
                     // Servers that cannot handle the virtual parameter request get the ":VIRT"
                     // suffix instead, so the reader asks for it as a plain parameter.
-                    if (!clientChannel.IsMessageSupported(MessageEntityType.SessionVirtualParameterRequest))
+                    if (!clientChannel.IsMessageSupported(MessageEntityType.DummyMessageIsVirtualWithoutAppNameSupported))
                     {
                         actualParameter += ":VIRT";
                     }
@@ -236,7 +236,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
         private void OnClientChannelErrorOccurred(object sender, MessagingErrorEventArgs e)
         {
             // Only socket errors drop the channel; other messaging errors leave it in the pool.
-            if (e.MessagingErrorEventType == MessagingErrorEventType.SocketError)
+            if (e.MessagingErrorEventType == MessagingErrorEventType.ClientSocketException)
             {
                 var clientChannel = sender as IClientChannel;
                 if (clientChannel != null)

@@ -39,7 +39,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
         {
             // Every error is counted, whatever its type.
             clientMessagingCounters.ClientMessageExceptions.Increment();
-            if (e.MessagingErrorEventType == MessagingErrorEventType.SocketError)
+            if (e.MessagingErrorEventType == MessagingErrorEventType.ClientSocketException)
             {
                 CloseChannelOnSocketError();
             }

@@ -29,25 +29,25 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
 
         public void Add(SessionDataItem item)
         {
-            var message = new EntityMessage<SessionDataItem>(SessionContext.SessionKey, SessionContext.ConnectionString, item, ItemActionType.Add, MessageEntityType.SessionDataItem);
+            var message = new EntityMessage<SessionDataItem>(SessionContext.SessionKey, SessionContext.ConnectionString, item, ItemActionType.Add, MessageEntityType.SessionDataItemMessage);
             SendMessage(message);
         }
 
         public void Remove(SessionDataItem item)
         {
-            var message = new EntityMessage<SessionDataItem>(SessionContext.SessionKey, SessionContext.ConnectionString, item, ItemActionType.Add, MessageEntityType.SessionDataItem);
+            var message = new EntityMessage<SessionDataItem>(SessionContext.SessionKey, SessionContext.ConnectionString, item, ItemActionType.Add, MessageEntityType.SessionDataItemMessage);
             SendMessage(message);
         }
 
         public void Remove(List<SessionDataItem> items)
         {
-            var message = new EntityMessage<SessionDataItem>(SessionContext.SessionKey, SessionContext.ConnectionString, items, ItemActionType.Add, MessageEntityType.SessionDataItem);
+            var message = new EntityMessage<SessionDataItem>(SessionContext.SessionKey, SessionContext.ConnectionString, items, ItemActionType.Add, MessageEntityType.SessionDataItemMessage);
             SendMessage(message);
         }
 
         public byte[] GetBinaryData(SessionDataItem item)
         {
-            var message = new EntityMessage<SessionDataItem>(SessionContext.SessionKey, SessionContext.ConnectionString, item, ItemActionType.GetBinaryData, MessageEntityType.SessionDataItem);
+            var message = new EntityMessage<SessionDataItem>(SessionContext.SessionKey, SessionContext.ConnectionString, item, ItemActionType.ReadBinary, MessageEntityType.SessionDataItemMessage);
             // Any reply of another type leaves the response null.
             var response = SendAndReceiveMessage(message) as DataItemGetBinaryDataMessageResponse;
             if (response != null)

@@ -523,7 +523,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
             }
 
             // Any other error types must not have been processed; throw an exception to alert the client that something is wrong
-            if (messagingErrorType == MessagingErrorType.Undefined)
+            if (messagingErrorType == MessagingErrorType.MessageProcessingException)
             {
                 throw new InvalidOperationException(string.Format("RemoteSessionManagerRepository: Failed to process message: {0}", response));
             }
@@ -543,7 +543,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
         private void OnClientChannelErrorOccurred(object sender, MessagingErrorEventArgs e)
         {
             // Only socket errors drop the channel; other error types keep it.
-            if (e.MessagingErrorEventType == MessagingErrorEventType.SocketError)
+            if (e.MessagingErrorEventType == MessagingErrorEventType.ClientSocketException)
             {
                 DiscardClientChannel();
             }

@@ -2,11 +2,7 @@ using PRIDETIX.SqlRace.Common;
 using PRIDETIX.SqlRace.Domain.Factories.SearchAndFilter;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Performance;
-using PRIDETIX.SqlRace.Domain.Repositories.Cars;
-using PRIDETIX.SqlRace.Domain.Repositories.Competitions;
 using PRIDETIX.SqlRace.Domain.Repositories.Sessions;
-using PRIDETIX.SqlRace.Domain.Repositories.Teams;
-using PRIDETIX.SqlRace.Domain.Repositories.Tracks;
 using PRIDETIX.SqlRace.Messaging.Interface;
 using System;
 using System.Collections.Generic;
@@ -107,7 +103,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
 
             // The error is relayed to listeners before the channel is closed, so they see it even
             // on socket failures.
-            if (e.MessagingErrorEventType == MessagingErrorEventType.SocketError)
+            if (e.MessagingErrorEventType == MessagingErrorEventType.ClientSocketException)
             {
                 CloseChannelOnSocketError();
 
@@ -125,7 +121,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
         /// <param name="versionNumber">Version number of the association</param>
         public void AddAssociation(SessionKey parentSessionKey, SessionKey childSessionKey, String associateName = "Unknown", String associateGroup = "Unknown", int versionNumber = 0)
         {
-            SessionAssociationMessage message = new SessionAssociationMessage(parentSessionKey, childSessionKey, SessionContext.ConnectionString, ItemActionType.Create, associateName, versionNumber, associateGroup);
+            SessionAssociationMessage message = new SessionAssociationMessage(parentSessionKey, childSessionKey, SessionContext.ConnectionString, ItemActionType.Add, associateName, versionNumber, associateGroup);
 
             SendMessage(message);
         }
@@ -133,14 +129,14 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
         public void RemoveAssociation(SessionKey parentSessionKey, SessionKey childSessionKey)
         {
             SessionAssociationMessage message = new SessionAssociationMessage(parentSessionKey, childSessionKey, SessionContext.ConnectionString, 
-                                                                              ItemActionType.Delete, "Unknown", 0, "Unknown");
+                                                                              ItemActionType.Remove, "Unknown", 0, "Unknown");
 
             SendMessage(message);
         }
 
         public void ClearAssociations(SessionKey parentSessionKey)
         {
-            SessionAssociationMessage message = new SessionAssociationMessage(parentSessionKey, SessionContext.ConnectionString, ItemActionType.DeleteAll);
+            SessionAssociationMessage message = new SessionAssociationMessage(parentSessionKey, SessionContext.ConnectionString, ItemActionType.RemoveAll);
 
             SendMessage(message);
         }

@@ -74,7 +74,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         /// Pairs this layout with the basic-event entity type and message version 1 so the matching
         /// serializer can be chosen for incoming data.
         /// </summary>
-        public SerializerSelector selector => new SerializerSelector(MessageEntityType.BasicEvent,
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.EventData,
             MessageVersion.V1);
     }
 }

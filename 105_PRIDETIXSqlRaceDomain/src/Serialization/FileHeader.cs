@@ -37,7 +37,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
 
             var version = new Version(stream.ReadString());
 
-            return new FileHeader((PRIDETIX.SqlRace.Domain.FileType)fileType, version);
+            return new FileHeader((FileType)fileType, version);
         }
     }
 }

@@ -106,11 +106,11 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
                 // LapMapBase-typed serializer throws here.
                 if (typeof(T) == typeof(LapLinearMap)) 
                 {
-                    return new SerializerSelector(MessageEntityType.LapMapLinear, MessageVersion.None);
+                    return new SerializerSelector(MessageEntityType.LapLinearMap, MessageVersion.None);
                 }
                 else if(typeof(T) == typeof(LapBilinearMap))
                 {
-                    return new SerializerSelector(MessageEntityType.LapMapBilinear, MessageVersion.None);
+                    return new SerializerSelector(MessageEntityType.LapBilinearMap, MessageVersion.None);
                 }
                 else throw new ArgumentException("Unknown type Map serializer: " + typeof(T).Name);
             }

@@ -34,7 +34,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         {
             get
             {
-                return new SerializerSelector(MessageEntityType.Rda2UnlockList, MessageVersion.None);
+                return new SerializerSelector(MessageEntityType.Rda2UnlockLists, MessageVersion.None);
             }
         }
     }

@@ -217,7 +217,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         /// </summary>
         public SerializerSelector selector
         {
-            get { return new SerializerSelector(MessageEntityType.UnlockListConfiguration, messageVersion); }
+            get { return new SerializerSelector(MessageEntityType.SessionConfigurationBlock, messageVersion); }
         }
 
         /// <summary>

@@ -18,9 +18,9 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             // Both serializers are resolved once using the caller's message version, so bytes can
             // only be read back by an instance built for the same version.
             configurationSerializer = factory.GetInstance<IStreamSerializer2<UnlockListConfigurationBlock>>(
-                new SerializerSelector(MessageEntityType.TotalConfiguration, messageVersion));
+                new SerializerSelector(MessageEntityType.SessionConfigurationBlock, messageVersion));
             sessionInformationSerializer = factory.GetInstance<IStreamSerializer2<BasicSessionInformation>>(
-                new SerializerSelector(MessageEntityType.BasicSessionInformation2, messageVersion));
+                new SerializerSelector(MessageEntityType.BasicSessionInformation, messageVersion));
         }
 
         public SessionConfiguration Deserialize(byte[] data)

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Xml.Linq;
+using SELNEVO.Core;
 using PRIDETIX.SqlRace.Domain.Enumerators;
 using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Infrastructure;
@@ -100,7 +101,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             // A key given to the constructor overrides the one recorded in the file.
             var actualKey = sessionKey == Guid.Empty ? sessionInformation.Key : sessionKey;
             var newSession = this.sessionManager.CreateSessionWithTeamId(this.connectionContext.ConnectionString,
-                        actualKey, sessionInformation.Identifier, sessionInformation.TimeOfRecording, sessionInformation.TeamId, sessionInformation.SessionType);
+                        (SessionKey)actualKey, sessionInformation.Identifier, sessionInformation.TimeOfRecording, sessionInformation.TeamId, sessionInformation.SessionType).Session;
             
             // The serializer is chosen by the minimum version needed to read the session, not by
             // the API's own version.

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using PRIDETIX.SqlRace.Domain.Infrastructure;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline;
+using PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces;
 using PRIDETIX.SqlRace.Enumerators;
 
 namespace PRIDETIX.SqlRace.Domain.VirtualParameters

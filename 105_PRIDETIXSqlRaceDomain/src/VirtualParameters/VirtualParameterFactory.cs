@@ -4,8 +4,6 @@ using PRIDETIX.SqlRace.Common;
 
 namespace PRIDETIX.SqlRace.Domain.VirtualParameters
 {
-    using static PRIDETIX.SqlRace.Domain.SqlRaceEngineConstants;
-
     /// <summary>
     /// Shared transformer and compiler instances are reused by all calls; they hold no per-call
     /// state.

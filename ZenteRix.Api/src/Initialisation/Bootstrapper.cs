@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using Autofac;
 using Autofac.Core;
+using ZenteRix.Api.Configuration;
 using ZenteRix.Api.Core.Autofac;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
@@ -85,6 +86,10 @@ namespace ZenteRix.Api.Initialisation
                 .SingleInstance();
             containerBuilder.RegisterSingleInstance<AssemblyInfoProvider, IAssemblyInfoProvider>();
             containerBuilder.RegisterSingleInstance<PluginVersion, IPluginVersion>();
+            containerBuilder.RegisterSingleInstance<ConfigurationService, IConfigurationService>();
+            containerBuilder.RegisterSingleInstance<AtlasEnvironmentInfoProvider, IAtlasEnvironmentInfoProvider>();
+            containerBuilder.RegisterSingleInstance<FileSystemProvider, IFileSystemProvider>();
+            containerBuilder.RegisterSingleInstance<FileService, IFileService>();
         }
 
         protected virtual void OnRegisterTransientTypes(ContainerBuilder containerBuilder)
@@ -98,6 +103,9 @@ namespace ZenteRix.Api.Initialisation
             containerBuilder.Register((c, p) => new Logger(
                     p.OfType<NamedParameter>().FirstOrDefault(n => n.Name == LoggerClassNameParameter)?.Value as string))
                 .As<ILogger>();
+
+            // Each user of the registry adapter sets its own key.
+            containerBuilder.RegisterType<RegistryAdapter, IRegistryAdapter>();
         }
 
         protected virtual void OnConfigurationComplete()

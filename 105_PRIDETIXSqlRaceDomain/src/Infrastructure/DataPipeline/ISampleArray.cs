@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PRIDETIX.SqlRace.Domain.Enumerators;
+using DataStatusType = SELNEVO.Core.DataStatusType;
 
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline
 {

@@ -1,6 +1,7 @@
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline
 {
     using PRIDETIX.SqlRace.Domain.Enumerators;
+    using DataStatusType = SELNEVO.Core.DataStatusType;
 
     /// <summary>
     /// Resampled minimum and maximum values for each slot, written into arrays supplied by the

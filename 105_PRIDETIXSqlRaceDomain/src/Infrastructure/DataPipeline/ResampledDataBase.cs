@@ -4,6 +4,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline
     using System.Collections.Generic;
 
     using PRIDETIX.SqlRace.Domain.Enumerators;
+    using DataStatusType = SELNEVO.Core.DataStatusType;
 
     /// <summary>
     /// Maps requested sample slots onto the range of available data. Slots outside that range are

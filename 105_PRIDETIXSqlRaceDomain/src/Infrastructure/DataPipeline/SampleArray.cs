@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using PRIDETIX.SqlRace.Domain.Enumerators;
+using DataStatusType = SELNEVO.Core.DataStatusType;
 
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline
 {

@@ -8,13 +8,13 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline
     {
         private readonly double[] sampleValues;
 
-        public SimpleResampledData(long[] requestedSampleTimestamps, TimeRange timeRangeOfData, double[] values, Enumerators.DataStatusType[] statuses)
+        public SimpleResampledData(long[] requestedSampleTimestamps, TimeRange timeRangeOfData, double[] values, SELNEVO.Core.DataStatusType[] statuses)
             : base(requestedSampleTimestamps, timeRangeOfData.StartTime, timeRangeOfData.EndTime, statuses)
         {
             sampleValues = values;
         }
 
-        public SimpleResampledData(long requestedStartTimestamp, int requestedNumberOfSamples, long interval, TimeRange timeRangeOfData, double[] values, Enumerators.DataStatusType[] statuses)
+        public SimpleResampledData(long requestedStartTimestamp, int requestedNumberOfSamples, long interval, TimeRange timeRangeOfData, double[] values, SELNEVO.Core.DataStatusType[] statuses)
             : base(requestedStartTimestamp, requestedNumberOfSamples, interval, timeRangeOfData.StartTime, timeRangeOfData.EndTime, statuses)
         {
             sampleValues = values;

@@ -1,5 +1,4 @@
 using PRIDETIX.SqlRace.Common;
-using PRIDETIX.SqlRace.Domain.Infrastructure.Dtos;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Mappers;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Merge;

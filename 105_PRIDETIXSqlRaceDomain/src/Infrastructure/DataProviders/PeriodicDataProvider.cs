@@ -10,7 +10,7 @@ using PRIDETIX.SqlRace.Domain.Infrastructure.Merge;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Periodic;
 using PRIDETIX.SqlRace.Domain.Repositories.ChannelData;
 using PRIDETIX.SqlRace.Domain.Infrastructure.MemoryManager;
-using PRIDETIX.SqlRace.Domain.Repositories.Session;
+using PRIDETIX.SqlRace.Domain.Repositories.Sessions;
 using PRIDETIX.SqlRace.Enumerators;
 
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders

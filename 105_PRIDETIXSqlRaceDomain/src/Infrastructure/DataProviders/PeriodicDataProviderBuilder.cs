@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces;
 using PRIDETIX.SqlRace.Domain.Repositories.ChannelData;
-using PRIDETIX.SqlRace.Domain.Repositories.Session;
+using PRIDETIX.SqlRace.Domain.Repositories.Sessions;
 
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders
 {

@@ -14,5 +14,11 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Enumerators
         /// Backwards in time
         /// </summary>
         Reverse = 1,
+
+        // Names that the row and synchro data segments and the Matlab wrappers (029) use, with the same values.
+        Forwards = Forward,
+        Ascending = Forward,
+        Backward = Reverse,
+        Backwards = Reverse,
     }
 }

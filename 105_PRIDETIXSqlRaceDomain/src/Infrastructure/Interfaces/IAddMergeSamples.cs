@@ -1,4 +1,5 @@
 using PRIDETIX.SqlRace.Domain.Enumerators;
+using DataStatusType = SELNEVO.Core.DataStatusType;
 
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces
 {

@@ -1,8 +1,5 @@
 using System;
-using PRIDETIX.SqlRace.Core.Exceptions;
-using PRIDETIX.SqlRace.Domain.Infrastructure.Exceptions;
 using PRIDETIX.SqlRace.Functions;
-using PRIDETIX.SqlRace.ParameterExecutionContexts;
 
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PRIDETIX.SqlRace.Domain.Templates;
 
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using SELNEVO.Core;
-using PRIDETIX.SqlRace.Domain.Infrastructure.Extensions;
 
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces
 {

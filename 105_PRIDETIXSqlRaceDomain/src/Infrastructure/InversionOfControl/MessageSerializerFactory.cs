@@ -207,38 +207,38 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl
             factory.RegisterInstance(new PdaMinimumFrequencyResponseSerialiser());
 
             // Entity serializer factories.
-            factory.RegisterFactory(new EntityMessageSerializer<Lap>(MessageEntityType.Lap, factory, MessageEntityType.LapData, MessageVersion.Version0));
+            factory.RegisterFactory(new EntityMessageSerializer<Lap>(MessageEntityType.LapMessage, factory, MessageEntityType.Lap, MessageVersion.Version0));
             // Each entity type here is registered twice: with EntityMessageSerializer at Version0
             // and with EntityMessageSerializerV1 at Version20. The two entries differ only in the
             // serializer class and the version argument. Each new entity type needs both lines,
             // with matching entity-type arguments, to be served at both versions.
-            factory.RegisterFactory(new EntityMessageSerializer<SessionDataItem>(MessageEntityType.SessionItem, factory, MessageEntityType.SessionItemData, MessageVersion.Version0));
-            factory.RegisterFactory(new EntityMessageSerializer<LapDataItem>(MessageEntityType.LapItem, factory, MessageEntityType.LapItemData, MessageVersion.Version0));
-            factory.RegisterFactory(new EntityMessageSerializer<Constant>(MessageEntityType.SessionConstant, factory, MessageEntityType.SessionConstantData, MessageVersion.Version0));
-            factory.RegisterFactory(new EntityMessageSerializer<LapConstant>(MessageEntityType.LapConstant, factory, MessageEntityType.LapConstantData, MessageVersion.Version0));
-            factory.RegisterFactory(new EntityMessageSerializer<Marker>(MessageEntityType.Marker, factory, MessageEntityType.MarkerData, MessageVersion.Version0));
-            factory.RegisterFactory(new EntityMessageSerializer<LinearMap>(MessageEntityType.LinearMap, factory, MessageEntityType.LinearMapData, MessageVersion.Version0));
-            factory.RegisterFactory(new EntityMessageSerializer<LapLinearMap>(MessageEntityType.LinearLapMap, factory, MessageEntityType.LinearLapMapData, MessageVersion.Version0));
-            factory.RegisterFactory(new EntityMessageSerializer<BilinearMap>(MessageEntityType.BilinearMap, factory, MessageEntityType.BilinearMapData, MessageVersion.Version0));
-            factory.RegisterFactory(new EntityMessageSerializer<LapBilinearMap>(MessageEntityType.BilinearLapMap, factory, MessageEntityType.BilinearLapMapData, MessageVersion.Version0));
-            factory.RegisterFactory(new EntityMessageSerializer<Event>(MessageEntityType.EventV0, factory, MessageEntityType.EventDefinition, MessageVersion.Version0));
-            factory.RegisterFactory(new EntityMessageSerializer<ErrorDefinition>(MessageEntityType.ErrorDefinitionV0, factory, MessageEntityType.ErrorDefinitionV1, MessageVersion.Version0));
+            factory.RegisterFactory(new EntityMessageSerializer<SessionDataItem>(MessageEntityType.SessionDataItemMessage, factory, MessageEntityType.SessionDataItem, MessageVersion.Version0));
+            factory.RegisterFactory(new EntityMessageSerializer<LapDataItem>(MessageEntityType.LapDataItemMessage, factory, MessageEntityType.LapDataItem, MessageVersion.Version0));
+            factory.RegisterFactory(new EntityMessageSerializer<Constant>(MessageEntityType.ConstantMessage, factory, MessageEntityType.Constant, MessageVersion.Version0));
+            factory.RegisterFactory(new EntityMessageSerializer<LapConstant>(MessageEntityType.LapConstantMessage, factory, MessageEntityType.LapConstant, MessageVersion.Version0));
+            factory.RegisterFactory(new EntityMessageSerializer<Marker>(MessageEntityType.MarkerMessage, factory, MessageEntityType.Marker, MessageVersion.Version0));
+            factory.RegisterFactory(new EntityMessageSerializer<LinearMap>(MessageEntityType.LinearMapMessage, factory, MessageEntityType.LinearMap, MessageVersion.Version0));
+            factory.RegisterFactory(new EntityMessageSerializer<LapLinearMap>(MessageEntityType.LapLinearMapMessage, factory, MessageEntityType.LapLinearMap, MessageVersion.Version0));
+            factory.RegisterFactory(new EntityMessageSerializer<BilinearMap>(MessageEntityType.BilinearMapMessage, factory, MessageEntityType.BilinearMap, MessageVersion.Version0));
+            factory.RegisterFactory(new EntityMessageSerializer<LapBilinearMap>(MessageEntityType.LapBilinearMapMessage, factory, MessageEntityType.LapBilinearMap, MessageVersion.Version0));
+            factory.RegisterFactory(new EntityMessageSerializer<Event>(MessageEntityType.EventDataMessage, factory, MessageEntityType.EventData, MessageVersion.Version0));
+            factory.RegisterFactory(new EntityMessageSerializer<ErrorDefinition>(MessageEntityType.ErrorDefinitionMessage, factory, MessageEntityType.ErrorDefinition, MessageVersion.Version0));
 
             // Same entity types and message entity type pairs as the Version0 block above, bound
             // to Version20 through EntityMessageSerializerV1. Keep the arguments in step with the
             // matching Version0 line.
-            factory.RegisterFactory(new EntityMessageSerializerV1<Lap>(MessageEntityType.Lap, factory, MessageEntityType.LapData, MessageVersion.Version20));
-            factory.RegisterFactory(new EntityMessageSerializerV1<SessionDataItem>(MessageEntityType.SessionItem, factory, MessageEntityType.SessionItemData, MessageVersion.Version20));
-            factory.RegisterFactory(new EntityMessageSerializerV1<LapDataItem>(MessageEntityType.LapItem, factory, MessageEntityType.LapItemData, MessageVersion.Version20));
-            factory.RegisterFactory(new EntityMessageSerializerV1<Constant>(MessageEntityType.SessionConstant, factory, MessageEntityType.SessionConstantData, MessageVersion.Version20));
-            factory.RegisterFactory(new EntityMessageSerializerV1<LapConstant>(MessageEntityType.LapConstant, factory, MessageEntityType.LapConstantData, MessageVersion.Version20));
-            factory.RegisterFactory(new EntityMessageSerializerV1<Marker>(MessageEntityType.Marker, factory, MessageEntityType.MarkerData, MessageVersion.Version20));
-            factory.RegisterFactory(new EntityMessageSerializerV1<LinearMap>(MessageEntityType.LinearMap, factory, MessageEntityType.LinearMapData, MessageVersion.Version20));
-            factory.RegisterFactory(new EntityMessageSerializerV1<LapLinearMap>(MessageEntityType.LinearLapMap, factory, MessageEntityType.LinearLapMapData, MessageVersion.Version20));
-            factory.RegisterFactory(new EntityMessageSerializerV1<BilinearMap>(MessageEntityType.BilinearMap, factory, MessageEntityType.BilinearMapData, MessageVersion.Version20));
-            factory.RegisterFactory(new EntityMessageSerializerV1<LapBilinearMap>(MessageEntityType.BilinearLapMap, factory, MessageEntityType.BilinearLapMapData, MessageVersion.Version20));
-            factory.RegisterFactory(new EntityMessageSerializerV1<Event>(MessageEntityType.EventV0, factory, MessageEntityType.EventDefinition, MessageVersion.Version20));            
-            factory.RegisterFactory(new EntityMessageSerializerV1<ErrorDefinition>(MessageEntityType.ErrorDefinitionV0, factory, MessageEntityType.ErrorDefinitionV1, MessageVersion.Version20));
+            factory.RegisterFactory(new EntityMessageSerializerV1<Lap>(MessageEntityType.LapMessage, factory, MessageEntityType.Lap, MessageVersion.Version20));
+            factory.RegisterFactory(new EntityMessageSerializerV1<SessionDataItem>(MessageEntityType.SessionDataItemMessage, factory, MessageEntityType.SessionDataItem, MessageVersion.Version20));
+            factory.RegisterFactory(new EntityMessageSerializerV1<LapDataItem>(MessageEntityType.LapDataItemMessage, factory, MessageEntityType.LapDataItem, MessageVersion.Version20));
+            factory.RegisterFactory(new EntityMessageSerializerV1<Constant>(MessageEntityType.ConstantMessage, factory, MessageEntityType.Constant, MessageVersion.Version20));
+            factory.RegisterFactory(new EntityMessageSerializerV1<LapConstant>(MessageEntityType.LapConstantMessage, factory, MessageEntityType.LapConstant, MessageVersion.Version20));
+            factory.RegisterFactory(new EntityMessageSerializerV1<Marker>(MessageEntityType.MarkerMessage, factory, MessageEntityType.Marker, MessageVersion.Version20));
+            factory.RegisterFactory(new EntityMessageSerializerV1<LinearMap>(MessageEntityType.LinearMapMessage, factory, MessageEntityType.LinearMap, MessageVersion.Version20));
+            factory.RegisterFactory(new EntityMessageSerializerV1<LapLinearMap>(MessageEntityType.LapLinearMapMessage, factory, MessageEntityType.LapLinearMap, MessageVersion.Version20));
+            factory.RegisterFactory(new EntityMessageSerializerV1<BilinearMap>(MessageEntityType.BilinearMapMessage, factory, MessageEntityType.BilinearMap, MessageVersion.Version20));
+            factory.RegisterFactory(new EntityMessageSerializerV1<LapBilinearMap>(MessageEntityType.LapBilinearMapMessage, factory, MessageEntityType.LapBilinearMap, MessageVersion.Version20));
+            factory.RegisterFactory(new EntityMessageSerializerV1<Event>(MessageEntityType.EventDataMessage, factory, MessageEntityType.EventData, MessageVersion.Version20));            
+            factory.RegisterFactory(new EntityMessageSerializerV1<ErrorDefinition>(MessageEntityType.ErrorDefinitionMessage, factory, MessageEntityType.ErrorDefinition, MessageVersion.Version20));
 
             // Composite serializer factories.
             factory.RegisterFactory(new SessionEntitiesSerializer(factory, MessageVersion.Version0));
@@ -269,13 +269,13 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl
             // ErrorData and CanInstance enter the entity scheme later than the others: at
             // Version15 and Version19 respectively, rather than Version0. Each then gets a
             // Version20 EntityMessageSerializerV1 entry below, as the other entity types do.
-            factory.RegisterFactory(new EntityMessageSerializer<ErrorData>(MessageEntityType.ErrorDataV0, factory, MessageEntityType.ErrorDataV1, MessageVersion.Version15)); 
-            factory.RegisterFactory(new EntityMessageSerializer<CanInstance>(MessageEntityType.CanDataV0, factory, MessageEntityType.CanDataV1, MessageVersion.Version19)); 
+            factory.RegisterFactory(new EntityMessageSerializer<ErrorData>(MessageEntityType.ErrorDataMessage, factory, MessageEntityType.ErrorData, MessageVersion.Version15)); 
+            factory.RegisterFactory(new EntityMessageSerializer<CanInstance>(MessageEntityType.CanDataMessage, factory, MessageEntityType.CanData, MessageVersion.Version19)); 
 
             // Version20 counterparts of the two entries above, keeping ErrorData and CanInstance
             // in line with the other entity types at Version20.
-            factory.RegisterFactory(new EntityMessageSerializerV1<ErrorData>(MessageEntityType.ErrorDataV0, factory, MessageEntityType.ErrorDataV1, MessageVersion.Version20));
-            factory.RegisterFactory(new EntityMessageSerializerV1<CanInstance>(MessageEntityType.CanDataV0, factory, MessageEntityType.CanDataV1, MessageVersion.Version20));
+            factory.RegisterFactory(new EntityMessageSerializerV1<ErrorData>(MessageEntityType.ErrorDataMessage, factory, MessageEntityType.ErrorData, MessageVersion.Version20));
+            factory.RegisterFactory(new EntityMessageSerializerV1<CanInstance>(MessageEntityType.CanDataMessage, factory, MessageEntityType.CanData, MessageVersion.Version20));
 
             // Error-data responses are registered at Version15 for V0 and at Version16 for V1. The
             // CAN-data response is registered only at Version19.

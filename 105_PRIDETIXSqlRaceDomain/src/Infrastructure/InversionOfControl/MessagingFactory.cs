@@ -12,7 +12,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl
     /// </summary>
     static class MessagingFactory
     {
-        public static IMessageChannelController CreateChannelController(int portNumber, Func<ushort, ushort, IMessageSerializer> getSerializer)
+        public static IMessageChannelController CreateChannelController(int portNumber, Func<MessageEntityType, MessageVersion, IMessageSerializer> getSerializer)
         {
             try
             {
@@ -30,7 +30,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl
                 if (factoryType != null)
                 {
                     var newChannelController = (IMessageChannelController)Activator.CreateInstance(factoryType);
-                    newChannelController.Configure(portNumber, getSerializer);
+                    newChannelController.Configure(portNumber, getSerializer, MessageSerializerFactory.GetLatestSerializationVersion());
 
                     return newChannelController;
                 }

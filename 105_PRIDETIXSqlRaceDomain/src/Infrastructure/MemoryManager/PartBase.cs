@@ -73,7 +73,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.MemoryManager
 
         public FileStreamInfo DataFileStreamInfo { get; private set; }
         public FileStreamIndexEntry DataIndexEntry { get; private set; }
-        public DataLocation DataLocation { get; private set; }
+        public DataLocation DataLocation { get; protected set; }
 
         // Temporarily public
         public FileStreamIndexEntry DeltasIndexEntry { get; protected set; }
@@ -178,7 +178,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.MemoryManager
 
         public abstract void Populate(byte[] partData, byte[] deltas);
 
-        public abstract bool Serialize(MemoryManager.PersistenceBuffer data, MemoryManager.PersistenceBuffer deltasData);
+        public abstract bool Serialize(PersistenceBuffer data, PersistenceBuffer deltasData);
 
         public abstract void SetFilestreamPositionForData(long fileStreamPosition, int dataLength);
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using PRIDETIX.SqlRace.Common;
 using PRIDETIX.SqlRace.Common.Extensions;
 using PRIDETIX.SqlRace.Common.Performance;

@@ -4,7 +4,6 @@ using System.Diagnostics.Contracts;
 using System.Linq;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Enumerators;
 using PRIDETIX.SqlRace.Domain.Repositories.SlowRowData;
-using PRIDETIX.SqlRace.Domain.Repositories.SlowRowData.DataPackaging;
 
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.SlowRow
 {

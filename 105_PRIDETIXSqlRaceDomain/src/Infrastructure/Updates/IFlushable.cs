@@ -1,4 +1,3 @@
-using PRIDETIX.SqlRace.Domain.Infrastructure.Utils;
 
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.Updates
 {

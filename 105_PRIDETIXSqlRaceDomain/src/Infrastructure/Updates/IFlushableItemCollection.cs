@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PRIDETIX.SqlRace.Domain.Infrastructure.Utils;
 
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.Updates
 {

@@ -23,7 +23,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
         /// Initializes a new instance of the <see cref="AcknowledgementMessage"/> class.
         /// </summary>
         /// <param name="errorMessage">The error message.</param>
-        public AcknowledgementMessage(string errorMessage) : base(MessageEntityType.Acknowledgment, Guid.Empty) { message = errorMessage; }
+        public AcknowledgementMessage(string errorMessage) : base(MessageEntityType.AcknowledgementMessage, Guid.Empty) { message = errorMessage; }
         #endregion
 
         #region Properties

@@ -30,7 +30,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
         public AddChannelDataBlockMessage(SessionKey sessionKey,
                                           uint channelId, ChannelDataBlock channelDataBlock
             )
-            : base(MessageEntityType.AddChannelDataBlock, sessionKey)
+            : base(MessageEntityType.AddChannelDataBlockMessage, sessionKey)
         {
             // Both values are stored as given, with no null or range checks.
             this.channelId = channelId;

@@ -21,7 +21,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
         public AddChannelDataMessage(SessionKey sessionKey,
                                      uint channelId, long timeStamp, int count, byte[] data
                                      )
-            : base(MessageEntityType.AddChannelData, sessionKey)
+            : base(MessageEntityType.AddChannelDataMessage, sessionKey)
         {
             // Values are stored as given; nothing checks that Count matches the length of Data.
             ChannelId = channelId;

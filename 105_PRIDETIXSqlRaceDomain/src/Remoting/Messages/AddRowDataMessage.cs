@@ -24,7 +24,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
                                  string connectionString,
                                  long timeStamp, IReadOnlyList<uint> channels, byte[] data
             )
-            : base(MessageEntityType.AddRowData, sessionKey)
+            : base(MessageEntityType.AddRowDataMessage, sessionKey)
         {
             // Unlike the single-channel messages, this one carries the database connection string
             // along with the data.

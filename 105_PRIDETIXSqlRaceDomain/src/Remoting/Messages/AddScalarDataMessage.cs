@@ -11,7 +11,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
         /// <summary>
         /// One channel id plus one raw value buffer; there is no timestamp field.
         /// </summary>
-        public AddScalarDataMessage(SessionKey sessionKey, uint channelId, byte[] data) : base(MessageEntityType.AddScalarData, sessionKey)
+        public AddScalarDataMessage(SessionKey sessionKey, uint channelId, byte[] data) : base(MessageEntityType.AddScalarParameterDataMessage, sessionKey)
         {
             Data = data;
             ChannelId = channelId;

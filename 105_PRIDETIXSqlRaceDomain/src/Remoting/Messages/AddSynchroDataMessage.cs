@@ -22,7 +22,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
                                      long timeStamp, uint channelId,
                                      byte sequenceCount, uint deltaScale, byte[] data
             )
-            : base(MessageEntityType.AddSynchroData, sessionKey)
+            : base(MessageEntityType.AddSynchroDataMessage, sessionKey)
         {
             // Nothing is validated; for example, a DeltaScale of zero is stored unchanged.
             ChannelId = channelId;

@@ -12,7 +12,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
         /// <summary>
         /// Constructor
         /// </summary>
-        public ChannelClosingMessage() : base(MessageEntityType.ChannelClosing, Guid.Empty)
+        public ChannelClosingMessage() : base(MessageEntityType.ChannelClosingMessage, Guid.Empty)
         {
         }
     }

@@ -27,7 +27,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
         /// Initializes a new instance of the <see cref="CloseFilterPdaMessage"/> class.
         /// </summary>
         public CloseFilterPdaMessage(Guid messageKey, SessionKey sessionId, string connectionString, string filterParameterId, System.Guid senderId)
-            : base(MessageEntityType.CloseFilterPda, messageKey)
+            : base(MessageEntityType.CloseFilterPdaMessage, messageKey)
         {
             this.sessionId = sessionId;
             this.filterParameterId = filterParameterId;

@@ -32,7 +32,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
         public CreateFilterPdaMessage(Guid messageKey, SessionKey sessionId, string parameterIdentifier,
                                       Guid postProcessingFunctionId, Guid filterFunctionId, double cornerFrequency,
                                       System.Guid senderId)
-            : base(MessageEntityType.CreateFilterPda, messageKey)
+            : base(MessageEntityType.CreateFilterPdaMessage, messageKey)
         {
             this.sessionId = sessionId;
             this.parameterIdentifier = parameterIdentifier;

@@ -25,7 +25,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
         /// <param name="senderId">The id of the sender.</param>
         public CreateSessionMessage(SessionKey key, string connectionString, string identifier, DateTime dateRecorded,
                                     uint teamId, string sessionType, Guid senderId)
-            : base(MessageEntityType.CreateSession, Guid.Empty)
+            : base(MessageEntityType.CreateSessionMessage, Guid.Empty)
         {
             // The message key is Guid.Empty because the new session's key travels here in Key
             // instead.

@@ -18,7 +18,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
         /// <param name="sessionKey">The session key.</param>
         /// <param name="data">The binary data.</param>
         public DataItemGetBinaryDataMessageResponse(SessionKey sessionKey, byte[] data)
-            : base(MessageEntityType.GetBinaryDataResponseMessage, sessionKey)
+            : base(MessageEntityType.DataItemGetBinaryDataMessageResponse, sessionKey)
         { Data = data;
         }
 

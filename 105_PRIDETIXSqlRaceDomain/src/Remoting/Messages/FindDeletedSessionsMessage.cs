@@ -8,7 +8,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
    /// </summary>
    internal class FindDeletedSessionsMessage : MessageBase
    {
-      public FindDeletedSessionsMessage(Guid senderId) : base(MessageEntityType.FindDeletedSessionsMessage, Guid.Empty)
+      public FindDeletedSessionsMessage(Guid senderId) : base(MessageEntityType.FindDeletedSessions, Guid.Empty)
       {
          SenderId = senderId;
       }

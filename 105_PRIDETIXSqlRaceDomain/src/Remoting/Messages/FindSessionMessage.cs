@@ -9,7 +9,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
    /// </summary>
    internal class FindSessionMessage : MessageBase
    {
-      public FindSessionMessage(SessionKey sessionKey, string connectionString) : base(MessageEntityType.FindSessionMessage, Guid.Empty)
+      public FindSessionMessage(SessionKey sessionKey, string connectionString) : base(MessageEntityType.FindSession, Guid.Empty)
       {
          SessionKey = sessionKey;
          ConnectionString = connectionString;

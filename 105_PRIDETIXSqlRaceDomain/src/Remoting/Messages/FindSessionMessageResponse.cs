@@ -9,7 +9,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
       /// <summary>
       /// Session may be whatever the responder passed, including null; nothing here checks it.
       /// </summary>
-      public FindSessionMessageResponse(SessionSummaryData session) : base(MessageEntityType.FindSessionMessageResponse, Guid.Empty)
+      public FindSessionMessageResponse(SessionSummaryData session) : base(MessageEntityType.FindSessionResponse, Guid.Empty)
       {
          this.Session = session;
       }

@@ -10,7 +10,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
    /// </summary>
    internal class FindSessionsMessage : MessageBase
    {
-      public FindSessionsMessage(IList<SessionDataItem> sessionDataItems, Guid senderId) : base(MessageEntityType.FindSessionsMessage, Guid.Empty)
+      public FindSessionsMessage(IList<SessionDataItem> sessionDataItems, Guid senderId) : base(MessageEntityType.FindSessions, Guid.Empty)
       {
          this.sessionDataItems = sessionDataItems;
          SenderId = senderId;
@@ -28,12 +28,12 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
    /// </summary>
    internal class FindSessionsMessageResponse : MessageBase
    {
-      public FindSessionsMessageResponse(IList<SessionSummary> matchingSessions) : base(MessageEntityType.FindSessionsMessageResponse, Guid.Empty)
+      public FindSessionsMessageResponse(IList<SessionSummary> matchingSessions) : base(MessageEntityType.FindSessionsResponse, Guid.Empty)
       {
          MatchingSessions = matchingSessions;
       }
 
-      public FindSessionsMessageResponse(List<SessionSummaryData> matchingSessions) : base(MessageEntityType.FindSessionsMessageResponse, Guid.Empty)
+      public FindSessionsMessageResponse(List<SessionSummaryData> matchingSessions) : base(MessageEntityType.FindSessionsResponse, Guid.Empty)
       {
          MatchingSessionSummaryContainers = matchingSessions;
       }

@@ -11,7 +11,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
       /// a settable property.
       /// </summary>
       public FunctionInitialiseMessage(SessionKey key, String functionIdentifier, Guid senderId)
-         : base(MessageEntityType.FunctionInitialiseMessage, key)
+         : base(MessageEntityType.InititialiseFunction, key)
       {
          Key = key;
          FunctionIdentifier = functionIdentifier;

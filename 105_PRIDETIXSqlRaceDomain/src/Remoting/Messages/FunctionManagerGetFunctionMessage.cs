@@ -10,7 +10,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
    public class FunctionManagerGetFunctionMessage : MessageBase
    {
 
-      public FunctionManagerGetFunctionMessage(Guid functionId) : base(MessageEntityType.FunctionManagerGetFunctionMessage, Guid.Empty)
+      public FunctionManagerGetFunctionMessage(Guid functionId) : base(MessageEntityType.FunctionManagerGetFunctionRequest, Guid.Empty)
       {
          this.functionId = functionId;
       }

@@ -18,7 +18,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
          }
 
       public FunctionManagerGetFunctionMessageResponse(FunctionDefinition functionDefinition)
-         : base(MessageEntityType.FunctionManagerGetFunctionMessageResponse, Guid.Empty)
+         : base(MessageEntityType.FunctionManagerGetFunctionResponse, Guid.Empty)
          {
             this.functionDefinition = functionDefinition;
          }

@@ -22,7 +22,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
       /// </summary>
       /// <param name = "functionType">The functionType</param>
       public FunctionManagerGetFunctionsMessage(FunctionType functionType)
-         : base(MessageEntityType.FunctionManagerGetFunctionsMessage, Guid.Empty)
+         : base(MessageEntityType.FunctionManagerGetFunctionsRequest, Guid.Empty)
       {
          this.functionType = functionType;
       }

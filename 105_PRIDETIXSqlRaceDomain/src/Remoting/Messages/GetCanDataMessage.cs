@@ -15,7 +15,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
       /// zero.
       /// </summary>
       public GetCanDataMessage(SessionKey sessionKey, string connectionString, long startTime, long endTime) : 
-         base(MessageEntityType.GetCanDataMessage, sessionKey)
+         base(MessageEntityType.GetCanData, sessionKey)
       {
          ConnectionString = connectionString;
 
@@ -30,7 +30,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
       /// Request kind 2: one CAN id on one bus over a time range.
       /// </summary>
       public GetCanDataMessage(SessionKey sessionKey, string connectionString, ushort busId, uint canId, long startTime, long endTime) :
-         base(MessageEntityType.GetCanDataMessage, sessionKey)
+         base(MessageEntityType.GetCanData, sessionKey)
       {
          ConnectionString = connectionString;
 
@@ -49,7 +49,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
       /// Request kind 3: every CAN id on one bus over a time range; CanId stays zero.
       /// </summary>
       public GetCanDataMessage(SessionKey sessionKey, string connectionString, ushort busId, long startTime, long endTime) :
-         base(MessageEntityType.GetCanDataMessage, sessionKey)
+         base(MessageEntityType.GetCanData, sessionKey)
       {
          ConnectionString = connectionString;
 
@@ -67,7 +67,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
       /// so readers must not treat it as a range end.
       /// </summary>
       public GetCanDataMessage(SessionKey sessionKey, string connectionString, ushort busId, long startTime, int numberOfSamples, StepDirection direction) :
-         base(MessageEntityType.GetCanDataMessage, sessionKey)
+         base(MessageEntityType.GetCanData, sessionKey)
       {
          ConnectionString = connectionString;
 
@@ -87,7 +87,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
       /// pairing of kind and fields is not enforced here.
       /// </summary>
       public GetCanDataMessage(SessionKey sessionKey, string connectionString, byte requestedDataType, ushort busId, uint canId, int numberOfSamples, StepDirection direction, long startTime, long endTime) :
-         base(MessageEntityType.GetCanDataMessage, sessionKey)
+         base(MessageEntityType.GetCanData, sessionKey)
       {
          ConnectionString = connectionString;
 

@@ -11,7 +11,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
    internal class GetCanDataMessageResponse : MessageBase
    {
       public GetCanDataMessageResponse(SessionKey sessionKey,  IList<CanInstance> canDataInstances) : 
-         base(MessageEntityType.GetCanDataMessageResponse, sessionKey)
+         base(MessageEntityType.GetCanDataResponse, sessionKey)
       {
          CanDataInstances = canDataInstances;
       }

@@ -9,7 +9,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
    /// </summary>
    internal class GetErrorDataMessage : MessageBase
    {
-      public GetErrorDataMessage(SessionKey sessionKey, string connectionString, long startTime, long endTime) : base(MessageEntityType.GetErrorDataMessage, sessionKey)
+      public GetErrorDataMessage(SessionKey sessionKey, string connectionString, long startTime, long endTime) : base(MessageEntityType.GetErrorData, sessionKey)
       {
          ConnectionString = connectionString;
          StartTime = startTime;

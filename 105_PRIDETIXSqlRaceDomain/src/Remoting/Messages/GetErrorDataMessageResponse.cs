@@ -9,7 +9,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
    /// </summary>
    internal class GetErrorDataMessageResponse : MessageBase
    {
-      public GetErrorDataMessageResponse(SessionKey sessionKey, IEnumerable<ErrorData> errorDatas) : base(MessageEntityType.GetErrorDataMessageResponse, sessionKey)
+      public GetErrorDataMessageResponse(SessionKey sessionKey, IEnumerable<ErrorData> errorDatas) : base(MessageEntityType.GetErrorDataResponse, sessionKey)
       {
          ErrorDatas = errorDatas;
       }

@@ -8,7 +8,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
    /// </summary>
    internal class GetEventDataMessage : MessageBase
    {
-      public GetEventDataMessage(SessionKey sessionKey, string connectionString, long startTime, long endTime) : base(MessageEntityType.GetEventDataMessage, sessionKey)
+      public GetEventDataMessage(SessionKey sessionKey, string connectionString, long startTime, long endTime) : base(MessageEntityType.GetEventData, sessionKey)
       {
          ConnectionString = connectionString;
          StartTime = startTime;

@@ -11,7 +11,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
    {
       private readonly IList<Event> events;
 
-      public GetEventDataMessageResponse(SessionKey sessionKey, IList<Event> events) : base(MessageEntityType.GetEventDataMessageResponse, sessionKey)
+      public GetEventDataMessageResponse(SessionKey sessionKey, IList<Event> events) : base(MessageEntityType.GetEventDataResponse, sessionKey)
       {
          this.events = events;
       }

@@ -9,7 +9,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
    /// </summary>
    internal class GetSessionAssociatesMessage : MessageBase
    {
-      public GetSessionAssociatesMessage(SessionKey sessionKey, string connectionString, Guid senderId) : base(MessageEntityType.GetSessionAssociatesMessage, sessionKey)
+      public GetSessionAssociatesMessage(SessionKey sessionKey, string connectionString, Guid senderId) : base(MessageEntityType.GetSessionAssociates, sessionKey)
       {
          ConnectionString = connectionString;
          SenderId = senderId;

@@ -13,7 +13,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
       /// Keyed with Guid.Empty; the session is held in the settable SessionKey property instead.
       /// </summary>
       public GetSessionTransientValueMessage(SessionKey sessionKey, string connectionString, bool keepTillFree)
-         : base(MessageEntityType.GetSessionTransientValueMessage, Guid.Empty)
+         : base(MessageEntityType.GetSessionTransientState, Guid.Empty)
       {
          SessionKey = sessionKey;
          ConnectionString = connectionString;

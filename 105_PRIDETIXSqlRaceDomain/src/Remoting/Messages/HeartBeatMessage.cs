@@ -8,7 +8,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
    /// </summary>
    internal class HeartBeatMessage : MessageBase
    {
-      public HeartBeatMessage(SessionKey sessionKey, byte[] data) : base(MessageEntityType.HeartBeat, sessionKey)
+      public HeartBeatMessage(SessionKey sessionKey, byte[] data) : base(MessageEntityType.HeartBeatMessage, sessionKey)
       {
          Data = data;
       }

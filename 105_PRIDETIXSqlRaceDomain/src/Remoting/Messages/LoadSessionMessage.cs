@@ -10,7 +10,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
       /// Keyed with Guid.Empty; the session is carried in SessionKey, with the user and child-item
       /// flag alongside.
       /// </summary>
-      public LoadSessionMessage(SessionKey sessionKey, string connectionString, bool loadChildItems, string userName, Guid senderId) : base(MessageEntityType.LoadSessionMessage, Guid.Empty)
+      public LoadSessionMessage(SessionKey sessionKey, string connectionString, bool loadChildItems, string userName, Guid senderId) : base(MessageEntityType.LoadSession, Guid.Empty)
       {
          ConnectionString = connectionString;
          UserName = userName;

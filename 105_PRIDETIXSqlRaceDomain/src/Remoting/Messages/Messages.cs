@@ -24,7 +24,8 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
         Update,
         Remove,
         RemoveAll,
-        ReadBinary
+        ReadBinary,
+        PopulateMapData
     }
 
     /// <summary>
@@ -41,7 +42,11 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
         MessageProcessingException,
         MessageTypeNotSupported,
         InvalidPdaRequestType,
-        InvalidMessageActionType
+        InvalidMessageActionType,
+        Defect,
+        NotFound,
+        Authorization,
+        AccessControlNotAuthorized
     }
 
     internal enum MappingRequestType : byte

@@ -1,7 +1,6 @@
 using SELNEVO.Core;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging.Interface;
-using PRIDETIX.SqlRace.Messaging.Interface.Serializers;
 using System.IO;
 using System.Linq;
 
@@ -35,6 +34,6 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
         public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.ACKNOWLEDGEMENT, MessageVersion);
 
-        public MessageVersion MessageVersion => MessageVersion.SQLRACE_VERSION_1_0_0_0;
+        public MessageVersion MessageVersion => MessageVersion.Version0;
     }
 }

@@ -1,7 +1,6 @@
 using SELNEVO.Core;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging.Interface;
-using PRIDETIX.SqlRace.Messaging.Interface.Serializers;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -42,12 +41,12 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
         public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.ADDROWDATA, MessageVersion);
 
-        public MessageVersion MessageVersion => MessageVersion.SQLRACE_VERSION_1_0_0_0;
+        public MessageVersion MessageVersion => MessageVersion.Version0;
     }
 
     class AddRowDataMessageSerializerV1 : IMessageSerializer, ISelectableSerializer
     {
-        public MessageVersion MessageVersion => MessageVersion.SQLRACE_VERSION_1_9_0_0;
+        public MessageVersion MessageVersion => MessageVersion.Version9;
 
         public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.ADDROWDATA, MessageVersion);
 

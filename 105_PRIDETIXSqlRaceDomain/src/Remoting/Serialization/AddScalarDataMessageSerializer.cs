@@ -1,7 +1,6 @@
 using SELNEVO.Core;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging.Interface;
-using PRIDETIX.SqlRace.Messaging.Interface.Serializers;
 using System.IO;
 using System.Linq;
 
@@ -40,6 +39,6 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
         public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.ADDSCALARDATA, MessageVersion);
 
-        public MessageVersion MessageVersion => MessageVersion.SQLRACE_VERSION_1_0_0_3;
+        public MessageVersion MessageVersion => MessageVersion.Version3;
     }
 }

@@ -1,6 +1,5 @@
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging.Interface;
-using PRIDETIX.SqlRace.Messaging.Interface.Serializers;
 
 namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 {
@@ -21,6 +20,6 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
         public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.CHANNELCLOSING, MessageVersion);
 
-        public MessageVersion MessageVersion => MessageVersion.SQLRACE_VERSION_1_0_0_0;
+        public MessageVersion MessageVersion => MessageVersion.Version0;
     }
 }

@@ -1,7 +1,6 @@
 using SELNEVO.Core;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging.Interface;
-using PRIDETIX.SqlRace.Messaging.Interface.Serializers;
 using System;
 using System.IO;
 
@@ -9,7 +8,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 {
     class ClientSubscriptionMessageSerializerV0 : IMessageSerializer, ISelectableSerializer
     {
-        public MessageVersion MessageVersion => MessageVersion.SQLRACE_VERSION_1_0_0_0;
+        public MessageVersion MessageVersion => MessageVersion.Version0;
 
         public DataMessage Serialize(MessageBase messageBase)
         {
@@ -28,7 +27,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
     class ClientSubscriptionMessageSerializerV1 : IMessageSerializer, ISelectableSerializer
     {
-        public MessageVersion MessageVersion => MessageVersion.SQLRACE_VERSION_1_0_0_1;
+        public MessageVersion MessageVersion => MessageVersion.Version1;
 
         public DataMessage Serialize(MessageBase message)
         {
@@ -55,7 +54,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
     class ClientSubscriptionMessageSerializerV2 : IMessageSerializer, ISelectableSerializer
     {
-        public MessageVersion MessageVersion => MessageVersion.SQLRACE_VERSION_1_0_0_7;
+        public MessageVersion MessageVersion => MessageVersion.Version7;
 
         public DataMessage Serialize(MessageBase message)
         {
@@ -84,7 +83,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
     class ClientSubscriptionMessageSerializerV3 : IMessageSerializer, ISelectableSerializer
     {
-        public MessageVersion MessageVersion => MessageVersion.SQLRACE_VERSION_1_9_0_0;
+        public MessageVersion MessageVersion => MessageVersion.Version9;
         public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.CLIENTSUBSCRIPTION, MessageVersion);
 
         public MessageBase Deserialize(DataMessage data)

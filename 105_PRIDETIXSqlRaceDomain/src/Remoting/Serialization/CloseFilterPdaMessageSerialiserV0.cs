@@ -1,7 +1,6 @@
 using SELNEVO.Core;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging.Interface;
-using PRIDETIX.SqlRace.Messaging.Interface.Serializers;
 using System;
 using System.IO;
 
@@ -47,6 +46,6 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
         public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.CLOSEFILTERPDA, MessageVersion);
 
-        public MessageVersion MessageVersion => MessageVersion.SQLRACE_VERSION_1_0_0_7;
+        public MessageVersion MessageVersion => MessageVersion.Version7;
     }
 }

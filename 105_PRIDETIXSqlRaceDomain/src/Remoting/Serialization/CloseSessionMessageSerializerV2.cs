@@ -29,7 +29,7 @@ class CloseSessionMessageSerializerV2 : IMessageSerializer, ISelectableSerialize
         return new CloseSessionMessage(data.MessageKey, null, stream.ReadGuid());
     }
 
-    public SerializerSelector selector => new SerializerSelector(MessageEntityType.CloseSessionMessage, MessageVersion);
+    public SerializerSelector selector => new SerializerSelector(MessageEntityType.CloseSession, MessageVersion);
 
-    public MessageVersion MessageVersion => MessageVersion.EntityVisibilityIntroduced;
+    public MessageVersion MessageVersion => MessageVersion.Version8;
 }

@@ -11,9 +11,9 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization;
 /// </summary>
 class CloseSessionMessageSerializerV3 : IMessageSerializer, ISelectableSerializer
 {
-    public MessageVersion MessageVersion => MessageVersion.DesignerAppNameSupported;
+    public MessageVersion MessageVersion => MessageVersion.Version24;
 
-    public SerializerSelector selector => new SerializerSelector(MessageEntityType.CloseSessionMessage, this.MessageVersion);
+    public SerializerSelector selector => new SerializerSelector(MessageEntityType.CloseSession, this.MessageVersion);
 
     public MessageBase Deserialize(DataMessage data)
     {

@@ -46,5 +46,5 @@ class CreateFilterPdaMessageSerialiserV0 : IMessageSerializer, ISelectableSerial
 
     public SerializerSelector selector => new SerializerSelector(MessageEntityType.CreateFilterPdaMessage, MessageVersion);
 
-    public MessageVersion MessageVersion => MessageVersion.EntityVisibilityIntroduced;
+    public MessageVersion MessageVersion => MessageVersion.Version8;
 }

@@ -42,5 +42,5 @@ class CreateSessionMessageSerializer : IMessageSerializer, ISelectableSerializer
 
     public SerializerSelector selector => new SerializerSelector(MessageEntityType.CreateSessionMessage, MessageVersion);
 
-    public MessageVersion MessageVersion => MessageVersion.InitialVersion;
+    public MessageVersion MessageVersion => MessageVersion.Version0;
 }

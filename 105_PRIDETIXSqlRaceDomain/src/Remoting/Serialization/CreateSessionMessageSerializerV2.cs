@@ -11,7 +11,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization;
 /// </summary>
 class CreateSessionMessageSerializerV2 : IMessageSerializer, ISelectableSerializer
 {
-    public MessageVersion MessageVersion => MessageVersion.EntityVisibilityIntroduced;
+    public MessageVersion MessageVersion => MessageVersion.Version8;
 
     public SerializerSelector selector => new SerializerSelector(MessageEntityType.CreateSessionMessage, MessageVersion);
 

@@ -11,7 +11,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization;
 /// </summary>
 class CreateSessionMessageSerializerV3 : IMessageSerializer, ISelectableSerializer
 {
-    public MessageVersion MessageVersion => MessageVersion.DesignerAppNameSupported;
+    public MessageVersion MessageVersion => MessageVersion.Version24;
 
     public SerializerSelector selector => new SerializerSelector(MessageEntityType.CreateSessionMessage, this.MessageVersion);
 

@@ -8,7 +8,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization;
 /// </summary>
 class DataItemGetBinaryDataMessageResponseSerializer : IMessageSerializer, ISelectableSerializer
 {
-    public MessageVersion MessageVersion => MessageVersion.InitialVersion;
+    public MessageVersion MessageVersion => MessageVersion.Version0;
 
     public SerializerSelector selector => new SerializerSelector(MessageEntityType.DataItemGetBinaryDataMessageResponse, MessageVersion);
 

@@ -27,6 +27,6 @@ class DeleteSessionMessageSerializer : IMessageSerializer, ISelectableSerializer
         return new DeleteSessionMessage(stream.ReadGuid(), Guid.Empty);
     }
 
-    public SerializerSelector selector => new SerializerSelector(MessageEntityType.DeleteSessionMessage, MessageVersion);
-    public MessageVersion MessageVersion => MessageVersion.InitialVersion;
+    public SerializerSelector selector => new SerializerSelector(MessageEntityType.DeleteSession, MessageVersion);
+    public MessageVersion MessageVersion => MessageVersion.Version0;
 }

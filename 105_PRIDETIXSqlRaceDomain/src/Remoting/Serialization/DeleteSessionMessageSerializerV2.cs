@@ -30,6 +30,6 @@ class DeleteSessionMessageSerializerV2 : IMessageSerializer, ISelectableSerializ
         return new DeleteSessionMessage(sessionKey, senderId);
     }
 
-    public SerializerSelector selector => new SerializerSelector(MessageEntityType.DeleteSessionMessage, MessageVersion);
-    public MessageVersion MessageVersion => MessageVersion.EntityVisibilityIntroduced;
+    public SerializerSelector selector => new SerializerSelector(MessageEntityType.DeleteSession, MessageVersion);
+    public MessageVersion MessageVersion => MessageVersion.Version8;
 }

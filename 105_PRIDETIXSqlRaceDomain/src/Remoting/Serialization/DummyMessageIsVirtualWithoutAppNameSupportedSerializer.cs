@@ -10,7 +10,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization;
 class DummyMessageIsVirtualWithoutAppNameSupportedSerializer :
     IMessageSerializer, ISelectableSerializer
 {
-    public MessageVersion MessageVersion => MessageVersion.IsVirtualAvailable;
+    public MessageVersion MessageVersion => MessageVersion.Version23;
 
     public SerializerSelector selector => new SerializerSelector(MessageEntityType.DummyMessageIsVirtualWithoutAppNameSupported, MessageVersion);
 

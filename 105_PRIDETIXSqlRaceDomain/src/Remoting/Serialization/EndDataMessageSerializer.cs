@@ -21,5 +21,5 @@ class EndDataMessageSerializer : IMessageSerializer, ISelectableSerializer
 
     public SerializerSelector selector => new SerializerSelector(MessageEntityType.EndData, MessageVersion);
 
-    public MessageVersion MessageVersion => MessageVersion.InitialVersion;
+    public MessageVersion MessageVersion => MessageVersion.Version0;
 }

@@ -23,7 +23,7 @@ class EntityMessageSerializer<T> :
 
     private MessageVersion messageVersion;
 
-    public EntityMessageSerializer(MessageEntityType serializerEntityType, MessageVersionSerializerFactory factory, MessageEntityType messageEntityType, MessageVersion messageVersion = MessageVersion.InitialVersion)
+    public EntityMessageSerializer(MessageEntityType serializerEntityType, MessageVersionSerializerFactory factory, MessageEntityType messageEntityType, MessageVersion messageVersion = MessageVersion.Version0)
     {
         this.messageVersion = messageVersion;
         this.selector = new SerializerSelector(serializerEntityType, this.messageVersion);

@@ -23,7 +23,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
         private readonly MessageVersion messageVersion;
 
-        public EntityMessageSerializerV1(MessageEntityType serializerEntityType, MessageVersionSerializerFactory factory, MessageEntityType messageEntityType, MessageVersion messageVersion = MessageVersion.One)
+        public EntityMessageSerializerV1(MessageEntityType serializerEntityType, MessageVersionSerializerFactory factory, MessageEntityType messageEntityType, MessageVersion messageVersion = MessageVersion.Version1)
         {
             this.messageVersion = messageVersion;
             selector = new SerializerSelector(serializerEntityType, this.messageVersion);
@@ -46,7 +46,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         {
             byte[] entities = null;
             string connectionString = null;
-            var actionType = ItemActionType.Upsert;
+            var actionType = ItemActionType.Update;
 
             using (var memoryStream = new MemoryStream(data.Message))
             {

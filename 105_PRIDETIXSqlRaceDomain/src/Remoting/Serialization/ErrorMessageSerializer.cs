@@ -37,6 +37,6 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         public SerializerSelector selector =>
             new SerializerSelector(MessageEntityType.ErrorMessage, MessageVersion);
 
-        public MessageVersion MessageVersion => MessageVersion.One;
+        public MessageVersion MessageVersion => MessageVersion.Version1;
     }
 }

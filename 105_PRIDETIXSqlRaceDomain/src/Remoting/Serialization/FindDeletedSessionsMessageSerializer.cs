@@ -26,8 +26,8 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         }
 
         public SerializerSelector selector =>
-            new SerializerSelector(MessageEntityType.FindDeletedSessionsMessage, MessageVersion);
+            new SerializerSelector(MessageEntityType.FindDeletedSessions, MessageVersion);
 
-        public MessageVersion MessageVersion => MessageVersion.One;
+        public MessageVersion MessageVersion => MessageVersion.Version1;
     }
 }

@@ -26,7 +26,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
                 new SerializerSelector(MessageEntityType.SessionSummary, this.messageVersion));
         }
 
-        public SerializerSelector selector => new SerializerSelector(MessageEntityType.FindSessionMessageResponse, messageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.FindSessionResponse, messageVersion);
 
         /// <summary>
         /// The payload is a single session summary; the summary serializer also yields session

@@ -11,10 +11,10 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         /// <summary>
         /// This format is registered under version TwentyTwo only.
         /// </summary>
-        public MessageVersion MessageVersion => MessageVersion.TwentyTwo;
+        public MessageVersion MessageVersion => MessageVersion.Version22;
 
         public SerializerSelector selector =>
-            new SerializerSelector(MessageEntityType.FindSessionMessage, MessageVersion);
+            new SerializerSelector(MessageEntityType.FindSession, MessageVersion);
 
         /// <summary>
         /// Layout is the session key as a guid, then the connection string, in the order Serialize

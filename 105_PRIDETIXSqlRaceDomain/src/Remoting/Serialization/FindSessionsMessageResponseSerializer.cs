@@ -18,7 +18,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         /// The version defaults to One; BuildNewWith creates copies for other versions, each with
         /// its own summary serializer.
         /// </summary>
-        public FindSessionsMessageResponseSerializer(MessageVersionSerializerFactory factory, MessageVersion messageVersion = MessageVersion.One)
+        public FindSessionsMessageResponseSerializer(MessageVersionSerializerFactory factory, MessageVersion messageVersion = MessageVersion.Version1)
         {
             this.factory = factory;
             this.messageVersion = messageVersion;
@@ -78,6 +78,6 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             }
         }
 
-        public SerializerSelector selector => new SerializerSelector(MessageEntityType.FindSessionsMessageResponse, messageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.FindSessionsResponse, messageVersion);
     }
 }

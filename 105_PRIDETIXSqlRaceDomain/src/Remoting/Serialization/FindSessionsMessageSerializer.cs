@@ -110,8 +110,8 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         }
 
         public SerializerSelector selector =>
-            new SerializerSelector(MessageEntityType.FindSessionsMessage, MessageVersion);
+            new SerializerSelector(MessageEntityType.FindSessions, MessageVersion);
 
-        public MessageVersion MessageVersion => MessageVersion.One;
+        public MessageVersion MessageVersion => MessageVersion.Version1;
     }
 }

@@ -110,11 +110,11 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         }
 
         public SerializerSelector selector =>
-            new SerializerSelector(MessageEntityType.FindSessionsMessage, MessageVersion);
+            new SerializerSelector(MessageEntityType.FindSessions, MessageVersion);
 
         /// <summary>
         /// This version adds the sender id, so it is registered under version Eight.
         /// </summary>
-        public MessageVersion MessageVersion => MessageVersion.Eight;
+        public MessageVersion MessageVersion => MessageVersion.Version8;
     }
 }

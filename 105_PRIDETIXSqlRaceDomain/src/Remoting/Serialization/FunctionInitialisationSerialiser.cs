@@ -40,8 +40,8 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         }
 
         public SerializerSelector selector =>
-            new SerializerSelector(MessageEntityType.FunctionInitialiseMessage, MessageVersion);
+            new SerializerSelector(MessageEntityType.InititialiseFunction, MessageVersion);
 
-        public MessageVersion MessageVersion => MessageVersion.One;
+        public MessageVersion MessageVersion => MessageVersion.Version1;
     }
 }

@@ -38,8 +38,8 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         }
 
         public SerializerSelector selector =>
-            new SerializerSelector(MessageEntityType.FunctionManagerGetFunctionMessage, MessageVersion);
+            new SerializerSelector(MessageEntityType.FunctionManagerGetFunctionRequest, MessageVersion);
 
-        public MessageVersion MessageVersion => MessageVersion.Eight;
+        public MessageVersion MessageVersion => MessageVersion.Version8;
     }
 }

@@ -276,6 +276,6 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         /// The same version is stamped on outgoing messages and used in the selector, so both ends
         /// pick this serializer only when they agree on V7.
         /// </summary>
-        public MessageVersion MessageVersion => MessageVersion.V7;
+        public MessageVersion MessageVersion => MessageVersion.Version7;
     }
 }

@@ -12,9 +12,9 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
     /// </summary>
     internal class GetCanDataMessageSerializerV1 : IMessageSerializer
     {
-        public MessageVersion MessageVersion => MessageVersion.GetCanDataMessageV1;
+        public MessageVersion MessageVersion => MessageVersion.Version20;
 
-        public SerializerSelector selector => new(MessageEntityType.GetCanDataMessage, MessageVersion);
+        public SerializerSelector selector => new(MessageEntityType.GetCanData, MessageVersion);
 
         public MessageBase Deserialize(DataMessage data)
         {

@@ -57,8 +57,8 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             return new DataMessage(message.MessageKey, message.MessageType, MessageVersion, memoryStream.ToArray());
         }
 
-        public SerializerSelector selector => new(MessageEntityType.GetErrorDataRequest, MessageVersion);
+        public SerializerSelector selector => new(MessageEntityType.GetErrorData, MessageVersion);
 
-        public MessageVersion MessageVersion => MessageVersion.GetErrorDataMessageV0;
+        public MessageVersion MessageVersion => MessageVersion.Version15;
     }
 }

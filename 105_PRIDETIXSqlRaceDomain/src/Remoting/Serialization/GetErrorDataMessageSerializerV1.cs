@@ -10,9 +10,9 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
     /// </summary>
     internal class GetErrorDataMessageSerializerV1 : IMessageSerializer
     {
-        public MessageVersion MessageVersion => MessageVersion.GetErrorDataMessageV1;
+        public MessageVersion MessageVersion => MessageVersion.Version16;
 
-        public SerializerSelector selector => new(MessageEntityType.GetErrorDataRequest, MessageVersion);
+        public SerializerSelector selector => new(MessageEntityType.GetErrorData, MessageVersion);
 
         public MessageBase Deserialize(DataMessage data)
         {

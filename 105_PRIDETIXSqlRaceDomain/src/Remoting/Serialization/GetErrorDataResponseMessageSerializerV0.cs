@@ -20,7 +20,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         /// <summary>
         /// The error record serializer is resolved once here, using the same version as the reply.
         /// </summary>
-        public GetErrorDataResponseMessageSerializerV0(MessageVersionSerializerFactory factory, MessageVersion messageVersion = MessageVersion.GetErrorDataMessageV0)
+        public GetErrorDataResponseMessageSerializerV0(MessageVersionSerializerFactory factory, MessageVersion messageVersion = MessageVersion.Version15)
         {
             this.factory = factory;
             this.messageVersion = messageVersion;

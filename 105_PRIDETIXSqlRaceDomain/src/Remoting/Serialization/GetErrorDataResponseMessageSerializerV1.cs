@@ -18,7 +18,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         /// <summary>
         /// The record serializer is resolved with this reply's version.
         /// </summary>
-        public GetErrorDataResponseMessageSerializerV1(MessageVersionSerializerFactory factory, MessageVersion messageVersion = MessageVersion.GetErrorDataMessageResponseV1)
+        public GetErrorDataResponseMessageSerializerV1(MessageVersionSerializerFactory factory, MessageVersion messageVersion = MessageVersion.Version16)
         {
             this.factory = factory;
             this.messageVersion = messageVersion;

@@ -25,11 +25,11 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         /// Builds a serializer for event data replies, which carry a count followed by
         /// length-prefixed event records.
         /// </summary>
-        public GetEventDataMessageResponseSerializer(MessageVersionSerializerFactory factory, MessageVersion messageVersion = MessageVersion.GetEventDataMessageResponseV0)
+        public GetEventDataMessageResponseSerializer(MessageVersionSerializerFactory factory, MessageVersion messageVersion = MessageVersion.Version0)
         {
             this.factory = factory;
             this.messageVersion = messageVersion;
-            eventSerializer = factory.GetInstance<ISerializer<Event>>(new SerializerSelector(MessageEntityType.Event, this.messageVersion));
+            eventSerializer = factory.GetInstance<ISerializer<Event>>(new SerializerSelector(MessageEntityType.EventData, this.messageVersion));
         }
 
         public ISelectableSerializer BuildNewWith(MessageVersion version)
@@ -93,6 +93,6 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         }
 
         // Currently not used as it makes more sense to use the factory down below
-        public SerializerSelector selector => new(MessageEntityType.GetEventDataMessageResponse, messageVersion);
+        public SerializerSelector selector => new(MessageEntityType.GetEventDataResponse, messageVersion);
     }
 }

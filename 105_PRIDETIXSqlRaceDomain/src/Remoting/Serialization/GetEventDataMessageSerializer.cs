@@ -55,7 +55,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             return new GetEventDataMessage(sessionKey, null, startTime, endTime);
         }
 
-        public SerializerSelector selector => new(MessageEntityType.GetEventDataRequest, MessageVersion);
-        public MessageVersion MessageVersion => MessageVersion.GetEventDataMessageV0;
+        public SerializerSelector selector => new(MessageEntityType.GetEventData, MessageVersion);
+        public MessageVersion MessageVersion => MessageVersion.Version0;
     }
 }

@@ -15,8 +15,8 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         /// Version 1 adds a connection string after the key, so the payload is not compatible with
         /// the version 0 reader.
         /// </summary>
-        public MessageVersion MessageVersion => MessageVersion.GetEventDataMessageV1;
-        public SerializerSelector selector => new(MessageEntityType.GetEventDataRequest, MessageVersion);
+        public MessageVersion MessageVersion => MessageVersion.Version1;
+        public SerializerSelector selector => new(MessageEntityType.GetEventData, MessageVersion);
 
 
         public MessageBase Deserialize(DataMessage data)

@@ -35,10 +35,10 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         /// <summary>
         /// Unused, V0 is deprecated
         /// </summary>
-        public SerializerSelector selector => new(MessageEntityType.GetSessionAssociatesRequest, MessageVersion);
+        public SerializerSelector selector => new(MessageEntityType.GetSessionAssociates, MessageVersion);
         /// <summary>
         /// Unused, V0 is deprecated
         /// </summary>
-        public MessageVersion MessageVersion => MessageVersion.GetSessionAssociatesV0;
+        public MessageVersion MessageVersion => MessageVersion.Version0;
     }
 }

@@ -45,7 +45,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             return new GetSessionAssociatesMessage((SessionKey)data.MessageKey, null, senderId);
         }
 
-        public SerializerSelector selector => new(MessageEntityType.GetSessionAssociatesRequest, MessageVersion);
-        public MessageVersion MessageVersion => MessageVersion.GetSessionAssociatesV2;
+        public SerializerSelector selector => new(MessageEntityType.GetSessionAssociates, MessageVersion);
+        public MessageVersion MessageVersion => MessageVersion.Version2;
     }
 }

@@ -9,8 +9,8 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
     /// </summary>
     internal class GetSessionAssociatesMessageSerializerV3 : IMessageSerializer
     {
-        public MessageVersion MessageVersion => MessageVersion.GetSessionAssociatesV3;
-        public SerializerSelector selector => new(MessageEntityType.GetSessionAssociatesRequest, MessageVersion);
+        public MessageVersion MessageVersion => MessageVersion.Version3;
+        public SerializerSelector selector => new(MessageEntityType.GetSessionAssociates, MessageVersion);
 
         public MessageBase Deserialize(DataMessage data)
         {

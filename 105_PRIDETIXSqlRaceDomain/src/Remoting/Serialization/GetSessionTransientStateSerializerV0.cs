@@ -42,12 +42,12 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 		public SerializerSelector selector
 		{
 			// The selector pairs the session transient entity type with this serializer's version.
-			get { return new SerializerSelector(MessageEntityType.SessionTransient, this.MessageVersion); }
+			get { return new SerializerSelector(MessageEntityType.GetSessionTransientState, this.MessageVersion); }
 		}
 
 		public MessageVersion MessageVersion
 		{
-            get { return MessageVersion.SessionTransient_SelectV7; }
+            get { return MessageVersion.Version7; }
 		}
 
 	}

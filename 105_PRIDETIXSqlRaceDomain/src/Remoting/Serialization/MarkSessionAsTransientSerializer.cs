@@ -38,7 +38,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             return new MarkSessionAsTransientMessage(sessionKey, null, KeepTillFree);
         }
 
-        public SerializerSelector selector => new SerializerSelector(MessageEntityType.SessionBusinessEntity, MessageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.MarkSessionAsTransient, MessageVersion);
         public MessageVersion MessageVersion => (MessageVersion)(int)MessageConstants.MARK_SESSION_AS_TRANSIENT_MESSAGE_VERSION;
     }
 
@@ -52,7 +52,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
         public MessageVersion MessageVersion => (MessageVersion)(int)MessageConstants.MARK_SESSION_AS_TRANSIENT_MESSAGE_VERSION2;
 
-        public SerializerSelector selector => new SerializerSelector(MessageEntityType.SessionBusinessEntity, MessageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.MarkSessionAsTransient, MessageVersion);
 
         public MessageBase Deserialize(DataMessage data)
         {

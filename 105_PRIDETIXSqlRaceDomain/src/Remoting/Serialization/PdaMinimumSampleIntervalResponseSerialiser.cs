@@ -14,7 +14,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         {
             // The selector pairs this serializer with the response entity type and Version1, so
             // only Version1 payloads reach Deserialize.
-            get { return new SerializerSelector(MessageEntityType.Pda41PdaMinimumSampleIntervalResponse, MessageVersion); }
+            get { return new SerializerSelector(MessageEntityType.PdaMinimumSampleIntervalResponse, MessageVersion); }
         }
 
         public MessageBase Deserialize(DataMessage data)

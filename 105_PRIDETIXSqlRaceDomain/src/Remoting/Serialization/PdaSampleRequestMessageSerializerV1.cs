@@ -14,7 +14,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
     internal class PdaSampleRequestMessageSerializerV1 : IMessageSerializer, ISelectableSerializer
     {
         // Select proper message version
-        public MessageVersion MessageVersion { get { return MessageVersion.V1; } }
+        public MessageVersion MessageVersion { get { return MessageVersion.Version1; } }
 
         public SerializerSelector selector
         {

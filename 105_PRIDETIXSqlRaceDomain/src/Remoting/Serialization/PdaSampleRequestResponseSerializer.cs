@@ -13,7 +13,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
     {
         // Select proper message version
 
-        public MessageVersion MessageVersion { get { return MessageVersion.V0; } }
+        public MessageVersion MessageVersion { get { return MessageVersion.Version0; } }
 
         public SerializerSelector selector
         {

@@ -13,11 +13,11 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
     internal class PdaSamplesCountRequestSerializer : IMessageSerializer, ISelectableSerializer
     {
         // Select proper message version
-        public MessageVersion MessageVersion { get { return MessageVersion.V5; } }
+        public MessageVersion MessageVersion { get { return MessageVersion.Version5; } }
 
         public SerializerSelector selector
         {
-            get { return new SerializerSelector(MessageEntityType.PdaSamplesCountRequestMessage, MessageVersion); }
+            get { return new SerializerSelector(MessageEntityType.PdaSamplesCountRequest, MessageVersion); }
         }
 
         // Takes the bytes and converts them to an object we can use

@@ -39,9 +39,9 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
         public SerializerSelector selector
         {
-            get { return new SerializerSelector(MessageEntityType.PdaSamplesCountResponseMessage, MessageVersion); }
+            get { return new SerializerSelector(MessageEntityType.PdaSamplesCountResponse, MessageVersion); }
         }
 
-        public MessageVersion MessageVersion { get { return MessageVersion.V5; } }
+        public MessageVersion MessageVersion { get { return MessageVersion.Version5; } }
     }
 }

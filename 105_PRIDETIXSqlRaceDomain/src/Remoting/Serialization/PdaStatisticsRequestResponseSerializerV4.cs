@@ -132,7 +132,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
         public MessageVersion MessageVersion
         {
-            get { return MessageVersion.V4; }
+            get { return MessageVersion.Version4; }
         }
     }
 }

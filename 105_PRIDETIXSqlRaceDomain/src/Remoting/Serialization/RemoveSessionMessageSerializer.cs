@@ -36,12 +36,12 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
         public SerializerSelector selector
         {
-            get { return new SerializerSelector(MessageEntityType.RemoveSessionMessage, MessageVersion); }
+            get { return new SerializerSelector(MessageEntityType.RemoveSession, MessageVersion); }
         }
 
         public MessageVersion MessageVersion
         {
-            get { return MessageVersion.V0; }
+            get { return MessageVersion.Version0; }
         }
     }
 }

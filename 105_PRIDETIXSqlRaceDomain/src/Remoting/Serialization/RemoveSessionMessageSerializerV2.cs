@@ -39,12 +39,12 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
         public SerializerSelector selector
         {
-            get { return new SerializerSelector(MessageEntityType.RemoveSessionMessage, MessageVersion); }
+            get { return new SerializerSelector(MessageEntityType.RemoveSession, MessageVersion); }
         }
 
         public MessageVersion MessageVersion
         {
-            get { return MessageVersion.V7; }
+            get { return MessageVersion.Version7; }
         }
     }
 }

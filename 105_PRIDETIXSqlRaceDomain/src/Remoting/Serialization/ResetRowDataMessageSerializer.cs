@@ -44,7 +44,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
         public MessageVersion MessageVersion
         {
-            get { return MessageVersion.V0; }
+            get { return MessageVersion.Version0; }
         }
     }
 }

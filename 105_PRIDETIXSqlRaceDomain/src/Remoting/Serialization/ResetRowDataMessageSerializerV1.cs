@@ -13,7 +13,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
     {
         public MessageVersion MessageVersion
         {
-            get { return MessageVersion.V1; }
+            get { return MessageVersion.Version1; }
         }
 
         public SerializerSelector selector

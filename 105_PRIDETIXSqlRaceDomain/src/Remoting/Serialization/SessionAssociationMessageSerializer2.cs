@@ -47,12 +47,12 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
         public SerializerSelector selector
         {
-            get { return new SerializerSelector(MessageEntityType.SessionAssociationMessage, MessageVersion); }
+            get { return new SerializerSelector(MessageEntityType.AssociationMessage, MessageVersion); }
         }
 
         public MessageVersion MessageVersion
         {
-            get { return MessageVersion.V0; }
+            get { return MessageVersion.Version0; }
         }
     }
 }

@@ -13,12 +13,12 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
     {
         public MessageVersion MessageVersion
         {
-            get { return MessageVersion.V1; }
+            get { return MessageVersion.Version1; }
         }
 
         public SerializerSelector selector
         {
-            get { return new SerializerSelector(MessageEntityType.SessionAssociationMessage, MessageVersion); }
+            get { return new SerializerSelector(MessageEntityType.AssociationMessage, MessageVersion); }
         }
 
         public MessageBase Deserialize(DataMessage data)

@@ -57,11 +57,11 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         {
             get
             {
-                return new SerializerSelector((MessageEntityType.SessionCombined), MessageVersion);
+                return new SerializerSelector((MessageEntityType.SessionCombinedMessage), MessageVersion);
             }
         }
 
-        public MessageVersion MessageVersion { get { return MessageVersion.V5; } }
+        public MessageVersion MessageVersion { get { return MessageVersion.Version5; } }
         #endregion
     }
 }

@@ -22,11 +22,11 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         /// The version decides which configuration block serializer the factory supplies, so one
         /// instance reads and writes only that format version.
         /// </summary>
-        public SessionConfigurationMessageSerializer(MessageVersionSerializerFactory factory, MessageVersion messageVersion = MessageVersion.V0)
+        public SessionConfigurationMessageSerializer(MessageVersionSerializerFactory factory, MessageVersion messageVersion = MessageVersion.Version0)
         {
             this.factory = factory;
             this.messageVersion = messageVersion;
-            configurationSerializer = factory.GetInstance<IStreamSerializer2<UnlockListConfigurationBlock>>(new SerializerSelector(MessageEntityType.UnlockableConfiguration, this.messageVersion));
+            configurationSerializer = factory.GetInstance<IStreamSerializer2<UnlockListConfigurationBlock>>(new SerializerSelector(MessageEntityType.SessionConfigurationBlock, this.messageVersion));
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             {
                 // Registered under SessionConfigurationLatest with the instance's own version, so
                 // each version built through BuildNewWith is selectable separately.
-                return new SerializerSelector(MessageEntityType.SessionConfigurationLatest, this.messageVersion);
+                return new SerializerSelector(MessageEntityType.SessionConfigurationMessage, this.messageVersion);
             }
         }
 

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Xml.Linq;
 using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
+using PRIDETIX.SqlRace.Messaging.Interface;
 using PRIDETIX.SqlRace.Domain.Serialization;
 using System.Collections.Generic;
 using PRIDETIX.SqlRace.Domain.Repositories.Configuration;

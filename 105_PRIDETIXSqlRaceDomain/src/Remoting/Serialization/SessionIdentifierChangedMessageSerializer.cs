@@ -51,11 +51,11 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         {
             get
             {
-                return new SerializerSelector(MessageEntityType.SessionIdentifierChanged, MessageVersion);
+                return new SerializerSelector(MessageEntityType.SessionIdentifierChangedMessage, MessageVersion);
             }
         }
 
-        public MessageVersion MessageVersion { get { return MessageVersion.V0; } }
+        public MessageVersion MessageVersion { get { return MessageVersion.Version0; } }
         #endregion
     }
 }

@@ -63,11 +63,11 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         {
             get
             {
-                return new SerializerSelector(MessageEntityType.SessionInformationChanged, MessageVersion);
+                return new SerializerSelector(MessageEntityType.SessionInformationChangedMessage, MessageVersion);
             }
         }
 
-        public MessageVersion MessageVersion { get { return MessageVersion.V0; } }
+        public MessageVersion MessageVersion { get { return MessageVersion.Version0; } }
         #endregion
     }
 }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using PRIDETIX.SqlRace.Domain.Serialization;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
+using PRIDETIX.SqlRace.Messaging.Interface;
 using PRIDETIX.SqlRace.Domain.Remoting.Serialization;
 using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Repositories.Configuration;
@@ -30,8 +31,8 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         public SessionSerializer(SerializerSelector serializerSelector)
         {
             configurationSerializer = MessageSerializerFactory.GetInstance<IXmlSerializer<SessionConfigurationBlock>>(new SerializerSelector(MessageEntityType.SessionConfigurationBlock, serializerSelector.MessageVersion));
-            xmlSerializer = MessageSerializerFactory.GetInstance<ISerializerXml>(new SerializerSelector(MessageEntityType.GZipCompressedXml, serializerSelector.MessageVersion));
-            entitySerializer = MessageSerializerFactory.GetInstance<ISessionEntitiesBinarySerializer>(new SerializerSelector(MessageEntityType.SessionEntitiesBinarySerializer, serializerSelector.MessageVersion));
+            xmlSerializer = MessageSerializerFactory.GetInstance<ISerializerXml>(new SerializerSelector(MessageEntityType.XmlElement, serializerSelector.MessageVersion));
+            entitySerializer = MessageSerializerFactory.GetInstance<ISessionEntitiesBinarySerializer>(new SerializerSelector(MessageEntityType.SessionEntities, serializerSelector.MessageVersion));
         }
 
         public Session Deserialize(

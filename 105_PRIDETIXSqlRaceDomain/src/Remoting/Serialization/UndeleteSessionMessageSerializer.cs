@@ -52,7 +52,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
         public MessageVersion MessageVersion
         {
-            get { return MessageVersion.MessageV1; }
+            get { return MessageVersion.Version1; }
         }
 
         #endregion

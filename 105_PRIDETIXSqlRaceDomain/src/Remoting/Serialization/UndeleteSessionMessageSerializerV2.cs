@@ -52,7 +52,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
         public MessageVersion MessageVersion
         {
-            get { return MessageVersion.MessageV8; }
+            get { return MessageVersion.Version8; }
         }
 
         #endregion

@@ -62,12 +62,12 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         /// </summary>
         public SerializerSelector selector
         {
-            get { return new SerializerSelector(MessageEntityType.UpdateSessionIdentifier, MessageVersion); }
+            get { return new SerializerSelector(MessageEntityType.UpdateSessionIdentifierMessage, MessageVersion); }
         }
 
         public MessageVersion MessageVersion
         {
-            get { return MessageVersion.MessageV1; }
+            get { return MessageVersion.Version1; }
         }
     }
 }

@@ -6,7 +6,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Audit
     /// <summary>
     /// Audit access bound to a single connection.
     /// </summary>
-    internal interface IAuditRepository : Interfaces.IConnectionSpecific
+    internal interface IAuditRepository : Domain.Interfaces.IConnectionSpecific
     {
         void Write(AuditEntry auditEntry);
         IList<AuditEntry> GetEntries(SELNEVO.Core.SessionKey sessionKey);

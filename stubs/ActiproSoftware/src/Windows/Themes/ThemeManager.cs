@@ -15,7 +15,6 @@ namespace ActiproSoftware.Windows.Themes
     {
         private static readonly Dictionary<string, (Color Background, Color Control, Color Text)> Palettes = new Dictionary<string, (Color, Color, Color)>
         {
-            [nameof(ThemeName.Dark)] = (Color.FromRgb(0x2D, 0x2D, 0x30), Color.FromRgb(0x3F, 0x3F, 0x46), Colors.WhiteSmoke),
             [nameof(ThemeName.DustyOlive)] = (Color.FromRgb(0xE8, 0xE6, 0xD5), Color.FromRgb(0xC9, 0xC6, 0xA6), Color.FromRgb(0x30, 0x30, 0x20)),
             [nameof(ThemeName.MetroDark)] = (Color.FromRgb(0x1E, 0x1E, 0x1E), Color.FromRgb(0x33, 0x33, 0x33), Color.FromRgb(0xF0, 0xF0, 0xF0)),
         };

@@ -3,8 +3,7 @@ namespace ActiproSoftware.Windows.Themes
 {
     public enum ThemeName
     {
-        Dark = 0,
-        DustyOlive = 1,
+        DustyOlive = 0,
         MetroDark = 7
     }
 }

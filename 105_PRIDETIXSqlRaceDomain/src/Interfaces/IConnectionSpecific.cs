@@ -1,4 +1,4 @@
-namespace PRIDETIX.SqlRace.Domain.Repositories.Interfaces
+namespace PRIDETIX.SqlRace.Domain.Interfaces
 {
     /// <summary>
     /// Marks a service that is resolved once per connection context (ServiceLocator passes the

@@ -1,0 +1,14 @@
+namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
+{
+    /// <summary>
+    /// Session data access for local files from schema 1.49. The session columns it reads and
+    /// writes are those of the base class, which reads each row by column name.
+    /// </summary>
+    internal class SqliteSessionDalV2 : SqliteSessionDal
+    {
+        public SqliteSessionDalV2(ConnectionContextBase context)
+            : base(context)
+        {
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZenteRix.Api.Presentation.Displays
+{
+    /// <summary>
+    /// Creates the view model of a registered display type; null when the type is not registered.
+    /// </summary>
+    public interface IDisplayFactory
+    {
+        object CreateViewModel(string displayType);
+    }
+}

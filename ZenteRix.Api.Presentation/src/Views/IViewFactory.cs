@@ -1,0 +1,15 @@
+using ZenteRix.Api.Presentation.Windows;
+
+namespace ZenteRix.Api.Presentation.Views
+{
+    /// <summary>
+    /// Creates a registered view with its view model as data context; null when no view is registered
+    /// under the name or it is not a <typeparamref name="TView"/>.
+    /// </summary>
+    public interface IViewFactory
+    {
+        TView CreateView<TView>(string name) where TView : class;
+
+        TView CreateView<TView>(string name, IWindow owner) where TView : class;
+    }
+}

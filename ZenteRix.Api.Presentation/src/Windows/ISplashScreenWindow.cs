@@ -1,0 +1,9 @@
+namespace ZenteRix.Api.Presentation.Windows
+{
+    /// <summary>
+    /// The window shown while the program starts, registered as "SplashScreenWindow".
+    /// </summary>
+    public interface ISplashScreenWindow : IWindow
+    {
+    }
+}

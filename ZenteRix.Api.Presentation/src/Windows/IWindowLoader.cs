@@ -1,0 +1,10 @@
+namespace ZenteRix.Api.Presentation.Windows
+{
+    /// <summary>
+    /// Creates a registered window by name and shows it.
+    /// </summary>
+    public interface IWindowLoader
+    {
+        IWindow Load(string windowName);
+    }
+}

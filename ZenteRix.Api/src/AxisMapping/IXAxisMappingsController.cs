@@ -1,0 +1,6 @@
+namespace ZenteRix.Api.AxisMapping
+{
+    public interface IXAxisMappingsController
+    {
+    }
+}

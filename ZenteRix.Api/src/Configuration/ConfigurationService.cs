@@ -1,0 +1,258 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+
+namespace ZenteRix.Api.Configuration
+{
+    /// <summary>
+    /// <see cref="IConfigurationService"/> kept in an XML file in the user's application data. Values are
+    /// stored as invariant text with the short name of their type; defaults are held in memory only.
+    /// </summary>
+    public sealed class ConfigurationService : IConfigurationService
+    {
+        private readonly object gate = new object();
+        private readonly string file;
+        private readonly Dictionary<(string, string, string), Setting> values = new Dictionary<(string, string, string), Setting>();
+        private readonly Dictionary<(string, string, string), Setting> defaults = new Dictionary<(string, string, string), Setting>();
+        private readonly Dictionary<(string, string, string), Dictionary<string, Dictionary<string, string>>> instances =
+            new Dictionary<(string, string, string), Dictionary<string, Dictionary<string, string>>>();
+
+        public ConfigurationService()
+            : this(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ZenteRix", "Configuration.xml"))
+        {
+        }
+
+        public ConfigurationService(string file)
+        {
+            this.file = file;
+            Load();
+        }
+
+        public void RegisterDefaultValue<T>(string category, string subCategory, string name, T value)
+        {
+            lock (gate)
+            {
+                defaults[(category, subCategory, name)] = ToSetting(name, value);
+            }
+        }
+
+        public bool TryGetStringValue(string category, string subCategory, string name, out string value)
+        {
+            var setting = Find(category, subCategory, name);
+            value = setting?.Value;
+            return setting != null;
+        }
+
+        public bool TryGetInt32Value(string category, string subCategory, string name, out int value)
+        {
+            value = 0;
+            var setting = Find(category, subCategory, name);
+            return setting != null && int.TryParse(setting.Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out value);
+        }
+
+        public bool TryGetBooleanValue(string category, string subCategory, string name, out bool value)
+        {
+            value = false;
+            var setting = Find(category, subCategory, name);
+            return setting != null && bool.TryParse(setting.Value, out value);
+        }
+
+        public bool TryGetDoubleValue(string category, string subCategory, string name, out double value)
+        {
+            value = 0;
+            var setting = Find(category, subCategory, name);
+            return setting != null && double.TryParse(setting.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+        }
+
+        public void WriteValue<T>(string category, string subCategory, string name, T value, bool saveChanges = false)
+        {
+            lock (gate)
+            {
+                values[(category, subCategory, name)] = ToSetting(name, value);
+            }
+
+            if (saveChanges)
+            {
+                SaveChanges();
+            }
+        }
+
+        public bool TryGetInstanceNames(string category, string subCategory, string multiInstanceName, out IEnumerable<string> instanceNames)
+        {
+            lock (gate)
+            {
+                if (instances.TryGetValue((category, subCategory, multiInstanceName), out var named))
+                {
+                    instanceNames = named.Keys.ToList();
+                    return true;
+                }
+            }
+
+            instanceNames = Enumerable.Empty<string>();
+            return false;
+        }
+
+        public bool TryGetInstanceSettings(string category, string subCategory, string multiInstanceName, string instanceName,
+            out IDictionary<string, string> settings)
+        {
+            lock (gate)
+            {
+                if (instances.TryGetValue((category, subCategory, multiInstanceName), out var named) &&
+                    named.TryGetValue(instanceName, out var details) && details.Count > 0)
+                {
+                    settings = new Dictionary<string, string>(details);
+                    return true;
+                }
+            }
+
+            settings = new Dictionary<string, string>();
+            return false;
+        }
+
+        public void WriteInstanceValue(string category, string subCategory, string multiInstanceName, string instanceName, string key,
+            string value, bool saveChanges = false)
+        {
+            lock (gate)
+            {
+                if (!instances.TryGetValue((category, subCategory, multiInstanceName), out var named))
+                {
+                    named = new Dictionary<string, Dictionary<string, string>>();
+                    instances[(category, subCategory, multiInstanceName)] = named;
+                }
+
+                if (!named.TryGetValue(instanceName, out var details))
+                {
+                    details = new Dictionary<string, string>();
+                    named[instanceName] = details;
+                }
+
+                details[key] = value;
+            }
+
+            if (saveChanges)
+            {
+                SaveChanges();
+            }
+        }
+
+        public void RemoveInstance(string category, string subCategory, string multiInstanceName, string instanceName)
+        {
+            lock (gate)
+            {
+                if (instances.TryGetValue((category, subCategory, multiInstanceName), out var named))
+                {
+                    named.Remove(instanceName);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The configuration in force: written values over the defaults, and the multi-instance settings.
+        /// </summary>
+        public IEnumerable<ICategory> EnumerateCategories()
+        {
+            lock (gate)
+            {
+                var effective = defaults.Where(d => !values.ContainsKey(d.Key)).Concat(values).ToList();
+                var keys = effective.Select(e => (e.Key.Item1, e.Key.Item2))
+                                    .Concat(instances.Keys.Select(k => (k.Item1, k.Item2)))
+                                    .Distinct()
+                                    .ToList();
+
+                return keys.GroupBy(k => k.Item1)
+                           .Select(c => new Category(c.Key, c.Select(s => new SubCategory(
+                                   s.Item2,
+                                   effective.Where(e => e.Key.Item1 == c.Key && e.Key.Item2 == s.Item2).Select(e => (ISetting)e.Value).ToList(),
+                                   instances.Where(i => i.Key.Item1 == c.Key && i.Key.Item2 == s.Item2)
+                                            .Select(i => (IMultiInstanceSetting)new MultiInstanceSetting(i.Key.Item3,
+                                                i.Value.Select(n => (IInstanceSetting)new InstanceSetting(n.Key, n.Value.ToList())).ToList()))
+                                            .ToList()))
+                               .Cast<ISubCategory>()
+                               .ToList()))
+                           .Cast<ICategory>()
+                           .ToList();
+            }
+        }
+
+        public void SaveChanges()
+        {
+            XElement document;
+            lock (gate)
+            {
+                document = new XElement("Configuration",
+                    values.Select(v => new XElement("Setting",
+                        new XAttribute("Category", v.Key.Item1),
+                        new XAttribute("SubCategory", v.Key.Item2),
+                        new XAttribute("Name", v.Value.Name),
+                        new XAttribute("Value", v.Value.Value ?? string.Empty),
+                        new XAttribute("Type", v.Value.Type))),
+                    instances.SelectMany(i => i.Value.Select(n => new XElement("Instance",
+                        new XAttribute("Category", i.Key.Item1),
+                        new XAttribute("SubCategory", i.Key.Item2),
+                        new XAttribute("MultiInstance", i.Key.Item3),
+                        new XAttribute("Name", n.Key),
+                        n.Value.Select(d => new XElement("Detail", new XAttribute("Key", d.Key), new XAttribute("Value", d.Value ?? string.Empty)))))));
+            }
+
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            document.Save(file);
+        }
+
+        private Setting Find(string category, string subCategory, string name)
+        {
+            lock (gate)
+            {
+                if (values.TryGetValue((category, subCategory, name), out var setting) ||
+                    defaults.TryGetValue((category, subCategory, name), out setting))
+                {
+                    return setting;
+                }
+
+                return null;
+            }
+        }
+
+        private static Setting ToSetting<T>(string name, T value)
+        {
+            switch (value)
+            {
+                case int i:
+                    return new Setting(name, i.ToString(CultureInfo.InvariantCulture), "int");
+                case bool b:
+                    return new Setting(name, b.ToString(), "bool");
+                case double d:
+                    return new Setting(name, d.ToString("R", CultureInfo.InvariantCulture), "double");
+                default:
+                    return new Setting(name, Convert.ToString(value, CultureInfo.InvariantCulture), "string");
+            }
+        }
+
+        private void Load()
+        {
+            if (!File.Exists(file))
+            {
+                return;
+            }
+
+            var root = XElement.Load(file);
+            foreach (var setting in root.Elements("Setting"))
+            {
+                values[((string)setting.Attribute("Category"), (string)setting.Attribute("SubCategory"), (string)setting.Attribute("Name"))] =
+                    new Setting((string)setting.Attribute("Name"), (string)setting.Attribute("Value"), (string)setting.Attribute("Type"));
+            }
+
+            foreach (var instance in root.Elements("Instance"))
+            {
+                foreach (var detail in instance.Elements("Detail"))
+                {
+                    WriteInstanceValue((string)instance.Attribute("Category"), (string)instance.Attribute("SubCategory"),
+                        (string)instance.Attribute("MultiInstance"), (string)instance.Attribute("Name"),
+                        (string)detail.Attribute("Key"), (string)detail.Attribute("Value"));
+                }
+            }
+        }
+    }
+}

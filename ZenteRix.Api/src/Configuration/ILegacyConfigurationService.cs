@@ -1,0 +1,6 @@
+namespace ZenteRix.Api.Configuration
+{
+    public interface ILegacyConfigurationService
+    {
+    }
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Globalization;
+
+namespace ZenteRix.Api.Core
+{
+    /// <summary>
+    /// A colour with alpha, independent of the UI toolkit; as text it is "#AARRGGBB".
+    /// </summary>
+    public sealed class AtlasColor : IEquatable<AtlasColor>
+    {
+        public AtlasColor()
+            : this(255, 0, 0, 0)
+        {
+        }
+
+        public AtlasColor(byte a, byte r, byte g, byte b)
+        {
+            A = a;
+            R = r;
+            G = g;
+            B = b;
+        }
+
+        /// <summary>
+        /// Reads "#AARRGGBB" or "#RRGGBB" (opaque).
+        /// </summary>
+        public AtlasColor(string text)
+        {
+            var hex = (text ?? throw new ArgumentNullException(nameof(text))).TrimStart('#');
+            if (hex.Length == 6)
+            {
+                hex = "FF" + hex;
+            }
+
+            if (hex.Length != 8 || !uint.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out var argb))
+            {
+                throw new FormatException($"'{text}' is not a colour.");
+            }
+
+            A = (byte)(argb >> 24);
+            R = (byte)(argb >> 16);
+            G = (byte)(argb >> 8);
+            B = (byte)argb;
+        }
+
+        public byte A { get; }
+
+        public byte R { get; }
+
+        public byte G { get; }
+
+        public byte B { get; }
+
+        public bool Equals(AtlasColor other) => other != null && A == other.A && R == other.R && G == other.G && B == other.B;
+
+        public override bool Equals(object obj) => Equals(obj as AtlasColor);
+
+        public override int GetHashCode() => (A << 24) | (R << 16) | (G << 8) | B;
+
+        public override string ToString() => $"#{A:X2}{R:X2}{G:X2}{B:X2}";
+    }
+}

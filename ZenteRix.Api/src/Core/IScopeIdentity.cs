@@ -1,0 +1,6 @@
+namespace ZenteRix.Api.Core
+{
+    public interface IScopeIdentity
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZenteRix.Api.Core.System
+{
+    public class DisposableBase
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZenteRix.Api.Data.DataSource
+{
+    public enum DataSourceConnectionState
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZenteRix.Api.Data.Events
+{
+    public class SessionEventItem
+    {
+    }
+}

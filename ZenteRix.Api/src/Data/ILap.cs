@@ -1,0 +1,24 @@
+using SELNEVO.Core;
+
+namespace ZenteRix.Api.Data
+{
+    /// <summary>
+    /// A lap of a session; the end time and lap time are missing for the lap in progress.
+    /// </summary>
+    public interface ILap
+    {
+        int LapId { get; }
+
+        SessionKey SessionKey { get; }
+
+        string Name { get; }
+
+        short Number { get; }
+
+        long StartTime { get; }
+
+        long? EndTime { get; }
+
+        long? LapTime { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZenteRix.Api.Data.ParameterDataAccess
+{
+    public interface IPdaService
+    {
+    }
+}

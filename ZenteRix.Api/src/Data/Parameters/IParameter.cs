@@ -1,0 +1,6 @@
+namespace ZenteRix.Api.Data.Parameters
+{
+    public interface IParameter
+    {
+    }
+}

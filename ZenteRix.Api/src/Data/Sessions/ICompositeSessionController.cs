@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using SELNEVO.Core;
+using ZenteRix.Api.Core.Sessions;
+using ZenteRix.Api.Data.Parameters;
+
+namespace ZenteRix.Api.Data.Sessions
+{
+    /// <summary>
+    /// A composite session of a set: one or more sessions shown as one, with its laps, parameters,
+    /// time base, cursor point and compare settings.
+    /// </summary>
+    public interface ICompositeSessionController
+    {
+        event EventHandler<TimebaseChangedEventArgs> TimebaseChanged;
+
+        event EventHandler<PointChangedEventArgs> PointChanged;
+
+        CompositeSessionIdentifier InstanceIdentifier { get; }
+
+        CompositeSessionContainerIdentifier CompositeSessionContainerInstanceIdentifier { get; }
+
+        CompositeSessionKey Key { get; }
+
+        string Identifier { get; }
+
+        IReadOnlyList<ISessionController> SessionControllers { get; }
+
+        long StartTime { get; }
+
+        long EndTime { get; }
+
+        bool IsPrimary { get; }
+
+        bool Enabled { get; }
+
+        SessionState State { get; }
+
+        CompositeSessionMode CompositeSessionMode { get; }
+
+        SessionCompareMode SessionCompareMode { get; }
+
+        bool AutoFitLaps { get; }
+
+        double AutoFitLimit { get; }
+
+        short CompareLapNumber { get; }
+
+        SessionKey CompareLapSessionKey { get; }
+
+        IEnumerable<ILap> Laps { get; }
+
+        IEnumerable<IParameter> Parameters { get; }
+
+        IDataRange Timebase { get; }
+
+        long Point { get; }
+
+        ILap GetLap(int lapNumber);
+
+        ILap GetFastestLap();
+
+        IParameter GetParameterByIdentifier(string parameterIdentifier);
+    }
+}

@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using ZenteRix.Api.Core.Sessions;
+using ZenteRix.Api.Data.Workflows;
+using ZenteRix.Api.Model;
+
+namespace ZenteRix.Api.Data.Sessions
+{
+    /// <summary>
+    /// The loaded sessions: the sets (composite session containers), their loading and unloading.
+    /// </summary>
+    public interface ISessionService
+    {
+        event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionLoaded;
+
+        event EventHandler<CompositeSessionRemovedEventArgs> CompositeSessionUnloaded;
+
+        IReadOnlyCollection<ICompositeSessionContainerController> CompositeSessionContainerControllers { get; }
+
+        ICompositeSessionContainerController AddCompositeSessionContainer();
+
+        void RemoveCompositeSessionContainer(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier);
+
+        bool QueueSessionLoadRequest(ISessionLoadRequest sessionLoadRequest, IList<string> viewTypes);
+
+        bool QueueSessionUnloadRequest(ISessionUnloadRequest sessionUnloadRequest);
+
+        void UnloadAllSessions();
+
+        bool CanConnectToDatabase(string connectionString);
+
+        void SessionReferenceCopy(string setName);
+
+        void SessionReferenceLoad(SessionReference sessionReference, CompositeSessionContainerIdentifier targetSetIdentifier);
+
+        void SetLoadedSessionIsOnTimeLine(ICompositeSessionContainerController compositeSessionContainerController);
+
+        void ScheduleBackgroundWorkbookProcessing(Workbook workbook, IList<string> visibleParameters);
+    }
+}

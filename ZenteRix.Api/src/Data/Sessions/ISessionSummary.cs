@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+
+namespace ZenteRix.Api.Data.Sessions
+{
+    /// <summary>
+    /// What a data source tells about a stored session before it is loaded.
+    /// </summary>
+    public interface ISessionSummary
+    {
+        /// <summary>
+        /// The kind of session ("FileSession" for a session file; a database session otherwise).
+        /// </summary>
+        string SessionType { get; }
+
+        string FileSessionPath { get; }
+
+        string ConnectionString { get; }
+
+        string VersionUsedToRecord { get; }
+
+        IEnumerable<IExtendedAssociateDetail> ExtendedAssociates { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZenteRix.Api.Data.Sessions
+{
+    public interface IUpdateLoop
+    {
+    }
+}

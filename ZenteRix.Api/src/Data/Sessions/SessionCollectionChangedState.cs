@@ -1,0 +1,9 @@
+namespace ZenteRix.Api.Data.Sessions
+{
+    public enum SessionCollectionChangedState
+    {
+        Added,
+        Removed,
+        Cleared
+    }
+}

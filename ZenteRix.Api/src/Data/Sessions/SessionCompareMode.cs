@@ -1,0 +1,10 @@
+namespace ZenteRix.Api.Data.Sessions
+{
+    public enum SessionCompareMode
+    {
+        None,
+        TimeBased,
+        LieUpLaps,
+        CompareLaps
+    }
+}

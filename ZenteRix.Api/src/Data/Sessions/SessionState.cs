@@ -1,0 +1,8 @@
+namespace ZenteRix.Api.Data.Sessions
+{
+    public enum SessionState
+    {
+        Historical,
+        RecordingLive
+    }
+}

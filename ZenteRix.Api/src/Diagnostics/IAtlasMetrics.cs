@@ -1,0 +1,6 @@
+namespace ZenteRix.Api.Diagnostics
+{
+    public interface IAtlasMetrics
+    {
+    }
+}

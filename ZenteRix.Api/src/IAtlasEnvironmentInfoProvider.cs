@@ -1,0 +1,26 @@
+namespace ZenteRix.Api
+{
+    /// <summary>
+    /// The folders and versions of the program's installation and of the user's data.
+    /// </summary>
+    public interface IAtlasEnvironmentInfoProvider
+    {
+        string DorroTorAppliedTechnologiesRootFolder { get; }
+
+        string MyDocumentsAtlasRootFolder { get; }
+
+        string WorkbooksFolderPath { get; }
+
+        string FunctionsFolderPath { get; }
+
+        string ConstantsFolderPath { get; }
+
+        string CrashReportsFolderPath { get; }
+
+        string RecordersLogFolderPath { get; }
+
+        string AtlasBuildVersion { get; }
+
+        string SQLRaceBuildVersion { get; }
+    }
+}

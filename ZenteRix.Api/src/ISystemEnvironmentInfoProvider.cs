@@ -1,0 +1,6 @@
+namespace ZenteRix.Api
+{
+    public interface ISystemEnvironmentInfoProvider
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZenteRix.Api.Model
+{
+    public class ParameterSetModel
+    {
+    }
+}

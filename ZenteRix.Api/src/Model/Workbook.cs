@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+using ZenteRix.Api.Core.Sessions;
+
+namespace ZenteRix.Api.Model
+{
+    /// <summary>
+    /// The workbook: its pages and page groups, tool windows, x axis mappings, layout and file.
+    /// </summary>
+    public sealed class Workbook : ModelBase
+    {
+        public static readonly Workbook Empty = new Workbook();
+
+        public string Identity { get; set; }
+
+        public string Title { get; set; }
+
+        public string Filename { get; set; }
+
+        public string FilePath { get; set; }
+
+        public WorkbookState State { get; set; }
+
+        public string SerializedLayout { get; set; }
+
+        public List<Page> Pages { get; set; } = new List<Page>();
+
+        public List<PageGroup> PageGroups { get; set; } = new List<PageGroup>();
+
+        public List<ToolWindow> ToolWindows { get; set; } = new List<ToolWindow>();
+
+        public List<XAxisMapping> XAxisMappings { get; set; } = new List<XAxisMapping>();
+
+        public string GlobalXAxisMappingName { get; set; }
+
+        public CompositeSessionContainerIdentifier CompositeSessionContainerIdentifier { get; set; }
+    }
+}

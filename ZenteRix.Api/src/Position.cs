@@ -1,0 +1,13 @@
+namespace ZenteRix.Api
+{
+    /// <summary>
+    /// The side of the window a tool window docks to.
+    /// </summary>
+    public enum Position
+    {
+        Left,
+        Top,
+        Right,
+        Bottom
+    }
+}

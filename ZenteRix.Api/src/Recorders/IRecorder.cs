@@ -1,0 +1,6 @@
+namespace ZenteRix.Api.Recorders
+{
+    public interface IRecorder
+    {
+    }
+}

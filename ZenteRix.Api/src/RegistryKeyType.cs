@@ -1,0 +1,8 @@
+namespace ZenteRix.Api
+{
+    public enum RegistryKeyType
+    {
+        CurrentUser,
+        LocalMachine
+    }
+}

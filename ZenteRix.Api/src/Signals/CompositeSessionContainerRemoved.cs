@@ -1,0 +1,6 @@
+namespace ZenteRix.Api.Signals
+{
+    public class CompositeSessionContainerRemoved
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZenteRix.Api.Work
+{
+    public class TimerUpdateableBase
+    {
+    }
+}

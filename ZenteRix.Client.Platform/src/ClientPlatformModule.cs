@@ -1,0 +1,16 @@
+using Autofac;
+using ZenteRix.Platform.Diagnostics.AppInsights;
+
+namespace ZenteRix.Client.Platform
+{
+    /// <summary>
+    /// Registers the client's UI-free platform services that the bootstrapper does not register itself.
+    /// </summary>
+    public sealed class ClientPlatformModule : Module
+    {
+        protected override void Load(ContainerBuilder builder)
+        {
+            builder.RegisterType<TelemetryClient>().As<ITelemetryClient>().SingleInstance();
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System.Windows;
+using Autofac;
+using ZenteRix.Api.Presentation.Views;
+using ZenteRix.Api.Presentation.Windows;
+
+namespace ZenteRix.Platform.Presentation.Wpf.Views
+{
+    /// <summary>
+    /// <see cref="IViewFactory"/> over the program's container: resolves the registered view and view model
+    /// and makes the view model the view's data context.
+    /// </summary>
+    public sealed class ViewFactory : IViewFactory
+    {
+        private readonly ILifetimeScope lifetimeScope;
+        private readonly IViewRegistry viewRegistry;
+
+        public ViewFactory(ILifetimeScope lifetimeScope, IViewRegistry viewRegistry)
+        {
+            this.lifetimeScope = lifetimeScope;
+            this.viewRegistry = viewRegistry;
+        }
+
+        public TView CreateView<TView>(string name) where TView : class
+        {
+            return CreateView<TView>(name, null);
+        }
+
+        public TView CreateView<TView>(string name, IWindow owner) where TView : class
+        {
+            var registration = viewRegistry.GetRegistration(name);
+            if (registration == null)
+            {
+                return null;
+            }
+
+            var view = lifetimeScope.Resolve(registration.ViewInterface);
+            if (view is IView atlasView && registration.ViewModelInterface != null)
+            {
+                atlasView.DataContext = lifetimeScope.Resolve(registration.ViewModelInterface);
+            }
+
+            if (owner != null && view is IWindow window)
+            {
+                window.Owner = owner as Window;
+            }
+
+            return view as TView;
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System.Globalization;
+using System.Resources;
+
+namespace ZenteRix.Platform.Properties
+{
+    /// <summary>
+    /// The platform's shared strings (configuration category, sub-category and setting names, messages),
+    /// read from PlatformResources.resx.
+    /// </summary>
+    public static class PlatformResources
+    {
+        private static ResourceManager resourceManager;
+
+        public static ResourceManager ResourceManager =>
+            resourceManager ??= new ResourceManager("ZenteRix.Platform.Properties.PlatformResources", typeof(PlatformResources).Assembly);
+
+        public static CultureInfo Culture { get; set; }
+
+        public static string ConfigurationCategoryGeneral => ResourceManager.GetString("ConfigurationCategoryGeneral", Culture);
+
+        public static string ConfigurationGeneral => ResourceManager.GetString("ConfigurationGeneral", Culture);
+
+        public static string ConfigurationSubCategoryCrashReports => ResourceManager.GetString("ConfigurationSubCategoryCrashReports", Culture);
+
+        public static string ConfigurationCrashReportsFolderPath => ResourceManager.GetString("ConfigurationCrashReportsFolderPath", Culture);
+
+        public static string ConfigurationCrashReportsLimit => ResourceManager.GetString("ConfigurationCrashReportsLimit", Culture);
+
+        public static string ConfigurationCrashReportsWatchdogTcpPort => ResourceManager.GetString("ConfigurationCrashReportsWatchdogTcpPort", Culture);
+
+        public static string ConfigurationDiagnostics => ResourceManager.GetString("ConfigurationDiagnostics", Culture);
+
+        public static string ConfigurationLogging => ResourceManager.GetString("ConfigurationLogging", Culture);
+
+        public static string ConfigurationLogFolderPath => ResourceManager.GetString("ConfigurationLogFolderPath", Culture);
+
+        public static string ConfigurationSubCategoryAutomationService => ResourceManager.GetString("ConfigurationSubCategoryAutomationService", Culture);
+
+        public static string ConfigurationTcpPortNumber => ResourceManager.GetString("ConfigurationTcpPortNumber", Culture);
+
+        public static string ConfigurationHttpPortNumber => ResourceManager.GetString("ConfigurationHttpPortNumber", Culture);
+
+        public static string ConfigurationWorkbook => ResourceManager.GetString("ConfigurationWorkbook", Culture);
+
+        public static string CrashReportsWarningMessage => ResourceManager.GetString("CrashReportsWarningMessage", Culture);
+    }
+}
