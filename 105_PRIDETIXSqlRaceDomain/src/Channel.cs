@@ -9,7 +9,7 @@ namespace PRIDETIX.SqlRace.Domain
     /// that parameters read their values from.
     /// </summary>
     [Serializable]
-    public class Channel : IChannel
+    public class Channel : IChannel, Infrastructure.Interfaces.IChannel
     {
         public Channel(uint channelId, string name, long interval, DataType dataType, ChannelDataSourceType dataSource)
             : this(channelId, name, interval, dataType, dataSource, string.Empty, false)
@@ -18,6 +18,15 @@ namespace PRIDETIX.SqlRace.Domain
 
         public Channel(uint channelId, string name, long interval, DataType dataType, ChannelDataSourceType dataSource, string parameterChannelKey)
             : this(channelId, name, interval, dataType, dataSource, parameterChannelKey, false)
+        {
+        }
+
+        /// <summary>
+        /// A channel read back through 105's own enumerations (stored data): the stored numbers are
+        /// kept.
+        /// </summary>
+        internal Channel(uint channelId, string name, long interval, Enumerators.DataType dataType, Enumerators.ChannelDataSourceType dataSource)
+            : this(channelId, name, interval, (DataType)(byte)dataType, (ChannelDataSourceType)(int)dataSource, string.Empty, false)
         {
         }
 
@@ -64,6 +73,20 @@ namespace PRIDETIX.SqlRace.Domain
         /// The session context the channel was loaded under, set by the repository that read it.
         /// </summary>
         internal ISessionContext SessionContext { get; set; }
+
+        /// <summary>
+        /// The data stores see the channel through 105's own enumerations; the numbers are the
+        /// stored ones (see PRIDETIX.SqlRace.Enumerators).
+        /// </summary>
+        SessionContext Infrastructure.Interfaces.IChannel.SessionContext
+        {
+            get => SessionContext as SessionContext;
+            set => SessionContext = value;
+        }
+
+        Enumerators.DataType Infrastructure.Interfaces.IChannel.DataType => (Enumerators.DataType)(byte)DataType;
+
+        Enumerators.ChannelDataSourceType Infrastructure.Interfaces.IChannel.DataSource => (Enumerators.ChannelDataSourceType)(int)DataSource;
 
         public int SampleSizeInBytes => GetSampleSizeInBytes(DataType);
 

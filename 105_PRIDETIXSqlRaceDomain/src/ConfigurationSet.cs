@@ -105,7 +105,7 @@ namespace PRIDETIX.SqlRace.Domain
             get
             {
                 var all = Channels;
-                return all.Count > 0 && all.All(x => x.DataSource == Enumerators.ChannelDataSourceType.Periodic);
+                return all.Count > 0 && all.All(x => x.DataSource == PRIDETIX.SqlRace.Enumerators.ChannelDataSourceType.Periodic);
             }
         }
 

@@ -17,7 +17,6 @@ using System.IO;
 using System.Xml;
 using SELNEVO.Core;
 using SELNEVO.Core.PathKinds;
-using PRIDETIX.SqlRace.Domain.Infrastructure.Configuration;
 using PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl;
 using PRIDETIX.SqlRace.Domain.Repositories.BinaryData;
 using PRIDETIX.SqlRace.Enumerators;

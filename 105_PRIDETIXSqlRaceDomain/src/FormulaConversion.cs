@@ -40,7 +40,7 @@ namespace PRIDETIX.SqlRace.Domain
             lock (evaluateLock)
             {
                 ExpressionAdapter.Parameters[FdlExpressionAdapter.FdlExpressionParameterName] = data;
-                return Convert.ToDouble(ExpressionAdapter.Evaluate());
+                return System.Convert.ToDouble(ExpressionAdapter.Evaluate());
             }
         }
 

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using SELNEVO.Core;
 using PRIDETIX.SqlRace.Domain.Collections;
 using PRIDETIX.SqlRace.Domain.Exceptions;
-using PRIDETIX.SqlRace.Domain.Infrastructure.Database;
 using PRIDETIX.SqlRace.Domain.Loggers;
 using PRIDETIX.SqlRace.Domain.Repositories;
-using SqlRaceMonitoring;
 
 namespace PRIDETIX.SqlRace.Domain
 {

@@ -4,10 +4,7 @@ using SELNEVO.Core;
 using PRIDETIX.SqlRace.Domain.Exceptions;
 using PRIDETIX.SqlRace.Domain.Infrastructure;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline;
-using PRIDETIX.SqlRace.Domain.Infrastructure.DataTransferObjects;
-using PRIDETIX.SqlRace.Domain.Infrastructure.Filestream;
 using PRIDETIX.SqlRace.Domain.Loggers;
-using Monitoring = SqlRaceMonitoring.Monitoring;
 
 namespace PRIDETIX.SqlRace.Domain
 {

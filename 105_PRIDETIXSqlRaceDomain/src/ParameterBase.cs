@@ -331,6 +331,18 @@ namespace PRIDETIX.SqlRace.Domain
 
         internal bool Rda { get; set; }
 
+        /// <summary>
+        /// Restricted data access flag under the name the configuration code uses.
+        /// </summary>
+        internal bool RDA { get => Rda; set => Rda = value; }
+
+        /// <summary>
+        /// Database id of the parameter and of the session it was stored for.
+        /// </summary>
+        public int Id { get; set; }
+
+        public int SessionId { get; set; }
+
         public virtual bool ShowInBrowser => true;
 
         public string Unit

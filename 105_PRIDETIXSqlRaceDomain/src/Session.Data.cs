@@ -8,6 +8,7 @@ using PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders;
 using PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Mappers;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Performance;
+using PRIDETIX.SqlRace.Domain.Infrastructure.Publish;
 
 namespace PRIDETIX.SqlRace.Domain
 {

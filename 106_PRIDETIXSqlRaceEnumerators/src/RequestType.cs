@@ -14,5 +14,6 @@ public enum RequestType : byte
     GetPrevious,
     GetAbsolute,
     FixedNumber,
+    SpecificNumber,
     Unknown = 255
 }

@@ -35,12 +35,12 @@ namespace SELNEVO.Core
             return new SessionKey(value);
         }
 
-        public static explicit operator Guid(SessionKey key)
+        public static implicit operator Guid(SessionKey key)
         {
             return key.value;
         }
 
-        public static explicit operator SessionKey(Guid value)
+        public static implicit operator SessionKey(Guid value)
         {
             return new SessionKey(value);
         }

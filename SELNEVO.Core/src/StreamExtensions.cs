@@ -11,7 +11,7 @@ namespace SELNEVO.Core
     /// lists carry an Int32 count prefix. The layout is the one the SQL Race domain's own stream
     /// helpers write, so either side reads what the other wrote.
     /// </summary>
-    public static class StreamExtensions
+    internal static class StreamExtensions
     {
         public static void WriteBoolean(this Stream stream, bool value)
         {

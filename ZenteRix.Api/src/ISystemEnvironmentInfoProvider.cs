@@ -1,6 +1,9 @@
+using System.Collections.Generic;
+
 namespace ZenteRix.Api
 {
     public interface ISystemEnvironmentInfoProvider
     {
+        IReadOnlyList<string> CommandLineArgs { get; }
     }
 }

@@ -1,6 +1,15 @@
+using System;
+using ZenteRix.Api.Core;
+
 namespace ZenteRix.Api
 {
-    public class ScopeIdentityEventArgs
+    public sealed class ScopeIdentityEventArgs : EventArgs
     {
+        public ScopeIdentityEventArgs(IScopeIdentity scopeIdentity)
+        {
+            ScopeIdentity = scopeIdentity;
+        }
+
+        public IScopeIdentity ScopeIdentity { get; }
     }
 }

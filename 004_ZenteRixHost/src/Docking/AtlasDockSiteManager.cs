@@ -25,6 +25,7 @@ using ZenteRix.Host.Signals;
 using ZenteRix.Host.Views;
 using ZenteRix.Platform.Presentation.Wpf.Docking.Interfaces;
 using CoreDockSite = ActiproSoftware.Windows.Controls.Docking.DockSite;
+using DisplayContainer = ZenteRix.Api.Model.DisplayContainer;
 
 namespace ZenteRix.Host.Docking
 {

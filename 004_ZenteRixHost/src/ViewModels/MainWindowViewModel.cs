@@ -58,6 +58,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using ToolWindow = ZenteRix.Api.Model.ToolWindow;
 using System.IO;
 using System.Linq;
 using System.Reactive.Concurrency;

@@ -9,7 +9,6 @@ using ZenteRix.Api.Presentation.Views;
 using ZenteRix.Api.Presentation.Windows;
 using ZenteRix.Api.Signals;
 using ZenteRix.Host.Docking;
-using ZenteRix.Host.Styles;
 using ZenteRix.Host.WindowsOrganize;
 using WinForms = System.Windows.Forms;
 

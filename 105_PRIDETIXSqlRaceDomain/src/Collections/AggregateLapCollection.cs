@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using PRIDETIX.SqlRace.Domain.Helpers;
 using PRIDETIX.SqlRace.Messaging.Interface;
 
 namespace PRIDETIX.SqlRace.Domain.Collections
@@ -47,7 +46,7 @@ namespace PRIDETIX.SqlRace.Domain.Collections
         /// that start within the debounce period of the last kept lap, then chains end times to the
         /// next lap's start.
         /// </summary>
-        public override IEnumerable<Lap> UniqueElements
+        public override List<Lap> UniqueElements
         {
             get
             {

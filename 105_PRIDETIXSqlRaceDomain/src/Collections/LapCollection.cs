@@ -28,7 +28,7 @@ using System.Linq;
 /// memory usage maybe significant. Therefore, we recommend you dispose of the session 
 /// when you have finished with it.
 /// </remarks>
-public class LapCollection : PersistableCollection<Lap>, ILapCollection
+public class LapCollection : PersistableCollection<Lap>, ILapCollection, ILapCollectionInternal
 {
     /// <summary>
     /// Cleared when the session is disposed, so any later use of the session through this

@@ -10,7 +10,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
         /// </summary>
         public static bool IsPeriodic(this ChannelDataSourceType channelDataSourceType) => channelDataSourceType switch
         {
-            ChannelDataSourceType.Fixed or ChannelDataSourceType.Computed => true,
+            ChannelDataSourceType.Periodic or ChannelDataSourceType.SubSampledPeriodic => true,
             _ => false
         };
     }

@@ -1,7 +1,6 @@
 using System.Buffers;
 using Google.Protobuf;
 using SELNEVO.Core;
-using PRIDETIX.SqlRace.Domain.ArchiveEngine;
 using PRIDETIX.SqlRace.Domain.Infrastructure.MemoryManager;
 using PRIDETIX.SqlRace.Domain.Serialization;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Timers;
 using Timer = System.Timers.Timer;
-using PRIDETIX.SqlRace.Domain.Logging;
 
 namespace PRIDETIX.SqlRace.Domain.Infrastructure
 {

@@ -10,6 +10,8 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
     using Domain.Remoting.Messages;
     using Domain.Serialization;
     using Enumerators;
+    using ChannelDataSourceType = PRIDETIX.SqlRace.Enumerators.ChannelDataSourceType;
+    using IChannel = PRIDETIX.SqlRace.Domain.IChannel;
 
     /// <summary>
     /// A channel data reader that obtains its data from a remote SqlRace server

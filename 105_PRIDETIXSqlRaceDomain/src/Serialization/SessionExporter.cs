@@ -14,7 +14,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
 	{
 		public SessionExporter()
 		{
-			FileHeader = new FileHeader(FileType.Session);
+			FileHeader = new FileHeader(FileType.Session, SerializerFactory.GetLatestSerializationVersion());
 		}
 
 		private FileHeader FileHeader { get; set; }
@@ -79,7 +79,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
 			var channelDataStreamRepository = GetChannelDataStreamRepository(session.SessionContext);
 
 			// One block is written per filestream detail returned for the session.
-			var filestreamsToExport = channelDataStreamRepository.GetFilestreamDetails(session.Id);
+			var filestreamsToExport = channelDataStreamRepository.GetFilestreamDetails();
 			foreach (var filestreamToExport in filestreamsToExport)
 			{
 				var fileBlock = new FilestreamDataFileBlock(filestreamToExport, channelDataStreamRepository);

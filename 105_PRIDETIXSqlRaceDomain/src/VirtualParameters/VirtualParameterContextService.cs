@@ -1,12 +1,14 @@
 using System.Collections.Immutable;
 using MELRONIX.DataPlatforms.Functions.Services.Virtuals;
+using PRIDETIX.SqlRace.Domain.VirtualParameters.FDLLanguageConverter;
 
 namespace PRIDETIX.SqlRace.Domain.VirtualParameters
 {
     /// <summary>
     /// Turns a virtual parameter's formula into the C# source of its function and the list of
     /// channels it reads. Every text language uses "$name" channel references inside a C#
-    /// expression; SFDL references without an application group take the session's group.
+    /// expression; FDL# formulas are first converted to C# by their grammar, and SFDL references
+    /// without an application group take the session's group.
     /// </summary>
     internal sealed class VirtualParameterContextService
     {
@@ -23,6 +25,11 @@ namespace PRIDETIX.SqlRace.Domain.VirtualParameters
             var sfdlTransformer = language == FunctionLanguage.Sfdl
                 ? new SfdlTokenTransformer(applicationGroupNames)
                 : new SfdlTokenTransformer();
+
+            if (language == FunctionLanguage.FdlSharp)
+            {
+                code = new FdlCSharpConverter().Convert(code).code;
+            }
 
             return new VirtualParameterContext(code, sfdlTransformer, BitwiseTransformer, MathFunctionsTransformer, RelationalTransformer);
         }

@@ -69,7 +69,7 @@ namespace PRIDETIX.SqlRace.Domain.VirtualParameters
                     value = DataSegmentBase.CalculateValue(value, converter, parameterOffset);
                 }
 
-                output.Add(value, timestamp, DataStatusType.Good);
+                output.Add(value, timestamp, DataStatusType.Sample);
             }
 
             return output;

@@ -1,6 +1,18 @@
+using System.Collections.Generic;
+
 namespace ZenteRix.Api.Configuration
 {
+    /// <summary>
+    /// The user's database connections; changes are kept when <see cref="Save"/> runs.
+    /// </summary>
     public interface IDatabaseConnectionConfigurationService
     {
+        IEnumerable<IDatabaseConnection> DatabaseConnections { get; }
+
+        void AddConnection(IDatabaseConnection connection);
+
+        void UpdateConnection(IDatabaseConnection connection, IDatabaseConnection existingConnection);
+
+        void Save();
     }
 }

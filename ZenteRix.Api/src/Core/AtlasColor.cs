@@ -51,6 +51,10 @@ namespace ZenteRix.Api.Core
 
         public byte B { get; }
 
+        public static bool operator ==(AtlasColor left, AtlasColor right) => left is null ? right is null : left.Equals(right);
+
+        public static bool operator !=(AtlasColor left, AtlasColor right) => !(left == right);
+
         public bool Equals(AtlasColor other) => other != null && A == other.A && R == other.R && G == other.G && B == other.B;
 
         public override bool Equals(object obj) => Equals(obj as AtlasColor);

@@ -9,6 +9,7 @@ using ZenteRix.Api.Configuration;
 using ZenteRix.Api.Core.Autofac;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Diagnostics;
 using ZenteRix.Api.Exceptions;
 using ZenteRix.Api.Plugins;
 
@@ -90,6 +91,9 @@ namespace ZenteRix.Api.Initialisation
             containerBuilder.RegisterSingleInstance<AtlasEnvironmentInfoProvider, IAtlasEnvironmentInfoProvider>();
             containerBuilder.RegisterSingleInstance<FileSystemProvider, IFileSystemProvider>();
             containerBuilder.RegisterSingleInstance<FileService, IFileService>();
+            containerBuilder.RegisterSingleInstance<SystemEnvironmentInfoProvider, ISystemEnvironmentInfoProvider>();
+            containerBuilder.RegisterSingleInstance<ShutdownProcessRegistry, IShutdownProcessRegistry>();
+            containerBuilder.RegisterSingleInstance<AtlasMetrics, IAtlasMetrics>();
         }
 
         protected virtual void OnRegisterTransientTypes(ContainerBuilder containerBuilder)

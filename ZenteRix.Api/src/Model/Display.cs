@@ -7,17 +7,13 @@ namespace ZenteRix.Api.Model
     /// <summary>
     /// A display of a page; a floating container holds further displays.
     /// </summary>
-    public sealed class Display : ModelBase
+    public sealed class Display : DisplayContainer
     {
-        public string Identity { get; set; }
+        public string DisplayType { get; set; }
 
-        public string ParentIdentity { get; set; }
+        public int CompositeSessionContainerSetNumber { get; set; }
 
-        public string Title { get; set; }
-
-        public string SerializedLayout { get; set; }
-
-        public List<Display> Displays { get; set; } = new List<Display>();
+        public bool IsLockedToCurrentAssociation { get; set; }
 
         /// <summary>
         /// A copy under new identities (this display's and its displays'), with the given parent.
@@ -29,7 +25,10 @@ namespace ZenteRix.Api.Model
                 Identity = Guid.NewGuid().ToString("N"),
                 ParentIdentity = parentIdentity,
                 Title = Title,
-                SerializedLayout = SerializedLayout
+                SerializedLayout = SerializedLayout,
+                DisplayType = DisplayType,
+                CompositeSessionContainerSetNumber = CompositeSessionContainerSetNumber,
+                IsLockedToCurrentAssociation = IsLockedToCurrentAssociation
             };
             CopyValuesTo(clone);
             clone.Displays = Displays.Select(d => d.Clone(clone.Identity)).ToList();

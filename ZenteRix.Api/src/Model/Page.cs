@@ -7,15 +7,9 @@ namespace ZenteRix.Api.Model
     /// <summary>
     /// A page of a workbook: its tab, its layout and its displays, and the set it shows.
     /// </summary>
-    public sealed class Page : ModelBase
+    public sealed class Page : DisplayContainer
     {
         public Guid Guid { get; set; } = Guid.NewGuid();
-
-        public string Identity { get; set; }
-
-        public string ParentIdentity { get; set; }
-
-        public string Title { get; set; }
 
         public bool IsSelected { get; set; }
 
@@ -28,11 +22,7 @@ namespace ZenteRix.Api.Model
         /// </summary>
         public string TabColour { get; set; }
 
-        public string SerializedLayout { get; set; }
-
         public int CompositeSessionContainerSetNumber { get; set; }
-
-        public List<Display> Displays { get; set; } = new List<Display>();
 
         /// <summary>
         /// A page can be shown when it has an identity and a title.

@@ -1,6 +1,9 @@
 namespace ZenteRix.Api.Model
 {
-    public class ParameterSetModel
+    /// <summary>
+    /// The saved settings of a parameter of a display, held as named values.
+    /// </summary>
+    public sealed class ParameterSetModel : ModelBase
     {
     }
 }

@@ -28,6 +28,8 @@ namespace ZenteRix.Api.Model
 
         public List<ToolWindow> ToolWindows { get; set; } = new List<ToolWindow>();
 
+        public List<CompositeSessionContainerModel> CompositeSessionContainerModels { get; set; } = new List<CompositeSessionContainerModel>();
+
         public List<XAxisMapping> XAxisMappings { get; set; } = new List<XAxisMapping>();
 
         public string GlobalXAxisMappingName { get; set; }

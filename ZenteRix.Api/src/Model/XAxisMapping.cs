@@ -6,5 +6,6 @@ namespace ZenteRix.Api.Model
     /// </summary>
     public sealed class XAxisMapping : ModelBase
     {
+        public string Identity { get; set; }
     }
 }

@@ -1,6 +1,9 @@
+using System.Collections.Generic;
+
 namespace ZenteRix.Api.Recorders
 {
     public interface IRecordersService
     {
+        IEnumerable<IRecorderTypeController> RecorderTypeControllers { get; }
     }
 }

@@ -1,6 +1,13 @@
+using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Data.Sessions;
+
 namespace ZenteRix.Api.Signals
 {
-    public class CompositeSessionContainerRemoved
+    public sealed class CompositeSessionContainerRemoved : SignalBase<ICompositeSessionContainerController>
     {
+        public CompositeSessionContainerRemoved(ICompositeSessionContainerController compositeSessionContainerController)
+            : base(compositeSessionContainerController)
+        {
+        }
     }
 }

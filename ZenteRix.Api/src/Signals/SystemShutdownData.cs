@@ -15,7 +15,7 @@ namespace ZenteRix.Api.Signals
             InitialisationResult = initialisationResult;
             UnhandledException = unhandledException;
             CrashDumpPath = crashDumpPath;
-            ExitCode = exitCode;
+            ProgramExitCode = exitCode;
         }
 
         public bool RequireImmediateTermination { get; }
@@ -26,6 +26,6 @@ namespace ZenteRix.Api.Signals
 
         public string CrashDumpPath { get; }
 
-        public int ExitCode { get; }
+        public int ProgramExitCode { get; }
     }
 }

@@ -1,6 +1,13 @@
+using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Model;
+
 namespace ZenteRix.Api.Signals
 {
-    public class WorkbookLoaded
+    public sealed class WorkbookLoaded : SignalBase<Workbook>
     {
+        public WorkbookLoaded(Workbook workbook)
+            : base(workbook)
+        {
+        }
     }
 }

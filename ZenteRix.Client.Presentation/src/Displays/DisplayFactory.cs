@@ -4,8 +4,8 @@ using ZenteRix.Api.Presentation.Displays;
 namespace ZenteRix.Client.Presentation.Displays
 {
     /// <summary>
-    /// <see cref="IDisplayFactory"/> over the program's container: resolves the view model type registered
-    /// for the display type (plug-in modules register their view models with the container).
+    /// <see cref="IDisplayFactory"/> over the program's container: resolves the view model or view type
+    /// registered for the display type (plug-in modules register these types with the container).
     /// </summary>
     public sealed class DisplayFactory : IDisplayFactory
     {
@@ -27,6 +27,17 @@ namespace ZenteRix.Client.Presentation.Displays
             }
 
             return lifetimeScope.ResolveOptional(registration.ViewModelType);
+        }
+
+        public object CreateDisplay(string displayType)
+        {
+            var registration = displayRegistry.GetRegistration(displayType);
+            if (registration == null)
+            {
+                return null;
+            }
+
+            return lifetimeScope.ResolveOptional(registration.ViewType);
         }
     }
 }

@@ -4,7 +4,6 @@ using PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces;
 using PRIDETIX.SqlRace.Functions.Types;
 using PRIDETIX.SqlRace.Functions.Interfaces.Enums;
-using PRIDETIX.SqlRace.Domain.Functions.Assemblers;
 
 namespace PRIDETIX.SqlRace.Domain.Functions.Processors
 {

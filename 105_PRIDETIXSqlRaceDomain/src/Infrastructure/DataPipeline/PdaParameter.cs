@@ -6,6 +6,8 @@ using System.IO;
 
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline
 {
+    using IParameter = PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces.IParameter;
+
     /// <summary>
     /// Parameter view over a fixed set of channels, kept sorted by ChannelComparer so the channel
     /// order does not depend on the caller's list order.

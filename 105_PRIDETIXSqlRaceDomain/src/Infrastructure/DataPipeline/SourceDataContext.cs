@@ -111,13 +111,13 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline
         /// </summary>
         public double? DetermineMaximumFrequency(bool useSubSampledChannels)
         {
-            var intervals = GetPeriodicIntervals(useSubSampledChannels);
+            var intervals = GetPeriodicIntervals(0, useSubSampledChannels);
             return intervals.Count == 0 ? (double?)null : NanosecondsPerSecond / intervals.Min();
         }
 
         public double? DetermineMinimumFrequency(bool useSubSampledChannels)
         {
-            var intervals = GetPeriodicIntervals(useSubSampledChannels);
+            var intervals = GetPeriodicIntervals(long.MaxValue, useSubSampledChannels);
             return intervals.Count == 0 ? (double?)null : NanosecondsPerSecond / intervals.Max();
         }
 
@@ -140,9 +140,13 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline
             pipelineBuilder.Dispose();
         }
 
-        private List<long> GetPeriodicIntervals(bool useSubSampledChannels)
+        /// <summary>
+        /// The selector serves the fastest channel for a request interval of 0 and the slowest for
+        /// the largest interval.
+        /// </summary>
+        private List<long> GetPeriodicIntervals(long requestedInterval, bool useSubSampledChannels)
         {
-            return GetChannelListForCurrentRequest(0, useSubSampledChannels).Select(x => x.Interval).Where(x => x > 0).ToList();
+            return GetChannelListForCurrentRequest(requestedInterval, useSubSampledChannels).Select(x => x.Interval).Where(x => x > 0).ToList();
         }
     }
 }

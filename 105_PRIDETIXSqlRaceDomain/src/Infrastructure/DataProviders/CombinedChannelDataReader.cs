@@ -8,6 +8,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders
     using Infrastructure.Mappers;
     using Infrastructure.Merge;
     using PRIDETIX.SqlRace.Enumerators;
+    using IChannel = PRIDETIX.SqlRace.Domain.IChannel;
 
     /// <summary>
     /// A channel data reader that one or more session specific channel data readers and provides overall facilities and reconciles them

@@ -1,7 +1,6 @@
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces
 {
     using System;
-    using PRIDETIX.SqlRace.Domain.DataElements;
     using PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline;
 
     /// <summary>

@@ -9,7 +9,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces
     {
         string Identifier { get; }
         ConversionBase ConversionFunction { get; }
-        List<IChannel> Channels { get; }
+        List<PRIDETIX.SqlRace.Domain.IChannel> Channels { get; }
         byte[] QualifiedParameterIdentifier { get; }
         BitMasker BitMasker { get; set; }
     }

@@ -54,7 +54,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.MemoryManager
         /// </summary>
         protected FlushableItemCollection<IFlushable> UpdatesCollection { get; set; }
 
-        protected int SampleSize => Channel.SampleSizeInBytes;
+        protected virtual int SampleSize => Channel.SampleSizeInBytes;
 
         protected int SlotSize => SlotReference?.SlotSize ?? 0;
 

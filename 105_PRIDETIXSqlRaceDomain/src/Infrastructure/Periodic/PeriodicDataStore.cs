@@ -36,7 +36,6 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Periodic
         /// </summary>
         public void AddChannelData(long startTime, int sampleCount, byte[] data)
         {
-            var sampleSize = channel.SampleSizeInBytes;
             var interval = channel.Interval;
             var position = 0;
             var timestamp = startTime;
@@ -55,7 +54,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Periodic
                         break;
                     }
 
-                    position += written * sampleSize;
+                    position += written;
                     timestamp += written * interval;
                     remaining -= written;
                 }

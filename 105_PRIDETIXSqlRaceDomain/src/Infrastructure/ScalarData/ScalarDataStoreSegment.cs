@@ -1,4 +1,3 @@
-using PRIDETIX.SqlRace.Common.Exceptions;
 using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces;
 using PRIDETIX.SqlRace.Domain.Infrastructure.MemoryManager;

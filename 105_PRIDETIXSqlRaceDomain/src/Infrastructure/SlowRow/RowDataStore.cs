@@ -465,6 +465,68 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.SlowRow
             }
         }
 
+        /// <summary>
+        /// The store can be emptied while none of its rows are in storage.
+        /// </summary>
+        public bool CanReset => !GetRowDataSegmentsInStorage().Any();
+
+        List<KeyValuePair<long, byte[]>> IRowDataStore.GetChannelData(long startTimestamp, long endTimestamp, uint channelId)
+        {
+            return Get(startTimestamp, endTimestamp, channelId).ToList();
+        }
+
+        List<KeyValuePair<long, byte[]>> IRowDataStore.GetRows(long startTime, long endTime)
+        {
+            return GetRows(startTime, endTime).ToList();
+        }
+
+        public long GetSampleCount()
+        {
+            lock (locker)
+            {
+                return rowDataSegments.Sum(segment => segment.SampleCount ?? 0);
+            }
+        }
+
+        /// <summary>
+        /// A row is accepted only when it is as long as the store's rows.
+        /// </summary>
+        public bool ValidateDataLength(long timestamp, int dataLength)
+        {
+            return definition.RowSizeInBytes == dataLength;
+        }
+
+        public bool ContainsChannel(uint firstChannelId)
+        {
+            return GetRowCellForChannel(firstChannelId) != null;
+        }
+
+        /// <summary>
+        /// Drops every row and the stored time range.
+        /// </summary>
+        public void Reset()
+        {
+            lock (locker)
+            {
+                rowDataSegments.Clear();
+                StartTime = null;
+                EndTime = null;
+            }
+        }
+
+        public void Dispose()
+        {
+            lock (locker)
+            {
+                foreach (var segment in rowDataSegments)
+                {
+                    segment.Dispose();
+                }
+
+                rowDataSegments.Clear();
+            }
+        }
+
         private RowDataCell GetRowCellForChannel(uint channelId)
         {
             if (RowCells == null)

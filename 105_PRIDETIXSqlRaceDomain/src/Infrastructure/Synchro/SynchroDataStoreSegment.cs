@@ -7,7 +7,6 @@ using PRIDETIX.SqlRace.Domain.Infrastructure.MemoryManager;
 using PRIDETIX.SqlRace.Domain.Repositories.ChannelData;
 using PRIDETIX.SqlRace.Domain.Repositories.Filestream;
 using PRIDETIX.SqlRace.Domain.Serialization;
-using PRIDETIX.SqlRace.Domain.Settings;
 using System.Collections.Generic;
 
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.Synchro

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using SELNEVO.Core;
 using PRIDETIX.SqlRace.Messaging.Interface;
 
 namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
@@ -15,7 +17,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
             : base(MessageEntityType.LoadSessionResponse, Guid.Empty)
         {
             Session = session;
-            Associates = associates;
+            Associates = associates.Select(key => (SessionKey)key).ToList();
             SessionItems = sessionItems;
             Markers = markers;
             Constants = constants;
@@ -29,7 +31,10 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
 
         public Session Session { get; }
 
-        public List<Guid> Associates { get; }
+        /// <summary>
+        /// The keys of the associated sessions, read as Guids.
+        /// </summary>
+        public IList<SessionKey> Associates { get; }
 
         /// <summary>
         /// Associates with their extra details, filled by the serializers whose format carries

@@ -1,11 +1,8 @@
 using SELNEVO.Core;
 using SELNEVO.Configuration;
 using SELNEVO.Utilities.Storage;
-using PRIDETIX.SqlRace.Domain.Infrastructure.Data;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces;
-using PRIDETIX.SqlRace.Domain.Infrastructure.Configuration;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Cache;
-using PRIDETIX.SqlRace.Domain.Infrastructure.Interpolation;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Enumerators;
 using PRIDETIX.SqlRace.Common.Extensions;

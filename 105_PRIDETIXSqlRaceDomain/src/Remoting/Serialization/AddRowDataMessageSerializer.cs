@@ -17,7 +17,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             {
                 stream.WriteGuid(addDataMessage.MessageKey);
                 stream.WriteInt64(addDataMessage.TimeStamp);
-                stream.WriteUInt32List(addDataMessage.Channels);
+                stream.WriteUInt32List(addDataMessage.Channels.ToList());
                 stream.WriteByteArray(addDataMessage.Data);
 
                 return new DataMessage(message.MessageKey, message.MessageType, MessageVersion, stream.ToArray());
@@ -75,7 +75,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
                 stream.WriteGuid(addDataMessage.MessageKey);
                 stream.WriteString(addDataMessage.ConnectionString);
                 stream.WriteInt64(addDataMessage.TimeStamp);
-                stream.WriteUInt32List(addDataMessage.Channels);
+                stream.WriteUInt32List(addDataMessage.Channels.ToList());
                 stream.WriteByteArray(addDataMessage.Data);
 
                 return new DataMessage(message.MessageKey, message.MessageType, MessageVersion, stream.ToArray());

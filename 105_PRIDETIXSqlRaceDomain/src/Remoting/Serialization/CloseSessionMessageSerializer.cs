@@ -1,3 +1,4 @@
+using SELNEVO.Core;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging.Interface;
 

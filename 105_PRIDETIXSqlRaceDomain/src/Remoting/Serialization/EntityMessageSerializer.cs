@@ -62,9 +62,9 @@ class EntityMessageSerializer<T> :
         System.Buffer.BlockCopy(serializedItems, 0, messageData, 1, serializedItems.Length);
 
         return new DataMessage(
-            key: message.MessageKey,
-            type: message.MessageType,
-            version: this.messageVersion,
+            messageKey: message.MessageKey,
+            messageType: message.MessageType,
+            messageVersion: this.messageVersion,
             message: messageData);
     }
 

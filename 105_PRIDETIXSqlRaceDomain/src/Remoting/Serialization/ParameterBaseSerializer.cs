@@ -6,6 +6,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
     using PRIDETIX.SqlRace.Domain.Extensions;
     using PRIDETIX.SqlRace.Domain.Serialization;
+    using PRIDETIX.SqlRace.Messaging.Interface;
 
     internal class ParameterBaseSerializer : IXmlSerializer<ParameterBase>
     {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces;
-using PRIDETIX.SqlRace.Domain.Infrastructure.Configuration;
 
 namespace PRIDETIX.SqlRace.Domain.Repositories.Configuration
 {

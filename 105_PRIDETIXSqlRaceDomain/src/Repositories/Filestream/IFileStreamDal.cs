@@ -1,5 +1,4 @@
 using SELNEVO.Core;
-using PRIDETIX.SqlRace.Domain.Infrastructure.Cache.FilestreamCaching;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Cache;
 using PRIDETIX.SqlRace.Domain.Serialization;
 using PRIDETIX.SqlRace.Enumerators;

@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders;
-using PRIDETIX.SqlRace.Domain.Infrastructure.Linq;
 using PRIDETIX.SqlRace.Domain.Repositories.BinaryData;
 using PRIDETIX.SqlRace.Domain.Repositories.Items;
 using System;

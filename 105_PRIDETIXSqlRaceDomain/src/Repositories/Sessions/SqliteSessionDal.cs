@@ -19,7 +19,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
     /// </summary>
     internal class SqliteSessionDal : DataAccessBase, ISessionDal
     {
-        protected const string SelectSessions = @"SELECT [SessionId], [SessionGUID], [SessionIdentifier], [SessionStartDateTime],
+        internal const string SelectSessions = @"SELECT [SessionId], [SessionGUID], [SessionIdentifier], [SessionStartDateTime],
                 [SessionStartTS], [SessionEndTS], [VersionUsedToRecord], [MinimumVersionToRead], [SessionType], [SessionTypeString],
                 [TeamId], [ServerIPAddress], [ServerPort], [State], [TimeZoneId], [FileSessionPath]
             FROM [Session]";
@@ -467,7 +467,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
                    };
         }
 
-        protected IList<SessionSummary> ReadSessionSummaries(IDataReader reader)
+        internal IList<SessionSummary> ReadSessionSummaries(IDataReader reader)
         {
             var summaries = new List<SessionSummary>();
             var ordinals = new SessionOrdinals(reader);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess;
 using System.Timers;
+using Timer = System.Timers.Timer;
 
 namespace PRIDETIX.SqlRace.Domain.Repositories.SlowRowData
 {

@@ -272,7 +272,7 @@ namespace PRIDETIX.SqlRace.Domain.VirtualParameters.FDLLanguageConverter
                                     yield return node;
                                 }
 
-                                textWriter.Write(" " + binOperator);
+                                textWriter.Write(" " + (binOperator.Equals(NotEqualToOperator) ? CNotEqualToOperator : binOperator));
                                 yield return binaryOperatorNode;
 
                                 foreach (var node in rightOperandNode.DepthFirstTraversal(context, textWriter, convertToDouble))

@@ -1,6 +1,37 @@
 namespace ZenteRix.Api.Data.Events
 {
-    public class SessionEventItem
+    /// <summary>
+    /// An event of a session as the event displays show it.
+    /// </summary>
+    public sealed class SessionEventItem
     {
+        public SessionEventItem(string displayId, int definitionKey, long timeStamp, string displayText, string displayGroup,
+            EventPriority priority, string status)
+        {
+            DisplayId = displayId;
+            DefinitionKey = definitionKey;
+            TimeStamp = timeStamp;
+            DisplayText = displayText;
+            DisplayGroup = displayGroup;
+            Priority = priority;
+            Status = status;
+        }
+
+        public string DisplayId { get; }
+
+        public int DefinitionKey { get; }
+
+        /// <summary>
+        /// The session time of the event, in nanoseconds.
+        /// </summary>
+        public long TimeStamp { get; }
+
+        public string DisplayText { get; }
+
+        public string DisplayGroup { get; }
+
+        public EventPriority Priority { get; }
+
+        public string Status { get; }
     }
 }

@@ -1,6 +1,38 @@
+using System;
+
 namespace ZenteRix.Api.Data.Parameters
 {
+    /// <summary>
+    /// A parameter of a loaded session as its data source describes it.
+    /// </summary>
     public interface IParameter
     {
+        string Identifier { get; }
+
+        Guid InstanceIdentifier { get; }
+
+        string Name { get; }
+
+        string Description { get; }
+
+        string Units { get; }
+
+        string FormatString { get; }
+
+        string DataType { get; }
+
+        string DataSource { get; }
+
+        string DataBitMask { get; }
+
+        string ErrorBitMask { get; }
+
+        double Minimum { get; }
+
+        double Maximum { get; }
+
+        double MinimumFrequency { get; }
+
+        double MaximumFrequency { get; }
     }
 }

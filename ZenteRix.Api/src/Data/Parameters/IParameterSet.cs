@@ -2,5 +2,6 @@ namespace ZenteRix.Api.Data.Parameters
 {
     public interface IParameterSet
     {
+        string Identifier { get; }
     }
 }

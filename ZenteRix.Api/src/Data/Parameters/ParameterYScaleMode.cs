@@ -2,5 +2,8 @@ namespace ZenteRix.Api.Data.Parameters
 {
     public enum ParameterYScaleMode
     {
+        Automatic,
+        Display,
+        Distribution
     }
 }

@@ -1,6 +1,11 @@
 namespace ZenteRix.Api.Data.Parameters
 {
+    /// <summary>
+    /// Whether a parameter property is the source's or the display's own.
+    /// </summary>
     public enum PropertyLevel
     {
+        Source,
+        Display
     }
 }

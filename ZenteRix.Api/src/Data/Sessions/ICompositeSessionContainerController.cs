@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using SELNEVO.Core;
+using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Data.Parameters;
 
@@ -29,11 +30,18 @@ namespace ZenteRix.Api.Data.Sessions
 
         bool IsAssociatedToDisplays { get; }
 
+        AtlasColor SetColor { get; }
+
         IReadOnlyList<ICompositeSessionController> CompositeSessions { get; }
 
         ICompositeSessionController PrimaryCompositeSession { get; }
 
         IReadOnlyCollection<IParameter> Parameters { get; }
+
+        /// <summary>
+        /// The colour of the set's icon: the set colour, or the given colour when the set has none.
+        /// </summary>
+        AtlasColor GetContainerIconColor(AtlasColor defaultColor);
 
         void SetEnabled(CompositeSessionKey compositeSessionKey, bool enabled);
     }

@@ -19,5 +19,15 @@ namespace ZenteRix.Api.Data.Sessions
         string VersionUsedToRecord { get; }
 
         IEnumerable<IExtendedAssociateDetail> ExtendedAssociates { get; }
+
+        /// <summary>
+        /// The session's details (name/value), such as "VersionString".
+        /// </summary>
+        IReadOnlyDictionary<string, object> Properties { get; }
+
+        /// <summary>
+        /// Sets a detail of the session; with <paramref name="save"/> it is written to the session's store.
+        /// </summary>
+        void AddOrUpdateProperty(string name, object value, bool save);
     }
 }

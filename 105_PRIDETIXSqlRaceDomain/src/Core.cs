@@ -1,0 +1,210 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using Autofac;
+using PRIDETIX.SqlRace.Common;
+using PRIDETIX.SqlRace.Common.ConfigurationStore;
+using PRIDETIX.SqlRace.Common.Events;
+using PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl;
+using PRIDETIX.SqlRace.Domain.Interfaces;
+using PRIDETIX.SqlRace.Domain.Repositories;
+
+namespace PRIDETIX.SqlRace.Domain
+{
+    /// <summary>
+    /// Entry point of the engine: Initialize builds the service containers and the serializer
+    /// and data access factories once per process; ConfigureServer sets where this process serves
+    /// its sessions; the RDA settings are kept in the settings store.
+    /// </summary>
+    public static class Core
+    {
+        private static readonly object InitializeLock = new object();
+
+        /// <summary>
+        /// Name of the licensed program the engine runs for; set before Initialize.
+        /// </summary>
+        public static string LicenceProgramName { get; set; }
+
+        public static bool IsInitialized { get; private set; }
+
+        /// <summary>
+        /// Where the configuration and settings files are; null for the defaults.
+        /// </summary>
+        public static IConfigurationContainer ConfigurationContainer { get; private set; }
+
+        /// <summary>
+        /// Whether this process serves its sessions to remote clients, and where.
+        /// </summary>
+        public static bool ServerEnabled { get; private set; }
+
+        public static IPEndPoint ServerEndPoint { get; private set; }
+
+        public static void Initialize()
+        {
+            Initialize(null);
+        }
+
+        /// <summary>
+        /// Builds the engine's services once; later calls do nothing.
+        /// </summary>
+        public static void Initialize(IConfigurationContainer configurationContainer)
+        {
+            lock (InitializeLock)
+            {
+                if (IsInitialized)
+                {
+                    return;
+                }
+
+                ConfigurationContainer = configurationContainer;
+                DataAccessFactory.Initialize();
+                SerializerFactory.Initialize();
+                ImportExportSerializerFactory.Initialize();
+                ServiceLocator.Initialize(BuildContainer(false, configurationContainer), BuildContainer(true, configurationContainer));
+                IsInitialized = true;
+            }
+        }
+
+        /// <summary>
+        /// Throws when Initialize has not been called.
+        /// </summary>
+        public static void CheckInitialized()
+        {
+            if (!IsInitialized)
+            {
+                throw new InvalidOperationException("SQL Race has not been initialised: call Core.Initialize first.");
+            }
+        }
+
+        /// <summary>
+        /// Sets whether and where this process serves its sessions to remote clients; the
+        /// server listener uses it when started.
+        /// </summary>
+        public static void ConfigureServer(bool startServer, IPEndPoint serverEndPoint)
+        {
+            ServerEnabled = startServer;
+            ServerEndPoint = serverEndPoint;
+        }
+
+        public static void CreateOrUpdateRDASetting(string key, string value, SettingsType settingsType = default)
+        {
+            CheckInitialized();
+            ServiceLocator.GetInstance<ISettingsStore>().CreateOrUpdateSetting(RdaSettings.Name, RdaSettings.EncryptionKey, key, value, settingsType);
+        }
+
+        public static bool TryGetRDASetting(string key, out string value)
+        {
+            CheckInitialized();
+            return ServiceLocator.GetInstance<ISettingsStore>().TryGetSetting(RdaSettings.Name, RdaSettings.EncryptionKey, key, out value);
+        }
+
+        /// <summary>
+        /// The services of this assembly. Services made per session or per connection (those
+        /// implementing ISessionSpecific or IConnectionSpecific) are registered in the local
+        /// container under the connection's data persistence: classes named Transient*, Null*,
+        /// Dummy* or InMemory* serve connections without a database, the others connections with
+        /// one (and connections without, where no in-memory class exists). The remote container
+        /// takes the Remote* classes for them. Other services are single instances, the Remote*
+        /// ones preferred in the remote container and left out of the local one.
+        /// </summary>
+        private static IContainer BuildContainer(bool remote, IConfigurationContainer configurationContainer)
+        {
+            var builder = new ContainerBuilder();
+            var types = typeof(Core).Assembly.GetTypes()
+                .Where(x => x.IsClass && !x.IsAbstract && !x.IsGenericTypeDefinition && !x.IsNested
+                            && x.GetCustomAttribute<CompilerGeneratedAttribute>() == null
+                            && x.GetConstructors(BindingFlags.Public | BindingFlags.Instance).Length > 0)
+                .OrderByDescending(x => remote && IsRemoteImplementation(x))
+                .ToList();
+
+            var persistentOnly = new Dictionary<Type, Type>();
+            var transientServices = new HashSet<Type>();
+
+            foreach (var type in types)
+            {
+                var scopedInterfaces = type.GetInterfaces()
+                    .Where(x => x != typeof(ISessionSpecific) && x != typeof(IConnectionSpecific)
+                                && (typeof(ISessionSpecific).IsAssignableFrom(x) || typeof(IConnectionSpecific).IsAssignableFrom(x)))
+                    .ToList();
+
+                if (scopedInterfaces.Count > 0)
+                {
+                    if (remote)
+                    {
+                        if (IsRemoteImplementation(type))
+                        {
+                            builder.RegisterType(type).As(scopedInterfaces.ToArray()).PreserveExistingDefaults();
+                        }
+
+                        continue;
+                    }
+
+                    if (IsRemoteImplementation(type))
+                    {
+                        continue;
+                    }
+
+                    var persistence = IsTransientImplementation(type) ? DataPersistence.Transient : DataPersistence.Persistent;
+                    foreach (var service in scopedInterfaces)
+                    {
+                        builder.RegisterType(type).Keyed(persistence, service).PreserveExistingDefaults();
+                        if (persistence == DataPersistence.Transient)
+                        {
+                            transientServices.Add(service);
+                        }
+                        else if (!persistentOnly.ContainsKey(service))
+                        {
+                            persistentOnly[service] = type;
+                        }
+                    }
+
+                    continue;
+                }
+
+                if (!remote && IsRemoteImplementation(type))
+                {
+                    continue;
+                }
+
+                var services = type.GetInterfaces().Where(x => x.Assembly == typeof(Core).Assembly).ToArray();
+                if (services.Length > 0)
+                {
+                    builder.RegisterType(type).As(services).AsSelf().SingleInstance().PreserveExistingDefaults();
+                }
+                else if (type.Namespace != null && type.Namespace.StartsWith(typeof(Core).Namespace + ".Infrastructure", StringComparison.Ordinal))
+                {
+                    builder.RegisterType(type).AsSelf().SingleInstance().PreserveExistingDefaults();
+                }
+            }
+
+            foreach (var service in persistentOnly.Where(x => !transientServices.Contains(x.Key)))
+            {
+                builder.RegisterType(service.Value).Keyed(DataPersistence.Transient, service.Key).PreserveExistingDefaults();
+            }
+
+            builder.RegisterType<EventAggregator>().As<IEventAggregator>().SingleInstance().PreserveExistingDefaults();
+            if (configurationContainer != null)
+            {
+                builder.Register(_ => new SettingsStore(new XmlSettingsRepository(configurationContainer))).As<ISettingsStore>().SingleInstance().PreserveExistingDefaults();
+            }
+
+            return builder.Build();
+        }
+
+        private static bool IsRemoteImplementation(Type type)
+        {
+            return type.Name.StartsWith("Remote", StringComparison.Ordinal);
+        }
+
+        private static bool IsTransientImplementation(Type type)
+        {
+            return type.Name.StartsWith("Transient", StringComparison.Ordinal)
+                   || type.Name.StartsWith("Null", StringComparison.Ordinal)
+                   || type.Name.StartsWith("Dummy", StringComparison.Ordinal)
+                   || type.Name.StartsWith("InMemory", StringComparison.Ordinal);
+        }
+    }
+}

@@ -1,0 +1,178 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Immutable;
+
+namespace PRIDETIX.SqlRace.Domain.MountedSessions
+{
+    /// <summary>
+    /// A session whose data stays with its provider: the provider keeps identifier, state, time
+    /// range, details, laps and configurations up to date here, serves data and events in pages,
+    /// and tells listeners when data or events arrive.
+    /// </summary>
+    public abstract class MountedSession : IMountedDataPageSource, IMountedEventsPageSource
+    {
+        private readonly object sync = new object();
+        private readonly SortedSet<MountedLap> laps = new SortedSet<MountedLap>();
+        private readonly List<IMountedConfiguration> configurations = new List<IMountedConfiguration>();
+        private readonly Dictionary<string, uint> configurationBindings = new Dictionary<string, uint>();
+
+        protected MountedSession(string identifier, DateTimeOffset timestamp, long epoch, string provider, uint? ownerId)
+        {
+            Identifier = identifier;
+            Timestamp = timestamp;
+            Epoch = epoch;
+            Provider = provider;
+            OwnerId = ownerId;
+            State = MountedSessionState.Unknown;
+            Details = ImmutableDictionary<string, object>.Empty;
+        }
+
+        public event EventHandler<MountedSessionEvents.DataAdded> DataAdded;
+
+        public event EventHandler<MountedSessionEvents.EventsAdded> EventsAdded;
+
+        public string Identifier { get; private set; }
+
+        public DateTimeOffset Timestamp { get; }
+
+        public long Epoch { get; }
+
+        public string Provider { get; }
+
+        public uint? OwnerId { get; }
+
+        public MountedSessionState State { get; private set; }
+
+        /// <summary>
+        /// The range covered so far; null until the provider reports any.
+        /// </summary>
+        public TimeRange? TimeRange { get; private set; }
+
+        public ImmutableDictionary<string, object> Details { get; private set; }
+
+        public IReadOnlyList<MountedLap> Laps
+        {
+            get
+            {
+                lock (sync)
+                {
+                    return new List<MountedLap>(laps);
+                }
+            }
+        }
+
+        public IReadOnlyList<IMountedConfiguration> Configurations
+        {
+            get
+            {
+                lock (sync)
+                {
+                    return configurations.ToArray();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The channel offset each configuration identifier is bound at.
+        /// </summary>
+        public IReadOnlyDictionary<string, uint> ConfigurationBindings
+        {
+            get
+            {
+                lock (sync)
+                {
+                    return new Dictionary<string, uint>(configurationBindings);
+                }
+            }
+        }
+
+        public abstract MountedSessionCapabilities Capabilities { get; }
+
+        public abstract TimeRange? GetDataTimeRange(uint channelId);
+
+        public abstract IEnumerable<IMountedEventsPage> ReadPagedEvents(ReadDirection pagingDirection, long? startTime, long? endTime);
+
+        public abstract IEnumerable<IMountedDataPage> ReadPagedData(uint channelId, ReadDirection pagingDirection, long? startTime, long? endTime);
+
+        protected void UpdateIdentifier(string identifier)
+        {
+            Identifier = identifier;
+        }
+
+        protected void UpdateState(MountedSessionState state)
+        {
+            State = state;
+        }
+
+        protected void UpdateDetails(ImmutableDictionary<string, object> details)
+        {
+            Details = details;
+        }
+
+        /// <summary>
+        /// Widens the session range to cover the given range; it never shrinks.
+        /// </summary>
+        protected void ExtendTimeRange(TimeRange range)
+        {
+            lock (sync)
+            {
+                TimeRange = TimeRange is { } current
+                    ? new TimeRange(Math.Min(current.StartTime, range.StartTime), Math.Max(current.EndTime, range.EndTime))
+                    : range;
+            }
+        }
+
+        protected void AddLap(MountedLap lap)
+        {
+            lock (sync)
+            {
+                laps.Add(lap);
+            }
+        }
+
+        /// <summary>
+        /// Makes the given lap the only lap of the session.
+        /// </summary>
+        protected void AddExclusiveLap(MountedLap lap)
+        {
+            lock (sync)
+            {
+                laps.Clear();
+                laps.Add(lap);
+            }
+        }
+
+        protected void AddConfiguration(IMountedConfiguration configuration)
+        {
+            lock (sync)
+            {
+                configurations.Add(configuration);
+            }
+        }
+
+        /// <summary>
+        /// Binds configuration identifiers to the channel offsets their channels take in this
+        /// session; a later binding of the same identifier replaces the earlier one.
+        /// </summary>
+        protected void BindConfiguration(IEnumerable<KeyValuePair<string, uint>> channelOffsets)
+        {
+            lock (sync)
+            {
+                foreach (var binding in channelOffsets)
+                {
+                    configurationBindings[binding.Key] = binding.Value;
+                }
+            }
+        }
+
+        protected void RaiseDataAdded(MountedSessionEvents.DataAdded args)
+        {
+            DataAdded?.Invoke(this, args);
+        }
+
+        protected void RaiseEventsAdded(MountedSessionEvents.EventsAdded args)
+        {
+            EventsAdded?.Invoke(this, args);
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System.IO;
+using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Remoting.Messages;
+using PRIDETIX.SqlRace.Messaging.Interface;
+
+namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
+{
+    /// <summary>
+    /// Version 0 of the session time range request: the session key only, so the rebuilt message
+    /// has no connection string.
+    /// </summary>
+    internal class SessionTimerangeRequestMessageSerializer : IMessageSerializer, ISelectableSerializer
+    {
+        public MessageVersion MessageVersion { get { return MessageVersion.Version0; } }
+
+        public SerializerSelector selector
+        {
+            get { return new SerializerSelector(MessageEntityType.SessionTimerangeRequestMessage, MessageVersion); }
+        }
+
+        public DataMessage Serialize(MessageBase message)
+        {
+            using (var stream = new MemoryStream())
+            {
+                stream.WriteGuid(message.MessageKey);
+                return new DataMessage(message.MessageKey, message.MessageType, MessageVersion, stream.ToArray());
+            }
+        }
+
+        public MessageBase Deserialize(DataMessage data)
+        {
+            using (var stream = new MemoryStream(data.Message))
+            {
+                return new SessionTimerangeRequestMessage((SessionKey)stream.ReadGuid(), null);
+            }
+        }
+    }
+}

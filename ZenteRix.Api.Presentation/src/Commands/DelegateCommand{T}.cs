@@ -1,0 +1,43 @@
+using System;
+using System.Windows.Input;
+
+namespace ZenteRix.Api.Presentation.Commands
+{
+    /// <summary>
+    /// A command that runs an action on its parameter (a parameter of another type is passed as the default
+    /// of <typeparamref name="T"/>); it can execute when no condition is given or the condition holds.
+    /// </summary>
+    public class DelegateCommand<T> : ICommand
+    {
+        private readonly Action<T> execute;
+        private readonly Func<T, bool> canExecute;
+
+        public DelegateCommand(Action<T> execute, Func<T, bool> canExecute = null)
+        {
+            this.execute = execute ?? throw new ArgumentNullException(nameof(execute));
+            this.canExecute = canExecute;
+        }
+
+        public event EventHandler CanExecuteChanged;
+
+        public bool CanExecute(object parameter)
+        {
+            return canExecute == null || canExecute(Cast(parameter));
+        }
+
+        public void Execute(object parameter)
+        {
+            execute(Cast(parameter));
+        }
+
+        public void RaiseCanExecuteChanged()
+        {
+            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        private static T Cast(object parameter)
+        {
+            return parameter is T value ? value : default;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace ZenteRix.Api.Presentation.Dialogs
+{
+    /// <summary>
+    /// The button a user closed a message box with.
+    /// </summary>
+    public enum DialogResult
+    {
+        None,
+        Ok,
+        Cancel,
+        Yes,
+        No
+    }
+}

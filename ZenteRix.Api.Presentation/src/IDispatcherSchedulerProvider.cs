@@ -1,0 +1,17 @@
+using System.Reactive.Concurrency;
+
+namespace ZenteRix.Api.Presentation
+{
+    /// <summary>
+    /// Schedulers for the UI thread (Dispatcher), for background work at low priority on the UI thread
+    /// (BackgroundDispatcher) and for the thread pool (TaskPool).
+    /// </summary>
+    public interface IDispatcherSchedulerProvider
+    {
+        IScheduler Dispatcher { get; }
+
+        IScheduler BackgroundDispatcher { get; }
+
+        IScheduler TaskPool { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ZenteRix.Api.Presentation.Input
+{
+    public interface IKeyHandlingService
+    {
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using System.Windows.Input;
+
+namespace ZenteRix.Api.Presentation.Menu
+{
+    /// <summary>
+    /// Registers main menu items by path (top-level menu first; a leaf named as the separator resource is a
+    /// separator), ordered within their parent by <c>order</c>, under the identifier of their owner.
+    /// </summary>
+    public interface IMenuRegistry
+    {
+        void Register(Guid identifier, ICommand command, int order, params string[] path);
+
+        void Register(Guid identifier, ICommand command, string inputGestureText, bool isEnabled, bool isCheckable, int order,
+            params string[] path);
+
+        void Register(Guid identifier, ICommand command, object commandParameter, string inputGestureText, bool isEnabled,
+            bool isCheckable, int order, params string[] path);
+
+        /// <summary>
+        /// Removes every item registered under the identifier.
+        /// </summary>
+        void Unregister(Guid identifier);
+    }
+}

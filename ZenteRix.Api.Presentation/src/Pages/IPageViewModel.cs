@@ -1,0 +1,6 @@
+namespace ZenteRix.Api.Presentation.Pages
+{
+    public interface IPageViewModel
+    {
+    }
+}

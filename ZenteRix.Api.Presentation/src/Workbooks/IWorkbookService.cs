@@ -1,0 +1,6 @@
+namespace ZenteRix.Api.Presentation.Workbooks
+{
+    public interface IWorkbookService
+    {
+    }
+}

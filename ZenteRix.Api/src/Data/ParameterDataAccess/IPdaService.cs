@@ -1,6 +1,0 @@
-namespace ZenteRix.Api.Data.ParameterDataAccess
-{
-    public interface IPdaService
-    {
-    }
-}

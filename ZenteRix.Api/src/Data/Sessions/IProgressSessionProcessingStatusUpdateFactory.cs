@@ -1,0 +1,7 @@
+namespace ZenteRix.Api.Data.Sessions
+{
+    public interface IProgressSessionProcessingStatusUpdateFactory
+    {
+        IProgressSessionProcessingStatusUpdate Create();
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace ZenteRix.Api.Diagnostics
+{
+    public interface IStopwatchMetric
+    {
+        TimeSpan Elapsed { get; }
+    }
+}

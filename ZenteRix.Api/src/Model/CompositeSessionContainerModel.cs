@@ -1,0 +1,9 @@
+namespace ZenteRix.Api.Model
+{
+    /// <summary>
+    /// A set that the workbook restores when it opens, held as named values.
+    /// </summary>
+    public sealed class CompositeSessionContainerModel : ModelBase
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+namespace ZenteRix.Api.Model
+{
+    /// <summary>
+    /// An item of the workbook that holds displays (a page, or a display that floats others) and has a docking layout.
+    /// </summary>
+    public abstract class DisplayContainer : ModelBase
+    {
+        public string Identity { get; set; }
+
+        public string ParentIdentity { get; set; }
+
+        public string Title { get; set; }
+
+        public string SerializedLayout { get; set; }
+
+        public List<Display> Displays { get; set; } = new List<Display>();
+    }
+}

@@ -1,6 +1,0 @@
-namespace ZenteRix.Api.Recorders
-{
-    public interface IRecorderEditorService
-    {
-    }
-}

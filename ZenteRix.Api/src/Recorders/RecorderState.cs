@@ -1,0 +1,14 @@
+namespace ZenteRix.Api.Recorders
+{
+    /// <summary>
+    /// What a recorder is doing.
+    /// </summary>
+    public enum RecorderState
+    {
+        Idle = 0,
+        Monitor = 1,
+        AutoRecordIdle = 2,
+        ManualRecording = 3,
+        AutoRecording = 4
+    }
+}

@@ -1,0 +1,104 @@
+using System;
+using ZenteRix.Api;
+using ZenteRix.Api.Core;
+using ZenteRix.Api.Presentation.Displays;
+using ZenteRix.Api.Presentation.ViewModels;
+
+namespace ZenteRix.Client.Presentation.Displays
+{
+    /// <summary>
+    /// <see cref="IActiveDisplayManager"/>: pages are compared by identity; a change is announced only when
+    /// the active page or display changes.
+    /// </summary>
+    public sealed class ActiveDisplayManager : IActiveDisplayManager
+    {
+        private readonly object sync = new object();
+        private IDisplayViewModel activeDisplay;
+        private IScopeIdentity activePage;
+
+        public event EventHandler<ScopeIdentityEventArgs> ActiveDisplayChanged;
+
+        public event EventHandler<ScopeIdentityEventArgs> ActivePageChanged;
+
+        public IDisplayViewModel GetActiveDisplay()
+        {
+            lock (sync)
+            {
+                return activeDisplay;
+            }
+        }
+
+        public string GetActiveDisplayTitle()
+        {
+            return GetActiveDisplay()?.Title ?? string.Empty;
+        }
+
+        public IScopeIdentity GetActivePageScopeIdentity()
+        {
+            lock (sync)
+            {
+                return activePage;
+            }
+        }
+
+        public bool IsActivePage(IScopeIdentity pageScopeIdentity)
+        {
+            return SameIdentity(GetActivePageScopeIdentity(), pageScopeIdentity);
+        }
+
+        public void RemoveActivePage(IScopeIdentity pageScopeIdentity)
+        {
+            lock (sync)
+            {
+                if (!SameIdentity(activePage, pageScopeIdentity))
+                {
+                    return;
+                }
+
+                activePage = null;
+            }
+
+            ActivePageChanged?.Invoke(this, new ScopeIdentityEventArgs(null));
+        }
+
+        public void SetActiveDisplay(IDisplayViewModel displayViewModel)
+        {
+            lock (sync)
+            {
+                if (ReferenceEquals(activeDisplay, displayViewModel))
+                {
+                    return;
+                }
+
+                activeDisplay = displayViewModel;
+            }
+
+            ActiveDisplayChanged?.Invoke(this, new ScopeIdentityEventArgs(displayViewModel?.ScopeIdentity));
+        }
+
+        public void SetActivePage(IScopeIdentity pageScopeIdentity)
+        {
+            lock (sync)
+            {
+                if (SameIdentity(activePage, pageScopeIdentity))
+                {
+                    return;
+                }
+
+                activePage = pageScopeIdentity;
+            }
+
+            ActivePageChanged?.Invoke(this, new ScopeIdentityEventArgs(pageScopeIdentity));
+        }
+
+        private static bool SameIdentity(IScopeIdentity first, IScopeIdentity second)
+        {
+            if (first == null || second == null)
+            {
+                return first == null && second == null;
+            }
+
+            return first.Identity == second.Identity;
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System.Windows.Input;
+using System.Windows.Media;
+using ZenteRix.Api.Presentation.Menu;
+
+namespace ZenteRix.Client.Presentation.Menu
+{
+    /// <summary>
+    /// <see cref="IContextMenuManager"/>: items are enabled; an item given as checked is checkable.
+    /// </summary>
+    public sealed class ContextMenuManager : IContextMenuManager
+    {
+        public IContextMenuItemViewModel CreateMenuItem(string name, bool isChecked, ICommand command = null, object commandParameter = null,
+            ImageSource icon = null)
+        {
+            return CreateMenuItem(name, null, isChecked, command, commandParameter, icon, isChecked);
+        }
+
+        public IContextMenuItemViewModel CreateMenuItem(string name, string inputGestureText, bool isChecked, ICommand command = null,
+            object commandParameter = null, ImageSource icon = null, bool isCheckable = false)
+        {
+            return new MenuItemViewModel(name, inputGestureText, isCheckable || isChecked, isChecked, true, command, commandParameter, icon, false);
+        }
+
+        public IContextMenuItemViewModel CreateMenuSeparator()
+        {
+            return new MenuItemViewModel(null, null, false, false, false, null, null, null, true);
+        }
+    }
+}

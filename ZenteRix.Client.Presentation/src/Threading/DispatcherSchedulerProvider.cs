@@ -1,0 +1,27 @@
+using System.Reactive.Concurrency;
+using System.Windows;
+using System.Windows.Threading;
+using ZenteRix.Api.Presentation;
+
+namespace ZenteRix.Client.Presentation.Threading
+{
+    /// <summary>
+    /// <see cref="IDispatcherSchedulerProvider"/>: the application's dispatcher at normal and at background
+    /// priority, and the task pool.
+    /// </summary>
+    public sealed class DispatcherSchedulerProvider : IDispatcherSchedulerProvider
+    {
+        public DispatcherSchedulerProvider()
+        {
+            var dispatcher = Application.Current.Dispatcher;
+            Dispatcher = new WpfDispatcherScheduler(dispatcher, DispatcherPriority.Normal);
+            BackgroundDispatcher = new WpfDispatcherScheduler(dispatcher, DispatcherPriority.Background);
+        }
+
+        public IScheduler Dispatcher { get; }
+
+        public IScheduler BackgroundDispatcher { get; }
+
+        public IScheduler TaskPool => TaskPoolScheduler.Default;
+    }
+}
