@@ -48,7 +48,7 @@ internal sealed class RTAClientSession : IRTAClientSession
         Dispose();
     }
 
-    public Session Session => clientSession.Session;
+    public Domain.Session Session => clientSession.Session;
     public Guid ClientSubscriberId => clientSession.ClientSubscriberId;
 
     /// <summary>

@@ -167,7 +167,7 @@ namespace PRIDETIX.SqlRace.RTA
             return client.QuerySessionsAsync(query, folderSubtree, sort, pageIndex, pageSize, options, cancellationToken);
         }
 
-        public Task<Session> FindSessionAsync(string identity, SessionOptions options = null, CancellationToken cancellationToken = default)
+        public Task<SELNEVO.RTA.Model.Session> FindSessionAsync(string identity, SessionOptions options = null, CancellationToken cancellationToken = default)
         {
             if (disposed)
                 throw new ObjectDisposedException(nameof(RTASessionManager));

@@ -63,42 +63,42 @@ internal class PacketContainerConverter(
     {
         if (packetDto.Packet.Type == PacketTypeConstants.PeriodicType)
         {
-            var incomingPacket = MELRONIX.Streaming.OpenData.PeriodicDataPacket.Parser.ParseFrom(packetDto.Packet.Content);
+            var incomingPacket = MA.Streaming.OpenData.PeriodicDataPacket.Parser.ParseFrom(packetDto.Packet.Content);
             PacketContainerReady?.Invoke(this, new [] {new PacketContainer<Core.Contracts.DataPackets.PeriodicData>(packetDto, periodicDataFactory.Create(incomingPacket))});
         }
         else if (packetDto.Packet.Type == PacketTypeConstants.RowType)
         {
-            var incomingPacket = MELRONIX.Streaming.OpenData.RowDataPacket.Parser.ParseFrom(packetDto.Packet.Content);
+            var incomingPacket = MA.Streaming.OpenData.RowDataPacket.Parser.ParseFrom(packetDto.Packet.Content);
             PacketContainerReady?.Invoke(this, new [] {new PacketContainer<Core.Contracts.DataPackets.RowData>(packetDto, rowDataFactory.Create(incomingPacket))});
         }
         else if (packetDto.Packet.Type == PacketTypeConstants.SynchroType)
         {
-            var incomingPacket = MELRONIX.Streaming.OpenData.SynchroDataPacket.Parser.ParseFrom(packetDto.Packet.Content);
+            var incomingPacket = MA.Streaming.OpenData.SynchroDataPacket.Parser.ParseFrom(packetDto.Packet.Content);
             PacketContainerReady?.Invoke(this, new [] {new PacketContainer<Core.Contracts.DataPackets.SynchroData>(packetDto, synchroDataFactory.Create(incomingPacket))});
         }
         else if (packetDto.Packet.Type == PacketTypeConstants.EventType)
         {
-            var incomingPacket = MELRONIX.Streaming.OpenData.EventPacket.Parser.ParseFrom(packetDto.Packet.Content);
+            var incomingPacket = MA.Streaming.OpenData.EventPacket.Parser.ParseFrom(packetDto.Packet.Content);
             PacketContainerReady?.Invoke(this, new [] {new PacketContainer<Core.Contracts.DataPackets.EventData>(packetDto, eventDataFactory.Create(incomingPacket))});
         }
         else if (packetDto.Packet.Type == PacketTypeConstants.ErrorType)
         {
-            var incomingPacket = MELRONIX.Streaming.OpenData.ErrorPacket.Parser.ParseFrom(packetDto.Packet.Content);
+            var incomingPacket = MA.Streaming.OpenData.ErrorPacket.Parser.ParseFrom(packetDto.Packet.Content);
             PacketContainerReady?.Invoke(this, new [] {new PacketContainer<Core.Contracts.DataPackets.ErrorData>(packetDto, errorDataFactory.Create(incomingPacket))});
         }
         else if (packetDto.Packet.Type == PacketTypeConstants.MarkerType)
         {
-            var incomingPacket = MELRONIX.Streaming.OpenData.MarkerPacket.Parser.ParseFrom(packetDto.Packet.Content);
+            var incomingPacket = MA.Streaming.OpenData.MarkerPacket.Parser.ParseFrom(packetDto.Packet.Content);
             PacketContainerReady?.Invoke(this, new [] {new PacketContainer<Core.Contracts.DataPackets.MarkerData>(packetDto, markerDataFactory.Create(incomingPacket))});
         }
         else if (packetDto.Packet.Type == PacketTypeConstants.ConfigurationType)
         {
-            var incomingPacket = MELRONIX.Streaming.OpenData.ConfigurationPacket.Parser.ParseFrom(packetDto.Packet.Content);
+            var incomingPacket = MA.Streaming.OpenData.ConfigurationPacket.Parser.ParseFrom(packetDto.Packet.Content);
             PacketContainerReady?.Invoke(this, new [] {new PacketContainer<Core.Contracts.Configuration.ConfigurationData>(packetDto, configurationDataFactory.Create(incomingPacket))});
         }
         else if (packetDto.Packet.Type == PacketTypeConstants.RawCanType)
         {
-            var incomingPacket = MELRONIX.Streaming.OpenData.RawCANDataPacket.Parser.ParseFrom(packetDto.Packet.Content);
+            var incomingPacket = MA.Streaming.OpenData.RawCANDataPacket.Parser.ParseFrom(packetDto.Packet.Content);
             PacketContainerReady?.Invoke(this, new [] {new PacketContainer<Core.Contracts.DataPackets.RawCanData>(packetDto, rawCanDataFactory.Create(incomingPacket))});
         }
         else if (packetDto.Packet.Type == PacketTypeConstants.EndOfSessionType || packetDto is SessionEndReceivePacketDto)
@@ -107,14 +107,14 @@ internal class PacketContainerConverter(
         }
         else if (packetDto.Packet.Type == PacketTypeConstants.StreamStartedType)
         {
-            var incomingPacket = MELRONIX.Streaming.OpenData.StreamStartedPacket.Parser.ParseFrom(packetDto.Packet.Content);
+            var incomingPacket = MA.Streaming.OpenData.StreamStartedPacket.Parser.ParseFrom(packetDto.Packet.Content);
             // Stream messages carry data source and session key from the parsed packet body rather
             // than from the DTO.
             PacketContainerReady?.Invoke(this, new [] {new Core.Contracts.StreamStartedMessage(incomingPacket.DataSource, incomingPacket.SessionKey, incomingPacket.StreamName, incomingPacket.StartTime.ToDateTime())});
         }
         else if (packetDto.Packet.Type == PacketTypeConstants.StreamStoppedType)
         {
-            var incomingPacket = MELRONIX.Streaming.OpenData.StreamStoppedPacket.Parser.ParseFrom(packetDto.Packet.Content);
+            var incomingPacket = MA.Streaming.OpenData.StreamStoppedPacket.Parser.ParseFrom(packetDto.Packet.Content);
             // A missing stop time falls back to local DateTime.Now, while a present one comes from
             // the protobuf Timestamp as UTC, so the Kind of the value differs between the two
             // cases.

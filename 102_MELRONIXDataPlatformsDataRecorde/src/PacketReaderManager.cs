@@ -16,7 +16,7 @@ using MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.SessionInfoMod
 using MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Shared.Abstractions;
 using Google.Protobuf;
 using Google.Protobuf.WellKnownTypes;
-using MELRONIX.Streaming.OpenData;
+using MA.Streaming.OpenData;
 
 namespace MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader;
 

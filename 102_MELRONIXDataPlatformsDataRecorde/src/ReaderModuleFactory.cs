@@ -3,7 +3,7 @@ using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Abstractions;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Abstractions.Configs;
 using MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.ReadingModule;
 using MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.ReadingModule.Abstractions;
-using MELRONIX.Streaming.Abstraction;
+using MA.Streaming.Abstraction;
 using ILogger = MELRONIX.DataPlatforms.Abstractions.Logging.ILogger;
 
 namespace MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader;

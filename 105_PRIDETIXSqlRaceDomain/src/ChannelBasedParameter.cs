@@ -35,6 +35,18 @@ namespace PRIDETIX.SqlRace.Domain
         /// </summary>
         public string ParameterChannelKey { get; internal set; }
 
+        /// <summary>
+        /// True when the parameter's channels are in-memory (function output) channels.
+        /// </summary>
+        public bool InMemory
+        {
+            get
+            {
+                var attached = Channels;
+                return attached.Count > 0 && attached.All(x => x.InMemory);
+            }
+        }
+
         public IReadOnlyList<IChannel> Channels
         {
             get

@@ -1,5 +1,6 @@
 using System;
 using System.Xml.Linq;
+using SELNEVO.Core;
 
 namespace PRIDETIX.SqlRace.Domain
 {
@@ -8,7 +9,7 @@ namespace PRIDETIX.SqlRace.Domain
     /// current and logged state and the bit of those parameters that flags it.
     /// </summary>
     [Serializable]
-    public class ErrorDefinition : EntityBase
+    public class ErrorDefinition : EntityBase, IEntityWithSessionKey
     {
         public ErrorDefinition(string errorDefinitionName, string group, string currentErrorIdentifier, string loggedErrorIdentifier, string text, byte bit)
         {
@@ -36,6 +37,11 @@ namespace PRIDETIX.SqlRace.Domain
         public string Text { get; }
 
         public byte Bit { get; }
+
+        /// <summary>
+        /// Key of the session the definition belongs to.
+        /// </summary>
+        public SessionKey SessionKey { get; set; }
 
         /// <summary>
         /// Reads an errorDefinition element written by GetXml.

@@ -8,6 +8,7 @@ using PRIDETIX.SqlRace.Domain.Infrastructure;
 using PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl;
 using PRIDETIX.SqlRace.Domain.Repositories.Configuration;
 using PRIDETIX.SqlRace.Domain.Repositories.RDA;
+using PRIDETIX.SqlRace.Messaging.Interface;
 
 namespace PRIDETIX.SqlRace.Domain
 {
@@ -443,6 +444,7 @@ namespace PRIDETIX.SqlRace.Domain
 
                 foreach (var errorDefinition in configurationSet.ErrorDefinitions)
                 {
+                    errorDefinition.SessionKey = Key;
                     errorDefinitions[errorDefinition.ErrorDefinitionName] = errorDefinition;
                 }
 
@@ -504,6 +506,59 @@ namespace PRIDETIX.SqlRace.Domain
             Add(SessionEventType.ErrorDefinitionAdded, ErrorDefinitionsAdded, configurationSet.ErrorDefinitions.Count > 0);
             Add(SessionEventType.ConfigurationProcessed, ConfigurationProcessed, true);
         }
+
+        /// <summary>
+        /// Raises the session event of a configuration change, for changes that arrive whole
+        /// (a server's configuration message, a combined session's child).
+        /// </summary>
+        internal void RaiseConfigurationEvent(SessionEventType eventType)
+        {
+            ConfigurationEventHandler(eventType)?.Invoke(this, new SessionEventArgs(eventType, Key));
+        }
+
+        internal void RaiseConfigurationEvent(SessionEventType eventType, MessageBase message)
+        {
+            ConfigurationEventHandler(eventType)?.Invoke(this, new SessionEventArgs(eventType, Key, message?.ToString() ?? string.Empty));
+        }
+
+        private EventHandler<SessionEventArgs> ConfigurationEventHandler(SessionEventType eventType)
+        {
+            switch (eventType)
+            {
+                case SessionEventType.ApplicationGroupsAdded:
+                    return ApplicationGroupsAdded;
+                case SessionEventType.ChannelsAdded:
+                    return ChannelsAdded;
+                case SessionEventType.ConfigurationProcessed:
+                    return ConfigurationProcessed;
+                case SessionEventType.ConversionsAdded:
+                    return ConversionsAdded;
+                case SessionEventType.ErrorDefinitionAdded:
+                case SessionEventType.ErrorDefinitionRemoved:
+                    return ErrorDefinitionsAdded;
+                case SessionEventType.EventDefinitionsAdded:
+                    return EventDefinitionsAdded;
+                case SessionEventType.ParametersAdded:
+                    return ParametersAdded;
+                case SessionEventType.FunctionParametersAdded:
+                    return FunctionParametersAdded;
+                case SessionEventType.FunctionParametersRemoved:
+                    return FunctionParametersRemoved;
+                case SessionEventType.RdaParametersAdded:
+                case SessionEventType.RdaParametersRemoved:
+                    return RdaParametersChanged;
+                case SessionEventType.RdaEventsDefinitionsChanged:
+                    return RdaEventDefinitionsChanged;
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>
+        /// What the session holds, for the summary view (deprecated).
+        /// </summary>
+        [Obsolete("SessionSummaryInformation is deprecated and will be removed in future releases")]
+        internal SessionSummaryInformation SummaryInformation => new SessionSummaryInformation(this, Parameters, ApplicationGroups, EventDefinitions, Events, Conversions);
 
         #endregion
 

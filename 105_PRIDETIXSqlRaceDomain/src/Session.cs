@@ -107,6 +107,8 @@ namespace PRIDETIX.SqlRace.Domain
 
         internal SessionEntityCounters SessionEntityCounters { get; private set; }
 
+        internal SessionEntityCounters Counters => SessionEntityCounters;
+
         internal FilestreamCounters FilestreamCounters { get; private set; }
 
         internal RowDataCacheCounters RowDataCacheCounters { get; private set; }
@@ -135,6 +137,33 @@ namespace PRIDETIX.SqlRace.Domain
         {
             Identifier = identifier;
             SessionIdentifierChangedEventOccurred?.Invoke(this, new SessionIdentifierChangedEventArgs(identifier, Key));
+        }
+
+        /// <summary>
+        /// Renames the session in its store without telling subscribers (child sessions renamed
+        /// along with their parent).
+        /// </summary>
+        internal void UpdateIdentifierWithoutRaisingEvent(string identifier)
+        {
+            SessionRepository?.UpdateIdentifier(this, identifier);
+            Identifier = identifier;
+        }
+
+        /// <summary>
+        /// True for a session associated to a parent under a versioned group: its identifier is
+        /// the parent's identifier followed by that version.
+        /// </summary>
+        internal bool UpdateIdentifierFromParentNeeded
+        {
+            get
+            {
+                if (SessionRepository == null)
+                {
+                    return false;
+                }
+
+                return SessionRepository.GetParentSessions(Key).Any(x => !string.IsNullOrEmpty(x.AssociateGroup));
+            }
         }
 
         /// <summary>

@@ -10,7 +10,6 @@ using PRIDETIX.SqlRace.Common;
 using PRIDETIX.SqlRace.Common.IO.FileManagers;
 using PRIDETIX.SqlRace.Constants;
 using PRIDETIX.SqlRace.Domain.Collections;
-using PRIDETIX.SqlRace.Domain.Fragmentation;
 using PRIDETIX.SqlRace.Domain.Repositories.Sessions;
 using System.Net;
 using PRIDETIX.SqlRace.Common.Migrations;

@@ -45,7 +45,19 @@ namespace PRIDETIX.SqlRace.Domain
 
         public double[] CalibratedValues { get; internal set; }
 
-        public bool Interpolated { get; }
+        public bool Interpolated { get; internal set; }
+
+        /// <summary>
+        /// Throws when a raw value appears twice: each raw value maps to one calibrated value.
+        /// </summary>
+        internal void CheckRawDataForDuplicates(double[] rawValues)
+        {
+            var duplicate = rawValues.GroupBy(x => x).FirstOrDefault(x => x.Count() > 1);
+            if (duplicate != null)
+            {
+                throw new ArgumentException($"Raw value {duplicate.Key} appears more than once in table conversion {Name}", nameof(rawValues));
+            }
+        }
 
         /// <summary>
         /// Adds one raw/calibrated row, as the table is read back row by row.

@@ -18,7 +18,10 @@ namespace PRIDETIX.SqlRace.Domain
 
         public long EndTime { get; }
 
-        public long Duration => EndTime - StartTime;
+        /// <summary>
+        /// Length of the range in nanoseconds.
+        /// </summary>
+        public long Span => EndTime - StartTime;
 
         public bool Contains(long timestamp)
         {

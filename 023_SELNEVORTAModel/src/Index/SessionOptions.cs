@@ -15,8 +15,7 @@ namespace SELNEVO.RTA.Model.Index
 
         public static bool IsNullOrEmpty(SessionOptions options)
         {
-            // Returns false for null; only a non-null instance with no properties counts as empty.
-            if (options == null) return false;
+            if (options == null) return true;
             return !options.HasProperties;
         }
     }

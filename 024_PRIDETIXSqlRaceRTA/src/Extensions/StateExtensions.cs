@@ -5,21 +5,21 @@ namespace PRIDETIX.SqlRace.RTA.Extensions;
 internal static class StateExtensions
 {
     /// <summary>
-    /// NONE maps to STARTING; any state not listed, including new server values, maps to
-    /// INVALIDATED.
+    /// NONE (no data yet) maps to Empty, LIVE to Open and STOPPED to Closed; any state not
+    /// listed, including new server values, maps to Unknown.
     /// </summary>
     public static Domain.MountedSessions.MountedSessionState ToMountedSessionState(this SessionState rtaState)
     {
         switch (rtaState)
         {
             case SessionState.NONE:
-                return Domain.MountedSessions.MountedSessionState.STARTING;
+                return Domain.MountedSessions.MountedSessionState.Empty;
             case SessionState.LIVE:
-                return Domain.MountedSessions.MountedSessionState.LIVE;
+                return Domain.MountedSessions.MountedSessionState.Open;
             case SessionState.STOPPED:
-                return Domain.MountedSessions.MountedSessionState.STOPPED;
+                return Domain.MountedSessions.MountedSessionState.Closed;
             default:
-                return Domain.MountedSessions.MountedSessionState.INVALIDATED;
+                return Domain.MountedSessions.MountedSessionState.Unknown;
         }
     }
 }

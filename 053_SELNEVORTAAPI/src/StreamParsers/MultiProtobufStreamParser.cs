@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Google.Protobuf;
 using SELNEVO.RTA.Model.Data;
-using SELNEVO.RTA.Model.Net;
 
 namespace SELNEVO.RTA.API.StreamParsers
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MELRONIX.DataPlatforms.Core.Errors;
-using MELRONIX.DataPlatforms.Core.OldPipelining.Ordering;
 using MELRONIX.DataPlatforms.Core.Pipelining.SyncPipelining;
 
 /// <summary>

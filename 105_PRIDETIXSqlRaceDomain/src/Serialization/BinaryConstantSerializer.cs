@@ -140,6 +140,6 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         /// <summary>
         /// Selects this converter for Constant messages at V0.
         /// </summary>
-        public SerializerSelector selector => new SerializerSelector(MessageEntityType.Constant, MessageVersion.V0);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.Constant, MessageVersion.Version0);
     }
 }

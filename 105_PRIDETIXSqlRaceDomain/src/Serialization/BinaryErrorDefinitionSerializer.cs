@@ -70,6 +70,6 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         /// <summary>
         /// Selects this converter for ErrorDefinition messages at V0.
         /// </summary>
-        public SerializerSelector selector => new SerializerSelector(MessageEntityType.ErrorDefinition, MessageVersion.V0);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.ErrorDefinition, MessageVersion.Version0);
     }
 }

@@ -34,6 +34,6 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         /// <summary>
         /// Selects this converter for EventDefinition messages at V0.
         /// </summary>
-        public SerializerSelector selector => new SerializerSelector(MessageEntityType.EventDefinition, MessageVersion.V0);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.EventDefinition, MessageVersion.Version0);
     }
 }

@@ -28,7 +28,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             stream.WriteString(formulaConversion.Formula ?? string.Empty);
         }
 
-        public SerializerSelector selector => new SerializerSelector(MessageEntityType.FormulaConversion, MessageVersion.V0);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.FormulaConversion, MessageVersion.Version0);
     }
 
     /// <summary>
@@ -59,9 +59,9 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         }
 
         /// <summary>
-        /// Selected for FormulaConversion messages at version SqlRace2_1.
+        /// Selected for FormulaConversion messages from version 13.
         /// </summary>
         public SerializerSelector selector => new SerializerSelector(MessageEntityType.FormulaConversion,
-            MessageVersion.SqlRace2_1);
+            MessageVersion.Version13);
     }
 }

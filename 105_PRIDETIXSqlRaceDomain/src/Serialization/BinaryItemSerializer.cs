@@ -143,6 +143,6 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         /// <summary>
         /// Registers this serializer for session data items at message version V1.
         /// </summary>
-        public SerializerSelector selector { get { return new SerializerSelector(MessageEntityType.SessionDataItem, MessageVersion.V1); } }
+        public SerializerSelector selector { get { return new SerializerSelector(MessageEntityType.SessionDataItem, MessageVersion.Version0); } }
     }
 }

@@ -202,5 +202,5 @@ internal class BinaryLapConstantSerializer : ISerializer<LapConstant>, ISelectab
     }
 
     public SerializerSelector selector
-        => new SerializerSelector(MessageEntityType.LapConstant, MessageVersion.VersionId0);
+        => new SerializerSelector(MessageEntityType.LapConstant, MessageVersion.Version0);
 }

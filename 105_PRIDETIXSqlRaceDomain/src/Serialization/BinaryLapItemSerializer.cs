@@ -194,6 +194,6 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         }
 
         public SerializerSelector selector
-            => new SerializerSelector(MessageEntityType.LapDataItem, MessageVersion.VersionId0);
+            => new SerializerSelector(MessageEntityType.LapDataItem, MessageVersion.Version0);
     }
 }

@@ -13,7 +13,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
     internal class BinaryLapSerializer : ISerializer<Lap>, ISelectableSerializer
     {
         public virtual SerializerSelector selector
-            => new SerializerSelector(MessageEntityType.Lap, MessageVersion.VersionId0);
+            => new SerializerSelector(MessageEntityType.Lap, MessageVersion.Version0);
 
         public Lap Deserialize(byte[] data)
         {

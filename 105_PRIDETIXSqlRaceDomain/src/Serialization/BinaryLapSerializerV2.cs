@@ -10,7 +10,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization;
 internal class BinaryLapSerializerV2 : BinaryLapSerializer
 {
     public override SerializerSelector selector
-        => new SerializerSelector(MessageEntityType.Lap, MessageVersion.VersionId25);
+        => new SerializerSelector(MessageEntityType.Lap, MessageVersion.Version25);
 
     protected override void SerializeLap(Lap lap, MemoryStream stream)
     {

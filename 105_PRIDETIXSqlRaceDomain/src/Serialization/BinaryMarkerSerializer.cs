@@ -49,6 +49,6 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         }
 
         public SerializerSelector selector
-            => new SerializerSelector(MessageEntityType.Marker, MessageVersion.VersionId0);
+            => new SerializerSelector(MessageEntityType.Marker, MessageVersion.Version0);
     }
 }

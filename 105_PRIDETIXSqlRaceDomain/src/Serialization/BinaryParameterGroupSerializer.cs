@@ -36,6 +36,6 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         }
 
         public SerializerSelector selector
-            => new SerializerSelector(MessageEntityType.ParameterGroup, MessageVersion.VersionId0);
+            => new SerializerSelector(MessageEntityType.ParameterGroup, MessageVersion.Version0);
     }
 }

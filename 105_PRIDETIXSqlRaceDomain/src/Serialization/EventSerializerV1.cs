@@ -75,6 +75,6 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         /// serializer can be chosen for incoming data.
         /// </summary>
         public SerializerSelector selector => new SerializerSelector(MessageEntityType.EventData,
-            MessageVersion.V1);
+            MessageVersion.Version0);
     }
 }

@@ -77,6 +77,6 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             stream.WriteString(parameter.FunctionInstanceIdentifier.ToString());
         }
 
-        public SerializerSelector selector => new SerializerSelector(MessageEntityType.FunctionParameter, MessageVersion.V1);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.FunctionParameter, MessageVersion.Version0);
     }
 }

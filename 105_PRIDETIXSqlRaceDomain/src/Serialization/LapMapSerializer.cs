@@ -106,11 +106,11 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
                 // LapMapBase-typed serializer throws here.
                 if (typeof(T) == typeof(LapLinearMap)) 
                 {
-                    return new SerializerSelector(MessageEntityType.LapLinearMap, MessageVersion.None);
+                    return new SerializerSelector(MessageEntityType.LapLinearMap, MessageVersion.Version0);
                 }
                 else if(typeof(T) == typeof(LapBilinearMap))
                 {
-                    return new SerializerSelector(MessageEntityType.LapBilinearMap, MessageVersion.None);
+                    return new SerializerSelector(MessageEntityType.LapBilinearMap, MessageVersion.Version0);
                 }
                 else throw new ArgumentException("Unknown type Map serializer: " + typeof(T).Name);
             }

@@ -123,11 +123,11 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             {
                 if (typeof(T) == typeof(LinearMap))
                 {
-                    return new SerializerSelector(MessageEntityType.LinearMap, MessageVersion.None);
+                    return new SerializerSelector(MessageEntityType.LinearMap, MessageVersion.Version0);
                 }
                 else if (typeof(T) == typeof(BilinearMap))
                 {
-                    return new SerializerSelector(MessageEntityType.BilinearMap, MessageVersion.None);
+                    return new SerializerSelector(MessageEntityType.BilinearMap, MessageVersion.Version0);
                 }
                 else throw new ArgumentException("Unknown type Map serializer: " + typeof(T).Name);
             }

@@ -7,7 +7,7 @@ using System.Linq;
 namespace PRIDETIX.SqlRace.Domain.Serialization
 {
     /// <summary>
-    /// Version 0 of the parameter message, selected by MessageVersion.None. Later versions repeat
+    /// Version 0 of the parameter message, selected by MessageVersion.Version0. Later versions repeat
     /// this field order and append new fields at the end, so older readers stop before fields they
     /// do not know.
     /// </summary>
@@ -75,7 +75,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         {
             get
             {
-                return new SerializerSelector(MessageEntityType.Parameter, MessageVersion.None);
+                return new SerializerSelector(MessageEntityType.Parameter, MessageVersion.Version0);
             }
         }
     }
@@ -143,7 +143,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         {
             get
             {
-                return new SerializerSelector(MessageEntityType.Parameter, MessageVersion.Parameter_V1);
+                return new SerializerSelector(MessageEntityType.Parameter, MessageVersion.Version1);
             }
         }
     }
@@ -213,7 +213,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         {
             get
             {
-                return new SerializerSelector(MessageEntityType.Parameter, MessageVersion.Parameter_V2);
+                return new SerializerSelector(MessageEntityType.Parameter, MessageVersion.Version2);
             }
         }
     }

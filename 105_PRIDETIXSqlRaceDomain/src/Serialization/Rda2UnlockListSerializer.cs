@@ -34,7 +34,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         {
             get
             {
-                return new SerializerSelector(MessageEntityType.Rda2UnlockLists, MessageVersion.None);
+                return new SerializerSelector(MessageEntityType.Rda2UnlockLists, MessageVersion.Version0);
             }
         }
     }
@@ -61,7 +61,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         {
             get
             {
-                return new SerializerSelector(MessageEntityType.RdaSettings, MessageVersion.RdaSettings_V1);
+                return new SerializerSelector(MessageEntityType.RdaSettings, MessageVersion.Version1);
             }
         }
     }
@@ -76,7 +76,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         {
             get
             {
-                return new SerializerSelector(MessageEntityType.RdaSettings, MessageVersion.RdaSettings_V1);
+                return new SerializerSelector(MessageEntityType.RdaSettings, MessageVersion.Version1);
             }
         }
 

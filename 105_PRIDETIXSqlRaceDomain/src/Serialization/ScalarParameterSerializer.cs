@@ -77,6 +77,6 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         /// Changing the field layout needs a new message version here, or older streams will be
         /// misread.
         /// </summary>
-        public SerializerSelector selector => new SerializerSelector(MessageEntityType.ScalarParameter, MessageVersion.V12);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.ScalarParameter, MessageVersion.Version12);
     }
 }

@@ -15,7 +15,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         /// Each per-item serializer is resolved once here for the given message version. Every
         /// entity in a block is then encoded with the same version.
         /// </summary>
-        public SessionConfigurationBlockSerializerV5(MessageVersionSerializerFactory factory, MessageVersion messageVersion = MessageVersion.Standard)
+        public SessionConfigurationBlockSerializerV5(MessageVersionSerializerFactory factory, MessageVersion messageVersion = MessageVersion.Version12)
         {
             this.factory = factory;
             this.messageVersion = messageVersion;

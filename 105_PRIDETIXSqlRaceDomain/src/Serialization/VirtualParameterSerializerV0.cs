@@ -86,7 +86,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
                 // This serializer is chosen for VirtualParameter messages tagged V0.
                 return new SerializerSelector(
                                               MessageEntityType.VirtualParameter,
-                                              MessageVersion.V0);
+                                              MessageVersion.Version0);
             }
         }
         #endregion // ISelectableSerializer methods

@@ -82,11 +82,11 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         {
             get
             {
-                // This class registers under MessageVersion.V2, not V1, so messages tagged V2
+                // This class registers under MessageVersion.Version2, not Version1, so messages tagged Version2
                 // carry the trailing format override.
                 return new SerializerSelector(
                                               MessageEntityType.VirtualParameter,
-                                              MessageVersion.V2);
+                                              MessageVersion.Version2);
             }
         }
         #endregion // ISelectableSerializer methods

@@ -11,7 +11,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
     internal class VirtualParameterSerializerV2 : IStreamSerializer2<VirtualParameter>
     {
         /// <inheritdoc />
-        public SerializerSelector selector => new SerializerSelector(MessageEntityType.VirtualParameter, MessageVersion.v3);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.VirtualParameter, MessageVersion.Version3);
 
         /// <inheritdoc />
         public VirtualParameter Deserialize(Stream stream)

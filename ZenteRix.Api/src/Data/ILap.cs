@@ -20,5 +20,7 @@ namespace ZenteRix.Api.Data
         long? EndTime { get; }
 
         long? LapTime { get; }
+
+        TriggerSource TriggerSource { get; }
     }
 }

@@ -13,6 +13,15 @@ namespace MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.Configuration
         Int16,
         UInt8,
         Int8,
-        String
+        String,
+        // Names the stream reader (102) and the USB logger recorder (083) map their own values to.
+        Bit,
+        Char,
+        Short,
+        Long,
+        LongLong,
+        UnsignedChar,
+        UnsignedShort,
+        UnsignedLong
     }
 }

@@ -9,6 +9,19 @@ namespace MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.Configuration
         High,
         Medium,
         Low,
-        Debug
+        Debug,
+        // Names the stream reader (102) and the USB logger recorder (083) map their own values to.
+        Fatal,
+        SystemError,
+        Tracking,
+        Warning,
+        UserInformation,
+        Normal,
+        Urgent,
+        NONE,
+        INFORMATIVE,
+        CAUTION,
+        WARNING,
+        PREWARNING
     }
 }

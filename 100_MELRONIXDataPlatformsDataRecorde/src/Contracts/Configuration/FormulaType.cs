@@ -6,6 +6,9 @@ namespace MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.Configuration
     public enum FormulaType
     {
         Fdl,
-        CSharp
+        CSharp,
+        // Names the stream reader (102) and the USB logger recorder (083) map their own values to.
+        Data,
+        Condition
     }
 }

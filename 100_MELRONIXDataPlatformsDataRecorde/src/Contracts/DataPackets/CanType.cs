@@ -6,6 +6,11 @@ namespace MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.DataPackets
     public enum CanType
     {
         Receive, 
-        Transmit
+        Transmit,
+        // Names the stream reader (102) and the USB logger recorder (083) map their own values to.
+        Can,
+        Fd,
+        AllCan,
+        RxCan
     }
 }

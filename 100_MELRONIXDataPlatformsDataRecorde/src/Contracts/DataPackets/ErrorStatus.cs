@@ -6,6 +6,9 @@ namespace MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.DataPackets
     public enum ErrorStatus
     {
         Set,
-        Cleared
+        Cleared,
+        // Names the stream reader (102) and the USB logger recorder (083) map their own values to.
+        Active,
+        Reset
     }
 }

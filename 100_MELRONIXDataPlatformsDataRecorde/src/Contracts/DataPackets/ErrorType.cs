@@ -6,6 +6,11 @@ namespace MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.DataPackets
     public enum ErrorType
     {
         Current,
-        Logged
+        Logged,
+        // Names the stream reader (102) and the USB logger recorder (083) map their own values to.
+        Information,
+        Critical,
+        Yellow,
+        Red
     }
 }

@@ -7,6 +7,10 @@ namespace MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.Samples
     {
         Valid,
         Missing,
-        Error
+        Error,
+        // Names the stream reader (102) and the USB logger recorder (083) map their own values to.
+        Suspect,
+        Invalid,
+        Ok
     }
 }

@@ -4,8 +4,8 @@ using System;
 using MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.Configuration;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Abstractions.Factories.Configuration;
 
-using OpenDataFormulaDefinition = MELRONIX.Streaming.OpenData.FormulaDefinition;
-using OpenDataFormulaType = MELRONIX.Streaming.OpenData.FormulaType;
+using OpenDataFormulaDefinition = MA.Streaming.OpenData.FormulaDefinition;
+using OpenDataFormulaType = MA.Streaming.OpenData.FormulaType;
 
 #endregion
 

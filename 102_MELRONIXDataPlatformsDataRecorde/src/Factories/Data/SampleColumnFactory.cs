@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.Samples;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Abstractions;
 
-using OpenDataSampleColumn = MELRONIX.Streaming.OpenData.SampleColumn;
+using OpenDataSampleColumn = MA.Streaming.OpenData.SampleColumn;
 
 #endregion
 

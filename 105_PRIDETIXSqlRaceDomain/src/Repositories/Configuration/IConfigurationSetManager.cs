@@ -1,7 +1,6 @@
 using System.Transactions;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces;
-using PRIDETIX.SqlRace.Domain.FlatFile.FFC.Processing;
 using SELNEVO.Core;
 using SELNEVO.Configuration;
 using SELNEVO.FFC.Configuration.Format;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess;
-using PRIDETIX.SqlRace.Domain.FlatFile.FFC.Processing;
 using PRIDETIX.SqlRace.Domain.Interfaces;
 using SELNEVO.Core;
 using SELNEVO.Configuration;

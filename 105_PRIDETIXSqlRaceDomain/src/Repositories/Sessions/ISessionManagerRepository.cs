@@ -4,7 +4,6 @@ using PRIDETIX.SqlRace.Domain.Interfaces;
 using PRIDETIX.SqlRace.Domain.Query;
 using PRIDETIX.SqlRace.Domain.Repositories.FileSessions;
 using PRIDETIX.SqlRace.Domain.SessionProcessing;
-using PRIDETIX.SqlRace.Domain.StateCacheManagement;
 
 namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
 {

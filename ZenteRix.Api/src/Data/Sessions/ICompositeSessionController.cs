@@ -46,6 +46,8 @@ namespace ZenteRix.Api.Data.Sessions
 
         short CompareLapNumber { get; }
 
+        ManualOffset ManualOffset { get; set; }
+
         SessionKey CompareLapSessionKey { get; }
 
         IEnumerable<ILap> Laps { get; }

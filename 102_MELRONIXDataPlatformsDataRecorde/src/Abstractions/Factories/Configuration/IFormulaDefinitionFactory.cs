@@ -1,7 +1,7 @@
 #region Imports
 
 using MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.Configuration;
-using FormulaDefinitionOpenData = MELRONIX.Streaming.OpenData.FormulaDefinition;
+using FormulaDefinitionOpenData = MA.Streaming.OpenData.FormulaDefinition;
 
 #endregion
 

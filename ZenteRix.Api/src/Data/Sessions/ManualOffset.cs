@@ -1,0 +1,29 @@
+using System;
+
+namespace ZenteRix.Api.Data.Sessions
+{
+    /// <summary>
+    /// The offset the user gives a compared composite session: in session time (nanoseconds) and in
+    /// the units of the x axis mapping it was set in.
+    /// </summary>
+    public readonly struct ManualOffset : IEquatable<ManualOffset>
+    {
+        public static readonly ManualOffset Zero = new ManualOffset(0, 0);
+
+        public ManualOffset(long time, double generic)
+        {
+            Time = time;
+            Generic = generic;
+        }
+
+        public long Time { get; }
+
+        public double Generic { get; }
+
+        public bool Equals(ManualOffset other) => Time == other.Time && Generic.Equals(other.Generic);
+
+        public override bool Equals(object obj) => obj is ManualOffset other && Equals(other);
+
+        public override int GetHashCode() => HashCode.Combine(Time, Generic);
+    }
+}

@@ -1,0 +1,21 @@
+// Stand-in for MA.Streaming.Abstraction.IStreamingApiConfiguration (stream broker client), written from its callers.
+using System.Collections.Generic;
+
+namespace MA.Streaming.Abstraction
+{
+    /// <summary>
+    /// Where the broker is and how streams are laid out on it.
+    /// </summary>
+    public interface IStreamingApiConfiguration
+    {
+        StreamCreationStrategy StreamCreationStrategy { get; }
+
+        string BrokerUrl { get; }
+
+        IReadOnlyList<PartitionMapping> PartitionMappings { get; }
+
+        int StreamApiPort { get; }
+
+        string DomainName { get; }
+    }
+}

@@ -1,0 +1,44 @@
+// Stand-in for MA.Streaming.Core.Configs.StreamingApiConfiguration (stream broker client), written from its callers.
+using System.Collections.Generic;
+using MA.Streaming.Abstraction;
+
+namespace MA.Streaming.Core.Configs
+{
+    /// <summary>
+    /// Settings of a connection to a stream broker.
+    /// </summary>
+    public class StreamingApiConfiguration : IStreamingApiConfiguration
+    {
+        public StreamingApiConfiguration(StreamCreationStrategy streamCreationStrategy, string brokerUrl,
+            IReadOnlyList<PartitionMapping> partitionMappings, int streamApiPort, bool integrateSessionManagement,
+            bool integrateDataFormatManagement, bool useRemoteKeyGenerator, string remoteKeyGeneratorServiceAddress,
+            bool batchingResponses, int initialisationTimeoutSeconds, int prometheusMetricPort, string domainName)
+        {
+            StreamCreationStrategy = streamCreationStrategy;
+            BrokerUrl = brokerUrl;
+            PartitionMappings = partitionMappings;
+            StreamApiPort = streamApiPort;
+            IntegrateSessionManagement = integrateSessionManagement;
+            IntegrateDataFormatManagement = integrateDataFormatManagement;
+            UseRemoteKeyGenerator = useRemoteKeyGenerator;
+            RemoteKeyGeneratorServiceAddress = remoteKeyGeneratorServiceAddress;
+            BatchingResponses = batchingResponses;
+            InitialisationTimeoutSeconds = initialisationTimeoutSeconds;
+            PrometheusMetricPort = prometheusMetricPort;
+            DomainName = domainName;
+        }
+
+        public StreamCreationStrategy StreamCreationStrategy { get; }
+        public string BrokerUrl { get; }
+        public IReadOnlyList<PartitionMapping> PartitionMappings { get; }
+        public int StreamApiPort { get; }
+        public bool IntegrateSessionManagement { get; }
+        public bool IntegrateDataFormatManagement { get; }
+        public bool UseRemoteKeyGenerator { get; }
+        public string RemoteKeyGeneratorServiceAddress { get; }
+        public bool BatchingResponses { get; }
+        public int InitialisationTimeoutSeconds { get; }
+        public int PrometheusMetricPort { get; }
+        public string DomainName { get; }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the stream broker support library (MELRONIX.DataPlatforms.Streaming.Support.Lib.Core), which no registry here serves: written from its callers.
+namespace MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.SessionInfoModule.Abstractions
+{
+    public interface ISessionAssociationInfo
+    {
+        ISessionInfo MainSessionInfo { get; }
+        ISessionInfo AssociateSessionInfo { get; }
+        string Group { get; }
+    }
+}
