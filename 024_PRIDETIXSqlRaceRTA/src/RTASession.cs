@@ -727,14 +727,13 @@ namespace PRIDETIX.SqlRace.RTA
                     {
                         switch (dataSource)
                         {
-                            case ChannelDataSource.SampledTimestamp:
-                            case ChannelDataSource.Uncompressed:
+                            case ChannelDataSource.Timestamped:
                                 mountedSessionAccess.AddTimestampedDataChunk(chunk, localChannelOffset);
                                 break;
-                            case ChannelDataSource.Sampled:
+                            case ChannelDataSource.Periodic:
                                 mountedSessionAccess.AddPeriodicDataChunk(chunk, localChannelOffset);
                                 break;
-                            case ChannelDataSource.Row:
+                            case ChannelDataSource.RowData:
                                 mountedSessionAccess.AddRowDataChunk(chunk, localChannelOffset);
                                 break;
                             default:
@@ -853,18 +852,17 @@ namespace PRIDETIX.SqlRace.RTA
         {
             switch (plan.DataSource)
             {
-                case ChannelDataSource.SampledTimestamp:
-                case ChannelDataSource.Uncompressed:
+                case ChannelDataSource.Timestamped:
                     return services.RTAClient.GetTimestampedDataChunksAsync(
                         plan.SessionIdentity, plan.ChannelRanges,
                         plan.StartTime, plan.EndTime,
                         cancellationToken);
-                case ChannelDataSource.Sampled:
+                case ChannelDataSource.Periodic:
                     return services.RTAClient.GetPeriodicDataChunksAsync(
                         plan.SessionIdentity, plan.ChannelRanges,
                         plan.StartTime, plan.EndTime,
                         cancellationToken);
-                case ChannelDataSource.Row:
+                case ChannelDataSource.RowData:
                     return services.RTAClient.GetRowDataChunksAsync(
                         plan.SessionIdentity, plan.ChannelRanges,
                         plan.StartTime, plan.EndTime,

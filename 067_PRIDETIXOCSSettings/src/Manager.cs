@@ -247,7 +247,8 @@ public class Manager
 		string filePath = GetFilePath(settingSource);
 		if (File.Exists(filePath))
 		{
-			XmlTextReader r = new XmlTextReader(filePath);
+			// Shared for writing, so that a save racing the watcher's reload is not refused.
+			XmlTextReader r = new XmlTextReader(new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite));
 			// With no resolver, external DTDs and entities named in the file are not fetched.
 			r.XmlResolver = null;
 			bool abortLoading = false;

@@ -1,6 +1,7 @@
 using MELRONIX.DataPlatforms.Core;
 using MELRONIX.DataPlatforms.Abstractions;
 using MELRONIX.DataPlatforms.Abstractions.Logging;
+using ILogger = MELRONIX.DataPlatforms.Abstractions.Logging.ILogger;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Abstractions;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Constants;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Contracts;
@@ -14,10 +15,10 @@ namespace MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader;
 /// Replays each stream's backlog until every tracked stream has delivered a packet submitted at or
 /// after the time first recorded for it, then raises CatchUpCompleted and stops itself.
 /// </summary>
-internal class CatchUpPacketReader : ICatchUpPacketReader, IHandler<IReceivedPacketDto>, IBufferConsumer<IReceivedPacketDto>
+internal class CatchUpPacketReader : ICatchUpPacketReader, MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Shared.Abstractions.IHandler<IReceivedPacketDto>, IBufferConsumer<IReceivedPacketDto>
 {
     private readonly IPacketReaderService packetReaderService;
-    private readonly IHandler<IReceivedPacketDto> dataFeeder;
+    private readonly MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Shared.Abstractions.IHandler<IReceivedPacketDto> dataFeeder;
     private readonly IStreamNotifier streamNotifier;
     private readonly ILogger logger;
     private readonly string sessionKey;

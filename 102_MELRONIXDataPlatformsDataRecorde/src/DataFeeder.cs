@@ -2,6 +2,7 @@ using MELRONIX.DataPlatforms.Core;
 using MELRONIX.DataPlatforms.Core.PrometheusMetrics;
 using MELRONIX.DataPlatforms.Abstractions;
 using MELRONIX.DataPlatforms.Abstractions.Logging;
+using ILogger = MELRONIX.DataPlatforms.Abstractions.Logging.ILogger;
 using MELRONIX.DataPlatforms.DataRecorder.Core.Abstractions;
 using MELRONIX.DataPlatforms.DataRecorder.Core.Abstractions.Buffers;
 using MELRONIX.DataPlatforms.DataRecorder.Core.Buffers;
@@ -18,7 +19,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader;
 /// Routes packets per session through two buffers: a reading buffer that hands off to a running
 /// buffer, whose consumer builds records with the shared factories.
 /// </summary>
-internal class DataFeeder : IDataFeeder, IBufferConsumer<IReceivedPacketDto>, IHandler<IReceivedPacketDto>
+internal class DataFeeder : IDataFeeder, IBufferConsumer<IReceivedPacketDto>, MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Shared.Abstractions.IHandler<IReceivedPacketDto>
 {
     private readonly Dictionary<string, IPacketContainerHandler> packetContainerHandlers = new();
     private readonly Dictionary<string, AutoStartBuffer<IReceivedPacketDto>> readingBuffer = new();

@@ -1,5 +1,4 @@
 using MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.ReadingModule.Abstractions;
-using MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.ReadingModule.Utilities;
 
 namespace MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader;
 

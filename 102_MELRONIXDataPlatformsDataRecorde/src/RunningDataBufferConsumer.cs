@@ -6,7 +6,6 @@ using MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.DataPackets;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Abstractions;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Abstractions.Factories.Configuration;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Abstractions.Factories.Data;
-using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Abstractions.Factories.SessionInfo;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Constants;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Contracts;
 using MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.ReadingModule.Abstractions;

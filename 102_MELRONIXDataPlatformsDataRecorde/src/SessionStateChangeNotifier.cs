@@ -9,10 +9,8 @@ using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Abstractions;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.PacketReaderContainers;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Providers;
 using MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.ReadingModule.Abstractions;
-using MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.Serialisation.Abstractions;
 using MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Shared.Abstractions;
 using MA.Streaming.Abstraction;
-using MA.Streaming.Proto.Core.Responses;
 using ICoverageCursorInfo = MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.ReadingModule.Abstractions.ICoverageCursorInfo;
 
 namespace MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using SELNEVO.Core;
 using PRIDETIX.SqlRace.Domain.Collections;
 using PRIDETIX.SqlRace.Domain.Exceptions;
-using PRIDETIX.SqlRace.Domain.Loggers;
 using PRIDETIX.SqlRace.Domain.Repositories;
 
 namespace PRIDETIX.SqlRace.Domain

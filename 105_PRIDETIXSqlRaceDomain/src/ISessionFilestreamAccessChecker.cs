@@ -4,7 +4,6 @@ using SELNEVO.Core;
 using PRIDETIX.SqlRace.Domain.Exceptions;
 using PRIDETIX.SqlRace.Domain.Infrastructure;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline;
-using PRIDETIX.SqlRace.Domain.Loggers;
 
 namespace PRIDETIX.SqlRace.Domain
 {

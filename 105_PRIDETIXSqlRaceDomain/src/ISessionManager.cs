@@ -7,7 +7,6 @@ using PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders;
 using PRIDETIX.SqlRace.Domain.Repositories;
 using PRIDETIX.SqlRace.Domain.Repositories.Sessions;
 using PRIDETIX.SqlRace.Domain.Exceptions;
-using PRIDETIX.SqlRace.Domain.Loggers;
 using System.Net.Sockets;
 using PRIDETIX.SqlRace.Common.Logger;
 using System.Net;

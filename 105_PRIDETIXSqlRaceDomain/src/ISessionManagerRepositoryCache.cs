@@ -2,7 +2,6 @@ using System;
 using SELNEVO.Core;
 using PRIDETIX.SqlRace.Domain.Diagnostics;
 using PRIDETIX.SqlRace.Domain.Infrastructure;
-using PRIDETIX.SqlRace.Domain.Loggers;
 using PRIDETIX.SqlRace.Domain.Repositories.Sessions;
 using PRIDETIX.SqlRace.Enumerators;
 

@@ -251,7 +251,7 @@ namespace PRIDETIX.SqlRace.Domain
 
             Flush();
 
-            if (!IsRemote && State == SessionState.LiveNotInServer || State == SessionState.Live)
+            if (State == SessionState.Live || State == SessionState.LiveNotInServer)
             {
                 State = SessionState.Historical;
             }

@@ -8,12 +8,10 @@ using SELNEVO.Core.Serialization;
 
 using PRIDETIX.SqlRace.Common;
 using PRIDETIX.SqlRace.Common.IO.FileManagers;
-using PRIDETIX.SqlRace.Constants;
 using PRIDETIX.SqlRace.Domain.Collections;
 using PRIDETIX.SqlRace.Domain.Repositories.Sessions;
 using System.Net;
 using PRIDETIX.SqlRace.Common.Migrations;
-using PRIDETIX.SqlRace.Core;
 using PRIDETIX.SqlRace.Domain.Query;
 
 namespace PRIDETIX.SqlRace.Domain

@@ -4,9 +4,7 @@ using System.IO;
 using System.Linq;
 using SELNEVO.Core;
 using PRIDETIX.SqlRace.Common;
-using PRIDETIX.SqlRace.Constants;
 using PRIDETIX.SqlRace.Domain.Extensions;
-using PRIDETIX.SqlRace.Domain.Test;
 
 namespace PRIDETIX.SqlRace.Domain
 {

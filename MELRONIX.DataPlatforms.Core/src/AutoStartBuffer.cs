@@ -1,3 +1,4 @@
+using MELRONIX.DataPlatforms.Abstractions;
 using MELRONIX.DataPlatforms.Abstractions.Logging;
 using MELRONIX.DataPlatforms.Core.PrometheusMetrics;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using MELRONIX.DataPlatforms.Abstractions;
 using MELRONIX.DataPlatforms.Abstractions.Logging;
 using MELRONIX.DataPlatforms.Core.PrometheusMetrics;
 

@@ -1,5 +1,5 @@
-using System.ComponentModel;
 using ZenteRix.Api;
+using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Host.Interfaces;
 using ZenteRix.Host.Properties;
 
@@ -9,7 +9,7 @@ namespace ZenteRix.Host.ViewModels
     /// The splash screen's text: the product version, and the start-up status, which begins as the
     /// initialising message for the product.
     /// </summary>
-    internal sealed class SplashScreenViewModel : ISplashScreenViewModel, INotifyPropertyChanged
+    internal sealed class SplashScreenViewModel : ViewModelBase, ISplashScreenViewModel
     {
         private string statusMessage;
         private string version;
@@ -20,26 +20,16 @@ namespace ZenteRix.Host.ViewModels
             statusMessage = string.Format(Resources.SplashScreenInitialStatusText, assemblyInfoProvider.GetProductName());
         }
 
-        public event PropertyChangedEventHandler PropertyChanged;
-
         public string StatusMessage
         {
             get => statusMessage;
-            set
-            {
-                statusMessage = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(StatusMessage)));
-            }
+            set => SetProperty(ref statusMessage, value);
         }
 
         public string Version
         {
             get => version;
-            set
-            {
-                version = value;
-                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Version)));
-            }
+            set => SetProperty(ref version, value);
         }
     }
 }

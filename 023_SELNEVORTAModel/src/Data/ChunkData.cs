@@ -32,7 +32,7 @@ namespace SELNEVO.RTA.Model.Data
         /// <summary>
         /// Serializes and packs a message.
         /// </summary>
-        public static ChunkData Encode(IMessage message, uint[] channelIds, Compression compression)
+        public static ChunkData Encode(IMessage message, IReadOnlyList<uint> channelIds, Compression compression)
         {
             var unpacked = message.ToByteArray();
             switch (compression)

@@ -111,7 +111,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Configuration
                 var groupRows = appRows.Where(r => r.GroupName != null).ToList();
                 var parameterGroups = groupRows.ToDictionary(
                     r => r.GroupName + "\n" + r.ParentName,
-                    r => new ParameterGroup(r.GroupName, r.GroupDescription, groupRows.Where(c => c.ParentName == r.GroupName).Select(c => c.GroupName).Distinct()));
+                    r => new ParameterGroup(r.GroupName, r.GroupDescription ?? string.Empty, groupRows.Where(c => c.ParentName == r.GroupName).Select(c => c.GroupName).Distinct()));
                 foreach (var row in groupRows)
                 {
                     parameterGroups[row.GroupName + "\n" + row.ParentName].SetSubGroups(

@@ -99,9 +99,12 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Configuration
                     currentId = reader.GetInt64(1);
                     current = new EventDefinition(reader.GetInt32(2),
                                                   reader.IsDBNull(3) ? string.Empty : reader.GetString(3),
-                                                  (global::PRIDETIX.SqlRace.Enumerators.EventPriorityType)reader.GetInt16(4),
-                                                  new List<string>(),
-                                                  reader.IsDBNull(5) ? null : reader.GetString(5));
+                                                  (global::PRIDETIX.SqlRace.Enumerators.EventPriorityType)reader.GetInt16(4));
+                    if (!reader.IsDBNull(5))
+                    {
+                        current.GroupName = reader.GetString(5);
+                    }
+
                     eventDefinitions.Add(current);
                 }
 

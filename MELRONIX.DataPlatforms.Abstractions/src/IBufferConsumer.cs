@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 
-namespace MELRONIX.DataPlatforms.Core
+namespace MELRONIX.DataPlatforms.Abstractions
 {
     /// <summary>
     /// Takes the items a buffer hands out, one call an item, in the order they were written.

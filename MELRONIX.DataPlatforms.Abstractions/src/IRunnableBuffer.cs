@@ -1,4 +1,4 @@
-namespace MELRONIX.DataPlatforms.Core
+namespace MELRONIX.DataPlatforms.Abstractions
 {
     /// <summary>
     /// Buffer that stores written items and hands them to its consumer while it runs.

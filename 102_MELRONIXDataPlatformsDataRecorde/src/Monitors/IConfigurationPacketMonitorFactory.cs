@@ -1,0 +1,6 @@
+namespace MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Monitors;
+
+internal interface IConfigurationPacketMonitorFactory
+{
+    IConfigurationPacketMonitor Create(int waitTimeUntilCatchupStartsInSeconds);
+}

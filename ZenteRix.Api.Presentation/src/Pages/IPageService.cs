@@ -1,6 +1,0 @@
-namespace ZenteRix.Api.Presentation.Pages
-{
-    public interface IPageService
-    {
-    }
-}

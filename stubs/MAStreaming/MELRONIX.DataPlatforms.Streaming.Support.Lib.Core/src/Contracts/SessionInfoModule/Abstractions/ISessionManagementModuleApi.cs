@@ -1,0 +1,8 @@
+// Stand-in for the stream broker support library (MELRONIX.DataPlatforms.Streaming.Support.Lib.Core), which no registry here serves: written from its callers.
+namespace MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.SessionInfoModule.Abstractions
+{
+    public interface ISessionManagementModuleApi
+    {
+        ApiResult<ISessionManagementService> CreateService();
+    }
+}
