@@ -11,6 +11,7 @@ using MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Abstractions;
 using MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts;
 using MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.ReadingModule;
 using MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.ReadingModule.Abstractions;
+using MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Factories;
 using MA.Streaming.Abstraction;
 using Module = MELRONIX.DataPlatforms.DataRecorder.Core.Module;
 using ILogger = MELRONIX.DataPlatforms.Abstractions.Logging.ILogger;

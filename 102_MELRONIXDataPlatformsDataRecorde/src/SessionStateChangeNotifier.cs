@@ -204,7 +204,7 @@ internal class SessionStateChangeNotifier(ISessionInfoProvider sessionInfoProvid
         // Only starts a reader when no session of this data source and type is active, so updates
         // to an active pair never replace it.
         if (!this.activeSessions.TryGetValue((recorderSessionInfo.DataSource, recorderSessionInfo.Type), out var activeSessionKey) &&
-            IsWildcardMatch(recorderSessionInfo.Identifier, this.packetReadingConfiguration.SessionIdentifierPattern))
+            IsWildcardMatch(recorderSessionInfo.Identifier, packetReadingConfiguration.SessionIdentifierPattern))
         {
             CheckCreateAndStartPacketReader(recorderSessionInfo);
 
@@ -266,12 +266,12 @@ internal class SessionStateChangeNotifier(ISessionInfoProvider sessionInfoProvid
     /// </summary>
     private void CheckCreateAndStartPacketReader(RecorderSessionInfo sessionInfo)
     {
-        if (!IsWildcardMatch(sessionInfo.Identifier, this.packetReadingConfiguration.SessionIdentifierPattern))
+        if (!IsWildcardMatch(sessionInfo.Identifier, packetReadingConfiguration.SessionIdentifierPattern))
         {
             return;
         }
 
-        if (sessionInfo.DataSource != this.packetReadingConfiguration.DataSource)
+        if (sessionInfo.DataSource != packetReadingConfiguration.DataSource)
         {
             return;
         }

@@ -113,6 +113,8 @@ namespace PRIDETIX.SqlRace.Domain
         private static IContainer BuildContainer(bool remote, IConfigurationContainer configurationContainer)
         {
             var builder = new ContainerBuilder();
+            RegisterGenericServices(builder, remote);
+
             var types = typeof(Core).Assembly.GetTypes()
                 .Where(x => x.IsClass && !x.IsAbstract && !x.IsGenericTypeDefinition && !x.IsNested
                             && x.GetCustomAttribute<CompilerGeneratedAttribute>() == null
@@ -151,6 +153,12 @@ namespace PRIDETIX.SqlRace.Domain
                     foreach (var service in scopedInterfaces)
                     {
                         builder.RegisterType(type).Keyed(persistence, service).PreserveExistingDefaults();
+                        if (persistence == DataPersistence.Persistent)
+                        {
+                            // Also by type alone, for services that take another as a dependency.
+                            builder.RegisterType(type).As(service).PreserveExistingDefaults();
+                        }
+
                         if (persistence == DataPersistence.Transient)
                         {
                             transientServices.Add(service);
@@ -192,6 +200,46 @@ namespace PRIDETIX.SqlRace.Domain
             }
 
             return builder.Build();
+        }
+
+        /// <summary>
+        /// Generic session or connection services (a repository for any item type) are registered
+        /// open, under the same keys as the other services.
+        /// </summary>
+        private static void RegisterGenericServices(ContainerBuilder builder, bool remote)
+        {
+            var genericTypes = typeof(Core).Assembly.GetTypes()
+                .Where(x => x.IsClass && !x.IsAbstract && x.IsGenericTypeDefinition && !x.IsNested
+                            && x.GetCustomAttribute<CompilerGeneratedAttribute>() == null
+                            && IsRemoteImplementation(x) == remote);
+
+            foreach (var type in genericTypes)
+            {
+                var parameters = type.GetGenericArguments();
+                var services = type.GetInterfaces()
+                    .Where(x => x.IsGenericType && x.GetGenericArguments().SequenceEqual(parameters)
+                                && (typeof(ISessionSpecific).IsAssignableFrom(x) || typeof(IConnectionSpecific).IsAssignableFrom(x)))
+                    .Select(x => x.GetGenericTypeDefinition())
+                    .ToArray();
+
+                foreach (var service in services)
+                {
+                    if (remote)
+                    {
+                        builder.RegisterGeneric(type).As(service);
+                    }
+                    else
+                    {
+                        var persistence = IsTransientImplementation(type) ? DataPersistence.Transient : DataPersistence.Persistent;
+                        builder.RegisterGeneric(type).Keyed(persistence, service);
+                        builder.RegisterGeneric(type).As(service);
+                        if (persistence == DataPersistence.Persistent)
+                        {
+                            builder.RegisterGeneric(type).Keyed(DataPersistence.Transient, service);
+                        }
+                    }
+                }
+            }
         }
 
         private static bool IsRemoteImplementation(Type type)

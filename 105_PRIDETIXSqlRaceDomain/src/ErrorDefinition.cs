@@ -44,7 +44,8 @@ namespace PRIDETIX.SqlRace.Domain
         public SessionKey SessionKey { get; set; }
 
         /// <summary>
-        /// Reads an errorDefinition element written by GetXml.
+        /// Reads an errorDefinition element: its name, group, current and logged error
+        /// identifiers, text and bit attributes.
         /// </summary>
         internal static ErrorDefinition CreateFromXml(XElement element)
         {
@@ -55,22 +56,6 @@ namespace PRIDETIX.SqlRace.Domain
                 (string)element.Attribute("loggedErrorIdentifier"),
                 (string)element.Attribute("text"),
                 byte.Parse((string)element.Attribute("bit") ?? "0"));
-        }
-
-        internal XElement GetXml()
-        {
-            return new XElement("errorDefinition",
-                new XAttribute("name", ErrorDefinitionName),
-                new XAttribute("group", Group),
-                new XAttribute("currentErrorIdentifier", CurrentErrorIdentifier),
-                new XAttribute("loggedErrorIdentifier", LoggedErrorIdentifier),
-                new XAttribute("text", Text),
-                new XAttribute("bit", Bit));
-        }
-
-        internal ErrorDefinition CreateCopy()
-        {
-            return new ErrorDefinition(ErrorDefinitionName, Group, CurrentErrorIdentifier, LoggedErrorIdentifier, Text, Bit);
         }
 
         public override string ToString()

@@ -15,11 +15,6 @@ namespace PRIDETIX.SqlRace.Domain
 
         public long EndTime { get; set; }
 
-        public TimeRange ToTimeRange()
-        {
-            return new TimeRange(StartTime, EndTime);
-        }
-
         public override string ToString()
         {
             return $"{StartTime} - {EndTime}";

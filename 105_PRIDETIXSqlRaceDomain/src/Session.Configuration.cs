@@ -145,10 +145,18 @@ namespace PRIDETIX.SqlRace.Domain
         }
 
         /// <summary>
-        /// The configuration block being built between BeginConfiguration and EndConfiguration;
-        /// null outside.
+        /// The configuration sets the session uses; null while it uses none yet.
         /// </summary>
-        internal SessionConfigurationBlock SessionConfiguration => pendingConfiguration;
+        internal IDictionary<string, ConfigurationSetMetaData> SessionConfiguration
+        {
+            get
+            {
+                lock (configurationSync)
+                {
+                    return usedConfigSets.Count == 0 ? null : new Dictionary<string, ConfigurationSetMetaData>(usedConfigSets);
+                }
+            }
+        }
 
         private ReadOnlyCollection<T> Snapshot<T>(IEnumerable<T> values)
         {
@@ -465,6 +473,8 @@ namespace PRIDETIX.SqlRace.Domain
                     }
                 }
             }
+
+            errorProcessor?.PrepareErrorChannelIdToParameterIdTable();
 
             var events = new Dictionary<SessionEventType, SessionEventInformation>();
             BuildEventListToFire(events, configurationSet);

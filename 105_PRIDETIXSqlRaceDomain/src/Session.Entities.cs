@@ -250,19 +250,6 @@ namespace PRIDETIX.SqlRace.Domain
             EventDataAdded?.Invoke(this, args);
         }
 
-        /// <summary>
-        /// Raised by the PDA controller when the statistics of a lap have been worked out or stored.
-        /// </summary>
-        internal void RaiseLapStatisticsCompleted(LapStatisticsEventArgs args)
-        {
-            LapStatisticsCompleted?.Invoke(this, args);
-        }
-
-        internal void RaiseLapStatisticsPersisted(LapStatisticsEventArgs args)
-        {
-            LapStatisticsPersisted?.Invoke(this, args);
-        }
-
         #endregion
 
         #region Queries

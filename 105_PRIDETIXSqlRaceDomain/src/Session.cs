@@ -166,16 +166,6 @@ namespace PRIDETIX.SqlRace.Domain
             }
         }
 
-        /// <summary>
-        /// Sets the state, stores it and raises SessionStatusChangedEventOccurred.
-        /// </summary>
-        internal void UpdateState(SessionState state)
-        {
-            State = state;
-            SessionRepository?.UpdateStatus(Key, state);
-            SessionStatusChangedEventOccurred?.Invoke(this, new SessionStatusChangedEventArgs(state, Key));
-        }
-
         public override void MarkSessionAsTransient(bool transient)
         {
             this.transient = transient;

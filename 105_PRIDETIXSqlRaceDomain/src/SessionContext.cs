@@ -29,16 +29,6 @@ namespace PRIDETIX.SqlRace.Domain
             ConnectionContext = connectionContext;
         }
 
-        public SessionContext(int sessionId, Guid sessionKey, ConnectionContextBase connectionContext)
-            : this(sessionId, new SessionKey(sessionKey), null, connectionContext)
-        {
-        }
-
-        public SessionContext(int sessionId, Guid sessionKey, string minimumVersionToRead, ConnectionContextBase connectionContext)
-            : this(sessionId, new SessionKey(sessionKey), minimumVersionToRead, connectionContext)
-        {
-        }
-
         public SessionContext(SessionBase session, ConnectionContextBase connectionContext)
             : this(session.Id, session.Key, session.MinimumVersionToRead, connectionContext)
         {

@@ -59,15 +59,6 @@ namespace PRIDETIX.SqlRace.Domain
             }
         }
 
-        /// <summary>
-        /// Adds one raw/calibrated row, as the table is read back row by row.
-        /// </summary>
-        internal void AddValue(double rawValue, double calibratedValue)
-        {
-            RawValues = RawValues.Append(rawValue).ToArray();
-            CalibratedValues = CalibratedValues.Append(calibratedValue).ToArray();
-        }
-
         internal override double Calculate(double data)
         {
             return Lookup(RawValues, CalibratedValues, data);

@@ -47,25 +47,8 @@ namespace PRIDETIX.SqlRace.Domain
         public string DefaultValue { get; }
 
         /// <summary>
-        /// Adds one value/label row, as the table is read back row by row.
-        /// </summary>
-        internal void AddValue(double value, string stringValue)
-        {
-            Values = Values.Append(value).ToArray();
-            StringValues = StringValues.Append(stringValue).ToArray();
-        }
-
-        /// <summary>
-        /// The label for a raw value, or DefaultValue when none is set.
-        /// </summary>
-        public string GetText(double value)
-        {
-            int index = Array.IndexOf(Values, value);
-            return index < 0 ? DefaultValue : StringValues[index];
-        }
-
-        /// <summary>
-        /// Numerically a text conversion leaves the value as it is; the label comes from GetText.
+        /// Numerically a text conversion leaves the value as it is; the labels are looked up by
+        /// value in Values/StringValues.
         /// </summary>
         internal override double Calculate(double data)
         {

@@ -1,16 +1,15 @@
 namespace MELRONIX.DataPlatforms.Abstractions
 {
     /// <summary>
-    /// Buffer that stores written items and hands them to its consumer while it runs.
+    /// Buffer that hands items to its consumer only while it runs. Stop keeps the items still held;
+    /// Cancel stops and drops them.
     /// </summary>
-    public interface IRunnableBuffer<in T>
+    public interface IRunnableBuffer<T> : IBuffer<T>
     {
-        bool IsEmpty { get; }
-
-        void Write(T item);
-
         void Run();
 
         void Stop();
+
+        void Cancel();
     }
 }

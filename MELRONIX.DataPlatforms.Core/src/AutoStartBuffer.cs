@@ -1,6 +1,5 @@
 using MELRONIX.DataPlatforms.Abstractions;
 using MELRONIX.DataPlatforms.Abstractions.Logging;
-using MELRONIX.DataPlatforms.Core.PrometheusMetrics;
 
 namespace MELRONIX.DataPlatforms.Core
 {
@@ -9,7 +8,7 @@ namespace MELRONIX.DataPlatforms.Core
     /// </summary>
     public class AutoStartBuffer<T> : RunnableBuffer<T>
     {
-        public AutoStartBuffer(ILogger logger, string name, BufferMetricUpdater metricUpdater, IBufferConsumer<T> consumer)
+        public AutoStartBuffer(ILogger logger, string name, IBufferMetricUpdater metricUpdater, IBufferConsumer<T> consumer)
             : base(logger, name, metricUpdater, consumer)
         {
             Run();

@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using MELRONIX.DataPlatforms.Abstractions;
 using MELRONIX.DataPlatforms.Abstractions.Logging;
-using MELRONIX.DataPlatforms.Core.PrometheusMetrics;
 
 namespace MELRONIX.DataPlatforms.Core
 {
@@ -15,7 +14,7 @@ namespace MELRONIX.DataPlatforms.Core
         private readonly BoundingOptions options;
         private int currentDelay;
 
-        public BoundedRunnableBuffer(ILogger logger, string name, BufferMetricUpdater metricUpdater, IBufferConsumer<T> consumer,
+        public BoundedRunnableBuffer(ILogger logger, string name, IBufferMetricUpdater metricUpdater, IBufferConsumer<T> consumer,
             BoundingOptions options)
             : base(logger, name, metricUpdater, consumer)
         {

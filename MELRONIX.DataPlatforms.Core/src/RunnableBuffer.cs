@@ -4,48 +4,67 @@ using System.Threading.Channels;
 using System.Threading.Tasks;
 using MELRONIX.DataPlatforms.Abstractions;
 using MELRONIX.DataPlatforms.Abstractions.Logging;
-using MELRONIX.DataPlatforms.Core.PrometheusMetrics;
 
 namespace MELRONIX.DataPlatforms.Core
 {
     /// <summary>
-    /// Unbounded first-in first-out buffer: items written before Run wait, and while it runs one
-    /// worker hands them to the consumer one at a time. Stop ends the worker; items still held wait
-    /// for the next Run.
+    /// First-in first-out buffer: items written before Run wait, and while it runs one worker hands
+    /// them to the consumer one at a time. Stop ends the worker and keeps the items still held for
+    /// the next Run; Cancel also drops them.
     /// </summary>
     public class RunnableBuffer<T> : IRunnableBuffer<T>
     {
         private readonly ILogger logger;
         private readonly string name;
-        private readonly BufferMetricUpdater metricUpdater;
-        private readonly IBufferConsumer<T> consumer;
-        private readonly Channel<T> channel = Channel.CreateUnbounded<T>(new UnboundedChannelOptions { SingleReader = true });
+        private readonly IBufferMetricUpdater metricUpdater;
+        private readonly Channel<T> channel;
         private readonly object runLock = new();
+        private IBufferConsumer<T> consumer;
         private CancellationTokenSource runCancellation;
-        private Task worker;
-        private int count;
+        private long count;
 
-        public RunnableBuffer(ILogger logger, string name, BufferMetricUpdater metricUpdater, IBufferConsumer<T> consumer)
+        public RunnableBuffer(ILogger logger, string name, IBufferMetricUpdater metricUpdater, IBufferConsumer<T> consumer)
+            : this(logger, name, metricUpdater, consumer, 0)
+        {
+        }
+
+        /// <summary>
+        /// A positive capacity bounds the buffer: a write to a full buffer waits for room.
+        /// </summary>
+        protected RunnableBuffer(ILogger logger, string name, IBufferMetricUpdater metricUpdater, IBufferConsumer<T> consumer, int capacity)
         {
             this.logger = logger;
             this.name = name;
             this.metricUpdater = metricUpdater;
             this.consumer = consumer;
+            channel = capacity > 0
+                ? Channel.CreateBounded<T>(new BoundedChannelOptions(capacity) { SingleReader = true, FullMode = BoundedChannelFullMode.Wait })
+                : Channel.CreateUnbounded<T>(new UnboundedChannelOptions { SingleReader = true });
         }
+
+        public event EventHandler<T> ItemReady;
 
         public string Name => name;
 
-        public int Count => Volatile.Read(ref count);
+        public long Count => Interlocked.Read(ref count);
 
         public bool IsEmpty => Count == 0;
 
         public bool IsRunning { get; private set; }
 
+        public void SetConsumer(IBufferConsumer<T> consumer)
+        {
+            this.consumer = consumer;
+        }
+
         public virtual void Write(T item)
         {
             Interlocked.Increment(ref count);
             metricUpdater?.Increment();
-            channel.Writer.TryWrite(item);
+            if (!channel.Writer.TryWrite(item))
+            {
+                channel.Writer.WriteAsync(item).AsTask().GetAwaiter().GetResult();
+            }
         }
 
         public void Run()
@@ -59,7 +78,7 @@ namespace MELRONIX.DataPlatforms.Core
 
                 runCancellation = new CancellationTokenSource();
                 var token = runCancellation.Token;
-                worker = Task.Run(() => ConsumeLoop(token));
+                _ = Task.Run(() => ConsumeLoop(token));
                 IsRunning = true;
             }
         }
@@ -78,6 +97,16 @@ namespace MELRONIX.DataPlatforms.Core
             }
         }
 
+        public void Cancel()
+        {
+            Stop();
+            while (channel.Reader.TryRead(out _))
+            {
+                Interlocked.Decrement(ref count);
+                metricUpdater?.Decrement();
+            }
+        }
+
         private async Task ConsumeLoop(CancellationToken token)
         {
             try
@@ -88,6 +117,7 @@ namespace MELRONIX.DataPlatforms.Core
                     {
                         Interlocked.Decrement(ref count);
                         metricUpdater?.Decrement();
+                        ItemReady?.Invoke(this, item);
                         try
                         {
                             await consumer.Consume(item);

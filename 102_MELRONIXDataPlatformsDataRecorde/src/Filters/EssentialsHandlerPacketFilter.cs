@@ -18,7 +18,7 @@ internal class EssentialsHandlerPacketFilter : IHandler<IReceivedPacketDto>
 
     public void Handle(IReceivedPacketDto obj)
     {
-        if (obj.Packet.Type is PacketTypeConstants.StreamStartedType or PacketTypeConstants.StreamStoppedType)
+        if (obj.Packet.Type == PacketTypeConstants.StreamStartedType || obj.Packet.Type == PacketTypeConstants.StreamStoppedType)
         {
             return;
         }

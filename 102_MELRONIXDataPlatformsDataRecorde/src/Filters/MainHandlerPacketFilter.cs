@@ -19,7 +19,7 @@ internal class MainHandlerPacketFilter : IHandler<IReceivedPacketDto>
 
     public void Handle(IReceivedPacketDto obj)
     {
-        if (obj.Packet.Type is PacketTypeConstants.ConfigurationType or PacketTypeConstants.MarkerType)
+        if (obj.Packet.Type == PacketTypeConstants.ConfigurationType || obj.Packet.Type == PacketTypeConstants.MarkerType)
         {
             return;
         }

@@ -371,5 +371,43 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
                 stream.WriteInt32(0);
             }
         }
+
+        public static void WriteStringList(this Stream stream, IList<string> value)
+        {
+            stream.WriteInt32(value.Count);
+            foreach (string item in value)
+            {
+                stream.WriteString(item);
+            }
+        }
+
+        public static List<string> ReadStringList(this Stream stream)
+        {
+            int count = ReadLength(stream, 4);
+            var result = new List<string>(count);
+            for (int i = 0; i < count; i++)
+            {
+                result.Add(stream.ReadString());
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// A presence flag, then the value when there is one.
+        /// </summary>
+        public static void WriteNullableInt64(this Stream stream, long? value)
+        {
+            stream.WriteBoolean(value.HasValue);
+            if (value.HasValue)
+            {
+                stream.WriteInt64(value.Value);
+            }
+        }
+
+        public static long? ReadNullableInt64(this Stream stream)
+        {
+            return stream.ReadBoolean() ? stream.ReadInt64() : null;
+        }
     }
 }

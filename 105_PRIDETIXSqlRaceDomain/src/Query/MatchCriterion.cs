@@ -84,10 +84,10 @@ namespace PRIDETIX.SqlRace.Domain.Query
                     return string.IsNullOrEmpty(actual);
                 case MatchingRule.IsNotEmpty:
                     return !string.IsNullOrEmpty(actual);
-                case MatchingRule.Equals:
+                case MatchingRule.EqualTo:
                     // The ordering rules compare text, not numbers: "10" sorts before "9".
                     return string.Compare(actual, specified, ignoreCase) == 0;
-                case MatchingRule.NotEquals:
+                case MatchingRule.NotEqualTo:
                     return string.Compare(actual, specified, ignoreCase) != 0;
                 case MatchingRule.LessThan:
                     return string.Compare(actual, specified, ignoreCase) < 0;
@@ -113,7 +113,7 @@ namespace PRIDETIX.SqlRace.Domain.Query
         /// </summary>
         public bool IsMatch(bool result, SessionSummary sessionSummary)
         {
-            return combineType == CombineType.And ?
+            return combineType == CombineType.AND ?
                                     result && matcher(sessionSummary) :
                                     result || matcher(sessionSummary);
         }

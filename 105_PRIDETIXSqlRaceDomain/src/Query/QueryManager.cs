@@ -55,7 +55,7 @@ namespace PRIDETIX.SqlRace.Domain.Query
             // theirs alive.
             using var repository = ServiceLocator.GetInstance<ISessionManagerRepository>(this.connectionInformation);
 
-            return repository.Find(filter, this.sortCriteria, this.SearchOptions);
+            return repository.Find(filter, this.sortCriteria, this.SearchOptions, null, null);
         }
 
 

@@ -26,17 +26,6 @@ namespace MELRONIX.DataPlatforms.Core.Pipelining
             }
         }
 
-        public void Unsubscribe<T>(Action<T> handler)
-        {
-            lock (handlersLock)
-            {
-                if (handlers.TryGetValue(typeof(T), out var list))
-                {
-                    list.Remove(handler);
-                }
-            }
-        }
-
         public void Publish<T>(T message)
         {
             Delegate[] subscribed;

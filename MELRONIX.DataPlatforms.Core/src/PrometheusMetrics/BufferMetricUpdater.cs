@@ -1,3 +1,4 @@
+using MELRONIX.DataPlatforms.Abstractions;
 using Prometheus;
 
 namespace MELRONIX.DataPlatforms.Core.PrometheusMetrics
@@ -5,7 +6,7 @@ namespace MELRONIX.DataPlatforms.Core.PrometheusMetrics
     /// <summary>
     /// Keeps the number of items held by one named buffer in a Prometheus gauge.
     /// </summary>
-    public class BufferMetricUpdater
+    public class BufferMetricUpdater : IBufferMetricUpdater
     {
         private static readonly Gauge BufferSize =
             Metrics.CreateGauge("buffer_items", "number of items held in the buffer", "buffer_name");

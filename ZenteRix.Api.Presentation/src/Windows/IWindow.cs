@@ -6,11 +6,16 @@ using ZenteRix.Api.Presentation.Views;
 namespace ZenteRix.Api.Presentation.Windows
 {
     /// <summary>
-    /// A top-level window that the view factory creates.
+    /// A top-level window that the view factory creates; the actions run when it has loaded and when it has
+    /// closed.
     /// </summary>
     public interface IWindow : IView
     {
         event EventHandler Closed;
+
+        Action LoadedAction { get; set; }
+
+        Action ClosedAction { get; set; }
 
         Dispatcher Dispatcher { get; }
 

@@ -60,7 +60,7 @@ internal static class SampleColumnFactory
                 {
                     boolSamples.Add(new BoolSample(sampleColumn.BoolSamples.Samples[i].Value, sampleColumn.BoolSamples.Samples[i].Status.ToCoreDataStatus()));
                 }
-                return new SampleColumn(SampleType.Boolean, null, null, boolSamples, null);
+                return new SampleColumn(SampleType.Bool, null, null, boolSamples, null);
 
             case OpenDataSampleColumn.ListOneofCase.StringSamples:
                 var stringSamples = new List<StringSample>(sampleColumn.StringSamples.Samples.Count);

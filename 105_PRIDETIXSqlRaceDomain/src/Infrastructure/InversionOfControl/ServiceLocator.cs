@@ -63,9 +63,9 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl
             return GetOwnedLocalInstance<T>(sessionContext);
         }
 
-        public static IConnectionManager GetConnectionManager(ConnectionInformationBase connectionInformation)
+        public static Domain.IConnectionManager GetConnectionManager(ConnectionInformationBase connectionInformation)
         {
-            return connectionInformation.IsRemote ? remoteContainer.Resolve<IConnectionManager>() : localContainer.Resolve<IConnectionManager>();
+            return connectionInformation.IsRemote ? remoteContainer.Resolve<Domain.IConnectionManager>() : localContainer.Resolve<Domain.IConnectionManager>();
         }
 
         private static T GetLocalInstance<T>(ISessionContext sessionContext) where T : ISessionSpecific

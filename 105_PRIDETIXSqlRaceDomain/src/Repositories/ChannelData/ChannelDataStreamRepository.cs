@@ -84,7 +84,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.ChannelData
             {
                 FileStreamDal.GetFilestreamIndices(detail.FileStreamInfo.Guid, out var updateIndex, out _);
                 updates.AddRange(ReadEntries(updateIndex)
-                                 .Where(e => e.Id == channelId && e.ChannelType == channelDataSourceType)
+                                 .Where(e => e.Id == channelId && (int)e.ChannelType == (int)channelDataSourceType)
                                  .Select(e => new UpdateStorageInfo(e, detail.FileStreamInfo)));
             }
 
@@ -92,7 +92,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.ChannelData
             {
                 FileStreamDal.GetFilestreamIndices(detail.FileStreamInfo.Guid, out var dataIndex, out var deltasIndex);
                 var deltasEntries = ReadEntries(deltasIndex);
-                foreach (var entry in ReadEntries(dataIndex).Where(e => e.Id == channelId && e.ChannelType == channelDataSourceType))
+                foreach (var entry in ReadEntries(dataIndex).Where(e => e.Id == channelId && (int)e.ChannelType == (int)channelDataSourceType))
                 {
                     var deltas = deltasEntries.FirstOrDefault(d => d.Id == entry.Id && d.StartTimestamp == entry.StartTimestamp);
                     var slotUpdates = updates.Where(u => u.FileStreamIndexEntry.StartTimestamp == entry.StartTimestamp).ToList();

@@ -2,7 +2,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.ChannelData
 {
     using System.Collections.Generic;
     using System.Data;
-    using Extensions;
+    using PRIDETIX.SqlRace.Domain.Extensions;
     using Infrastructure.DataAccess;
 
     /// <summary>

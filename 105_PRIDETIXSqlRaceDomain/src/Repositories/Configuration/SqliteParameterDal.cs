@@ -273,7 +273,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Configuration
             dataHelper.AddParameter("pUpperLimit", ParameterDirection.Input, DbType.Double, parameter.MaximumValue);
             dataHelper.AddParameter("pOffsetValue", ParameterDirection.Input, DbType.Double, parameter.OffsetValue);
             dataHelper.AddParameter("pBitMask", ParameterDirection.Input, DbType.Int64, (long)parameter.DataBitMask);
-            dataHelper.AddParameter("pErrorMask", ParameterDirection.Input, DbType.Int64, (long)parameter.ErrorBitMask);
+            dataHelper.AddParameter("pErrorMask", ParameterDirection.Input, DbType.Int64, (long)parameter.ErrorBitmask);
             dataHelper.AddParameter("pLowerWarningLimit", ParameterDirection.Input, DbType.Double, parameter.WarningMinimumValue);
             dataHelper.AddParameter("pUpperWarningLimit", ParameterDirection.Input, DbType.Double, parameter.WarningMaximumValue);
             dataHelper.AddParameter("pConversionName", ParameterDirection.Input, DbType.String, (object)parameter.ConversionFunctionName ?? DBNull.Value);

@@ -30,7 +30,6 @@ using PRIDETIX.SqlRace.Domain.Infrastructure.Performance;
 
 using PRIDETIX.SqlRace.Domain.Interfaces;
 
-using PRIDETIX.SqlRace.Domain.QueryModels;
 
 using PRIDETIX.SqlRace.Domain.Repositories.Filestream;
 

@@ -7,7 +7,6 @@ using PRIDETIX.SqlRace.Domain.Exceptions;
 using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.FileSession;
 using PRIDETIX.SqlRace.Domain.Interfaces;
-using PRIDETIX.SqlRace.Domain.OCSBridge;
 using PRIDETIX.SqlRace.Domain.Query;
 using PRIDETIX.SqlRace.Domain.Repositories.Items;
 using PRIDETIX.SqlRace.Domain.Repositories.Laps;

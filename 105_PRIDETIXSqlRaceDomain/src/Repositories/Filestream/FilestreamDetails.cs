@@ -1,5 +1,4 @@
 using System;
-using PRIDETIX.SqlRace.Common.ErrorHandling;
 
 namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
 {

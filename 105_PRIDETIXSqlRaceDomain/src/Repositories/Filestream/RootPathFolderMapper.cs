@@ -7,7 +7,6 @@ using SELNEVO.Core;
 
 using PRIDETIX.SqlRace.Common;
 using PRIDETIX.SqlRace.Common.Adapters;
-using PRIDETIX.SqlRace.Domain.Helpers;
 using PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl;
 using PRIDETIX.SqlRace.Enumerators;
 

@@ -13,7 +13,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Parameters
         {
             // Column order must match the order of values in Add, because rows are added as
             // positional object arrays.
-            AddColumns(new List<ColumnNameType>
+            this.AddColumns(new List<ColumnNameType>
                            {
                                new ColumnNameType{Name="SessionId", Type="System.Int32"},
                                new ColumnNameType{Name="ChannelId", Type="System.Int64"},

@@ -55,7 +55,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
             while (reader.Read())
             {
                 // As we want to re-use the "GetSessionInfo" command we need to instantiate a version of "SessionContext" that represents the session
-                var sessionContext = new Infrastructure.DataProviders.SessionContext((int)reader[ordinals.SessionId],
+                var sessionContext = new SessionContext((int)reader[ordinals.SessionId],
                         SessionKey.Parse(reader[ordinals.SessionKey].ToString()), reader[ordinals.MinimumVersionToRead].ToString(),
                          connectionContext);
                 
@@ -88,7 +88,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
                 SessionKey sessionKey = SessionKey.Parse(reader[ordinals.SessionKey].ToString());
                 
                 // As we want to re-use the "GetSessionInfo" command we need to instantiate a version of "SessionContext" that represents the session
-                var sessionContext = new Infrastructure.DataProviders.SessionContext(
+                var sessionContext = new SessionContext(
                     reader.GetInt32(ordinals.SessionId),
                     sessionKey,
                     reader[ordinals.MinimumVersionToRead].ToString(),

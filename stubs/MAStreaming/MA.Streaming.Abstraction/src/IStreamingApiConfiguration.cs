@@ -13,9 +13,5 @@ namespace MA.Streaming.Abstraction
         string BrokerUrl { get; }
 
         IReadOnlyList<PartitionMapping> PartitionMappings { get; }
-
-        int StreamApiPort { get; }
-
-        string DomainName { get; }
     }
 }

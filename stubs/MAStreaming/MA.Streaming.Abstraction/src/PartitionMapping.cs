@@ -6,7 +6,7 @@ namespace MA.Streaming.Abstraction
     /// </summary>
     public class PartitionMapping
     {
-        public PartitionMapping(string stream, uint partition)
+        public PartitionMapping(string stream, int partition)
         {
             Stream = stream;
             Partition = partition;
@@ -14,6 +14,6 @@ namespace MA.Streaming.Abstraction
 
         public string Stream { get; }
 
-        public uint Partition { get; }
+        public int Partition { get; }
     }
 }

@@ -2,11 +2,10 @@
 namespace MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts
 {
     /// <summary>
-    /// Bounded stops after the policy's retries; Permanent keeps retrying a lost connection.
+    /// Permanent keeps retrying a lost connection.
     /// </summary>
     public enum RetryMode
     {
-        Bounded,
         Permanent
     }
 }

@@ -2,11 +2,10 @@
 namespace MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.ReadingModule
 {
     /// <summary>
-    /// Auto reads what the session holds and then live; Live only what arrives from now on.
+    /// Auto reads what the session holds and then follows it live.
     /// </summary>
     public enum ReadingType
     {
-        Auto,
-        Live
+        Auto
     }
 }

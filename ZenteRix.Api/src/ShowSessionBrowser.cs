@@ -1,6 +1,6 @@
 using ZenteRix.Api.Core.Signals;
 
-namespace ZenteRix.Api.Signals
+namespace ZenteRix.Api
 {
     /// <summary>
     /// Asks to open the session browser.

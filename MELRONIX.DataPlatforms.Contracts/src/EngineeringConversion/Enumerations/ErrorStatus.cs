@@ -1,0 +1,11 @@
+namespace MELRONIX.DataPlatforms.Contracts.EngineeringConversion.Enumerations
+{
+    /// <summary>
+    /// Whether an error is active or has been reset.
+    /// </summary>
+    public enum ErrorStatus
+    {
+        Active,
+        Reset
+    }
+}

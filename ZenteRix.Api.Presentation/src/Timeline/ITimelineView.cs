@@ -1,0 +1,9 @@
+namespace ZenteRix.Api.Presentation.Timeline
+{
+    /// <summary>
+    /// The master timeline view shown above the workbook.
+    /// </summary>
+    public interface ITimelineView
+    {
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Input;
+
+namespace ZenteRix.Api.Presentation.Toolbar
+{
+    /// <summary>
+    /// Registers toolbar buttons into toolbars named by their category.
+    /// </summary>
+    public interface IToolbarRegistry
+    {
+        void Register(Guid identifier, ICommand command, Uri smallIcon, string toolbarCategory, string relativeCommandText, string tooltip);
+
+        /// <summary>
+        /// The toolbars, in the order their first button was registered.
+        /// </summary>
+        IEnumerable<IToolbarContainerViewModel> RetrieveAll();
+    }
+}

@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using ZenteRix.Api.Core;
+using ZenteRix.Api.Core.Diagnostics;
+using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Data.Sessions;
+using ZenteRix.Api.Model;
+using ZenteRix.Api.Presentation.Menu;
+
+namespace ZenteRix.Api.Presentation.ViewModels
+{
+    /// <summary>
+    /// Base of the view models of the layout's windows: an instance identifier, the scope identity taken
+    /// from the model (page, display or tool window) when initialised, title, open and selected state,
+    /// and signal subscriptions that end when the view model is disposed.
+    /// </summary>
+    public abstract class ScopedActiveViewModelBase : ViewModelBase, IScopedActiveViewModel
+    {
+        private readonly List<IDisposable> signalSubscriptions = new List<IDisposable>();
+        private bool isOpen;
+        private bool isSelected;
+        private bool shouldRetrieveData;
+        private string title;
+
+        protected ScopedActiveViewModelBase(ILogger logger, ISignalBus signalBus, ISessionService sessionService,
+            IContextMenuManager contextMenuManager)
+        {
+            Logger = logger;
+            SignalBus = signalBus;
+            SessionService = sessionService;
+            ContextMenuManager = contextMenuManager;
+            InstanceIdentifier = Guid.NewGuid();
+        }
+
+        public Guid InstanceIdentifier { get; }
+
+        public IScopeIdentity ScopeIdentity { get; private set; }
+
+        public virtual string Title
+        {
+            get => title;
+            set => SetProperty(ref title, value);
+        }
+
+        public virtual bool IsOpen
+        {
+            get => isOpen;
+            set => SetProperty(ref isOpen, value);
+        }
+
+        public virtual bool IsSelected
+        {
+            get => isSelected;
+            set
+            {
+                if (isSelected == value)
+                {
+                    return;
+                }
+
+                isSelected = value;
+                OnIsSelectedChanged();
+            }
+        }
+
+        public bool ShouldRetrieveData
+        {
+            get => shouldRetrieveData;
+            set => SetProperty(ref shouldRetrieveData, value);
+        }
+
+        protected ILogger Logger { get; }
+
+        protected ISignalBus SignalBus { get; }
+
+        protected ISessionService SessionService { get; }
+
+        protected IContextMenuManager ContextMenuManager { get; }
+
+        public void Initialise()
+        {
+            ProcessModel();
+            OnInitialised();
+        }
+
+        public virtual bool ShouldCloseWithChildren()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Takes the scope identity (identity, parent identity and model type) and, when none is set yet, the
+        /// title from the model; a view model without such a model is known by its instance identifier.
+        /// </summary>
+        protected virtual void ProcessModel()
+        {
+            string identity;
+            string parentIdentity;
+            string modelTitle;
+            switch (Model)
+            {
+                case DisplayContainer displayContainer:
+                    identity = displayContainer.Identity;
+                    parentIdentity = displayContainer.ParentIdentity;
+                    modelTitle = displayContainer.Title;
+                    break;
+                case ToolWindow toolWindow:
+                    identity = toolWindow.Identity;
+                    parentIdentity = toolWindow.ParentIdentity;
+                    modelTitle = toolWindow.Title;
+                    break;
+                default:
+                    identity = InstanceIdentifier.ToString();
+                    parentIdentity = null;
+                    modelTitle = null;
+                    break;
+            }
+
+            ScopeIdentity = new ScopeIdentity(identity)
+            {
+                ParentIdentity = parentIdentity,
+                TypeName = Model?.GetType().Name ?? GetType().Name
+            };
+
+            if (Title == null)
+            {
+                Title = modelTitle;
+            }
+        }
+
+        /// <summary>
+        /// Runs once initialised: announces the scope identity to bindings.
+        /// </summary>
+        protected virtual void OnInitialised()
+        {
+            OnPropertyChanged(nameof(ScopeIdentity));
+        }
+
+        protected virtual void OnIsSelectedChanged()
+        {
+            OnPropertyChanged(nameof(IsSelected));
+        }
+
+        /// <summary>
+        /// Subscribes to a signal for the life of the view model.
+        /// </summary>
+        protected void Subscribe<TSignal>(Action<TSignal> handler)
+        {
+            signalSubscriptions.Add(SignalBus.Subscribe(handler));
+        }
+
+        protected override void OnDisposeManagedResources()
+        {
+            foreach (var subscription in signalSubscriptions)
+            {
+                subscription.Dispose();
+            }
+
+            signalSubscriptions.Clear();
+            base.OnDisposeManagedResources();
+        }
+    }
+}
