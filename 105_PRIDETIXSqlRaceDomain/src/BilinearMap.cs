@@ -1,3 +1,4 @@
+using PRIDETIX.SqlRace.Domain.Extensions;
 using System;
 
 namespace PRIDETIX.SqlRace.Domain;
@@ -110,5 +111,16 @@ public class BilinearMap : MapBase
 
         result = term1 + term2 + term3 + term4;
         return conversionValue.Convert(result);
+    }
+
+    /// <summary>
+    /// Reads a map element written by the map XML of a session (see XmlExtensions.GetXml).
+    /// </summary>
+    internal static BilinearMap CreateFromXml(System.Xml.Linq.XElement element)
+    {
+        return new BilinearMap(element.AttributeStringValue("name"), element.AttributeStringValue("description"), element.AttributeStringValue("units"),
+                element.AttributeStringValue("format"), element.AttributeStringValue("conversionXFunctionName"),
+                element.AttributeStringValue("conversionYFunctionName"), element.AttributeStringValue("conversionValueFunctionName"),
+                element.AttributeDoubleArrayValue("breakXPoints"), element.AttributeDoubleArrayValue("breakYPoints"), element.AttributeDoubleArrayValue("values"));
     }
 }

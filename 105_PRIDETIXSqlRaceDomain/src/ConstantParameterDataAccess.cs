@@ -72,7 +72,7 @@ namespace PRIDETIX.SqlRace.Domain
             {
                 // Before any range has been enumerated there is no position to peek at, so an
                 // Empty sample with NaN stands in.
-                return new Sample(0, double.NaN, DataStatusType.Empty);
+                return new Sample(0, double.NaN, DataStatusType.Missing);
             }
 
             return GetConstantValueAtTimestamp(currentTimeForSampleCollection.Value);
@@ -272,7 +272,18 @@ namespace PRIDETIX.SqlRace.Domain
             Array.Copy(values.DataStatus, template.DataStatus, Math.Min(values.DataStatus.Length, template.DataStatus.Length));
             Array.Copy(values.Timestamp, template.Timestamp, Math.Min(values.Timestamp.Length, template.Timestamp.Length));
 
-            return template;
+            return OverTemplate(template, Math.Min(values.SampleCount, template.Data.Length));
+        }
+
+        /// <summary>
+        /// The result over the caller's template arrays, holding the count copied into them.
+        /// </summary>
+        private static ParameterValues OverTemplate(ParameterValuesTemplate template, int count)
+        {
+            var result = new ParameterValues();
+            result.AssignData(template.Data.Length, template.Data, template.Timestamp, template.DataStatus);
+            result.SampleCount = count;
+            return result;
         }
 
         public override ParameterValues GetNextSamples(int numberOfSamples, StepDirection direction = StepDirection.Forward, ParameterValuesTemplate template = null)
@@ -287,7 +298,7 @@ namespace PRIDETIX.SqlRace.Domain
             Array.Copy(values.DataStatus, template.DataStatus, Math.Min(values.DataStatus.Length, template.DataStatus.Length));
             Array.Copy(values.Timestamp, template.Timestamp, Math.Min(values.Timestamp.Length, template.Timestamp.Length));
 
-            return template;
+            return OverTemplate(template, Math.Min(values.SampleCount, template.Data.Length));
         }
 
         public override ParameterValues GetSamplesUntil(long endTimeStamp, int sampleSizeCap = 10000)
@@ -339,20 +350,20 @@ namespace PRIDETIX.SqlRace.Domain
             {
                 // A defined constant is Valid at any timestamp, even outside the session bounds.
                 // Only undefined constants get a status that depends on position.
-                return new Sample(timestamp, constant.ToDoubleValue(), DataStatusType.Valid);
+                return new Sample(timestamp, constant.ToDoubleValue(), DataStatusType.Sample);
             }
 
             if (timestamp < session.StartTime)
             {
-                return new Sample(timestamp, 0, DataStatusType.BeforeFilterStart);
+                return new Sample(timestamp, 0, DataStatusType.BeforeStart);
             }
 
             if (timestamp > session.EndTime)
             {
-                return new Sample(timestamp, 0, DataStatusType.BeyondFilterEnd);
+                return new Sample(timestamp, 0, DataStatusType.AfterEnd);
             }
 
-            return new Sample(timestamp, 0, DataStatusType.Empty);
+            return new Sample(timestamp, 0, DataStatusType.Missing);
         }
 
         private Constant GetConstantForTimestamp(long timestamp)

@@ -67,6 +67,13 @@ namespace PRIDETIX.SqlRace.Domain
 		/// </summary>
 		public string FormatString { get; set; }
 
+		/// <summary>
+		/// Store id of the conversion and of the session it belongs to.
+		/// </summary>
+		public int Id { get; set; }
+
+		public int SessionId { get; set; }
+
 		internal double Convert(double rawData)
 		{
 			return Calculate(rawData);

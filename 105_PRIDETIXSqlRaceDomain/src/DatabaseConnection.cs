@@ -39,7 +39,12 @@ namespace PRIDETIX.SqlRace.Domain
         /// </summary>
         public bool IsDatabaseStoredRootPath { get; private set; }
 
-        public bool IsSqlite => this is SqliteDatabaseConnection;
+        private bool? isSqlite;
+
+        /// <summary>
+        /// True for a SQLite file connection unless the connections file reader set it otherwise.
+        /// </summary>
+        public bool IsSqlite { get => isSqlite ?? this is SqliteDatabaseConnection; internal set => isSqlite = value; }
 
         internal void SetRootPath(string rootPath, bool isDatabaseStoredRootPath)
         {

@@ -12,11 +12,9 @@ using PRIDETIX.SqlRace.Domain.Database;
 using PRIDETIX.SqlRace.Domain.Repositories;
 using PRIDETIX.SqlRace.Domain.Repositories.Filestream;
 using PRIDETIX.SqlRace.Domain.Services;
-using PRIDETIX.SqlRace.Domain.Types;
 using System.IO;
 using System.Xml;
 using SELNEVO.Core;
-using SELNEVO.Core.PathKinds;
 using PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl;
 using PRIDETIX.SqlRace.Domain.Repositories.BinaryData;
 using PRIDETIX.SqlRace.Enumerators;
@@ -77,7 +75,7 @@ namespace PRIDETIX.SqlRace.Domain
 
         public ConnectionContextBase GetConnectionContext(ConnectionInformationBase connectionInformation)
         {
-            if (connectionInformation.DataPersistence == ConnectionInformationBase.ConnectionDataPersistence.Transient)
+            if (connectionInformation.DataPersistence == DataPersistence.Transient)
             {
                 // Transient contexts bypass the cache, so each call builds a new one.
                 return new TransientConnectionContext(connectionInformation.ConnectionString);
@@ -410,14 +408,14 @@ namespace PRIDETIX.SqlRace.Domain
 
             switch (channelDataStorageLocation)
             {
-                case ChannelDataStorage.ChannelMaxima:
+                case ChannelDataStorage.Blob:
                     return true;
-                case ChannelDataStorage.ChannelMatFileStream:
+                case ChannelDataStorage.SsnxFile:
                     if(string.IsNullOrWhiteSpace(rootPath)) return false;
                     // When checkReadOnly is true, only a non-blank root path is required and no
                     // write is attempted.
                     return checkReadOnly || TestMatFilestreamAccess(rootPath);
-                case ChannelDataStorage.ChannelSqlFileStream:
+                case ChannelDataStorage.SqlServerFilestream:
                     return true; // no extra connection knowledge needed
                 default:
                     throw new InvalidOperationException("Unsupported channel data storage location: " + channelDataStorageLocation);

@@ -22,10 +22,6 @@ namespace PRIDETIX.SqlRace.Domain
             ExpressionAdapter = expressionAdapter;
         }
 
-        public int Id { get; set; }
-
-        public int SessionId { get; set; }
-
         public string Formula { get; }
 
         public IExpressionAdapter ExpressionAdapter { get; }

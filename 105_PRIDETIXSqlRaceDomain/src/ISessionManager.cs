@@ -8,7 +8,6 @@ using PRIDETIX.SqlRace.Domain.Repositories;
 using PRIDETIX.SqlRace.Domain.Repositories.Sessions;
 using PRIDETIX.SqlRace.Domain.Exceptions;
 using System.Net.Sockets;
-using PRIDETIX.SqlRace.Common.Logger;
 using System.Net;
 using System.Net.Http;
 using System.Runtime.CompilerServices;

@@ -8,7 +8,7 @@ namespace PRIDETIX.SqlRace.Domain
     /// </summary>
     internal interface ISqlRaceConfiguration
     {
-        LogLevel LoggerLevel { get; }
+        LoggerEventType LoggerLevel { get; }
         bool EnableMetricsLogging { get; }
         /// <summary>
         /// Endpoint metrics are sent to when metrics logging is enabled.

@@ -1,3 +1,4 @@
+using PRIDETIX.SqlRace.Domain.Extensions;
 using System;
 using System.Text;
 
@@ -117,5 +118,17 @@ namespace PRIDETIX.SqlRace.Domain
 
 			return retVal;
 		}
-	}
+	
+
+		/// <summary>
+		/// Reads a map element written by the map XML of a session (see XmlExtensions.GetXml).
+		/// </summary>
+		internal static LinearMap CreateFromXml(System.Xml.Linq.XElement element)
+		{
+			return new LinearMap(element.AttributeStringValue("name"), element.AttributeStringValue("description"), element.AttributeStringValue("units"),
+                element.AttributeStringValue("format"), element.AttributeStringValue("conversionXFunctionName"),
+                element.AttributeStringValue("conversionValueFunctionName"), element.AttributeDoubleArrayValue("breakXPoints"),
+                element.AttributeDoubleArrayValue("values"));
+		}
+}
 }

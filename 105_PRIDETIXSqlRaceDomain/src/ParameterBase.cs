@@ -101,7 +101,7 @@ namespace PRIDETIX.SqlRace.Domain
             // The caller's list is stored, not copied, so changes the caller makes later show up
             // here.
             this.GroupIdentifiers = groupIdentifiers;
-            this.ByteOrder = ByteOrderType.MostSignificantByteFirst;
+            this.ByteOrder = ByteOrderType.BigEndian;
             this.BitShift = 0;
             this.FormatOverride = string.Empty;
             this.Unit = string.Empty;
@@ -132,7 +132,7 @@ namespace PRIDETIX.SqlRace.Domain
             this.Rda = false;
             this.ApplicationName = applicationName;
             this.GroupIdentifiers = groupIdentifiers;
-            this.ByteOrder = ByteOrderType.MostSignificantByteFirst;
+            this.ByteOrder = ByteOrderType.BigEndian;
             this.BitShift = 0;
             this.FormatOverride = string.Empty;
             this.Unit = string.Empty;

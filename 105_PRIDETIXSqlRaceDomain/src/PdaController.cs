@@ -3,8 +3,6 @@ using PRIDETIX.SqlRace.Common;
 using PRIDETIX.SqlRace.Common.Events;
 using PRIDETIX.SqlRace.Common.Extensions;
 using PRIDETIX.SqlRace.Common.Performance;
-using PRIDETIX.SqlRace.Common.Prometheus;
-using PRIDETIX.SqlRace.Common.Profiling;
 using PRIDETIX.SqlRace.Common.Threading;
 using PRIDETIX.SqlRace.Domain.Events;
 using PRIDETIX.SqlRace.Domain.Functions;

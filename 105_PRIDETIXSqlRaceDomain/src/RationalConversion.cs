@@ -21,10 +21,6 @@ namespace PRIDETIX.SqlRace.Domain
             Coefficient6 = coefficient6;
         }
 
-        public int Id { get; set; }
-
-        public int SessionId { get; set; }
-
         public double Coefficient1 { get; }
         public double Coefficient2 { get; }
         public double Coefficient3 { get; }

@@ -4,14 +4,11 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using SELNEVO.Core;
-using SELNEVO.Core.Serialization;
 
 using PRIDETIX.SqlRace.Common;
-using PRIDETIX.SqlRace.Common.IO.FileManagers;
 using PRIDETIX.SqlRace.Domain.Collections;
 using PRIDETIX.SqlRace.Domain.Repositories.Sessions;
 using System.Net;
-using PRIDETIX.SqlRace.Common.Migrations;
 using PRIDETIX.SqlRace.Domain.Query;
 
 namespace PRIDETIX.SqlRace.Domain

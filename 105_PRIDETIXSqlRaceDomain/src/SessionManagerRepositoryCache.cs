@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using PRIDETIX.SqlRace.Domain.Factories;
 using PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl;
 using PRIDETIX.SqlRace.Domain.Repositories.Sessions;
 

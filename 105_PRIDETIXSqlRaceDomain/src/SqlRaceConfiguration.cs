@@ -4,6 +4,7 @@ namespace PRIDETIX.SqlRace.Domain
 	using System.Net;
 	using Common;
 	using Common.Extensions;
+	using Extensions;
 	using Infrastructure.Interfaces;
 
     /// <summary>
@@ -84,8 +85,8 @@ namespace PRIDETIX.SqlRace.Domain
 		[Obsolete("Use LoggerLevel property on SqlRaceConfiguration object.")]
 		public LogEventType LogLevel
 		{
-			get { return LoggerLevel; }
-			set { LoggerLevel = value; }
+			get { return (LogEventType)LoggerLevel; }
+			set { LoggerLevel = (LoggerEventType)value; }
 		}
 
 		private LoggerEventType loggerLevel;
@@ -99,7 +100,7 @@ namespace PRIDETIX.SqlRace.Domain
 			set 
 			{
 				loggerLevel = value;
-				ConfigurationChanged.Raise(this, new ConfigurationChangedEventArgs(ConfigurationChangeType.LoggerLevel, this));
+				ConfigurationChanged.SafeInvoke(this, new ConfigurationChangedEventArgs(ConfigurationChangeType.LoggerLevel, this));
 			}
 		}
         public bool PersistSessionConfigAsync { get; set; }
@@ -132,7 +133,7 @@ namespace PRIDETIX.SqlRace.Domain
 			set
 			{
 				enableMetricsLogging = value;
-				ConfigurationChanged.Raise(this, new ConfigurationChangedEventArgs(ConfigurationChangeType.EnableMetricsLoggingChanged, this));
+				ConfigurationChanged.SafeInvoke(this, new ConfigurationChangedEventArgs(ConfigurationChangeType.EnableMetricsLoggingChanged, this));
 			}
 		}
 
@@ -145,7 +146,7 @@ namespace PRIDETIX.SqlRace.Domain
 			set
 			{
 				metricsLoggerIPEndPoint = value;
-				ConfigurationChanged.Raise(this, new ConfigurationChangedEventArgs(ConfigurationChangeType.MetricsLoggerIPEndPointChanged, this));
+				ConfigurationChanged.SafeInvoke(this, new ConfigurationChangedEventArgs(ConfigurationChangeType.MetricsLoggerIPEndPointChanged, this));
 			}
 		}
 

@@ -37,10 +37,6 @@ namespace PRIDETIX.SqlRace.Domain
             Interpolated = interpolated;
         }
 
-        public int Id { get; set; }
-
-        public int SessionId { get; set; }
-
         public double[] RawValues { get; internal set; }
 
         public double[] CalibratedValues { get; internal set; }

@@ -36,15 +36,11 @@ namespace PRIDETIX.SqlRace.Domain
             DefaultValue = defaultValue ?? string.Empty;
         }
 
-        public int Id { get; set; }
-
-        public int SessionId { get; set; }
-
         public double[] Values { get; internal set; }
 
         public string[] StringValues { get; internal set; }
 
-        public string DefaultValue { get; }
+        public string DefaultValue { get; internal set; }
 
         /// <summary>
         /// Numerically a text conversion leaves the value as it is; the labels are looked up by

@@ -113,7 +113,7 @@ namespace ZenteRix.Host.Docking {
       // Tool windows keep their own title and icon. Only page and display windows get the
       // application title and icon.
       if (window == null) {
-        FloatingWindowTitle = Resources.ApplicationTitle;
+        FloatingWindowTitle = Properties.Resources.ApplicationTitle;
         FloatingWindowIcon = CreateAtlasIcon();
       }
 
@@ -495,18 +495,18 @@ namespace ZenteRix.Host.Docking {
     }
 
     private static void InjectChangeTabColourMenuItemCommand(int index, ContextMenu menu, IPageViewModel viewModel) {
-      var item = ContextMenuItemComboBoxFactory.Create(viewModel, PageColourCommand, menu, Resources.ContextMenuPageColour);
+      var item = ContextMenuItemComboBoxFactory.Create(viewModel, PageColourCommand, menu, Properties.Resources.ContextMenuPageColour);
       menu.Items.Insert(index, item);
     }
 
     private static void InjectRenameMenuItemCommand(int index, ContextMenu menu, IScopedActiveViewModel viewModel) {
-      var item = ContextMenuItemTextBoxFactory.Create(viewModel, RenamePageCommand, menu, Resources.ContextMenuTitle);
+      var item = ContextMenuItemTextBoxFactory.Create(viewModel, RenamePageCommand, menu, Properties.Resources.ContextMenuTitle);
       menu.Items.Insert(index, item);
     }
 
     private static void InjectUnDockPageGroupMenuItemCommand(int index, ContextMenu menu, IScopedActiveViewModel viewModel) {
       var item = new MenuItem {
-        Header = Resources.ContextMenuUnDock,
+        Header = Properties.Resources.ContextMenuUnDock,
         IsEnabled = true,
         IsCheckable = false,
         CommandParameter = viewModel,

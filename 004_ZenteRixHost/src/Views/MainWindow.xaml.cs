@@ -9,6 +9,7 @@ using ZenteRix.Api.Presentation.Views;
 using ZenteRix.Api.Presentation.Windows;
 using ZenteRix.Api.Signals;
 using ZenteRix.Host.Docking;
+using ZenteRix.Host.Styles;
 using ZenteRix.Host.WindowsOrganize;
 using WinForms = System.Windows.Forms;
 
@@ -101,7 +102,7 @@ internal sealed partial class MainWindow : Window, IMainWindow
     private nint FilterMessage(nint hwnd, int msg, nint wParam, nint lParam, ref bool handled)
     {
         // We ignore the window handle for now. This way, when we move to a multimonitored environment, we can figure it out from the window handle.
-        if (msg == NativeMethods.WmMouseActivate)
+        if (msg == NativeMethods.WmMouseactivate)
         {
             //Stops the scenario where clicking on a toolbar button toggles menu to Edit or View
             if (ClickedMainMenuOrToolBarItem())
@@ -127,7 +128,7 @@ internal sealed partial class MainWindow : Window, IMainWindow
             Topmost = oldTopmost;
             handled = true;
         }
-        else if (msg == NativeMethods.WmDisplaychange || msg == WmNcactivate)
+        else if (msg == NativeMethods.WmDisplayChange || msg == WmNcactivate)
         {
             // Rearranges open windows when the display setup changes or the window is activated or
             // deactivated.

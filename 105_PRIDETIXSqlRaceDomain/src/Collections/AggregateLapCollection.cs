@@ -73,7 +73,7 @@ namespace PRIDETIX.SqlRace.Domain.Collections
                     uniqueLaps[i -1].EndTime = uniqueLaps[i].StartTime;
                 }
 
-                return uniqueLaps;
+                return uniqueLaps.ToList();
             }
         }
 

@@ -46,7 +46,7 @@ namespace PRIDETIX.SqlRace.Domain.Collections
                                         .AllElements
                                         .Where(x => x is Parameter)
                                         .Where(item => item.Identifier == parameterId)
-                                        .Select(item => ((Parameter) item).Channels);
+                                        .Select(item => ((Parameter) item).Channels.Cast<Channel>());
 
             foreach (var readOnlyCollection in readOnlyCollections)
             {

@@ -15,7 +15,7 @@ namespace PRIDETIX.SqlRace.Domain.Collections
     public class AssociateCollection : Collection<Guid>
     {
         private readonly ISessionRepository repository;
-        private readonly SessionContext sessionContext;
+        private readonly ISessionContext sessionContext;
         private readonly IMetricsCounter2 associatesCounter;
 
         internal AssociateCollection(ISessionRepository sessionRepository, Session session):

@@ -12,21 +12,20 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
         {
             switch (self.DataType)
             {
-                case Enumerators.DataType.TYPE_DOUBLE:
+                case SqlRace.Enumerators.DataType.Double64Bit:
                     return 8;
 
-                case Enumerators.DataType.TYPE_FLOAT:
-                case Enumerators.DataType.TYPE_ULONG:
-                case Enumerators.DataType.TYPE_LONG:
-                case Enumerators.DataType.TYPE_UINT:
+                case SqlRace.Enumerators.DataType.FloatingPoint32Bit:
+                case SqlRace.Enumerators.DataType.Unsigned32Bit:
+                case SqlRace.Enumerators.DataType.Signed32Bit:
                     return 4;
 
-                case Enumerators.DataType.TYPE_USHORT:
-                case Enumerators.DataType.TYPE_SHORT:
+                case SqlRace.Enumerators.DataType.Unsigned16Bit:
+                case SqlRace.Enumerators.DataType.Signed16Bit:
                     return 2;
 
-                case Enumerators.DataType.TYPE_BYTE:
-                case Enumerators.DataType.TYPE_SBYTE:
+                case SqlRace.Enumerators.DataType.Unsigned8Bit:
+                case SqlRace.Enumerators.DataType.Signed8Bit:
                     return 1;
 
                 default:

@@ -33,7 +33,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
 
         public static void CheckForOnlyOneRowDataChannel(this IEnumerable<IChannel> channels, string identifier)
         {
-            if (channels.Count(c => c.DataSource == Enumerators.ChannelDataSourceType.RowData) > 1)
+            if (channels.Count(c => c.DataSource == SqlRace.Enumerators.ChannelDataSourceType.RowData) > 1)
             {
                 Log.Warn(
                     "More than one channel of type RowData exists for parameter {0}.",
@@ -47,7 +47,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
         /// </summary>
         public static void CheckForOnlyOneSynchroChannel(this IEnumerable<IChannel> channels, string identifier)
         {
-            if (channels.Count(c => c.DataSource == Enumerators.ChannelDataSourceType.Synchro) > 1)
+            if (channels.Count(c => c.DataSource == SqlRace.Enumerators.ChannelDataSourceType.Synchro) > 1)
             {
                 throw new ArgumentException(
                     $"Cannot add more than one channel of type Synchro to parameter {identifier}.",

@@ -247,7 +247,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
             for (var i = 0; i < status.Length; i++)
             {
                 // Only the sample bits take part, so other flags neither start nor end a burst.
-                var normalisedDataStatusType = status[i] & DataStatusType.DataStatusAllSampleBits;
+                var normalisedDataStatusType = status[i] & DataStatusType.Sample;
 
                 if (normalisedDataStatusType != previousDataStatusType && normalisedDataStatusType != 0)
                 {

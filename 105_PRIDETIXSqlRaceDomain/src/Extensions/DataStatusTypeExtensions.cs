@@ -9,7 +9,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
         /// </summary>
         public static bool IsSample(this DataStatusType status)
         {
-            return (status & DataStatusType.DataStatusAllSampleBits) > 0;
+            return (status & DataStatusType.Sample) > 0;
         }
     }
 }

@@ -3,19 +3,19 @@ namespace PRIDETIX.SqlRace.Domain.Extensions;
 internal static class ParameterExtensions
 {
     /// <summary>
-    /// Only Designed laps that are Parameter and Calculated ones that are ScalarParameter yield
+    /// Only Parameter-type parameters that are Parameter and ScalarParameter-type ones that are ScalarParameter yield
     /// mappings; any other type or mismatch gives an empty list.
     /// </summary>
     public static IEnumerable<KeyValuePair<string, uint>> GetChannelMappings(this ParameterBase parameter)
     {
         switch (parameter.ParameterType)
         {
-            case Enumerators.ParameterType.Designed:
+            case SqlRace.Enumerators.ParameterType.Parameter:
                 if (parameter is Parameter designedParameter)
                     return designedParameter.ChannelIds.Select(x => new KeyValuePair<string, uint>(parameter.Identifier, x));
                 break;
 
-            case Enumerators.ParameterType.Calculated:
+            case SqlRace.Enumerators.ParameterType.ScalarParameter:
                 if (parameter is ScalarParameter calculatedParameter)
                     return calculatedParameter.ChannelIds.Select(x => new KeyValuePair<string, uint>(parameter.Identifier, x));
                 break;

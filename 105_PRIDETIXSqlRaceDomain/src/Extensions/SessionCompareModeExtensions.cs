@@ -12,11 +12,11 @@ internal static class SessionCompareModeExtensions
     }
 
     /// <summary>
-    /// Only RelativeWholeSession and AbsoluteWholeSession count.
+    /// Only WholeSession and AbsoluteWholeSession count.
     /// </summary>
     public static bool IsWholeSessionMode(this SessionCompareMode sessionCompareMode)
     {
-        return ((sessionCompareMode == SessionCompareMode.RelativeWholeSession) ||
+        return ((sessionCompareMode == SessionCompareMode.WholeSession) ||
                 (sessionCompareMode == SessionCompareMode.AbsoluteWholeSession));
     }
 }

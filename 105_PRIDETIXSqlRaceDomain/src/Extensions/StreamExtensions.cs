@@ -6,6 +6,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
 	using System.Net;
 	using System.Text;
 	using Enumerators;
+	using DataStatusType = SELNEVO.Core.DataStatusType;
 
 	/// <summary>
 	/// All values go through BitConverter, so their byte order is the machine's own. Files move

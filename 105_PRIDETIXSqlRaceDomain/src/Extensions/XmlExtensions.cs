@@ -125,4 +125,104 @@ internal static class XmlExtensions
             }
         }
     }
+
+    /// <summary>
+    /// Adds the attribute when there is a value; a null value leaves the attribute out, so it
+    /// reads back as empty.
+    /// </summary>
+    public static void AddItemAttribute(this XElement element, string attributeName, object value)
+    {
+        if (value != null)
+        {
+            element.Add(new XAttribute(attributeName, value));
+        }
+    }
+
+    /// <summary>
+    /// One element named after the item type, holding each item as its serializer writes it; the
+    /// readers find the items through MatchingElements with that type name.
+    /// </summary>
+    public static XElement GetXml<T>(this IEnumerable<T> items, PRIDETIX.SqlRace.Domain.Serialization.IXmlSerializer<T> serializer)
+    {
+        return new XElement(typeof(T).Name, items.Select(serializer.Serialize));
+    }
+
+    /// <summary>
+    /// The error definitions as errorDefinition elements under one ErrorDefinition element, with
+    /// the attributes ErrorDefinition.CreateFromXml reads.
+    /// </summary>
+    public static XElement GetXml(this IEnumerable<ErrorDefinition> errorDefinitions)
+    {
+        return new XElement("ErrorDefinition", errorDefinitions.Select(x => new XElement("errorDefinition",
+            new XAttribute("name", x.ErrorDefinitionName ?? string.Empty),
+            new XAttribute("group", x.Group ?? string.Empty),
+            new XAttribute("currentErrorIdentifier", x.CurrentErrorIdentifier ?? string.Empty),
+            new XAttribute("loggedErrorIdentifier", x.LoggedErrorIdentifier ?? string.Empty),
+            new XAttribute("text", x.Text ?? string.Empty),
+            new XAttribute("bit", x.Bit))));
+    }
+
+    /// <summary>
+    /// The maps as map elements under one MapBase element; the type attribute names the map class
+    /// that reads the element back.
+    /// </summary>
+    public static XElement GetXml(this IEnumerable<MapBase> maps)
+    {
+        return new XElement("MapBase", maps.Select(GetMapXml));
+    }
+
+    public static XElement GetXml(this IEnumerable<LapMapBase> maps)
+    {
+        return new XElement("LapMapBase", maps.Select(GetMapXml));
+    }
+
+    /// <summary>
+    /// Doubles written by GetMapXml: invariant round-trip text separated by ';'. A missing or empty
+    /// attribute gives an empty array.
+    /// </summary>
+    public static double[] AttributeDoubleArrayValue(this XElement element, string attributeName)
+    {
+        var text = element.AttributeStringValue(attributeName);
+        return text.Length == 0
+            ? new double[0]
+            : text.Split(';').Select(x => double.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+    }
+
+    private static XElement GetMapXml(MapBase map)
+    {
+        var element = new XElement("map",
+            new XAttribute("type", map.GetType().Name),
+            new XAttribute("name", map.Name),
+            new XAttribute("description", map.Description ?? string.Empty),
+            new XAttribute("units", map.Units ?? string.Empty),
+            new XAttribute("format", map.Format ?? string.Empty),
+            new XAttribute("conversionXFunctionName", map.ConversionXFunctionName ?? string.Empty),
+            new XAttribute("conversionValueFunctionName", map.ConversionValueFunctionName ?? string.Empty),
+            new XAttribute("breakXPoints", GetDoublesText(map.BreakXPoints)),
+            new XAttribute("values", GetDoublesText(map.Values)));
+
+        if (map is LapMapBase lapMap)
+        {
+            element.Add(new XAttribute("lapNumber", lapMap.LapNumber));
+        }
+
+        switch (map)
+        {
+            case BilinearMap bilinearMap:
+                element.Add(new XAttribute("conversionYFunctionName", bilinearMap.ConversionYFunctionName ?? string.Empty),
+                    new XAttribute("breakYPoints", GetDoublesText(bilinearMap.BreakYPoints)));
+                break;
+            case LapBilinearMap lapBilinearMap:
+                element.Add(new XAttribute("conversionYFunctionName", lapBilinearMap.ConversionYFunctionName ?? string.Empty),
+                    new XAttribute("breakYPoints", GetDoublesText(lapBilinearMap.BreakYPoints)));
+                break;
+        }
+
+        return element;
+    }
+
+    private static string GetDoublesText(IEnumerable<double> values)
+    {
+        return values == null ? string.Empty : string.Join(";", values.Select(x => x.ToString("R", System.Globalization.CultureInfo.InvariantCulture)));
+    }
 }

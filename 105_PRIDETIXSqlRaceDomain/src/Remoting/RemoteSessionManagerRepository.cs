@@ -2,8 +2,6 @@ using SELNEVO.Core;
 using RENVINIX.SqlRace.Profiler;
 using PRIDETIX.SqlRace.Common;
 using PRIDETIX.SqlRace.Common.Events;
-using PRIDETIX.SqlRace.Domain.AccessControl.Authorization;
-using PRIDETIX.SqlRace.Domain.Factories.SearchAndFilter;
 using PRIDETIX.SqlRace.Domain.FileSession;
 using PRIDETIX.SqlRace.Domain.Functions;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders;

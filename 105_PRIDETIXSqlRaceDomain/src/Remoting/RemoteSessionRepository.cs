@@ -1,5 +1,4 @@
 using PRIDETIX.SqlRace.Common;
-using PRIDETIX.SqlRace.Domain.Factories.SearchAndFilter;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Performance;
 using PRIDETIX.SqlRace.Domain.Repositories.Sessions;

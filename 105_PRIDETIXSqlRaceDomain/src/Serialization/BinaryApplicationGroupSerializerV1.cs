@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Messaging.Interface;
 
 namespace PRIDETIX.SqlRace.Domain.Serialization

@@ -271,7 +271,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
                 session.ApplicationGroups,
                 parameterGroups,
                 session.Conversions,
-                session.UniqueChannels,
+                session.UniqueChannels.Values,
                 session.EventDefinitions,
                 session.ErrorDefinitions,
                 0u,
@@ -319,7 +319,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         private static SessionChannelDataTimeRange GetSessionChannelDataTimeRange(Session session)
         {
             var channelTimeRanges = new List<KeyValuePair<uint, TimeRange>>();
-            foreach (var channel in session.UniqueChannels.Where(x => x.DataSource != PRIDETIX.SqlRace.Enumerators.ChannelDataSourceType.RowData))
+            foreach (var channel in session.UniqueChannels.Values.Where(x => x.DataSource != PRIDETIX.SqlRace.Enumerators.ChannelDataSourceType.RowData))
             {
                 var timeRange = session.ChannelDataReader.GetChannelTimeRange(session.SessionContext, channel.Id, channel.DataSource);
                 if (timeRange != null)

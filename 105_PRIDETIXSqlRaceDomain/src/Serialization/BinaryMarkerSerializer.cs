@@ -2,6 +2,7 @@
 
 using System.IO;
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Messaging.Interface;
 
 #endregion

@@ -3,6 +3,7 @@
 using System.IO;
 using System.Linq;
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Messaging.Interface;
 
 #endregion

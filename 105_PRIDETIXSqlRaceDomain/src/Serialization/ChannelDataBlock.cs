@@ -1,5 +1,6 @@
 using System.IO;
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 
 namespace PRIDETIX.SqlRace.Domain.Serialization
 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 
 namespace PRIDETIX.SqlRace.Domain.Serialization
 {

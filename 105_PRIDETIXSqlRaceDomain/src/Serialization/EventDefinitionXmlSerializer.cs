@@ -25,7 +25,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             return new EventDefinition(
                 Convert.ToInt32(element.AttributeStringValue("eventDefinitionId")),
                 element.AttributeStringValue("description"),
-                (EventPriorityType)Enum.Parse(typeof(EventPriorityType), element.AttributeStringValue("priority")),
+                (PRIDETIX.SqlRace.Enumerators.EventPriorityType)Enum.Parse(typeof(PRIDETIX.SqlRace.Enumerators.EventPriorityType), element.AttributeStringValue("priority")),
                 conversions,
                 element.AttributeStringValue("groupName"));
         }

@@ -10,7 +10,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
     /// </summary>
     internal class ExportFileBase
     {
-        protected static IChannelDataStreamRepository GetChannelDataStreamRepository(SessionContext sessionContext)
+        protected static IChannelDataStreamRepository GetChannelDataStreamRepository(ISessionContext sessionContext)
         {
             return ServiceLocator.GetInstance<IChannelDataStreamRepository>(sessionContext);
         }

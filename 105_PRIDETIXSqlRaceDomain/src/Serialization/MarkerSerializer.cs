@@ -22,9 +22,9 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         public XElement Serialize(Marker item)
         {
             return new XElement("marker",
-                new XAttribute("timestamp", item.Timestamp),
-                new XAttribute("message", item.Message),
-                new XAttribute("statusText", item.StatusText),
+                new XAttribute("timestamp", item.StartTimestamp),
+                new XAttribute("message", item.Label),
+                new XAttribute("statusText", item.Description),
                 new XAttribute("markerType", item.MarkerType));
         }
     }

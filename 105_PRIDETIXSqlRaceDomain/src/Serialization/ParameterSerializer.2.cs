@@ -49,8 +49,10 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
                 element.Element("parameter").AttributeStringValue("conversionName"),
                 groupIdentifiers,
                 channelIds,
-                element.AttributeStringValue("applicationName"),
-                Convert.ToBoolean(element.AttributeStringValue("rda")));
+                element.AttributeStringValue("applicationName"))
+            {
+                RDA = Convert.ToBoolean(element.AttributeStringValue("rda"))
+            };
         }
 
         public XElement Serialize(Parameter item)

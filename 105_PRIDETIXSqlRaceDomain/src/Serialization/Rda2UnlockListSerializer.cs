@@ -1,4 +1,5 @@
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using SELNEVO.RDA;
 using SELNEVO.RDA.Serialization.PulDeserialization;
 using SELNEVO.Utilities;

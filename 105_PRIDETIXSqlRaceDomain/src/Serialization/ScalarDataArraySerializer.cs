@@ -1,4 +1,5 @@
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Common.Extensions;
 using PRIDETIX.SqlRace.Domain.Infrastructure.MemoryManager;
 using PRIDETIX.SqlRace.Domain.Infrastructure.ScalarData;

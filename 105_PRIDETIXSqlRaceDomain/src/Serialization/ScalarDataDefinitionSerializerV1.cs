@@ -1,4 +1,5 @@
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 
 namespace PRIDETIX.SqlRace.Domain.Serialization;
 

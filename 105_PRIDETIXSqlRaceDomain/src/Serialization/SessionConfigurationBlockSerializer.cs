@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl;
 using PRIDETIX.SqlRace.Enumerators;
 using PRIDETIX.SqlRace.Messaging.Interface;

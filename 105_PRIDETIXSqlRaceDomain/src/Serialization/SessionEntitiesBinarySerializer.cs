@@ -5,7 +5,6 @@ using PRIDETIX.SqlRace.Domain.Collections;
 using PRIDETIX.SqlRace.Domain.Enumerators;
 using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Remoting;
-using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging.Interface;
 
 namespace PRIDETIX.SqlRace.Domain.Serialization

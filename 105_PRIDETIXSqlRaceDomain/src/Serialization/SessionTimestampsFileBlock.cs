@@ -96,7 +96,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             var channelTimeRanges = new List<KeyValuePair<uint, TimeRange>>();
 
             // Channels with no time range are left out of the written ranges.
-            foreach (var channel in session.UniqueChannels)
+            foreach (var channel in session.UniqueChannels.Values)
             {
                 if (IsLoggedChannel(channel))
                 {
@@ -111,9 +111,9 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             return channelTimeRanges;
         }
 
-        private static bool IsLoggedChannel(IChannel channel)
+        private static bool IsLoggedChannel(PRIDETIX.SqlRace.Domain.IChannel channel)
         {
-            return channel.DataSource != Enumerators.ChannelDataSourceType.RowData;
+            return channel.DataSource != PRIDETIX.SqlRace.Enumerators.ChannelDataSourceType.RowData;
         }
     }
 }

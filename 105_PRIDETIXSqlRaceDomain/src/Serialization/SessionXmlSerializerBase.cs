@@ -461,7 +461,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             {
                 var channelsToSave = new XElement("Channels");
 
-                foreach (var channel in session.UniqueChannels)
+                foreach (var channel in session.UniqueChannels.Values.Cast<Channel>())
                 {
                     channelsToSave.Add(channelSerializer.Serialize(channel));
                 }

@@ -1,4 +1,5 @@
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Enumerators;
 using PRIDETIX.SqlRace.Messaging.Interface;
 using System.IO;
@@ -8,7 +9,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
     /// <summary>
     /// Encapsulates stream reading and writing of <see cref="VirtualParameter"/>.
     /// </summary>
-    internal class VirtualParameterSerializerV2 : IStreamSerializer2<VirtualParameter>
+    internal class VirtualParameterSerializerV2 : IStreamSerializer2<VirtualParameter>, ISelectableSerializer
     {
         /// <inheritdoc />
         public SerializerSelector selector => new SerializerSelector(MessageEntityType.VirtualParameter, MessageVersion.Version3);

@@ -19,8 +19,8 @@ namespace PRIDETIX.SqlRace.Domain.Sort
 
         public int Compare(ISessionSummary sessionSummary1, ISessionSummary sessionSummary2)
         {
-            // None leaves every pair equal, so the sort order is not changed.
-            if (sortOrder == SortOrder.None)
+            // Unspecified leaves every pair equal, so the sort order is not changed.
+            if (sortOrder == SortOrder.Unspecified)
             {
                 return 0;
             }

@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using ZenteRix.Api.Presentation.Menu;
+
 namespace ZenteRix.Api.Presentation.ViewModels
 {
     /// <summary>
@@ -5,5 +8,12 @@ namespace ZenteRix.Api.Presentation.ViewModels
     /// </summary>
     public interface IDisplayViewModel : IScopedActiveViewModel
     {
+        bool IsActive { get; set; }
+
+        bool CanModifyWindowContextMenu { get; }
+
+        IEnumerable<IContextMenuItemViewModel> GetPrimaryContextMenuItemsForWindow();
+
+        IEnumerable<IContextMenuItemViewModel> GetSecondaryContextMenuItemsForWindow();
     }
 }

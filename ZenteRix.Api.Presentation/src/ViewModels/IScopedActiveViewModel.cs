@@ -9,7 +9,10 @@ namespace ZenteRix.Api.Presentation.ViewModels
     /// </summary>
     public interface IScopedActiveViewModel : IViewModel, IDisposable
     {
-        IScopeIdentity ScopeIdentity { get; }
+        /// <summary>
+        /// Replaced when the window moves to another parent.
+        /// </summary>
+        IScopeIdentity ScopeIdentity { get; set; }
 
         string Title { get; set; }
 

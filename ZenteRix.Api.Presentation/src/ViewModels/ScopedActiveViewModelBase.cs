@@ -20,6 +20,7 @@ namespace ZenteRix.Api.Presentation.ViewModels
         private bool isOpen;
         private bool isSelected;
         private bool shouldRetrieveData;
+        private IScopeIdentity scopeIdentity;
         private string title;
 
         protected ScopedActiveViewModelBase(ILogger logger, ISignalBus signalBus, ISessionService sessionService,
@@ -34,7 +35,11 @@ namespace ZenteRix.Api.Presentation.ViewModels
 
         public Guid InstanceIdentifier { get; }
 
-        public IScopeIdentity ScopeIdentity { get; private set; }
+        public IScopeIdentity ScopeIdentity
+        {
+            get => scopeIdentity;
+            set => SetProperty(ref scopeIdentity, value);
+        }
 
         public virtual string Title
         {

@@ -29,6 +29,19 @@ namespace ZenteRix.Api.Model
             return value is T typed ? typed : (T)Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
         }
 
+        /// <summary>
+        /// The value stored under the name, or <paramref name="defaultValue"/> when there is none.
+        /// </summary>
+        public T GetValue<T>(string name, T defaultValue)
+        {
+            return values.ContainsKey(name) ? GetValue<T>(name) : defaultValue;
+        }
+
+        public void RemoveValue(string name)
+        {
+            values.Remove(name);
+        }
+
         protected void CopyValuesTo(ModelBase other)
         {
             foreach (var value in values)

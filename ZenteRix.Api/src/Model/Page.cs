@@ -18,6 +18,11 @@ namespace ZenteRix.Api.Model
         public bool IsPinned { get; set; }
 
         /// <summary>
+        /// The page's position among the workbook's pages in the main dock site.
+        /// </summary>
+        public int Index { get; set; }
+
+        /// <summary>
         /// The tab colour as <see cref="Core.AtlasColor"/> text; null for the default colour.
         /// </summary>
         public string TabColour { get; set; }

@@ -16,7 +16,7 @@ namespace ZenteRix.Api.Model
 
         public string Title { get; set; }
 
-        public double Width { get; set; }
+        public int Width { get; set; }
 
         public Position DockPosition { get; set; }
     }

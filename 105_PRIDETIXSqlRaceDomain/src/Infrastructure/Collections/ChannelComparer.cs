@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using PRIDETIX.SqlRace.Domain.Enumerators;
+using PRIDETIX.SqlRace.Enumerators;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces;
 
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.Collections

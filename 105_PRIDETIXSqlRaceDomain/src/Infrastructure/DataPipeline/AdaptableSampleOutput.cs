@@ -85,14 +85,14 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline
 
         public Sample PeekSampleAtOrBefore(long timestamp)
         {
-            // This Dispersed NaN result is returned when there are no samples or every sample is
+            // This Missing NaN result is returned when there are no samples or every sample is
             // after the timestamp.
-            var bestPrevSample = new Sample(0, double.NaN, DataStatusType.Dispersed);
+            var bestPrevSample = new Sample(0, double.NaN, DataStatusType.Missing);
             for (var i = 0; i < Count; i++)
             {
                 var sampleTimestamp = samplesDataContainer.Timestamp[i];
-                // Matches are reported as Good, whatever status was stored.
-                var nextBestPrevSample = new Sample(sampleTimestamp, samplesDataContainer.Data[i], DataStatusType.Good);
+                // Matches are reported as Sample, whatever status was stored.
+                var nextBestPrevSample = new Sample(sampleTimestamp, samplesDataContainer.Data[i], DataStatusType.Sample);
 
                 if (sampleTimestamp == timestamp)
                 { 
@@ -147,17 +147,17 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline
             }
 
             // Clears the current sample to DoesNotExist once the scan ends.
-            nextSample = new Sample(0, double.NaN, DataStatusType.DoesNotExist);
+            nextSample = new Sample(0, double.NaN, DataStatusType.Missing);
         }
 
         public Sample PeekNextSample()
         {
-            return nextSampleIndex < Count ? this[nextSampleIndex] : new Sample(0, double.NaN, DataStatusType.DoesNotExist);
+            return nextSampleIndex < Count ? this[nextSampleIndex] : new Sample(0, double.NaN, DataStatusType.Missing);
         }
 
         public Sample PreviousSample()
         {
-            return nextSampleIndex > 0 ? this[nextSampleIndex - 1] : new Sample(0, double.NaN, DataStatusType.DoesNotExist);
+            return nextSampleIndex > 0 ? this[nextSampleIndex - 1] : new Sample(0, double.NaN, DataStatusType.Missing);
         }
 
         /// <summary>
@@ -191,7 +191,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline
                 nextSampleIndex++;
                 yield return nextSample;
             }
-            nextSample = new Sample(0, double.NaN, DataStatusType.DoesNotExist);
+            nextSample = new Sample(0, double.NaN, DataStatusType.Missing);
         }
 
         /// <summary>

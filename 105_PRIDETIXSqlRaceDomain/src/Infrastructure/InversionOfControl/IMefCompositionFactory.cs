@@ -29,7 +29,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl
         /// </summary>
         /// <param name="attributeNames"></param>
         /// <returns></returns>
-        IEnumerable<string> GetAttributeValues(IList<string> attributeNames);
+        IEnumerable<string> GetAttributeValues(params string[] attributeNames);
 
         /// <summary>
         /// Gets the loaded type where attribute exists.

@@ -41,7 +41,7 @@ internal sealed class MefCompositionFactory<T> : IMefCompositionFactory<T>
         AddPathAndCompose(path, true);
     }
 
-    public IEnumerable<string> GetAttributeValues(IList<string> attributeNames)
+    public IEnumerable<string> GetAttributeValues(params string[] attributeNames)
     {
         var stringValues = new List<string>();
         foreach (var part in imports)

@@ -21,7 +21,7 @@ internal static class PerformanceProfiler
                 switch (profiling.CurrentProfileKind)
                 {
                     case ProfileKind.None: break;
-                    case ProfileKind.MethodTiming:
+                    case ProfileKind.Performance:
                         profiling.StopPerformanceProfiling(); break;
                     // A memory snapshot is taken before memory profiling stops, so the captured
                     // data is kept.
@@ -38,7 +38,7 @@ internal static class PerformanceProfiler
                 break;
             
             // Starts without stopping a profiler that is already running.
-            case ProfileKind.MethodTiming: 
+            case ProfileKind.Performance: 
                 profiling.StartPerformanceProfiling();
                 Running = true;
                 break;
@@ -68,7 +68,7 @@ internal static class PerformanceProfiler
         var profiling = ServiceLocator.GetInstance<ISqlRaceProfiling>();
         switch (profiling.CurrentProfileKind)
         {
-            case ProfileKind.MethodTiming:
+            case ProfileKind.Performance:
                 profiling.StopPerformanceProfiling();
                 Running = false;
                 break;

@@ -125,7 +125,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Publish
 			{
 				// Clears only the error flag and keeps the other status bits; it reads DataStatus,
 				// so one of the Alloc methods must run first.
-				DataStatus[i] &= ~SELNEVO.Core.DataStatusType.Error;
+				DataStatus[i] &= ~SELNEVO.Core.DataStatusType.Incomplete;
 			}
 		}
 

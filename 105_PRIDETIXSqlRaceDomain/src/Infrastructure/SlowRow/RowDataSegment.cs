@@ -87,13 +87,13 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.SlowRow
 
                 var (actualValue, isValueInError) = bitMasker.DecodeSample(dataType, rowData.Value, 0, errorMask);
 
-                DataStatusType dataStatusType = DataStatusType.Valid;
+                DataStatusType dataStatusType = DataStatusType.Sample;
                 if (isValueInError)
                 {
                     // Marks the whole request as in error, yet the sample is still added, flagged
-                    // with EvaluationError.
+                    // with Incomplete.
                     parameterData.IsInError = true;
-                    dataStatusType |= DataStatusType.EvaluationError;
+                    dataStatusType |= DataStatusType.Incomplete;
                 }
                 var value = CalculateValue(actualValue, conversionFunction, parameterOffset);
                 parameterData.AddSample(value, rowData.Key, dataStatusType);

@@ -120,11 +120,11 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Synchro
                     // followed by its delta.
                     var (rawValue, inError) = bitMasker.DecodeSample(DataType, synchroData, i * stepForNextData, parameterData.ErrorMask);
 
-                    var status = DataStatusType.DataPresent;
+                    var status = DataStatusType.Sample;
                     if (inError)
                     {
                         parameterData.IsInError = true;
-                        status |= DataStatusType.InError;
+                        status |= DataStatusType.Incomplete;
                     }
                     parameterData.AddSample(new DataPipeline.Sample(sampleTimestamp, calculateValue(rawValue, conversionFunction, parameterOffset), status));
                 }
@@ -285,8 +285,8 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Synchro
         {
             // A gap is marked by two NaN samples with no status, one at each edge of the segment's
             // range.
-            parameterData.AddSample(new DataPipeline.Sample(StartTimeStamp, double.NaN, DataStatusType.None));
-            parameterData.AddSample(new DataPipeline.Sample(EndTimeStamp, double.NaN, DataStatusType.None));
+            parameterData.AddSample(new DataPipeline.Sample(StartTimeStamp, double.NaN, DataStatusType.Missing));
+            parameterData.AddSample(new DataPipeline.Sample(EndTimeStamp, double.NaN, DataStatusType.Missing));
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using SELNEVO.Core;
 using SELNEVO.Configuration;
-using SELNEVO.Utilities.Storage;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Cache;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline;

@@ -1,4 +1,5 @@
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging.Interface;
 using System.IO;
@@ -32,7 +33,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             }
         }
 
-        public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.ACKNOWLEDGEMENT, MessageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.AcknowledgementMessage, MessageVersion);
 
         public MessageVersion MessageVersion => MessageVersion.Version0;
     }

@@ -1,4 +1,5 @@
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Domain.Serialization;
 using PRIDETIX.SqlRace.Messaging.Interface;
@@ -46,7 +47,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         }
 
 
-        public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.ADDCHANNELDATABLOCK, MessageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.AddChannelDataBlockMessage, MessageVersion);
 
         public MessageVersion MessageVersion => MessageVersion.Version0;
     }

@@ -1,4 +1,5 @@
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging.Interface;
 using System;
@@ -49,7 +50,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             }
         }
 
-        public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.ADDCHANNELDATA, MessageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.AddChannelDataMessage, MessageVersion);
 
         public MessageVersion MessageVersion => MessageVersion.Version0;
     }

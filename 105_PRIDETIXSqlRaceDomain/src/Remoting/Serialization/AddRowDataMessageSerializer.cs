@@ -1,4 +1,5 @@
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging.Interface;
 using System.Collections.Generic;
@@ -39,7 +40,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         }
 
 
-        public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.ADDROWDATA, MessageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.AddRowDataMessage, MessageVersion);
 
         public MessageVersion MessageVersion => MessageVersion.Version0;
     }
@@ -48,7 +49,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
     {
         public MessageVersion MessageVersion => MessageVersion.Version9;
 
-        public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.ADDROWDATA, MessageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.AddRowDataMessage, MessageVersion);
 
         public MessageBase Deserialize(DataMessage data)
         {

@@ -1,4 +1,5 @@
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging.Interface;
 using System.IO;
@@ -37,7 +38,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             }
         }
 
-        public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.ADDSCALARDATA, MessageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.AddScalarParameterDataMessage, MessageVersion);
 
         public MessageVersion MessageVersion => MessageVersion.Version3;
     }

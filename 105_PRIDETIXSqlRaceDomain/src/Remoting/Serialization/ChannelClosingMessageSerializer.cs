@@ -18,7 +18,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             return new ChannelClosingMessage();
         }
 
-        public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.CHANNELCLOSING, MessageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.ChannelClosingMessage, MessageVersion);
 
         public MessageVersion MessageVersion => MessageVersion.Version0;
     }

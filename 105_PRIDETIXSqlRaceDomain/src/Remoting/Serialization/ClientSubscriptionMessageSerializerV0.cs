@@ -1,4 +1,5 @@
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging.Interface;
 using System;
@@ -22,7 +23,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             return new ClientSubscriptionMessage((SessionKey)data.MessageKey, null, string.Empty, Guid.Empty);
         }
 
-        public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.CLIENTSUBSCRIPTION, MessageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.ClientSubscription, MessageVersion);
     }
 
     class ClientSubscriptionMessageSerializerV1 : IMessageSerializer, ISelectableSerializer
@@ -49,7 +50,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             }
         }
 
-        public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.CLIENTSUBSCRIPTION, MessageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.ClientSubscription, MessageVersion);
     }
 
     class ClientSubscriptionMessageSerializerV2 : IMessageSerializer, ISelectableSerializer
@@ -78,13 +79,13 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             }
         }
 
-        public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.CLIENTSUBSCRIPTION, MessageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.ClientSubscription, MessageVersion);
     }
 
     class ClientSubscriptionMessageSerializerV3 : IMessageSerializer, ISelectableSerializer
     {
         public MessageVersion MessageVersion => MessageVersion.Version9;
-        public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.CLIENTSUBSCRIPTION, MessageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.ClientSubscription, MessageVersion);
 
         public MessageBase Deserialize(DataMessage data)
         {

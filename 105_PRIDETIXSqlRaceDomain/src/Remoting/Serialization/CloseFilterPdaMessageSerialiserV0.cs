@@ -1,4 +1,5 @@
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging.Interface;
 using System;
@@ -44,7 +45,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             }
         }
 
-        public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.CLOSEFILTERPDA, MessageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.CloseFilterPdaMessage, MessageVersion);
 
         public MessageVersion MessageVersion => MessageVersion.Version7;
     }

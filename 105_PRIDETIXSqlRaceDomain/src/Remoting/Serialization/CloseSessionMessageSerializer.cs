@@ -20,7 +20,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             return new CloseSessionMessage((SessionKey)data.MessageKey, null, System.Guid.Empty);
         }
 
-        public SerializerSelector selector => new SerializerSelector((MessageEntityType)MessageType.CLOSESESSION, MessageVersion);
+        public SerializerSelector selector => new SerializerSelector(MessageEntityType.CloseSession, MessageVersion);
 
         public MessageVersion MessageVersion => MessageVersion.Version0;
     }

@@ -1,4 +1,5 @@
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging.Interface;
 using System.IO;

@@ -2,6 +2,7 @@ using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging.Interface;
 using System.IO;
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 
 namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 {

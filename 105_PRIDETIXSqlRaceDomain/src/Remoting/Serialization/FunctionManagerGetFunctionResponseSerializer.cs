@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Enumerators;
 using PRIDETIX.SqlRace.Functions.Interfaces;
@@ -36,7 +37,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             }
         }
 
-        private void SerialiseFunctionDefinition(MemoryStream memoryStream, IFunctionDefinition functionDefinition)
+        internal static void SerialiseFunctionDefinition(MemoryStream memoryStream, IFunctionDefinition functionDefinition)
         {
             var channelList = functionDefinition.ChannelIds;
 
@@ -88,7 +89,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             memoryStream.WriteDouble(functionDefinition.WarningMin);
         }
 
-        private void SerialiseOutputTarget(MemoryStream memoryStream, FunctionDefinitionOutputTarget functionDefinitionOutputTarget)
+        private static void SerialiseOutputTarget(MemoryStream memoryStream, FunctionDefinitionOutputTarget functionDefinitionOutputTarget)
         {
             memoryStream.WriteString(functionDefinitionOutputTarget.ConnectionString);
             memoryStream.WriteString(functionDefinitionOutputTarget.Identifier);
@@ -101,7 +102,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             memoryStream.WriteInt32((int)functionDefinitionOutputTarget.Type);
         }
 
-        private void SerialiseOutputParameter(MemoryStream memoryStream, FunctionDefinitionOutputParameter functionDefinitionOutputParameter)
+        private static void SerialiseOutputParameter(MemoryStream memoryStream, FunctionDefinitionOutputParameter functionDefinitionOutputParameter)
         {
             memoryStream.WriteString(functionDefinitionOutputParameter.ApplicationName);
             // BitShift is written as Int16 and must be read with ReadInt16, or the following
@@ -158,7 +159,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
         }
 
-        private FunctionDefinition DeserializeFunctionDefinition(MemoryStream memoryStream)
+        internal static FunctionDefinition DeserializeFunctionDefinition(MemoryStream memoryStream)
         {
             var result = new FunctionDefinition();
 
@@ -206,7 +207,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             return result;
         }
 
-        private FunctionDefinitionOutputTarget DeserializeOutputTarget(MemoryStream memoryStream)
+        private static FunctionDefinitionOutputTarget DeserializeOutputTarget(MemoryStream memoryStream)
         {
             var result = new FunctionDefinitionOutputTarget();
 
@@ -227,7 +228,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             return result;
         }
 
-        private FunctionDefinitionOutputParameter DeserializeOutputParameter(MemoryStream memoryStream)
+        private static FunctionDefinitionOutputParameter DeserializeOutputParameter(MemoryStream memoryStream)
         {
             var result = new FunctionDefinitionOutputParameter();
 

@@ -4,6 +4,7 @@ using PRIDETIX.SqlRace.Domain.Repositories.CAN;
 using PRIDETIX.SqlRace.Domain.Serialization;
 using PRIDETIX.SqlRace.Messaging.Interface;
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 
 namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 {

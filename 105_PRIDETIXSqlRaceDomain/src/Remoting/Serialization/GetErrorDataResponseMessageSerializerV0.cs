@@ -3,6 +3,7 @@ using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Domain.Serialization;
 using PRIDETIX.SqlRace.Messaging.Interface;
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 
 namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 {

@@ -2,6 +2,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 {
     using System;
     using SELNEVO.Core;
+    using PRIDETIX.SqlRace.Domain.Extensions;
     using System.IO;
 
 	using PRIDETIX.SqlRace.Messaging.Interface;

@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using SELNEVO.Core;
-using PRIDETIX.SqlRace.Common.Remoting;
-using PRIDETIX.SqlRace.Common.Remoting.Messages;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging.Interface;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using PRIDETIX.SqlRace.Messaging.Interface;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Domain.Serialization;
-using PRIDETIX.SqlRace.Common.Entities;
 using PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl;
 
 namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization

@@ -3,6 +3,7 @@ using PRIDETIX.SqlRace.Messaging.Interface;
 using System.IO;
 using System.Linq;
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 
 namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Messaging.Interface;
 using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PRIDETIX.SqlRace.Domain.Remoting;
 using SELNEVO.Core;
-using SELNEVO.Utilities.Storage;
 
 namespace PRIDETIX.SqlRace.Domain.Remoting.Server
 {

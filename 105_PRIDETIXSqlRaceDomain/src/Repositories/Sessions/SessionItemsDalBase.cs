@@ -19,7 +19,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
             // Scalar values are stored by CLR type. Float and double share the float procedure,
             // and int and long share the bigint procedure. A value type not in this table has no
             // upsert procedure.
-            upsertProcedureNames = new Dictionary<System.Type, string>
+            UpsertProcedureNames = new Dictionary<System.Type, string>
                                        {
                                            {typeof (string), "prc_SessionAttributeNVarcharValueUpsert"},
                                            {typeof (bool), "prc_SessionAttributeBitValueUpsert"},
@@ -29,16 +29,16 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
                                            {typeof (long), "prc_SessionAttributeBigintValueUpsert"},
                                            {typeof (System.DateTime), "prc_SessionAttributeDatetimeValueUpsert"}
                                        };
-            deleteProcedureName = "prc_SessionItemDelete";
-            getItemsProcedureName = "prc_SessionAttributesBySessionGet";
-            getItemsBySessionItemsProcedureName = "prc_SessionAttributesBySessionsGet";
+            DeleteProcedureName = "prc_SessionItemDelete";
+            GetItemsProcedureName = "prc_SessionAttributesBySessionGet";
+            GetItemsBySessionItemsProcedureName = "prc_SessionAttributesBySessionsGet";
 
             // Byte-array values go through these separate binary procedures instead of the
             // attribute upserts.
-            insertBinaryProcedureName = "dbo.prc_SessionDataItemInsert";
-            getBinaryProcedureName = "dbo.prc_SessionDataItemInfoGet";
-            deleteBinaryProcedureName = "dbo.prc_SessionDataItemDelete";
-            getItemsBinaryProcedureName = "dbo.prc_SessionDataItemsBySessionGet";
+            InsertBinaryProcedureName = "dbo.prc_SessionDataItemInsert";
+            GetBinaryProcedureName = "dbo.prc_SessionDataItemInfoGet";
+            DeleteBinaryProcedureName = "dbo.prc_SessionDataItemDelete";
+            GetItemsBinaryProcedureName = "dbo.prc_SessionDataItemsBySessionGet";
         }
     }
 }

@@ -3,7 +3,8 @@ using System;
 namespace ZenteRix.Api.Core.System
 {
     /// <summary>
-    /// Disposes once: <see cref="OnDisposeManagedResources"/> runs on the first Dispose only.
+    /// Disposes once: <see cref="OnDisposeManagedResources"/> and then
+    /// <see cref="OnDisposeUnmanagedResources"/> run on the first Dispose only.
     /// </summary>
     public abstract class DisposableBase : IDisposable
     {
@@ -18,9 +19,18 @@ namespace ZenteRix.Api.Core.System
 
             IsDisposed = true;
             OnDisposeManagedResources();
+            OnDisposeUnmanagedResources();
             GC.SuppressFinalize(this);
         }
 
         protected abstract void OnDisposeManagedResources();
+
+        /// <summary>
+        /// Runs after <see cref="OnDisposeManagedResources"/>, for handles and memory that the
+        /// runtime does not free; a class that holds none leaves it as it is.
+        /// </summary>
+        protected virtual void OnDisposeUnmanagedResources()
+        {
+        }
     }
 }

@@ -11,9 +11,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Laps
     /// Lap persistence through stored procedures; each call opens its own DataHelper and disposes
     /// it before returning.
     /// </summary>
-    internal class LapDal : DataAccessBase, ILapDal
+    internal class SqlServerLapDal : DataAccessBase, ILapDal
     {
-        public LapDal(ConnectionContextBase connectionContext)
+        public SqlServerLapDal(ConnectionContextBase connectionContext)
             : base(connectionContext.ConnectionString)
         {
         }
@@ -70,12 +70,12 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Laps
             }
         }
 
-        public IList<Lap> GetLaps(Guid sessionKey)
+        public IList<Lap> GetLaps(SELNEVO.Core.SessionKey sessionKey)
         {
             IList<Lap> laps = new List<Lap>();
             using (var dh = new DataHelper(ConnectionString))
             {
-                dh.AddParameter("pSessionKey", ParameterDirection.Input, SqlDbType.UniqueIdentifier, sessionKey);
+                dh.AddParameter("pSessionKey", ParameterDirection.Input, SqlDbType.UniqueIdentifier, (Guid)sessionKey);
                 using (var reader = dh.ExecuteDataReader("prc_LapBySessionGet"))
                 {
                     AddLapsFromReader(reader, laps);
@@ -131,9 +131,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Laps
         /// Sessions go as a one-column table-valued parameter. An empty list sends an empty table,
         /// and duplicate ids are sent as they are.
         /// </summary>
-        public IList<Lap> GetLaps(List<int> sessionIds)
+        public Dictionary<int, List<Lap>> GetLaps(List<int> sessionIds)
         {
-            IList<Lap> laps = new List<Lap>();
+            var laps = new List<Lap>();
             using (DataTable dt = new DataTable())
             {
                 // With no type given the column is a string column, so each session id is stored
@@ -152,7 +152,27 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Laps
                     }
                 }
             }
-            return laps;
+            return laps.GroupBy(l => l.SessionId).ToDictionary(g => g.Key, g => g.ToList());
+        }
+
+        public void Add(IEnumerable<Lap> laps)
+        {
+            foreach (var lap in laps)
+            {
+                Add(lap);
+            }
+        }
+
+        public bool IsDuplicateLap(Lap lap)
+        {
+            using (var dh = new SqlServerDataHelper(ConnectionString))
+            {
+                dh.AddParameter("pSessionId", ParameterDirection.Input, SqlDbType.Int, lap.SessionId);
+                dh.AddParameter("pLapNumber", ParameterDirection.Input, SqlDbType.SmallInt, lap.Number);
+                dh.AddParameter("pLapStartTS", ParameterDirection.Input, SqlDbType.BigInt, lap.StartTime);
+                return (int)dh.ExecuteScalar(@"SELECT COUNT(*) FROM [Lap]
+                    WHERE [SessionId] = @pSessionId AND [LapNumber] = @pLapNumber AND [LapStartTS] = @pLapStartTS", CommandType.Text) > 0;
+            }
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Data.Common;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
@@ -12,13 +13,13 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
     /// <summary>
     /// This class makes calls to the database with respect to the SessionItems.
     /// </summary>
-    internal class SessionItemsDal : SessionItemsDalBase, IItemsDal<SessionDataItem>
+    internal class SqlServerSessionItemsDal : SessionItemsDalBase, IItemsDal<SessionDataItem>
     {
         /// <summary>
         /// Constructor to initialise the data source and connection constring.
         /// </summary>
         /// <param name="connectionString">The connection context.</param>
-        public SessionItemsDal(ConnectionContextBase connectionString) : base(connectionString) 
+        public SqlServerSessionItemsDal(ConnectionContextBase connectionString) : base(connectionString) 
         {
             InitializeProcedureNames();
         }
@@ -35,7 +36,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
             {
                 IBinaryDataItemsDal binaryDataDal = GetBinaryDataDal();
 
-                item.BinaryDataGuid = binaryDataDal.InsertSessionDataItem(insertBinaryProcedureName, CreateParameterListToInsert(item), item.Value as byte[]); 
+                item.BinaryDataGuid = binaryDataDal.InsertSessionDataItem(InsertBinaryProcedureName, CreateParameterListToInsert(item), item.Value as byte[], null); 
             }
             else
             {
@@ -63,9 +64,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
             }
         }
 
-        private List<SqlParameter> CreateParameterListToInsert(SessionDataItem item)
+        private List<DbParameter> CreateParameterListToInsert(SessionDataItem item)
         {
-            var parameterList = new List<SqlParameter>();
+            var parameterList = new List<DbParameter>();
             parameterList.Add(new SqlParameter("@pDataName", item.Name));
             parameterList.Add(new SqlParameter("@pSessionId", item.SessionId));
             return parameterList;
@@ -76,6 +77,14 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
         /// This function will delete the session item from the database.
         /// </summary>
         /// <param name="item">Session item which should be deleted from the database.</param>
+        public void Add(IEnumerable<SessionDataItem> items)
+        {
+            foreach (var item in items)
+            {
+                Add(item);
+            }
+        }
+
         public void Remove(SessionDataItem item)
         {
             // A byte array item with no binary key falls through to the plain delete procedure.
@@ -85,7 +94,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
             }
             else
             {
-                Remove(item, deleteProcedureName);
+                Remove(item, DeleteProcedureName, null);
             }
         }
 
@@ -97,15 +106,15 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
         public IList<SessionDataItem> GetItems(int sessionId)
         {
            // Plain items are read first, then binary items are added to the same list.
-           IList<SessionDataItem> result = GetItems<SessionDataItem>(sessionId, getItemsProcedureName, CreateItemFromReader);
-           GetBinaryItems<SessionDataItem>(sessionId, result, CreateBinaryItemFromReader);
+           IList<SessionDataItem> result = GetItems<SessionDataItem>(sessionId, GetItemsProcedureName, CreateItemFromReader, false);
+           GetBinaryItems<SessionDataItem>(sessionId, result, CreateBinaryItemFromReader, false);
            return result;
         }
 
         public IList<SessionDataItem> GetItems(System.Collections.Generic.List<int> sessionIds)
         {
             // Unlike the single-session overload, binary items are not loaded here.
-            IList<SessionDataItem> result = GetItems<SessionDataItem>(sessionIds, getItemsBySessionItemsProcedureName, CreateItemFromReader);
+            IList<SessionDataItem> result = GetItems<SessionDataItem>(sessionIds, GetItemsBySessionItemsProcedureName, CreateItemFromReader, false);
             return result;
         }
 

@@ -10,11 +10,11 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Audit
     /// Data access for audit entries; every call opens its own DataHelper on the stored connection
     /// string and disposes it before returning.
     /// </summary>
-    internal class AuditDal
+    internal class SqlServerAuditDal : IAuditDal
     {
-        public AuditDal(string connectionString)
+        public SqlServerAuditDal(ConnectionContextBase connectionContext)
         {
-            ConnectionString = connectionString;
+            ConnectionString = connectionContext.ConnectionString;
         }
 
         private string ConnectionString { get; set; }
@@ -42,13 +42,13 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Audit
         /// <summary>
         /// Returns the entries for one session, or an empty list when the procedure yields no rows.
         /// </summary>
-        public IList<AuditEntry> GetEntries(Guid sessionKey)
+        public IList<AuditEntry> GetEntries(SELNEVO.Core.SessionKey sessionKey)
         {
             var auditEntries = new List<AuditEntry>();
             using (var dataHelper = new DataHelper(ConnectionString))
             {
                 dataHelper.AddParameter("pSessionKey", ParameterDirection.Input,
-                                        SqlDbType.UniqueIdentifier, sessionKey);
+                                        SqlDbType.UniqueIdentifier, (Guid)sessionKey);
                 using (var reader = dataHelper.ExecuteDataReader("prc_AuditBySessionGet"))
                 {
                     // Ordinals are resolved once before the loop so each row is read by index, not

@@ -2,16 +2,16 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.ChannelData
 {
 	using System.Collections.Generic;
 	using System.Data;
-	using Extensions;
+	using PRIDETIX.SqlRace.Domain.Extensions;
 	using Infrastructure;
 	using Infrastructure.DataAccess;
 
     /// <summary>
     /// Reads and bulk-writes the first and last timestamp of each channel in a session.
     /// </summary>
-    internal class ChannelMetaDataDal : DataAccessBase, IChannelMetaDataDal
+    internal class SqlServerChannelMetaDataDal : DataAccessBase, IChannelMetaDataDal
 	{
-		public ChannelMetaDataDal(ConnectionContextBase connectionContext)
+		public SqlServerChannelMetaDataDal(ConnectionContextBase connectionContext)
 			: base(connectionContext.ConnectionString)
 		{
 			ConnectionContext = connectionContext;
@@ -19,9 +19,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.ChannelData
 
 		private ConnectionContextBase ConnectionContext { get; set; }
 
-		public Dictionary<uint, TimeRange?> ReadChannelTimeRanges(int sessionId)
+		public Dictionary<uint, KeyValuePair<long, TimeRange>> ReadChannelTimeRanges(int sessionId)
 		{
-			var channelTimingRanges = new Dictionary<uint, TimeRange?>();
+			var channelTimingRanges = new Dictionary<uint, KeyValuePair<long, TimeRange>>();
 			using (var dataHelper = new DataHelper(ConnectionContext.ConnectionString))
 			{
 				dataHelper.AddParameter("pSessionId", ParameterDirection.Input, SqlDbType.Int, sessionId);
@@ -32,6 +32,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.ChannelData
 					var channelOrd = reader.GetOrdinal("ChannelId");
 					var firstTsOrd = reader.GetOrdinal("FirstTS");
 					var lastTsOrd = reader.GetOrdinal("LastTS");
+					var sampleCountOrd = reader.GetOrdinal("SampleCount");
 					while (reader.Read())
 					{
 						var channelId = reader.GetUIntValue(channelOrd);
@@ -39,17 +40,20 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.ChannelData
 						var endTime = reader.GetNullableLongValue(lastTsOrd);
 
 						// Dictionary.Add throws if the procedure returns the same ChannelId twice.
-						// A null FirstTS gives a null range, and a row with FirstTS set must also
-						// have LastTS set.
-						channelTimingRanges.Add(channelId,
-							!startTime.HasValue ? (TimeRange?)null : new TimeRange(startTime.Value, endTime.Value));
+						// A channel with no FirstTS has no range yet and is left out; a row with
+						// FirstTS set must also have LastTS set.
+						if (startTime.HasValue)
+						{
+							channelTimingRanges.Add(channelId, new KeyValuePair<long, TimeRange>(
+								reader.GetNullableLongValue(sampleCountOrd) ?? 0, new TimeRange(startTime.Value, endTime.Value)));
+						}
 					}
 				}
 			}
 			return channelTimingRanges;
 		}
 
-		public void WriteChannelTimeRanges(int sessionId, Dictionary<uint, TimeRange> channels)
+		public void WriteChannelTimeRanges(int sessionId, Dictionary<uint, KeyValuePair<long, TimeRange>> channels)
 		{
 			// Read-only connections skip the write silently and throw nothing.
 			if (ConnectionContext.IsReadonly)
@@ -85,6 +89,11 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.ChannelData
                         { 
                             Name = "LastTS",
                             Type = typeof(long).FullName,
+                        },
+                        new ColumnNameType 
+                        { 
+                            Name = "SampleCount",
+                            Type = typeof(long).FullName,
                         }
                     });
 
@@ -94,8 +103,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.ChannelData
 						table.Rows.Add(
 							sessionId, 
 							channelId,
-							channelTimingRange.StartTime,
-							channelTimingRange.EndTime);
+							channelTimingRange.Value.StartTime,
+							channelTimingRange.Value.EndTime,
+							channelTimingRange.Key);
 					}
 
 					// All channels go to the server as one structured parameter, so one call

@@ -10,9 +10,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.BinaryData
     using PRIDETIX.SqlRace.Domain.Repositories.Filestream;
 
     // This class is used for internal storage of binary data items.
-    internal class BinaryDataItemsDal : FileStreamDalBase, IBinaryDataItemsDal
+    internal class SqlServerBinaryDataItemsDal : FileStreamDalBase, IBinaryDataItemsDal
     {
-        public BinaryDataItemsDal(ConnectionContextBase connectionContext)
+        public SqlServerBinaryDataItemsDal(ConnectionContextBase connectionContext)
             : base(connectionContext)
         {
         }
@@ -21,12 +21,20 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.BinaryData
         /// Delegates to the base file-stream writer with the caller's parameters and procedure
         /// name; the returned Guid is the key later passed to ReadSessionDataItem and DeleteItem.
         /// </summary>
-        public Guid InsertSessionDataItem(string insertProcedureName, List<SqlParameter> sqlParameters, byte[] data)
+        public Guid InsertSessionDataItem(string insertProcedureName, List<System.Data.Common.DbParameter> sqlParameters, byte[] data, int? additionalSelectorId)
         {
-            return WriteData(sqlParameters, data, insertProcedureName);
+            var parameters = sqlParameters.Cast<SqlParameter>().ToList();
+            // Callers usually carry the selector in their parameter list already; it is added here
+            // only when they do not.
+            if (additionalSelectorId.HasValue && !parameters.Any(p => p.ParameterName.TrimStart('@') == "pAdditionalSelectorId"))
+            {
+                parameters.Add(new SqlParameter("pAdditionalSelectorId", additionalSelectorId.Value));
+            }
+
+            return WriteData(parameters, data, insertProcedureName);
         }
 
-        public byte[] ReadSessionDataItem(string getProcedureName, Guid binaryGuid, int maxBytesToRead)
+        public byte[] ReadSessionDataItem(string getProcedureName, Guid binaryGuid, int maxBytesToRead, int sessionId = int.MinValue)
         {
             List<SqlParameter> sqlParameters = CreateParameterList(binaryGuid);
 

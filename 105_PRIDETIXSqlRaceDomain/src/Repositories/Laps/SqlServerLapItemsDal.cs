@@ -1,3 +1,4 @@
+using System.Data.Common;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -11,9 +12,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Laps
     /// <summary>
     /// This class is used for accessing <see cref="LapDataItem"/> info in the database.
     /// </summary>
-    internal class LapItemsDal : SessionItemsDalBase, IItemsDal<LapDataItem>    
+    internal class SqlServerLapItemsDal : SessionItemsDalBase, IItemsDal<LapDataItem>    
     {
-        public LapItemsDal(ConnectionContextBase connectionContext) : base(connectionContext)
+        public SqlServerLapItemsDal(ConnectionContextBase connectionContext) : base(connectionContext)
         {
             // Procedure names must be set before any member reads the name fields.
             InitializeProcedureNames();
@@ -26,7 +27,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Laps
             if (item.Value is byte[])
             {
                 var binaryDal = GetBinaryDataDal();
-                item.BinaryDataGuid = binaryDal.InsertSessionDataItem(insertBinaryProcedureName, CreateParameterListToInsert(item), item.Value as byte[]);
+                item.BinaryDataGuid = binaryDal.InsertSessionDataItem(InsertBinaryProcedureName, CreateParameterListToInsert(item), item.Value as byte[], null);
                 return;
             }
 
@@ -55,14 +56,22 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Laps
             }
         }
 
-        private List<SqlParameter> CreateParameterListToInsert(LapDataItem item)
+        private List<DbParameter> CreateParameterListToInsert(LapDataItem item)
         {
-            return new List<SqlParameter>
+            return new List<DbParameter>
                     {
                         new SqlParameter("@pDataName", item.Name),
                         new SqlParameter("@pSessionId", item.SessionId),
                         new SqlParameter("@pAdditionalSelectorId", item.LapNumber)
                     };
+        }
+
+        public void Add(IEnumerable<LapDataItem> items)
+        {
+            foreach (var item in items)
+            {
+                Add(item);
+            }
         }
 
         public void Remove(LapDataItem item)
@@ -77,12 +86,12 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Laps
                     return;
                 }
             }
-            Remove(item, deleteProcedureName, item.LapNumber);
+            Remove(item, DeleteProcedureName, item.LapNumber);
         }
 
         public IList<LapDataItem> GetItems(int sessionId)
         {
-            var list = GetItems<LapDataItem>(sessionId, getItemsProcedureName, CreateItemFromReader, true);
+            var list = GetItems<LapDataItem>(sessionId, GetItemsProcedureName, CreateItemFromReader, true);
             // Scalar items are read first, and binary items are then appended into the same list.
             GetBinaryItems(sessionId, list, CreateBinaryItemFromReader, true);
             return list;

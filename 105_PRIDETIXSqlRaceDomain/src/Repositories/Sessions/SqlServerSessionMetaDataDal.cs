@@ -5,9 +5,9 @@ using PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces;
 
 namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
 {
-    internal class SessionMetaDataDal : DataAccessBase, ISessionMetaDataDal
+    internal class SqlServerSessionMetaDataDal : DataAccessBase, ISessionMetaDataDal
     {
-        public SessionMetaDataDal(ConnectionContextBase connectionContext) : base(connectionContext.ConnectionString)
+        public SqlServerSessionMetaDataDal(ConnectionContextBase connectionContext) : base(connectionContext.ConnectionString)
         {
             ConnectionContext = connectionContext;
         }
@@ -55,6 +55,28 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
                     dataHelper.ExecuteNonQuery("prc_SessionUpdate");
                 }
             }
+        }
+
+        public void WriteSessionTimerange(int sessionId, long startTime, long endTime)
+        {
+            if (this.ConnectionContext.IsReadonly)
+            {
+                return;
+            }
+
+            using (var dataHelper = new DataHelper(this.ConnectionContext.ConnectionString))
+            {
+                dataHelper.AddParameter("pSessionId", ParameterDirection.Input, DbType.Int32, sessionId);
+                dataHelper.AddParameter("pSessionStartTS", ParameterDirection.Input, DbType.Int64, startTime);
+                dataHelper.AddParameter("pSessionEndTS", ParameterDirection.Input, DbType.Int64, endTime);
+                dataHelper.ExecuteNonQuery("prc_SessionUpdate");
+            }
+        }
+
+        public void Dispose()
+        {
+            // Each call opens and closes its own DataHelper, so no connection is held to release.
+            GC.SuppressFinalize(this);
         }
     }
 }

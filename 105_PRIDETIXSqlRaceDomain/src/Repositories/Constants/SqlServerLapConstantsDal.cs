@@ -8,11 +8,11 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Constants
     /// <summary>
     /// Lap constants as scalar values plus binary values, read through the shared constants base.
     /// </summary>
-    internal class LapConstantsDal : ConstantsDalBase, IItemsDal<LapConstant>
+    internal class SqlServerLapConstantsDal : ConstantsDalBase, IItemsDal<LapConstant>
     {
         #region ctor
 
-        public LapConstantsDal(ConnectionContextBase connectionContext)
+        public SqlServerLapConstantsDal(ConnectionContextBase connectionContext)
             : base(connectionContext)
         {
 
@@ -27,6 +27,14 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Constants
             Add<LapConstant>(item);
         }
 
+        public void Add(IEnumerable<LapConstant> items)
+        {
+            foreach (var item in items)
+            {
+                Add(item);
+            }
+        }
+
         public void Remove(LapConstant item)
         {
             Remove<LapConstant>(item);
@@ -34,7 +42,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Constants
 
         public IList<LapConstant> GetItems(int sessionId)
         {
-            IList<LapConstant> constants = GetItems<LapConstant>(sessionId, getItemsProcedureName, CreateItemFromReader, true);
+            IList<LapConstant> constants = GetItems<LapConstant>(sessionId, GetItemsProcedureName, CreateItemFromReader, true);
             // Binary constants are appended after the scalar ones in the same list.
             GetBinaryItems(sessionId, constants, CreateBinaryItemFromReader, true);
             return constants;

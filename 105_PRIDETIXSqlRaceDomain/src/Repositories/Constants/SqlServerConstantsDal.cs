@@ -11,9 +11,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Constants
 	/// Data access for session constants. Value constants and binary constants come from two
 	/// separate queries.
 	/// </summary>
-	internal class ConstantsDal : ConstantsDalBase, IItemsDal<Constant>
+	internal class SqlServerConstantsDal : ConstantsDalBase, IItemsDal<Constant>
 	{
-		public ConstantsDal(ConnectionContextBase connectionContext)
+		public SqlServerConstantsDal(ConnectionContextBase connectionContext)
 			: base(connectionContext)
 		{
 		}
@@ -21,6 +21,14 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Constants
 		public void Add(Constant item)
 		{
 			Add<Constant>(item);
+		}
+
+		public void Add(IEnumerable<Constant> items)
+		{
+		    foreach (var item in items)
+		    {
+		        Add(item);
+		    }
 		}
 
 		public void Remove(Constant item)
@@ -32,10 +40,15 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Constants
 		{
 			// Binary constants are read by a second query, which is handed the same list that this
 			// method returns.
-			IList<Constant> constants = GetItems(sessionId, getItemsProcedureName, CreateItemFromReader, false);
+			IList<Constant> constants = GetItems(sessionId, GetItemsProcedureName, CreateItemFromReader, false);
 			GetBinaryItems(sessionId, constants, CreateBinaryItemFromReader, false);
 
 			return constants;
+		}
+
+		public IList<Constant> GetItems(List<int> sessionIds)
+		{
+			return sessionIds.SelectMany(GetItems).ToList();
 		}
 
 		private Constant CreateItemFromReader(IDataReader reader, int sessionId)

@@ -1,0 +1,15 @@
+namespace PRIDETIX.SqlRace.Domain.Repositories.BinaryData
+{
+    /// <summary>
+    /// Binary data store access for server databases from the schema version this class is
+    /// registered at in DataAccessFactory. It reads and writes the columns of
+    /// <see cref="SqlServerBinaryDataStoreFilestreamDal"/>.
+    /// </summary>
+    internal class SqlServerBinaryDataStoreFilestreamDalV3 : SqlServerBinaryDataStoreFilestreamDal
+    {
+        public SqlServerBinaryDataStoreFilestreamDalV3(ConnectionContextBase connectionContext)
+            : base(connectionContext)
+        {
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System.Windows.Media;
+using ZenteRix.Api.Core;
+
+namespace ZenteRix
+{
+    /// <summary>
+    /// Conversions between the workbook's colours and WPF colours.
+    /// </summary>
+    public static class ColorExtensions
+    {
+        public static AtlasColor ToAtlasColor(this Color color)
+        {
+            return new AtlasColor(color.A, color.R, color.G, color.B);
+        }
+
+        public static SolidColorBrush ToSolidColorBrush(this AtlasColor color)
+        {
+            return new SolidColorBrush(Color.FromArgb(color.A, color.R, color.G, color.B));
+        }
+    }
+}
