@@ -103,17 +103,17 @@ namespace ZenteRix.WatchdogHost
                         () => mainWindowViewModel.RestartCommand.CanExecute(null)
                     ),
                     new NotifyIconManager.MenuEntry(
-                        () => Properties.Resources.NotifyIconSaveReport,
+                        () => WatchdogHost.Properties.Resources.NotifyIconSaveReport,
                         () => mainWindowViewModel.OnSaveReport(false),
                         () => mainWindowViewModel.SaveReportCommand.CanExecute(null)
                     ),
                     new NotifyIconManager.MenuEntry(
-                        () => Properties.Resources.NotifyIconSaveReportWithCrashDump,
+                        () => WatchdogHost.Properties.Resources.NotifyIconSaveReportWithCrashDump,
                         () => mainWindowViewModel.OnSaveReport(true),
                         () => mainWindowViewModel.SaveReportCommand.CanExecute(null)
                     ),
                     new NotifyIconManager.MenuEntry(
-                        () => Properties.Resources.ForceGcText,
+                        () => WatchdogHost.Properties.Resources.ForceGcText,
                         () => mainWindowViewModel.GcCollectCommand.Execute(null),
                         () => mainWindowViewModel.GcCollectCommand.CanExecute(null)
                     ),
@@ -123,7 +123,7 @@ namespace ZenteRix.WatchdogHost
                         () => mainWindowViewModel.CanIgnore || mainWindowViewModel.CanKill || mainWindowViewModel.CanRestart || mainWindowViewModel.CanSaveReport || mainWindowViewModel.CanGcCollect
                     ),
                     new NotifyIconManager.MenuEntry(
-                        () => Properties.Resources.NotifyIconExit,
+                        () => WatchdogHost.Properties.Resources.NotifyIconExit,
                         OnNotifyIconExit,
                         null
                     )

@@ -483,7 +483,7 @@ namespace ZenteRix.WatchdogHost
 						processInfo.Process != null)
 					{
 						var directory = Path.GetTempPath();
-						processInfo.CrashDumpPath = Watchdog.GenerateDumpFile(processInfo.Process, directory, full: false);
+						processInfo.CrashDumpPath = Watchdog.GenerateDumpFile(processInfo.Process, directory, fullDump: false);
 						processInfo.WerDumpsDirectory = string.Empty;
 					}
 				}

@@ -34,7 +34,7 @@ namespace PRIDETIX.SqlRace.Domain
         /// </summary>
         public BinaryDataStore Add(ConnectionInformationBase connection, string identifier, string description, string configSetIdentifier, byte[] data)
         {
-            IDatabase database = DataAccessFactory.CreateDatabaseDal(connection.ConnectionString);
+            var database = DataAccessFactory.CreateDatabaseDal(connection.ConnectionString);
 
             using var dataHelper = database.GetDataHelper();
             return this.Add(connection, identifier, description, configSetIdentifier, data, dataHelper);

@@ -75,6 +75,13 @@ namespace PRIDETIX.SqlRace.Domain
 		public int EventDefinitionId { get; private set; }
 
 		/// <summary>
+		/// The database row of the definition and the session it was stored for.
+		/// </summary>
+		internal int Id { get; set; }
+
+		internal int SessionId { get; set; }
+
+		/// <summary>
 		/// This String represents the human readable Description name of the event.
 		/// </summary>
 		public String Description

@@ -8,7 +8,7 @@ namespace PRIDETIX.SqlRace.Domain
     /// <summary>
     /// Per-session error lookup. It is disposable, so the owner must dispose it with the session.
     /// </summary>
-    internal interface IErrorDataService : IDisposable
+    internal interface IErrorDataService : Repositories.Errors.IErrorRepository
     {
         /// <summary>
         /// Retrieves all data for the parameters supplied.

@@ -9,7 +9,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure
     {
         public static void Write(LogEventType logEventType, string message)
         {
-            Log.Write(logEventType, message);
+            Log.Write((LoggerEventType)logEventType, message);
         }
     }
 }

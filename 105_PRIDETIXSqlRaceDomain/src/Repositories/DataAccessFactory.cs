@@ -83,6 +83,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories
                 new SqliteSettingsDal(connectionString),
                 new SqlServerSettingsDal(connectionString));
 
+        public static Infrastructure.Licensing.ILicenceDal CreateLicenceDal(string connectionString) =>
+            new Infrastructure.Licensing.LicenceDal(connectionString);
+
         /// <summary>
         /// These overloads assume Initialize has already run. If factory is still null, the call
         /// fails with NullReferenceException.

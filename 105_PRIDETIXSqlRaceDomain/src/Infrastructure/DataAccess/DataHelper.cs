@@ -23,7 +23,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
             /////using connection strings
             SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder(connectionString);
             /////doesn't accept connection timeout in build in External CLR
-            if (builder.ContextConnection)
+            if (string.Equals(connectionString, SqlRaceDefaults.ContextConnectionString, StringComparison.OrdinalIgnoreCase))
             {
                 this.connectionString = connectionString;
             }
@@ -406,7 +406,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
 
         public string MakeServerName()
         {
-            return connection.MakeServerName();
+            return connection.DataSource;
         }
 
         public void BulkCopy<T>(string destinationTableName, ColumnMappedDataTable<T> dataTable)

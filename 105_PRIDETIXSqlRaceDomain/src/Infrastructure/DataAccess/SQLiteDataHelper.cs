@@ -678,7 +678,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
         /// <returns>Cleaned connection string</returns>
         internal static string CleanConnectionString(string connectionString)
         {
-            var dataSource = Infrastructure.DataAccess.DatabaseConnectionManager.GetDataSource(connectionString);
+            var dataSource = Domain.DatabaseConnectionManager.GetDataSource(connectionString);
             // Keeps only the data source, so all other settings are dropped and set again in
             // BuildPooledConnectionString.
             return $"Data Source={dataSource}";

@@ -133,7 +133,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders
                 var channelsWithSamples = channels.Values.Where(c => c.FirstSampleTimestamp.HasValue && c.IsDirty);
 
                 updatedChanelTimeRanges = channelsWithSamples.ToDictionary(
-                    x => x.Id,
+                    x => ((ICacheChannel)x).Id,
                     y => new KeyValuePair<long, TimeRange>(y.GetSampleCount(), y.GetChannelTimerange().Value));
 
                 // Channels are marked clean inside the lock, before the write, so changes made

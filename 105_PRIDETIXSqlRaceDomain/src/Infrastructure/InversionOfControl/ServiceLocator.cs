@@ -11,7 +11,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl
     /// </summary>
     internal static class ServiceLocator
     {
-        private static IContainer localContainer;
+        private static ILifetimeScope localContainer;
         private static IContainer remoteContainer;
 
         internal static void Initialize(IContainer local, IContainer remote)
@@ -101,11 +101,9 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl
         /// </summary>
         public static void RegisterInstance<T>(T instance) where T : class
         {
-            // Update adds the registration to the existing local container; the remote container
-            // does not get it.
-            var containerBuilder = new ContainerBuilder();
-            containerBuilder.RegisterInstance(instance).As<T>();
-            containerBuilder.Update(localContainer);
+            // The registration goes into a child scope that replaces the local container (Autofac
+            // containers are immutable once built); the remote container does not get it.
+            localContainer = localContainer.BeginLifetimeScope(builder => builder.RegisterInstance(instance).As<T>());
         }
 
         public static T GetInstance<T>(ConnectionInformationBase connectionInformation) where T : IConnectionSpecific

@@ -297,7 +297,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.ScalarData
 				this.disposed = true;
 				if (disposing)
 				{
-					this.scalarDataDefinition.SafeDispose();
+					(this.scalarDataDefinition as IDisposable).SafeDispose();
 
 					if (scalarDataFilestreams != null)
 					{

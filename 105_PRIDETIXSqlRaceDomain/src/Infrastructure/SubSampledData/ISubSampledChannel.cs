@@ -10,7 +10,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.SubSampledData
     /// Channel holding sub-sampled min, max and mean values, with its own first and last sample
     /// timestamps.
     /// </summary>
-    internal interface ISubSampledChannel : ICacheChannel, IChannelMetaData
+    internal interface ISubSampledChannel : ICacheChannel, IChannelMetaData, IDisposable
     {
         /// <summary>
         /// Data carries sampleCount entries starting at startTime.

@@ -175,7 +175,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Synchro
 
             var positionInBurst = dataSize + DeltaSizeInBytes;
             var totalDelta = 0;
-            var deltaOffset = dataSize;
+            int deltaOffset = dataSize;
 
             // 1. Get the time delta between each sample
             // 2. Add the deltas together for the total time between this sample and the first

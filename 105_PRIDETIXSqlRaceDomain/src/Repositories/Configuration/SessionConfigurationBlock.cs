@@ -407,9 +407,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Configuration
                 }
 
                 // check for 2 or more of the same channels
-                channels.CheckForDuplicatePeriodicChannelsByIdAndInterval();
-                channels.CheckForOnlyOneRowDataChannel();
-                channels.CheckForOnlyOneSynchroChannel();
+                channels.CheckForDuplicatePeriodicChannelsByIdAndInterval(parameter.Identifier);
+                channels.CheckForOnlyOneRowDataChannel(parameter.Identifier);
+                channels.CheckForOnlyOneSynchroChannel(parameter.Identifier);
 
                 // recover any existing channels, otherwise set them with the local version
                 // so that the parameter object is aware of all the channels being set

@@ -119,7 +119,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Events
                         // definition.
                         if (currentEventDefinition == null || currentEventDefinition.EventDefinitionId != definitionKey)
                         {
-                            var eventDefinition = new EventDefinition(definitionKey, (string)reader[descriptionOrdinal], NumToEnum<EventPriorityType>((short)reader[priorityOrdinal]))
+                            var eventDefinition = new EventDefinition(definitionKey, (string)reader[descriptionOrdinal], NumToEnum<PRIDETIX.SqlRace.Enumerators.EventPriorityType>((short)reader[priorityOrdinal]))
                                                   {
                                                       Id = (int)reader[eventDefinitionIdOrdinal],
                                                       SessionId = (int)reader[sessionIdOrdinal],

@@ -5,6 +5,7 @@ using System.Data.Common;
 using System.IO;
 using SELNEVO.Core;
 using PRIDETIX.SqlRace.Common;
+using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Cache;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Performance;
 using PRIDETIX.SqlRace.Enumerators;

@@ -95,7 +95,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
 
         public override FileStreamType GetFileStreamType()
         {
-            return FileStreamType.MAT;
+            return FileStreamType.Mat;
         }
 
         protected override IFileStreamResource CreateFileStreamResource(FileStreamInfo info, AccessMode mode, bool isEncrypted)

@@ -86,7 +86,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
 
         public override FileStreamType GetFileStreamType()
         {
-           return FileStreamType.SqlServer;
+           return FileStreamType.Native;
         }
 
         protected override IFileStreamResource CreateFileStreamResource(FileStreamInfo info, AccessMode mode, bool isEncrypted)

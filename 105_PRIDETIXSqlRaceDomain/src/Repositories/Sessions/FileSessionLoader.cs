@@ -180,7 +180,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
 				// Files that produce the same key overwrite each other, so the last such file wins
 				// and the result may hold fewer entries than the input.
 				guids[ComputeKey(file)] = file;
-				progress.Report(new SessionProcessingStatusCalculatingSessionKeys(++step, filesArray.Count));
+				progress.Report(new SessionProcessingStatusUpdate(SessionProcessingStatus.CalculatingSessionKeys, ++step, filesArray.Count));
 				// Cancellation is checked after the key and progress report, so a cancelled call
 				// throws only after finishing the current file.
 				token.ThrowIfCancellationRequested();
@@ -216,7 +216,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
 				if (sessionSummary != null)
 					sessionSummaries.Add(sessionSummary);
 
-				progress.Report(new SessionProcessingStatusLoadingUnprocessedSessions(++step, filesArray.Count));
+				progress.Report(new SessionProcessingStatusUpdate(SessionProcessingStatus.LoadingUnprocessedSessions, ++step, filesArray.Count));
 			}
 			return sessionSummaries;
 		}

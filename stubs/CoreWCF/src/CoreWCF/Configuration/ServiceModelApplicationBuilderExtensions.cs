@@ -1,4 +1,4 @@
-// Stand-in for CoreWCF's UseServiceModel (CoreWCF.Primitives): builds the configured services and serves their web endpoints through ASP.NET Core routing (UseRouting must come first); net.tcp endpoints are only recorded.
+// Stand-in for CoreWCF's UseServiceModel (CoreWCF.Primitives): builds the configured services and serves their web endpoints through ASP.NET Core routing (UseRouting must come first when there are web endpoints); net.tcp endpoints are only recorded.
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
@@ -38,6 +38,12 @@ namespace CoreWCF.Configuration
             }
 
             var webEndpoints = serviceBuilder.Endpoints.Where(e => e.WebHttpBehavior != null).ToList();
+            if (webEndpoints.Count == 0 && app.ApplicationServices.GetService<ServiceMetadataBehavior>() == null)
+            {
+                // Only net.tcp endpoints (the watchdog host): nothing to route, so no UseRouting is needed.
+                return app;
+            }
+
             app.UseEndpoints(endpoints =>
             {
                 foreach (var endpoint in webEndpoints)

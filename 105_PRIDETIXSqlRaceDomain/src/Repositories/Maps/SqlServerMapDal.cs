@@ -10,9 +10,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Maps
     /// <summary>
     /// Stores maps in SQL, with an extra table row for the linear or bilinear specific data.
     /// </summary>
-    internal class MapDal : MapDalBase<MapBase>, IMapDal<MapBase>
+    internal class SqlServerMapDal : MapDalBase<MapBase>, IMapDal<MapBase>
     {
-        public MapDal(ConnectionContextBase connectionContext)
+        public SqlServerMapDal(ConnectionContextBase connectionContext)
             : base(connectionContext.ConnectionString)
         {
         }

@@ -10,9 +10,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Maps
     /// Data access for maps tied to a lap. Linear and bilinear maps are told apart by runtime type,
     /// and each kind is written and read with its own map type id.
     /// </summary>
-    internal class LapMapDal : MapDalBase<LapMapBase>, IMapDal<LapMapBase>
+    internal class SqlServerLapMapDal : MapDalBase<LapMapBase>, IMapDal<LapMapBase>
     {
-        public LapMapDal(ConnectionContextBase connectionContext)
+        public SqlServerLapMapDal(ConnectionContextBase connectionContext)
             : base(connectionContext.ConnectionString)
         { }
 
