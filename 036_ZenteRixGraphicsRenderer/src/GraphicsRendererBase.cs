@@ -11,7 +11,6 @@ using ZenteRix.Graphics.Api;
 using ZenteRix.Graphics.Api.Extensions;
 using ZenteRix.Graphics.Api.Geometry;
 using ZenteRix.Graphics.Api.Interfaces;
-using ZenteRix.Graphics.Api.Interfaces.Utilities;
 using ZenteRix.Graphics.Renderer.Interfaces;
 
 namespace ZenteRix.Graphics.Renderer
@@ -131,10 +130,10 @@ namespace ZenteRix.Graphics.Renderer
         }
 
         public bool IsRenderingWithDirectX
-            => (SwapChain.SwapChainSubSystem == SwapChainSubSystem.Atlas_D3D11) ||
-               (SwapChain.SwapChainSubSystem == SwapChainSubSystem.D2D_On_D3D9) ||
-               (SwapChain.SwapChainSubSystem == SwapChainSubSystem.D2D_On_D3D11) ||
-               (SwapChain.SwapChainSubSystem == SwapChainSubSystem.D2D_On_D3D11_Hybrid);
+            => (SwapChain.SwapChainSubSystem == SwapChainSubSystem.ImageSourceDirect3D) ||
+               (SwapChain.SwapChainSubSystem == SwapChainSubSystem.ImageSourceDirect2D) ||
+               (SwapChain.SwapChainSubSystem == SwapChainSubSystem.Win32HwndDirect3D) ||
+               (SwapChain.SwapChainSubSystem == SwapChainSubSystem.WindowsFormsDirect3D);
 
         protected ILogger Logger { get; }
 

@@ -1,6 +1,5 @@
 using ZenteRix.Api.Core.System;
 using ZenteRix.Graphics.Api;
-using ZenteRix.Graphics.Api.Entities;
 using ZenteRix.Graphics.Api.Interfaces;
 using ZenteRix.Graphics.Renderer.Interfaces;
 
@@ -37,6 +36,8 @@ namespace ZenteRix.Graphics.Renderer
         public IGraphicsInternal Graphics => this.BackBuffer.Graphics;
 
         protected IGraphicsRenderer Renderer { get; }
+
+        public SwapChainSubSystem SwapChainSubSystem => this.graphicsOptions.SwapChain;
 
 
         #endregion

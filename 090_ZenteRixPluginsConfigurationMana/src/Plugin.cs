@@ -1,5 +1,4 @@
 using ZenteRix.Api;
-using ZenteRix.Api.Core.Commands;
 using ZenteRix.Api.Plugins;
 using ZenteRix.Api.Presentation.Menu;
 using ZenteRix.Api.Presentation.Plugins;
@@ -50,7 +49,7 @@ namespace ZenteRix.Plugins.ConfigurationManagement
             // The plugin is exposed only as IAtlasDisplayPlugin; Autofac builds it with the menu
             // registry and view service it needs.
             builder.RegisterType<Plugin, IAtlasDisplayPlugin>();
-            builder.RegisterType<ImportExportView>();
+            builder.RegisterType<ImportExportWindow>();
             builder.RegisterType<ImportExportViewModel>();
             builder.RegisterType<ImportExportFactory, IImportExportFactory>();
         }

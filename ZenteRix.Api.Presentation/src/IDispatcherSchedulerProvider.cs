@@ -4,7 +4,8 @@ namespace ZenteRix.Api.Presentation
 {
     /// <summary>
     /// Schedulers for the UI thread (Dispatcher), for background work at low priority on the UI thread
-    /// (BackgroundDispatcher) and for the thread pool (TaskPool).
+    /// (BackgroundDispatcher), for the thread pool (TaskPool) and for a
+    /// thread of its own (NewThread).
     /// </summary>
     public interface IDispatcherSchedulerProvider
     {
@@ -13,5 +14,7 @@ namespace ZenteRix.Api.Presentation
         IScheduler BackgroundDispatcher { get; }
 
         IScheduler TaskPool { get; }
+
+        IScheduler NewThread { get; }
     }
 }

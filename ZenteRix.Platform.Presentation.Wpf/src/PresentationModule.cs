@@ -6,8 +6,8 @@ using ZenteRix.Platform.Presentation.Wpf.Views;
 namespace ZenteRix.Platform.Presentation.Wpf
 {
     /// <summary>
-    /// Registers the platform's presentation services: the view registry, the view factory and the window
-    /// loader.
+    /// Registers the platform's presentation services: the view registry, the view factory, the window
+    /// loader and the view service.
     /// </summary>
     public sealed class PresentationModule : Module
     {
@@ -16,6 +16,7 @@ namespace ZenteRix.Platform.Presentation.Wpf
             builder.RegisterType<ViewRegistry>().As<IViewRegistry>().SingleInstance();
             builder.RegisterType<ViewFactory>().As<IViewFactory>().SingleInstance();
             builder.RegisterType<WindowLoader>().As<IWindowLoader>().SingleInstance();
+            builder.RegisterType<ViewService>().As<IViewService>().SingleInstance();
         }
     }
 }

@@ -32,7 +32,7 @@ using ZenteRix.Graphics.Renderer.Interfaces;
 
 namespace ZenteRix.Graphics.Renderer.Bitmap
 {
-    internal sealed partial class GdiGraphics : DisposableBase, IBitmapGraphics
+    internal sealed partial class GdiGraphics : DisposableBase, IBitmapGraphics, IGdiGraphics
     {
         private readonly nint cachedHdc;
         private readonly GraphicsOptions graphicsOptions;

@@ -45,6 +45,18 @@ namespace ZenteRix.Graphics.Renderer.DirectX
         /// </summary>
         protected abstract void OnInitDirect2D(out SharpDX.Direct2D1.Factory d2D1Factory, out RenderTarget d2D1RenderTarget);
 
+        /// <summary>
+        /// The derived class makes the Direct2D factory and render target; the DirectWrite factory
+        /// for text is made here.
+        /// </summary>
+        protected override void OnInit()
+        {
+            OnInitDirect2D(out d2D1Factory, out renderTarget);
+
+            dwFactory = new SharpDX.DirectWrite.Factory();
+            RegisterResourceForDisposal<Direct2DGraphicsBase>(dwFactory, nameof(dwFactory));
+        }
+
         public void DrawPolyline(IGraphicsPolyline polyline, LineStyle lineStyle, int lineWidth, AtlasColor colour)
         {
             if (lineStyle == LineStyle.Solid)

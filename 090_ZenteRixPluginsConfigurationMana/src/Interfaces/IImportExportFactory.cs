@@ -1,6 +1,5 @@
 using ZenteRix.Api;
 using ZenteRix.Api.Configuration;
-using ZenteRix.Api.Core.Configuration;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Plugins.ConfigurationManagement.Interfaces;
 using ZenteRix.Plugins.ConfigurationManagement.Services;

@@ -9,11 +9,7 @@ using ZenteRix.Api;
 using ZenteRix.Api.Configuration;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Plugins.ConfigurationManagement.Interfaces;
-using ZenteRix.Api.Core.DependencyInjection;
-using ZenteRix.Api.Core.Utilities;
-using ZenteRix.Plugins.ConfigurationManagement.Functions;
 using ZenteRix.Platform.Presentation.Wpf.Properties;
-using ZenteRix.Platform.Presentation.Wpf.SettingsModule.Settings;
 using ZenteRix.Platform.Properties;
 
 namespace ZenteRix.Plugins.ConfigurationManagement.Services

@@ -52,13 +52,13 @@ namespace PRIDETIX.SqlRace.Domain.Database
 
         /// <summary>
         /// True when any SQLite recorder with this connection identifier has a delete-on-close
-        /// option other than DoNotDeleteSession.
+        /// option other than NoSessionDelete.
         /// </summary>
         public bool DeleteSqliteSession(string connectionString)
         {
             IEnumerable<DbConfiguration> configurations = this.recordersConfiguration.GetAllConfigs().Where(x => x.DbEngine == DbEngine.SqLite);
 
-            return configurations.Any(recorder => recorder.DeleteSessionOnClose != DeleteSessionOption.DoNotDeleteSession &&
+            return configurations.Any(recorder => recorder.DeleteSessionOnClose != DeleteSessionOption.NoSessionDelete &&
                                               recorder.ConnectionIdentifier == connectionString);
         }
 

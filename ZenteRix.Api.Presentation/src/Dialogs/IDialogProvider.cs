@@ -10,7 +10,16 @@ namespace ZenteRix.Api.Presentation.Dialogs
     {
         void ShowErrorMessageBox(string message, string title);
 
+        /// <summary>
+        /// With no <paramref name="owner"/>, the box is owned by the main window when <paramref name="setOwned"/> is true.
+        /// </summary>
+        void ShowErrorMessageBox(string message, string title, System.Windows.Window owner, bool setOwned);
+
         DialogResult ShowYesNoMessageBox(string message);
+
+        DialogResult ShowYesNoMessageBox(string message, string title);
+
+        void ShowOkMessageBox(string message, string title);
 
         /// <summary>
         /// The file chosen, or null when the user cancels.

@@ -11,6 +11,11 @@ namespace ZenteRix.Api.Presentation.Menu
     {
         void Register(Guid identifier, ICommand command, int order, params string[] path);
 
+        /// <summary>
+        /// Registers an item whose command the registry creates (with the services its constructor takes).
+        /// </summary>
+        void Register<TCommand>(Guid identifier, int order, params string[] path) where TCommand : ICommand;
+
         void Register(Guid identifier, ICommand command, string inputGestureText, bool isEnabled, bool isCheckable, int order,
             params string[] path);
 

@@ -8,7 +8,18 @@ namespace ZenteRix.Api.Presentation.ViewModels
     /// </summary>
     public abstract class ViewModelBase : DisposableBindableBase, IViewModel
     {
+        private bool isBusy;
+
         public ModelBase Model { get; private set; }
+
+        /// <summary>
+        /// True while the view model runs work that the view shows as busy.
+        /// </summary>
+        public bool IsBusy
+        {
+            get => isBusy;
+            set => SetProperty(ref isBusy, value);
+        }
 
         public virtual void SetModel(ModelBase model)
         {

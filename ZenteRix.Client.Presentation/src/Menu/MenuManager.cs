@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
+using Autofac;
 using ZenteRix.Api.Presentation.Menu;
 using ZenteRix.Platform.Presentation.Wpf.Properties;
 
@@ -17,6 +18,12 @@ namespace ZenteRix.Client.Presentation.Menu
         private readonly object sync = new object();
         private readonly List<MenuRegistration> registrations = new List<MenuRegistration>();
         private IReadOnlyList<IMenuItemViewModel> menuItems = Array.Empty<IMenuItemViewModel>();
+        private readonly ILifetimeScope lifetimeScope;
+
+        public MenuManager(ILifetimeScope lifetimeScope)
+        {
+            this.lifetimeScope = lifetimeScope;
+        }
 
         public event EventHandler MenuUpdated;
 
@@ -34,6 +41,12 @@ namespace ZenteRix.Client.Presentation.Menu
         public void Register(Guid identifier, ICommand command, int order, params string[] path)
         {
             Register(identifier, command, null, null, true, false, order, path);
+        }
+
+        public void Register<TCommand>(Guid identifier, int order, params string[] path) where TCommand : ICommand
+        {
+            var commandScope = lifetimeScope.BeginLifetimeScope(b => b.RegisterType<TCommand>());
+            Register(identifier, commandScope.Resolve<TCommand>(), order, path);
         }
 
         public void Register(Guid identifier, ICommand command, string inputGestureText, bool isEnabled, bool isCheckable, int order,

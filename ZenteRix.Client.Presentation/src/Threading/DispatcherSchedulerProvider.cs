@@ -23,5 +23,7 @@ namespace ZenteRix.Client.Presentation.Threading
         public IScheduler BackgroundDispatcher { get; }
 
         public IScheduler TaskPool => TaskPoolScheduler.Default;
+
+        public IScheduler NewThread => NewThreadScheduler.Default;
     }
 }

@@ -20,5 +20,9 @@ namespace ZenteRix.Platform.Presentation.Wpf.Properties
         public static string MenuPageGroupsTitle => ResourceManager.GetString("MenuPageGroupsTitle", Culture);
 
         public static string MenuSeparator => ResourceManager.GetString("MenuSeparator", Culture);
+
+        public static string FunctionsFolderPathSetting => ResourceManager.GetString("FunctionsFolderPathSetting", Culture);
+
+        public static string ConstantsFolderPathSetting => ResourceManager.GetString("ConstantsFolderPathSetting", Culture);
     }
 }

@@ -43,5 +43,13 @@ namespace ZenteRix.Platform.Properties
         public static string ConfigurationWorkbook => ResourceManager.GetString("ConfigurationWorkbook", Culture);
 
         public static string CrashReportsWarningMessage => ResourceManager.GetString("CrashReportsWarningMessage", Culture);
+
+        public static string CircuitDisplay => ResourceManager.GetString("CircuitDisplay", Culture);
+
+        public static string ConfigurationCircuitsLocation => ResourceManager.GetString("ConfigurationCircuitsLocation", Culture);
+
+        public static string WidebandMinLapTime => ResourceManager.GetString("WidebandMinLapTime", Culture);
+
+        public static string SqlRaceConfigurationResolveWithoutAppNameEnabled => ResourceManager.GetString("SqlRaceConfigurationResolveWithoutAppNameEnabled", Culture);
     }
 }

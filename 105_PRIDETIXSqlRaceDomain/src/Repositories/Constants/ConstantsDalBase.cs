@@ -60,11 +60,14 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Constants
             this.DeleteProcedureName = "prc_ConstantItemDelete";
             this.GetItemsProcedureName = "prc_ConstantAttributesBySessionGet";
 
-            // If the storage location matches none of these cases, the binary procedure names are
-            // left unset. eMAT2X and eMAT3X use the same MAT procedures.
-            switch (CompatibilityChecker.ConfigurationSetStorageLocation(this.currentDbVersion))
+            // Binary items are kept where the database keeps its file streams: in .ssnx (MAT)
+            // files, through the MAT procedures, or in the SQL Server file stream. If the storage
+            // location matches none of these cases, the binary procedure names are left unset. The
+            // MAT files of schemas before and from 1.48 use the same MAT procedures.
+            switch (CompatibilityChecker.ChannelDataStorageLocation(this.currentDbVersion, DbEngine.SQLServer,
+                        FileStreamTypeHelper.TypeOf(DataAccessFactory.CreateSettingsDal(this.ConnectionString).GetFileStreamType())))
             {
-                case ConfigurationSetStorage.eMAT2X:
+                case ChannelDataStorage.SsnxFile when this.currentDbVersion < CompatibilityChecker.VersionSupportingEventsInCache:
                     {
                         this.InsertBinaryProcedureName = "dbo.prc_MAT_ConstantDataItemInsert";
                         this.GetBinaryProcedureName = "dbo.prc_MAT_ConstantDataItemInfoGet";
@@ -73,7 +76,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Constants
                         break;
                     }
 
-                case ConfigurationSetStorage.eSQLRace3:
+                case ChannelDataStorage.SqlServerFilestream:
                     {
                         this.InsertBinaryProcedureName = "dbo.prc_ConstantDataItemInsert";
                         this.GetBinaryProcedureName = "dbo.prc_ConstantDataItemInfoGet";
@@ -82,7 +85,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Constants
                         break;
                     }
 
-                case ConfigurationSetStorage.eMAT3X:
+                case ChannelDataStorage.SsnxFile:
                     {
                         this.InsertBinaryProcedureName = "dbo.prc_MAT_ConstantDataItemInsert";
                         this.GetBinaryProcedureName = "dbo.prc_MAT_ConstantDataItemInfoGet";

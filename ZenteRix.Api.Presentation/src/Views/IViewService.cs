@@ -1,0 +1,13 @@
+namespace ZenteRix.Api.Presentation.Views
+{
+    /// <summary>
+    /// Pairs a view with its view model under a name, and opens the named window (one instance a name,
+    /// owned by the host window; opening it again brings the open one forward).
+    /// </summary>
+    public interface IViewService
+    {
+        void Register<TView, TViewModel>(string name);
+
+        void OpenWindow(string name);
+    }
+}

@@ -1,0 +1,54 @@
+using System.Collections.Generic;
+using ZenteRix.Api.Presentation.Views;
+using ZenteRix.Api.Presentation.Windows;
+
+namespace ZenteRix.Platform.Presentation.Wpf.Views
+{
+    /// <summary>
+    /// <see cref="IViewService"/> over the view registry and the view factory: a window opened by name stays
+    /// the one instance of that name until it reports itself closed.
+    /// </summary>
+    public sealed class ViewService : IViewService
+    {
+        private readonly IViewFactory viewFactory;
+        private readonly IViewRegistry viewRegistry;
+        private readonly Dictionary<string, IWindow> openWindows = new Dictionary<string, IWindow>();
+
+        public ViewService(IViewRegistry viewRegistry, IViewFactory viewFactory)
+        {
+            this.viewRegistry = viewRegistry;
+            this.viewFactory = viewFactory;
+        }
+
+        public void Register<TView, TViewModel>(string name)
+        {
+            viewRegistry.RegisterView(name, typeof(TView), typeof(TViewModel));
+        }
+
+        public void OpenWindow(string name)
+        {
+            if (openWindows.TryGetValue(name, out var openWindow))
+            {
+                openWindow.Show();
+                openWindow.Activate();
+                return;
+            }
+
+            var window = viewFactory.CreateView<IWindow>(name);
+            if (window == null)
+            {
+                return;
+            }
+
+            viewRegistry.SetHostWindowOn(window);
+            var closedAction = window.ClosedAction;
+            window.ClosedAction = () =>
+            {
+                openWindows.Remove(name);
+                closedAction?.Invoke();
+            };
+            openWindows[name] = window;
+            window.Show();
+        }
+    }
+}
