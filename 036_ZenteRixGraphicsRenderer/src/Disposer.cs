@@ -13,9 +13,10 @@ namespace ZenteRix.Graphics.Renderer
     {
         private readonly List<IDisposable> disposables = new List<IDisposable>();
 
-        public void Add(IDisposable disposable)
+        public IDisposable Add(IDisposable disposable)
         {
             disposables.Add(disposable);
+            return disposable;
         }
 
         protected override void OnDisposeManagedResources()

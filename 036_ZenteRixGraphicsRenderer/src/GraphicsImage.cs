@@ -34,10 +34,10 @@ namespace ZenteRix.Graphics.Renderer
             catch (Exception exception)
             {
                 errorMessage = exception.Message;
-                return ImageLoadErrorCode.InvalidFormat;
+                return ImageLoadErrorCode.Unknown;
             }
 
-            return ImageLoadErrorCode.Succeeded;
+            return ImageLoadErrorCode.Ok;
         }
 
         protected override void OnDisposeManagedResources()

@@ -15,7 +15,7 @@ using ZenteRix.Graphics.Renderer.Interfaces;
 
 namespace ZenteRix.Graphics.Renderer
 {
-    internal abstract class GraphicsRendererBase : DisposableBindableBase, IGraphicsRenderer
+    internal abstract class GraphicsRendererBase : DisposableBindableBase, IGraphicsRenderer, IGraphicsPresentable
     {
         /// <summary>
         /// 1000 / 60 gives about 16.67 ms per update, a 60 Hz default for both the update and
@@ -199,7 +199,7 @@ namespace ZenteRix.Graphics.Renderer
                 {
                     if (currentInvalidationStatusCallback != null)
                     {
-                        currentInvalidationStatusCallback(InvalidationStatus.RendererDisabled);
+                        currentInvalidationStatusCallback(InvalidationStatus.Disabled);
                     }
                     OnPropertyChanged("RendererEnabled");
                 }
@@ -302,25 +302,25 @@ namespace ZenteRix.Graphics.Renderer
                 // the UI thread never spin here.
                 if (!iLockTry.IsLocked)
                 {
-                    completeAction(InvalidationStatus.Pending);
+                    completeAction(InvalidationStatus.InProgress);
                     return false;
                 }
 
                 if (isShutdown)
                 {
-                    completeAction(InvalidationStatus.RendererShutdown);
+                    completeAction(InvalidationStatus.Shutdown);
                     return false;
                 }
 
                 if (isDisabled)
                 {
-                    completeAction(InvalidationStatus.RendererDisabled);
+                    completeAction(InvalidationStatus.Disabled);
                     return false;
                 }
 
                 if (invalidationStatusCallback != null)
                 {
-                    completeAction(InvalidationStatus.Pending);
+                    completeAction(InvalidationStatus.InProgress);
                     return false;
                 }
 
@@ -430,7 +430,7 @@ namespace ZenteRix.Graphics.Renderer
         protected void RedrawGraphics()
         {
             Action<InvalidationStatus> currentInvalidationStatusCallback = null;
-            var invalidationStatus = InvalidationStatus.Pending;
+            var invalidationStatus = InvalidationStatus.InProgress;
 
             try
             {
@@ -441,14 +441,14 @@ namespace ZenteRix.Graphics.Renderer
                     if (isShutdown)
                     {
                         invalidationStatusCallback = null;
-                        invalidationStatus = InvalidationStatus.RendererShutdown;
+                        invalidationStatus = InvalidationStatus.Shutdown;
                         return;
                     }
 
                     if (isDisabled)
                     {
                         invalidationStatusCallback = null;
-                        invalidationStatus = InvalidationStatus.RendererDisabled;
+                        invalidationStatus = InvalidationStatus.Disabled;
                         return;
                     }
 
@@ -459,7 +459,7 @@ namespace ZenteRix.Graphics.Renderer
                         if (!RedrawFrame())
                         {
                             invalidationStatusCallback = null;
-                            invalidationStatus = InvalidationStatus.Success;
+                            invalidationStatus = InvalidationStatus.Complete;
                             return;
                         }
 
@@ -472,14 +472,14 @@ namespace ZenteRix.Graphics.Renderer
                     {
                         Logger.Error("RedrawGraphics failed.", ex);
                         invalidationStatusCallback = null;
-                        invalidationStatus = InvalidationStatus.Failed;
+                        invalidationStatus = InvalidationStatus.Error;
                         return;
                     }
                 }
             }
             finally
             {
-                if (invalidationStatus != InvalidationStatus.Pending)
+                if (invalidationStatus != InvalidationStatus.InProgress)
                 {
                     // Reached only when no present was queued; otherwise RenderFrontBuffer ends
                     // the refresh frame.
@@ -539,14 +539,14 @@ namespace ZenteRix.Graphics.Renderer
         {
             var morePending = Interlocked.Exchange(ref forceRedrawPendingCount, 0) > 1;
 
-            if ((status == InvalidationStatus.Success) || (status == InvalidationStatus.Failed))
+            if ((status == InvalidationStatus.Complete) || (status == InvalidationStatus.Error))
             {
                 if (morePending)
                 {
                     ForceRedraw();
                 }
             }
-            else if (status == InvalidationStatus.Pending)
+            else if (status == InvalidationStatus.InProgress)
             {
                 Scheduler.Schedule(SchedulerProvider.BackgroundDispatcher, ForceRedraw);
             }
@@ -593,7 +593,7 @@ namespace ZenteRix.Graphics.Renderer
             // updateGraphics returns.
             if (SwapChain.InitGraphics())
             {
-                renderType = RenderType.FrontBuffer | RenderType.InteractiveGraphics;
+                renderType = RenderType.RenderGraphics | RenderType.RenderInteractiveGraphics;
             }
 
             if ((SwapChain.Graphics == null) || !UpdateGraphicsEnabled)
@@ -616,17 +616,17 @@ namespace ZenteRix.Graphics.Renderer
             else
             {
                 // Without an update callback every invalidation redraws both layers.
-                renderType = RenderType.FrontBuffer | RenderType.InteractiveGraphics;
+                renderType = RenderType.RenderGraphics | RenderType.RenderInteractiveGraphics;
             }
 
-            if (renderType.HasFlag(RenderType.InteractiveGraphics))
+            if (renderType.HasFlag(RenderType.RenderInteractiveGraphics))
             {
                 RedrawInteractiveGraphics();
             }
 
             var result = false;
 
-            if (renderType.HasFlag(RenderType.FrontBuffer))
+            if (renderType.HasFlag(RenderType.RenderGraphics))
             {
                 try
                 {
@@ -650,7 +650,7 @@ namespace ZenteRix.Graphics.Renderer
                 return;
             }
 
-            var status = InvalidationStatus.Success;
+            var status = InvalidationStatus.Complete;
             Action<InvalidationStatus> currentInvalidationStatusCallback;
 
             try
@@ -661,7 +661,7 @@ namespace ZenteRix.Graphics.Renderer
             catch (Exception ex)
             {
                 Logger.Error("RenderFrontBuffer failed.", ex);
-                status = InvalidationStatus.Failed;
+                status = InvalidationStatus.Error;
             }
             finally
             {
@@ -676,11 +676,11 @@ namespace ZenteRix.Graphics.Renderer
 
                     if (isShutdown)
                     {
-                        status = InvalidationStatus.RendererShutdown;
+                        status = InvalidationStatus.Shutdown;
                     }
                     else if (isDisabled)
                     {
-                        status = InvalidationStatus.RendererDisabled;
+                        status = InvalidationStatus.Disabled;
                     }
                 }
 

@@ -9,6 +9,11 @@ namespace ZenteRix.Graphics.Api
         Cross,
         SmallPlus,
         Plus,
-        Point
+        Point,
+        Circle,
+        ClosedArrowHead,
+        OpenArrowHead,
+        FilledArrowHead,
+        Square
     }
 }

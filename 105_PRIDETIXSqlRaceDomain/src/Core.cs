@@ -6,11 +6,14 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using Autofac;
 using PRIDETIX.SqlRace.Common;
+using PRIDETIX.SqlRace.Common.Adapters;
 using PRIDETIX.SqlRace.Common.ConfigurationStore;
 using PRIDETIX.SqlRace.Common.Events;
+using PRIDETIX.SqlRace.Common.Performance;
 using PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl;
 using PRIDETIX.SqlRace.Domain.Interfaces;
 using PRIDETIX.SqlRace.Domain.Repositories;
+using RENVINIX.SqlRace.Profiler;
 
 namespace PRIDETIX.SqlRace.Domain
 {
@@ -193,6 +196,7 @@ namespace PRIDETIX.SqlRace.Domain
                 builder.RegisterType(service.Value).Keyed(DataPersistence.Transient, service.Key).PreserveExistingDefaults();
             }
 
+            RegisterCommonServices(builder);
             builder.RegisterType<EventAggregator>().As<IEventAggregator>().SingleInstance().PreserveExistingDefaults();
             if (configurationContainer != null)
             {
@@ -200,6 +204,25 @@ namespace PRIDETIX.SqlRace.Domain
             }
 
             return builder.Build();
+        }
+
+        /// <summary>
+        /// The services of the common and profiler assemblies that this assembly resolves: file
+        /// system adapters, wait events, schedulers, the profiler, the environment, and the
+        /// metrics service (metrics off until the configuration turns them on).
+        /// </summary>
+        private static void RegisterCommonServices(ContainerBuilder builder)
+        {
+            builder.RegisterType<DirectoryInfoFactory>().As<IDirectoryInfoFactory>().SingleInstance().PreserveExistingDefaults();
+            builder.RegisterType<DirectoryAdapter>().As<IDirectoryAdapter>().SingleInstance().PreserveExistingDefaults();
+            builder.RegisterType<FileAdapter>().As<IFileAdapter>().SingleInstance().PreserveExistingDefaults();
+            builder.RegisterType<PathAdapter>().As<IPathAdapter>().SingleInstance().PreserveExistingDefaults();
+            builder.RegisterType<AssemblyInfoProvider>().As<IAssemblyInfoProvider>().SingleInstance().PreserveExistingDefaults();
+            builder.RegisterType<AutoResetEventAdapterFactory>().As<IAutoResetEventAdapterFactory>().SingleInstance().PreserveExistingDefaults();
+            builder.RegisterType<SchedulerProvider>().As<ISchedulerProvider>().SingleInstance().PreserveExistingDefaults();
+            builder.RegisterType<SqlRaceProfiling>().As<ISqlRaceProfiling>().SingleInstance().PreserveExistingDefaults();
+            builder.RegisterInstance(SqlRaceEnvironmentInfoProvider.Instance).As<ISqlRaceEnvironmentInfoProvider>().PreserveExistingDefaults();
+            builder.Register(_ => new MetricsService(false)).As<IMetricsService2>().SingleInstance().PreserveExistingDefaults();
         }
 
         /// <summary>

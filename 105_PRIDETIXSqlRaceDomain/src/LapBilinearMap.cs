@@ -51,7 +51,6 @@ namespace PRIDETIX.SqlRace.Domain
 			get;
 			internal set;
 		}
-	
 
 		/// <summary>
 		/// Reads a map element written by the map XML of a session (see XmlExtensions.GetXml).
@@ -59,9 +58,9 @@ namespace PRIDETIX.SqlRace.Domain
 		internal static LapBilinearMap CreateFromXml(System.Xml.Linq.XElement element)
 		{
 			return new LapBilinearMap(element.AttributeShortValue("lapNumber"), element.AttributeStringValue("name"), element.AttributeStringValue("description"), element.AttributeStringValue("units"),
-                element.AttributeStringValue("format"), element.AttributeStringValue("conversionXFunctionName"),
-                element.AttributeStringValue("conversionYFunctionName"), element.AttributeStringValue("conversionValueFunctionName"),
-                element.AttributeDoubleArrayValue("breakXPoints"), element.AttributeDoubleArrayValue("breakYPoints"), element.AttributeDoubleArrayValue("values"));
+				element.AttributeStringValue("format"), element.AttributeStringValue("conversionXFunctionName"),
+				element.AttributeStringValue("conversionYFunctionName"), element.AttributeStringValue("conversionValueFunctionName"),
+				element.AttributeDoubleArrayValue("breakXPoints"), element.AttributeDoubleArrayValue("breakYPoints"), element.AttributeDoubleArrayValue("values"));
 		}
-}
+	}
 }

@@ -29,7 +29,6 @@ namespace PRIDETIX.SqlRace.Domain
 			: base(lapNumber, name, description, units, format, conversionXFunctionName, conversionValueFunctionName)
 		{
 		}
-	
 
 		/// <summary>
 		/// Reads a map element written by the map XML of a session (see XmlExtensions.GetXml).
@@ -37,9 +36,9 @@ namespace PRIDETIX.SqlRace.Domain
 		internal static LapLinearMap CreateFromXml(System.Xml.Linq.XElement element)
 		{
 			return new LapLinearMap(element.AttributeShortValue("lapNumber"), element.AttributeStringValue("name"), element.AttributeStringValue("description"), element.AttributeStringValue("units"),
-                element.AttributeStringValue("format"), element.AttributeStringValue("conversionXFunctionName"),
-                element.AttributeStringValue("conversionValueFunctionName"), element.AttributeDoubleArrayValue("breakXPoints"),
-                element.AttributeDoubleArrayValue("values"));
+				element.AttributeStringValue("format"), element.AttributeStringValue("conversionXFunctionName"),
+				element.AttributeStringValue("conversionValueFunctionName"), element.AttributeDoubleArrayValue("breakXPoints"),
+				element.AttributeDoubleArrayValue("values"));
 		}
-}
+	}
 }

@@ -118,7 +118,6 @@ namespace PRIDETIX.SqlRace.Domain
 
 			return retVal;
 		}
-	
 
 		/// <summary>
 		/// Reads a map element written by the map XML of a session (see XmlExtensions.GetXml).
@@ -126,9 +125,9 @@ namespace PRIDETIX.SqlRace.Domain
 		internal static LinearMap CreateFromXml(System.Xml.Linq.XElement element)
 		{
 			return new LinearMap(element.AttributeStringValue("name"), element.AttributeStringValue("description"), element.AttributeStringValue("units"),
-                element.AttributeStringValue("format"), element.AttributeStringValue("conversionXFunctionName"),
-                element.AttributeStringValue("conversionValueFunctionName"), element.AttributeDoubleArrayValue("breakXPoints"),
-                element.AttributeDoubleArrayValue("values"));
+				element.AttributeStringValue("format"), element.AttributeStringValue("conversionXFunctionName"),
+				element.AttributeStringValue("conversionValueFunctionName"), element.AttributeDoubleArrayValue("breakXPoints"),
+				element.AttributeDoubleArrayValue("values"));
 		}
-}
+	}
 }

@@ -629,6 +629,19 @@ namespace PRIDETIX.SqlRace.Domain
         }
 
         /// <summary>
+        /// Adds an error definition read for this session (for example from an imported file),
+        /// under its name, as the configuration sets' error definitions are.
+        /// </summary>
+        internal void AddErrorDefinition(ErrorDefinition errorDefinition)
+        {
+            lock (configurationSync)
+            {
+                errorDefinition.SessionKey = Key;
+                errorDefinitions[errorDefinition.ErrorDefinitionName] = errorDefinition;
+            }
+        }
+
+        /// <summary>
         /// Validates what was collected since BeginConfiguration against the session and stores
         /// it as one of the session's own configuration sets.
         /// </summary>

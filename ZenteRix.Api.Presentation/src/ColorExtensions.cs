@@ -17,5 +17,15 @@ namespace ZenteRix
         {
             return new SolidColorBrush(Color.FromArgb(color.A, color.R, color.G, color.B));
         }
+
+        public static Color ToMediaColor(this AtlasColor color)
+        {
+            return Color.FromArgb(color.A, color.R, color.G, color.B);
+        }
+
+        public static System.Drawing.Color ToDrawingColor(this AtlasColor color)
+        {
+            return System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
+        }
     }
 }

@@ -7,6 +7,7 @@ using System.Windows.Media;
 using System.Windows.Shapes;
 using ZenteRix.Platform.Presentation.Wpf;
 using Microsoft.Xaml.Behaviors;
+using EventTrigger = Microsoft.Xaml.Behaviors.EventTrigger;
 
 namespace ZenteRix.Host.Docking
 {

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using ZenteRix.Platform.Presentation.Wpf;
 using Microsoft.Xaml.Behaviors;
+using EventTrigger = Microsoft.Xaml.Behaviors.EventTrigger;
 
 namespace ZenteRix.Host.Docking
 {

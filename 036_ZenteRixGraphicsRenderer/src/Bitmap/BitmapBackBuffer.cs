@@ -94,10 +94,10 @@ namespace ZenteRix.Graphics.Renderer.Bitmap
                 {
                     // Any subsystem not listed here, or one that fails to create, leaves graphics
                     // null and falls back to GDI below.
-                    case GraphicsSubSystem.Direct2D:
+                    case GraphicsSubSystem.BitmapDirect2D:
                         this.graphics = BitmapDirect2DGraphics.Create(this.GraphicsOptions, this.ClientDetails);
                         break;
-                    case GraphicsSubSystem.Direct2DGDI:
+                    case GraphicsSubSystem.GdiDirect2D:
                         this.graphics = GdiDirect2DGraphics.Create(this.GraphicsOptions, this.ClientDetails);
                         break;
                     case GraphicsSubSystem.Null:

@@ -1565,7 +1565,7 @@ namespace ZenteRix.Graphics.Renderer.Bitmap
                         // None.
                         goto case GraphicsFontTextDecoration.None;
 
-                    case GraphicsFontTextDecoration.Strikeout:
+                    case GraphicsFontTextDecoration.Strikethrough:
                         fontStyle |= GdiFontStyle.Strikeout;
                         goto case GraphicsFontTextDecoration.None;
 

@@ -54,7 +54,7 @@ namespace ZenteRix.Graphics.Renderer.DirectX
             OnInitDirect2D(out d2D1Factory, out renderTarget);
 
             dwFactory = new SharpDX.DirectWrite.Factory();
-            RegisterResourceForDisposal<Direct2DGraphicsBase>(dwFactory, nameof(dwFactory));
+            RegisterResourceForDisposal(dwFactory, nameof(dwFactory));
         }
 
         public void DrawPolyline(IGraphicsPolyline polyline, LineStyle lineStyle, int lineWidth, AtlasColor colour)

@@ -101,6 +101,39 @@ namespace ZenteRix.Graphics.Renderer.DirectX
             disposer.Add(disposable);
         }
 
+        /// <summary>
+        /// The forms the owners call: the debug name is given under the owner's concrete type, as
+        /// <see cref="GenerateDebugName{TOwner}"/> does.
+        /// </summary>
+        protected void RegisterResourceForDisposal(global::SharpDX.Direct3D11.Device disposable, string name)
+        {
+            disposable.DebugName = $"{GetType().Name}:{name}";
+            disposer.Add(disposable);
+        }
+
+        protected void RegisterResourceForDisposal(global::SharpDX.Direct3D9.Resource disposable, string name)
+        {
+            disposable.DebugName = $"{GetType().Name}:{name}";
+            disposer.Add(disposable);
+        }
+
+        protected void RegisterResourceForDisposal(global::SharpDX.Direct3D11.DeviceChild disposable, string name)
+        {
+            disposable.DebugName = $"{GetType().Name}:{name}";
+            disposer.Add(disposable);
+        }
+
+        protected void RegisterResourceForDisposal(global::SharpDX.DXGI.DeviceChild disposable, string name)
+        {
+            disposable.DebugName = $"{GetType().Name}:{name}";
+            disposer.Add(disposable);
+        }
+
+        protected void RegisterResourceForDisposal(IDisposable disposable, string name)
+        {
+            disposer.Add(disposable);
+        }
+
         #endregion
 
         #region Instance Fields

@@ -9,7 +9,10 @@ namespace ZenteRix.Graphics.Renderer.Interfaces
         /// <summary>
         /// Registers an object to be disposed later.
         /// </summary>
-        void Add(IDisposable disposable);
+        /// <summary>
+        /// Returns the disposable it was given.
+        /// </summary>
+        IDisposable Add(IDisposable disposable);
 
         #endregion
     }

@@ -1,12 +1,13 @@
 using System;
 using ZenteRix.Graphics.Api;
+using ZenteRix.Graphics.Api.Interfaces;
 
 namespace ZenteRix.Graphics.Renderer.Interfaces
 {
     /// <summary>
     /// The on-screen target for finished frames.
     /// </summary>
-    internal interface IFrontBuffer : IDisposable
+    internal interface IFrontBuffer : IGraphicsFrontBuffer, IDisposable
     {
         ClientDetails ClientDetails { get; }
 

@@ -32,7 +32,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization {
             foreach (var xParameterBase in sessionXml.MatchingElements("Parameters", "parameterBase").Where(x => x.AttributeStringValue("type") == typeof(Parameter).Name)) {
                 CreateChannelsFromSessionXml(xParameterBase, "channels", "channel", serializationVersion).ForEach(session.AddChannel);
             }
-            CreateErrorDefinitionsFromXml(sessionXml).ForEach(errorDefinition => session.ErrorDefinitions.Add(errorDefinition));
+            CreateErrorDefinitionsFromXml(sessionXml).ForEach(session.AddErrorDefinition);
             CreateEventDefinitionsFromXml(sessionXml, serializationVersion).ForEach(session.AddEventDefinition);
             session.EndConfiguration();
 

@@ -27,7 +27,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
 
             CreateChannelsFromSessionXml(sessionXml, serializationVersion).ForEach(session.AddChannel);
             
-            CreateErrorDefinitionsFromXml(sessionXml).ForEach(x => session.ErrorDefinitions.Add(x));
+            CreateErrorDefinitionsFromXml(sessionXml).ForEach(session.AddErrorDefinition);
             CreateEventDefinitionsFromXml(sessionXml, serializationVersion).ForEach(session.AddEventDefinition);
             
             session.EndConfiguration();

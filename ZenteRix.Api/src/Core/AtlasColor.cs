@@ -4,12 +4,24 @@ using System.Globalization;
 namespace ZenteRix.Api.Core
 {
     /// <summary>
-    /// A colour with alpha, independent of the UI toolkit; as text it is "#AARRGGBB".
+    /// A colour with alpha, independent of the UI toolkit; as text it is "#AARRGGBB". A value type:
+    /// callers keep an absent colour as AtlasColor? and the "no colour set" value as
+    /// <see cref="Default"/> (all zero, transparent).
     /// </summary>
-    public sealed class AtlasColor : IEquatable<AtlasColor>
+    public readonly struct AtlasColor : IEquatable<AtlasColor>
     {
+        public static readonly AtlasColor Default = default;
+
         public AtlasColor()
             : this(255, 0, 0, 0)
+        {
+        }
+
+        /// <summary>
+        /// An opaque colour.
+        /// </summary>
+        public AtlasColor(byte r, byte g, byte b)
+            : this(255, r, g, b)
         {
         }
 
@@ -51,13 +63,13 @@ namespace ZenteRix.Api.Core
 
         public byte B { get; }
 
-        public static bool operator ==(AtlasColor left, AtlasColor right) => left is null ? right is null : left.Equals(right);
+        public static bool operator ==(AtlasColor left, AtlasColor right) => left.Equals(right);
 
         public static bool operator !=(AtlasColor left, AtlasColor right) => !(left == right);
 
-        public bool Equals(AtlasColor other) => other != null && A == other.A && R == other.R && G == other.G && B == other.B;
+        public bool Equals(AtlasColor other) => A == other.A && R == other.R && G == other.G && B == other.B;
 
-        public override bool Equals(object obj) => Equals(obj as AtlasColor);
+        public override bool Equals(object obj) => obj is AtlasColor other && Equals(other);
 
         public override int GetHashCode() => (A << 24) | (R << 16) | (G << 8) | B;
 

@@ -7,7 +7,7 @@ namespace PRIDETIX.SqlRace.Domain.Functions.Behaviours
 	{
 		public void Execute(FunctionExecutionState functionExecutionState)
 		{
-		    if (functionExecutionState.Session.State != Infrastructure.Enumerators.SessionState.Live)
+		    if (functionExecutionState.Session.State != SessionState.Live)
 		        return;
 
             //Empty time range

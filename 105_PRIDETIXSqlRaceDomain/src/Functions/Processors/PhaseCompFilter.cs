@@ -81,7 +81,7 @@ namespace PRIDETIX.SqlRace.Domain.Functions.Processors
 
 			// If the sample before timestamp is good and at least one sample time earlier, reading
 			// restarts from timestamp.
-			if (stabilizationTestValues.DataStatus[0] == DataStatusType.Good &&
+			if (stabilizationTestValues.DataStatus[0] == DataStatusType.Sample &&
 				timestamp - stabilizationTestValues.Timestamp[0] >= sampleTime)
 			{
 				pda.GoTo(timestamp);
@@ -92,7 +92,7 @@ namespace PRIDETIX.SqlRace.Domain.Functions.Processors
 			timeCache[num] = filterDataValues.Timestamp[0];
 			// A bad first sample leaves the filter uninitialised, so every later CalcValue returns
 			// false.
-			if (filterDataValues.DataStatus[0] != DataStatusType.Good)
+			if (filterDataValues.DataStatus[0] != DataStatusType.Sample)
 			{
 				return false;
 			}
@@ -131,7 +131,7 @@ namespace PRIDETIX.SqlRace.Domain.Functions.Processors
 				var filterDataValues = pda.GetNextSamples(1, StepDirection.Forward);
 				sampleCache[nextCacheIndex] = filterDataValues.Data[0];
 				timeCache[nextCacheIndex] = filterDataValues.Timestamp[0];
-				if (filterDataValues.DataStatus[0] != DataStatusType.Good)
+				if (filterDataValues.DataStatus[0] != DataStatusType.Sample)
 				{
 					return false;
 				}

@@ -33,7 +33,7 @@ namespace PRIDETIX.SqlRace.Domain.Functions.Processors
 			else
 			{
 				ISession session = executionContext.Session;
-				if ((session.State == SessionState.LiveAndInServer) || (session.State == SessionState.LiveNotInServer))
+				if ((session.State == SessionState.Live) || (session.State == SessionState.LiveNotInServer))
 				{
 					// In live sessions, values within 200 sample times of the session end are NaN.
 					if (session.EndTime - timestamp < pda.SampleTime * 100L * 2L)

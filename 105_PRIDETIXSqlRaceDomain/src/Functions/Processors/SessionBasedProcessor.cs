@@ -60,7 +60,7 @@ namespace PRIDETIX.SqlRace.Domain.Functions.Processors
 				lastEndTime = end;
 				valueCache = CurrentValue;
 			}
-			else if (executionContext.Session.State == SessionState.LiveAndInServer)
+			else if (executionContext.Session.State == SessionState.Live)
 			{
 				// Live results are recomputed on every call and never cached.
 				CurrentValue = SessionExecute(executionContext, timestamp, weightStatistics);

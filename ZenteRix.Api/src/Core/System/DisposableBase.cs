@@ -23,6 +23,28 @@ namespace ZenteRix.Api.Core.System
             GC.SuppressFinalize(this);
         }
 
+        /// <summary>
+        /// The finalizer's form: Dispose(false) from a finalizer frees only what
+        /// <see cref="OnDisposeUnmanagedResources"/> holds, since managed objects may already be
+        /// gone; Dispose(true) is the same as <see cref="Dispose()"/>.
+        /// </summary>
+        protected void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                Dispose();
+                return;
+            }
+
+            if (IsDisposed)
+            {
+                return;
+            }
+
+            IsDisposed = true;
+            OnDisposeUnmanagedResources();
+        }
+
         protected abstract void OnDisposeManagedResources();
 
         /// <summary>
