@@ -9,35 +9,35 @@ namespace ZenteRix.Graphics.Renderer
     /// </summary>
     internal struct Event
     {
-        private const int Reset_ = 0;
-        private const int Set_ = 1;
+        private const int StateReset = 0;
+        private const int StateSet = 1;
 
         private int state;
 
         public Event(bool isSet)
         {
-            this.state = isSet ? Set_ : Reset_;
+            this.state = isSet ? StateSet : StateReset;
         }
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public bool IsSet() => Volatile.Read(ref this.state) == Set_;
+        public bool IsSet() => Volatile.Read(ref this.state) == StateSet;
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public void Set() => Interlocked.Exchange(ref this.state, Set_);
+        public void Set() => Interlocked.Exchange(ref this.state, StateSet);
 
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public void Reset() => Interlocked.Exchange(ref this.state, Reset_);
+        public void Reset() => Interlocked.Exchange(ref this.state, StateReset);
 
         /// <summary>
         /// Sets the flag; true only for the caller that changed it from reset to set.
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public bool SetAndReturnIfWasNotSet() => Interlocked.CompareExchange(ref this.state, Set_, Reset_) == Reset_;
+        public bool SetAndReturnIfWasNotSet() => Interlocked.CompareExchange(ref this.state, StateSet, StateReset) == StateReset;
 
         /// <summary>
         /// Resets the flag; true only for the caller that changed it from set to reset.
         /// </summary>
         [MethodImpl(MethodImplOptions.AggressiveInlining)]
-        public bool ResetAndReturnIfWasSet() => Interlocked.CompareExchange(ref this.state, Reset_, Set_) == Set_;
+        public bool ResetAndReturnIfWasSet() => Interlocked.CompareExchange(ref this.state, StateReset, StateSet) == StateSet;
     }
 }

@@ -101,6 +101,12 @@ namespace ZenteRix.Graphics.Wpf
         DependencyProperty IGraphicsContent.ShowDebugInfoProperty => DrawingContextContent.ShowDebugInfoProperty;
 
         /// <summary>
+        /// WPF content has no window of its own: the handle of the window it is shown in, or zero
+        /// before it is shown.
+        /// </summary>
+        public IntPtr WindowHandle => (PresentationSource.FromVisual(this) as System.Windows.Interop.HwndSource)?.Handle ?? IntPtr.Zero;
+
+        /// <summary>
         /// Each mouse handler turns the WPF event into a state relative to GraphicsContainer and
         /// forwards it. Without an Interaction the event is dropped.
         /// </summary>
@@ -236,6 +242,14 @@ namespace ZenteRix.Graphics.Wpf
         {
             var control = (DrawingContextContent)d;
             control.SetCursor(control.GraphicsCursor);
+        }
+
+        /// <summary>
+        /// The front buffer has a new recording: it is replayed into the lower layer.
+        /// </summary>
+        private void OnInvalidated(object sender, EventArgs e)
+        {
+            this.GraphicsLayer.Draw(this.frontBuffer.DrawGraphics, this.frontBuffer.ClientDetails);
         }
 
         /// <summary>

@@ -192,22 +192,22 @@ namespace ZenteRix.Graphics.Wpf
 
             switch (Renderer.SwapChain.SwapChainSubSystem)
             {
-                case SwapChainSubSystem.GdiOffScreenRenderTarget:
-                case SwapChainSubSystem.GdiPlus:
-                case SwapChainSubSystem.GdiWithTransparency:
+                case SwapChainSubSystem.ImageSourceBitmap:
+                case SwapChainSubSystem.ImageSourceDirect2D:
+                case SwapChainSubSystem.ImageSourceDirect3D:
                     if (!(Content is GraphicsImageContent))
                         CreateContent<GraphicsImageContent>(this);
                     break;
-                case SwapChainSubSystem.GdiForm:
-                case SwapChainSubSystem.GdiForm32:
+                case SwapChainSubSystem.WindowsFormsBitmap:
+                case SwapChainSubSystem.WindowsFormsDirect3D:
                     if (!(Content is GraphicsWindowsFormsContent))
                         CreateContent<GraphicsWindowsFormsContent>(this);
                     break;
-                case SwapChainSubSystem.Win32Hwnd:
+                case SwapChainSubSystem.Win32HwndDirect3D:
                     if (!(Content is GraphicsWin32HwndContent))
                         CreateContent<GraphicsWin32HwndContent>(this);
                     break;
-                case SwapChainSubSystem.Wpf:
+                case SwapChainSubSystem.WpfDrawingContext:
                     if (!(Content is DrawingContextContent))
                         CreateContent<DrawingContextContent>(this);
                     break;

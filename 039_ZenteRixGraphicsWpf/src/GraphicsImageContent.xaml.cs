@@ -103,6 +103,12 @@ namespace ZenteRix.Graphics.Wpf
         DependencyProperty IGraphicsContent.ShowDebugInfoProperty { get { return ShowDebugInfoProperty; } }
 
         /// <summary>
+        /// WPF content has no window of its own: the handle of the window it is shown in, or zero
+        /// before it is shown.
+        /// </summary>
+        public IntPtr WindowHandle => (PresentationSource.FromVisual(this) as System.Windows.Interop.HwndSource)?.Handle ?? IntPtr.Zero;
+
+        /// <summary>
         /// Each mouse handler builds its state relative to ImageContainer, so positions are in the
         /// coordinate space of the grid holding the image and overlay, not of this control.
         /// </summary>

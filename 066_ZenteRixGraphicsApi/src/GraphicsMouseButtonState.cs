@@ -7,6 +7,7 @@ namespace ZenteRix.Graphics.Api
     {
         Released,
         Pressed,
-        Unknown
+        Unknown,
+        None
     }
 }

@@ -119,7 +119,7 @@ namespace PRIDETIX.SqlRace.Domain
             RegisterGenericServices(builder, remote);
 
             var types = typeof(Core).Assembly.GetTypes()
-                .Where(x => x.IsClass && !x.IsAbstract && !x.IsGenericTypeDefinition && !x.IsNested
+                .Where(x => x.IsClass && !x.IsAbstract && !x.IsGenericTypeDefinition && !x.IsNested && !typeof(Delegate).IsAssignableFrom(x)
                             && x.GetCustomAttribute<CompilerGeneratedAttribute>() == null
                             && x.GetConstructors(BindingFlags.Public | BindingFlags.Instance).Length > 0)
                 .OrderByDescending(x => remote && IsRemoteImplementation(x))
@@ -207,9 +207,9 @@ namespace PRIDETIX.SqlRace.Domain
         }
 
         /// <summary>
-        /// The services of the common and profiler assemblies that this assembly resolves: file
-        /// system adapters, wait events, schedulers, the profiler, the environment, and the
-        /// metrics service (metrics off until the configuration turns them on).
+        /// The services of the common and profiler assemblies that this assembly resolves (file
+        /// system adapters, wait events, schedulers, the profiler, the environment, the metrics
+        /// service with metrics off), and the process-wide recorders configuration.
         /// </summary>
         private static void RegisterCommonServices(ContainerBuilder builder)
         {
@@ -223,6 +223,7 @@ namespace PRIDETIX.SqlRace.Domain
             builder.RegisterType<SqlRaceProfiling>().As<ISqlRaceProfiling>().SingleInstance().PreserveExistingDefaults();
             builder.RegisterInstance(SqlRaceEnvironmentInfoProvider.Instance).As<ISqlRaceEnvironmentInfoProvider>().PreserveExistingDefaults();
             builder.Register(_ => new MetricsService(false)).As<IMetricsService2>().SingleInstance().PreserveExistingDefaults();
+            builder.RegisterInstance(RecordersConfiguration.GetRecordersConfiguration()).As<IRecordersConfiguration>().PreserveExistingDefaults();
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ using System.Linq;
 using PRIDETIX.SqlRace.Domain.Collections;
 using PRIDETIX.SqlRace.Domain.Enumerators;
 using PRIDETIX.SqlRace.Domain.Extensions;
-using PRIDETIX.SqlRace.Domain.Remoting;
+using PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl;
 using PRIDETIX.SqlRace.Messaging.Interface;
 
 namespace PRIDETIX.SqlRace.Domain.Serialization
@@ -34,16 +34,16 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         public SessionEntitiesBinarySerializer(SerializerSelector serializerSelector)
         {
             var version = serializerSelector.MessageVersion;
-            lapSerializer = MessageSerializerFactory.GetInstance<ISerializer<Lap>>(new SerializerSelector(MessageEntityType.Lap, version));
-            lapItemsSerializer = MessageSerializerFactory.GetInstance<ISerializer<LapDataItem>>(new SerializerSelector(MessageEntityType.LapDataItem, version));
-            sessionItemsSerializer = MessageSerializerFactory.GetInstance<ISerializer<SessionDataItem>>(new SerializerSelector(MessageEntityType.SessionDataItem, version));
-            constantsSerializer = MessageSerializerFactory.GetInstance<ISerializer<Constant>>(new SerializerSelector(MessageEntityType.Constant, version));
-            lapConstantsSerializer = MessageSerializerFactory.GetInstance<ISerializer<LapConstant>>(new SerializerSelector(MessageEntityType.LapConstant, version));
-            markerSerializer = MessageSerializerFactory.GetInstance<ISerializer<Marker>>(new SerializerSelector(MessageEntityType.Marker, version));
-            linearMapSerializer = MessageSerializerFactory.GetInstance<ISerializer<LinearMap>>(new SerializerSelector(MessageEntityType.LinearMap, version));
-            lapLinearMapSerializer = MessageSerializerFactory.GetInstance<ISerializer<LapLinearMap>>(new SerializerSelector(MessageEntityType.LapLinearMap, version));
-            bilinearMapSerializer = MessageSerializerFactory.GetInstance<ISerializer<BilinearMap>>(new SerializerSelector(MessageEntityType.BilinearMap, version));
-            lapBilinearMapSerializer = MessageSerializerFactory.GetInstance<ISerializer<LapBilinearMap>>(new SerializerSelector(MessageEntityType.LapBilinearMap, version));
+            lapSerializer = MessageSerializerFactory.Factory.GetInstance<ISerializer<Lap>>(new SerializerSelector(MessageEntityType.Lap, version));
+            lapItemsSerializer = MessageSerializerFactory.Factory.GetInstance<ISerializer<LapDataItem>>(new SerializerSelector(MessageEntityType.LapDataItem, version));
+            sessionItemsSerializer = MessageSerializerFactory.Factory.GetInstance<ISerializer<SessionDataItem>>(new SerializerSelector(MessageEntityType.SessionDataItem, version));
+            constantsSerializer = MessageSerializerFactory.Factory.GetInstance<ISerializer<Constant>>(new SerializerSelector(MessageEntityType.Constant, version));
+            lapConstantsSerializer = MessageSerializerFactory.Factory.GetInstance<ISerializer<LapConstant>>(new SerializerSelector(MessageEntityType.LapConstant, version));
+            markerSerializer = MessageSerializerFactory.Factory.GetInstance<ISerializer<Marker>>(new SerializerSelector(MessageEntityType.Marker, version));
+            linearMapSerializer = MessageSerializerFactory.Factory.GetInstance<ISerializer<LinearMap>>(new SerializerSelector(MessageEntityType.LinearMap, version));
+            lapLinearMapSerializer = MessageSerializerFactory.Factory.GetInstance<ISerializer<LapLinearMap>>(new SerializerSelector(MessageEntityType.LapLinearMap, version));
+            bilinearMapSerializer = MessageSerializerFactory.Factory.GetInstance<ISerializer<BilinearMap>>(new SerializerSelector(MessageEntityType.BilinearMap, version));
+            lapBilinearMapSerializer = MessageSerializerFactory.Factory.GetInstance<ISerializer<LapBilinearMap>>(new SerializerSelector(MessageEntityType.LapBilinearMap, version));
         }
 
         public IList<Lap> DeserializeLaps(byte[] entitiesData)

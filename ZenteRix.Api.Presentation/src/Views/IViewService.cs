@@ -2,7 +2,8 @@ namespace ZenteRix.Api.Presentation.Views
 {
     /// <summary>
     /// Pairs a view with its view model under a name, and opens the named window (one instance a name,
-    /// owned by the host window; opening it again brings the open one forward).
+    /// owned by the host window; opening it again shows and brings forward the one
+    /// already created, until it is closed).
     /// </summary>
     public interface IViewService
     {

@@ -6,7 +6,7 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
 {
     /// <summary>
     /// <see cref="IViewService"/> over the view registry and the view factory: a window opened by name stays
-    /// the one instance of that name until it reports itself closed.
+    /// the one instance of that name (a window that only hides itself is shown again) until it is closed.
     /// </summary>
     public sealed class ViewService : IViewService
     {
@@ -41,12 +41,7 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
             }
 
             viewRegistry.SetHostWindowOn(window);
-            var closedAction = window.ClosedAction;
-            window.ClosedAction = () =>
-            {
-                openWindows.Remove(name);
-                closedAction?.Invoke();
-            };
+            window.Closed += (sender, e) => openWindows.Remove(name);
             openWindows[name] = window;
             window.Show();
         }

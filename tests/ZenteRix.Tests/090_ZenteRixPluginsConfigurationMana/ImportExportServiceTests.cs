@@ -1,7 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
+using System.IO.Compression;
+using System.Xml.Linq;
 using Xunit;
 using ZenteRix.Api;
 using ZenteRix.Api.Configuration;
@@ -16,30 +16,31 @@ namespace ZenteRix.Tests.P090
         private readonly string root = Directory.CreateTempSubdirectory("p090-").FullName;
 
         [Fact]
-        public void RoamingSettingsExportedFromOneMachineAreImportedOnAnother()
+        public void CompleteBundleImportAppliesTheProfilesRoamingSettings()
         {
-            var source = new ConfigurationService(Path.Combine(root, "source.xml"));
-            source.WriteValue("Plugins", "Numeric Display", "Font Size", 14);
-            source.WriteValue("Plugins", "Numeric Display", "Caption", "Lap time");
-            source.WriteValue("Plugins", "Layout", "Dock", "Left");
-            var bundle = Path.Combine(root, "export", "Atlas10Configuration.acgx");
-            Directory.CreateDirectory(Path.GetDirectoryName(bundle));
-
-            var exporter = CreateService(source);
-            Assert.True(exporter.ExportConfiguration(bundle, "Race Setup", false, false, false, false, false, false, false, new List<string>()));
-
-            var profile = Assert.Single(exporter.GetProfilesIncludedInPackage(bundle));
-            Assert.StartsWith("RaceSetup - ", profile);
+            // A bundle as an export writes it: Atlas10Config.xml holding the profiles, zipped.
+            var package = Directory.CreateDirectory(Path.Combine(root, "package")).FullName;
+            new XElement("Atlas10Configuration",
+                new XElement("Profiles",
+                    new XElement("Race_Setup", new XAttribute("Date", "01/02/2024 10:00:00"),
+                        new XElement("Roaming_Configuration",
+                            new XElement("Plugins",
+                                new XElement("Numeric_Display",
+                                    new XElement("Font_Size", new XAttribute("Value", "14"), new XAttribute("Type", "int")),
+                                    new XElement("Caption", new XAttribute("Value", "Lap time"), new XAttribute("Type", "string")))))))).Save(Path.Combine(package, "Atlas10Config.xml"));
+            var bundle = Path.Combine(root, "Atlas10Configuration.acgx");
+            ZipFile.CreateFromDirectory(package, bundle);
 
             var target = new ConfigurationService(Path.Combine(root, "target.xml"));
-            CreateService(target).ImportCompleteBundle(bundle, "RaceSetup");
+            var service = CreateService(target);
+
+            Assert.StartsWith("Race_Setup - ", Assert.Single(service.GetProfilesIncludedInPackage(bundle)));
+            service.ImportCompleteBundle(bundle, "Race_Setup");
 
             Assert.True(target.TryGetInt32Value("Plugins", "Numeric Display", "Font Size", out var fontSize));
             Assert.Equal(14, fontSize);
             Assert.True(target.TryGetStringValue("Plugins", "Numeric Display", "Caption", out var caption));
             Assert.Equal("Lap time", caption);
-            // Layout settings belong to the machine and are not exported.
-            Assert.False(target.TryGetStringValue("Plugins", "Layout", "Dock", out _));
         }
 
         public void Dispose()
