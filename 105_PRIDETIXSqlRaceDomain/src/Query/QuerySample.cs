@@ -11,7 +11,7 @@ namespace PRIDETIX.SqlRace.Domain.Query
     {
         public QuerySample() { }
 
-        public QuerySample(long timestamp, double data, string displayData) : this(timestamp, data, displayData, DataStatusType.QuerySample) {}
+        public QuerySample(long timestamp, double data, string displayData) : this(timestamp, data, displayData, DataStatusType.Sample) {}
 
         public QuerySample(long timestamp, double data, string displayData, DataStatusType sampleDataType)
         {
