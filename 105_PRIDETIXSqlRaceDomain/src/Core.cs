@@ -224,6 +224,10 @@ namespace PRIDETIX.SqlRace.Domain
             builder.RegisterInstance(SqlRaceEnvironmentInfoProvider.Instance).As<ISqlRaceEnvironmentInfoProvider>().PreserveExistingDefaults();
             builder.Register(_ => new MetricsService(false)).As<IMetricsService2>().SingleInstance().PreserveExistingDefaults();
             builder.RegisterInstance(RecordersConfiguration.GetRecordersConfiguration()).As<IRecordersConfiguration>().PreserveExistingDefaults();
+            builder.RegisterGeneric(typeof(MefCompositionFactory<>)).As(typeof(IMefCompositionFactory<>)).SingleInstance();
+            builder.RegisterType<FileDrivers.FileDriverModule>().SingleInstance().PreserveExistingDefaults();
+            builder.RegisterType<Remoting.RemoteConnectionManager>().As<Remoting.IRemoteConnectionManager>().SingleInstance().PreserveExistingDefaults();
+            builder.Register(c => c.TryResolve<ISettingsStore>(out var store) ? new CacheSettings(store.GetSettings(CacheSettings.Name, CacheSettings.EncryptionKey)) : new CacheSettings()).SingleInstance().PreserveExistingDefaults();
         }
 
         /// <summary>

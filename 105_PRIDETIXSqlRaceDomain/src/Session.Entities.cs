@@ -165,7 +165,7 @@ namespace PRIDETIX.SqlRace.Domain
 
         internal void InitialiseCanData()
         {
-            canData = new CanCollection(ServiceLocator.GetInstance<ICanDataRepository>(SessionContext), SessionContext, eventAggregator);
+            canData = new CanCollection(ServiceLocator.GetInstance<ChannelDataStoreBuilder>().ResolveCorrectCanDataStore(SessionContext.ConnectionContext, this), SessionContext, eventAggregator);
             canData.CanDataAdded += HandleCanDataAdded;
         }
 

@@ -1,13 +1,14 @@
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Performance;
+using PRIDETIX.SqlRace.Domain.Interfaces;
 using PRIDETIX.SqlRace.Domain.Parameters;
 
 namespace PRIDETIX.SqlRace.Domain.Functions
 {
     /// <summary>
-    /// Makes and manages data access objects for function parameters.
+    /// Makes and manages data access objects for function parameters; one a session.
     /// </summary>
-    internal interface IFunctionPdaProvider
+    internal interface IFunctionPdaProvider : ISessionSpecific
     {
         /// <summary>
         /// Call before using the other members.

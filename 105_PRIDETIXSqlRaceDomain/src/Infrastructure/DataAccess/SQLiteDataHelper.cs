@@ -752,6 +752,9 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
             builder.BusyTimeout = connectionTimeOut == 0 ? Math.Max(builder.BusyTimeout, DefaultConnectionTimeout) : connectionTimeOut;
             // Stores GUIDs as text rather than as binary blobs.
             builder.BinaryGUID = false;
+            // The schema's foreign keys are not enforced (some reference non-unique columns); this
+            // SQLite build would otherwise turn enforcement on.
+            builder.ForeignKeys = false;
 
             // With pooling enabled, the connection string can still turn it off; it defaults to
             // on.

@@ -72,14 +72,20 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl
         {
             var persistence = sessionContext.ConnectionContext.DataPersistence;
             // Local services are keyed by the connection's data persistence, so a service needs a
-            // registration under each key it is used with.
-            return localContainer.ResolveKeyed<T>(persistence, new TypedParameter(typeof(ISessionContext), sessionContext));
+            // registration under each key it is used with. The session context is given to the
+            // service's own dependencies too (a scope holding it), not only to its constructor.
+            return SessionScope(sessionContext).ResolveKeyed<T>(persistence);
         }
 
         private static Owned<T> GetOwnedLocalInstance<T>(ISessionContext sessionContext) where T : ISessionSpecific
         {
             var persistence = sessionContext.ConnectionContext.DataPersistence;
-            return localContainer.ResolveKeyed<Owned<T>>(persistence, new TypedParameter(typeof(ISessionContext), sessionContext));
+            return SessionScope(sessionContext).ResolveKeyed<Owned<T>>(persistence);
+        }
+
+        private static ILifetimeScope SessionScope(ISessionContext sessionContext)
+        {
+            return localContainer.BeginLifetimeScope(builder => builder.RegisterInstance(sessionContext).As<ISessionContext>());
         }
 
         private static T GetRemoteInstance<T>(ISessionContext sessionContext) where T : ISessionSpecific

@@ -176,6 +176,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Configuration
             configurationSet.AddParameters(parameters);
             configurationSet.AddEventDefinitions(eventDefinitions);
             configurationSet.AddErrorDefinitions(errorDefinitions);
+            // The set is read as new so that its items can be added; it is then closed like any
+            // committed set (no persistence is attached to a set read back).
+            configurationSet.Commit(null);
             return configurationSet;
         }
 

@@ -198,7 +198,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Configuration
                 var configurationSet = new ConfigurationSet(SessionKey.Empty,
                                                             reader.GetString(1),
                                                             reader.IsDBNull(2) ? string.Empty : reader.GetString(2),
-                                                            false,
+                                                            true,
                                                             reader.GetString(3))
                                        {
                                            OwnerId = reader.IsDBNull(4) ? 0 : (uint)reader.GetInt64(4)

@@ -794,6 +794,11 @@ COMMIT;
                 // The SQLite provider keeps its own record of applied migration versions in the
                 // database. That record is what makes a second call skip migrations that have
                 // already run.
+                // The migrations rename a table and re-create it; this SQLite would otherwise also
+                // rename the references other tables hold to it. Each migration runs in a
+                // transaction, where their own foreign_keys pragmas have no effect.
+                connection.Open();
+                using (var pragma = new SQLiteCommand("PRAGMA foreign_keys=OFF; PRAGMA legacy_alter_table=ON;", connection)) pragma.ExecuteNonQuery();
                 var dbProvider = new SqliteDatabaseProvider(connection);
                 // The null argument passes no logger, so migration progress is not reported
                 // anywhere.

@@ -48,7 +48,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
 
         public override bool CanRead => accessMode == AccessMode.Read;
 
-        public override bool CanSeek => accessMode == AccessMode.Read;
+        // Seekable in both modes, so that a buffered stream over it can tell the position (in write
+        // mode the end of the blob); only read mode moves the position.
+        public override bool CanSeek => true;
 
         public override bool CanWrite => accessMode == AccessMode.Write;
 
@@ -79,7 +81,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
 
         public override long Seek(long offset, SeekOrigin origin)
         {
-            if (!CanSeek)
+            if (!CanRead)
             {
                 throw new NotSupportedException("The blob stream was opened for writing.");
             }
