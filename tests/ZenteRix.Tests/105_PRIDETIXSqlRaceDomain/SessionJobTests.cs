@@ -14,7 +14,8 @@ namespace ZenteRix.Tests.P105
     /// A SQLite session is created through SessionManager with a configuration set, a lap and periodic
     /// data, closed, loaded again and read back through a parameter data access. No licence exists
     /// here, so the session is built with the refusing writer; the job writes through the real writer
-    /// behind that check, made over the same providers.
+    /// behind that check, made over the same providers. An SFDL virtual parameter of the same
+    /// configuration is compiled and evaluated over the stored samples.
     /// </summary>
     public class SessionJobTests
     {
@@ -33,7 +34,13 @@ namespace ZenteRix.Tests.P105
             Assert.Throws<System.Security.Authentication.AuthenticationException>(() => Run(useLicensedWriter: false));
         }
 
-        private static double[] Run(bool useLicensedWriter)
+        [Fact]
+        public void FdlVirtualParameterIsCompiledAndEvaluatedOnTheSession()
+        {
+            Assert.Equal(Enumerable.Range(0, 10).Select(i => i * 20.0 + 1), Run(useLicensedWriter: true, "vTwice:Chassis"));
+        }
+
+        private static double[] Run(bool useLicensedWriter, string readIdentifier = "vCar:Chassis")
         {
             var folder = Directory.CreateTempSubdirectory("p105-").FullName;
             Core.Initialize();
@@ -55,6 +62,8 @@ namespace ZenteRix.Tests.P105
                 configuration.AddChannel(new Channel(1, "vCar", Interval, DataType.Signed16Bit, ChannelDataSourceType.Periodic));
                 configuration.AddParameter(new Parameter("vCar:Chassis", "vCar", "car speed", 400, 0, 400, 0, 0, 0xFFFF, 0,
                     "speedConversion", new List<string>(), 1u, "Chassis"));
+                configuration.AddParameter(new VirtualParameter("vTwice:Chassis", "vTwice", "twice the speed plus one", 1000, 0, 1000, 0, 0,
+                    "speedConversion", 0xFFFF, 0, "$vCar * 2 + 1", LanguageType.Sfdl, "Chassis"));
                 configuration.Commit();
                 session.UseLoggingConfigurationSet(configurationName);
                 session.LapCollection.Add(new Lap(Start, 1, 0, "Out lap", false));
@@ -66,7 +75,7 @@ namespace ZenteRix.Tests.P105
             using (var loaded = manager.Load(key, connection))
             {
                 Assert.Equal(1, loaded.Session.LapCollection.Count);
-                using var pda = loaded.Session.CreateParameterDataAccess("vCar:Chassis");
+                using var pda = loaded.Session.CreateParameterDataAccess(readIdentifier);
                 pda.GoTo(Start);
                 var values = pda.GetNextSamples(10);
                 return values.Data.Take(values.SampleCount).ToArray();
