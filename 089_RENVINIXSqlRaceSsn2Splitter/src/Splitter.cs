@@ -179,7 +179,7 @@ namespace RENVINIX.SqlRace.Ssn2Splitter
                         {
                             // A new output connection is opened per matching file, so each blob
                             // insert stands alone.
-                            using (var outputDataHelper = new SQLiteDataHelper(outputConnectionString, 1000, useBcpCommandTextForInserts: true))
+                            using (var outputDataHelper = new SQLiteDataHelper(outputConnectionString, 1000, createIfNotExists: true))
                             {
                                 outputDataHelper.OpenConnection();
                                 outputDataHelper.AddParameter("DataBlobGUID", ParameterDirection.Input, DbType.String, currentFileGUID);
@@ -220,7 +220,7 @@ namespace RENVINIX.SqlRace.Ssn2Splitter
 
         private void compactDatabase(string outputConnectionString)
         {
-            using (var dataHelper = new SQLiteDataHelper(outputConnectionString, 1000, useBcpCommandTextForInserts: true))
+            using (var dataHelper = new SQLiteDataHelper(outputConnectionString, 1000, createIfNotExists: true))
             {
                 dataHelper.OpenConnection();
                 dataHelper.ExecuteNonQuery("vacuum");
@@ -299,7 +299,7 @@ namespace RENVINIX.SqlRace.Ssn2Splitter
             {
                 inputDataHelper.OpenConnection();
 
-                using (var outputDataHelper = new SQLiteDataHelper(outputConnectionString, 1000, useBcpCommandTextForInserts: true))
+                using (var outputDataHelper = new SQLiteDataHelper(outputConnectionString, 1000, createIfNotExists: true))
                 {
                     outputDataHelper.OpenConnection();
 

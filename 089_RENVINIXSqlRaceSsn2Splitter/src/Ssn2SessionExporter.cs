@@ -97,7 +97,7 @@ namespace RENVINIX.SqlRace.Ssn2Splitter
                 }
 
                 // compute paths for wal and shm files
-                var combinedPath = outputSsn2Directory + "\\" + outputFileName;
+                var combinedPath = Path.Combine(outputSsn2Directory, outputFileName);
                 var shmFile = combinedPath + ShmExtension;
                 var walFile = combinedPath + WalExtension;
 

@@ -1,6 +1,7 @@
 using NLog;
 using NLog.Targets;
 using MELRONIX.DataPlatforms.Abstractions.Logging;
+using ILogger = MELRONIX.DataPlatforms.Abstractions.Logging.ILogger;
 
 namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace
 {

@@ -14,7 +14,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace;
 /// Owns the SQL Race setup and the session wrapper monitor, and relays the monitor's session start
 /// and finish events.
 /// </summary>
-internal class SqlRaceRecorderModule : Module, ISqlRaceRecorderModule
+internal class SqlRaceRecorderModule : MELRONIX.DataPlatforms.DataRecorder.Core.Module, ISqlRaceRecorderModule
 {
   public SqlRaceRecorderModule(ILogger logger, ISessionStateChangeNotifier sessionStateChangeNotifier,
                                IDataFormatInfoProvider dataFormatInfoProvider,

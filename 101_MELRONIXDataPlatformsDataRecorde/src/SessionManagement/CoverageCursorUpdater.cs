@@ -24,7 +24,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SessionManagement
             {
                 return;
             }
-            var sqlRaceCoverageCursor = this.timestampMapper.ToSqlRaceTime(coverageCursor, sessionKey);
+            var sqlRaceCoverageCursor = this.timestampMapper.ToSqlRaceTime(coverageCursor);
             clientSessionWrapper.SetCoverageCursor(sqlRaceCoverageCursor);
         }
     }

@@ -149,7 +149,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SqlRaceConfigProcessor
         /// Handles only error items; other item types are ignored. Each error name is defined once
         /// per data source and session.
         /// </summary>
-        public IReadOnlyList<ConfigResult> Process(IReadOnlyList<(ConfigItemNameInfo nameInfo, ConfigProcessingItem item)> items)
+        public IReadOnlyList<ConfigResult> Process(IReadOnlyList<(ConfigItemNameInfo nameInfo, ConfigProcessingItem definition)> items)
         {
             // Reset once for the whole batch, unlike the per-group reset in the packet overload.
             channelIdCounter.ResetId();

@@ -1,5 +1,4 @@
 using System.Collections.Concurrent;
-using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Pipelining.Providers;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Session;
 using PRIDETIX.SqlRace.Domain;
 
@@ -14,7 +13,7 @@ internal class ClientSessionWrapperProvider : IClientSessionWrapperProvider
     private readonly ConcurrentDictionary<string, IClientSessionWrapper> clientSessionWrappers = new();
     private readonly ConcurrentDictionary<string, (string MainSessionKey, string SessionType, int Version)> associateSessionInfoByAssociateSessionKey = new();
     private readonly ConcurrentDictionary<(string MainSessionKey, string SessionType , int Version), RetainedAssociateSession> retainedAssociateSessions = new();
-    public IReadOnlyList<(string SessionKey, IClientSessionWrapper ClientSessionWrapper)> GetAllClientSessions()
+    public IReadOnlyList<(string SessionKey, IClientSessionWrapper ClientSession)> GetAllClientSessions()
     {
         // Returns a snapshot list, so callers can remove sessions while walking it.
         return clientSessionWrappers.Select(kvp => (kvp.Key, kvp.Value)).ToList();

@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using MELRONIX.DataPlatforms.Abstractions.Logging;
-using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Pipelining.Providers;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Repositories;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.SqlRaceConfigProcessor;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.SqlRaceConfigProcessor;

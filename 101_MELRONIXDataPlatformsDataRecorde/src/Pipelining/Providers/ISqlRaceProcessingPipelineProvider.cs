@@ -5,7 +5,6 @@ using MELRONIX.DataPlatforms.Abstractions.Logging;
 using MELRONIX.DataPlatforms.DataRecorder.Core.Buffers;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Configs;
-using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Pipelining.Receivers;
 
 namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Pipelining.Providers
 {

@@ -1,7 +1,6 @@
 using System.Collections.Concurrent;
 using MELRONIX.DataPlatforms.DataRecorder.Core.Abstractions.Buffers;
 using MELRONIX.DataPlatforms.DataRecorder.Core.Buffers;
-using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Pipelining.Providers;
 
 namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Pipelining.Providers;
 

@@ -1,4 +1,3 @@
-using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Pipelining.Providers;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Session;
 using PRIDETIX.SqlRace.Domain;
 

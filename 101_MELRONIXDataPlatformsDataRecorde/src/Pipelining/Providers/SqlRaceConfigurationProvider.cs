@@ -1,4 +1,3 @@
-using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Pipelining.Providers;
 
 namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Pipelining.Providers;
 

@@ -1,5 +1,4 @@
 using System.Collections.Concurrent;
-using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Pipelining.Providers;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Repositories;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Session;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Repositories;

@@ -1,4 +1,3 @@
-using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Pipelining.Providers;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Configs;
 
 namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Pipelining.Providers;

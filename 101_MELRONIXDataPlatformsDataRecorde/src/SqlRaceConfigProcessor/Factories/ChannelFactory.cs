@@ -6,6 +6,7 @@ using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.SqlRaceConfigProc
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Contracts;
 using PRIDETIX.SqlRace.Domain;
 using PRIDETIX.SqlRace.Enumerators;
+using DataType = PRIDETIX.SqlRace.Enumerators.DataType;
 
 namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SqlRaceConfigProcessor.Factories
 {

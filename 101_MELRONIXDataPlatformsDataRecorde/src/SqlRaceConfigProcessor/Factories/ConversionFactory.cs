@@ -3,6 +3,7 @@ using System.Linq;
 using MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.Configuration;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.SqlRaceConfigProcessor.Factories;
 using PRIDETIX.SqlRace.Domain;
+using EventDefinition = MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.Configuration.EventDefinition;
 
 namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SqlRaceConfigProcessor.Factories
 {

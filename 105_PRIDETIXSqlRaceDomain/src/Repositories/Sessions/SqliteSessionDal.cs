@@ -474,6 +474,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
             while (reader.Read())
             {
                 summaries.Add(CreateSessionSummaryFromReader(reader, ordinals));
+                summaries[^1].SetSessionItems(null, summaries[^1].FetchSessionDataItems(), null);
             }
 
             return summaries;
