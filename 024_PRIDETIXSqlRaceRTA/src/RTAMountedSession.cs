@@ -9,7 +9,6 @@ using SELNEVO.RTA.Model.Net.Stream;
 using PRIDETIX.SqlRace.Common.Extensions;
 using PRIDETIX.SqlRace.Domain;
 using PRIDETIX.SqlRace.Domain.MountedSessions;
-using PRIDETIX.SqlRace.Domain.Plugins;
 using PRIDETIX.SqlRace.RTA.Cache;
 using PRIDETIX.SqlRace.RTA.Converters;
 using PRIDETIX.SqlRace.RTA.Extensions;

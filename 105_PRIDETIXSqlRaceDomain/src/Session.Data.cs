@@ -55,6 +55,15 @@ namespace PRIDETIX.SqlRace.Domain
             SetChannelContext(builder.RebuildChannelDataStore(this));
         }
 
+        /// <summary>
+        /// Builds the data store of a mounted session: channel data is read from the mount's pages.
+        /// </summary>
+        internal void BuildMountedChannelDataStore(MountedSessions.MountedSession mountedSession)
+        {
+            var builder = ServiceLocator.GetInstance<ChannelDataStoreBuilder>();
+            SetChannelContext(builder.BuildFromMountedReader(this, new MountedChannelDataReader(SessionContext, mountedSession)));
+        }
+
         private void SetChannelContext(ISessionChannelContext channelContext)
         {
             SessionChannelContext = channelContext;

@@ -162,6 +162,31 @@ namespace PRIDETIX.SqlRace.Domain
             return licence != null && uint.TryParse(licence.ActiveTeam, out var teamId) ? teamId : 0;
         }
 
+        /// <summary>
+        /// Opens a session over a mounted session: it lives in a transient store of its own and
+        /// its channel data is read from the mount.
+        /// </summary>
+        public IClientSession MountSession(MountedSessions.MountedSession mountedSession, SessionKey key)
+        {
+            var connectionContext = GetConnectionContext(TransientConnectionInformation.Create());
+            var session = new Session((Guid)key, mountedSession.Identifier, mountedSession.Timestamp.UtcDateTime, mountedSession.OwnerId ?? GenerateTeamId(), connectionContext, mountedSession.Provider)
+            {
+                State = mountedSession.State == MountedSessions.MountedSessionState.Closed ? SessionState.Historical : SessionState.Live
+            };
+
+            session.SessionContext = new SessionContext(session, connectionContext);
+            session.ResolveDependencies(session.SessionContext);
+            session.CreateEntityCollections();
+            session.InitialiseEvents();
+            session.InitialiseErrors();
+            session.InitialiseCanData();
+            session.BuildMountedChannelDataStore(mountedSession);
+
+            var clientSession = Open(session, connectionContext);
+            SessionEventOccurred?.Invoke(this, new SessionEventArgs(SessionEventType.SessionLoaded, key));
+            return clientSession;
+        }
+
         private IClientSession Open(Session session, ConnectionContextBase connectionContext)
         {
             var context = new SessionKeyContext(session.Key, connectionContext);

@@ -16,6 +16,14 @@ namespace PRIDETIX.SqlRace.Domain
             DbEngine = DbEngine.None;
         }
 
+        /// <summary>
+        /// A transient store of its own, under a new unique name.
+        /// </summary>
+        public static TransientConnectionInformation Create()
+        {
+            return new TransientConnectionInformation(Guid.NewGuid().ToString("N"));
+        }
+
         public override string ConnectionString
         {
             get { return connectionString; }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
+using System.Linq;
 
 namespace PRIDETIX.SqlRace.Domain.MountedSessions
 {
@@ -82,6 +83,24 @@ namespace PRIDETIX.SqlRace.Domain.MountedSessions
                 lock (sync)
                 {
                     return new Dictionary<string, uint>(configurationBindings);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The bound configurations as one, each with its channels moved to the offset it is
+        /// bound at, so channel ids are the session's local ids.
+        /// </summary>
+        public SELNEVO.Configuration.Configuration Configuration
+        {
+            get
+            {
+                lock (sync)
+                {
+                    return new SELNEVO.Configuration.ConfigurationView(configurations
+                        .Where(c => configurationBindings.ContainsKey(c.Identifier))
+                        .Select(c => new SELNEVO.Configuration.Filter.ChannelOffsetConfigurationFilter(c.Resolve(), configurationBindings[c.Identifier]))
+                        .ToList());
                 }
             }
         }
