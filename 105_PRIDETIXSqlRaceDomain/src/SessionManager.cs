@@ -169,10 +169,7 @@ namespace PRIDETIX.SqlRace.Domain
         public IClientSession MountSession(MountedSessions.MountedSession mountedSession, SessionKey key)
         {
             var connectionContext = GetConnectionContext(TransientConnectionInformation.Create());
-            var session = new Session((Guid)key, mountedSession.Identifier, mountedSession.Timestamp.UtcDateTime, mountedSession.OwnerId ?? GenerateTeamId(), connectionContext, mountedSession.Provider)
-            {
-                State = mountedSession.State == MountedSessions.MountedSessionState.Closed ? SessionState.Historical : SessionState.Live
-            };
+            var session = new Session((Guid)key, mountedSession.Identifier, mountedSession.Timestamp.UtcDateTime, mountedSession.OwnerId ?? GenerateTeamId(), connectionContext, mountedSession.Provider);
 
             session.SessionContext = new SessionContext(session, connectionContext);
             session.ResolveDependencies(session.SessionContext);

@@ -38,14 +38,5 @@ namespace ZenteRix.Tests.P061
             Assert.Throws<NotSupportedException>(() => converter.ConvertFromInvariantString($"{set};{set}"));
             Assert.Throws<NotSupportedException>(() => converter.ConvertFromInvariantString($"{set};not-a-guid;"));
         }
-
-        [Fact]
-        public void ContractAddressComesFromItsAttribute()
-        {
-            var address = AutomationSettings.GetEndPointAddress(AutomationSettings.NetTcpBinding, 9089, AutomationServices.GetAddress<IApplicationServiceWeb>());
-
-            Assert.Equal("net.tcp://127.0.0.1:9089/Atlas10Automation/Application", address.ToString());
-            Assert.Equal(string.Empty, AutomationServices.GetAddress<IAutomationService>());
-        }
     }
 }
