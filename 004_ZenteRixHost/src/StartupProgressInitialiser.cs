@@ -1,5 +1,6 @@
 using ZenteRix.Api;
 using ZenteRix.Api.Initialisation;
+using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Presentation.Signals;
 using ZenteRix.Api.Presentation.Views;

@@ -15,15 +15,7 @@ namespace PRIDETIX.SqlRace.Matlab
             DataType sqlRaceDataType = (DataType)dataType;
             ChannelDataSourceType channelDataSourceType = (ChannelDataSourceType)dataSourceType;
 
-            return new Domain.Channel
-            {
-                Id = id,
-                Name = name,
-                Interval = interval,
-                DataType = sqlRaceDataType,
-                DataSourceType = channelDataSourceType,
-                ParameterChannelKey = parameterChannelKey
-            };
+            return new Domain.Channel(id, name, interval, sqlRaceDataType, channelDataSourceType, parameterChannelKey);
         }
         /// <summary>
         /// Same as the overload above, but ParameterChannelKey is always set to an empty string.
@@ -33,15 +25,7 @@ namespace PRIDETIX.SqlRace.Matlab
             DataType sqlRaceDataType = (DataType)dataType;
             ChannelDataSourceType channelDataSourceType = (ChannelDataSourceType)dataSourceType;
 
-            return new Domain.Channel
-            {
-                Id = id,
-                Name = name,
-                Interval = interval,
-                DataType = sqlRaceDataType,
-                DataSourceType = channelDataSourceType,
-                ParameterChannelKey = ""
-            };
+            return new Domain.Channel(id, name, interval, sqlRaceDataType, channelDataSourceType, "");
         }
     }
 }

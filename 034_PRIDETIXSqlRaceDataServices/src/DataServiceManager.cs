@@ -17,7 +17,7 @@ namespace PRIDETIX.SqlRace.DataServices
 {
     /// <summary>
     /// Process-wide registry of data services and of the transform and model metadata they serve.
-    /// It builds PDAs for derived identifiers and runs post-support models on local sessions when
+    /// It builds PDAs for derived identifiers and runs automatic models on local sessions when
     /// they are added.
     /// </summary>
     public sealed class DataServiceManager : IDataServiceManager, IDisposable
@@ -49,7 +49,7 @@ namespace PRIDETIX.SqlRace.DataServices
             // this manager first and falls back to the default PDA when null is returned.
             PdaFactory.Instance.RegisterFactory(CreatePda);
             this.sessionManager = sessionManager;
-            settingsStore = ServiceLocator.Current.GetInstance<PRIDETIX.SqlRace.Common.ConfigurationStore.ISettingsStore>();
+            settingsStore = PRIDETIX.SqlRace.Common.IoC.ServiceLocator.Current.GetInstance<PRIDETIX.SqlRace.Common.ConfigurationStore.ISettingsStore>();
         }
 
         ~DataServiceManager()
@@ -61,7 +61,7 @@ namespace PRIDETIX.SqlRace.DataServices
         
         /// <summary>
         /// Only Added events on non-remote sessions trigger models, and only services that are in
-        /// PostSupport mode and configured.
+        /// Automatic mode and configured.
         /// </summary>
         private void SessionEventOccurredEventHandler(object sender, SessionEventArgs e)
         {
@@ -78,7 +78,7 @@ namespace PRIDETIX.SqlRace.DataServices
 
             foreach (var modelPair in registeredModels)
             {
-                if (modelPair.Value.Mode == Mode.PostSupport && modelPair.Value.Configured)
+                if (modelPair.Value.Mode == Mode.Automatic && modelPair.Value.Configured)
                 {
                     RunModel(session, modelPair.Value, modelPair.Key);
                 }
@@ -86,14 +86,14 @@ namespace PRIDETIX.SqlRace.DataServices
         }
         
         /// <summary>
-        /// Runs only interactive, configured services whose metadata has the same name;
-        /// post-support models are left to the session-added handler.
+        /// Runs only manual, configured services whose metadata has the same name;
+        /// automatic models are left to the session-added handler.
         /// </summary>
         public void RunModel(Session session, IModelMetadata model)
         {
             foreach (var modelPair in registeredModels)
             {
-                if (modelPair.Key.Name == model.Name && modelPair.Value.Mode == Mode.Interactive && modelPair.Value.Configured)
+                if (modelPair.Key.Name == model.Name && modelPair.Value.Mode == Mode.Manual && modelPair.Value.Configured)
                 {
                     RunModel(session, modelPair.Value, modelPair.Key);
                 }

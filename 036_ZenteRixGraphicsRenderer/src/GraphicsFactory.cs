@@ -73,17 +73,17 @@ namespace ZenteRix.Graphics.Renderer
         {
             switch (graphicsOptions.SwapChain)
             {
-                case SwapChainSubSystem.Bitmap:
+                case SwapChainSubSystem.ImageSourceBitmap:
                     return new BitmapSwapChain(logger, graphicsOptions, renderer);
-                case SwapChainSubSystem.D3dImageDirect2d:
+                case SwapChainSubSystem.ImageSourceDirect2D:
                     return new D3DImageDirect2DSwapChain(logger, graphicsOptions, renderer);
                 case SwapChainSubSystem.WindowsFormsBitmap:
                     return new WindowsFormsBitmapSwapChain(logger, graphicsOptions, renderer);
-                case SwapChainSubSystem.D3dImageDirect3d:
+                case SwapChainSubSystem.ImageSourceDirect3D:
                     return new D3DImageDirect3DSwapChain(logger, graphicsOptions, renderer);
-                case SwapChainSubSystem.Win32HwndDirect3d:
+                case SwapChainSubSystem.Win32HwndDirect3D:
                     return new Win32HwndDirect3DSwapChain(logger, graphicsOptions, renderer);
-                case SwapChainSubSystem.WindowsFormsDirect3d:
+                case SwapChainSubSystem.WindowsFormsDirect3D:
                     return new WindowsFormsDirect3DSwapChain(logger, graphicsOptions, renderer);
                 case SwapChainSubSystem.WpfDrawingContext:
                     return new WpfDrawingContextSwapChain(logger, graphicsOptions, renderer);

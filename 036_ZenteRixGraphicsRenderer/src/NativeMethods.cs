@@ -66,6 +66,12 @@ namespace ZenteRix.Graphics.Renderer
         [DllImport("gdi32.dll")]
         public static extern bool GdiFlush();
 
+        /// <summary>
+        /// The desktop window, the placeholder window of the shared Direct3D 9 device.
+        /// </summary>
+        [DllImport("user32.dll")]
+        public static extern IntPtr GetDesktopWindow();
+
         [DllImport("gdi32.dll")]
         public static extern IntPtr SelectObject(IntPtr hdc, IntPtr hgdiobj);
 

@@ -21,6 +21,10 @@ namespace SELNEVO.ATLAS.Recording
         /// Device state while automatically recording.
         /// </summary>
         AutoRecording = 4,
+        /// <summary>
+        /// The recorder has finished: its feed has ended or it cannot record.
+        /// </summary>
+        Stopped = 5,
     }
 
     /// <summary>

@@ -30,6 +30,26 @@ namespace ZenteRix.Graphics.Api
         Swap,
         UpArrow,
         Wait,
-        Zoom
+        Zoom,
+        // The names the Windows Forms surface (039) maps to System.Windows.Forms.Cursors.
+        Normal,
+        PanEast,
+        PanNorth,
+        PanNorthEast,
+        PanNorthWest,
+        PanSouth,
+        PanSouthEast,
+        PanSouthWest,
+        PanWest,
+        SizeHorizontally,
+        SizeNorthEastSouthWest,
+        SizeNorthSouth,
+        SizeNorthWestSouthEast,
+        SizeWestEast,
+        // Asked for by the display plug-ins (049, 057).
+        Default,
+        MoveCross,
+        Pencil,
+        Reference
     }
 }

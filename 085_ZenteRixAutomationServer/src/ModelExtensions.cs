@@ -109,7 +109,7 @@ namespace ZenteRix.Automation.Server
                 // A display with no container controller still gets a SetId. It is ObjectId.Empty,
                 // so clients always receive a value.
                 if (displayViewModel.CompositeSessionContainerController != null)
-                    display.SetId = displayViewModel.CompositeSessionContainerController.InstanceIdentifier;
+                    display.SetId = (Guid)displayViewModel.CompositeSessionContainerController.InstanceIdentifier;
                 else
                     display.SetId = ObjectId.Empty; // empty layout has no view data container controller and it is fine.
                 display.IsLockedToCurrentAssociation = displayViewModel.IsLockedToCurrentAssociation;
@@ -153,8 +153,8 @@ namespace ZenteRix.Automation.Server
                 // left Empty. This matches IsValidCompositeSession.
                 sessionRemoved.Id = new SessionId
                 {
-                    Set = compositeSessionRemovedEventArgs.CompositeSessionContainerInstanceIdentifier,
-                    CompositeSession = compositeSessionRemovedEventArgs.CompositeSessionInstanceIdentifier,
+                    Set = (Guid)compositeSessionRemovedEventArgs.CompositeSessionContainerInstanceIdentifier,
+                    CompositeSession = (Guid)compositeSessionRemovedEventArgs.CompositeSessionInstanceIdentifier,
                     Session = ObjectId.Empty
                 };
             }
@@ -176,8 +176,8 @@ namespace ZenteRix.Automation.Server
                 // Session is not assigned here, so it keeps SessionId's default value.
                 sessionEvent.SessionId = new SessionId 
                 { 
-                    CompositeSession = sessionEventDataArgs.compositeSessionController.InstanceIdentifier, 
-                    Set = sessionEventDataArgs.compositeSessionController.CompositeSessionContainerInstanceIdentifier 
+                    CompositeSession = (Guid)sessionEventDataArgs.compositeSessionController.InstanceIdentifier, 
+                    Set = (Guid)sessionEventDataArgs.compositeSessionController.CompositeSessionContainerInstanceIdentifier 
                 };
 
                 // The event item is converted as is. A null item yields an empty SessionEvent.
@@ -308,7 +308,7 @@ namespace ZenteRix.Automation.Server
 
             if (compositeSessionContainerController != null)
             {
-                set.Id = compositeSessionContainerController.InstanceIdentifier;
+                set.Id = (Guid)compositeSessionContainerController.InstanceIdentifier;
                 set.Number = compositeSessionContainerController.SetNumber;
                 set.Name = compositeSessionContainerController.Alias;
                 set.DisplayName = compositeSessionContainerController.DisplayName;
@@ -333,8 +333,8 @@ namespace ZenteRix.Automation.Server
                 // Empty.
                 session.Id = new SessionId
                 {
-                    Set = compositeSessionController.CompositeSessionContainerInstanceIdentifier,
-                    CompositeSession = compositeSessionController.InstanceIdentifier,
+                    Set = (Guid)compositeSessionController.CompositeSessionContainerInstanceIdentifier,
+                    CompositeSession = (Guid)compositeSessionController.InstanceIdentifier,
                     Session = ObjectId.Empty
                 };
                 session.Name = compositeSessionController.Identifier;
@@ -344,7 +344,7 @@ namespace ZenteRix.Automation.Server
                 session.StartTime = compositeSessionController.StartTime;
 
                 session.IsPrimarySession = compositeSessionController.IsPrimary;
-                session.State = compositeSessionController.State;
+                session.State = (Enums.SessionState)compositeSessionController.State;
                 // The compare mode is built from the same controller, so it is never null here.
                 session.CompareMode = compositeSessionController.ToDtoCompareMode();
 
@@ -367,15 +367,30 @@ namespace ZenteRix.Automation.Server
 
         public static DataStatusType[] ToDto(this global::SELNEVO.Core.DataStatusType[] ocsDataStatusType)
         {
-            // Each element is converted through the implicit conversion between the two enum
-            // types. Array.ConvertAll throws ArgumentNullException for a null array.
-            return Array.ConvertAll<global::SELNEVO.Core.DataStatusType, DataStatusType>(ocsDataStatusType, value => value);
+            // Each element is converted by value: the two enum types share their flag values.
+            // Array.ConvertAll throws ArgumentNullException for a null array.
+            return Array.ConvertAll<global::SELNEVO.Core.DataStatusType, DataStatusType>(ocsDataStatusType, value => (DataStatusType)value);
         }
 
         public static DataStatusType ToDto(this global::SELNEVO.Core.DataStatusType oscDataStatusType)
         {
-            // Relies on the same implicit conversion to the automation enum type.
-            return oscDataStatusType;
+            // Converted by value, as above.
+            return (DataStatusType)oscDataStatusType;
+        }
+
+        #endregion
+
+        #region ParameterValues Extensions
+
+        public static Models.ParameterValues ToDto(this global::SELNEVO.Core.ParameterValues parameterValues)
+        {
+            return new Models.ParameterValues
+            {
+                Data = parameterValues.Data,
+                DataStatus = parameterValues.DataStatus.ToDto(),
+                SampleCount = parameterValues.SampleCount,
+                Time = parameterValues.Timestamp
+            };
         }
 
         #endregion
@@ -392,8 +407,8 @@ namespace ZenteRix.Automation.Server
                 // IsValidSession.
                 session.Id = new SessionId
                 {
-                    Set = sessionController.CompositeSessionContainerInstanceIdentifier,
-                    CompositeSession = sessionController.CompositeSessionInstanceIdentifier,
+                    Set = (Guid)sessionController.CompositeSessionContainerInstanceIdentifier,
+                    CompositeSession = (Guid)sessionController.CompositeSessionInstanceIdentifier,
                     Session = sessionController.InstanceIdentifier
                 };
                 session.SessionKey = sessionController.Key.ToString();
@@ -402,7 +417,7 @@ namespace ZenteRix.Automation.Server
                 session.EndTime = sessionController.EndTime;
                 session.StartTime = sessionController.StartTime;
 
-                session.State = sessionController.State;
+                session.State = (Enums.SessionState)sessionController.State;
                 SetSessionSummaryProperties(sessionController, session);
             }
 
@@ -451,7 +466,7 @@ namespace ZenteRix.Automation.Server
                 lap.Name = iLap.Name;
                 lap.Number = iLap.Number;
                 lap.StartTime = iLap.StartTime;
-                lap.TriggerSource = iLap.TriggerSource;
+                lap.TriggerSource = (Enums.TriggerSource)iLap.TriggerSource;
 
                 // End time and lap time are nullable, for example on a lap still in progress. When
                 // absent, the transfer object keeps its default values.
@@ -495,7 +510,7 @@ namespace ZenteRix.Automation.Server
             {
                 sessionEvent.Description = sessionEventItem.DisplayText;
                 sessionEvent.GroupName = sessionEventItem.DisplayGroup;
-                sessionEvent.Priority = sessionEventItem.Priority;
+                sessionEvent.Priority = (Enums.EventPriority)sessionEventItem.Priority;
                 sessionEvent.Time = sessionEventItem.TimeStamp;
                 sessionEvent.Id = sessionEventItem.DisplayId;
                 sessionEvent.DefinitionId = sessionEventItem.DefinitionKey;
@@ -634,10 +649,10 @@ namespace ZenteRix.Automation.Server
                 IsRecording = recorder.IsRecording,
                 ManualRecordAvailable = recorder.ManualRecordAvailable,
                 Name = recorder.Name,
-                PersistenceLevel = recorder.PersistenceLevel,
+                PersistenceLevel = (Enums.PersistenceLevel)recorder.PersistenceLevel,
                 PromoteToPrimary = recorder.PromoteToPrimary,
                 RecorderColor = recorder.RecorderColor.ToDto(),
-                RecorderState = recorder.RecorderState,
+                RecorderState = (Enums.RecorderState)recorder.RecorderState,
                 RegistrationId = recorder.RegistrationId,
                 SessionIdentifierText = recorder.SessionIdentifierText,
             };
@@ -652,7 +667,7 @@ namespace ZenteRix.Automation.Server
             return new Models.DiagnosticProfilingSettings
             {
                 SnapshotPath = profilingService.SnapshotPath,
-                State = profilingService.State
+                State = (Enums.DiagnosticProfilingState)profilingService.State
             };
         }
         
@@ -751,7 +766,7 @@ namespace ZenteRix.Automation.Server
                 Filename = workbook.Filename,
                 IsLockedToCurrentAssociation = workbook.IsLockedToCurrentAssociation,
                 Path = workbook.FilePath,
-                State = workbook.State,
+                State = (Enums.WorkbookState)workbook.State,
                 Title = workbook.Title
             };
         }
@@ -816,8 +831,8 @@ namespace ZenteRix.Automation.Server
                 {
                     new_compareMode.LapSession = new SessionId
                     {
-                        Set = compositeSessionController.CompositeSessionContainerInstanceIdentifier, 
-                        CompositeSession = compositeSessionController.InstanceIdentifier, 
+                        Set = (Guid)compositeSessionController.CompositeSessionContainerInstanceIdentifier, 
+                        CompositeSession = (Guid)compositeSessionController.InstanceIdentifier, 
                         Session = session.InstanceIdentifier
                     };
                 }

@@ -7,7 +7,7 @@ namespace ZenteRix.Plugins.Circuit.Common
         /// <summary>
         /// A default key with null data, as sent by ClearCache, means every session should refresh.
         /// </summary>
-        public CircuitInformationEventArgs(OCS.Core.CompositeSessionKey compositeSessionKey, CircuitData circuitData)
+        public CircuitInformationEventArgs(SELNEVO.Core.CompositeSessionKey compositeSessionKey, CircuitData circuitData)
         {
             CompositeSessionKey = compositeSessionKey;
             CircuitData = circuitData;
@@ -15,6 +15,6 @@ namespace ZenteRix.Plugins.Circuit.Common
 
         public CircuitData CircuitData { get; }
 
-        public OCS.Core.CompositeSessionKey CompositeSessionKey { get; }
+        public SELNEVO.Core.CompositeSessionKey CompositeSessionKey { get; }
     }
 }

@@ -175,7 +175,7 @@ namespace ZenteRix.Plugins.Circuit.Common
 
                 // With no data at the first sample, the sentinel name is returned instead of null
                 // so callers can tell "no data" apart from failure.
-                if (locationValues.DataStatus[0] != DataStatusType.Ok)
+                if (locationValues.DataStatus[0] != DataStatusType.Sample)
                 {
                     logger.Trace($"Circuit Map Lookup '{locationParameter.Identifier}': No data available - {locationValues.DataStatus[0]}");
                     return UndefinedCircuitName;

@@ -102,7 +102,7 @@ internal class SqlRaceSessionWrapperFactory : Abstractions.ISqlRaceSessionWrappe
             
             configurationDataAccess ??= new ConfigurationDataAccess(configurationSetManagerWrapper,defaultConversion, logger);
 
-            var sessionWrapper = new ClientSessionWrapper(sessionManager.CreateSessionGeneratingTeamId(writingConfig.ConnectionString, sessionKey, sessionName, plannedStartUtc, sessionInfo.Type, "", "")); 
+            var sessionWrapper = new ClientSessionWrapper(sessionManager.CreateSessionWithGeneratedTeamId(writingConfig.ConnectionString, sessionKey, sessionName, plannedStartUtc, sessionInfo.Type, "", "")); 
             
             if (writingConfig.UseStreamApiSessionDetails)
             {

@@ -60,7 +60,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace
                             .FirstOrDefault(x =>
                             {
                                 var client = x.ClientSessionWrapper;
-                                return client != null && client.SessionType == "Session" && client.SessionState == PRIDETIX.SqlRace.Domain.SessionState.Open;
+                                return client != null && client.SessionType == "Session" && client.SessionState == PRIDETIX.SqlRace.Domain.SessionState.Live;
                             });
 
                     return lastSession != null ? lastSession.ClientSessionWrapper.SessionKey : SessionKey.Empty;
@@ -290,7 +290,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace
                 string virtualIdentifier = $"{mainSession.ClientSessionWrapper.SessionIdentifier}.{sessionType}.{associateSessionInfo.Version:D3}";
 
                 // construct session info off of associatesession ,just with a virtual identifer
-                RecorderSessionInfo associateSessionInfoWithVirtualIdentifier = new(associateSessionInfo.DataSource, associateSessionInfo.SessionKey, virtualIdentifier, sessionType, associateSessionInfo.Version, associateSessionInfo.Historical, associateSessionInfo.SessionDetails, associateSessionInfo.UtcOffset, associateSessionInfo.AssociateSessionKeys);
+                RecorderSessionInfo associateSessionInfoWithVirtualIdentifier = new(associateSessionInfo.SessionKey, virtualIdentifier, sessionType, associateSessionInfo.DataSource, associateSessionInfo.Version, associateSessionInfo.Historical, associateSessionInfo.SessionDetails, associateSessionInfo.UtcOffset, associateSessionInfo.AssociateSessionKeys);
 
                 if (associateSession is not null)
                 {

@@ -10,6 +10,7 @@ using PRIDETIX.SqlRace.Common.Adapters;
 using PRIDETIX.SqlRace.Common.ConfigurationStore;
 using PRIDETIX.SqlRace.Common.Events;
 using PRIDETIX.SqlRace.Common.Performance;
+using PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders;
 using PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl;
 using PRIDETIX.SqlRace.Domain.Interfaces;
 using PRIDETIX.SqlRace.Domain.Repositories;
@@ -156,12 +157,6 @@ namespace PRIDETIX.SqlRace.Domain
                     foreach (var service in scopedInterfaces)
                     {
                         builder.RegisterType(type).Keyed(persistence, service).PreserveExistingDefaults();
-                        if (persistence == DataPersistence.Persistent)
-                        {
-                            // Also by type alone, for services that take another as a dependency.
-                            builder.RegisterType(type).As(service).PreserveExistingDefaults();
-                        }
-
                         if (persistence == DataPersistence.Transient)
                         {
                             transientServices.Add(service);
@@ -194,6 +189,13 @@ namespace PRIDETIX.SqlRace.Domain
             foreach (var service in persistentOnly.Where(x => !transientServices.Contains(x.Key)))
             {
                 builder.RegisterType(service.Value).Keyed(DataPersistence.Transient, service.Key).PreserveExistingDefaults();
+            }
+
+            // Also by type alone, for services that take another as a dependency: the one of the
+            // data persistence of the connection in scope (the session's, or the connection given).
+            foreach (var service in persistentOnly.Keys.Union(transientServices).Where(x => x != typeof(ISessionContext)))
+            {
+                builder.Register((c, p) => c.ResolveKeyed(PersistenceInScope(c, p), service, p)).As(service);
             }
 
             RegisterCommonServices(builder);
@@ -239,6 +241,7 @@ namespace PRIDETIX.SqlRace.Domain
             var genericTypes = typeof(Core).Assembly.GetTypes()
                 .Where(x => x.IsClass && !x.IsAbstract && x.IsGenericTypeDefinition && !x.IsNested
                             && x.GetCustomAttribute<CompilerGeneratedAttribute>() == null
+                            && x.GetConstructors(BindingFlags.Public | BindingFlags.Instance).Length > 0
                             && IsRemoteImplementation(x) == remote);
 
             foreach (var type in genericTypes)
@@ -268,6 +271,13 @@ namespace PRIDETIX.SqlRace.Domain
                     }
                 }
             }
+        }
+
+        private static DataPersistence PersistenceInScope(IComponentContext context, IEnumerable<Autofac.Core.Parameter> parameters)
+        {
+            var connection = parameters.OfType<TypedParameter>().Select(x => x.Value).OfType<ConnectionContextBase>().FirstOrDefault()
+                             ?? (context.TryResolve<ISessionContext>(out var sessionContext) ? sessionContext.ConnectionContext : null);
+            return connection?.DataPersistence ?? DataPersistence.Persistent;
         }
 
         private static bool IsRemoteImplementation(Type type)

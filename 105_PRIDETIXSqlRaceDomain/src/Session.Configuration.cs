@@ -308,6 +308,17 @@ namespace PRIDETIX.SqlRace.Domain
             return configurationSet;
         }
 
+        /// <summary>
+        /// Merges the configuration of a mounted session into this session, as a configuration
+        /// set of its own that is never stored.
+        /// </summary>
+        internal void UseMountedConfiguration(SELNEVO.Configuration.Configuration configuration)
+        {
+            var configurationSet = CreateTransientConfiguration();
+            MountedSessions.MountedConfigurationSetBuilder.AddTo(configurationSet, configuration);
+            configurationSet.Commit();
+        }
+
         private string NextSessionConfigurationIdentifier()
         {
             lock (configurationSync)

@@ -42,6 +42,7 @@ namespace PRIDETIX.SqlRace.Domain
         FileSessionConfigurationProcessingStep,
         RdaEventsDefinitionsChanged,
         RdaParametersAdded,
-        RdaParametersRemoved
+        RdaParametersRemoved,
+        Added
     }
 }

@@ -24,7 +24,7 @@ namespace PRIDETIX.SqlRace.Domain
     /// once per session key and connection; each Create or Load hands out a client session, and
     /// the session closes when its last client session is closed.
     /// </summary>
-    public partial class SessionManager : SessionManagerBase, ISessionManager
+    public partial class SessionManager : SessionManagerBase, ISessionManager, IAuditManager, IApplicationInformationService
     {
         private static readonly object InstanceLock = new object();
         private static SessionManager instance;
@@ -163,13 +163,17 @@ namespace PRIDETIX.SqlRace.Domain
         }
 
         /// <summary>
-        /// Opens a session over a mounted session: it lives in a transient store of its own and
-        /// its channel data is read from the mount.
+        /// Opens a session over a mounted session: it lives in a transient store of its own, its
+        /// channel data is read from the mount, its laps are the mount's laps and its configuration
+        /// is the mount's bound configurations.
         /// </summary>
         public IClientSession MountSession(MountedSessions.MountedSession mountedSession, SessionKey key)
         {
             var connectionContext = GetConnectionContext(TransientConnectionInformation.Create());
-            var session = new Session((Guid)key, mountedSession.Identifier, mountedSession.Timestamp.UtcDateTime, mountedSession.OwnerId ?? GenerateTeamId(), connectionContext, mountedSession.Provider);
+            var session = new Session((Guid)key, mountedSession.Identifier, mountedSession.Timestamp.UtcDateTime, mountedSession.OwnerId ?? GenerateTeamId(), connectionContext, mountedSession.Provider)
+            {
+                MinimumVersionToRead = connectionContext.DatabaseVersion
+            };
 
             session.SessionContext = new SessionContext(session, connectionContext);
             session.ResolveDependencies(session.SessionContext);
@@ -178,6 +182,18 @@ namespace PRIDETIX.SqlRace.Domain
             session.InitialiseErrors();
             session.InitialiseCanData();
             session.BuildMountedChannelDataStore(mountedSession);
+
+            // Configurations bound later (the provider fetches them) are merged as they are bound.
+            EventHandler<MountedSessions.MountedSessionEvents.ConfigurationBound> configurationBound = (_, e) => session.UseMountedConfiguration(e.Configuration);
+            mountedSession.ConfigurationBound += configurationBound;
+            session.OnDisposed += (_, _) => mountedSession.ConfigurationBound -= configurationBound;
+            if (mountedSession.ConfigurationBindings.Count > 0)
+            {
+                session.UseMountedConfiguration(mountedSession.Configuration);
+            }
+
+            // Named as laps set from a time alone are (SetLapProcessor).
+            session.LapCollection.Add(mountedSession.Laps.Select(lap => new Lap(lap.StartTime, lap.Number, lap.TriggerSource, "Lap", true)).ToList());
 
             var clientSession = Open(session, connectionContext);
             SessionEventOccurred?.Invoke(this, new SessionEventArgs(SessionEventType.SessionLoaded, key));
@@ -188,7 +204,11 @@ namespace PRIDETIX.SqlRace.Domain
         {
             var context = new SessionKeyContext(session.Key, connectionContext);
             ActiveSessions.Add(context, session);
-            clientCounts.AddOrUpdate(context, 1, (_, count) => count + 1);
+            if (clientCounts.AddOrUpdate(context, 1, (_, count) => count + 1) == 1)
+            {
+                SessionEventOccurred?.Invoke(this, new SessionEventArgs(SessionEventType.Added, session.Key, new Dictionary<string, object> { { "Session", session } }));
+            }
+
             return new ClientSession(session, this);
         }
 

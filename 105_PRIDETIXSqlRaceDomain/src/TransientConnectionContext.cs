@@ -1,10 +1,14 @@
 using System;
+using System.Linq;
+using System.Reflection;
+using PRIDETIX.SqlRace.Domain.Repositories.Database.SQLiteMigrations;
+using SimpleMigrations;
 
 namespace PRIDETIX.SqlRace.Domain
 {
     /// <summary>
     /// Connection context of a transient (in-memory) session store: no database engine, no
-    /// schema version, no data source. The connection string only names the store.
+    /// data source. The connection string only names the store.
     /// </summary>
     internal class TransientConnectionContext : ConnectionContextBase
     {
@@ -32,8 +36,15 @@ namespace PRIDETIX.SqlRace.Domain
 
         public override string DatabaseVersion
         {
-            // Nothing is stored, so there is no schema version to read.
-            get { throw new NotSupportedException(); }
+            // Nothing is stored to read a version from: the store holds what this software
+            // writes, at the newest schema version it knows.
+            get
+            {
+                return SQLiteMigrationTools.LongToStringVersionConvert(typeof(TransientConnectionContext).Assembly.GetTypes()
+                    .Select(x => x.GetCustomAttribute<MigrationAttribute>())
+                    .Where(x => x != null)
+                    .Max(x => x.Version));
+            }
         }
 
         public override string RemoteIpAddress

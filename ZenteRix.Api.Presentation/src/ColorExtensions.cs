@@ -23,6 +23,14 @@ namespace ZenteRix
             return Color.FromArgb(color.A, color.R, color.G, color.B);
         }
 
+        /// <summary>
+        /// The colour as text (#AARRGGBB), the form ColorConverter reads back.
+        /// </summary>
+        public static string ConvertToString(this Color color)
+        {
+            return color.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
+
         public static System.Drawing.Color ToDrawingColor(this AtlasColor color)
         {
             return System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);

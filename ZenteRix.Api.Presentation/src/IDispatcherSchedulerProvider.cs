@@ -1,4 +1,5 @@
 using System.Reactive.Concurrency;
+using System.Threading;
 
 namespace ZenteRix.Api.Presentation
 {
@@ -16,5 +17,10 @@ namespace ZenteRix.Api.Presentation
         IScheduler TaskPool { get; }
 
         IScheduler NewThread { get; }
+
+        /// <summary>
+        /// The UI thread's synchronisation context: Send runs a delegate on it and waits.
+        /// </summary>
+        SynchronizationContext ImmediateDispatcher { get; }
     }
 }

@@ -1,4 +1,5 @@
 using Autofac;
+using ZenteRix.Api;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Dialogs;
 using ZenteRix.Api.Presentation.Displays;
@@ -32,7 +33,7 @@ namespace ZenteRix.Client.Presentation
             builder.RegisterType<ContextMenuManager>().As<IContextMenuManager>().SingleInstance();
             builder.RegisterType<DialogProvider>().As<IDialogProvider>().SingleInstance();
             builder.RegisterType<WpfDispatcherAdapter>().As<IWpfDispatcherAdapter>().SingleInstance();
-            builder.RegisterType<DispatcherSchedulerProvider>().As<IDispatcherSchedulerProvider>().SingleInstance();
+            builder.RegisterType<DispatcherSchedulerProvider>().As<IDispatcherSchedulerProvider, ISchedulerProvider>().SingleInstance();
         }
     }
 }

@@ -1,4 +1,5 @@
 using Autofac;
+using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Views;
 using ZenteRix.Api.Presentation.Windows;
 using ZenteRix.Platform.Presentation.Wpf.Views;

@@ -7,7 +7,7 @@ using ZenteRix.Api.Presentation.Workbooks;
 using ZenteRix.Plugins.BlockBarDisplay.Interfaces;
 using ZenteRix.Plugins.BlockBarDisplay.Properties;
 using SELNEVO.Core.Utilities;
-using ZenteRix.Plugins.BlockBarDisplay.Enumerations;
+using static ZenteRix.Plugins.BlockBarDisplay.Enumerations;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces.AtlasPropertyGrid;
 using ZenteRix.Platform.Presentation.Wpf.UserControls.PropertyGrid;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using Autofac;
-using Atlas.BlockBarDisplay.ViewModels.DisplayProperties;
+using ZenteRix.Plugins.BlockBarDisplay.ViewModels;
 using ZenteRix.Api;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Sessions;

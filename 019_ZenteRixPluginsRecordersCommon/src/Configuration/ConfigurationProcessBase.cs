@@ -61,7 +61,7 @@ namespace ZenteRix.Plugins.Recorders.Common.Configuration
             {
                 // The parameter added next uses the id of this channel, so the channel must be
                 // added first.
-                AddChannel(channelDefinition.Identifier, 0, channelDefinition.DataType, ChannelDataSourceType.Calculated);
+                AddChannel(channelDefinition.Identifier, 0, channelDefinition.DataType, ChannelDataSourceType.RowData);
                 AddDiagnosticParameter(channelDefinition.Identifier, channelDefinition.Name, channelDefinition.Description);
             }
         }

@@ -11,7 +11,7 @@ namespace ZenteRix.Plugins.Recorders.Common.Configuration
     {
         private static readonly Dictionary<DataSource, ChannelDataSourceType> DataSourceConversions = new Dictionary<DataSource, ChannelDataSourceType>
         {
-            {DataSource.Periodic, ChannelDataSourceType.Serial}
+            {DataSource.Periodic, ChannelDataSourceType.Periodic}
         };
 
         /// <summary>

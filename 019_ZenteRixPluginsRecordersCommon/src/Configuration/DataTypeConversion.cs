@@ -11,29 +11,29 @@ namespace ZenteRix.Plugins.Recorders.Common.Configuration
         private static readonly Dictionary<DataType, PRIDETIX.SqlRace.Enumerators.DataType> DataTypeConversions =
             new Dictionary<DataType, PRIDETIX.SqlRace.Enumerators.DataType>
             {
-                { DataType.Packed, PRIDETIX.SqlRace.Enumerators.DataType.Packed },
-                { DataType.Char, PRIDETIX.SqlRace.Enumerators.DataType.Char },
-                { DataType.UShort, PRIDETIX.SqlRace.Enumerators.DataType.UShort },
-                { DataType.Short, PRIDETIX.SqlRace.Enumerators.DataType.Short },
-                { DataType.UInt, PRIDETIX.SqlRace.Enumerators.DataType.UInt },
-                { DataType.Int, PRIDETIX.SqlRace.Enumerators.DataType.Int },
-                { DataType.LLong, PRIDETIX.SqlRace.Enumerators.DataType.Int },
-                { DataType.Float, PRIDETIX.SqlRace.Enumerators.DataType.Float },
-                { DataType.TripleFloat, PRIDETIX.SqlRace.Enumerators.DataType.TripleFloat },
+                { DataType.Packed, PRIDETIX.SqlRace.Enumerators.DataType.Unsigned8Bit },
+                { DataType.Char, PRIDETIX.SqlRace.Enumerators.DataType.Signed8Bit },
+                { DataType.UShort, PRIDETIX.SqlRace.Enumerators.DataType.Unsigned16Bit },
+                { DataType.Short, PRIDETIX.SqlRace.Enumerators.DataType.Signed16Bit },
+                { DataType.UInt, PRIDETIX.SqlRace.Enumerators.DataType.Unsigned32Bit },
+                { DataType.Int, PRIDETIX.SqlRace.Enumerators.DataType.Signed32Bit },
+                { DataType.LLong, PRIDETIX.SqlRace.Enumerators.DataType.Signed32Bit },
+                { DataType.Float, PRIDETIX.SqlRace.Enumerators.DataType.FloatingPoint32Bit },
+                { DataType.TripleFloat, PRIDETIX.SqlRace.Enumerators.DataType.TripleFloatingPoint32Bit },
                 { DataType.Double, PRIDETIX.SqlRace.Enumerators.DataType.Double },
             };
 
         private static readonly Dictionary<PRIDETIX.SqlRace.Enumerators.DataType, DataType> SqlRaceDataTypeConversions =
             new Dictionary<PRIDETIX.SqlRace.Enumerators.DataType, DataType>
             {
-                { PRIDETIX.SqlRace.Enumerators.DataType.Packed, DataType.Packed },
-                { PRIDETIX.SqlRace.Enumerators.DataType.Char, DataType.Char },
-                { PRIDETIX.SqlRace.Enumerators.DataType.UShort, DataType.UShort },
-                { PRIDETIX.SqlRace.Enumerators.DataType.Short, DataType.Short },
-                { PRIDETIX.SqlRace.Enumerators.DataType.UInt, DataType.UInt },
-                { PRIDETIX.SqlRace.Enumerators.DataType.Int, DataType.Int },
-                { PRIDETIX.SqlRace.Enumerators.DataType.Float, DataType.Float },
-                { PRIDETIX.SqlRace.Enumerators.DataType.TripleFloat, DataType.TripleFloat },
+                { PRIDETIX.SqlRace.Enumerators.DataType.Unsigned8Bit, DataType.Packed },
+                { PRIDETIX.SqlRace.Enumerators.DataType.Signed8Bit, DataType.Char },
+                { PRIDETIX.SqlRace.Enumerators.DataType.Unsigned16Bit, DataType.UShort },
+                { PRIDETIX.SqlRace.Enumerators.DataType.Signed16Bit, DataType.Short },
+                { PRIDETIX.SqlRace.Enumerators.DataType.Unsigned32Bit, DataType.UInt },
+                { PRIDETIX.SqlRace.Enumerators.DataType.Signed32Bit, DataType.Int },
+                { PRIDETIX.SqlRace.Enumerators.DataType.FloatingPoint32Bit, DataType.Float },
+                { PRIDETIX.SqlRace.Enumerators.DataType.TripleFloatingPoint32Bit, DataType.TripleFloat },
                 { PRIDETIX.SqlRace.Enumerators.DataType.Double, DataType.Double },
             };
 

@@ -49,5 +49,10 @@ namespace ZenteRix.Plugins.Recorders.Common.Helpers
                 AtlasLogger.Warning(message);
             }
         }
+
+        public void Trace(string message)
+        {
+            AtlasLogger.Trace(message);
+        }
     }
 }

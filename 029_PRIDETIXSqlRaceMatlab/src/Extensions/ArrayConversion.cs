@@ -26,7 +26,7 @@ namespace PRIDETIX.SqlRace.Matlab.Extensions
             switch (sqlRaceDataType)
             {
                 //double
-                case DataType.DoublePrecisionFloatingPoint:
+                case DataType.Double64Bit:
                     for (var i = offset; i < offset + size; i++)
                     {
                         Buffer.BlockCopy(BitConverter.GetBytes(doubleData[i]), 0, newDataArray, timesCopied, sampleSizeInBytes);
@@ -35,7 +35,7 @@ namespace PRIDETIX.SqlRace.Matlab.Extensions
                     }
                     break;
                 //float
-                case DataType.SinglePrecisionFloatingPoint:
+                case DataType.FloatingPoint32Bit:
                     for (var i = offset; i < offset + size; i++)
                     {
                         // Convert.ToSingle rounds to the nearest float; values too large for a
@@ -46,7 +46,7 @@ namespace PRIDETIX.SqlRace.Matlab.Extensions
                     }
                     break;
                 //int
-                case DataType.SignedThirtyTwoBitInteger:
+                case DataType.Signed32Bit:
                     for (var i = offset; i < offset + size; i++)
                     {
                         // Convert.ToInt32 rounds half to even (2.5 becomes 2), and throws
@@ -57,7 +57,7 @@ namespace PRIDETIX.SqlRace.Matlab.Extensions
                     }
                     break;
                 //uint
-                case DataType.UnsignedThirtyTwoBitInteger:
+                case DataType.Unsigned32Bit:
                     for (var i = offset; i < offset + size; i++)
                     {
                         // Negative inputs are stored as their absolute value, so -5 is written as
@@ -68,7 +68,7 @@ namespace PRIDETIX.SqlRace.Matlab.Extensions
                     }
                     break;
                 //short
-                case DataType.SignedSixteenBitInteger:
+                case DataType.Signed16Bit:
                     for (var i = offset; i < offset + size; i++)
                     {
                         Buffer.BlockCopy(BitConverter.GetBytes(Convert.ToInt16(doubleData[i])), 0, newDataArray, timesCopied, sampleSizeInBytes);
@@ -77,7 +77,7 @@ namespace PRIDETIX.SqlRace.Matlab.Extensions
                     }
                     break;
                 //ushort
-                case DataType.UnsignedSixteenBitInteger:
+                case DataType.Unsigned16Bit:
                     for (var i = offset; i < offset + size; i++)
                     {
                         Buffer.BlockCopy(BitConverter.GetBytes(Convert.ToUInt16(Math.Abs(doubleData[i]))), 0, newDataArray, timesCopied, sampleSizeInBytes);
@@ -86,7 +86,7 @@ namespace PRIDETIX.SqlRace.Matlab.Extensions
                     }
                     break;
                 //sbyte
-                case DataType.SignedEightBitInteger:
+                case DataType.Signed8Bit:
                     for (var i = offset; i < offset + size; i++)
                     {
                         // The value is widened to two bytes, but only the first byte is copied. On
@@ -97,7 +97,7 @@ namespace PRIDETIX.SqlRace.Matlab.Extensions
                     }
                     break;
                 //byte
-                case DataType.UnsignedEightBitInteger:
+                case DataType.Unsigned8Bit:
                     for (var i = offset; i < offset + size; i++)
                     {
                         // Only the low byte of the two-byte ushort is copied; Math.Abs turns -3
@@ -122,35 +122,35 @@ namespace PRIDETIX.SqlRace.Matlab.Extensions
         {
             switch (sqlRaceDataType)
             {
-                case DataType.DoublePrecisionFloatingPoint:
+                case DataType.Double64Bit:
                     sampleSizeInBytes = 8;
                     dataType = typeof(double);
                     break;
-                case DataType.SinglePrecisionFloatingPoint:
+                case DataType.FloatingPoint32Bit:
                     sampleSizeInBytes = 4;
                     dataType = typeof(float);
                     break;
-                case DataType.SignedThirtyTwoBitInteger:
+                case DataType.Signed32Bit:
                     sampleSizeInBytes = 4;
                     dataType = typeof(int);
                     break;
-                case DataType.UnsignedThirtyTwoBitInteger:
+                case DataType.Unsigned32Bit:
                     sampleSizeInBytes = 4;
                     dataType = typeof(uint);
                     break;
-                case DataType.SignedSixteenBitInteger:
+                case DataType.Signed16Bit:
                     sampleSizeInBytes = 2;
                     dataType = typeof(short);
                     break;
-                case DataType.UnsignedSixteenBitInteger:
+                case DataType.Unsigned16Bit:
                     sampleSizeInBytes = 2;
                     dataType = typeof(ushort);
                     break;
-                case DataType.SignedEightBitInteger:
+                case DataType.Signed8Bit:
                     sampleSizeInBytes = 1;
                     dataType = typeof(sbyte);
                     break;
-                case DataType.UnsignedEightBitInteger:
+                case DataType.Unsigned8Bit:
                     sampleSizeInBytes = 1;
                     dataType = typeof(byte);
                     break;

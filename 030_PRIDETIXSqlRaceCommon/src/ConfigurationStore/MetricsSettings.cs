@@ -7,8 +7,12 @@ namespace PRIDETIX.SqlRace.Common.ConfigurationStore
 	/// <summary>
 	/// Represents the configurable settings for SQLRacePM metrics
 	/// </summary>
-	public class MetricsSettings
+	public class MetricsSettings : IMetricsSettings
 	{
+        public MetricsSettings()
+        {
+        }
+
 
         /// <summary>
         /// This field is mutable and static, so any change to it affects the fallback port for
@@ -71,6 +75,8 @@ namespace PRIDETIX.SqlRace.Common.ConfigurationStore
 		public string ConnectionString { get; private set;}
 		public string PortNumber { get; private set; }
 		public bool Enabled { get; private set; }
+
+        bool IMetricsSettings.Enabled { get => Enabled; set => Enabled = value; }
 
         public bool RecorderMetricsEnabled { get; private set; }
 

@@ -11,7 +11,7 @@ namespace PRIDETIX.SqlRace.Common.IoC
     /// Resolves services from a MEF ExportProvider; a lookup without a key uses the contract name
     /// derived from the service type.
     /// </summary>
-    internal class MefServiceLocator : ServiceLocatorImplBase
+    internal class MefServiceLocator : ServiceLocatorImplBase, IServiceLocator
     {
         private readonly ExportProvider provider;
 

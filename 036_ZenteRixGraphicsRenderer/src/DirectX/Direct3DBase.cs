@@ -50,6 +50,22 @@ namespace ZenteRix.Graphics.Renderer.DirectX
 
         #endregion
 
+        #region Constructors
+
+        /// <summary>
+        /// Feature level 10.0 is the least the renderers' shaders (vs/gs/ps 4.0) run on; the
+        /// highest the adapter supports is taken.
+        /// </summary>
+        protected Direct3DBase(ILogger logger, GraphicsOptions graphicsOptions, ClientDetails clientDetails)
+        {
+            Logger = logger;
+            GraphicsOptions = graphicsOptions;
+            this.clientDetails = clientDetails;
+            FeatureLevels = new[] { FeatureLevel.Level_11_0, FeatureLevel.Level_10_1, FeatureLevel.Level_10_0 };
+        }
+
+        #endregion
+
         #region Public Properties
 
         public ClientDetails ClientDetails
@@ -66,7 +82,7 @@ namespace ZenteRix.Graphics.Renderer.DirectX
         {
             // SingleThreaded with PreventInternalThreadingOptimizations means the device and
             // context must only ever be used from one thread; no locking is done here.
-            get { return DeviceCreationFlags.BgraSupport | DeviceCreationFlags.PreventInternalThreadingOptimizations | DeviceCreationFlags.SingleThreaded; }
+            get { return DeviceCreationFlags.BgraSupport | DeviceCreationFlags.PreventThreadingOptimizations | DeviceCreationFlags.SingleThreaded; }
         }
 
         public BlendState DisabledBlendState { get; private set; }

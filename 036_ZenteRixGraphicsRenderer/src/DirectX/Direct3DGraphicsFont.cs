@@ -188,7 +188,7 @@ internal sealed class Direct3DGraphicsFont : DisposableBase
     private class FontDetails
     {
         #region Public Fields
-        public readonly Dictionary<TextColour, Bitmap> AtlasBitmaps = new();
+        public readonly Dictionary<TextColour, System.Drawing.Bitmap> AtlasBitmaps = new();
         public readonly Dictionary<char, RectangleF> CharactersBounds = new();
         public float AtlasHeight;
         public float AtlasWidth;
@@ -217,9 +217,9 @@ internal sealed class Direct3DGraphicsFont : DisposableBase
     #endregion
 
     #region Private Methods
-    private Bitmap CreateAtlasBitmap(TextColour colour)
+    private System.Drawing.Bitmap CreateAtlasBitmap(TextColour colour)
     {
-        var bitmap = new Bitmap((int) Math.Ceiling(fontDetails.AtlasWidth),
+        var bitmap = new System.Drawing.Bitmap((int) Math.Ceiling(fontDetails.AtlasWidth),
             (int) Math.Ceiling(fontDetails.AtlasHeight), PixelFormat.Format32bppArgb);
 
         using (var g = System.Drawing.Graphics.FromImage(bitmap))
@@ -403,7 +403,7 @@ internal sealed class Direct3DGraphicsFont : DisposableBase
         return details;
     }
 
-    private Bitmap GetAtlasBitmap(TextColour colour)
+    private System.Drawing.Bitmap GetAtlasBitmap(TextColour colour)
     {
         if (!fontDetails.AtlasBitmaps.TryGetValue(colour, out var bitmap))
         {

@@ -13,5 +13,9 @@ namespace ZenteRix.Automation.Api.Enums
         SingleLap = 1,
         FastestLap = 2,
         AbsoluteWholeSession = 3,
+        None = 4,
+        TimeBased = 5,
+        LieUpLaps = 6,
+        CompareLaps = 7,
     }
 }

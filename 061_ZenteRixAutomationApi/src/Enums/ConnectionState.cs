@@ -13,6 +13,12 @@ namespace ZenteRix.Automation.Api.Enums
         AccessDeniedForbidden = 2,
         ConnectedReadWrite = 3,
         ConnectedReadOnly = 4,
-        NotAvailable = 5
+        NotAvailable = 5,
+        Unloaded = 6,
+        Connecting = 7,
+        Connected = 8,
+        Disconnecting = 9,
+        Disconnected = 10,
+        Faulted = 11
     }
 }

@@ -18,6 +18,9 @@ namespace ZenteRix.Automation.Api.Enums
         [Description( "Left" )]
         Left    = 2,
         [Description( "Right" )]
-        Right   = 3
+        Right   = 3,
+        Automatic = 4,
+        Display = 5,
+        Distribution = 6
     }
 }

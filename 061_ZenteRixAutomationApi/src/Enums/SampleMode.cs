@@ -25,6 +25,11 @@ namespace ZenteRix.Automation.Api.Enums
         MinimumToMaximum    = 4,
         /// <summary>Largest then smallest.</summary>
         [Description( "Maximum To Minimum" )]
-        MaximumToMinimum    = 5
+        MaximumToMinimum    = 5,
+        Auto = 6,
+        Raw = 7,
+        Filtered = 8,
+        Resampled = 9,
+        Hybrid = 10
     }
 }

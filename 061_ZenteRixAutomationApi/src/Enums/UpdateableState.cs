@@ -14,6 +14,10 @@ namespace ZenteRix.Automation.Api.Enums
         Running,
         Paused,
         RunOnce,
-        Faulted
+        Faulted,
+        Attached,
+        Attaching,
+        Detached,
+        Detaching
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using PRIDETIX.SqlRace.Common;
 using PRIDETIX.SqlRace.Common.IoC;
-using PRIDETIX.SqlRace.Common.Logging;
 using PRIDETIX.SqlRace.Domain;
 using PRIDETIX.SqlRace.UI.Model;
 

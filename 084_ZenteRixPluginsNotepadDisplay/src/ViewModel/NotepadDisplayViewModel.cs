@@ -15,7 +15,6 @@ using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Diagnostics;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Commands;
-using ZenteRix.Api.Presentation.Data;
 using ZenteRix.Api.Presentation.Dialogs;
 using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Presentation.Input;

@@ -12,8 +12,8 @@ using IDataRange = ZenteRix.Api.Data.IDataRange;
 using IDisplayPrivateTimeBase = ZenteRix.Api.Presentation.ViewModels.IDisplayPrivateTimeBase;
 using IDisplayViewModel = ZenteRix.Api.Presentation.ViewModels.IDisplayViewModel;
 using IDynamicPropertyStateProvider = ZenteRix.Api.Presentation.IDynamicPropertyStateProvider;
-using PointChangedEventArgs = ZenteRix.Api.PointChangedEventArgs;
-using TimebaseChangedEventArgs = ZenteRix.Api.TimebaseChangedEventArgs;
+using PointChangedEventArgs = ZenteRix.Api.Data.Sessions.PointChangedEventArgs;
+using TimebaseChangedEventArgs = ZenteRix.Api.Data.Sessions.TimebaseChangedEventArgs;
 
 namespace ZenteRix.Automation.Server.Services
 {
@@ -140,9 +140,9 @@ namespace ZenteRix.Automation.Server.Services
                 // The send lambda reads the TimeBase property when it runs, so a change arriving
                 // mid-broadcast can make later clients see the newer value.
                 Broadcast(
-                    clients: clients,
-                    send: (c) => { c.OnCursorPointChanged(TimeBase.CursorPoint); },
-                    failed: OnTimeBaseCallbackException
+                    callbacks: clients,
+                    operation: (c) => { c.OnCursorPointChanged(TimeBase.CursorPoint); },
+                    onException: OnTimeBaseCallbackException
                 );
             }
 
@@ -157,9 +157,9 @@ namespace ZenteRix.Automation.Server.Services
                 }
 
                 Broadcast(
-                    clients: clients,
-                    send: (c) => { c.OnTimeBaseChanged(TimeBase.StartTime, TimeBase.EndTime); },
-                    failed: OnTimeBaseCallbackException
+                    callbacks: clients,
+                    operation: (c) => { c.OnTimeBaseChanged(TimeBase.StartTime, TimeBase.EndTime); },
+                    onException: OnTimeBaseCallbackException
                 );
             }
 

@@ -303,8 +303,8 @@ public abstract partial class AutomationServiceBase : IAlarmsService, IAutomatio
     /// </summary>
     private void QueueSessionLoadRequest(SessionId sessionId, ISessionSummary sessionSummary, ISessionLoadRequestContext context)
     {
-        Guid containerInstanceIdentifier = sessionId.Set;
-        Guid compositeSessionInstanceIdentifier = sessionId.CompositeSession;
+        Guid containerInstanceIdentifier = (Guid)sessionId.Set;
+        Guid compositeSessionInstanceIdentifier = (Guid)sessionId.CompositeSession;
 
         ZenteRix.Api.Data.Workflows.ISessionLoadRequest sessionLoadRequest = this.sessionLoadRequestFactory.Create(new CompositeSessionContainerIdentifier(containerInstanceIdentifier),
                                                                                       new CompositeSessionIdentifier(compositeSessionInstanceIdentifier),

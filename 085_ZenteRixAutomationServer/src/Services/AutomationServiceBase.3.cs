@@ -5,32 +5,25 @@ using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.DataSource;
 using ZenteRix.Api.Data.Parameters;
-using ZenteRix.Api.Data.Recording;
-using ZenteRix.Api.Data.Replay;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Diagnostics;
 using ZenteRix.Api.Model;
 using ZenteRix.Api.Presentation.AxisMapping;
-using ZenteRix.Api.Presentation.DataArea;
 using ZenteRix.Api.Presentation.Displays;
-using ZenteRix.Api.Presentation.Displays.MessageDisplay;
 using ZenteRix.Api.Presentation.ParameterProperties;
 using ZenteRix.Api.Presentation.Pages;
-using ZenteRix.Api.Presentation.Ribbon;
 using ZenteRix.Api.Presentation.Signals;
-using ZenteRix.Api.Presentation.StatePersistence;
 using ZenteRix.Api.Presentation.ViewModels;
-using ZenteRix.Api.Violations;
 using ZenteRix.Automation.Api;
 using ZenteRix.Automation.Api.Faults;
 using ZenteRix.Automation.Api.Models;
-using ZenteRix.Automation.Server.Hosting;
 using ZenteRix.Automation.Server.Properties;
 using SELNEVO.Core;
+using Display = ZenteRix.Automation.Api.Models.Display;
+using ISessionService = ZenteRix.Automation.Api.ISessionService;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CharacterSettings = ZenteRix.Api.Presentation.Displays.MessageDisplay.CharacterSettings;
 
 namespace ZenteRix.Automation.Server.Services
 {
@@ -89,7 +82,7 @@ namespace ZenteRix.Automation.Server.Services
         {
             // Only the top-level containers are searched; an id that matches a composite session
             // rather than a set is not found.
-            ICompositeSessionContainerController result = sessionService.CompositeSessionContainerControllers.FirstOrDefault(cssc => cssc.InstanceIdentifier == setId);
+            ICompositeSessionContainerController result = sessionService.CompositeSessionContainerControllers.FirstOrDefault(cssc => (Guid)cssc.InstanceIdentifier == setId);
 
             if (result == null)
             {

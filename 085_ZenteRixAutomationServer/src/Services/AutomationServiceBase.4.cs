@@ -23,7 +23,9 @@ using SELNEVO.Core;
 using AutomationObjectId = ZenteRix.Automation.Api.Models.ObjectId;
 using ObjectId = ZenteRix.Automation.Api.Models.ObjectId;
 using Page = ZenteRix.Automation.Api.Models.Page;
+using ParameterValues = ZenteRix.Automation.Api.Models.ParameterValues;
 using SampleMode = ZenteRix.Automation.Api.Enums.SampleMode;
+using StatisticOption = ZenteRix.Automation.Api.Enums.StatisticOption;
 using StatisticsData = ZenteRix.Automation.Api.Models.StatisticsData;
 
 namespace ZenteRix.Automation.Server.Services
@@ -355,7 +357,7 @@ namespace ZenteRix.Automation.Server.Services
         public ParameterValues GetNextData(SessionId sessionId, String parameterIdentifier, Int64 numberOfSamples, SampleMode sampleMode, Boolean interpolate)
         {
             Double[] data;
-            OCS.Core.DataStatusType[] status;
+            SELNEVO.Core.DataStatusType[] status;
             // numberOfSamples is narrowed to Int32, so values above Int32.MaxValue wrap.
             // SampleCount echoes the requested count, not the length of the returned data.
             GetPda(sessionId, parameterIdentifier).GetNextData((Int32)numberOfSamples, ToAtlasSampleMode(sampleMode), interpolate, out data, out status);
@@ -431,12 +433,12 @@ namespace ZenteRix.Automation.Server.Services
         {
             Double min, max, mean, rms, stdDev;
             Int64 minTime, maxTime;
-            OCS.Core.DataStatusType minStatus, maxStatus;
+            SELNEVO.Core.DataStatusType minStatus, maxStatus;
             Double numerator, denominator;
             Int32 validDataCount;
             ILap lap;
             Double singleMean, singleStdDev, positiveMean, positiveStdDev, negativeMean, negativeStdDev, lowMean, lowStdDev;
-            GetPda(sessionId, parameterIdentifier).GetDataStatistics(startTime, duration, statisticOptions, weightedStatistics, out min, out max, out mean, out rms, out stdDev, out minTime, out maxTime, out minStatus, out maxStatus, out numerator, out denominator, out validDataCount, out lap, out singleMean, out singleStdDev, out positiveMean, out positiveStdDev, out negativeMean, out negativeStdDev, out lowMean, out lowStdDev);
+            GetPda(sessionId, parameterIdentifier).GetDataStatistics(startTime, duration, (ZenteRix.Api.Data.ParameterDataAccess.StatisticOption)statisticOptions, weightedStatistics, out min, out max, out mean, out rms, out stdDev, out minTime, out maxTime, out minStatus, out maxStatus, out numerator, out denominator, out validDataCount, out lap, out singleMean, out singleStdDev, out positiveMean, out positiveStdDev, out negativeMean, out negativeStdDev, out lowMean, out lowStdDev);
             return new StatisticsData(min, max, mean, rms, stdDev, minTime, maxTime, minStatus.ToDto(), maxStatus.ToDto(), numerator, denominator, validDataCount, singleMean, singleStdDev, positiveMean, positiveStdDev, negativeMean, negativeStdDev, lowMean, lowStdDev);
         }
 

@@ -57,7 +57,7 @@ namespace ZenteRix.Automation.Server.Services
                                                                                                                        timestamp,
                                                                                                                        description,
                                                                                                                        groupName,
-                                                                                                                       eventPriority,
+                                                                                                                       (ZenteRix.Api.Data.Events.EventPriority)eventPriority,
                                                                                                                        persist);
 
             if (definition == null)

@@ -76,7 +76,7 @@ namespace ZenteRix.Automation.Server.Services
                 // provider marks the property read-only at present.
                 if (property.IsReadOnly || DynamicPropertyStateProvider?.GetPropertyReadOnly(property.Name) == true)
                 {
-                    throw FaultFactory.CreateSenderFault<DisplayServiceFault>(nameof(DisplayServiceFault.PropertyIsReadOnly), nameof(SetPropertyValue));
+                    throw FaultFactory.CreateSenderFault<DisplayServiceFault>(nameof(ZenteRix.Automation.Api.Constants.FaultReasons.PropertyIsReadOnly), nameof(SetPropertyValue));
                 }
                 // A value sent without a type name is read as the property's own type.
                 if (string.IsNullOrEmpty(propertyValue.TypeAssemblyQualifiedName))
@@ -101,7 +101,7 @@ namespace ZenteRix.Automation.Server.Services
                     property = Properties.FirstOrDefault(pd => string.Equals(pd.DisplayName, propertyName, StringComparison.CurrentCultureIgnoreCase));
                     if (property == null)
                     {
-                        throw FaultFactory.CreateSenderFault<DisplayServiceFault>(nameof(DisplayServiceFault.NoPropertyFound), nameof(FindProperty));
+                        throw FaultFactory.CreateSenderFault<DisplayServiceFault>(nameof(ZenteRix.Automation.Api.Constants.FaultReasons.NoPropertyFound), nameof(FindProperty));
                     }
                 }
                 return property;

@@ -32,6 +32,8 @@ namespace PRIDETIX.SqlRace.Domain.MountedSessions
 
         public event EventHandler<MountedSessionEvents.EventsAdded> EventsAdded;
 
+        public event EventHandler<MountedSessionEvents.ConfigurationBound> ConfigurationBound;
+
         public string Identifier { get; private set; }
 
         public DateTimeOffset Timestamp { get; }
@@ -97,12 +99,18 @@ namespace PRIDETIX.SqlRace.Domain.MountedSessions
             {
                 lock (sync)
                 {
-                    return new SELNEVO.Configuration.ConfigurationView(configurations
-                        .Where(c => configurationBindings.ContainsKey(c.Identifier))
-                        .Select(c => new SELNEVO.Configuration.Filter.ChannelOffsetConfigurationFilter(c.Resolve(), configurationBindings[c.Identifier]))
-                        .ToList());
+                    return BoundConfiguration(configurationBindings.Keys);
                 }
             }
+        }
+
+        private SELNEVO.Configuration.Configuration BoundConfiguration(IEnumerable<string> identifiers)
+        {
+            var bound = new HashSet<string>(identifiers);
+            return new SELNEVO.Configuration.ConfigurationView(configurations
+                .Where(c => bound.Contains(c.Identifier))
+                .Select(c => new SELNEVO.Configuration.Filter.ChannelOffsetConfigurationFilter(c.Resolve(), configurationBindings[c.Identifier]))
+                .ToList());
         }
 
         public abstract MountedSessionCapabilities Capabilities { get; }
@@ -171,17 +179,25 @@ namespace PRIDETIX.SqlRace.Domain.MountedSessions
 
         /// <summary>
         /// Binds configuration identifiers to the channel offsets their channels take in this
-        /// session; a later binding of the same identifier replaces the earlier one.
+        /// session; a later binding of the same identifier replaces the earlier one. Listeners are
+        /// told of the configurations bound.
         /// </summary>
         protected void BindConfiguration(IEnumerable<KeyValuePair<string, uint>> channelOffsets)
         {
+            SELNEVO.Configuration.Configuration bound;
             lock (sync)
             {
+                var identifiers = new List<string>();
                 foreach (var binding in channelOffsets)
                 {
                     configurationBindings[binding.Key] = binding.Value;
+                    identifiers.Add(binding.Key);
                 }
+
+                bound = BoundConfiguration(identifiers);
             }
+
+            ConfigurationBound?.Invoke(this, new MountedSessionEvents.ConfigurationBound(bound));
         }
 
         protected void RaiseDataAdded(MountedSessionEvents.DataAdded args)

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace PRIDETIX.SqlRace.Domain.MountedSessions
 {
     /// <summary>
-    /// The notices a mounted session raises when data or events arrive.
+    /// The notices a mounted session raises when data or events arrive, or configurations are
+    /// bound.
     /// </summary>
     public static class MountedSessionEvents
     {
@@ -44,6 +45,20 @@ namespace PRIDETIX.SqlRace.Domain.MountedSessions
             public TimeRange TimeRange { get; }
 
             public Lazy<IList<Event>> Events { get; }
+        }
+
+        /// <summary>
+        /// Configurations newly bound to their channel offsets, as one configuration with the
+        /// session's local channel ids.
+        /// </summary>
+        public sealed class ConfigurationBound : EventArgs
+        {
+            public ConfigurationBound(SELNEVO.Configuration.Configuration configuration)
+            {
+                Configuration = configuration;
+            }
+
+            public SELNEVO.Configuration.Configuration Configuration { get; }
         }
     }
 }

@@ -13,8 +13,16 @@ namespace ZenteRix.Api.Presentation.Displays
 
         public string DisplayType { get; }
 
-        public Type ViewType { get; }
+        public Type ViewType { get; set; }
 
-        public Type ViewModelType { get; }
+        public Type ViewModelType { get; set; }
+
+        public DisplayCommandRegistration MenuRegistration { get; set; }
+
+        public DisplayCommandRegistration ToolbarRegistration { get; set; }
+
+        public Type DisplayPropertiesViewModelType { get; set; }
+
+        public Type ParameterPropertiesViewModelType { get; set; }
     }
 }

@@ -3,7 +3,8 @@ using System;
 namespace ZenteRix.Api.Presentation.Displays
 {
     /// <summary>
-    /// A display type registered by a plug-in: its name and the types of its view and view model.
+    /// A display type registered by a plug-in: its name, the types of its view and view model, its menu entry and
+    /// toolbar button, and the view models of its display and parameter properties.
     /// </summary>
     public interface IDisplayRegistration
     {
@@ -12,5 +13,13 @@ namespace ZenteRix.Api.Presentation.Displays
         Type ViewType { get; }
 
         Type ViewModelType { get; }
+
+        DisplayCommandRegistration MenuRegistration { get; }
+
+        DisplayCommandRegistration ToolbarRegistration { get; }
+
+        Type DisplayPropertiesViewModelType { get; }
+
+        Type ParameterPropertiesViewModelType { get; }
     }
 }

@@ -8,5 +8,17 @@ namespace ZenteRix.Api.Presentation.Input
     public interface IKeyHandlingService : IDisposable
     {
         void RegisterKeyInputHandler(Guid commandId, EventHandler<KeyInputInfo> handler);
+
+        /// <summary>
+        /// Registers the handler; with <paramref name="isGlobal"/> the key reaches it whichever view model
+        /// has the focus, and the handler checks the key's view model itself.
+        /// </summary>
+        void RegisterKeyInputHandler(Guid commandId, EventHandler<KeyInputInfo> handler, bool isGlobal);
+
+        /// <summary>
+        /// Raised before a key goes to the command handlers; a handler that sets IsSuppressed keeps the key
+        /// from them.
+        /// </summary>
+        event EventHandler<KeyInputInfo> PreviewKeyHandler;
     }
 }

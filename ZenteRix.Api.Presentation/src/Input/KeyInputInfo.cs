@@ -14,7 +14,20 @@ namespace ZenteRix.Api.Presentation.Input
             Key = key;
         }
 
+        public KeyInputInfo(Guid viewModelId, Key key, ModifierKeys modifiers)
+            : this(viewModelId, key)
+        {
+            Modifiers = modifiers;
+        }
+
         public Guid ViewModelId { get; }
+
+        public ModifierKeys Modifiers { get; }
+
+        /// <summary>
+        /// Set by a preview handler to keep the key from the command handlers.
+        /// </summary>
+        public bool IsSuppressed { get; set; }
 
         public Key Key { get; }
     }

@@ -14,6 +14,11 @@ namespace ZenteRix.Api.Presentation.Menu
         IContextMenuItemViewModel CreateMenuItem(string name, string inputGestureText, bool isChecked, ICommand command = null,
             object commandParameter = null, ImageSource icon = null, bool isCheckable = false);
 
+        /// <summary>
+        /// A plain menu item running the command, enabled or not.
+        /// </summary>
+        IContextMenuItemViewModel CreateMenuItem(string name, ICommand executeCommand, bool isEnabled = true);
+
         IContextMenuItemViewModel CreateMenuSeparator();
     }
 }

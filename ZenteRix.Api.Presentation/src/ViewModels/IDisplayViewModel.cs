@@ -1,4 +1,10 @@
+using System;
 using System.Collections.Generic;
+using ZenteRix.Api.Core.Sessions;
+using ZenteRix.Api.Data.Parameters;
+using ZenteRix.Api.Data.Sessions;
+using ZenteRix.Api.Model;
+using ZenteRix.Api.Core;
 using ZenteRix.Api.Presentation.Menu;
 
 namespace ZenteRix.Api.Presentation.ViewModels
@@ -9,6 +15,38 @@ namespace ZenteRix.Api.Presentation.ViewModels
     public interface IDisplayViewModel : IScopedActiveViewModel
     {
         bool IsActive { get; set; }
+
+        AtlasColor BackgroundColor { get; set; }
+
+        /// <summary>
+        /// The display's model.
+        /// </summary>
+        Display Display { get; }
+
+        string DisplayPropertiesViewName { get; }
+
+        string ParameterPropertiesViewName { get; }
+
+        /// <summary>
+        /// Whether the display closes without asking.
+        /// </summary>
+        bool ForceRemove { get; set; }
+
+        /// <summary>
+        /// Whether the display keeps its set when the page's set changes.
+        /// </summary>
+        bool IsLockedToCurrentAssociation { get; set; }
+
+        ICompositeSessionContainerController CompositeSessionContainerController { get; }
+
+        event EventHandler CompositeSessionContainerChanged;
+
+        IParameterSetProvider ParameterSetProvider { get; }
+
+        /// <summary>
+        /// Associates the display with the set (Empty: with none); with save, the association is kept in the model.
+        /// </summary>
+        void SetCompositeSessionContainer(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier, bool save);
 
         bool CanModifyWindowContextMenu { get; }
 

@@ -10,6 +10,12 @@ namespace ZenteRix.Api.Presentation.Views
     {
         void RegisterView(string name, Type viewInterface, Type viewModelInterface);
 
+        /// <summary>
+        /// Registers a display properties view model under the name that displays give as their
+        /// DisplayPropertiesViewName (it has no view of its own: the property grid shows it).
+        /// </summary>
+        void RegisterDisplayPropertiesViewModel<TPropertiesViewModel>(string name);
+
         IViewRegistration GetRegistration(string name);
 
         void RegisterHostWindow(IWindow hostWindow);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Model;
+using ZenteRix.Api.Recorders;
 
 namespace ZenteRix.Api.Presentation.Workbooks
 {
@@ -17,6 +18,11 @@ namespace ZenteRix.Api.Presentation.Workbooks
         bool IsCurrentWorkbookClosing { get; }
 
         bool IsCurrentWorkbookDirty { get; }
+
+        /// <summary>
+        /// The recorders of the open workbook.
+        /// </summary>
+        IEnumerable<IRecorder> Recorders { get; }
 
         void AddCompositeSessionContainers(IList<CompositeSessionContainerModel> compositeSessionContainerModels);
 
@@ -59,6 +65,11 @@ namespace ZenteRix.Api.Presentation.Workbooks
         void SaveWorkbookAs(Workbook workbook, string fileName);
 
         void SetCurrentWorkbook(Workbook workbook);
+
+        /// <summary>
+        /// Marks the open workbook as having unsaved changes.
+        /// </summary>
+        void SetWorkbookDirty();
 
         bool TryGetCurrentWorkbookBackupLocation(out string directoryPath);
     }

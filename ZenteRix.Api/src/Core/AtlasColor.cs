@@ -63,6 +63,11 @@ namespace ZenteRix.Api.Core
 
         public byte B { get; }
 
+        /// <summary>
+        /// The colour packed into 32 bits as 0xAARRGGBB.
+        /// </summary>
+        public uint ColorValue => (uint)(A << 24 | R << 16 | G << 8 | B);
+
         public static bool operator ==(AtlasColor left, AtlasColor right) => left.Equals(right);
 
         public static bool operator !=(AtlasColor left, AtlasColor right) => !(left == right);

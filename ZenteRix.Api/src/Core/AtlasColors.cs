@@ -13,6 +13,11 @@ namespace ZenteRix.Api.Core
 
         public static readonly AtlasColor LimeGreen = new AtlasColor(255, 50, 205, 50);
 
+        /// <summary>
+        /// The notepad's background: a pale yellow (WPF's LightYellow).
+        /// </summary>
+        public static readonly AtlasColor NotePad = new AtlasColor(255, 255, 255, 224);
+
         public static readonly AtlasColor Red = new AtlasColor(255, 255, 0, 0);
 
         public static readonly AtlasColor Transparent = new AtlasColor(0, 255, 255, 255);

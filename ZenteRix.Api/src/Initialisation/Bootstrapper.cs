@@ -9,9 +9,12 @@ using ZenteRix.Api.Configuration;
 using ZenteRix.Api.Core.Autofac;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Diagnostics;
 using ZenteRix.Api.Exceptions;
 using ZenteRix.Api.Plugins;
+using ZenteRix.Api.Timers;
+using ZenteRix.Api.Work;
 
 namespace ZenteRix.Api.Initialisation
 {
@@ -94,6 +97,9 @@ namespace ZenteRix.Api.Initialisation
             containerBuilder.RegisterSingleInstance<SystemEnvironmentInfoProvider, ISystemEnvironmentInfoProvider>();
             containerBuilder.RegisterSingleInstance<ShutdownProcessRegistry, IShutdownProcessRegistry>();
             containerBuilder.RegisterSingleInstance<AtlasMetrics, IAtlasMetrics>();
+            containerBuilder.RegisterSingleInstance<UpdateLoop, IUpdateLoop>();
+            containerBuilder.RegisterSingleInstance<WorkThrottlerFactory, IWorkThrottlerFactory>();
+            containerBuilder.RegisterSingleInstance<TimerFactory, ITimerFactory>();
         }
 
         protected virtual void OnRegisterTransientTypes(ContainerBuilder containerBuilder)

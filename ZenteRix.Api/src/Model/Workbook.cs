@@ -6,7 +6,7 @@ namespace ZenteRix.Api.Model
     /// <summary>
     /// The workbook: its pages and page groups, tool windows, x axis mappings, layout and file.
     /// </summary>
-    public sealed class Workbook : ModelBase
+    public sealed class Workbook : ModelBase, IWorkbook
     {
         public static readonly Workbook Empty = new Workbook();
 
@@ -19,6 +19,8 @@ namespace ZenteRix.Api.Model
         public string FilePath { get; set; }
 
         public WorkbookState State { get; set; }
+
+        public bool IsLockedToCurrentAssociation { get; set; }
 
         public string SerializedLayout { get; set; }
 

@@ -9,6 +9,8 @@ namespace ZenteRix.Api.Recorders
         Monitor = 1,
         AutoRecordIdle = 2,
         ManualRecording = 3,
-        AutoRecording = 4
+        AutoRecording = 4,
+        Starting = 5,
+        Stopped = 6
     }
 }

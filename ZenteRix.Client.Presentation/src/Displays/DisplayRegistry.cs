@@ -1,23 +1,65 @@
+using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
 using ZenteRix.Api.Presentation.Displays;
 
 namespace ZenteRix.Client.Presentation.Displays
 {
     /// <summary>
-    /// <see cref="IDisplayRegistry"/>: a later registration of a display type replaces the earlier one.
+    /// <see cref="IDisplayRegistry"/>: one registration a display type, to which the menu, toolbar and
+    /// properties registrations are added in any order; a later registration of a part replaces the earlier one.
     /// </summary>
     public sealed class DisplayRegistry : IDisplayRegistry
     {
-        private readonly ConcurrentDictionary<string, IDisplayRegistration> registrations = new ConcurrentDictionary<string, IDisplayRegistration>();
+        private readonly ConcurrentDictionary<string, DisplayRegistration> registrations = new ConcurrentDictionary<string, DisplayRegistration>();
 
         public void Register<TView, TViewModel>(string displayType)
         {
-            registrations[displayType] = new DisplayRegistration(displayType, typeof(TView), typeof(TViewModel));
+            Update(displayType, r =>
+            {
+                r.ViewType = typeof(TView);
+                r.ViewModelType = typeof(TViewModel);
+            });
+        }
+
+        public void RegisterMenu(string displayType, string name, string description, string iconUri)
+        {
+            Update(displayType, r => r.MenuRegistration = new DisplayCommandRegistration(name, description, iconUri, false));
+        }
+
+        public void RegisterToolbar(string displayType, string name, string description, string iconUri, bool isHidden)
+        {
+            Update(displayType, r => r.ToolbarRegistration = new DisplayCommandRegistration(name, description, iconUri, isHidden));
+        }
+
+        public void RegisterDisplayProperties<TPropertiesViewModel>(string displayType)
+        {
+            Update(displayType, r => r.DisplayPropertiesViewModelType = typeof(TPropertiesViewModel));
+        }
+
+        public void RegisterParameterProperties<TPropertiesViewModel>(string displayType)
+        {
+            Update(displayType, r => r.ParameterPropertiesViewModelType = typeof(TPropertiesViewModel));
         }
 
         public IDisplayRegistration GetRegistration(string displayType)
         {
             return displayType != null && registrations.TryGetValue(displayType, out var registration) ? registration : null;
+        }
+
+        public IEnumerable<IDisplayRegistration> GetAllRegistrations()
+        {
+            return registrations.Values.Cast<IDisplayRegistration>().ToList();
+        }
+
+        private void Update(string displayType, Action<DisplayRegistration> update)
+        {
+            var registration = registrations.GetOrAdd(displayType, t => new DisplayRegistration(t, null, null));
+            lock (registration)
+            {
+                update(registration);
+            }
         }
     }
 }

@@ -20,6 +20,11 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
             registrations[name] = new ViewRegistration(name, viewInterface, viewModelInterface);
         }
 
+        public void RegisterDisplayPropertiesViewModel<TPropertiesViewModel>(string name)
+        {
+            registrations[name] = new ViewRegistration(name, null, typeof(TPropertiesViewModel));
+        }
+
         public IViewRegistration GetRegistration(string name)
         {
             return name != null && registrations.TryGetValue(name, out var registration) ? registration : null;

@@ -1,3 +1,4 @@
+using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Views;
 using ZenteRix.Api.Presentation.Windows;
 

@@ -18,6 +18,10 @@ namespace ZenteRix.Platform.Properties
 
         public static string ConfigurationCategoryGeneral => ResourceManager.GetString("ConfigurationCategoryGeneral", Culture);
 
+        public static string ConfigurationAutoFitLaps => ResourceManager.GetString("ConfigurationAutoFitLaps", Culture);
+
+        public static string ConfigurationAutoFitLimit => ResourceManager.GetString("ConfigurationAutoFitLimit", Culture);
+
         public static string ConfigurationGeneral => ResourceManager.GetString("ConfigurationGeneral", Culture);
 
         public static string ConfigurationSubCategoryCrashReports => ResourceManager.GetString("ConfigurationSubCategoryCrashReports", Culture);

@@ -15,7 +15,8 @@ namespace ZenteRix.Tests.P105
     /// data, closed, loaded again and read back through a parameter data access. No licence exists
     /// here, so the session is built with the refusing writer; the job writes through the real writer
     /// behind that check, made over the same providers. An SFDL virtual parameter of the same
-    /// configuration is compiled and evaluated over the stored samples.
+    /// configuration is compiled and evaluated over the stored samples, and a filter parameter
+    /// (a built-in processor over one input) is read the same way.
     /// </summary>
     public class SessionJobTests
     {
@@ -38,6 +39,21 @@ namespace ZenteRix.Tests.P105
         public void FdlVirtualParameterIsCompiledAndEvaluatedOnTheSession()
         {
             Assert.Equal(Enumerable.Range(0, 10).Select(i => i * 20.0 + 1), Run(useLicensedWriter: true, "vTwice:Chassis"));
+        }
+
+        [Fact]
+        public void FilterParameterIsComputedFromItsInput()
+        {
+            // vCar rises 10 kph every 10 ms: its integral over seconds is 0.05 i^2 at sample i.
+            var values = Run(useLicensedWriter: true, "vCar:Chassis:Integral:0");
+            Assert.Equal(Enumerable.Range(0, 10).Select(i => 0.05 * i * i), values, new PrecisionComparer());
+        }
+
+        private sealed class PrecisionComparer : IEqualityComparer<double>
+        {
+            public bool Equals(double x, double y) => Math.Abs(x - y) < 1e-9;
+
+            public int GetHashCode(double obj) => 0;
         }
 
         private static double[] Run(bool useLicensedWriter, string readIdentifier = "vCar:Chassis")

@@ -13,10 +13,10 @@ namespace ZenteRix.Plugins.Recorders.Common.Configuration.File
         static ByteOrderConversion()
         {
             Dictionary<string, ByteOrderType> dictionary = new Dictionary<string, ByteOrderType>();
-            string key = ByteOrderType.MsbFirst.ToString();
-            dictionary[key] = ByteOrderType.MsbFirst;
-            string str2 = ByteOrderType.MsbLast.ToString();
-            dictionary[str2] = ByteOrderType.MsbLast;
+            string key = Programmatic.ByteOrder.MsbFirst.ToString();
+            dictionary[key] = ByteOrderType.BigEndian;
+            string str2 = Programmatic.ByteOrder.MsbLast.ToString();
+            dictionary[str2] = ByteOrderType.LittleEndian;
             ByteOrderConversions = dictionary;
         }
 

@@ -164,7 +164,7 @@ namespace ZenteRix.Plugins.Recorders.Common.Configuration.File
             }
             if (conversionInDict.Type == Common.Configuration.ConversionType.Rational)
             {
-                var rationalConversion = conversionInDict as RationalConversion;
+                var rationalConversion = conversionInDict as Common.Configuration.RationalConversion;
                 if (rationalConversion == null || rationalConversion.Coefficients.Length != 6)
                 {
                     throw new InvalidDataException("Invalid rational conversion coefficients.");

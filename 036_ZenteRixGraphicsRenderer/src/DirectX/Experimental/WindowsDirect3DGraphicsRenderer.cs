@@ -71,7 +71,7 @@ namespace ZenteRix.Graphics.Renderer.DirectX.Experimental
         {
             // The device is rebuilt for each set of client details, such as a new size or window.
             // A fixed WindowsForms option is used, so the caller's graphics options are ignored.
-            var graphicsOptions = new GraphicsOptions(SwapChainSubSystem.WindowsForms, false);
+            var graphicsOptions = new GraphicsOptions(SwapChainSubSystem.WindowsFormsDirect3D, false);
 
             this.direct3D?.Dispose();
             // The old device is disposed before its replacement is created, so the two never

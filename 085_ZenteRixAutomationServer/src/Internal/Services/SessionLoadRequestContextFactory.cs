@@ -21,7 +21,7 @@ namespace ZenteRix.Automation.Server.Internal.Services
         public ISessionLoadRequestContext Create(ISessionSummary sessionSummary)
         {
             // Any session type other than FileSession is treated as a database session.
-            if (sessionSummary.SessionType == nameof(FileSession))
+            if (sessionSummary.SessionType == "FileSession")
             {
                 return new FileSessionLoadRequestContext(sessionSummary.FileSessionPath);
             }
@@ -32,7 +32,7 @@ namespace ZenteRix.Automation.Server.Internal.Services
         public ISessionLoadRequestContext Create(ISessionSummary sessionSummary, long version)
         {
             // File sessions ignore the version and open the same way as the overload without one.
-            if (sessionSummary.SessionType == nameof(FileSession))
+            if (sessionSummary.SessionType == "FileSession")
             {
                 return new FileSessionLoadRequestContext(sessionSummary.FileSessionPath);
             }

@@ -48,6 +48,12 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SqlRaceConfigProcessor.Fac
                 EventPriority.High => EventPriorityType.Medium,
                 EventPriority.Urgent => EventPriorityType.High,
                 EventPriority.Critical => EventPriorityType.Critical,
+                // The priorities the stream reader (102) maps its packets to.
+                EventPriority.Fatal => EventPriorityType.Critical,
+                EventPriority.SystemError => EventPriorityType.High,
+                EventPriority.Warning => EventPriorityType.Warning,
+                EventPriority.Tracking => EventPriorityType.Low,
+                EventPriority.UserInformation => EventPriorityType.Informational,
                 _ => throw new System.NotSupportedException($"No map found for event priority {priority}")
             };
         }

@@ -8,6 +8,17 @@ namespace ZenteRix.Api.Core.Diagnostics
     /// </summary>
     public interface ILogger
     {
+        /// <summary>
+        /// Whether messages of the level are written.
+        /// </summary>
+        bool IsDebugEnabled { get; }
+
+        bool IsErrorEnabled { get; }
+
+        bool IsInformationEnabled { get; }
+
+        bool IsWarningEnabled { get; }
+
         void Trace(string message);
 
         void Trace(string message, Exception exception);

@@ -15,6 +15,14 @@ namespace ZenteRix.Api.Core.Diagnostics
             log = LogManager.GetLogger(string.IsNullOrEmpty(className) ? "ZenteRix" : className);
         }
 
+        public bool IsDebugEnabled => log.IsDebugEnabled;
+
+        public bool IsErrorEnabled => log.IsErrorEnabled;
+
+        public bool IsInformationEnabled => log.IsInfoEnabled;
+
+        public bool IsWarningEnabled => log.IsWarnEnabled;
+
         public void Trace(string message) => log.Trace(message);
 
         public void Trace(string message, Exception exception) => log.Trace(exception, message);

@@ -5,10 +5,8 @@ namespace ZenteRix.Api.Data.Parameters
     /// <summary>
     /// A parameter of a loaded session as its data source describes it.
     /// </summary>
-    public interface IParameter
+    public interface IParameter : IParameterSet
     {
-        string Identifier { get; }
-
         Guid InstanceIdentifier { get; }
 
         string Name { get; }

@@ -15,6 +15,8 @@ namespace ZenteRix.Api.Data.Parameters
         /// <summary>
         /// Adds a parameter to the display, with its saved settings when a model is given.
         /// </summary>
+        void RemoveParameterSetController(IParameterSetController parameterSetController);
+
         IParameterSetController AddParameterSet(IParameterSet parameterSet, ParameterSetModel parameterSetModel, bool isRestoring);
     }
 }

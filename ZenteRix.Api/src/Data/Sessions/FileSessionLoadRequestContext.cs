@@ -1,21 +1,20 @@
 using System.Collections.Generic;
-using SELNEVO.Core;
 
 namespace ZenteRix.Api.Data.Sessions
 {
     public sealed class FileSessionLoadRequestContext : ISessionLoadRequestContext
     {
-        public FileSessionLoadRequestContext(string filePath, IEnumerable<SessionKey> associateSessionKeys = null)
+        public FileSessionLoadRequestContext(string filePath, IEnumerable<string> associateFilePaths = null)
         {
             FilePath = filePath;
-            AssociateSessionKeys = associateSessionKeys;
+            AssociateFilePaths = associateFilePaths;
         }
 
         public string FilePath { get; }
 
         /// <summary>
-        /// The associated sessions to load with it; null for all.
+        /// The files of the associated sessions to load with it; null for all.
         /// </summary>
-        public IEnumerable<SessionKey> AssociateSessionKeys { get; }
+        public IEnumerable<string> AssociateFilePaths { get; }
     }
 }

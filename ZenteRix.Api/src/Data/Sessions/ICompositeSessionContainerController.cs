@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using SELNEVO.Core;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Sessions;
+using ZenteRix.Api.Data.Panning;
 using ZenteRix.Api.Data.Parameters;
 
 namespace ZenteRix.Api.Data.Sessions
@@ -24,7 +25,7 @@ namespace ZenteRix.Api.Data.Sessions
 
         int SetNumber { get; }
 
-        string Alias { get; }
+        string Alias { get; set; }
 
         string DisplayName { get; }
 
@@ -44,5 +45,14 @@ namespace ZenteRix.Api.Data.Sessions
         AtlasColor GetContainerIconColor(AtlasColor defaultColor);
 
         void SetEnabled(CompositeSessionKey compositeSessionKey, bool enabled);
+
+        /// <summary>
+        /// Whether the set's panner plays or is paused.
+        /// </summary>
+        PanningState PannerState();
+
+        void PlayPanner();
+
+        void PausePanner();
     }
 }

@@ -52,13 +52,18 @@ namespace ZenteRix.Api.Data.Sessions
 
         IEnumerable<ILap> Laps { get; }
 
-        IEnumerable<IParameter> Parameters { get; }
+        IReadOnlyList<IParameter> Parameters { get; }
 
         IDataRange Timebase { get; }
 
         long Point { get; }
 
         ILap GetLap(int lapNumber);
+
+        /// <summary>
+        /// The lap with the id in the session with the key.
+        /// </summary>
+        ILap GetLap(int lapId, SessionKey sessionKey);
 
         ILap GetFastestLap();
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SELNEVO.Core;
 
 namespace ZenteRix.Api.Data.Sessions
 {
@@ -29,5 +30,12 @@ namespace ZenteRix.Api.Data.Sessions
         /// Sets a detail of the session; with <paramref name="save"/> it is written to the session's store.
         /// </summary>
         void AddOrUpdateProperty(string name, object value, bool save);
+
+        SessionKey Key { get; }
+
+        /// <summary>
+        /// Removes the named property; with save, from the stored session too. False when there is none.
+        /// </summary>
+        bool RemoveProperty(string name, bool save);
     }
 }

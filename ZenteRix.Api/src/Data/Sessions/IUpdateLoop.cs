@@ -6,5 +6,12 @@ namespace ZenteRix.Api.Data.Sessions
     public interface IUpdateLoop
     {
         IUpdateLoopStats Stats { get; }
+
+        /// <summary>
+        /// The updateable is run on every pass of the loop from now on, under the given name in the stats.
+        /// </summary>
+        void Register(IUpdateable updateable, string name);
+
+        void Unregister(IUpdateable updateable);
     }
 }

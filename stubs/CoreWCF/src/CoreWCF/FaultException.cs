@@ -12,6 +12,11 @@ namespace CoreWCF
             Code = code;
         }
 
+        public FaultException(string reason)
+            : this(new FaultReason(reason), null)
+        {
+        }
+
         public FaultReason Reason { get; }
 
         public FaultCode Code { get; }

@@ -10,6 +10,14 @@ namespace CoreWCF
             this.text = text;
         }
 
+        /// <summary>
+        /// The reason's text in the current language (the stand-in holds one text).
+        /// </summary>
+        public FaultReasonText GetMatchingTranslation()
+        {
+            return new FaultReasonText(text);
+        }
+
         public override string ToString()
         {
             return text;

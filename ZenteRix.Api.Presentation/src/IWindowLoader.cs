@@ -1,4 +1,6 @@
-namespace ZenteRix.Api.Presentation.Windows
+using ZenteRix.Api.Presentation.Windows;
+
+namespace ZenteRix.Api.Presentation
 {
     /// <summary>
     /// Creates a registered window by name and shows it.

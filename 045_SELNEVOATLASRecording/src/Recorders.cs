@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using PRIDETIX.SqlRace.Common;
+using PRIDETIX.SqlRace.Domain;
+
+namespace SELNEVO.ATLAS.Recording
+{
+    /// <summary>
+    /// The recording engine of the process: Initialise starts SQL Race, sets the listener that
+    /// serves the recorded sessions and opens the recorder and configuration logs; recorders are
+    /// made here and disposed by Shutdown.
+    /// </summary>
+    public static class Recorders
+    {
+        private const string DefaultRecorderLogFileName = "RecorderLog.txt";
+        private const string DefaultConfigLogFileName = "RecorderConfigLog.txt";
+        private static readonly object SyncRoot = new object();
+        private static readonly List<IDisposable> CreatedRecorders = new List<IDisposable>();
+        private static StreamWriter recorderLog;
+        private static StreamWriter configLog;
+
+        public static bool IsInitialised { get; private set; }
+
+        /// <summary>
+        /// The folder the logs go to when Initialise is given none.
+        /// </summary>
+        public static string DefaultLogFolder =>
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "DorroTor Electronic Systems", "ATLAS 9", "Log");
+
+        public static bool Initialise(string serverId, int port)
+        {
+            return Initialise(serverId, port, string.Empty, DefaultRecorderLogFileName, DefaultConfigLogFileName);
+        }
+
+        /// <summary>
+        /// serverId is the address that the session server listens on, port its port; an empty
+        /// logFolder means the default log folder. False, with the reason in the recorder log,
+        /// when the listener address is not valid or SQL Race does not start; a second call after
+        /// a successful one does nothing.
+        /// </summary>
+        public static bool Initialise(string serverId, int port, string logFolder, string recorderLogFileName, string configLogFileName)
+        {
+            lock (SyncRoot)
+            {
+                if (IsInitialised)
+                {
+                    return true;
+                }
+
+                string folder = string.IsNullOrEmpty(logFolder) ? DefaultLogFolder : logFolder;
+                Directory.CreateDirectory(folder);
+                recorderLog = OpenLog(Path.Combine(folder, recorderLogFileName));
+                configLog = OpenLog(Path.Combine(folder, configLogFileName));
+
+                if (!IPAddress.TryParse(serverId, out IPAddress address) || port < IPEndPoint.MinPort || port > IPEndPoint.MaxPort)
+                {
+                    Log($"Initialise failed: '{serverId}' port {port} is not a server listener address.");
+                    CloseLogs();
+                    return false;
+                }
+
+                try
+                {
+                    PRIDETIX.SqlRace.Domain.Core.Initialize(new ConfigurationContainer());
+                    PRIDETIX.SqlRace.Domain.Core.ConfigureServer(true, new IPEndPoint(address, port));
+                }
+                catch (Exception ex)
+                {
+                    Log("Initialise failed: SQL Race did not start: " + ex.Message);
+                    CloseLogs();
+                    return false;
+                }
+
+                Log($"Initialised, server listener {address}:{port}.");
+                IsInitialised = true;
+                return true;
+            }
+        }
+
+        public static OOPDataFeedRecorder CreateOOPDataFeedRecorder()
+        {
+            var recorder = new OOPDataFeedRecorder();
+            lock (SyncRoot)
+            {
+                CreatedRecorders.Add(recorder);
+            }
+
+            return recorder;
+        }
+
+        /// <summary>
+        /// Disposes every recorder made since Initialise and closes the logs.
+        /// </summary>
+        public static void Shutdown()
+        {
+            lock (SyncRoot)
+            {
+                foreach (IDisposable recorder in CreatedRecorders)
+                {
+                    recorder.Dispose();
+                }
+
+                CreatedRecorders.Clear();
+                Log("Shut down.");
+                CloseLogs();
+                IsInitialised = false;
+            }
+        }
+
+        internal static void Log(string message)
+        {
+            Write(recorderLog, message);
+        }
+
+        internal static void ConfigLog(string message)
+        {
+            Write(configLog, message);
+        }
+
+        private static void Write(StreamWriter log, string message)
+        {
+            if (log == null)
+            {
+                return;
+            }
+
+            lock (log)
+            {
+                log.WriteLine($"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} {message}");
+            }
+        }
+
+        private static StreamWriter OpenLog(string path)
+        {
+            var stream = new FileStream(path, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+            return new StreamWriter(stream) { AutoFlush = true };
+        }
+
+        private static void CloseLogs()
+        {
+            recorderLog?.Dispose();
+            configLog?.Dispose();
+            recorderLog = null;
+            configLog = null;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using PRIDETIX.SqlRace.UI.ViewModels;
+
+namespace PRIDETIX.SqlRace.UI.Views
+{
+    /// <summary>
+    /// Settings page bound to the given view model.
+    /// </summary>
+    internal partial class MetricsOptionsView
+    {
+        public MetricsOptionsView(MetricsOptionsViewModel viewModel)
+        {
+            InitializeComponent();
+            DataContext = viewModel;
+        }
+    }
+}

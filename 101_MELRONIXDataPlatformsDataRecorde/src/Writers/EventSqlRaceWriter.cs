@@ -1,0 +1,37 @@
+using MELRONIX.DataPlatforms.Abstractions.Logging;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Dto;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Session;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Dto;
+using PRIDETIX.SqlRace.Domain;
+
+namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
+{
+    /// <summary>
+    /// Writes one event occurrence with its raw values.
+    /// </summary>
+    internal class EventSqlRaceWriter : BaseSqlRaceWriter
+    {
+        public EventSqlRaceWriter(IClientSessionWrapper clientSessionWrapper, ILogger logger) : base(clientSessionWrapper, logger)
+        {
+        }
+
+        public override bool TryWrite(ISqlRaceDto data)
+        {
+            if (data is not SqlRaceEventDto dto)
+            {
+                return false;
+            }
+
+            try
+            {
+                ClientSessionWrapper.AddEventData(dto.EventId, dto.GroupName, dto.Timestamp, dto.Data);
+                return true;
+            }
+            catch (Exception e)
+            {
+                Logger.Error($"Failed to write {data.DataType} data at {data.Timestamp}: {e.Message}");
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using MELRONIX.DataPlatforms.Abstractions.Logging;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Dto;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Session;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Dto;
+using PRIDETIX.SqlRace.Domain;
+
+namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
+{
+    /// <summary>
+    /// Writes one raw CAN frame.
+    /// </summary>
+    internal class RawCanSqlRaceWriter : BaseSqlRaceWriter
+    {
+        public RawCanSqlRaceWriter(IClientSessionWrapper clientSessionWrapper, ILogger logger) : base(clientSessionWrapper, logger)
+        {
+        }
+
+        public override bool TryWrite(ISqlRaceDto data)
+        {
+            if (data is not SqlRaceRawCanDto dto)
+            {
+                return false;
+            }
+
+            try
+            {
+                ClientSessionWrapper.AddRawCanData(dto.Timestamp, dto.CanType, dto.CanBus, dto.CanId, dto.Payload);
+                return true;
+            }
+            catch (Exception e)
+            {
+                Logger.Error($"Failed to write {data.DataType} data at {data.Timestamp}: {e.Message}");
+                return false;
+            }
+        }
+    }
+}

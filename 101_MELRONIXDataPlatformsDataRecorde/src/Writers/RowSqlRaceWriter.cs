@@ -1,0 +1,37 @@
+using MELRONIX.DataPlatforms.Abstractions.Logging;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Dto;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Session;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Dto;
+using PRIDETIX.SqlRace.Domain;
+
+namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
+{
+    /// <summary>
+    /// Writes one row of samples, one per channel, at one timestamp.
+    /// </summary>
+    internal class RowSqlRaceWriter : BaseSqlRaceWriter
+    {
+        public RowSqlRaceWriter(IClientSessionWrapper clientSessionWrapper, ILogger logger) : base(clientSessionWrapper, logger)
+        {
+        }
+
+        public override bool TryWrite(ISqlRaceDto data)
+        {
+            if (data is not SqlRaceRowDto dto)
+            {
+                return false;
+            }
+
+            try
+            {
+                ClientSessionWrapper.AddRowData(dto.Timestamp, dto.Channels.ToList(), dto.Data);
+                return true;
+            }
+            catch (Exception e)
+            {
+                Logger.Error($"Failed to write {data.DataType} data at {data.Timestamp}: {e.Message}");
+                return false;
+            }
+        }
+    }
+}

@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Media;
+using ZenteRix.Api.Core.Presentation;
+using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Presentation.ViewModels;
+using ZenteRix.Api.Presentation.Workbooks;
+
+namespace ZenteRix.Api.Presentation.Displays
+{
+    /// <summary>
+    /// Base of the display properties view models: the edited display, and changes handed to it only while
+    /// it is the selected display.
+    /// </summary>
+    public abstract class DisplayPropertiesViewModelBase<TViewModel> : DisposableBindableBase, IDisplayPropertiesViewModel
+        where TViewModel : class, IDisplayViewModel
+    {
+        private IDisplayViewModel displayViewModel;
+
+        protected DisplayPropertiesViewModelBase(IDisplayPropertyService displayPropertyService, IWorkbookService workbookService,
+            ISignalBus signalBus)
+        {
+            DisplayPropertyService = displayPropertyService;
+            WorkbookService = workbookService;
+            SignalBus = signalBus;
+        }
+
+        public IDisplayViewModel DisplayViewModel => displayViewModel;
+
+        protected TViewModel ViewModel => displayViewModel as TViewModel;
+
+        protected FontFamilyConverter FontFamilyConverter { get; } = new FontFamilyConverter();
+
+        protected IDisplayPropertyService DisplayPropertyService { get; }
+
+        protected IWorkbookService WorkbookService { get; }
+
+        protected ISignalBus SignalBus { get; }
+
+        public void SetDisplayViewModel(IDisplayViewModel displayViewModel)
+        {
+            this.displayViewModel = displayViewModel;
+            // Every property is read from the new display.
+            NotifyPropertyChanged(string.Empty);
+        }
+
+        /// <summary>
+        /// Applies a changed value to the display, when the display is selected, and notifies the property.
+        /// </summary>
+        protected void SetPropertyValue<T>(T currentValue, T newValue, Action<T> apply, string propertyName)
+        {
+            if (EqualityComparer<T>.Default.Equals(currentValue, newValue) || displayViewModel == null || !displayViewModel.IsSelected)
+            {
+                return;
+            }
+
+            apply(newValue);
+            NotifyPropertyChanged(propertyName);
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using ZenteRix.Api.Data.Parameters;
+
+namespace ZenteRix.Api.Presentation.ParameterProperties
+{
+    /// <summary>
+    /// Opens the properties of the selected parameters.
+    /// </summary>
+    public interface IParameterPropertiesController
+    {
+        /// <summary>
+        /// Shows the parameter properties view registered under the name, at the given level, for the selected parameters.
+        /// </summary>
+        void ShowParameterProperties(PropertyLevel propertyLevel, string parameterPropertiesViewName);
+
+        /// <summary>
+        /// Shows the parameter properties view for these parameters.
+        /// </summary>
+        void ShowParameterProperties(IReadOnlyList<IParameterController> parameterControllers, PropertyLevel propertyLevel,
+            string parameterPropertiesViewName);
+
+        /// <summary>
+        /// The properties objects for these parameters at the level; the level and parameters shown before are
+        /// handed back so that the caller can restore them.
+        /// </summary>
+        IReadOnlyCollection<ISelectedParameterPropertiesViewModel> GetParameterProperties(PropertyLevel propertyLevel,
+            string parameterPropertiesViewName, IReadOnlyCollection<IParameterController> parameterControllers,
+            out PropertyLevel previousPropertyLevel, out IReadOnlyCollection<IParameterController> previousParameterControllers);
+    }
+}

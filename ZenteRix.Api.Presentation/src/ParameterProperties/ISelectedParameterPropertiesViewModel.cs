@@ -1,0 +1,9 @@
+namespace ZenteRix.Api.Presentation.ParameterProperties
+{
+    /// <summary>
+    /// The properties of selected parameters, as shown in the property grid.
+    /// </summary>
+    public interface ISelectedParameterPropertiesViewModel
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZenteRix.Api.Data.DataSource
+{
+    /// <summary>
+    /// The connection to a data service.
+    /// </summary>
+    public interface IServiceConnection
+    {
+        IServiceConnectionConfig Config { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZenteRix.Api.Data.DataSource
+{
+    public interface ITransientDataSourceFactory
+    {
+        ITransientFilesDataSource CreateTransientFileDataSource();
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZenteRix.Api.Data.Events.Interfaces
+{
+    public interface IEventDefinition
+    {
+        int EventDefinitionId { get; }
+    }
+}

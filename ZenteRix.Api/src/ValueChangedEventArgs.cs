@@ -1,0 +1,20 @@
+using System;
+
+namespace ZenteRix.Api
+{
+    /// <summary>
+    /// A value that changed, with the value it had before.
+    /// </summary>
+    public sealed class ValueChangedEventArgs<T> : EventArgs
+    {
+        public ValueChangedEventArgs(T oldValue, T newValue)
+        {
+            OldValue = oldValue;
+            NewValue = newValue;
+        }
+
+        public T OldValue { get; }
+
+        public T NewValue { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZenteRix.Api.Work
+{
+    /// <summary>
+    /// Whether a processor's items may run at the same time: Exclusive runs one at a time.
+    /// </summary>
+    public enum ConcurrencyMode
+    {
+        Exclusive
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using ZenteRix.Api.Core.System;
+using ZenteRix.Api.Data.Sessions;
+
+namespace ZenteRix.Api.Work
+{
+    /// <summary>
+    /// An updateable run by the program's update loop that owns a work queue: on each pass of the loop the
+    /// queued work runs first, then <see cref="OnUpdate"/>. Derived classes call
+    /// <see cref="InitialiseUpdateable"/> at the end of their constructor.
+    /// </summary>
+    public abstract class WorkQueueUpdateableBase : DisposableBase, IUpdateable
+    {
+        private readonly IComponentResolver componentResolver;
+        private readonly WorkQueue workQueue;
+        private IUpdateLoop updateLoop;
+
+        protected WorkQueueUpdateableBase(IComponentResolver componentResolver)
+        {
+            this.componentResolver = componentResolver;
+            Name = GetType().Name;
+            workQueue = new WorkQueue(() => componentResolver.Resolve<ISchedulerProvider>().Dispatcher);
+        }
+
+        public string Name { get; }
+
+        protected IWorkQueue WorkQueue => workQueue;
+
+        internal long PendingWorkCount => workQueue.PendingWorkCount;
+
+        public void Update(TimeSpan elapsedTime)
+        {
+            if (IsDisposed)
+            {
+                return;
+            }
+
+            workQueue.Process();
+            OnUpdate(elapsedTime);
+        }
+
+        /// <summary>
+        /// Registers the processors and attaches to the update loop.
+        /// </summary>
+        protected void InitialiseUpdateable()
+        {
+            OnRegisterProcessors();
+            updateLoop = componentResolver.Resolve<IUpdateLoop>();
+            updateLoop.Register(this, Name);
+        }
+
+        protected abstract void OnRegisterProcessors();
+
+        protected abstract void OnUpdate(TimeSpan elapsedTime);
+
+        protected void CancelWorkQueues(bool wait)
+        {
+            workQueue.Cancel(wait);
+        }
+
+        protected override void OnDisposeManagedResources()
+        {
+            updateLoop?.Unregister(this);
+        }
+    }
+}

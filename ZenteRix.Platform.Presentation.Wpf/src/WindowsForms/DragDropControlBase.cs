@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+using ZenteRix.Api.Model;
+
+namespace ZenteRix.Platform.Presentation.Wpf.WindowsForms
+{
+    /// <summary>
+    /// A Windows Forms control that starts a parameter drag: a left-button press where
+    /// <see cref="ShouldStartDrag"/> allows it, followed by a move past the system drag size, drags the
+    /// parameters that <see cref="GetParameterSetModelsToDragBasedOnClick"/> gives for the pressed point, as
+    /// <see cref="DraggedParameters"/> from <see cref="DragIdentifier"/>. Drops are accepted.
+    /// </summary>
+    public abstract class DragDropControlBase : UserControl
+    {
+        private Point? dragStart;
+
+        protected DragDropControlBase()
+        {
+            AllowDrop = true;
+        }
+
+        /// <summary>
+        /// The identifier of the display the drag comes from, put into the drag payload.
+        /// </summary>
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Guid DragIdentifier { get; set; }
+
+        protected abstract IReadOnlyList<ParameterSetModel> GetParameterSetModelsToDragBasedOnClick(int x, int y);
+
+        protected abstract bool ShouldStartDrag(int x, int y);
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            dragStart = e.Button == MouseButtons.Left && ShouldStartDrag(e.X, e.Y) ? e.Location : null;
+            base.OnMouseDown(e);
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            if (dragStart == null || (e.Button & MouseButtons.Left) == 0)
+            {
+                return;
+            }
+
+            var start = dragStart.Value;
+            var dragSize = SystemInformation.DragSize;
+            var dragBox = new Rectangle(start.X - dragSize.Width / 2, start.Y - dragSize.Height / 2, dragSize.Width, dragSize.Height);
+            if (dragBox.Contains(e.Location))
+            {
+                return;
+            }
+
+            dragStart = null;
+            var parameters = GetParameterSetModelsToDragBasedOnClick(start.X, start.Y);
+            if (parameters != null && parameters.Count > 0)
+            {
+                DoDragDrop(new DraggedParameters(DragIdentifier, parameters), DragDropEffects.Copy);
+            }
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            dragStart = null;
+            base.OnMouseUp(e);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for ActiproSoftware.Windows.Controls.Grids.PropertyEditors.PropertyEditor (Actipro WPF property grid): an editor for a property's value, given as the template that shows it.
+using System.Windows;
+
+namespace ActiproSoftware.Windows.Controls.Grids.PropertyEditors
+{
+    public class PropertyEditor : DependencyObject
+    {
+        public DataTemplate ValueTemplate { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+// Stand-in for SharpDX.Direct3D9.DeviceType (SharpDX.Direct3D9 4.0.1, not served here): the values 036 uses.
+using System;
+
+namespace SharpDX.Direct3D9
+{
+    /// <summary>
+    /// D3DDEVTYPE values.
+    /// </summary>
+    public enum DeviceType
+    {
+        Hardware = 1
+    }
+}
