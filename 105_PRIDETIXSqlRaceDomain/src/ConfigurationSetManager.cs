@@ -555,7 +555,7 @@ namespace PRIDETIX.SqlRace.Domain
     /// INotifyPropertyChanged, and each setter raises only when the value actually changes.
     /// </summary>
     [SuppressMessage("Microsoft.Design", "CA1001:TypesThatOwnDisposableFieldsShouldBeDisposable")]
-    public abstract class ConnectionBase : System.ComponentModel.INotifyPropertyChanged
+    public abstract class ConnectionBase : System.ComponentModel.INotifyPropertyChanged, Interfaces.IDatabaseConnection
     {
         private bool filestreamTested;
         private string friendlyName;

@@ -85,6 +85,11 @@ namespace PRIDETIX.SqlRace.Domain
             }
         }
 
+        /// <summary>
+        /// The channels of the session's configuration.
+        /// </summary>
+        public IEnumerable<IChannel> Channels => UniqueChannels.Values;
+
         internal IDictionary<uint, IChannel> UniqueChannels
         {
             get

@@ -229,6 +229,20 @@ namespace PRIDETIX.SqlRace.Domain
         #region Close and dispose
 
         /// <summary>
+        /// Writes what is held in memory and ends the session's data: a live session becomes historical in its store.
+        /// </summary>
+        public void EndData()
+        {
+            Flush();
+            if (State == SessionState.Live || State == SessionState.LiveNotInServer)
+            {
+                State = SessionState.Historical;
+            }
+
+            SessionRepository?.EndData(Key);
+        }
+
+        /// <summary>
         /// Writes what is held in memory, marks a live session closed in its store and raises
         /// SessionClosed.
         /// </summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -65,5 +66,54 @@ namespace ZenteRix.Api
 
         public IEnumerable<FileInfo> EnumerateFilesByExtension(string folderPath, SearchOption searchOption, string extension) =>
             new DirectoryInfo(folderPath).EnumerateFiles("*" + extension, searchOption);
+
+        public string GetExtension(string path) => Path.GetExtension(path);
+
+        public DateTime GetFileLastWriteTime(string path) => File.GetLastWriteTime(path);
+
+        public string ChangeExtension(string path, string extension) => Path.ChangeExtension(path, extension);
+
+        public IList<string> ReadAllLinesInFile(string path)
+        {
+            try
+            {
+                return File.ReadAllLines(path);
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                return null;
+            }
+        }
+
+        public int CanAccessFileInReadOnlyMode(string path)
+        {
+            try
+            {
+                using (File.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    return 0;
+                }
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                return ex.HResult;
+            }
+        }
+
+        public IEnumerable<IFileSystemInfoAdapter> GetFiles(string folderPath, string extension, bool includeHidden, bool includeSystem, SearchOption searchOption) =>
+            new DirectoryInfo(folderPath).EnumerateFiles("*" + extension, searchOption)
+                .Where(f => Visible(f, includeHidden, includeSystem))
+                .Select(f => new FileSystemInfoAdapter(f))
+                .ToList();
+
+        public IEnumerable<IFileSystemInfoAdapter> GetDirectories(string folderPath, bool includeHidden, bool includeSystem) =>
+            new DirectoryInfo(folderPath).EnumerateDirectories()
+                .Where(d => Visible(d, includeHidden, includeSystem))
+                .Select(d => new FileSystemInfoAdapter(d))
+                .ToList();
+
+        private static bool Visible(FileSystemInfo info, bool includeHidden, bool includeSystem) =>
+            (includeHidden || (info.Attributes & FileAttributes.Hidden) == 0) &&
+            (includeSystem || (info.Attributes & FileAttributes.System) == 0);
     }
 }

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Text;
 
 namespace ZenteRix.Api
@@ -5,5 +6,11 @@ namespace ZenteRix.Api
     public interface IFileService
     {
         void WriteAllText(string path, string contents, Encoding encoding);
+
+        bool Exists(string path);
+
+        TextReader OpenText(string path);
+
+        TextWriter CreateText(string path);
     }
 }

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
 
+using System;
+
 namespace ZenteRix.Api
 {
     /// <summary>
@@ -36,5 +38,31 @@ namespace ZenteRix.Api
         IEnumerable<string> GetFilesInFolder(string folderPath, string searchPattern, SearchOption searchOption);
 
         IEnumerable<FileInfo> EnumerateFilesByExtension(string folderPath, SearchOption searchOption, string extension);
+
+        string GetExtension(string path);
+
+        DateTime GetFileLastWriteTime(string path);
+
+        string ChangeExtension(string path, string extension);
+
+        /// <summary>
+        /// The file's lines; null when it cannot be read.
+        /// </summary>
+        IList<string> ReadAllLinesInFile(string path);
+
+        /// <summary>
+        /// 0 when the file can be opened for reading, else the error code of the failure.
+        /// </summary>
+        int CanAccessFileInReadOnlyMode(string path);
+
+        /// <summary>
+        /// The files of the folder with the extension; hidden and system files are left out unless asked for.
+        /// </summary>
+        IEnumerable<IFileSystemInfoAdapter> GetFiles(string folderPath, string extension, bool includeHidden, bool includeSystem, SearchOption searchOption);
+
+        /// <summary>
+        /// The folder's subfolders; hidden and system folders are left out unless asked for.
+        /// </summary>
+        IEnumerable<IFileSystemInfoAdapter> GetDirectories(string folderPath, bool includeHidden, bool includeSystem);
     }
 }

@@ -1,4 +1,6 @@
 using Autofac;
+using ZenteRix.Api.Data.Sessions;
+using ZenteRix.Client.Platform.Sessions;
 using ZenteRix.Platform.Diagnostics.AppInsights;
 
 namespace ZenteRix.Client.Platform
@@ -11,6 +13,7 @@ namespace ZenteRix.Client.Platform
         protected override void Load(ContainerBuilder builder)
         {
             builder.RegisterType<TelemetryClient>().As<ITelemetryClient>().SingleInstance();
+            builder.RegisterType<SessionService>().As<ISessionService>().SingleInstance();
         }
     }
 }

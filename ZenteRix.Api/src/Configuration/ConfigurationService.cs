@@ -199,7 +199,10 @@ namespace ZenteRix.Api.Configuration
 
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             document.Save(file);
+            ConfigurationSaved?.Invoke(this, EventArgs.Empty);
         }
+
+        public event EventHandler ConfigurationSaved;
 
         private Setting Find(string category, string subCategory, string name)
         {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace ZenteRix.Api.Configuration
@@ -34,5 +35,10 @@ namespace ZenteRix.Api.Configuration
         IEnumerable<ICategory> EnumerateCategories();
 
         void SaveChanges();
+
+        /// <summary>
+        /// Raised after the settings were saved.
+        /// </summary>
+        event EventHandler ConfigurationSaved;
     }
 }

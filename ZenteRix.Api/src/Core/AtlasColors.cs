@@ -25,5 +25,21 @@ namespace ZenteRix.Api.Core
         public static readonly AtlasColor White = new AtlasColor(255, 255, 255, 255);
 
         public static readonly AtlasColor Yellow = new AtlasColor(255, 255, 255, 0);
+
+        /// <summary>
+        /// The colours that sets take in turn by set number (set 1 the first): WPF's Red, DodgerBlue, LimeGreen,
+        /// Orange, Magenta, Cyan, Yellow and White.
+        /// </summary>
+        public static readonly AtlasColor[] AtlasSystemColours =
+        {
+            Red,
+            DodgerBlue,
+            LimeGreen,
+            new AtlasColor(255, 255, 165, 0),
+            new AtlasColor(255, 255, 0, 255),
+            new AtlasColor(255, 0, 255, 255),
+            Yellow,
+            White
+        };
     }
 }

@@ -100,6 +100,7 @@ namespace ZenteRix.Api.Initialisation
             containerBuilder.RegisterSingleInstance<UpdateLoop, IUpdateLoop>();
             containerBuilder.RegisterSingleInstance<WorkThrottlerFactory, IWorkThrottlerFactory>();
             containerBuilder.RegisterSingleInstance<TimerFactory, ITimerFactory>();
+            containerBuilder.RegisterSingleInstance<AtlasFileWatcherFactory, IAtlasFileWatcherFactory>();
         }
 
         protected virtual void OnRegisterTransientTypes(ContainerBuilder containerBuilder)

@@ -9,6 +9,11 @@ namespace ZenteRix.Api.Model
     /// </summary>
     public sealed class Display : DisplayContainer
     {
+        /// <summary>
+        /// The display's identifier in the automation API (a copy gets a new one).
+        /// </summary>
+        public Guid Guid { get; set; } = Guid.NewGuid();
+
         public string DisplayType { get; set; }
 
         public int CompositeSessionContainerSetNumber { get; set; }

@@ -7,5 +7,7 @@ namespace ZenteRix.Api.Model
     public sealed class XAxisMapping : ModelBase
     {
         public string Identity { get; set; }
+
+        public string Title { get; set; }
     }
 }

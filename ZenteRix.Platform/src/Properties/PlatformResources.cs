@@ -22,6 +22,32 @@ namespace ZenteRix.Platform.Properties
 
         public static string ConfigurationAutoFitLimit => ResourceManager.GetString("ConfigurationAutoFitLimit", Culture);
 
+        public static string ConfigurationCircuitsLocationParameter => ResourceManager.GetString("ConfigurationCircuitsLocationParameter", Culture);
+
+        public static string ConfigurationGlobalCircuit => ResourceManager.GetString("ConfigurationGlobalCircuit", Culture);
+
+        public static string ConfigurationCircuitsEosParameter => ResourceManager.GetString("ConfigurationCircuitsEosParameter", Culture);
+
+        public static string InitialiseCircuitInvalidPath => ResourceManager.GetString("InitialiseCircuitInvalidPath", Culture);
+
+        public static string LegacyCircuitFileExtension => ResourceManager.GetString("LegacyCircuitFileExtension", Culture);
+
+        public static string LegacySegmentFileExtension => ResourceManager.GetString("LegacySegmentFileExtension", Culture);
+
+        public static string LoadLegacyServiceFailedToLoadCircuit => ResourceManager.GetString("LoadLegacyServiceFailedToLoadCircuit", Culture);
+
+        public static string LoadLegacyServiceFailedToReadCircuit => ResourceManager.GetString("LoadLegacyServiceFailedToReadCircuit", Culture);
+
+        public static string LoadLegacyServiceInvalidHeader => ResourceManager.GetString("LoadLegacyServiceInvalidHeader", Culture);
+
+        public static string LoadLegacyServiceInvalidHeaderCircuitDistance => ResourceManager.GetString("LoadLegacyServiceInvalidHeaderCircuitDistance", Culture);
+
+        public static string LoadLegacyServiceInvalidHeaderDataPoints => ResourceManager.GetString("LoadLegacyServiceInvalidHeaderDataPoints", Culture);
+
+        public static string LoadLegacyServiceInvalidHeaderSegmentsOrSectors => ResourceManager.GetString("LoadLegacyServiceInvalidHeaderSegmentsOrSectors", Culture);
+
+        public static string LoadLegacyServiceInvalidLineCount => ResourceManager.GetString("LoadLegacyServiceInvalidLineCount", Culture);
+
         public static string ConfigurationGeneral => ResourceManager.GetString("ConfigurationGeneral", Culture);
 
         public static string ConfigurationSubCategoryCrashReports => ResourceManager.GetString("ConfigurationSubCategoryCrashReports", Culture);

@@ -1,6 +1,6 @@
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
-using ZenteRix.Api.Signals;
+using ZenteRix.Api.Extensions;
 
 namespace ZenteRix.Plugins.Controls.Helpers
 {

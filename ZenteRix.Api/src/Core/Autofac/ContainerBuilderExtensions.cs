@@ -20,6 +20,16 @@ namespace ZenteRix.Api.Core.Autofac
         }
 
         /// <summary>
+        /// Registers <typeparamref name="TImplementation"/> as itself, one instance for the container.
+        /// </summary>
+        public static IRegistrationBuilder<TImplementation, ConcreteReflectionActivatorData, SingleRegistrationStyle> RegisterSingleInstance<TImplementation>(
+            this ContainerBuilder builder)
+            where TImplementation : notnull
+        {
+            return builder.RegisterType<TImplementation>().AsSelf().SingleInstance();
+        }
+
+        /// <summary>
         /// Registers <typeparamref name="TImplementation"/> as <typeparamref name="TService"/>, one instance for the container.
         /// </summary>
         public static IRegistrationBuilder<TImplementation, ConcreteReflectionActivatorData, SingleRegistrationStyle> RegisterSingleInstance<TImplementation, TService>(

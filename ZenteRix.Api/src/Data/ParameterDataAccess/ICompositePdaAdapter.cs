@@ -18,6 +18,11 @@ namespace ZenteRix.Api.Data.ParameterDataAccess
         ParameterValues GetPreviousSamples(int numberOfSamples);
 
         /// <summary>
+        /// The samples between the times.
+        /// </summary>
+        ParameterValues GetSamples(DerivedValueNotation notation, long startTime, long endTime);
+
+        /// <summary>
         /// The estimated sample count between the times, by session of the composite session (null when unknown).
         /// </summary>
         IReadOnlyDictionary<SessionKey, long?> GetSamplesCountEstimate(long startTime, long endTime);

@@ -32,5 +32,10 @@ namespace ZenteRix.Api.Data.Parameters
         double MinimumFrequency { get; }
 
         double MaximumFrequency { get; }
+
+        /// <summary>
+        /// The conversion of the parameter's values; null when there is none.
+        /// </summary>
+        IConversion Conversion { get; }
     }
 }

@@ -6,5 +6,10 @@ namespace ActiproSoftware.Windows.Controls.Grids.PropertyEditors
     public class PropertyEditor : DependencyObject
     {
         public DataTemplate ValueTemplate { get; set; }
+
+        /// <summary>
+        /// The resource key of the value template, when the template is looked up in the resources.
+        /// </summary>
+        public object ValueTemplateKey { get; set; }
     }
 }

@@ -1,7 +1,7 @@
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Status;
 
-namespace ZenteRix.Api.Signals
+namespace ZenteRix.Api.Extensions
 {
     /// <summary>
     /// Status bar messages sent through the signal bus.

@@ -1,0 +1,10 @@
+namespace ZenteRix.Api.Data.Parameters
+{
+    /// <summary>
+    /// A conversion of values to texts.
+    /// </summary>
+    public interface ITextConversion : IConversion
+    {
+        bool TryLookupText(double value, out string text);
+    }
+}

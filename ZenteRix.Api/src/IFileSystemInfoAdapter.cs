@@ -1,0 +1,10 @@
+namespace ZenteRix.Api
+{
+    /// <summary>
+    /// A file or folder found on disk.
+    /// </summary>
+    public interface IFileSystemInfoAdapter
+    {
+        string Path { get; }
+    }
+}

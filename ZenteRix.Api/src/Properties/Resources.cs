@@ -1,0 +1,23 @@
+using System.Globalization;
+using System.Resources;
+
+namespace ZenteRix.Api.Properties
+{
+    /// <summary>
+    /// The API's shared strings, read from Resources.resx.
+    /// </summary>
+    public static class Resources
+    {
+        private static ResourceManager resourceManager;
+
+        public static ResourceManager ResourceManager =>
+            resourceManager ??= new ResourceManager("ZenteRix.Api.Properties.Resources", typeof(Resources).Assembly);
+
+        public static CultureInfo Culture { get; set; }
+
+        /// <summary>
+        /// The name of the circuit chosen automatically from the session.
+        /// </summary>
+        public static string CircuitNameAuto => ResourceManager.GetString("CircuitNameAuto", Culture);
+    }
+}
