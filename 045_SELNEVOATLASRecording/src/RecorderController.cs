@@ -69,7 +69,15 @@ namespace SELNEVO.ATLAS.Recording
         /// </summary>
         WaitForUnitLoggingResponse = -1,
         DoNotInterruptResponse = 0,
-        InterruptResponse = 1
+        InterruptResponse = 1,
+        /// <summary>
+        /// The name the recorder plug-in gives the interrupt answer.
+        /// </summary>
+        UNITLOGGING_RESPONSE = InterruptResponse,
+        /// <summary>
+        /// Interrupt without asking, now and at every later question.
+        /// </summary>
+        UNITLOGGING_ALWAYS = 2
     }
 
     /// <summary>

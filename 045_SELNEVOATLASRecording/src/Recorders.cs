@@ -79,16 +79,33 @@ namespace SELNEVO.ATLAS.Recording
             }
         }
 
-        public static OOPDataFeedRecorder CreateOOPDataFeedRecorder()
-        {
-            var recorder = new OOPDataFeedRecorder();
-            lock (SyncRoot)
-            {
-                CreatedRecorders.Add(recorder);
-            }
+        /// <summary>
+        /// Where the Ethernet recorders keep the cars they know.
+        /// </summary>
+        public static string CarDefinitionsFile =>
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "DorroTor Electronic Systems", "ATLAS 9", "CarDefinitions.txt");
 
-            return recorder;
+        /// <summary>
+        /// Whether the recorders log how long each recording took.
+        /// </summary>
+        public static bool PerformanceStatsEnabled { get; private set; }
+
+        public static void SetPerformanceStatsEnabled(bool enabled)
+        {
+            PerformanceStatsEnabled = enabled;
         }
+
+        public static OOPDataFeedRecorder CreateOOPDataFeedRecorder() => Created(new OOPDataFeedRecorder());
+
+        public static DataServerTelemetryRecorder CreateDataServerTelemetryRecorder() => Created(new DataServerTelemetryRecorder());
+
+        public static EthernetTelemetryRecorder CreateEthernetTelemetryRecorder() => Created(new EthernetTelemetryRecorder());
+
+        public static EthernetOffloadRecorder CreateEthernetOffloadRecorder() => Created(new EthernetOffloadRecorder());
+
+        public static EthernetMultiSessionOffloadRecorder CreateEthernetMultiSessionOffloadRecorder() => Created(new EthernetMultiSessionOffloadRecorder());
+
+        public static FileTelemetryRecorder CreateFileTelemetryRecorder() => Created(new FileTelemetryRecorder());
 
         /// <summary>
         /// Disposes every recorder made since Initialise and closes the logs.
@@ -107,6 +124,17 @@ namespace SELNEVO.ATLAS.Recording
                 CloseLogs();
                 IsInitialised = false;
             }
+        }
+
+        private static T Created<T>(T recorder)
+            where T : IDisposable
+        {
+            lock (SyncRoot)
+            {
+                CreatedRecorders.Add(recorder);
+            }
+
+            return recorder;
         }
 
         internal static void Log(string message)

@@ -19,7 +19,6 @@ namespace ZenteRix.Plugins.Circuit.Common
     using ZenteRix.Api.Presentation;
     using ZenteRix.Api.Presentation.Workbooks;
     using ZenteRix.Api.Status;
-    using ZenteRix.Platform.Extensions;
     using ZenteRix.Platform.Properties;
 
     /// <summary>

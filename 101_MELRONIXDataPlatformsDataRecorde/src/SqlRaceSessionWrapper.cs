@@ -60,12 +60,23 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace
 
         public void Update(RecorderSessionInfo newSessionInfo)
         {
-            if (SessionEnded || !writingConfig.UseStreamApiSessionDetails)
+            if (SessionEnded)
             {
                 return;
             }
 
-            SessionDetailWriter.UpdateSessionDetails(ClientSessionWrapper, newSessionInfo);
+            // A main session named after its stream follows the stream's new name; other sessions'
+            // names are made from the configured text, type and version.
+            if (writingConfig.UseStreamApiSessionIdentifier && newSessionInfo.Type == "Session" &&
+                !string.IsNullOrEmpty(newSessionInfo.Identifier) && newSessionInfo.Identifier != ClientSessionWrapper.SessionIdentifier)
+            {
+                ClientSessionWrapper.UpdateIdentifier(newSessionInfo.Identifier);
+            }
+
+            if (writingConfig.UseStreamApiSessionDetails)
+            {
+                SessionDetailWriter.UpdateSessionDetails(ClientSessionWrapper, newSessionInfo);
+            }
         }
 
         public void UpdateAssociates(string associateIdentifier, int associateVersion, string associateGroup, SessionKey childSessionKey)

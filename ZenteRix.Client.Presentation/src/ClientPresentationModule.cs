@@ -4,12 +4,14 @@ using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Dialogs;
 using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Presentation.Menu;
+using ZenteRix.Api.Presentation.ParameterBrowser;
 using ZenteRix.Api.Presentation.Toolbar;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces.Page;
 using ZenteRix.Client.Presentation.Dialogs;
 using ZenteRix.Client.Presentation.Displays;
 using ZenteRix.Client.Presentation.Menu;
 using ZenteRix.Client.Presentation.Pages;
+using ZenteRix.Client.Presentation.ParameterBrowser;
 using ZenteRix.Client.Presentation.Threading;
 using ZenteRix.Client.Presentation.Toolbar;
 
@@ -30,6 +32,7 @@ namespace ZenteRix.Client.Presentation
             builder.RegisterType<PageService>().As<IPageService>().SingleInstance();
             builder.RegisterType<MenuManager>().As<IMenuRegistry, IMenuManager>().SingleInstance();
             builder.RegisterType<ToolbarRegistry>().As<IToolbarRegistry>().SingleInstance();
+            builder.RegisterType<SelectedParameterPresenterRegistry>().As<ISelectedParameterPresenterRegistry>().SingleInstance();
             builder.RegisterType<ContextMenuManager>().As<IContextMenuManager>().SingleInstance();
             builder.RegisterType<DialogProvider>().As<IDialogProvider>().SingleInstance();
             builder.RegisterType<WpfDispatcherAdapter>().As<IWpfDispatcherAdapter>().SingleInstance();

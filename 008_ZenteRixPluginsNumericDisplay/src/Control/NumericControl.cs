@@ -20,8 +20,8 @@ using ZenteRix.Platform.Presentation.Wpf.WindowsForms;
 using ZenteRix.Plugins.Controls;
 using ZenteRix.Plugins.Controls.Helpers;
 using ZenteRix.Plugins.NumericDisplay.Models;
-using ZenteRix.Plugins.NumericDisplay.Models.DisplayOptions;
-using ZenteRix.Plugins.NumericDisplay.Models.StructHelper;
+using static ZenteRix.Plugins.NumericDisplay.Models.DisplayOptions;
+using static ZenteRix.Plugins.NumericDisplay.Models.StructHelper;
 using ZenteRix.Plugins.NumericDisplay.Properties;
 
 namespace ZenteRix.Plugins.NumericDisplay.Control

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using ZenteRix.Plugins.NumericDisplay.Models;
-using ZenteRix.Plugins.NumericDisplay.Models.StructHelper;
+using static ZenteRix.Plugins.NumericDisplay.Models.StructHelper;
 
 namespace ZenteRix.Plugins.NumericDisplay.Control
 {

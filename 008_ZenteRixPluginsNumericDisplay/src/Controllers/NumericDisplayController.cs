@@ -18,8 +18,8 @@ using ZenteRix.Api.Work;
 using ZenteRix.Plugins.NumericDisplay.Helpers;
 using ZenteRix.Plugins.NumericDisplay.Interfaces;
 using ZenteRix.Plugins.NumericDisplay.Models;
-using ZenteRix.Plugins.NumericDisplay.Models.DisplayOptions;
-using ZenteRix.Plugins.NumericDisplay.Models.StructHelper;
+using static ZenteRix.Plugins.NumericDisplay.Models.DisplayOptions;
+using static ZenteRix.Plugins.NumericDisplay.Models.StructHelper;
 namespace ZenteRix.Plugins.NumericDisplay.Controllers;
 
 /// <summary>

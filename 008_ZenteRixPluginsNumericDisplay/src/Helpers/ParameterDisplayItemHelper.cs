@@ -7,7 +7,7 @@ using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Plugins.NumericDisplay.Interfaces;
 using ZenteRix.Plugins.NumericDisplay.Models;
-using ZenteRix.Plugins.NumericDisplay.Models.StructHelper;
+using static ZenteRix.Plugins.NumericDisplay.Models.StructHelper;
 
 namespace ZenteRix.Plugins.NumericDisplay.Helpers
 {

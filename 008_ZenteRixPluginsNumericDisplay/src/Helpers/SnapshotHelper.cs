@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using ZenteRix.Plugins.NumericDisplay.Models.StructHelper;
+using static ZenteRix.Plugins.NumericDisplay.Models.StructHelper;
 
 namespace ZenteRix.Plugins.NumericDisplay.Helpers
 {

@@ -152,7 +152,7 @@ namespace ZenteRix.Plugins.NumericDisplay.Models
             get => model.ParametersTextShowDownIndicator; set => model.ParametersTextShowDownIndicator = value;
         }
 
-        public DisplayPropertyOptions.AutoDataRefreshRatesHz AutoDataRefreshRateHz
+        public Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz AutoDataRefreshRateHz
         {
             // The refresh rate is the model's value; this class neither checks nor clamps it.
             get => model.AutoDataRefreshRateHz; set => model.AutoDataRefreshRateHz = value;

@@ -15,7 +15,7 @@ using System.Windows.Input;
 namespace ZenteRix.Plugins.NumericDisplay.View
 {
     using System.Windows.Forms;
-    using ZenteRix.Plugins.NumericDisplay.Models.StructHelper;
+    using static ZenteRix.Plugins.NumericDisplay.Models.StructHelper;
 
     public partial class NumericDisplayView : INumericDisplayView
     {

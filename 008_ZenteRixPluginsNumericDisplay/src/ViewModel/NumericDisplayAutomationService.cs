@@ -1,7 +1,7 @@
 using ZenteRix.Automation.Api;
 using ZenteRix.Automation.Api.Models;
 using ZenteRix.Plugins.NumericDisplay.Interfaces;
-using ZenteRix.Plugins.NumericDisplay.Models.StructHelper;
+using static ZenteRix.Plugins.NumericDisplay.Models.StructHelper;
 using System.Linq;
 
 namespace ZenteRix.Plugins.NumericDisplay.ViewModel

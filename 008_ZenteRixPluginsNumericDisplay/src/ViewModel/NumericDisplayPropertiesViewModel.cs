@@ -12,7 +12,7 @@ using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Presentation.Workbooks;
 using ZenteRix.Plugins.Controls;
 using ZenteRix.Plugins.NumericDisplay.Interfaces;
-using ZenteRix.Plugins.NumericDisplay.Models.DisplayOptions;
+using static ZenteRix.Plugins.NumericDisplay.Models.DisplayOptions;
 using ZenteRix.Plugins.NumericDisplay.Properties;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces.AtlasPropertyGrid;
 using ZenteRix.Platform.Presentation.Wpf.UserControls.PropertyGrid;
@@ -608,7 +608,7 @@ namespace ZenteRix.Plugins.NumericDisplay.ViewModel
         [LocalizedDisplayName("DisplayPropertyDateAutoRefreshRateHzName", typeof(Resources))]
         [LocalizedDescription("DisplayPropertyDataAutoRefreshRateHzDescription", typeof(Resources))]
         [Display(Order = 0)]
-        public DisplayPropertyOptions.AutoDataRefreshRatesHz AutoDataRefreshRateHz
+        public Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz AutoDataRefreshRateHz
         {
             get => ViewModel.AutoDataRefreshRateHz;
             set

@@ -14,13 +14,14 @@ using ZenteRix.Api.Presentation.Properties;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Work;
 using ZenteRix.Automation.Api;
+using ISessionService = ZenteRix.Api.Data.Sessions.ISessionService;
 using ZenteRix.Plugins.NumericDisplay.Controllers;
 using ZenteRix.Plugins.NumericDisplay.Helpers;
 using ZenteRix.Plugins.NumericDisplay.Input;
 using ZenteRix.Plugins.NumericDisplay.Interfaces;
 using ZenteRix.Plugins.NumericDisplay.Models;
-using ZenteRix.Plugins.NumericDisplay.Models.DisplayOptions;
-using ZenteRix.Plugins.NumericDisplay.Models.StructHelper;
+using static ZenteRix.Plugins.NumericDisplay.Models.DisplayOptions;
+using static ZenteRix.Plugins.NumericDisplay.Models.StructHelper;
 using ZenteRix.Plugins.NumericDisplay.Properties;
 using System;
 using System.Collections.Generic;
@@ -30,7 +31,7 @@ using System.Windows.Input;
 
 namespace ZenteRix.Plugins.NumericDisplay.ViewModel
 {
-    internal sealed class NumericDisplayViewModel : WorkQueueUpdateableViewModelBase, INumericDisplayViewModel
+    internal sealed class NumericDisplayViewModel : WorkQueueUpdateableViewModelBase, INumericDisplayViewModel, IAutomationServiceProvider<INumericDisplayService>
     {
         private static readonly ThicknessConverter ThicknessConverter = new ThicknessConverter();
         private static readonly Thickness DefaultPaddingThickness = new Thickness(1,0,1,0);

@@ -2,6 +2,7 @@ namespace ZenteRix.Plugins.DisplaySetHelper.Data
 {
     using System.Diagnostics.CodeAnalysis;
     using JetBrains.Annotations;
+    using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
     using ZenteRix.Api.Core.Diagnostics;
     using ZenteRix.Plugins.DisplaySetHelper.Interfaces;
 

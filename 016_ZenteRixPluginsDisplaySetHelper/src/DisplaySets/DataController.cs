@@ -131,7 +131,7 @@ namespace ZenteRix.Plugins.DisplaySetHelper.DisplaySets
         private void GenerateDataRequests(IDataRange timebase)
         {
             Guid taskId = Guid.NewGuid();
-            if (this.DataPointMode == DataPointMode.AllData)
+            if (this.DataPointMode == DataPointMode.AllSamples)
             {
                 // Display sets act as the result containers, keyed by their instance identifier.
                 Dictionary<Guid, IBatchSampleDataResultContainer> currentValueContainerMap =

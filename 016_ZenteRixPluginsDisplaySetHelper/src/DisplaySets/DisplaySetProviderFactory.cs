@@ -2,6 +2,7 @@ namespace ZenteRix.Plugins.DisplaySetHelper.DisplaySets
 {
     using System.Diagnostics.CodeAnalysis;
     using JetBrains.Annotations;
+    using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
     using ZenteRix.Api.Core.Diagnostics;
     using ZenteRix.Api.Core.Signals;
     using ZenteRix.Api.Data.Parameters;

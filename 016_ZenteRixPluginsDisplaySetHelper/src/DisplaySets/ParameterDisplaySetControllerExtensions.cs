@@ -1,6 +1,7 @@
 namespace ZenteRix.Plugins.DisplaySetHelper.DisplaySets
 {
     using JetBrains.Annotations;
+    using NotNullAttribute = JetBrains.Annotations.NotNullAttribute;
     using ZenteRix.Plugins.DisplaySetHelper.Interfaces;
     using SELNEVO.Core;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
+using SELNEVO.Core;
 using ZenteRix.Api;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Data.Parameters;

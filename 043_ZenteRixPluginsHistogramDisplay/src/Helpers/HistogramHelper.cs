@@ -28,7 +28,7 @@ namespace ZenteRix.Plugins.HistogramDisplay.Helpers {
         /// </summary>
         public static double CalculateYMax(IReadOnlyList<HistogramBin> bins, HistogramDisplayMode mode, Boolean inGenericXAxisMode, Boolean showYAxisAsPercentage) {
             var ceilingValue = 0.0;
-            if (mode == HistogramDisplayMode.Regular) {
+            if (mode == HistogramDisplayMode.Spectral) {
                 if (showYAxisAsPercentage) {
                     ceilingValue = (Int64) Math.Ceiling(bins.Max(b => b.Percentage));
                 } else if (inGenericXAxisMode) {

@@ -200,7 +200,7 @@ namespace ZenteRix.Plugins.EventDisplay.Controllers
 
             // Must be declared before created first work item added to work queue!! 
 
-            workQueue.AddProcessor<DisplayPropertyOptions.AutoDataRefreshRatesHz>(UpdateFrequencyHertzWorkId,
+            workQueue.AddProcessor<Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz>(UpdateFrequencyHertzWorkId,
                 (_, rate) => { ProcessSetUpdateFrequencyHertzWork(rate); });
 
             workQueue.AddProcessor<int>(SetTabControlSelectedIndexWorkId, (_, selectedIndex) => { ProcessSetTabControlSelectedIndexWork(selectedIndex); });
@@ -765,7 +765,7 @@ namespace ZenteRix.Plugins.EventDisplay.Controllers
             }
         }
 
-        private void ProcessSetUpdateFrequencyHertzWork(DisplayPropertyOptions.AutoDataRefreshRatesHz value)
+        private void ProcessSetUpdateFrequencyHertzWork(Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz value)
         {
             workThrottler.UpdateInterval = value.ConvertToTimeSpan();
         }

@@ -115,13 +115,13 @@ namespace ZenteRix.Plugins.EventDisplay.ViewModel
     /// <summary>
     /// Sets the value of auto data refresh rate
     /// </summary>
-    public DisplayPropertyOptions.AutoDataRefreshRatesHz AutoDataRefreshRateHz
+    public Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz AutoDataRefreshRateHz
     {
       get
       {
         // The refresh rate is forwarded to the controller only when SetPropertyValue reports a
         // change.
-        return this.GetPropertyValue(DisplayPropertyOptions.AutoDataRefreshRatesHz.OneHertz);
+        return this.GetPropertyValue(Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz.OneHertz);
       }
       set
       {

@@ -19,6 +19,7 @@ using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Commands;
 using ZenteRix.Api.Presentation.FilterProviders;
 using ZenteRix.Api.Timers;
+using ITimer = ZenteRix.Api.Timers.ITimer;
 using ZenteRix.Plugins.ErrorDisplay.Models;
 using SELNEVO.Core;
 

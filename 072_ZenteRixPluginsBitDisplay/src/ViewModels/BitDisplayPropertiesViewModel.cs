@@ -7,6 +7,7 @@ using ZenteRix.Api.Presentation.Workbooks;
 using ZenteRix.Plugins.BitDisplay.Properties;
 using ZenteRix.Plugins.Controls.Enumerations;
 using ZenteRix.Platform.Presentation.Wpf.UserControls.PropertyGrid;
+using ZenteRix.Platform.Presentation.Wpf.Interfaces.AtlasPropertyGrid;
 using SELNEVO.Core;
 using System;
 using System.Collections.Generic;

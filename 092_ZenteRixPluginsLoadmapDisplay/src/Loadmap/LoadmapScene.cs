@@ -11,6 +11,7 @@ using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Presentation;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Sessions;
+using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Plugins.DisplaySetHelper.Data;

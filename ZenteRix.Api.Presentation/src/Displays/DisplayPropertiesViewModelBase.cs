@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Windows.Input;
 using System.Windows.Media;
+using ZenteRix.Api.Core;
+using ZenteRix.Api.Presentation.Commands;
 using ZenteRix.Api.Core.Presentation;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Presentation.ViewModels;
@@ -16,6 +19,7 @@ namespace ZenteRix.Api.Presentation.Displays
         where TViewModel : class, IDisplayViewModel
     {
         private IDisplayViewModel displayViewModel;
+        private AtlasColor defaultBackgroundColor;
 
         protected DisplayPropertiesViewModelBase(IDisplayPropertyService displayPropertyService, IWorkbookService workbookService,
             ISignalBus signalBus)
@@ -40,8 +44,47 @@ namespace ZenteRix.Api.Presentation.Displays
         public void SetDisplayViewModel(IDisplayViewModel displayViewModel)
         {
             this.displayViewModel = displayViewModel;
+            if (displayViewModel != null)
+            {
+                SyncDefaultValues();
+            }
+
             // Every property is read from the new display.
             NotifyPropertyChanged(string.Empty);
+        }
+
+        /// <summary>
+        /// Restores the display's properties to the defaults kept by <see cref="SyncDefaultValues"/>.
+        /// </summary>
+        public ICommand ResetCommand => new DelegateCommand(Reset);
+
+        /// <summary>
+        /// Whether the property cannot be edited: the properties of a display that is not selected are read-only.
+        /// </summary>
+        public virtual bool GetPropertyReadOnly(string propertyName)
+        {
+            return displayViewModel == null || !displayViewModel.IsSelected;
+        }
+
+        /// <summary>
+        /// Restores the background colour kept as default; an override restores its own properties after the base.
+        /// </summary>
+        protected virtual void Reset()
+        {
+            if (displayViewModel != null && displayViewModel.IsSelected)
+            {
+                displayViewModel.BackgroundColor = defaultBackgroundColor;
+            }
+
+            NotifyPropertyChanged(string.Empty);
+        }
+
+        /// <summary>
+        /// Keeps the display's current values as the defaults that <see cref="Reset"/> restores.
+        /// </summary>
+        protected virtual void SyncDefaultValues()
+        {
+            defaultBackgroundColor = displayViewModel.BackgroundColor;
         }
 
         /// <summary>

@@ -51,6 +51,12 @@ namespace ZenteRix.Api.Presentation.ViewModels
             ParameterSetProviderCacheService = parameterSetProviderCacheService;
             ParameterPropertiesController = parameterPropertiesController;
             WindowLoader = windowLoader;
+            if (parameterSetProvider != null)
+            {
+                parameterSetProvider.ParameterControllerAdded += HandleParameterControllerAdded;
+            }
+
+            Subscribe<WorkbookDisplayPropertyChanged>(HandleWorkbookDisplayPropertyChanged);
         }
 
         public event EventHandler CompositeSessionContainerChanged;
@@ -139,9 +145,17 @@ namespace ZenteRix.Api.Presentation.ViewModels
         protected IWindowLoader WindowLoader { get; }
 
         /// <summary>
-        /// Sets the display's properties to their first values in a new model.
+        /// The primary session of the display's set; null when there is none.
         /// </summary>
-        public abstract void InitialiseModel();
+        public ICompositeSessionController PrimaryCompositeSession => CompositeSessionContainerController?.PrimaryCompositeSession;
+
+        /// <summary>
+        /// Sets the display's properties to their first values in a new model: the base stores the background colour.
+        /// </summary>
+        public virtual void InitialiseModel()
+        {
+            SetPropertyValue(BackgroundColor, nameof(BackgroundColor));
+        }
 
         /// <summary>
         /// Associates the display with the loaded set of the identifier (Empty or unknown: with none) and tells
@@ -149,6 +163,14 @@ namespace ZenteRix.Api.Presentation.ViewModels
         /// </summary>
         public void SetCompositeSessionContainer(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier, bool save)
         {
+            OnCompositeSessionContainerChanging();
+            if (CompositeSessionContainerController != null)
+            {
+                CompositeSessionContainerController.PrimaryCompositeSessionPointChanged -= HandlePrimaryCompositeSessionPointChanged;
+                CompositeSessionContainerController.PrimaryCompositeSessionTimebaseChanged -= HandlePrimaryCompositeSessionTimebaseChanged;
+                CompositeSessionContainerController.PrimaryCompositeSessionChanged -= HandlePrimaryCompositeSessionChanged;
+            }
+
             CompositeSessionContainerController = compositeSessionContainerIdentifier == CompositeSessionContainerIdentifier.Empty
                 ? null
                 : SessionService.CompositeSessionContainerControllers.FirstOrDefault(c => c.InstanceIdentifier == compositeSessionContainerIdentifier);
@@ -157,8 +179,106 @@ namespace ZenteRix.Api.Presentation.ViewModels
                 Display.CompositeSessionContainerSetNumber = CompositeSessionContainerController?.SetNumber ?? 0;
             }
 
+            if (CompositeSessionContainerController != null)
+            {
+                CompositeSessionContainerController.PrimaryCompositeSessionPointChanged += HandlePrimaryCompositeSessionPointChanged;
+                CompositeSessionContainerController.PrimaryCompositeSessionTimebaseChanged += HandlePrimaryCompositeSessionTimebaseChanged;
+                CompositeSessionContainerController.PrimaryCompositeSessionChanged += HandlePrimaryCompositeSessionChanged;
+            }
+
             NotifyPropertyChanged(nameof(CompositeSessionContainerController));
+            OnCompositeSessionContainerChanged();
             CompositeSessionContainerChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Whether the display's set shows a live session.
+        /// </summary>
+        public bool IsLive => CompositeSessionContainerController?.PrimaryCompositeSession?.State == SessionState.RecordingLive;
+
+        /// <summary>
+        /// The most parameters the display takes.
+        /// </summary>
+        protected int MaximumNumberOfParameters { get; private set; } = int.MaxValue;
+
+        protected void SetMaximumNumberOfParameters(int maximumNumberOfParameters)
+        {
+            MaximumNumberOfParameters = maximumNumberOfParameters;
+        }
+
+        /// <summary>
+        /// Runs before the display's set changes, while the old set is still <see cref="CompositeSessionContainerController"/>.
+        /// </summary>
+        protected virtual void OnCompositeSessionContainerChanging()
+        {
+            Logger.Debug($"{Title}: leaving set {CompositeSessionContainerController?.DisplayName}");
+        }
+
+        /// <summary>
+        /// Runs when the primary session of the display's set changed.
+        /// </summary>
+        protected virtual void OnPrimarySessionChanged()
+        {
+            NotifyPropertyChanged(nameof(PrimaryCompositeSession));
+            NotifyPropertyChanged(nameof(IsLive));
+        }
+
+        /// <summary>
+        /// Runs when a property was set for every display of a type: a display of that type shows the new value.
+        /// </summary>
+        protected virtual void HandleWorkbookDisplayPropertyChanged(WorkbookDisplayPropertyChanged workbookDisplayPropertyChanged)
+        {
+            if (workbookDisplayPropertyChanged.Data.DisplayType == Key)
+            {
+                NotifyPropertyChanged(workbookDisplayPropertyChanged.Data.PropertyName);
+            }
+        }
+
+        /// <summary>
+        /// Runs when the display was associated with another set (or none).
+        /// </summary>
+        protected virtual void OnCompositeSessionContainerChanged()
+        {
+            NotifyPropertyChanged(nameof(IsLive));
+        }
+
+        /// <summary>
+        /// Runs when the cursor point of the set's primary session moved.
+        /// </summary>
+        protected virtual void OnDataPointChanged(ICompositeSessionController compositeSessionController)
+        {
+            NotifyPropertyChanged(nameof(IsLive));
+        }
+
+        /// <summary>
+        /// Runs when the time range of the set's primary session changed.
+        /// </summary>
+        protected virtual void OnDataRangeChanged(ICompositeSessionController compositeSessionController)
+        {
+            NotifyPropertyChanged(nameof(IsLive));
+        }
+
+        /// <summary>
+        /// Runs when a parameter of the set's data source changed where its data comes from.
+        /// </summary>
+        protected virtual void OnParameterSetControllerUnderlyingDataSourceChanged(IParameterSetController parameterSetController)
+        {
+            Logger.Debug($"{Title}: data source of {parameterSetController.Identifier} changed");
+        }
+
+        /// <summary>
+        /// The display's own context menu options: the display properties entry named after the display.
+        /// </summary>
+        protected IEnumerable<IContextMenuItemViewModel> GetContextMenuOptionsForDisplay(string displayName, bool addSeparator)
+        {
+            var items = new List<IContextMenuItemViewModel>();
+            if (addSeparator)
+            {
+                items.Add(ContextMenuManager.CreateMenuSeparator());
+            }
+
+            items.Add(ContextMenuManager.CreateMenuItem($"{displayName} Properties", new DelegateCommand(ShowDisplayProperties)));
+            return items;
         }
 
         public IEnumerable<IContextMenuItemViewModel> GetPrimaryContextMenuItemsForWindow()
@@ -235,6 +355,44 @@ namespace ZenteRix.Api.Presentation.ViewModels
         protected void NotifyModelPropertyChanged(string name)
         {
             NotifyPropertyChanged(name);
+        }
+
+        protected override void OnDisposeManagedResources()
+        {
+            if (ParameterSetProvider != null)
+            {
+                ParameterSetProvider.ParameterControllerAdded -= HandleParameterControllerAdded;
+            }
+
+            if (CompositeSessionContainerController != null)
+            {
+                CompositeSessionContainerController.PrimaryCompositeSessionPointChanged -= HandlePrimaryCompositeSessionPointChanged;
+                CompositeSessionContainerController.PrimaryCompositeSessionTimebaseChanged -= HandlePrimaryCompositeSessionTimebaseChanged;
+                CompositeSessionContainerController.PrimaryCompositeSessionChanged -= HandlePrimaryCompositeSessionChanged;
+            }
+
+            base.OnDisposeManagedResources();
+        }
+
+        private void HandlePrimaryCompositeSessionChanged(object sender, PrimaryCompositeSessionChangedEventArgs e)
+        {
+            OnPrimarySessionChanged();
+        }
+
+        private void HandlePrimaryCompositeSessionPointChanged(object sender, PointChangedEventArgs e)
+        {
+            OnDataPointChanged(CompositeSessionContainerController?.PrimaryCompositeSession);
+        }
+
+        private void HandlePrimaryCompositeSessionTimebaseChanged(object sender, TimebaseChangedEventArgs e)
+        {
+            OnDataRangeChanged(CompositeSessionContainerController?.PrimaryCompositeSession);
+        }
+
+        private void HandleParameterControllerAdded(object sender, ParameterControllerEventArgs e)
+        {
+            var parameterSetController = e.ParameterSetController;
+            e.Parameter.UnderlyingDataSourceChanged += (s, args) => OnParameterSetControllerUnderlyingDataSourceChanged(parameterSetController);
         }
 
         private void ShowDisplayProperties()

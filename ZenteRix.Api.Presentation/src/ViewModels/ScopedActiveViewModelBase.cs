@@ -68,10 +68,19 @@ namespace ZenteRix.Api.Presentation.ViewModels
             }
         }
 
-        public bool ShouldRetrieveData
+        public virtual bool ShouldRetrieveData
         {
             get => shouldRetrieveData;
-            set => SetProperty(ref shouldRetrieveData, value);
+            set
+            {
+                if (shouldRetrieveData == value)
+                {
+                    return;
+                }
+
+                shouldRetrieveData = value;
+                NotifyShouldRetrieveDataChanged();
+            }
         }
 
         protected ILogger Logger { get; }
@@ -139,6 +148,15 @@ namespace ZenteRix.Api.Presentation.ViewModels
         protected virtual void OnInitialised()
         {
             OnPropertyChanged(nameof(ScopeIdentity));
+        }
+
+        /// <summary>
+        /// Runs when <see cref="ShouldRetrieveData"/> changed: notifies it; an override that starts or stops
+        /// data retrieval calls the base first.
+        /// </summary>
+        protected virtual void NotifyShouldRetrieveDataChanged()
+        {
+            OnPropertyChanged(nameof(ShouldRetrieveData));
         }
 
         protected virtual void OnIsSelectedChanged()

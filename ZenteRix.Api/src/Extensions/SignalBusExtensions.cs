@@ -1,4 +1,5 @@
 using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Signals;
 using ZenteRix.Api.Status;
 
 namespace ZenteRix.Api.Extensions

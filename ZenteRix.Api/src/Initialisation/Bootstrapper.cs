@@ -13,6 +13,7 @@ using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Diagnostics;
 using ZenteRix.Api.Exceptions;
 using ZenteRix.Api.Plugins;
+using ZenteRix.Api.Search;
 using ZenteRix.Api.Timers;
 using ZenteRix.Api.Work;
 
@@ -101,6 +102,8 @@ namespace ZenteRix.Api.Initialisation
             containerBuilder.RegisterSingleInstance<WorkThrottlerFactory, IWorkThrottlerFactory>();
             containerBuilder.RegisterSingleInstance<TimerFactory, ITimerFactory>();
             containerBuilder.RegisterSingleInstance<AtlasFileWatcherFactory, IAtlasFileWatcherFactory>();
+            containerBuilder.RegisterSingleInstance<InvalidateThrottleFactory, IInvalidateThrottleFactory>();
+            containerBuilder.RegisterSingleInstance<ParameterFilterService, IParameterFilterService>();
         }
 
         protected virtual void OnRegisterTransientTypes(ContainerBuilder containerBuilder)

@@ -5,5 +5,9 @@ namespace ZenteRix.Api.Model
     /// </summary>
     public sealed class ParameterSetModel : ModelBase
     {
+        /// <summary>
+        /// The identifier of the parameter the set shows.
+        /// </summary>
+        public string Identifier { get; set; }
     }
 }

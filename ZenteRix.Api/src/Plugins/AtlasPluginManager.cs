@@ -73,5 +73,27 @@ namespace ZenteRix.Api.Plugins
         {
             return groups.SelectMany(g => g.AtlasPlugins).OfType<T>().Distinct().ToList();
         }
+
+        public IEnumerable<IAtlasPlugin> GetEnabledPlugins(string groupName)
+        {
+            return groups.Where(g => GroupKey(g.Name).EndsWith(groupName, StringComparison.Ordinal))
+                         .SelectMany(g => g.AtlasPlugins)
+                         .Distinct()
+                         .ToList();
+        }
+
+        public IEnumerable<T> GetEnabledPluginsOfType<T>()
+        {
+            return GetAllPluginsOfType<T>();
+        }
+
+        /// <summary>
+        /// The group's interface name without its leading "I" and trailing "Plugin".
+        /// </summary>
+        private static string GroupKey(string interfaceName)
+        {
+            var key = interfaceName.StartsWith("I", StringComparison.Ordinal) ? interfaceName.Substring(1) : interfaceName;
+            return key.EndsWith("Plugin", StringComparison.Ordinal) ? key.Substring(0, key.Length - "Plugin".Length) : key;
+        }
     }
 }

@@ -12,5 +12,16 @@ namespace ZenteRix.Api.Plugins
         IEnumerable<IAtlasPluginGroup> GetAllPluginGroups();
 
         IEnumerable<T> GetAllPluginsOfType<T>();
+
+        /// <summary>
+        /// The initialised plug-ins of the group: the plug-ins registered as I{group}Plugin (e.g. "Atlas" for
+        /// IAtlasPlugin, "ParameterBrowser" for IAtlasParameterBrowserPlugin).
+        /// </summary>
+        IEnumerable<IAtlasPlugin> GetEnabledPlugins(string groupName);
+
+        /// <summary>
+        /// The initialised plug-ins of the type.
+        /// </summary>
+        IEnumerable<T> GetEnabledPluginsOfType<T>();
     }
 }

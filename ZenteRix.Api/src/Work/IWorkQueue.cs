@@ -3,27 +3,44 @@ using System;
 namespace ZenteRix.Api.Work
 {
     /// <summary>
-    /// Work items queued by processor id and run by their processors when the queue is processed.
+    /// Work items queued by processor id and run by their processors when the queue is processed. A filter
+    /// (optional) may discard an item before it runs; the completed action (optional) runs after each processed item.
     /// </summary>
     public interface IWorkQueue
     {
-        /// <summary>
-        /// A processor for items carrying one argument. The filter (optional) may discard an item before
-        /// it runs; the completed action (optional) runs after each processed item.
-        /// </summary>
+        void AddProcessor(Guid processorId, Action<IProcessorContext> handler,
+            Func<IProcessorContext, ProcessorFilterResult> filter = null, Action completed = null,
+            ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive);
+
         void AddProcessor<T>(Guid processorId, Action<IProcessorContext, T> handler,
-            Func<IProcessorContext, T, ProcessorFilterResult> filter, Action completed,
-            ProcessingMode processingMode, ConcurrencyMode concurrencyMode);
+            Func<IProcessorContext, T, ProcessorFilterResult> filter = null, Action completed = null,
+            ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive);
+
+        void AddProcessor<T1, T2>(Guid processorId, Action<IProcessorContext, T1, T2> handler,
+            Func<IProcessorContext, T1, T2, ProcessorFilterResult> filter = null, Action completed = null,
+            ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive);
+
+        /// <summary>
+        /// A processor whose handler runs on the thread pool; with a throttler an item waits in the queue until the
+        /// throttler lets work proceed.
+        /// </summary>
+        void AddTaskPoolProcessor(Guid processorId, Action<IProcessorContext> handler, IWorkThrottler throttler = null,
+            Action completed = null, ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive);
 
         /// <summary>
         /// A processor whose handler runs on the UI dispatcher.
         /// </summary>
         void AddDispatcherProcessor(Guid processorId, Action<IProcessorContext> handler,
-            Func<IProcessorContext, ProcessorFilterResult> filter, Action completed, ConcurrencyMode concurrencyMode);
+            Func<IProcessorContext, ProcessorFilterResult> filter = null, Action completed = null, ConcurrencyMode mode = ConcurrencyMode.Exclusive);
+
+        void AddDispatcherProcessor<T1, T2>(Guid processorId, Action<IProcessorContext, T1, T2> handler,
+            Func<IProcessorContext, T1, T2, ProcessorFilterResult> filter = null, Action completed = null, ConcurrencyMode mode = ConcurrencyMode.Exclusive);
 
         void Enqueue(Guid processorId);
 
         void Enqueue<T>(Guid processorId, T argument);
+
+        void Enqueue<T1, T2>(Guid processorId, T1 argument1, T2 argument2);
 
         /// <summary>
         /// Runs the items queued so far.

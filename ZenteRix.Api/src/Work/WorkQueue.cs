@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reactive.Concurrency;
 using System.Threading;
 
@@ -7,10 +9,11 @@ namespace ZenteRix.Api.Work
 {
     /// <summary>
     /// <see cref="IWorkQueue"/>: items are kept in the order they are queued and run when the queue is
-    /// processed; a processor's items run one at a time; dispatcher processors hand their items to the UI
-    /// dispatcher. Once cancelled the queue drops what it holds and takes no more.
+    /// processed, on the processing thread, the UI dispatcher or the thread pool as their processor says. An
+    /// exclusive processor's items run one at a time; a Latest processor runs only its newest item; a throttled
+    /// item waits until its throttler lets it proceed. Once cancelled the queue drops what it holds and takes no more.
     /// </summary>
-    internal sealed class WorkQueue : IWorkQueue
+    public sealed class WorkQueue : IWorkQueue
     {
         private readonly Func<IScheduler> dispatcher;
         private readonly ConcurrentDictionary<Guid, Processor> processors = new ConcurrentDictionary<Guid, Processor>();
@@ -18,6 +21,7 @@ namespace ZenteRix.Api.Work
         private int inFlight;
         private volatile bool cancelled;
 
+        /// <param name="dispatcher">Gives the UI dispatcher's scheduler, asked for when a dispatcher processor is added.</param>
         public WorkQueue(Func<IScheduler> dispatcher)
         {
             this.dispatcher = dispatcher;
@@ -25,46 +29,131 @@ namespace ZenteRix.Api.Work
 
         public long PendingWorkCount => items.Count;
 
-        public void AddProcessor<T>(Guid processorId, Action<IProcessorContext, T> handler,
-            Func<IProcessorContext, T, ProcessorFilterResult> filter, Action completed,
-            ProcessingMode processingMode, ConcurrencyMode concurrencyMode)
+        public void AddProcessor(Guid processorId, Action<IProcessorContext> handler,
+            Func<IProcessorContext, ProcessorFilterResult> filter = null, Action completed = null,
+            ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive)
         {
-            processors[processorId] = new Processor(null, completed,
-                (context, argument) =>
-                {
-                    var value = (T)argument;
-                    if (filter == null || filter(context, value) == ProcessorFilterResult.Process)
-                    {
-                        handler(context, value);
-                        return true;
-                    }
+            Add(processorId, null, null, completed, processingMode, mode,
+                (c, a) => Run(filter == null || filter(c) == ProcessorFilterResult.Process, () => handler(c)));
+        }
 
-                    return false;
-                });
+        public void AddProcessor<T>(Guid processorId, Action<IProcessorContext, T> handler,
+            Func<IProcessorContext, T, ProcessorFilterResult> filter = null, Action completed = null,
+            ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive)
+        {
+            Add(processorId, null, null, completed, processingMode, mode,
+                (c, a) => Run(filter == null || filter(c, (T)a[0]) == ProcessorFilterResult.Process, () => handler(c, (T)a[0])));
+        }
+
+        public void AddProcessor<T1, T2>(Guid processorId, Action<IProcessorContext, T1, T2> handler,
+            Func<IProcessorContext, T1, T2, ProcessorFilterResult> filter = null, Action completed = null,
+            ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive)
+        {
+            Add(processorId, null, null, completed, processingMode, mode,
+                (c, a) => Run(filter == null || filter(c, (T1)a[0], (T2)a[1]) == ProcessorFilterResult.Process, () => handler(c, (T1)a[0], (T2)a[1])));
+        }
+
+        public void AddTaskPoolProcessor(Guid processorId, Action<IProcessorContext> handler, IWorkThrottler throttler = null,
+            Action completed = null, ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive)
+        {
+            Add(processorId, TaskPoolScheduler.Default, throttler, completed, processingMode, mode, (c, a) => Run(true, () => handler(c)));
         }
 
         public void AddDispatcherProcessor(Guid processorId, Action<IProcessorContext> handler,
-            Func<IProcessorContext, ProcessorFilterResult> filter, Action completed, ConcurrencyMode concurrencyMode)
+            Func<IProcessorContext, ProcessorFilterResult> filter = null, Action completed = null, ConcurrencyMode mode = ConcurrencyMode.Exclusive)
         {
-            processors[processorId] = new Processor(dispatcher(), completed,
-                (context, _) =>
-                {
-                    if (filter == null || filter(context) == ProcessorFilterResult.Process)
-                    {
-                        handler(context);
-                        return true;
-                    }
+            Add(processorId, dispatcher(), null, completed, ProcessingMode.Normal, mode,
+                (c, a) => Run(filter == null || filter(c) == ProcessorFilterResult.Process, () => handler(c)));
+        }
 
-                    return false;
-                });
+        public void AddDispatcherProcessor<T1, T2>(Guid processorId, Action<IProcessorContext, T1, T2> handler,
+            Func<IProcessorContext, T1, T2, ProcessorFilterResult> filter = null, Action completed = null, ConcurrencyMode mode = ConcurrencyMode.Exclusive)
+        {
+            Add(processorId, dispatcher(), null, completed, ProcessingMode.Normal, mode,
+                (c, a) => Run(filter == null || filter(c, (T1)a[0], (T2)a[1]) == ProcessorFilterResult.Process, () => handler(c, (T1)a[0], (T2)a[1])));
         }
 
         public void Enqueue(Guid processorId)
         {
-            Enqueue<object>(processorId, null);
+            EnqueueItem(processorId, Array.Empty<object>());
         }
 
         public void Enqueue<T>(Guid processorId, T argument)
+        {
+            EnqueueItem(processorId, new object[] { argument });
+        }
+
+        public void Enqueue<T1, T2>(Guid processorId, T1 argument1, T2 argument2)
+        {
+            EnqueueItem(processorId, new object[] { argument1, argument2 });
+        }
+
+        public void Process()
+        {
+            var taken = new List<WorkItem>();
+            var count = items.Count;
+            for (var i = 0; i < count && !cancelled && items.TryDequeue(out var item); i++)
+            {
+                taken.Add(item);
+            }
+
+            // A Latest processor runs only its newest item of this pass.
+            var latest = taken.Where(w => w.Processor.ProcessingMode == ProcessingMode.Latest)
+                .GroupBy(w => w.Processor)
+                .ToDictionary(g => g.Key, g => g.Last());
+            foreach (var item in taken)
+            {
+                if (item.Processor.ProcessingMode == ProcessingMode.Latest && !ReferenceEquals(latest[item.Processor], item))
+                {
+                    continue;
+                }
+
+                if (item.Processor.Throttler != null && !item.Processor.Throttler.CanWorkProceed)
+                {
+                    // Waits for a later pass.
+                    items.Enqueue(item);
+                    continue;
+                }
+
+                Dispatch(item);
+            }
+        }
+
+        /// <summary>
+        /// Drops the queued items and refuses new ones; with wait, returns once the items already handed to
+        /// another thread have finished (or five seconds have passed).
+        /// </summary>
+        public void Cancel(bool wait)
+        {
+            cancelled = true;
+            while (items.TryDequeue(out _))
+            {
+            }
+
+            if (wait)
+            {
+                // Items handed to another thread and not yet started see the flag and do nothing.
+                SpinWait.SpinUntil(() => Volatile.Read(ref inFlight) == 0, TimeSpan.FromSeconds(5));
+            }
+        }
+
+        private static bool Run(bool accepted, Action handler)
+        {
+            if (accepted)
+            {
+                handler();
+            }
+
+            return accepted;
+        }
+
+        private void Add(Guid processorId, IScheduler scheduler, IWorkThrottler throttler, Action completed,
+            ProcessingMode processingMode, ConcurrencyMode concurrencyMode, Func<IProcessorContext, object[], bool> handle)
+        {
+            processors[processorId] = new Processor(scheduler, throttler, completed, processingMode, concurrencyMode, handle);
+        }
+
+        private void EnqueueItem(Guid processorId, object[] arguments)
         {
             if (cancelled)
             {
@@ -76,66 +165,48 @@ namespace ZenteRix.Api.Work
                 throw new InvalidOperationException($"No processor is registered under {processorId}.");
             }
 
-            items.Enqueue(new WorkItem(processor, argument));
+            items.Enqueue(new WorkItem(processor, arguments));
         }
 
-        public void Process()
+        private void Dispatch(WorkItem item)
         {
-            var count = items.Count;
-            for (var i = 0; i < count && !cancelled && items.TryDequeue(out var item); i++)
+            if (item.Processor.Scheduler == null)
             {
-                if (item.Processor.Scheduler == null)
-                {
-                    Run(item);
-                }
-                else
-                {
-                    Interlocked.Increment(ref inFlight);
-                    item.Processor.Scheduler.Schedule(() =>
-                    {
-                        try
-                        {
-                            if (!cancelled)
-                            {
-                                Run(item);
-                            }
-                        }
-                        finally
-                        {
-                            Interlocked.Decrement(ref inFlight);
-                        }
-                    });
-                }
-            }
-        }
-
-        /// <summary>
-        /// Drops the queued items and refuses new ones; with wait, returns once the items already running
-        /// have finished.
-        /// </summary>
-        public void Cancel(bool wait)
-        {
-            cancelled = true;
-            while (items.TryDequeue(out _))
-            {
-            }
-
-            if (!wait)
-            {
+                Execute(item);
                 return;
             }
 
-            // Items handed to the dispatcher and not yet started see the flag and do nothing.
-            SpinWait.SpinUntil(() => Volatile.Read(ref inFlight) == 0, TimeSpan.FromSeconds(5));
+            Interlocked.Increment(ref inFlight);
+            item.Processor.Scheduler.Schedule(() =>
+            {
+                try
+                {
+                    if (!cancelled)
+                    {
+                        Execute(item);
+                    }
+                }
+                finally
+                {
+                    Interlocked.Decrement(ref inFlight);
+                }
+            });
         }
 
-        private void Run(WorkItem item)
+        private static void Execute(WorkItem item)
         {
             var processor = item.Processor;
             bool processed;
-            lock (processor.Exclusive)
+            if (processor.ConcurrencyMode == ConcurrencyMode.Exclusive)
             {
-                processed = processor.Handle(processor, item.Argument);
+                lock (processor)
+                {
+                    processed = processor.Handle(processor, item.Arguments);
+                }
+            }
+            else
+            {
+                processed = processor.Handle(processor, item.Arguments);
             }
 
             if (processed)
@@ -146,33 +217,41 @@ namespace ZenteRix.Api.Work
 
         private sealed class Processor : IProcessorContext
         {
-            public Processor(IScheduler scheduler, Action completed, Func<IProcessorContext, object, bool> handle)
+            public Processor(IScheduler scheduler, IWorkThrottler throttler, Action completed, ProcessingMode processingMode,
+                ConcurrencyMode concurrencyMode, Func<IProcessorContext, object[], bool> handle)
             {
                 Scheduler = scheduler;
+                Throttler = throttler;
                 Completed = completed;
+                ProcessingMode = processingMode;
+                ConcurrencyMode = concurrencyMode;
                 Handle = handle;
             }
 
             public IScheduler Scheduler { get; }
 
+            public IWorkThrottler Throttler { get; }
+
             public Action Completed { get; }
 
-            public Func<IProcessorContext, object, bool> Handle { get; }
+            public ProcessingMode ProcessingMode { get; }
 
-            public object Exclusive { get; } = new object();
+            public ConcurrencyMode ConcurrencyMode { get; }
+
+            public Func<IProcessorContext, object[], bool> Handle { get; }
         }
 
         private readonly struct WorkItem
         {
-            public WorkItem(Processor processor, object argument)
+            public WorkItem(Processor processor, object[] arguments)
             {
                 Processor = processor;
-                Argument = argument;
+                Arguments = arguments;
             }
 
             public Processor Processor { get; }
 
-            public object Argument { get; }
+            public object[] Arguments { get; }
         }
     }
 }

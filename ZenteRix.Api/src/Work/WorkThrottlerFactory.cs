@@ -8,5 +8,10 @@ namespace ZenteRix.Api.Work
         {
             return new WorkThrottler(updateInterval, maximumUpdateInterval, proceedImmediately);
         }
+
+        public IWorkThrottler CreateWorkThrottler(TimeSpan updateInterval)
+        {
+            return new WorkThrottler(updateInterval, TimeSpan.MaxValue, false);
+        }
     }
 }

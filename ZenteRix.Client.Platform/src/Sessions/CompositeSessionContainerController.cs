@@ -29,6 +29,8 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public event EventHandler SetColorChanged;
 
+        public event EventHandler<PrimaryCompositeSessionChangedEventArgs> PrimaryCompositeSessionChanged;
+
         public event EventHandler<TimebaseChangedEventArgs> PrimaryCompositeSessionTimebaseChanged;
 
         public event EventHandler<PointChangedEventArgs> PrimaryCompositeSessionPointChanged;
@@ -67,6 +69,11 @@ namespace ZenteRix.Client.Platform.Sessions
         public AtlasColor GetContainerIconColor(AtlasColor defaultColor)
         {
             return compositeSessions.Count > 0 ? SetColor : defaultColor;
+        }
+
+        public bool IsPrimaryCompositeSessionAvailable()
+        {
+            return PrimaryCompositeSession != null;
         }
 
         public void SetEnabled(CompositeSessionKey compositeSessionKey, bool enabled)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ZenteRix.Api;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Core.Signals;
@@ -33,6 +34,10 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public event EventHandler<CompositeSessionRemovedEventArgs> CompositeSessionUnloaded;
 
+        public event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionParametersChanged;
+
+        public event EventHandler<IdentifierEventArgs<CompositeSessionContainerIdentifier>> CompositeSessionContainerRemoving;
+
         public IReadOnlyCollection<ICompositeSessionContainerController> CompositeSessionContainerControllers
         {
             get
@@ -56,12 +61,14 @@ namespace ZenteRix.Client.Platform.Sessions
 
                 var container = new CompositeSessionContainerController(setNumber);
                 containers.Add(container);
+                signalBus.Send(new CompositeSessionContainerAdded(container));
                 return container;
             }
         }
 
         public void RemoveCompositeSessionContainer(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier)
         {
+            CompositeSessionContainerRemoving?.Invoke(this, new IdentifierEventArgs<CompositeSessionContainerIdentifier>(compositeSessionContainerIdentifier));
             CompositeSessionContainerController container;
             lock (sync)
             {

@@ -24,5 +24,41 @@ namespace ZenteRix.Platform.Presentation.Wpf.Properties
         public static string FunctionsFolderPathSetting => ResourceManager.GetString("FunctionsFolderPathSetting", Culture);
 
         public static string ConstantsFolderPathSetting => ResourceManager.GetString("ConstantsFolderPathSetting", Culture);
+
+        public static string PropertyCategoryGeneral => ResourceManager.GetString("PropertyCategoryGeneral", Culture);
+
+        public static string PropertyCategoryLimits => ResourceManager.GetString("PropertyCategoryLimits", Culture);
+
+        public static string PropertyCategoryPostProcessing => ResourceManager.GetString("PropertyCategoryPostProcessing", Culture);
+
+        public static string PropertyCategoryDetails => ResourceManager.GetString("PropertyCategoryDetails", Culture);
+
+        public static string PropertyNameFormatString => ResourceManager.GetString("PropertyNameFormatString", Culture);
+
+        public static string PropertyDescriptionFormatString => ResourceManager.GetString("PropertyDescriptionFormatString", Culture);
+
+        public static string PropertyNameDisplayMaximum => ResourceManager.GetString("PropertyNameDisplayMaximum", Culture);
+
+        public static string PropertyDescriptionDisplayMaximum => ResourceManager.GetString("PropertyDescriptionDisplayMaximum", Culture);
+
+        public static string PropertyNameDisplayMinimum => ResourceManager.GetString("PropertyNameDisplayMinimum", Culture);
+
+        public static string PropertyDescriptionDisplayMinimum => ResourceManager.GetString("PropertyDescriptionDisplayMinimum", Culture);
+
+        public static string PropertyNameCriticalMaximum => ResourceManager.GetString("PropertyNameCriticalMaximum", Culture);
+
+        public static string PropertyDescriptionCriticalMaximum => ResourceManager.GetString("PropertyDescriptionCriticalMaximum", Culture);
+
+        public static string PropertyNameCriticalMinimum => ResourceManager.GetString("PropertyNameCriticalMinimum", Culture);
+
+        public static string PropertyDescriptionCriticalMinimum => ResourceManager.GetString("PropertyDescriptionCriticalMinimum", Culture);
+
+        public static string PropertyNameWarningMaximum => ResourceManager.GetString("PropertyNameWarningMaximum", Culture);
+
+        public static string PropertyDescriptionWarningMaximum => ResourceManager.GetString("PropertyDescriptionWarningMaximum", Culture);
+
+        public static string PropertyNameWarningMinimum => ResourceManager.GetString("PropertyNameWarningMinimum", Culture);
+
+        public static string PropertyDescriptionWarningMinimum => ResourceManager.GetString("PropertyDescriptionWarningMinimum", Culture);
     }
 }

@@ -23,6 +23,11 @@ namespace ZenteRix.Platform.Presentation.Wpf.WindowsForms
         }
 
         /// <summary>
+        /// Parameters dragged from another display were dropped on the control.
+        /// </summary>
+        public event EventHandler<DraggedParametersEventArgs> ParametersDropped;
+
+        /// <summary>
         /// The identifier of the display the drag comes from, put into the drag payload.
         /// </summary>
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -59,6 +64,24 @@ namespace ZenteRix.Platform.Presentation.Wpf.WindowsForms
             if (parameters != null && parameters.Count > 0)
             {
                 DoDragDrop(new DraggedParameters(DragIdentifier, parameters), DragDropEffects.Copy);
+            }
+        }
+
+        protected override void OnDragOver(DragEventArgs e)
+        {
+            base.OnDragOver(e);
+            if (e.Data.GetData(typeof(DraggedParameters)) is DraggedParameters dragged && dragged.SourceDisplayIdentifier != DragIdentifier)
+            {
+                e.Effect = DragDropEffects.Copy;
+            }
+        }
+
+        protected override void OnDragDrop(DragEventArgs e)
+        {
+            base.OnDragDrop(e);
+            if (e.Data.GetData(typeof(DraggedParameters)) is DraggedParameters dragged && dragged.SourceDisplayIdentifier != DragIdentifier)
+            {
+                ParametersDropped?.Invoke(this, new DraggedParametersEventArgs(dragged.ParameterSetModels));
             }
         }
 

@@ -21,7 +21,8 @@ namespace ZenteRix.Tests.P101
 {
     /// <summary>
     /// A stream session read by 102's reader from the in-process broker is recorded by 101's recorder
-    /// into a SQLite session: configuration, periodic and row samples, an event and a lap. No licence
+    /// into a SQLite session: configuration, periodic and row samples, an event and a lap; samples
+    /// that arrive before their configuration are held and written once it is processed. No licence
     /// exists here, so the recorded session refuses channel data; as in 105's tests, the job writes
     /// through the real channel writer behind that check, made over the session's own providers.
     /// </summary>
@@ -61,10 +62,6 @@ namespace ZenteRix.Tests.P101
 
             broker.StartSession(DataSource, "stream-1", identifier, "Session");
             Assert.True(started.Wait(10000), string.Join(Environment.NewLine, logger.Lines));
-            broker.Publish(DataSource, "stream-1", "", Wrap(Configuration(), essential: true));
-            Assert.True(SpinWait.SpinUntil(() => session.ContainsParameter("vCar:Chassis") && session.EventDefinitions.Count == 1, 10000),
-                string.Join(Environment.NewLine, logger.Lines));
-
             var periodic = new PeriodicDataPacket
             {
                 DataFormat = new SampleDataFormat { ParameterIdentifiers = new ParameterList { ParameterIdentifiers = { "vCar:Chassis" } } },
@@ -72,7 +69,11 @@ namespace ZenteRix.Tests.P101
                 Interval = Interval
             };
             periodic.Columns.Add(new SampleColumn { DoubleSamples = Doubles(Enumerable.Range(0, 10).Select(i => i * 10.0).ToArray()) });
+            // Samples that come before their configuration wait for it and are written once it is processed.
             broker.Publish(DataSource, "stream-1", "Main", Wrap(periodic));
+            broker.Publish(DataSource, "stream-1", "", Wrap(Configuration(), essential: true));
+            Assert.True(SpinWait.SpinUntil(() => session.EndTime >= SqlRaceStart + 9 * Interval, 10000),
+                string.Join(Environment.NewLine, logger.Lines));
             var row = new RowDataPacket
             {
                 DataFormat = new SampleDataFormat { ParameterIdentifiers = new ParameterList { ParameterIdentifiers = { "nGear:Chassis" } } },

@@ -1,4 +1,5 @@
 using ZenteRix.Api.Presentation;
+using ZenteRix.Platform.Presentation.Wpf;
 using System.Globalization;
 
 namespace ZenteRix.Plugins.BitDisplay.Views.Converters

@@ -1,3 +1,9 @@
+using System;
+using System.ComponentModel;
+using ZenteRix.Api.Core;
+using ZenteRix.Api.Data.Request;
+using ZenteRix.Api.Model;
+
 namespace ZenteRix.Api.Data.Parameters
 {
     /// <summary>
@@ -7,6 +13,11 @@ namespace ZenteRix.Api.Data.Parameters
     {
         IParameter Parameter { get; }
 
+        /// <summary>
+        /// The parameter's stored settings on the display.
+        /// </summary>
+        ParameterModel Model { get; }
+
         bool IsSelected { get; set; }
 
         string Name { get; }
@@ -15,7 +26,7 @@ namespace ZenteRix.Api.Data.Parameters
 
         string Units { get; }
 
-        string FormatString { get; }
+        string FormatString { get; set; }
 
         string DataType { get; }
 
@@ -25,13 +36,75 @@ namespace ZenteRix.Api.Data.Parameters
 
         string ErrorBitMask { get; }
 
-        double DisplayMinimum { get; }
+        double DisplayMinimum { get; set; }
 
-        double DisplayMaximum { get; }
+        double DisplayMaximum { get; set; }
 
-        double WarningMinimum { get; }
+        double WarningMinimum { get; set; }
 
-        double WarningMaximum { get; }
+        double WarningMaximum { get; set; }
+
+        double CriticalMinimum { get; set; }
+
+        double CriticalMaximum { get; set; }
+
+        bool ShowWarningLimits { get; set; }
+
+        bool ShowCriticalLimits { get; set; }
+
+        string DisplayName { get; set; }
+
+        AtlasColor Color { get; set; }
+
+        Guid InstanceIdentifier { get; }
+
+        bool IsAvailable { get; }
+
+        bool IsFunction { get; }
+
+        /// <summary>
+        /// The time (ns) of the value shown.
+        /// </summary>
+        long Point { get; set; }
+
+        /// <summary>
+        /// The range the parameter's statistics are taken over.
+        /// </summary>
+        IDataRange StatisticsRequestLapRange { get; set; }
+
+        event EventHandler<ValueChangedEventArgs<AtlasColor>> ColorChanged;
+
+        event EventHandler<ValueChangedEventArgs<string>> FormatStringChanged;
+
+        event EventHandler<IsAvailableChangedEventArgs> IsAvailableChanged;
+
+        event EventHandler<ParameterStatisticDataRequestCompleteEventArgs> StatisticDataRequestComplete;
+
+        event EventHandler UnderlyingDataSourceChanged;
+
+        event PropertyChangedEventHandler ModelPropertyChanged;
+
+        event EventHandler<ValueChangedEventArgs<double>> DisplayMinimumChanged;
+
+        event EventHandler<ValueChangedEventArgs<double>> DisplayMaximumChanged;
+
+        event EventHandler<ValueChangedEventArgs<double>> WarningMinimumChanged;
+
+        event EventHandler<ValueChangedEventArgs<double>> WarningMaximumChanged;
+
+        event EventHandler<ValueChangedEventArgs<double>> CriticalMinimumChanged;
+
+        event EventHandler<ValueChangedEventArgs<double>> CriticalMaximumChanged;
+
+        /// <summary>
+        /// The value as text in the parameter's format.
+        /// </summary>
+        string FormatValue(double value);
+
+        /// <summary>
+        /// The sample next to the point in the data request's range, in the direction.
+        /// </summary>
+        ISampleDataResult TryGetSampleInDataRequestRange(SampleDirection sampleDirection, bool isLive);
 
         double? DistributionMinimum { get; }
 

@@ -15,5 +15,12 @@ namespace ZenteRix.Api.Data.Parameters
         IParameterController Primary { get; }
 
         IReadOnlyList<IParameterController> ParameterControllers { get; }
+
+        /// <summary>
+        /// Whether the parameter is in the set's session.
+        /// </summary>
+        bool IsAvailable { get; }
+
+        bool IsSelected { get; set; }
     }
 }

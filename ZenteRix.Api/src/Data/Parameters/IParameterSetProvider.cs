@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using ZenteRix.Api.Model;
 
@@ -8,7 +9,37 @@ namespace ZenteRix.Api.Data.Parameters
     /// </summary>
     public interface IParameterSetProvider
     {
-        IEnumerable<IParameterSetController> ParameterSetControllers { get; }
+        IReadOnlyList<IParameterSetController> ParameterSetControllers { get; }
+
+        /// <summary>
+        /// The primary parameter controllers of the sets whose parameters are available.
+        /// </summary>
+        IReadOnlyList<IParameterController> AvailablePrimaryParameterControllers { get; }
+
+        event EventHandler<ParameterSetControllersEventArgs> AllParameterSetControllersSyncedToSession;
+
+        event EventHandler<ParameterSetControllersEventArgs> ParameterSetControllerSyncedToSession;
+
+        event EventHandler<ParameterSetControllersIndexChangeEventArgs> DisplayIndexesRefreshed;
+
+        event EventHandler<ParameterControllerEventArgs> ParameterControllerAdded;
+
+        event EventHandler<ParameterControllerEventArgs> ParameterControllerRemoved;
+
+        event EventHandler<ParameterControllerEventArgs> ParameterControllerCleared;
+
+        event EventHandler Disposed;
+
+        event EventHandler<ParameterSetControllerEventArgs> ParameterSetControllerAdded;
+
+        event EventHandler<ParameterSetControllerEventArgs> ParameterSetControllerRemoved;
+
+        /// <summary>
+        /// Adds the parameter set for the display's own set.
+        /// </summary>
+        IParameterSetController AddParameterSet(IParameterSet parameterSet);
+
+        IReadOnlyList<IParameterController> GetSelectedParameters();
 
         bool CanAddParameters { get; }
 

@@ -15,6 +15,8 @@ namespace ZenteRix.Api.Data.Sessions
     {
         event EventHandler SetColorChanged;
 
+        event EventHandler<PrimaryCompositeSessionChangedEventArgs> PrimaryCompositeSessionChanged;
+
         event EventHandler<TimebaseChangedEventArgs> PrimaryCompositeSessionTimebaseChanged;
 
         event EventHandler<PointChangedEventArgs> PrimaryCompositeSessionPointChanged;
@@ -43,6 +45,11 @@ namespace ZenteRix.Api.Data.Sessions
         /// The colour of the set's icon: the set colour, or the given colour when the set has none.
         /// </summary>
         AtlasColor GetContainerIconColor(AtlasColor defaultColor);
+
+        /// <summary>
+        /// Whether the set holds a primary composite session.
+        /// </summary>
+        bool IsPrimaryCompositeSessionAvailable();
 
         void SetEnabled(CompositeSessionKey compositeSessionKey, bool enabled);
 

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Immutable;
 using SELNEVO.Core;
 using ZenteRix.Api.Core.Sessions;
+using ZenteRix.Api.Data.Errors;
 using ZenteRix.Api.Data.Parameters;
 
 namespace ZenteRix.Api.Data.Sessions
@@ -68,5 +70,17 @@ namespace ZenteRix.Api.Data.Sessions
         ILap GetFastestLap();
 
         IParameter GetParameterByIdentifier(string parameterIdentifier);
+
+        /// <summary>
+        /// The session's errors as synchronised so far.
+        /// </summary>
+        IImmutableList<ErrorData> Errors { get; }
+
+        /// <summary>
+        /// True while the errors are still being read.
+        /// </summary>
+        bool ErrorsSynchronizing { get; }
+
+        event EventHandler ErrorsSynchronized;
     }
 }

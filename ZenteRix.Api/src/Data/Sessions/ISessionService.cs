@@ -15,6 +15,16 @@ namespace ZenteRix.Api.Data.Sessions
 
         event EventHandler<CompositeSessionRemovedEventArgs> CompositeSessionUnloaded;
 
+        /// <summary>
+        /// The parameters of a loaded composite session changed.
+        /// </summary>
+        event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionParametersChanged;
+
+        /// <summary>
+        /// Raised before a set is removed.
+        /// </summary>
+        event EventHandler<IdentifierEventArgs<CompositeSessionContainerIdentifier>> CompositeSessionContainerRemoving;
+
         IReadOnlyCollection<ICompositeSessionContainerController> CompositeSessionContainerControllers { get; }
 
         ICompositeSessionContainerController AddCompositeSessionContainer();

@@ -1,0 +1,18 @@
+namespace ZenteRix.Api.Presentation.Input
+{
+    /// <summary>
+    /// The common key commands of displays of a view model type.
+    /// </summary>
+    public interface IKeyActionService
+    {
+        /// <summary>
+        /// The parameter browser key opens the browser for the focused display of the type.
+        /// </summary>
+        void RegisterParameterBrowserKeyHandler<TViewModel>();
+
+        /// <summary>
+        /// The display properties key opens the properties of the focused display of the type.
+        /// </summary>
+        void RegisterDisplayPropertiesKeyHandler<TViewModel>();
+    }
+}

@@ -1,0 +1,87 @@
+using System;
+using ZenteRix.Api.Core.Diagnostics;
+using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Data.Parameters;
+using ZenteRix.Api.Data.Sessions;
+using ZenteRix.Api.Diagnostics;
+using ZenteRix.Api.Presentation.Dialogs;
+using ZenteRix.Api.Presentation.Displays;
+using ZenteRix.Api.Presentation.Menu;
+using ZenteRix.Api.Presentation.ParameterProperties;
+using ZenteRix.Api.Presentation.Workbooks;
+using ZenteRix.Api.Work;
+
+namespace ZenteRix.Api.Presentation.ViewModels
+{
+    /// <summary>
+    /// A display view model that owns a work queue run by the update loop: the processors are registered when
+    /// the view model is initialised (<see cref="OnRegisterProcessors"/>), and each loop pass processes what was queued.
+    /// </summary>
+    public abstract class WorkQueueUpdateableViewModelBase : DisplayViewModelBase, IUpdateable
+    {
+        private readonly WorkQueue workQueue;
+        private readonly IUpdateLoop updateLoop;
+        private bool processorsRegistered;
+
+        protected WorkQueueUpdateableViewModelBase(IComponentResolver componentResolver)
+            : base(componentResolver.Resolve<ILogger>(), componentResolver.Resolve<ISignalBus>(), componentResolver.Resolve<IAtlasMetrics>(),
+                componentResolver.Resolve<IAtlasEnvironmentInfoProvider>(), componentResolver.Resolve<IDialogProvider>(),
+                componentResolver.Resolve<IContextMenuManager>(), componentResolver.Resolve<IShutdownProcessRegistry>(),
+                componentResolver.Resolve<IActiveDisplayManager>(), componentResolver.Resolve<IDispatcherSchedulerProvider>(),
+                componentResolver.Resolve<ISessionService>(), componentResolver.Resolve<IWorkbookService>(),
+                componentResolver.Resolve<IDisplayPropertiesController>(), componentResolver.Resolve<IParameterSetProvider>(),
+                componentResolver.Resolve<IParameterSetProviderCacheService>(), componentResolver.Resolve<IParameterPropertiesController>(),
+                componentResolver.Resolve<IWindowLoader>())
+        {
+            var schedulers = componentResolver.Resolve<IDispatcherSchedulerProvider>();
+            workQueue = new WorkQueue(() => schedulers.Dispatcher);
+            updateLoop = componentResolver.Resolve<IUpdateLoop>();
+        }
+
+        protected IWorkQueue WorkQueue => workQueue;
+
+        void IUpdateable.Update(TimeSpan elapsedTime)
+        {
+            if (!IsDisposed)
+            {
+                workQueue.Process();
+                OnUpdate(elapsedTime);
+            }
+        }
+
+        /// <summary>
+        /// Runs on each loop pass after the queued work: the base queues nothing more and logs overlong passes.
+        /// </summary>
+        protected virtual void OnUpdate(TimeSpan elapsedTime)
+        {
+            if (elapsedTime > TimeSpan.FromSeconds(1))
+            {
+                Logger.Debug($"{Title}: {elapsedTime.TotalMilliseconds} ms since the last update");
+            }
+        }
+
+        protected abstract void OnRegisterProcessors();
+
+        /// <summary>
+        /// Registers the processors (once) and attaches to the update loop; an override calls the base first.
+        /// </summary>
+        protected override void OnInitialised()
+        {
+            if (!processorsRegistered)
+            {
+                processorsRegistered = true;
+                OnRegisterProcessors();
+                updateLoop.Register(this, GetType().Name);
+            }
+
+            base.OnInitialised();
+        }
+
+        protected override void OnDisposeManagedResources()
+        {
+            updateLoop.Unregister(this);
+            workQueue.Cancel(false);
+            base.OnDisposeManagedResources();
+        }
+    }
+}

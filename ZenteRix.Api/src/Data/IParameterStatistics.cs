@@ -1,0 +1,12 @@
+namespace ZenteRix.Api.Data
+{
+    /// <summary>
+    /// Statistics of a parameter's data over a range.
+    /// </summary>
+    public interface IParameterStatistics
+    {
+        double Minimum { get; }
+
+        double Maximum { get; }
+    }
+}

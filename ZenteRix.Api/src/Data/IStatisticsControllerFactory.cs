@@ -1,0 +1,7 @@
+namespace ZenteRix.Api.Data
+{
+    public interface IStatisticsControllerFactory
+    {
+        IStatisticsController Create();
+    }
+}

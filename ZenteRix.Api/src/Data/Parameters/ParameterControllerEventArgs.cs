@@ -1,0 +1,20 @@
+using System;
+
+namespace ZenteRix.Api.Data.Parameters
+{
+    /// <summary>
+    /// A parameter controller of a parameter set controller was added, removed or cleared.
+    /// </summary>
+    public sealed class ParameterControllerEventArgs : EventArgs
+    {
+        public ParameterControllerEventArgs(IParameterSetController parameterSetController, IParameterController parameter)
+        {
+            ParameterSetController = parameterSetController;
+            Parameter = parameter;
+        }
+
+        public IParameterSetController ParameterSetController { get; }
+
+        public IParameterController Parameter { get; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace ZenteRix.Api.Data.Request
+{
+    /// <summary>
+    /// Samples of a parameter: values with their times.
+    /// </summary>
+    public interface ISampleData
+    {
+        double[] Data { get; }
+
+        long[] Timestamps { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZenteRix.Api.Data.Request
+{
+    /// <summary>
+    /// The answer to a sample request: the samples, or null when none could be read.
+    /// </summary>
+    public interface ISampleDataResult
+    {
+        ISampleData Result { get; }
+    }
+}

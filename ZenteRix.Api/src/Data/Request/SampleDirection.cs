@@ -1,0 +1,11 @@
+namespace ZenteRix.Api.Data.Request
+{
+    /// <summary>
+    /// Which sample to take around a time: the one at or before it, or the one after it.
+    /// </summary>
+    public enum SampleDirection
+    {
+        Previous,
+        Next
+    }
+}

@@ -1,0 +1,11 @@
+namespace ZenteRix.Api.Data
+{
+    /// <summary>
+    /// The range statistics are taken over: the whole session or the lap.
+    /// </summary>
+    public enum StatisticLevel
+    {
+        Session,
+        Lap
+    }
+}

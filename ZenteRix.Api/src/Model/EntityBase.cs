@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+
+namespace ZenteRix.Api.Model
+{
+    /// <summary>
+    /// An item that keeps named values that plug-ins and mappings store with it.
+    /// </summary>
+    public abstract class EntityBase
+    {
+        private readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public void SetValue(string name, object value)
+        {
+            values[name] = value;
+        }
+
+        /// <summary>
+        /// The value stored under the name, converted to <typeparamref name="T"/>; the default when there is none.
+        /// </summary>
+        public T GetValue<T>(string name)
+        {
+            if (!values.TryGetValue(name, out var value) || value == null)
+            {
+                return default;
+            }
+
+            return value is T typed ? typed : (T)Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// The value stored under the name, or <paramref name="defaultValue"/> when there is none.
+        /// </summary>
+        public T GetValue<T>(string name, T defaultValue)
+        {
+            return values.ContainsKey(name) ? GetValue<T>(name) : defaultValue;
+        }
+
+        /// <summary>
+        /// The value stored under the name, when there is one of type <typeparamref name="T"/>.
+        /// </summary>
+        public bool TryGetValue<T>(string name, out T value)
+        {
+            if (values.TryGetValue(name, out var stored) && stored is T typed)
+            {
+                value = typed;
+                return true;
+            }
+
+            value = default;
+            return false;
+        }
+
+        public void RemoveValue(string name)
+        {
+            values.Remove(name);
+        }
+
+        protected void CopyValuesTo(EntityBase other)
+        {
+            foreach (var value in values)
+            {
+                other.values[value.Key] = value.Value;
+            }
+        }
+    }
+}

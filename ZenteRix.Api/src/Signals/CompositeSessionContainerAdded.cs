@@ -1,0 +1,16 @@
+using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Data.Sessions;
+
+namespace ZenteRix.Api.Signals
+{
+    /// <summary>
+    /// A set was added.
+    /// </summary>
+    public sealed class CompositeSessionContainerAdded : SignalBase<ICompositeSessionContainerController>
+    {
+        public CompositeSessionContainerAdded(ICompositeSessionContainerController compositeSessionContainerController)
+            : base(compositeSessionContainerController)
+        {
+        }
+    }
+}

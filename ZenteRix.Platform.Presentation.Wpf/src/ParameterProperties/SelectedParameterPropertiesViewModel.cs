@@ -1,0 +1,66 @@
+using ZenteRix.Api.Core.Presentation;
+using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Data.Functions;
+using ZenteRix.Api.Data.Parameters;
+using ZenteRix.Api.Presentation;
+using ZenteRix.Api.Presentation.ParameterProperties;
+
+namespace ZenteRix.Platform.Presentation.Wpf.ParameterProperties
+{
+    /// <summary>
+    /// Base of the parameter properties view models: the parameter whose properties are edited, and the
+    /// updates that a function parameter's changes make to its function's definition.
+    /// </summary>
+    public abstract class SelectedParameterPropertiesViewModel : DisposableBindableBase, ISelectedParameterPropertiesViewModel
+    {
+        private readonly IFunctionService functionService;
+
+        protected SelectedParameterPropertiesViewModel(IParameterPropertyService parameterPropertyService, IParameterController parameterController,
+            ISignalBus signalBus, IDispatcherSchedulerProvider dispatcherSchedulerProvider, IFunctionService functionService)
+        {
+            ParameterPropertyService = parameterPropertyService;
+            ParameterController = parameterController;
+            SignalBus = signalBus;
+            DispatcherSchedulerProvider = dispatcherSchedulerProvider;
+            this.functionService = functionService;
+        }
+
+        public IParameterController ParameterController { get; }
+
+        /// <summary>
+        /// The parameter's name (a function parameter's is its function's).
+        /// </summary>
+        public string Name => ParameterController.Name;
+
+        protected IParameterPropertyService ParameterPropertyService { get; }
+
+        protected ISignalBus SignalBus { get; }
+
+        protected IDispatcherSchedulerProvider DispatcherSchedulerProvider { get; }
+
+        protected void UpdateFunctionDefinitionFormatString(string functionName, string formatString)
+        {
+            functionService.UpdateFunctionDefinitionFormatString(functionName, formatString);
+        }
+
+        protected void UpdateFunctionDefinitionDisplayMaximum(string functionName, double displayMaximum)
+        {
+            functionService.UpdateFunctionDefinitionDisplayMaximum(functionName, displayMaximum);
+        }
+
+        protected void UpdateFunctionDefinitionDisplayMinimum(string functionName, double displayMinimum)
+        {
+            functionService.UpdateFunctionDefinitionDisplayMinimum(functionName, displayMinimum);
+        }
+
+        protected void UpdateFunctionDefinitionWarningMaximum(string functionName, double warningMaximum)
+        {
+            functionService.UpdateFunctionDefinitionWarningMaximum(functionName, warningMaximum);
+        }
+
+        protected void UpdateFunctionDefinitionWarningMinimum(string functionName, double warningMinimum)
+        {
+            functionService.UpdateFunctionDefinitionWarningMinimum(functionName, warningMinimum);
+        }
+    }
+}

@@ -1,0 +1,199 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Reactive.Concurrency;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+using System.Threading.Tasks;
+using Autofac;
+using CoreWCF.Configuration;
+using CoreWCF.Description;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+using ZenteRix.Api;
+using ZenteRix.Api.Configuration;
+using ZenteRix.Api.Core.Diagnostics;
+using ZenteRix.Api.Initialisation;
+using ZenteRix.Api.Presentation;
+using ZenteRix.Api.Presentation.Pages;
+using ZenteRix.Api.Presentation.ViewModels;
+using ZenteRix.Automation.Server;
+using ZenteRix.Client.Platform;
+using ZenteRix.Client.Presentation.Displays;
+using ZenteRix.Client.Presentation.Pages;
+using ZenteRix.Api.Presentation.Displays;
+using ZenteRix.Platform.Presentation.Wpf.Interfaces.Page;
+using ZenteRix.Platform.Properties;
+
+namespace ZenteRix.Tests.P085
+{
+    public class AutomationServerTests
+    {
+        /// <summary>
+        /// The host's own AutomationServiceHost (004) reads its pages from the WPF dock site; this one has none open.
+        /// </summary>
+        public sealed class PagelessAutomationServiceHost : AutomationServiceHostBase
+        {
+            public PagelessAutomationServiceHost(IComponentResolver componentResolver)
+                : base(componentResolver)
+            {
+            }
+
+            protected override IPageViewModel ActivePage => null;
+
+            protected override IList<IPageViewModel> GetPagesOfActiveWorkbook() => new List<IPageViewModel>();
+
+            protected override IList<IDisplayViewModel> GetDisplaysOfActiveWorkbook() => new List<IDisplayViewModel>();
+        }
+
+        /// <summary>
+        /// Stands in for a service 085 resolves that the program does not register yet; the endpoint under test does not
+        /// call it (its events can be subscribed to).
+        /// </summary>
+        public class UnusedService : DispatchProxy
+        {
+            protected override object Invoke(MethodInfo targetMethod, object[] args)
+            {
+                if (targetMethod.Name.StartsWith("add_", StringComparison.Ordinal) || targetMethod.Name.StartsWith("remove_", StringComparison.Ordinal))
+                {
+                    return null;
+                }
+
+                throw new NotSupportedException(targetMethod.Name);
+            }
+        }
+
+        private static readonly Type[] ServicesNotRegisteredByTheProgram =
+        {
+            typeof(ZenteRix.Api.Presentation.Workbooks.IWorkbookService), typeof(ZenteRix.Api.Presentation.AxisMapping.IXAxisMappingSelector),
+            typeof(ZenteRix.Platform.Services.ISummarySnapshotService), typeof(ZenteRix.Api.Data.Sessions.IProgressSessionProcessingStatusUpdateFactory),
+            typeof(IDisplayPropertiesController), typeof(ZenteRix.Api.Presentation.ParameterProperties.IParameterPropertiesController),
+            typeof(ZenteRix.Automation.Api.IAutomationServicesRegistry), typeof(ZenteRix.Api.Core.Sessions.ISessionLoadRequestFactory),
+            typeof(ZenteRix.Api.Data.Sessions.ISessionUnloadRequestFactory), typeof(ZenteRix.Api.Data.DataSource.ITransientDataSourceFactory),
+            typeof(ZenteRix.Api.Search.ISessionQueryService), typeof(ZenteRix.Api.Recorders.IRecordersMappingManager),
+            typeof(ZenteRix.Api.Data.Events.Interfaces.IEventDataProvider), typeof(ZenteRix.Api.Diagnostics.IProfilingService2),
+            typeof(ZenteRix.Api.Data.ParameterDataAccess.IPdaService), typeof(ZenteRix.Api.Data.ITransientDataService),
+            typeof(ZenteRix.Api.Data.Events.Interfaces.ISessionEventService)
+        };
+
+        /// <summary>
+        /// The UI dispatcher is WPF's; here the calls run on the calling thread.
+        /// </summary>
+        private sealed class CallingThreadDispatcherSchedulerProvider : IDispatcherSchedulerProvider
+        {
+            public IScheduler Dispatcher => ImmediateScheduler.Instance;
+
+            public IScheduler BackgroundDispatcher => TaskPoolScheduler.Default;
+
+            public IScheduler TaskPool => TaskPoolScheduler.Default;
+
+            public IScheduler NewThread => NewThreadScheduler.Default;
+
+            public SynchronizationContext ImmediateDispatcher { get; } = new SynchronizationContext();
+        }
+
+        /// <summary>
+        /// Builds the container as the host does: the program's core services and its modules, then what this test stands in for.
+        /// </summary>
+        private sealed class ProgramBootstrapper : Bootstrapper
+        {
+            private readonly string folder;
+
+            public ProgramBootstrapper(string folder)
+            {
+                this.folder = folder;
+            }
+
+            protected override string PluginDirectory => folder;
+
+            protected override void OnRegisterModules(ContainerBuilder containerBuilder)
+            {
+                base.OnRegisterModules(containerBuilder);
+                containerBuilder.RegisterModule(new ClientPlatformModule());
+                // ClientPresentationModule registers WPF types; of its services 085 takes these two.
+                containerBuilder.RegisterType<ActiveDisplayManager>().As<IActiveDisplayManager>().SingleInstance();
+                containerBuilder.RegisterType<PageService>().As<IPageService>().SingleInstance();
+            }
+
+            protected override void OnRegisterSingletons(ContainerBuilder containerBuilder)
+            {
+                base.OnRegisterSingletons(containerBuilder);
+                containerBuilder.RegisterInstance(new ConfigurationService(Path.Combine(folder, "user.config"))).As<IConfigurationService>();
+                containerBuilder.RegisterType<CallingThreadDispatcherSchedulerProvider>().As<IDispatcherSchedulerProvider>().SingleInstance();
+                foreach (var serviceType in ServicesNotRegisteredByTheProgram)
+                {
+                    var create = typeof(DispatchProxy).GetMethod(nameof(DispatchProxy.Create), 2, Type.EmptyTypes).MakeGenericMethod(serviceType, typeof(UnusedService));
+                    containerBuilder.RegisterInstance(create.Invoke(null, null)).As(serviceType);
+                }
+            }
+        }
+
+        private static int FreePort()
+        {
+            using (var listener = new TcpListener(IPAddress.Loopback, 0))
+            {
+                listener.Start();
+                return ((IPEndPoint)listener.LocalEndpoint).Port;
+            }
+        }
+
+        [Fact]
+        public void PortsAreTheProgramDefaultsWhenNoneIsConfigured()
+        {
+            var file = Path.Combine(Path.GetTempPath(), "P085-" + Guid.NewGuid().ToString("N") + ".config");
+            Assert.Equal((9089, 9090), AutomationServer.GetPort(new ConfigurationService(file)));
+        }
+
+        [Fact]
+        public async Task SetQueryOverJsonOnLoopbackAnswersNoSessionsWhileNoneIsLoaded()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "P085-" + Guid.NewGuid().ToString("N"))).FullName;
+            var bootstrapper = new ProgramBootstrapper(folder);
+            bootstrapper.Run(true);
+            var resolver = bootstrapper.Container.Resolve<IComponentResolver>();
+            var configurationService = resolver.Resolve<IConfigurationService>();
+            var port = FreePort();
+            configurationService.WriteValue(PlatformResources.ConfigurationGeneral, PlatformResources.ConfigurationSubCategoryAutomationService, PlatformResources.ConfigurationHttpPortNumber, port);
+
+            var webBuilder = WebApplication.CreateBuilder();
+            webBuilder.WebHost.UseUrls($"http://127.0.0.1:{port}");
+            webBuilder.Services.AddServiceModelServices().AddServiceModelWebServices().AddServiceModelMetadata();
+            webBuilder.Services.AddSingleton(new PagelessAutomationServiceHost(resolver));
+            var app = webBuilder.Build();
+            app.UseRouting();
+            app.UseServiceModel(builder => AutomationServer.ConfigureAutomationServices<PagelessAutomationServiceHost>(
+                builder, resolver.Resolve<ILogger>(), configurationService, app.Services.GetRequiredService<ServiceMetadataBehavior>()));
+            await app.StartAsync();
+            try
+            {
+                using (var http = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/Atlas10Automation/") })
+                {
+                    var created = await http.PostAsync("Workbook/CreateSet", new StringContent("{\"name\":\"Laps\"}", Encoding.UTF8, "application/json"));
+                    var set = JsonDocument.Parse(await created.Content.ReadAsStringAsync()).RootElement.GetProperty("CreateSetResult");
+                    Assert.Equal("Laps", set.GetProperty("Name").GetString());
+                    var setId = set.GetProperty("Id").GetProperty("Id").GetString();
+
+                    var sessions = await http.GetStringAsync($"Set/GetCompositeSessions?setId={setId}");
+                    Assert.Equal("{\"GetCompositeSessionsResult\":[]}", sessions);
+
+                    var primary = await http.GetAsync($"Set/GetPrimarySession?setId={setId}");
+                    Assert.Equal(HttpStatusCode.BadRequest, primary.StatusCode);
+                    Assert.Equal("\"NoPrimarySessionFound\"", await primary.Content.ReadAsStringAsync());
+                }
+            }
+            finally
+            {
+                await app.StopAsync();
+                bootstrapper.Container.Dispose();
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
