@@ -5,7 +5,6 @@ using Autofac;
 using Autofac.Core;
 using ZenteRix.Api;
 using ZenteRix.Plugins.EventDisplay.Properties;
-using ZenteRix.Api.Autofac;
 using ZenteRix.Api.Core.Autofac;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Plugins;
@@ -13,7 +12,6 @@ using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Presentation.Input;
 using ZenteRix.Api.Presentation.Plugins;
-using ZenteRix.Api.Presentation.Resources;
 using ZenteRix.Api.Presentation.Views;
 using ZenteRix.Plugins.EventDisplay.ViewModel;
 

@@ -10,6 +10,7 @@ using ZenteRix.Plugins.SurfaceMapDisplay.SurfaceMap;
 using ZenteRix.Plugins.DisplaySetHelper.DisplaySets;
 using ZenteRix.Plugins.DisplaySetHelper.Data;
 using ZenteRix.Plugins.DisplaySetHelper.Interfaces;
+using ZenteRix.Plugins.DisplaySetHelper;
 using ZenteRix.Plugins.DisplaySetHelper.Views;
 using ZenteRix.Plugins.DisplaySetHelper.ParameterBrowser;
 using ZenteRix.Api.Presentation.Input;

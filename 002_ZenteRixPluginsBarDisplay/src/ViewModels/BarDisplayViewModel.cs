@@ -9,7 +9,6 @@ using ZenteRix.Api.Data.Request;
 using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Commands;
-using ZenteRix.Api.Presentation.DisplayProperties;
 using ZenteRix.Api.Presentation.Input;
 using ZenteRix.Api.Presentation.Menu;
 using ZenteRix.Api.Presentation.ViewModels;

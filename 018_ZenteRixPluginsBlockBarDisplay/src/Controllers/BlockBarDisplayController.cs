@@ -5,7 +5,6 @@ using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.System;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Model;
-using ZenteRix.Api.PerformanceMonitoring;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
 using ZenteRix.Api.Presentation.Extensions;

@@ -6,7 +6,6 @@ using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Presentation.Workbooks;
 using ZenteRix.Plugins.BlockBarDisplay.Interfaces;
 using ZenteRix.Plugins.BlockBarDisplay.Properties;
-using SELNEVO.Core.Utilities;
 using static ZenteRix.Plugins.BlockBarDisplay.Enumerations;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces.AtlasPropertyGrid;
 using ZenteRix.Platform.Presentation.Wpf.UserControls.PropertyGrid;

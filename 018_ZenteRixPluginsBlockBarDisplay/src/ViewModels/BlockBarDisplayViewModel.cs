@@ -10,7 +10,6 @@ using ZenteRix.Api.Model;
 using ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
 using ZenteRix.Api.Presentation.Input;
 using ZenteRix.Api.Presentation.Menu;
-using ZenteRix.Api.Presentation.ParameterFactory;
 using ZenteRix.Api.Presentation.ParameterProperties;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Work;

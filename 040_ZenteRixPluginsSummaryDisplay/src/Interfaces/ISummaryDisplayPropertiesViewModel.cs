@@ -2,7 +2,7 @@ using System.Windows.Media;
 
 using ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
 using ZenteRix.Api.Presentation.Displays;
-using ZenteRix.Plugins.Controls.CommonDisplayProperties.PluginDisplayPropertyOptions;
+using static ZenteRix.Plugins.Controls.CommonDisplayProperties.PluginDisplayPropertyOptions;
 
 namespace ZenteRix.Plugins.SummaryDisplay.Interfaces {
     /// <summary>

@@ -9,7 +9,7 @@ using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Plugins.SummaryDisplay.Enums;
-using ZenteRix.Plugins.Controls.CommonDisplayProperties.PluginDisplayPropertyOptions;
+using static ZenteRix.Plugins.Controls.CommonDisplayProperties.PluginDisplayPropertyOptions;
 using ZenteRix.Plugins.SummaryDisplay.Snapshots.Interfaces;
 
 namespace ZenteRix.Plugins.SummaryDisplay.Interfaces {

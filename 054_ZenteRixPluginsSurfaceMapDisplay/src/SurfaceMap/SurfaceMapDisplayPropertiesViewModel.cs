@@ -596,11 +596,11 @@ namespace ZenteRix.Plugins.SurfaceMapDisplay.SurfaceMap
                 case "FixedFrequencyHertz":
                     // The frequency field is editable only in fixed-frequency mode. Any other
                     // DataPointMode value leaves it read-only.
-                    return this.DataPointMode != DataPointMode.FixedFrequencyDataPoints;
+                    return this.DataPointMode != DataPointMode.FixedFrequency;
                 case "FixedSampleCount":
                     // The sample-count field is editable only in fixed-sample-count mode,
                     // mirroring the frequency rule above.
-                    return this.DataPointMode != DataPointMode.FixedSampleCountDataPoints;
+                    return this.DataPointMode != DataPointMode.FixedSampleCount;
                 case "AxisFontSize":
                     // With no axis labels there is no text to size, so the font size is greyed
                     // out.

@@ -288,7 +288,7 @@ namespace ZenteRix.Plugins.SurfaceMapDisplay.SurfaceMap
 		/// </summary>
 		public DataPointMode DataPointMode
 		{
-			get => GetPropertyValue(DataPointMode.InterpolatedFixedRate);
+			get => GetPropertyValue(DataPointMode.FixedFrequency);
 			set
 			{
 				// The data is refetched only when the stored value actually changes.

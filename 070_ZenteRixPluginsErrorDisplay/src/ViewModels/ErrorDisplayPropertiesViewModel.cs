@@ -4,7 +4,6 @@ using ZenteRix.Api.Presentation.Workbooks;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Plugins.ErrorDisplay.Interfaces;
 
-using ZenteRix.Platform.Presentation.Wpf.Colors;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces.AtlasPropertyGrid;
 using ZenteRix.Platform.Presentation.Wpf.UserControls.PropertyGrid;
 using SELNEVO.Core;

@@ -17,6 +17,7 @@ using ZenteRix.Api.Presentation.Menu;
 using ZenteRix.Api.Presentation.Views;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Presentation.Workbooks;
+using ZenteRix.Api.Presentation.Signals;
 using ZenteRix.Api.Work;
 using ZenteRix.Platform.Presentation.Wpf;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces.Navigation;

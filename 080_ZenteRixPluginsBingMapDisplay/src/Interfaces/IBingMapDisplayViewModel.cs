@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-using ZenteRix.Api.Presentation.CommonDisplayProperties;
+using DisplayPropertyOptions = ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Plugins.BingMapDisplay.Helpers;
 

@@ -170,7 +170,7 @@ namespace ZenteRix.Plugins.LoadmapDisplay.Loadmap
 
         public DataPointMode DataPointMode
         {
-            get { return GetPropertyValue(DataPointMode.Dynamic); }
+            get { return GetPropertyValue(DataPointMode.AllSamples); }
             set { SetPropertyValue(DataPointMode, value); }
         }
 

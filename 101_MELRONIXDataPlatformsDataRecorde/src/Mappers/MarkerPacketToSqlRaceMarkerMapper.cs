@@ -7,12 +7,13 @@ using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Dto;
 namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Mappers
 {
     /// <summary>
-    /// A marker of type "Lap" is a lap trigger: its label names the lap and its value is the lap
-    /// number. Any other marker is written as a marker.
+    /// A marker of type "Lap Trigger" is a lap: its label names the lap, its value is the lap number
+    /// and its source the trigger source (the default trigger when the source is no number). Any
+    /// other marker is written as a marker.
     /// </summary>
     internal class MarkerPacketToSqlRaceMarkerMapper : IMarkerPacketToSqlRaceMarkerMapper
     {
-        private const string LapMarkerType = "Lap";
+        private const string LapMarkerType = "Lap Trigger";
         private readonly ITimestampMapper timestampMapper;
 
         public MarkerPacketToSqlRaceMarkerMapper(ITimestampMapper timestampMapper)
@@ -23,10 +24,10 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Mappers
         public ISqlRaceDto Map(string dataSource, string sessionKey, MarkerData packet)
         {
             var timestamp = timestampMapper.ToSqlRaceTime(packet.Timestamp);
-            if (string.Equals(packet.Type, LapMarkerType, StringComparison.OrdinalIgnoreCase))
+            if (packet.Type == LapMarkerType)
             {
-                return new SqlRaceLapDto(packet.Label, (short)packet.Value, timestamp, true, LapTriggerConstants.Default,
-                    dataSource, sessionKey);
+                var triggerSource = byte.TryParse(packet.Source, out var source) ? source : LapTriggerConstants.Default;
+                return new SqlRaceLapDto(packet.Label, (short)packet.Value, timestamp, true, triggerSource, dataSource, sessionKey);
             }
 
             return new SqlRaceMarkerDto(packet.Label, timestamp, dataSource, sessionKey);

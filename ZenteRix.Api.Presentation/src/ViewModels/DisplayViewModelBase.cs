@@ -27,7 +27,6 @@ namespace ZenteRix.Api.Presentation.ViewModels
     /// </summary>
     public abstract class DisplayViewModelBase : ScopedActiveViewModelBase, IDisplayViewModel
     {
-        private bool isActive;
 
         protected DisplayViewModelBase(ILogger logger, ISignalBus signalBus, IAtlasMetrics metrics,
             IAtlasEnvironmentInfoProvider atlasEnvironmentInfoProvider, IDialogProvider dialogProvider,
@@ -74,7 +73,7 @@ namespace ZenteRix.Api.Presentation.ViewModels
 
         public bool ForceRemove { get; set; }
 
-        public bool IsLockedToCurrentAssociation
+        public override bool IsLockedToCurrentAssociation
         {
             get => Display?.IsLockedToCurrentAssociation ?? false;
             set
@@ -105,12 +104,6 @@ namespace ZenteRix.Api.Presentation.ViewModels
         /// The display type's key.
         /// </summary>
         public abstract string Key { get; }
-
-        public bool IsActive
-        {
-            get => isActive;
-            set => SetProperty(ref isActive, value);
-        }
 
         public bool CanModifyWindowContextMenu => !IsDisposed;
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Windows.Media;
 using ZenteRix.Api.Core;
+using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Sessions;
@@ -17,6 +19,9 @@ namespace ZenteRix.Api.Presentation.ViewModels
     public abstract class ScopedActiveViewModelBase : ViewModelBase, IScopedActiveViewModel
     {
         private readonly List<IDisposable> signalSubscriptions = new List<IDisposable>();
+        private bool isActive;
+        private bool isLockedToCurrentAssociation;
+        private ImageSource imageSource;
         private bool isOpen;
         private bool isSelected;
         private bool shouldRetrieveData;
@@ -83,6 +88,30 @@ namespace ZenteRix.Api.Presentation.ViewModels
             }
         }
 
+        public bool IsActive
+        {
+            get => isActive;
+            set => SetProperty(ref isActive, value);
+        }
+
+        /// <summary>
+        /// Whether the window keeps its set when the set of its parent changes.
+        /// </summary>
+        public virtual bool IsLockedToCurrentAssociation
+        {
+            get => isLockedToCurrentAssociation;
+            set => SetProperty(ref isLockedToCurrentAssociation, value);
+        }
+
+        /// <summary>
+        /// The window's tab icon (the tag of its set).
+        /// </summary>
+        public ImageSource ImageSource
+        {
+            get => imageSource;
+            set => SetProperty(ref imageSource, value);
+        }
+
         protected ILogger Logger { get; }
 
         protected ISignalBus SignalBus { get; }
@@ -100,6 +129,63 @@ namespace ZenteRix.Api.Presentation.ViewModels
         public virtual bool ShouldCloseWithChildren()
         {
             return true;
+        }
+
+        /// <summary>
+        /// Whether the window with the identity is one of this window's children (at any depth); a window
+        /// without children has none.
+        /// </summary>
+        public virtual bool SelectedIsDescendant(string identity)
+        {
+            return false;
+        }
+
+        /// <summary>
+        /// Builds the window's children from its model; the base has none to build and ends the busy state.
+        /// </summary>
+        public virtual void LoadModel()
+        {
+            IsBusy = false;
+        }
+
+        /// <summary>
+        /// The gesture text of the "change set" entries of the window's menu.
+        /// </summary>
+        protected virtual string GetChangeContainerShortcutText()
+        {
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// The gesture text of the "no set" entry of the window's menu.
+        /// </summary>
+        protected virtual string GetNoAssociationContainerShortcutText()
+        {
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// Runs when the user picked another set for the window.
+        /// </summary>
+        protected virtual void OnContainerChangedCommand(CompositeSessionContainerIdentifier instanceIdentifier)
+        {
+            Logger.Debug($"{Title}: set {instanceIdentifier} picked");
+        }
+
+        /// <summary>
+        /// Runs when the user locks or unlocks the window's set: the base toggles the lock.
+        /// </summary>
+        protected virtual void OnToggleLockedToAssociationCommand()
+        {
+            IsLockedToCurrentAssociation = !IsLockedToCurrentAssociation;
+        }
+
+        /// <summary>
+        /// Shows the set's colour as the window's tag icon (with a lock when locked to the set).
+        /// </summary>
+        protected virtual void SetIcon(AtlasColor color)
+        {
+            ImageSource = IsLockedToCurrentAssociation ? IconGenerator.CreateSessionLockTagIcon(color) : IconGenerator.CreateSessionTagIcon(color);
         }
 
         /// <summary>

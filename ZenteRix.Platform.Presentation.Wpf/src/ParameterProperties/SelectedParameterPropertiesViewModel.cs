@@ -34,6 +34,10 @@ namespace ZenteRix.Platform.Presentation.Wpf.ParameterProperties
 
         protected IParameterPropertyService ParameterPropertyService { get; }
 
+        protected double FilterFrequency => ParameterController.FilterFrequency;
+
+        protected FilterType FilterType => ParameterController.FilterType;
+
         protected ISignalBus SignalBus { get; }
 
         protected IDispatcherSchedulerProvider DispatcherSchedulerProvider { get; }

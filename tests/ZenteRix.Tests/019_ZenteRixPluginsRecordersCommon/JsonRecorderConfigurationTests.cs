@@ -58,8 +58,9 @@ namespace ZenteRix.Tests.P019
 
             Assert.True(ConfigurationSetManager.CreateConfigurationSetManager().Exists(new DatabaseConnectionInformation(connection), name));
             Assert.Equal(2, layouts.Count);
-            Assert.Equal((1u, 10_000_000L, 16u, 0u), (layouts[0].ChannelId, layouts[0].ChannelFrequency, layouts[0].NumBits, layouts[0].StartByte));
-            Assert.Equal((2u, 100_000_000L, 4u, 2u, 4u), (layouts[1].ChannelId, layouts[1].ChannelFrequency, layouts[1].NumBits, layouts[1].StartByte, layouts[1].StartBit));
+            // Subgroups are written before the group's own parameters, so nGear gets the first channel.
+            Assert.Equal((1u, 100_000_000L, 4u, 2u, 4u), (layouts[0].ChannelId, layouts[0].ChannelFrequency, layouts[0].NumBits, layouts[0].StartByte, layouts[0].StartBit));
+            Assert.Equal((2u, 10_000_000L, 16u, 0u), (layouts[1].ChannelId, layouts[1].ChannelFrequency, layouts[1].NumBits, layouts[1].StartByte));
             Assert.Contains("vCar", process.ChannelToParamIdForSessionIdentifier.Values);
 
             using var clientSession = manager.CreateSession(connection, SessionKey.NewKey(), "Run", new DateTime(2024, 5, 1), "Session");

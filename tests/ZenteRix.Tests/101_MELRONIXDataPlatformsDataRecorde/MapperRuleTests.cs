@@ -89,14 +89,16 @@ namespace ZenteRix.Tests.P101
         }
 
         [Fact]
-        public void AMarkerOfTypeLapIsALapNumberedByItsValue()
+        public void ALapTriggerMarkerIsALapNumberedByItsValueFromItsSource()
         {
             var mapper = new MarkerPacketToSqlRaceMarkerMapper(new TimestampMapper(TimeSpan.Zero));
 
-            var lap = Assert.IsType<SqlRaceLapDto>(mapper.Map("ds", "key", new MarkerData(TenUtc, "Lap 3", "lap", "", "", 3)));
-            var marker = Assert.IsType<SqlRaceMarkerDto>(mapper.Map("ds", "key", new MarkerData(TenUtc, "Pit in", "Marker", "", "", 3)));
+            var lap = Assert.IsType<SqlRaceLapDto>(mapper.Map("ds", "key", new MarkerData(TenUtc, "Lap 3", "Lap Trigger", "", "1", 3)));
+            var unknownSource = Assert.IsType<SqlRaceLapDto>(mapper.Map("ds", "key", new MarkerData(TenUtc, "Lap 4", "Lap Trigger", "", "beacon", 4)));
+            var marker = Assert.IsType<SqlRaceMarkerDto>(mapper.Map("ds", "key", new MarkerData(TenUtc, "Pit in", "Marker", "", "1", 3)));
 
-            Assert.Equal(("Lap 3", (short)3, 10 * Hour), (lap.Name, lap.LapNumber, lap.Timestamp));
+            Assert.Equal(("Lap 3", (short)3, 10 * Hour, (byte)1), (lap.Name, lap.LapNumber, lap.Timestamp, lap.TriggerSource));
+            Assert.Equal((byte)2, unknownSource.TriggerSource);
             Assert.Equal("Pit in", marker.Name);
         }
 

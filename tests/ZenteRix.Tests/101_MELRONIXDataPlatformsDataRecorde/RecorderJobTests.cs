@@ -87,7 +87,7 @@ namespace ZenteRix.Tests.P101
                 Timestamp = Start + 30_000_000,
                 RawValues = { 1, 2 }
             }));
-            broker.Publish(DataSource, "stream-1", "Main", Wrap(new MarkerPacket { Timestamp = Start + 50_000_000, Label = "Lap 2", Type = "Lap", Value = 2 }, essential: true));
+            broker.Publish(DataSource, "stream-1", "Main", Wrap(new MarkerPacket { Timestamp = Start + 50_000_000, Label = "Lap 2", Type = "Lap Trigger", Value = 2 }, essential: true));
             broker.Publish(DataSource, "stream-1", "Main", Wrap(new EndOfSessionPacket { DataSource = DataSource, SessionKey = "stream-1" }));
             broker.EndSession(DataSource, "stream-1");
 

@@ -5,7 +5,7 @@ using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Model;
 using ZenteRix.Plugins.SummaryDisplay.Enums;
 using ZenteRix.Plugins.SummaryDisplay.Models.DisplayCache;
-using ZenteRix.Plugins.Controls.CommonDisplayProperties.PluginDisplayPropertyOptions;
+using static ZenteRix.Plugins.Controls.CommonDisplayProperties.PluginDisplayPropertyOptions;
 
 namespace ZenteRix.Plugins.SummaryDisplay.Snapshots.Interfaces {
     /// <summary>

@@ -112,6 +112,8 @@ namespace ZenteRix.Api.Data.Parameters
 
         double FilterFrequency { get; }
 
+        FilterType FilterType { get; }
+
         bool InterpolateBetweenSamples { get; }
 
         ParameterYScaleMode YScaleMode { get; }
