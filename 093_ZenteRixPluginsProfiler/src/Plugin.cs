@@ -1,3 +1,4 @@
+using Autofac;
 using ZenteRix.Api;
 using ZenteRix.Api.Plugins;
 using ZenteRix.Api.Presentation.Commands;

@@ -13,6 +13,26 @@ namespace ZenteRix
             return new AtlasColor(color.A, color.R, color.G, color.B);
         }
 
+        /// <summary>
+        /// Brushes of the system colours (AtlasColors.AtlasSystemColours), frozen.
+        /// </summary>
+        public static readonly SolidColorBrush[] AtlasSystemBrushes =
+            System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(ZenteRix.Api.Core.AtlasColors.AtlasSystemColours, c => c.ToMediaColor().ToSolidColorBrush(true)));
+
+        /// <summary>
+        /// A brush of the colour; frozen when asked (so that other threads may use it).
+        /// </summary>
+        public static SolidColorBrush ToSolidColorBrush(this Color color, bool freeze)
+        {
+            var brush = new SolidColorBrush(color);
+            if (freeze)
+            {
+                brush.Freeze();
+            }
+
+            return brush;
+        }
+
         public static SolidColorBrush ToSolidColorBrush(this AtlasColor color)
         {
             return new SolidColorBrush(Color.FromArgb(color.A, color.R, color.G, color.B));

@@ -1,9 +1,13 @@
 namespace ZenteRix.Api.Presentation
 {
     /// <summary>
-    /// Where in a view model a drop lands (given by views that drop onto a part of the view model).
+    /// Where in a view model a drop lands.
     /// </summary>
     public interface IDropTarget
     {
+        /// <summary>
+        /// The index the dropped items go to.
+        /// </summary>
+        int TargetIndex { get; }
     }
 }

@@ -73,7 +73,7 @@ namespace ZenteRix.Api
 
         public string ChangeExtension(string path, string extension) => Path.ChangeExtension(path, extension);
 
-        public IList<string> ReadAllLinesInFile(string path)
+        public string[] ReadAllLinesInFile(string path)
         {
             try
             {

@@ -48,7 +48,7 @@ namespace ZenteRix.Api
         /// <summary>
         /// The file's lines; null when it cannot be read.
         /// </summary>
-        IList<string> ReadAllLinesInFile(string path);
+        string[] ReadAllLinesInFile(string path);
 
         /// <summary>
         /// 0 when the file can be opened for reading, else the error code of the failure.

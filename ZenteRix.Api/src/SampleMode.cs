@@ -10,6 +10,7 @@ namespace ZenteRix.Api
         Filtered,
         Resampled,
         Hybrid,
-        Average
+        Average,
+        Last
     }
 }

@@ -13,6 +13,14 @@ namespace ZenteRix.Api
             NewValue = newValue;
         }
 
+        /// <summary>
+        /// A change whose earlier value is not told (OldValue is the default).
+        /// </summary>
+        public ValueChangedEventArgs(T newValue)
+            : this(default, newValue)
+        {
+        }
+
         public T OldValue { get; }
 
         public T NewValue { get; }

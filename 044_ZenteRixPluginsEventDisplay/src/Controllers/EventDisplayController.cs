@@ -557,22 +557,22 @@ namespace ZenteRix.Plugins.EventDisplay.Controllers
         {
             if (EventDataCollection.Count == 0)
             {
-                return ProcessorFilterResult.DiscardWork;
+                return ProcessorFilterResult.Discard;
             }
 
             if (updatedDataPoint)
             {
                 updatedDataPoint = false;
-                return ProcessorFilterResult.DiscardWork;
+                return ProcessorFilterResult.Discard;
             }
 
             var compositeSessionController = compositeSessionContainerController;
             if (compositeSessionController?.PrimaryCompositeSession is null || !IsPrimaryCompositeSessionAvailable(compositeSessionController))
             {
-                return ProcessorFilterResult.DiscardWork;
+                return ProcessorFilterResult.Discard;
             }
 
-            return ProcessorFilterResult.ExecuteWork;
+            return ProcessorFilterResult.Process;
         }
 
         private void ProcessSetSelectedEventAtCurrentPointWork()
@@ -1213,7 +1213,7 @@ namespace ZenteRix.Plugins.EventDisplay.Controllers
 
             // The index is taken from the collection view, which is what the grid shows. A row
             // hidden by the view yields -1 and is left unselected.
-            int selectedIndex = view.EventDataCollectionView.IndexOf(eventData);
+            int selectedIndex = ((CollectionView)view.EventDataCollectionView).IndexOf(eventData);
             if (selectedIndex != -1)
             {
                 dataGrid.SelectedIndex = selectedIndex;
@@ -1232,7 +1232,7 @@ namespace ZenteRix.Plugins.EventDisplay.Controllers
             return !IsDisposed && shouldRetrieveData;
         }
 
-        private ProcessorFilterResult FilterShouldDisplayUpdate() => ShouldDisplayUpdate() ? ProcessorFilterResult.ExecuteWork : ProcessorFilterResult.DiscardWork;
+        private ProcessorFilterResult FilterShouldDisplayUpdate() => ShouldDisplayUpdate() ? ProcessorFilterResult.Process : ProcessorFilterResult.Discard;
 
         private void UpdateInLiveMode()
         {

@@ -10,6 +10,7 @@ using ZenteRix.Api.Presentation.Workbooks;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces.AtlasPropertyGrid;
 using ZenteRix.Platform.Presentation.Wpf.UserControls.PropertyGrid;
 using ZenteRix.Plugins.EventDisplay.Interfaces;
+using ZenteRix.Plugins.Controls;
 
 namespace ZenteRix.Plugins.EventDisplay.ViewModel
 {

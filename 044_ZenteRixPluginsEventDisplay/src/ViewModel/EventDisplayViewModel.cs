@@ -11,6 +11,7 @@ using ZenteRix.Api.Data.Panning;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
+using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Commands;
 using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Presentation.FilterProviders;

@@ -1,6 +1,7 @@
 using System;
 using ZenteRix.Api;
 using ZenteRix.Api.Data.Parameters;
+using ZenteRix.Api.Data.Request;
 using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Presentation.ViewModels;
 

@@ -14,9 +14,8 @@ using ZenteRix.Plugins.Scatterplot.Scatterplot.Limits;
 using ZenteRix.Plugins.Scatterplot.Scatterplot.Plot;
 using ZenteRix.Plugins.Scatterplot.Scatterplot.Zoom;
 using ScatterplotAxisRenderer = ZenteRix.Plugins.Scatterplot.Scatterplot.Axis.ScatterplotAxisRenderer;
-using ScatterplotDataSetController = ZenteRix.Plugins.Scatterplot.Scatterplot.Plot.ScatterplotDataSetController;
-using ScatterplotDataSetFactory = ZenteRix.Plugins.Scatterplot.Scatterplot.Plot.ScatterplotDataSetFactory;
-using ScatterplotRangeOuterPixelIndexJob = ZenteRix.Plugins.Scatterplot.Scatterplot.Plot.ScatterplotRangeOuterPixelIndexJob;
+using ScatterplotDataSetController = ZenteRix.Plugins.Scatterplot.Scatterplot.Data.ScatterplotDataSetController;
+using ScatterplotDataSetFactory = ZenteRix.Plugins.Scatterplot.Scatterplot.Data.ScatterplotDataSetControllerFactory;
 using ScatterplotRenderer = ZenteRix.Plugins.Scatterplot.Scatterplot.Plot.ScatterplotRenderer;
 
 namespace ZenteRix.Plugins.Scatterplot.Graphics;

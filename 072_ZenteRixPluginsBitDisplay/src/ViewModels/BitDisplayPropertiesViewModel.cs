@@ -6,6 +6,7 @@ using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Presentation.Workbooks;
 using ZenteRix.Plugins.BitDisplay.Properties;
 using ZenteRix.Plugins.Controls.Enumerations;
+using ZenteRix.Plugins.Controls;
 using ZenteRix.Platform.Presentation.Wpf.UserControls.PropertyGrid;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces.AtlasPropertyGrid;
 using SELNEVO.Core;

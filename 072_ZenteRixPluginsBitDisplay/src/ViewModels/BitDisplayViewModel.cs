@@ -188,7 +188,7 @@ namespace ZenteRix.Plugins.BitDisplay.ViewModels
 
         public AutoDataRefreshRatesHz AutoDataRefreshRateHz
         {
-            get => GetPropertyValue<AutoDataRefreshRatesHz>(AutoDataRefreshRatesHz.Five, nameof(AutoDataRefreshRateHz));
+            get => GetPropertyValue<AutoDataRefreshRatesHz>(AutoDataRefreshRatesHz.FiveHertz, nameof(AutoDataRefreshRateHz));
             set
             {
                 // The throttle interval changes only when the stored value really changed. It is
@@ -324,7 +324,7 @@ namespace ZenteRix.Plugins.BitDisplay.ViewModels
 
         private ProcessorFilterResult FilterBasedOnShouldDisplayProcessingExecute()
         {
-            return !ShouldDisplayProcessingExecute() ? ProcessorFilterResult.Suppress : ProcessorFilterResult.Continue;
+            return !ShouldDisplayProcessingExecute() ? ProcessorFilterResult.Discard : ProcessorFilterResult.Process;
         }
 
         private void HandleBitConfigurationServiceBitConfigurationSaved(object sender, EventArgs e)

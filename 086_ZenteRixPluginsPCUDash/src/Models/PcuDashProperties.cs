@@ -1,5 +1,6 @@
 using ActiproSoftware.Windows;
 using ZenteRix.Api.Presentation.CommonDisplayProperties;
+using DisplayPropertyOptions = ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
 using ZenteRix.Plugins.PCUDash.Interfaces;
 using ZenteRix.Plugins.PCUDash.ViewModels;
 

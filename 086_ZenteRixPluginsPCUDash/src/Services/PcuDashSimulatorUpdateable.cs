@@ -17,14 +17,14 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using ZenteRix.Api.Presentation.Displays;
-using static ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
+using ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
 using static ZenteRix.Api.Presentation.Extensions.DisplayPropertyOptionsExtensions;
 
 namespace ZenteRix.Plugins.PCUDash.Services;
 
 internal sealed class PcuDashSimulatorUpdateable : WorkQueueUpdateableBase
 {
-    private const AutoDataRefreshRatesHz MinimalSendDataToSimulatorRate = AutoDataRefreshRatesHz.Rate_15;
+    private const AutoDataRefreshRatesHz MinimalSendDataToSimulatorRate = AutoDataRefreshRatesHz.FifteenHertz;
 
     private static readonly Guid GetDataId = Guid.NewGuid();
     private static readonly Guid SendDataToSimulatorId = Guid.NewGuid();
@@ -402,7 +402,7 @@ internal sealed class PcuDashSimulatorUpdateable : WorkQueueUpdateableBase
     private static HorizontalAlignment ToAlignment(AtlasHorizontalAlignment atlasHorizontalAlignment)
     {
         // Any value that is neither Left nor Right, including Center, maps to Center.
-        var alignment = HorizontalAlignment.Center;
+        var alignment = HorizontalAlignment.Centre;
         switch (atlasHorizontalAlignment)
         {
             case AtlasHorizontalAlignment.Left:
@@ -419,7 +419,7 @@ internal sealed class PcuDashSimulatorUpdateable : WorkQueueUpdateableBase
     private static VerticalAlignment ToAlignment(AtlasVerticalAlignment atlasVerticalAlignment)
     {
         // Any value that is neither Top nor Bottom maps to Center.
-        var alignment = VerticalAlignment.Center;
+        var alignment = VerticalAlignment.Centre;
         switch (atlasVerticalAlignment)
         {
             case AtlasVerticalAlignment.Top:
@@ -442,11 +442,11 @@ internal sealed class PcuDashSimulatorUpdateable : WorkQueueUpdateableBase
         /// <summary>
         /// Valid only after Set has been called; before that gdiGraphics is null and this throws.
         /// </summary>
-        public (IntPtr BitmapStartAddress, int Stride) Bitmap => (this.gdiGraphics.BitmapStartAddress, this.gdiGraphics.BitmapStride);
+        public (IntPtr BitmapAddress, int Stride) Bitmap => (this.gdiGraphics.BitmapStartAddress, this.gdiGraphics.BitmapStride);
 
         public (int Width, int Height) ClientExtents => (this.gdiGraphics.ClientDetails.PixelWidth, this.gdiGraphics.ClientDetails.PixelHeight);
 
-        public Graphics Graphics => this.gdiGraphics.Graphics;
+        public System.Drawing.Graphics Graphics => this.gdiGraphics.Graphics;
 
         public void Set(IGdiGraphics gdiGraphics, HorizontalAlignment horizontalAlignment, VerticalAlignment verticalAlignment)
         {

@@ -6,6 +6,8 @@ using ZenteRix.Api.Core.Presentation;
 using ZenteRix.Api.Core.System;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Presentation;
+using ZenteRix.Api;
+using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Presentation.ParameterBrowser;
 
 namespace ZenteRix.Plugins.PCUDash.ViewModels

@@ -20,6 +20,7 @@ using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.CommonDisplayProperties;
+using ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
 using ZenteRix.Api.Presentation.Commands;
 using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Presentation.ViewModels;

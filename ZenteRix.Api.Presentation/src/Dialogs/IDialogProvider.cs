@@ -8,6 +8,8 @@ namespace ZenteRix.Api.Presentation.Dialogs
     /// </summary>
     public interface IDialogProvider
     {
+        void ShowErrorMessageBox(string message);
+
         void ShowErrorMessageBox(string message, string title);
 
         /// <summary>
@@ -29,6 +31,8 @@ namespace ZenteRix.Api.Presentation.Dialogs
         /// <summary>
         /// The file chosen, or null when the user cancels.
         /// </summary>
+        string ShowSaveFileDialog(string filter);
+
         string ShowSaveFileDialog(string filter, string initialDirectory, string fileName);
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using System.Windows.Media;
 using ZenteRix.Api.Core;
@@ -15,8 +16,7 @@ namespace ZenteRix.Api.Presentation.Displays
     /// Base of the display properties view models: the edited display, and changes handed to it only while
     /// it is the selected display.
     /// </summary>
-    public abstract class DisplayPropertiesViewModelBase<TViewModel> : DisposableBindableBase, IDisplayPropertiesViewModel
-        where TViewModel : class, IDisplayViewModel
+    public abstract class DisplayPropertiesViewModelBase : DisposableBindableBase, IDisplayPropertiesViewModel
     {
         private IDisplayViewModel displayViewModel;
         private AtlasColor defaultBackgroundColor;
@@ -30,8 +30,6 @@ namespace ZenteRix.Api.Presentation.Displays
         }
 
         public IDisplayViewModel DisplayViewModel => displayViewModel;
-
-        protected TViewModel ViewModel => displayViewModel as TViewModel;
 
         protected FontFamilyConverter FontFamilyConverter { get; } = new FontFamilyConverter();
 
@@ -90,7 +88,7 @@ namespace ZenteRix.Api.Presentation.Displays
         /// <summary>
         /// Applies a changed value to the display, when the display is selected, and notifies the property.
         /// </summary>
-        protected void SetPropertyValue<T>(T currentValue, T newValue, Action<T> apply, string propertyName)
+        protected void SetPropertyValue<T>(T currentValue, T newValue, Action<T> apply, [CallerMemberName] string propertyName = null)
         {
             if (EqualityComparer<T>.Default.Equals(currentValue, newValue) || displayViewModel == null || !displayViewModel.IsSelected)
             {

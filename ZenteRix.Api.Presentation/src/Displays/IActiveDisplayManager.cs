@@ -22,6 +22,11 @@ namespace ZenteRix.Api.Presentation.Displays
 
         IScopeIdentity GetActivePageScopeIdentity();
 
+        /// <summary>
+        /// The scope identity of the active display; null when no display is active.
+        /// </summary>
+        IScopeIdentity GetActiveDisplayScopeIdentity();
+
         bool IsActivePage(IScopeIdentity pageScopeIdentity);
 
         /// <summary>

@@ -1,16 +1,25 @@
+using ZenteRix.Api.Configuration;
 using ZenteRix.Api.Core.Presentation;
 
 namespace ZenteRix.Api.Presentation.ViewModels
 {
     /// <summary>
-    /// Base of a plug-in's configuration page: the settings are read when the page is loaded.
+    /// Base of a plug-in's configuration page over the program's settings: the settings are read when the page is
+    /// initialised.
     /// </summary>
     public abstract class ConfigurationViewModelBase : DisposableBindableBase
     {
+        protected ConfigurationViewModelBase(IConfigurationService configurationService)
+        {
+            ConfigurationService = configurationService;
+        }
+
+        protected IConfigurationService ConfigurationService { get; }
+
         /// <summary>
         /// Reads the settings shown on the page.
         /// </summary>
-        public void Load()
+        public void Initialise()
         {
             LoadConfiguration();
         }

@@ -66,10 +66,10 @@ namespace ZenteRix.Api.Presentation.ViewModels
         public Display Display => Model as Display;
 
         /// <summary>
-        /// The name under which the plug-in registered the display's parameter properties view model; null for a
-        /// display without parameter properties.
+        /// The name under which the plug-in registered the display's parameter properties view model: by default the
+        /// display's type.
         /// </summary>
-        public virtual string ParameterPropertiesViewName => null;
+        public virtual string ParameterPropertiesViewName => Display?.DisplayType;
 
         public bool ForceRemove { get; set; }
 
@@ -96,14 +96,14 @@ namespace ZenteRix.Api.Presentation.ViewModels
         IParameterSetProvider IDisplayViewModel.ParameterSetProvider => ParameterSetProvider;
 
         /// <summary>
-        /// The name under which the plug-in registered the display's properties view model.
+        /// The name under which the plug-in registered the display's properties view model: by default the display's type.
         /// </summary>
-        public abstract string DisplayPropertiesViewName { get; }
+        public virtual string DisplayPropertiesViewName => Display?.DisplayType;
 
         /// <summary>
-        /// The display type's key.
+        /// The display type's key: by default the display's type.
         /// </summary>
-        public abstract string Key { get; }
+        public virtual string Key => Display?.DisplayType;
 
         public bool CanModifyWindowContextMenu => !IsDisposed;
 

@@ -12,6 +12,6 @@ namespace ZenteRix.Api.Presentation.ViewModels
             Model = model;
         }
 
-        public T Model { get; }
+        public T Model { get; protected set; }
     }
 }

@@ -12,7 +12,7 @@ namespace ZenteRix.Api.Presentation.ViewModels
     /// <summary>
     /// The view model of a display on a page.
     /// </summary>
-    public interface IDisplayViewModel : IScopedActiveViewModel
+    public interface IDisplayViewModel : IScopedActiveViewModel, System.ComponentModel.INotifyPropertyChanged
     {
         bool IsActive { get; set; }
 

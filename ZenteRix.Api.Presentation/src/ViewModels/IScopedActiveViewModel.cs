@@ -7,14 +7,12 @@ namespace ZenteRix.Api.Presentation.ViewModels
     /// A view model of a window of the workbook's layout (page, display, tool window), known by its scope
     /// identity once initialised.
     /// </summary>
-    public interface IScopedActiveViewModel : IViewModel, IDisposable
+    public interface IScopedActiveViewModel : IViewModel, IActiveViewModel, IDisposable
     {
         /// <summary>
         /// Replaced when the window moves to another parent.
         /// </summary>
         IScopeIdentity ScopeIdentity { get; set; }
-
-        string Title { get; set; }
 
         bool IsOpen { get; set; }
 

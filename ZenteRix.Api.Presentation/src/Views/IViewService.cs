@@ -1,3 +1,5 @@
+using System;
+
 namespace ZenteRix.Api.Presentation.Views
 {
     /// <summary>
@@ -10,5 +12,10 @@ namespace ZenteRix.Api.Presentation.Views
         void Register<TView, TViewModel>(string name);
 
         void OpenWindow(string name);
+
+        /// <summary>
+        /// Closes the open windows whose view model is a <typeparamref name="TViewModel"/> that matches.
+        /// </summary>
+        void CloseOpenViewModels<TViewModel>(Func<TViewModel, bool> match);
     }
 }

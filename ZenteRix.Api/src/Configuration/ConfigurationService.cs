@@ -39,6 +39,15 @@ namespace ZenteRix.Api.Configuration
             }
         }
 
+        public void RegisterDefaultValue<T>(string category, string subCategory, string name, T value, bool saveChanges)
+        {
+            RegisterDefaultValue(category, subCategory, name, value);
+            if (saveChanges)
+            {
+                SaveChanges();
+            }
+        }
+
         public bool TryGetStringValue(string category, string subCategory, string name, out string value)
         {
             var setting = Find(category, subCategory, name);

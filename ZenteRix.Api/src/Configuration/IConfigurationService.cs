@@ -12,6 +12,11 @@ namespace ZenteRix.Api.Configuration
     {
         void RegisterDefaultValue<T>(string category, string subCategory, string name, T value);
 
+        /// <summary>
+        /// Registers the default; with saveChanges the settings are saved at once.
+        /// </summary>
+        void RegisterDefaultValue<T>(string category, string subCategory, string name, T value, bool saveChanges);
+
         bool TryGetStringValue(string category, string subCategory, string name, out string value);
 
         bool TryGetInt32Value(string category, string subCategory, string name, out int value);

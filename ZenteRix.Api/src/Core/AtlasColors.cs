@@ -41,5 +41,10 @@ namespace ZenteRix.Api.Core
             Yellow,
             White
         };
+
+        /// <summary>
+        /// The system colours in the order they are handed out.
+        /// </summary>
+        public static readonly AtlasColor[] AtlasSystemColoursOrdered = AtlasSystemColours;
     }
 }

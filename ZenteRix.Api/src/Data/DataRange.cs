@@ -14,5 +14,7 @@ namespace ZenteRix.Api.Data
         public long Start { get; }
 
         public long End { get; }
+
+        public long Length => End - Start;
     }
 }

@@ -8,5 +8,10 @@ namespace ZenteRix.Api.Data
         long Start { get; }
 
         long End { get; }
+
+        /// <summary>
+        /// End - Start.
+        /// </summary>
+        long Length { get; }
     }
 }

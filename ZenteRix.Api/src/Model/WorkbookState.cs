@@ -6,10 +6,10 @@ namespace ZenteRix.Api.Model
     public enum WorkbookState
     {
         None = 0,
-        Loaded = 1,
-        Changed = 2,
-        Dirty = 4,
-        ActivateActivePage = 8,
-        ClosedForSession = 16
+        Loaded = 0x01,
+        Dirty = 0x02,
+        Changed = 0x1000,
+        ActivateActivePage = 0x2000,
+        ClosedForSession = 0x4000
     }
 }

@@ -25,7 +25,8 @@ namespace ZenteRix.Api.Work
         /// throttler lets work proceed.
         /// </summary>
         void AddTaskPoolProcessor(Guid processorId, Action<IProcessorContext> handler, IWorkThrottler throttler = null,
-            Action completed = null, ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive);
+            Func<IProcessorContext, ProcessorFilterResult> filter = null, ProcessingMode processingMode = ProcessingMode.Normal,
+            ConcurrencyMode mode = ConcurrencyMode.Exclusive);
 
         /// <summary>
         /// A processor whose handler runs on the UI dispatcher.

@@ -6,6 +6,16 @@ namespace ZenteRix.Api.Work
     public enum ProcessorFilterResult
     {
         Process,
-        Discard
+        Discard,
+
+        /// <summary>
+        /// The same as <see cref="Process"/>, under the name some callers use.
+        /// </summary>
+        Continue = Process,
+
+        /// <summary>
+        /// The same as <see cref="Discard"/>, under the name some callers use.
+        /// </summary>
+        Suppress = Discard
     }
 }

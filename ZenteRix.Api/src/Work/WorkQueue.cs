@@ -54,9 +54,11 @@ namespace ZenteRix.Api.Work
         }
 
         public void AddTaskPoolProcessor(Guid processorId, Action<IProcessorContext> handler, IWorkThrottler throttler = null,
-            Action completed = null, ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive)
+            Func<IProcessorContext, ProcessorFilterResult> filter = null, ProcessingMode processingMode = ProcessingMode.Normal,
+            ConcurrencyMode mode = ConcurrencyMode.Exclusive)
         {
-            Add(processorId, TaskPoolScheduler.Default, throttler, completed, processingMode, mode, (c, a) => Run(true, () => handler(c)));
+            Add(processorId, TaskPoolScheduler.Default, throttler, null, processingMode, mode,
+                (c, a) => Run(filter == null || filter(c) == ProcessorFilterResult.Process, () => handler(c)));
         }
 
         public void AddDispatcherProcessor(Guid processorId, Action<IProcessorContext> handler,

@@ -31,6 +31,8 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public event EventHandler<PrimaryCompositeSessionChangedEventArgs> PrimaryCompositeSessionChanged;
 
+        public event EventHandler<SessionStateChangedEventArgs> PrimaryCompositeSessionStateChanged;
+
         public event EventHandler<TimebaseChangedEventArgs> PrimaryCompositeSessionTimebaseChanged;
 
         public event EventHandler<PointChangedEventArgs> PrimaryCompositeSessionPointChanged;

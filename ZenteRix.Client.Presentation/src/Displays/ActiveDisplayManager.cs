@@ -33,6 +33,11 @@ namespace ZenteRix.Client.Presentation.Displays
             return GetActiveDisplay()?.Title ?? string.Empty;
         }
 
+        public IScopeIdentity GetActiveDisplayScopeIdentity()
+        {
+            return GetActiveDisplay()?.ScopeIdentity;
+        }
+
         public IScopeIdentity GetActivePageScopeIdentity()
         {
             lock (sync)

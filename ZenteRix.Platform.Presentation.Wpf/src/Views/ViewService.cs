@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using ZenteRix.Api.Presentation.Views;
 using ZenteRix.Api.Presentation.Windows;
 
@@ -23,6 +25,17 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
         public void Register<TView, TViewModel>(string name)
         {
             viewRegistry.RegisterView(name, typeof(TView), typeof(TViewModel));
+        }
+
+        public void CloseOpenViewModels<TViewModel>(Func<TViewModel, bool> match)
+        {
+            foreach (var window in openWindows.Values.ToList())
+            {
+                if (window.DataContext is TViewModel viewModel && match(viewModel))
+                {
+                    window.Close();
+                }
+            }
         }
 
         public void OpenWindow(string name)

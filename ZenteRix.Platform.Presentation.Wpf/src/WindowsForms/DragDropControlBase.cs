@@ -11,7 +11,9 @@ namespace ZenteRix.Platform.Presentation.Wpf.WindowsForms
     /// A Windows Forms control that starts a parameter drag: a left-button press where
     /// <see cref="ShouldStartDrag"/> allows it, followed by a move past the system drag size, drags the
     /// parameters that <see cref="GetParameterSetModelsToDragBasedOnClick"/> gives for the pressed point, as
-    /// <see cref="DraggedParameters"/> from <see cref="DragIdentifier"/>. Drops are accepted.
+    /// <see cref="DraggedParameters"/> from <see cref="DragIdentifier"/>. Parameters dragged from another display
+    /// are taken and told through <see cref="ParametersDropped"/>. The handlers are attached on creation
+    /// (<see cref="SubscribeToEvents"/>) and detached by <see cref="UnsubscribeFromEvents"/>.
     /// </summary>
     public abstract class DragDropControlBase : UserControl
     {
@@ -20,6 +22,7 @@ namespace ZenteRix.Platform.Presentation.Wpf.WindowsForms
         protected DragDropControlBase()
         {
             AllowDrop = true;
+            SubscribeToEvents();
         }
 
         /// <summary>
@@ -37,15 +40,31 @@ namespace ZenteRix.Platform.Presentation.Wpf.WindowsForms
 
         protected abstract bool ShouldStartDrag(int x, int y);
 
-        protected override void OnMouseDown(MouseEventArgs e)
+        protected virtual void SubscribeToEvents()
         {
-            dragStart = e.Button == MouseButtons.Left && ShouldStartDrag(e.X, e.Y) ? e.Location : null;
-            base.OnMouseDown(e);
+            MouseDown += HandleMouseDown;
+            MouseMove += HandleMouseMove;
+            MouseUp += HandleMouseUp;
+            DragOver += HandleDragOver;
+            DragDrop += HandleDragDrop;
         }
 
-        protected override void OnMouseMove(MouseEventArgs e)
+        protected virtual void UnsubscribeFromEvents()
         {
-            base.OnMouseMove(e);
+            MouseDown -= HandleMouseDown;
+            MouseMove -= HandleMouseMove;
+            MouseUp -= HandleMouseUp;
+            DragOver -= HandleDragOver;
+            DragDrop -= HandleDragDrop;
+        }
+
+        private void HandleMouseDown(object sender, MouseEventArgs e)
+        {
+            dragStart = e.Button == MouseButtons.Left && ShouldStartDrag(e.X, e.Y) ? e.Location : null;
+        }
+
+        private void HandleMouseMove(object sender, MouseEventArgs e)
+        {
             if (dragStart == null || (e.Button & MouseButtons.Left) == 0)
             {
                 return;
@@ -67,28 +86,25 @@ namespace ZenteRix.Platform.Presentation.Wpf.WindowsForms
             }
         }
 
-        protected override void OnDragOver(DragEventArgs e)
+        private void HandleMouseUp(object sender, MouseEventArgs e)
         {
-            base.OnDragOver(e);
+            dragStart = null;
+        }
+
+        private void HandleDragOver(object sender, DragEventArgs e)
+        {
             if (e.Data.GetData(typeof(DraggedParameters)) is DraggedParameters dragged && dragged.SourceDisplayIdentifier != DragIdentifier)
             {
                 e.Effect = DragDropEffects.Copy;
             }
         }
 
-        protected override void OnDragDrop(DragEventArgs e)
+        private void HandleDragDrop(object sender, DragEventArgs e)
         {
-            base.OnDragDrop(e);
             if (e.Data.GetData(typeof(DraggedParameters)) is DraggedParameters dragged && dragged.SourceDisplayIdentifier != DragIdentifier)
             {
                 ParametersDropped?.Invoke(this, new DraggedParametersEventArgs(dragged.ParameterSetModels));
             }
-        }
-
-        protected override void OnMouseUp(MouseEventArgs e)
-        {
-            dragStart = null;
-            base.OnMouseUp(e);
         }
     }
 }

@@ -9,6 +9,7 @@ namespace ZenteRix.Plugins.EventDisplay.View.Behaviours
     using System.Windows.Controls;
     using System.Windows.Data;
 
+    using ZenteRix.Api;
     using ZenteRix.Platform.Presentation.Wpf.Converters;
     using ZenteRix.Plugins.EventDisplay.ViewModel;
 
@@ -39,7 +40,7 @@ namespace ZenteRix.Plugins.EventDisplay.View.Behaviours
         /// Gets or sets the <see cref="Guid"/> of the column.
         /// </summary>
         public static readonly DependencyProperty IdProperty = DependencyProperty.RegisterAttached(
-            nameof(Id),
+            "Id",
             typeof(Guid),
             typeof(DataGridColumnBindingBehavior),
             new PropertyMetadata(null));
@@ -158,7 +159,7 @@ namespace ZenteRix.Plugins.EventDisplay.View.Behaviours
                 Source = columnViewModelViewModel,
                 UpdateSourceTrigger = UpdateSourceTrigger.Default
             };
-            columnView.SetBinding(
+            BindingOperations.SetBinding(columnView, 
                 DataGridColumn.WidthProperty,
                 columnViewModelWidthToColumnWidthBinding);
 
@@ -173,7 +174,7 @@ namespace ZenteRix.Plugins.EventDisplay.View.Behaviours
                     Converter = doubleAdditionConverter,
                     ConverterParameter = Constants.DefaultNumberOfStaticColumns
                 };
-            columnView.SetBinding(DataGridColumn.DisplayIndexProperty, columnDisplayIndexBinding);
+            BindingOperations.SetBinding(columnView, DataGridColumn.DisplayIndexProperty, columnDisplayIndexBinding);
 
             // Bind the actual binding
             columnView.Binding = columnViewModelViewModel.Binding;

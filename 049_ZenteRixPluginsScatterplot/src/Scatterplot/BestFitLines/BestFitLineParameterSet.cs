@@ -7,7 +7,7 @@ using ZenteRix.Plugins.Scatterplot.Interfaces.Scatterplot;
 namespace ZenteRix.Plugins.Scatterplot.Scatterplot.BestFitLines
 {
     [Serializable]
-    public class BestFitLineParameterSet : IBestFitLineParameterSet, ICloneable
+    public partial class BestFitLineParameterSet : IBestFitLineParameterSet, ICloneable
     {
         #region Constructors
 

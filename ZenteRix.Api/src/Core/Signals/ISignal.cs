@@ -1,3 +1,5 @@
+using System;
+
 namespace ZenteRix.Api.Core.Signals
 {
     /// <summary>
@@ -6,5 +8,9 @@ namespace ZenteRix.Api.Core.Signals
     /// </summary>
     public interface ISignal
     {
+        /// <summary>
+        /// The kind of the signal, on which signal queues dispatch.
+        /// </summary>
+        Guid SignalId { get; }
     }
 }

@@ -13,5 +13,10 @@ namespace ZenteRix.Api.Core.Signals
         }
 
         public DateTime TimeStamp { get; }
+
+        /// <summary>
+        /// The signal's kind: its type's identifier.
+        /// </summary>
+        public virtual Guid SignalId => GetType().GUID;
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using SELNEVO.Core;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Data.Request;
 using ZenteRix.Api.Model;
@@ -9,8 +10,37 @@ namespace ZenteRix.Api.Data.Parameters
     /// <summary>
     /// A parameter as a display shows it: its source parameter and the display's settings for it.
     /// </summary>
-    public interface IParameterController
+    public interface IParameterController : IDisposable
     {
+        /// <summary>
+        /// The identifier of the parameter.
+        /// </summary>
+        string Identifier { get; }
+
+        /// <summary>
+        /// The key of the composite session the controller reads from.
+        /// </summary>
+        CompositeSessionKey CompositeSessionKey { get; }
+
+        /// <summary>
+        /// The parameter's sample interval (ns); 0 when it has none.
+        /// </summary>
+        long Interval { get; }
+
+        event EventHandler IsSelectedChanged;
+
+        SampleMode SampleMode { get; set; }
+
+        /// <summary>
+        /// Stores a named value in the parameter's model.
+        /// </summary>
+        void SetValue(string name, object value);
+
+        /// <summary>
+        /// The latest sample data, locked until the caller unlocks it.
+        /// </summary>
+        ISampleDataResult GetSampleDataResultLocked();
+
         IParameter Parameter { get; }
 
         /// <summary>

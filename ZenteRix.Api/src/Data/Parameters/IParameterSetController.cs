@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using SELNEVO.Core;
+using ZenteRix.Api.Data.Request;
+using ZenteRix.Api.Model;
 
 namespace ZenteRix.Api.Data.Parameters
 {
@@ -22,5 +26,42 @@ namespace ZenteRix.Api.Data.Parameters
         bool IsAvailable { get; }
 
         bool IsSelected { get; set; }
+
+        string Name { get; }
+
+        /// <summary>
+        /// The set's stored settings on the display.
+        /// </summary>
+        ParameterSetModel Model { get; }
+
+        /// <summary>
+        /// The parameter controllers whose parameters are in their sessions.
+        /// </summary>
+        IReadOnlyList<IParameterController> AvailableParameterControllers { get; }
+
+        IParameterController FirstAvailableParameterController { get; }
+
+        /// <summary>
+        /// The time range (ns) the next sample data request reads.
+        /// </summary>
+        long Start { get; set; }
+
+        long End { get; set; }
+
+        event EventHandler<ParameterControllerEventArgs> ParameterControllerAdded;
+
+        event EventHandler<ParameterControllerEventArgs> ParameterControllerRemoved;
+
+        event EventHandler<ParameterControllerEventArgs> ParameterControllerCleared;
+
+        /// <summary>
+        /// Raised when a sample data request ended; UserState is the request's key.
+        /// </summary>
+        event AsyncCompletedEventHandler RefreshSampleDataCompleted;
+
+        /// <summary>
+        /// Reads the samples of the set's parameters between Start and End from the set's sessions.
+        /// </summary>
+        void RefreshSampleDataAsync(CompositeSessionContainerKey compositeSessionContainerKey, bool isLive, DataRequestFlags flags, object userState);
     }
 }

@@ -30,6 +30,15 @@ namespace ZenteRix.Api.Data.Parameters
 
         event EventHandler Disposed;
 
+        event EventHandler ParameterSetControllersReordered;
+
+        event EventHandler UnderlyingDataSourceChanged;
+
+        /// <summary>
+        /// The parameter controllers of all sets whose parameters are available.
+        /// </summary>
+        IReadOnlyList<IParameterController> AvailableParameterControllers { get; }
+
         event EventHandler<ParameterSetControllerEventArgs> ParameterSetControllerAdded;
 
         event EventHandler<ParameterSetControllerEventArgs> ParameterSetControllerRemoved;

@@ -13,6 +13,14 @@ namespace ZenteRix.Api.Data.Parameters
             Parameter = parameter;
         }
 
+        /// <summary>
+        /// A parameter controller not tied to a set controller.
+        /// </summary>
+        public ParameterControllerEventArgs(IParameterController parameter)
+            : this(null, parameter)
+        {
+        }
+
         public IParameterSetController ParameterSetController { get; }
 
         public IParameterController Parameter { get; }

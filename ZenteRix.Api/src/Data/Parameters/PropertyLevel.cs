@@ -6,6 +6,7 @@ namespace ZenteRix.Api.Data.Parameters
     public enum PropertyLevel
     {
         Source,
-        Display
+        Display,
+        Reporting
     }
 }

@@ -8,5 +8,7 @@ namespace ZenteRix.Api.Data.Request
         double[] Data { get; }
 
         long[] Timestamps { get; }
+
+        SELNEVO.Core.DataStatusType[] DataStatus { get; }
     }
 }

@@ -6,5 +6,10 @@ namespace ZenteRix.Api.Data.Request
     public interface ISampleDataResult
     {
         ISampleData Result { get; }
+
+        /// <summary>
+        /// Releases the lock taken when the result was handed out.
+        /// </summary>
+        void Unlock();
     }
 }

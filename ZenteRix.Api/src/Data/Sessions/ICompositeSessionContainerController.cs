@@ -17,6 +17,8 @@ namespace ZenteRix.Api.Data.Sessions
 
         event EventHandler<PrimaryCompositeSessionChangedEventArgs> PrimaryCompositeSessionChanged;
 
+        event EventHandler<SessionStateChangedEventArgs> PrimaryCompositeSessionStateChanged;
+
         event EventHandler<TimebaseChangedEventArgs> PrimaryCompositeSessionTimebaseChanged;
 
         event EventHandler<PointChangedEventArgs> PrimaryCompositeSessionPointChanged;

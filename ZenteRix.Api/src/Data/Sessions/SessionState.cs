@@ -2,7 +2,12 @@ namespace ZenteRix.Api.Data.Sessions
 {
     public enum SessionState
     {
-        Historical,
-        RecordingLive
+        RecordingLive = 0,
+        Historical = 2,
+
+        /// <summary>
+        /// The same state as <see cref="RecordingLive"/>, under the name some callers use.
+        /// </summary>
+        Live = RecordingLive
     }
 }

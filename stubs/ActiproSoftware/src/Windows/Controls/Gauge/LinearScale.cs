@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
-using ActiproSoftware.Windows.Media;
 
 namespace ActiproSoftware.Windows.Controls.Gauge
 {

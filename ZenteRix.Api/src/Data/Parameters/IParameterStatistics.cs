@@ -1,4 +1,4 @@
-namespace ZenteRix.Api.Data
+namespace ZenteRix.Api.Data.Parameters
 {
     /// <summary>
     /// Statistics of a parameter's data over a range.

@@ -1,5 +1,5 @@
-// Stand-in for ActiproSoftware.Windows.Media.Unit (Actipro WPF shared library): a length, here in device-independent pixels or percent as its user takes it.
-namespace ActiproSoftware.Windows.Media
+// Stand-in for ActiproSoftware.Windows.Unit (Actipro WPF shared library): a length, here in device-independent pixels or percent as its user takes it.
+namespace ActiproSoftware.Windows
 {
     public readonly struct Unit
     {

@@ -1,6 +1,6 @@
 using System;
 
-namespace ZenteRix.Api.Data
+namespace ZenteRix.Api.Data.Parameters
 {
     public sealed class ParameterStatisticDataRequestCompleteEventArgs : EventArgs
     {
