@@ -13,6 +13,7 @@ using ZenteRix.Api.Presentation.Initialisation;
 using ZenteRix.Api.Presentation.Input;
 using ZenteRix.Api.Presentation.Pages;
 using ZenteRix.Api.Presentation.Views;
+using ZenteRix.Api.Presentation.Windows;
 using ZenteRix.Api.Presentation.Workbooks;
 using ZenteRix.Host.Controllers;
 using ZenteRix.Host.Docking;

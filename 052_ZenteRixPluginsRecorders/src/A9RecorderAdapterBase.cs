@@ -57,11 +57,11 @@ namespace ZenteRix.Plugins.Recorders
             get { return this.recorder.AutoRecordAvailable; }
         }
 
-        public OCS.Core.SessionKey SessionKey
+        public SELNEVO.Core.SessionKey SessionKey
         {
             // Direct cast of the module's session key; an object of any other type throws
             // InvalidCastException here.
-            get { return (OCS.Core.SessionKey)this.recorder.SessionKey; }
+            get { return (SELNEVO.Core.SessionKey)this.recorder.SessionKey; }
         }
 
         public void DeleteSessionDetail(string sessionDetailName)

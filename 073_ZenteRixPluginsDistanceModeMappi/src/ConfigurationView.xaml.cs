@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Presentation.AxisMapping;
-using ZenteRix.Platform.Presentation.Wpf.AxisMapping;
 
 namespace ZenteRix.Plugins.DistanceModeMapping;
 

@@ -11,7 +11,6 @@ using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Commands;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Signals;
-using ZenteRix.Platform.Presentation.Wpf.AxisMapping;
 using System.Reactive.Disposables;
 
 namespace ZenteRix.Plugins.DistanceModeMapping;

@@ -4,7 +4,6 @@ using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Configuration;
 using ZenteRix.Api.Core.System;
 using ZenteRix.Api.Presentation.AxisMapping;
-using ZenteRix.Platform.Presentation.Wpf.AxisMapping;
 
 namespace ZenteRix.Plugins.DistanceModeMapping;
 

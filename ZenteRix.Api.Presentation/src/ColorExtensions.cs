@@ -51,6 +51,16 @@ namespace ZenteRix
             return color.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
+        public static System.Drawing.Color ToDrawingColor(this Color color)
+        {
+            return System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);
+        }
+
+        public static Color ToMediaColor(this System.Drawing.Color color)
+        {
+            return Color.FromArgb(color.A, color.R, color.G, color.B);
+        }
+
         public static System.Drawing.Color ToDrawingColor(this AtlasColor color)
         {
             return System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);

@@ -14,6 +14,11 @@ namespace ZenteRix.Api.Presentation
         void ShowDisplayProperties(string displayPropertiesViewName, PropertyLevel propertyLevel);
 
         /// <summary>
+        /// Shows the properties view registered under the name at the display level.
+        /// </summary>
+        void ShowDisplayProperties(string displayPropertiesViewName);
+
+        /// <summary>
         /// The properties view model registered under the name.
         /// </summary>
         IDisplayPropertiesViewModel GetDisplayProperties(string displayPropertiesViewName);

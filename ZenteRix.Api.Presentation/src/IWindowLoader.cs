@@ -8,5 +8,15 @@ namespace ZenteRix.Api.Presentation
     public interface IWindowLoader
     {
         IWindow Load(string windowName);
+
+        /// <summary>
+        /// Shows the error filter window (registered by the error filter display as "ErrorFilterWindow").
+        /// </summary>
+        IWindow ShowErrorFilterWindow();
+
+        /// <summary>
+        /// Shows the event filter window (registered by the event filter display as "EventFilterWindow").
+        /// </summary>
+        IWindow ShowEventFilterWindow();
     }
 }

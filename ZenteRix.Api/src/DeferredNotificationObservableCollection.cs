@@ -22,6 +22,59 @@ namespace ZenteRix.Api
         }
 
         /// <summary>
+        /// Inserts the item before the first item that sorts after it.
+        /// </summary>
+        public void AddSorted(T item, IComparer<T> comparer)
+        {
+            var index = 0;
+            while (index < Count && comparer.Compare(this[index], item) <= 0)
+            {
+                index++;
+            }
+
+            Insert(index, item);
+        }
+
+        /// <summary>
+        /// Removes every item, notifying once.
+        /// </summary>
+        public void ClearRange()
+        {
+            ClearAndAddRange(new T[0]);
+        }
+
+        /// <summary>
+        /// Replaces the old item with the new one where it is, or adds the new one when the old is not held.
+        /// </summary>
+        public void ReplaceOrAddItem(T oldItem, T newItem)
+        {
+            var index = IndexOf(oldItem);
+            if (index >= 0)
+            {
+                this[index] = newItem;
+            }
+            else
+            {
+                Add(newItem);
+            }
+        }
+
+        /// <summary>
+        /// Inserts the item at the index, or adds it at the end when the index is past the end.
+        /// </summary>
+        public void InsertOrAdd(int index, T item)
+        {
+            if (index >= 0 && index < Count)
+            {
+                Insert(index, item);
+            }
+            else
+            {
+                Add(item);
+            }
+        }
+
+        /// <summary>
         /// Replaces the contents with <paramref name="items"/>, notifying once.
         /// </summary>
         public void ClearAndAddRange(IEnumerable<T> items)

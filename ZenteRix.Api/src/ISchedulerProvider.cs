@@ -20,5 +20,10 @@ namespace ZenteRix.Api
         IScheduler NewThread { get; }
 
         IScheduler TaskPool { get; }
+
+        /// <summary>
+        /// Rx's default scheduler.
+        /// </summary>
+        IScheduler Default { get; }
     }
 }

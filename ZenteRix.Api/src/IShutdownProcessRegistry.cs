@@ -13,5 +13,10 @@ namespace ZenteRix.Api
         /// Runs the registered work once, in the order it was registered.
         /// </summary>
         void Shutdown();
+
+        /// <summary>
+        /// Removes the owner's shutdown processes.
+        /// </summary>
+        void Unregister(Guid owner);
     }
 }

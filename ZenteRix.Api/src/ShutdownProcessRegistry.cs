@@ -26,6 +26,14 @@ namespace ZenteRix.Api
             }
         }
 
+        public void Unregister(Guid owner)
+        {
+            lock (gate)
+            {
+                processes.RemoveAll(p => p.Owner == owner);
+            }
+        }
+
         public void Shutdown()
         {
             (Guid Owner, Action Process)[] toRun;

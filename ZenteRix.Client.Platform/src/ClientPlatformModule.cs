@@ -2,6 +2,8 @@ using Autofac;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Client.Platform.Sessions;
 using ZenteRix.Platform.Diagnostics.AppInsights;
+using ZenteRix.Platform.Interfaces;
+using ZenteRix.Platform.Serialization;
 
 namespace ZenteRix.Client.Platform
 {
@@ -14,6 +16,7 @@ namespace ZenteRix.Client.Platform
         {
             builder.RegisterType<TelemetryClient>().As<ITelemetryClient>().SingleInstance();
             builder.RegisterType<SessionService>().As<ISessionService>().SingleInstance();
+            builder.RegisterType<JsonFileSerializer>().As<IFileSerializer>().SingleInstance();
         }
     }
 }

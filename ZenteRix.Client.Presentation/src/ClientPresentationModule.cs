@@ -5,6 +5,7 @@ using ZenteRix.Api.Presentation.Dialogs;
 using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Presentation.Menu;
 using ZenteRix.Api.Presentation.ParameterBrowser;
+using ZenteRix.Api.Presentation.Recorders;
 using ZenteRix.Api.Presentation.Toolbar;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces.Page;
 using ZenteRix.Client.Presentation.Dialogs;
@@ -12,6 +13,7 @@ using ZenteRix.Client.Presentation.Displays;
 using ZenteRix.Client.Presentation.Menu;
 using ZenteRix.Client.Presentation.Pages;
 using ZenteRix.Client.Presentation.ParameterBrowser;
+using ZenteRix.Client.Presentation.Recorders;
 using ZenteRix.Client.Presentation.Threading;
 using ZenteRix.Client.Presentation.Toolbar;
 
@@ -33,9 +35,11 @@ namespace ZenteRix.Client.Presentation
             builder.RegisterType<MenuManager>().As<IMenuRegistry, IMenuManager>().SingleInstance();
             builder.RegisterType<ToolbarRegistry>().As<IToolbarRegistry>().SingleInstance();
             builder.RegisterType<SelectedParameterPresenterRegistry>().As<ISelectedParameterPresenterRegistry>().SingleInstance();
+            builder.RegisterType<RecorderEditorService>().As<IRecorderEditorService>().SingleInstance();
             builder.RegisterType<ContextMenuManager>().As<IContextMenuManager>().SingleInstance();
             builder.RegisterType<DialogProvider>().As<IDialogProvider>().SingleInstance();
             builder.RegisterType<WpfDispatcherAdapter>().As<IWpfDispatcherAdapter>().SingleInstance();
+            builder.RegisterType<Windows.WindowLayoutSerializer>().As<ZenteRix.Api.Presentation.Windows.IWindowLayoutSerializer>().AsSelf().SingleInstance();
             builder.RegisterType<DispatcherSchedulerProvider>().As<IDispatcherSchedulerProvider, ISchedulerProvider>().SingleInstance();
         }
     }

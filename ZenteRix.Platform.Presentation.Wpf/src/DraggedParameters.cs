@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Model;
 
 namespace ZenteRix.Platform.Presentation.Wpf
@@ -13,6 +15,14 @@ namespace ZenteRix.Platform.Presentation.Wpf
         {
             SourceDisplayIdentifier = sourceDisplayIdentifier;
             ParameterSetModels = parameterSetModels;
+        }
+
+        /// <summary>
+        /// Parameters dragged from outside a display (the parameter browser): no source display.
+        /// </summary>
+        public DraggedParameters(IReadOnlyList<IParameterSet> parameterSets)
+            : this(Guid.Empty, parameterSets.Select(p => new ParameterSetModel { Identifier = p.Identifier }).ToList())
+        {
         }
 
         public Guid SourceDisplayIdentifier { get; }

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 
-namespace ZenteRix.Platform.Presentation.Wpf
+namespace ZenteRix
 {
     /// <summary>
     /// A converter for one-way bindings: converting back is not supported.

@@ -1,4 +1,3 @@
-using ActiproSoftware.Windows.Media;
 using ZenteRix.Api;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Presentation;

@@ -10,6 +10,7 @@ using ZenteRix.Api.Configuration;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Sessions;
+using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Diagnostics;

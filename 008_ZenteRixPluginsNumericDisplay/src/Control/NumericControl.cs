@@ -10,7 +10,6 @@ using Size = System.Drawing.Size;
 using Autofac;
 using ZenteRix.Api;
 using ZenteRix.Api.Core.Diagnostics;
-using ZenteRix.Api.Core.Messages;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Model;
@@ -305,7 +304,7 @@ namespace ZenteRix.Plugins.NumericDisplay.Control
                 {
                     // Found the rectangle, if it is not currently selected, then it's not draggable
                     if (this.displayItems.FirstOrDefault(p => p.InstanceIdentifier == displayItemRect.Key)
-                        ?.IsSelected == true)
+                        .IsSelected == true)
                     {
                         return true;
                     }
@@ -336,14 +335,14 @@ namespace ZenteRix.Plugins.NumericDisplay.Control
 
                 var displayItem = this.displayItems.FirstOrDefault(p => p.InstanceIdentifier == displayItemRect.Key);
                 // Items with an empty identifier are skipped and never dragged.
-                if (displayItem?.InstanceIdentifier == Guid.Empty)
+                if (displayItem.InstanceIdentifier == Guid.Empty)
                 {
                     continue;
                 }
 
                 // Dragging any selected item drags clones of every selected item, not just the one
                 // under the pointer.
-                if (displayItem?.IsSelected == true)
+                if (displayItem.IsSelected == true)
                 {
                     parameterSetModels.AddRange(
                         this.displayItems.Where(p => p.IsSelected)

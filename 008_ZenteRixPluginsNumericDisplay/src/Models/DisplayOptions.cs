@@ -1,6 +1,5 @@
 using System.Windows;
 using ZenteRix.Api;
-using ZenteRix.Api.Options;
 
 namespace ZenteRix.Plugins.NumericDisplay.Models
 {

@@ -6,7 +6,6 @@ using static ZenteRix.Plugins.NumericDisplay.Models.DisplayOptions;
 using System.Windows;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Presentation.CommonDisplayProperties;
-using ColorConverter = ZenteRix.Api.Core.ColorConverter;
 
 namespace ZenteRix.Plugins.NumericDisplay.Models
 {

@@ -6,7 +6,6 @@ using ZenteRix.Api.Presentation.ParameterProperties;
 using ZenteRix.Platform.Presentation.Wpf.ParameterProperties;
 using ZenteRix.Platform.Presentation.Wpf.Properties;
 using ZenteRix.Platform.Presentation.Wpf.UserControls.PropertyGrid;
-using ZenteRix.Plugins.Controls.Constants;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;

@@ -6,7 +6,6 @@ using System.Windows.Media;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.CommonDisplayProperties;
-using ZenteRix.Api.Presentation.CommonDisplayProperties.Interfaces;
 using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Presentation.Workbooks;

@@ -10,7 +10,6 @@ using ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
 using ZenteRix.Api.Presentation.Input;
 using ZenteRix.Api.Presentation.Menu;
 using ZenteRix.Api.Presentation.ParameterProperties;
-using ZenteRix.Api.Presentation.Properties;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Work;
 using ZenteRix.Automation.Api;
@@ -508,7 +507,7 @@ namespace ZenteRix.Plugins.NumericDisplay.ViewModel
 
         public AutoDataRefreshRatesHz AutoDataRefreshRateHz
         {
-            get => GetPropertyValue(AutoDataRefreshRatesHz.Value10);
+            get => GetPropertyValue(AutoDataRefreshRatesHz.TenHertz);
             set
             {
                 if (SetPropertyValue(AutoDataRefreshRateHz, value))

@@ -4,7 +4,6 @@ using System.Windows.Input;
 
 using ZenteRix.Api;
 using ZenteRix.Api.AxisMapping;
-using ZenteRix.Api.Core.Logging;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Presentation.Commands;

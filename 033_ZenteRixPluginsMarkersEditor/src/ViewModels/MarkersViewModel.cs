@@ -219,6 +219,11 @@ namespace ZenteRix.Plugins.MarkersEditor.ViewModels
 
         protected virtual bool CanDeleteMarker => SelectedMarker != null && CanAddOrEditMarkers && !SelectedMarker.IsTransient;
 
+        /// <summary>
+        /// The marker type of the lap triggers that the sessions' laps are built from.
+        /// </summary>
+        protected const string SupportedLapTriggerMarkerType = "lapTrigger";
+
         protected abstract string SupportedMarkerType { get; }
         protected abstract Marker CreateNewMarker();
         protected virtual void OnAddCommand()

@@ -188,7 +188,7 @@ namespace ZenteRix.Plugins.TelraVex.Server
             // exist.
             if (File.Exists(tlsCert) && File.Exists(tlsKey))
             {
-                o.AddCertificate(new X509Certificate2(tlsCert, tlsKey));
+                o.AddCertificate(X509Certificate2.CreateFromPemFile(tlsCert, tlsKey));
             }
 
             if (File.Exists(tlsCa))

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Windows.Input;
 using Autofac;
 using ZenteRix.Api;
-using ZenteRix.Api.BaseClasses;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;

@@ -36,7 +36,7 @@ namespace ZenteRix.Plugins.Scatterplot.Interfaces
         /// <param name="zoomController">The zoom controller</param>
         /// <param name="graphicsFactory">The graphics factory</param>
         Scatterplot.IScatterplotAxisRenderer CreateScatterplotAxisRenderer(Scatterplot.IScatterplotScene scene, IDisplayBorder displayBorder, Scatterplot.IScatterplotDisplayModel displayModel,
-            Scatterplot.IScatterplotGrid grid, Scatterplot.IScatterplotCursor cursor,  IZoomController zoomController, Graphics.Api.Interfaces.IGraphicsFactory graphicsFactory);
+            Scatterplot.IScatterplotGrid grid, Scatterplot.IScatterplotCursor cursor,  IZoomController zoomController, ZenteRix.Graphics.Api.Interfaces.IGraphicsFactory graphicsFactory);
 
         /// <summary>
         /// Create the best fit line renderer
@@ -97,7 +97,7 @@ namespace ZenteRix.Plugins.Scatterplot.Interfaces
         /// <param name="dataSetController">The data set controller</param>
         /// <param name="timelineViewProvider">The session timeline view</param>
         /// <param name="graphicsFactory">The graphics factory</param>
-        Scatterplot.IScatterplotRenderer CreateScatterplotRenderer(Scatterplot.IScatterplotScene scene, IDisplayBorder border, Scatterplot.IScatterplotDisplayModel displayModel, Scatterplot.IScatterplotDataSetController dataSetController, ISessionTimelineViewProvider timelineViewProvider, Graphics.Api.Interfaces.IGraphicsFactory graphicsFactory);
+        Scatterplot.IScatterplotRenderer CreateScatterplotRenderer(Scatterplot.IScatterplotScene scene, IDisplayBorder border, Scatterplot.IScatterplotDisplayModel displayModel, Scatterplot.IScatterplotDataSetController dataSetController, ISessionTimelineViewProvider timelineViewProvider, ZenteRix.Graphics.Api.Interfaces.IGraphicsFactory graphicsFactory);
 
         /// <summary>
         /// Create a zoom box item

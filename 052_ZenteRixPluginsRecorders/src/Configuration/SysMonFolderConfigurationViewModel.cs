@@ -7,7 +7,6 @@ using ZenteRix.Api.Presentation.Commands;
 using ZenteRix.Api.Presentation.Dialogs;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Plugins.Recorders.Properties;
-using SELNEVO.ATLAS.Recording.Interop.SQLRace;
 using CommonResources = ZenteRix.Plugins.Recorders.Common.Properties.Resources;
 
 namespace ZenteRix.Plugins.Recorders.Configuration

@@ -22,7 +22,7 @@ namespace ZenteRix.Plugins.Recorders.EthernetTelemetry
 
         public EthernetMultiSessionOffloadRecorder(ILogger logger, IRecorderBaseDependencies recorderBaseDependencies, IDispatcherSchedulerProvider dispatcherSchedulerProvider, IDialogProvider dialogProvider, ILegacyConfigurationService legacyConfigurationService) : base(logger, recorderBaseDependencies, dispatcherSchedulerProvider, dialogProvider, legacyConfigurationService)
         {
-            EthernetMultiSessionOffloadRecorderAdapter recorderAdapter = new EthernetMultiSessionOffloadRecorderAdapter(OCS.ATLAS.Recording.Recorders.CreateEthernetMultiSessionOffloadRecorder(), recorderBaseDependencies.SignalBus);
+            EthernetMultiSessionOffloadRecorderAdapter recorderAdapter = new EthernetMultiSessionOffloadRecorderAdapter(SELNEVO.ATLAS.Recording.Recorders.CreateEthernetMultiSessionOffloadRecorder(), recorderBaseDependencies.SignalBus);
             this.SetRecorder(recorderAdapter);
         }
 

@@ -35,7 +35,7 @@ namespace ZenteRix.Plugins.Recorders.FileTelemetry
         {
             // The adapter is created and attached here, before any property setter runs, because
             // TelemetryFilePath and the settings methods reach the recorder only through it.
-            FileTelemetryRecorderAdapter recorderAdapter = new FileTelemetryRecorderAdapter(OCS.ATLAS.Recording.Recorders.CreateFileTelemetryRecorder(), fileSystemProvider);
+            FileTelemetryRecorderAdapter recorderAdapter = new FileTelemetryRecorderAdapter(SELNEVO.ATLAS.Recording.Recorders.CreateFileTelemetryRecorder(), fileSystemProvider);
             this.SetRecorder(recorderAdapter);
         }
 

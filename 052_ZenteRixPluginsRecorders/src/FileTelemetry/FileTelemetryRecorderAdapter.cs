@@ -11,16 +11,16 @@ namespace ZenteRix.Plugins.Recorders.FileTelemetry
 
         private string telemetryFilePath;
 
-        public FileTelemetryRecorderAdapter(OCS.ATLAS.Recording.FileTelemetryRecorder recorder, IFileSystemProvider fileSystemProvider) : base(recorder)
+        public FileTelemetryRecorderAdapter(SELNEVO.ATLAS.Recording.FileTelemetryRecorder recorder, IFileSystemProvider fileSystemProvider) : base(recorder)
         {
             this.fileSystemProvider = fileSystemProvider;
         }
 
-        private OCS.ATLAS.Recording.FileTelemetryRecorder fileTelemetryRecorder
+        private SELNEVO.ATLAS.Recording.FileTelemetryRecorder fileTelemetryRecorder
         {
             get
             {
-                return this.Recorder as OCS.ATLAS.Recording.FileTelemetryRecorder;
+                return this.Recorder as SELNEVO.ATLAS.Recording.FileTelemetryRecorder;
             }
         }
 

@@ -4,6 +4,7 @@ using ZenteRix.Plugins.Recorders.Common;
 using ZenteRix.Plugins.Recorders.Common.Configuration;
 using ZenteRix.Plugins.Recorders.Common.Configuration.File;
 using SELNEVO.Core;
+using PRIDETIX.SqlRace.Common.Extensions;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -338,35 +339,35 @@ namespace ZenteRix.Plugins.TCPListenerRecorder.Recorder
 					//Session identification can contain only following
 					switch (dataInfo.ChannelDataType)
 					{
-						case DataType.Unsigned8:
-						case DataType.Signed8:
+						case DataType.Packed:
+						case DataType.Char:
 							any = true;
 							modifiedSessionId = modifiedSessionId.Replace(key, channelDataInBytes[0].ToString());
 							break;
 
-						case DataType.Unsigned16:
+						case DataType.UShort:
 							any = true;
 							modifiedSessionId = modifiedSessionId.Replace(key, BitConverter.ToUInt16(channelDataInBytes, 0).ToString());
 							break;
 
-						case DataType.Signed16:
+						case DataType.Short:
 							any = true;
 							modifiedSessionId = modifiedSessionId.Replace(key, BitConverter.ToInt16(channelDataInBytes, 0).ToString());
 							break;
 
-						case DataType.Unsigned32:
+						case DataType.UInt:
 							any = true;
 							modifiedSessionId = modifiedSessionId.Replace(key, BitConverter.ToUInt32(channelDataInBytes, 0).ToString());
 							break;
 
-						case DataType.Signed32:
+						case DataType.Int:
 							any = true;
 							modifiedSessionId = modifiedSessionId.Replace(key, BitConverter.ToInt32(channelDataInBytes, 0).ToString());
 							break;
 
-						case DataType.Float40:
-						case DataType.Float32:
-						case DataType.Float64:
+						case DataType.TripleFloat:
+						case DataType.Float:
+						case DataType.Double:
 							any = true;
 							modifiedSessionId = modifiedSessionId.Replace(key, BitConverter.ToDouble(channelDataInBytes, 0).ToString("F2"));
 							break;

@@ -277,7 +277,7 @@ namespace ZenteRix.Plugins.TCPListenerRecorder.Recorder
                     return string.Empty;
                 }
 
-                return configFolderPath + "\\" + configFileName;
+                return Path.Combine(configFolderPath, configFileName);
             }
             catch (Exception ex)
             {
@@ -355,9 +355,9 @@ namespace ZenteRix.Plugins.TCPListenerRecorder.Recorder
             // file.
             var extraChannels = new[]
             {
-                new ChannelDefinition("SR_PendingPackets", "PendingPackets", "Pending packets in queue", DataType.PdInt32),
-                new ChannelDefinition("SR_PeriodicTimestampErrorCount", "PeriodicTimestampErrorCount", "Periodic Timestamp Error Count", DataType.PdInt32),
-                new ChannelDefinition("SR_Timestamp", "Timestamp", "Timestamp of received data", DataType.PdDateTime)
+                new ChannelDefinition("SR_PendingPackets", "PendingPackets", "Pending packets in queue", DataType.Int),
+                new ChannelDefinition("SR_PeriodicTimestampErrorCount", "PeriodicTimestampErrorCount", "Periodic Timestamp Error Count", DataType.Int),
+                new ChannelDefinition("SR_Timestamp", "Timestamp", "Timestamp of received data", DataType.LLong)
             };
 
             // For example, identifier "Car" with version 3 gives the config set name "Car_3".

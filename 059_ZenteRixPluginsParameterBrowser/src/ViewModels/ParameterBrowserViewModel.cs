@@ -875,7 +875,7 @@ namespace ZenteRix.Plugins.ParameterBrowser.ViewModels
 			IDictionary<string, string> columnSettings = null;
 			foreach (var column in columns)
 			{
-				if (configurationService.TryGetInstanceSettings(Resources.SettingsCategoryParameterBrowser, Resources.SettingsSubCategoryLayout, Resources.SettingColumnDetails, column.Header, ref columnSettings))
+				if (configurationService.TryGetInstanceSettings(Resources.SettingsCategoryParameterBrowser, Resources.SettingsSubCategoryLayout, Resources.SettingColumnDetails, column.Header, out columnSettings))
 				{
 					string displayIndex;
 					if (columnSettings.TryGetValue(Resources.SettingDisplayIndex, out displayIndex))

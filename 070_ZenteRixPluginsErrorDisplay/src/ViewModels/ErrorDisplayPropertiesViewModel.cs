@@ -15,6 +15,7 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using ZenteRix.Api.Data.Errors;
+using ZenteRix.Plugins.Controls;
 
 namespace ZenteRix.Plugins.ErrorDisplay.ViewModels
 {

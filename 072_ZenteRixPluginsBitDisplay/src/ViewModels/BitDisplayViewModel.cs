@@ -324,7 +324,7 @@ namespace ZenteRix.Plugins.BitDisplay.ViewModels
 
         private ProcessorFilterResult FilterBasedOnShouldDisplayProcessingExecute()
         {
-            return !ShouldDisplayProcessingExecute() ? ProcessorFilterResult.Discard : ProcessorFilterResult.Process;
+            return !ShouldDisplayProcessingExecute() ? ProcessorFilterResult.Suppress : ProcessorFilterResult.Continue;
         }
 
         private void HandleBitConfigurationServiceBitConfigurationSaved(object sender, EventArgs e)

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Input;
 using ZenteRix.Api.Data.Parameters;
+using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Model;
 using ZenteRix.Api.Presentation.Commands;
 using ZenteRix.Api.Presentation.ViewModels;

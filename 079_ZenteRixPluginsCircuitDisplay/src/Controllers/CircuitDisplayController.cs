@@ -8,6 +8,7 @@ namespace ZenteRix.Plugins.CircuitDisplay.Controllers
     using System.Windows.Input;
 
     using ZenteRix.Api;
+    using DisplayPropertyOptions = ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
     using ZenteRix.Api.Extensions;
     using ZenteRix.Api.Presentation;
     using ZenteRix.Api.Core;

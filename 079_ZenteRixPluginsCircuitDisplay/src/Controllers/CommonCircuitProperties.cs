@@ -4,7 +4,7 @@ using ZenteRix.Api.Presentation;
 using ZenteRix.Plugins.Circuit.Common;
 using ZenteRix.Plugins.CircuitDisplay.ViewModels;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces.Dialogs;
-using static ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
+using ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
 
 namespace ZenteRix.Plugins.CircuitDisplay.Controllers
 {

@@ -64,7 +64,7 @@ namespace ZenteRix.Plugins.WebBrowser.View
         /// </summary>
         public void CaptureDisplayToImage(ILogger logger, ISignalBus signalBus, string displayTitle)
         {
-            string fileName = SnapshotFileHelper.GenerateFileName(logger, signalBus, Resources.TextDisplayType, displayTitle, "\\Northwind Telemetry\\ATLAS 10\\Snapshots", ".png", SnapshotFileHelper.FileGenerationType.Manual, true);
+            string fileName = SnapshotFileHelper.GenerateFileName(logger, signalBus, Properties.Resources.TextDisplayType, displayTitle, "\\Northwind Telemetry\\ATLAS 10\\Snapshots", ".png", SnapshotFileHelper.FileGenerationType.Manual, true);
 
             if (fileName == null)
             {
@@ -94,13 +94,13 @@ namespace ZenteRix.Plugins.WebBrowser.View
                     }
                 }
 
-                string logText = Resources.TextCreatedNewSnapshotImageWithPadding + fileName;
+                string logText = Properties.Resources.TextCreatedNewSnapshotImageWithPadding + fileName;
                 LogAndStatusBarHelper.LogMessageAndUpdateStatusBar(logger, signalBus, logText, logText, false);
             }
             catch (Exception ex)
             {
-                signalBus.SendStatusMessage(Resources.TextErrorGeneratingSnapshotImageWithPadding + fileName + Resources.TextSeeLogFileForMoreDetails, Api.Status.StatusMessageState.Error);
-                logger.Error(Resources.TextErrorGeneratingSnapshotImageWithPadding + fileName + Resources.TextExceptionWithPadding + ex);
+                signalBus.SendStatusMessage(Properties.Resources.TextErrorGeneratingSnapshotImageWithPadding + fileName + Properties.Resources.TextSeeLogFileForMoreDetails, Api.Status.StatusMessageState.Error);
+                logger.Error(Properties.Resources.TextErrorGeneratingSnapshotImageWithPadding + fileName + Properties.Resources.TextExceptionWithPadding + ex);
             }
         }
 
@@ -250,8 +250,8 @@ namespace ZenteRix.Plugins.WebBrowser.View
                 // dropped without any message.
                 if (this.viewModel != null)
                 {
-                    string logText = Resources.MessageUrlNotCorrectlyFormed + url + Resources.MessageSeeLogFileForMoreDetails;
-                    string statusText = Resources.MessageUrlNotCorrectlyFormed + url;
+                    string logText = Properties.Resources.MessageUrlNotCorrectlyFormed + url + Properties.Resources.MessageSeeLogFileForMoreDetails;
+                    string statusText = Properties.Resources.MessageUrlNotCorrectlyFormed + url;
                     LogAndStatusBarHelper.LogMessageAndUpdateStatusBar(this.viewModel.ViewModelLogger, this.viewModel.ViewModelSignalBus, logText, statusText, true);
                 }
             }

@@ -28,7 +28,7 @@ using ZenteRix.Plugins.WebBrowser.Interfaces;
 using System.Windows.Controls;
 using ZenteRix.Plugins.WebBrowser.Helpers;
 
-using PropertyLevel = ZenteRix.Api.PropertyLevel;
+using PropertyLevel = ZenteRix.Api.Data.Parameters.PropertyLevel;
 using Res = ZenteRix.Plugins.WebBrowser.Properties.Resources;
 #endregion
 

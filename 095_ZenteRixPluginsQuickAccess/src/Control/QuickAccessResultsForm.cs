@@ -158,7 +158,7 @@ namespace ZenteRix.Plugins.QuickAccess.Control
 
                 this.SelectedResult = this.searchResultData.ElementAt(selectionIndex).ResultKey;
 
-                if (this.quickAccessDisplayMode == QuickAccessForm.DisplayMode.SearchFunctions)
+                if (this.quickAccessDisplayMode == QuickAccessForm.DisplayMode.SearchParameters)
                 {
                     if (this.ParameterClicked != null)
                     {
@@ -312,7 +312,7 @@ namespace ZenteRix.Plugins.QuickAccess.Control
                         }
                     }
                     
-                    else if (this.quickAccessDisplayMode == QuickAccessForm.DisplayMode.PerformAction || this.quickAccessDisplayMode == QuickAccessForm.DisplayMode.SearchFunctions || this.quickAccessDisplayMode ==QuickAccessForm.DisplayMode.CreateFunction)
+                    else if (this.quickAccessDisplayMode == QuickAccessForm.DisplayMode.PerformAction || this.quickAccessDisplayMode == QuickAccessForm.DisplayMode.SearchParameters || this.quickAccessDisplayMode ==QuickAccessForm.DisplayMode.CreateFunction)
                     {
                         // Get the image data and create an image based on this data.
                         if (displayItem.ImageDataLhsBytes != null)

@@ -127,7 +127,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Session
 
         public void EndData()
         {
-            session.SetEndTime(session.EndTime);
+            session.EndData();
         }
 
         public void SetCoverageCursor(long timestamp)

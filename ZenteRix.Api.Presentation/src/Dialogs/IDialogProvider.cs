@@ -33,6 +33,11 @@ namespace ZenteRix.Api.Presentation.Dialogs
         /// </summary>
         string ShowSaveFileDialog(string filter);
 
+        /// <summary>
+        /// The files the user picked; empty when cancelled.
+        /// </summary>
+        string[] ShowOpenMultiFileDialog(string filter, string initialPath);
+
         string ShowSaveFileDialog(string filter, string initialDirectory, string fileName);
 
         /// <summary>

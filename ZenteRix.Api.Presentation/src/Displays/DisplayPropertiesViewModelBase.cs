@@ -39,7 +39,7 @@ namespace ZenteRix.Api.Presentation.Displays
 
         protected ISignalBus SignalBus { get; }
 
-        public void SetDisplayViewModel(IDisplayViewModel displayViewModel)
+        public virtual void SetDisplayViewModel(IDisplayViewModel displayViewModel)
         {
             this.displayViewModel = displayViewModel;
             if (displayViewModel != null)

@@ -13,6 +13,8 @@ namespace ZenteRix.Api.Presentation.Displays
 
         public string DisplayType { get; }
 
+        public string DisplayName => MenuRegistration?.Name ?? DisplayType;
+
         public Type ViewType { get; set; }
 
         public Type ViewModelType { get; set; }

@@ -1,4 +1,5 @@
 using System;
+using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Presentation.ViewModels;
 
@@ -26,6 +27,11 @@ namespace ZenteRix.Api.Presentation.Displays
         /// The scope identity of the active display; null when no display is active.
         /// </summary>
         IScopeIdentity GetActiveDisplayScopeIdentity();
+
+        /// <summary>
+        /// The x-axis mapping of the active display; null when there is none or it plots against time.
+        /// </summary>
+        IXAxisMappingAdapter GetActiveDisplayXAxisMappingAdapter();
 
         bool IsActivePage(IScopeIdentity pageScopeIdentity);
 

@@ -10,6 +10,11 @@ namespace ZenteRix.Api.Presentation.Displays
     {
         string DisplayType { get; }
 
+        /// <summary>
+        /// The name the display type shows to the user (its menu entry's name, else its type).
+        /// </summary>
+        string DisplayName { get; }
+
         Type ViewType { get; }
 
         Type ViewModelType { get; }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace ZenteRix.Api.Presentation.FilterProviders
 {
     /// <summary>
@@ -5,5 +7,12 @@ namespace ZenteRix.Api.Presentation.FilterProviders
     /// </summary>
     public interface IEventFilterProvider : IGroupedFiltersProvider
     {
+        void MaskGroups(string filterId, ISet<string> groups);
+
+        void UnmaskGroups(string filterId, ISet<string> groups);
+
+        void MaskIds(string filterId, Dictionary<string, ISet<string>> groupIdsToMask);
+
+        void UnmaskIds(string filterId, Dictionary<string, ISet<string>> groupIdsToUnmask);
     }
 }

@@ -1,3 +1,6 @@
+using System;
+using System.Windows.Input;
+
 namespace ZenteRix.Api.Presentation.Input
 {
     /// <summary>
@@ -14,5 +17,10 @@ namespace ZenteRix.Api.Presentation.Input
         /// The display properties key opens the properties of the focused display of the type.
         /// </summary>
         void RegisterDisplayPropertiesKeyHandler<TViewModel>();
+
+        /// <summary>
+        /// Runs the command (resolved from the container) when the key with the modifiers is pressed.
+        /// </summary>
+        void RegisterCommand<TCommand>(Guid pluginIdentifier, Key key, ModifierKeys modifiers) where TCommand : ICommand;
     }
 }

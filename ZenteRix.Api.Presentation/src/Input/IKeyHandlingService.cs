@@ -15,10 +15,6 @@ namespace ZenteRix.Api.Presentation.Input
         /// </summary>
         void RegisterKeyInputHandler(Guid commandId, EventHandler<KeyInputInfo> handler, bool isGlobal);
 
-        /// <summary>
-        /// Registers a handler that needs nothing of the key.
-        /// </summary>
-        void RegisterKeyInputHandler(Guid commandId, Action handler, bool isGlobal);
 
         /// <summary>
         /// Raised before a key goes to the command handlers; a handler that sets IsSuppressed keeps the key

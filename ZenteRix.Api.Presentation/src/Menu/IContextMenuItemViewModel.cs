@@ -1,3 +1,5 @@
+using System.Windows;
+
 namespace ZenteRix.Api.Presentation.Menu
 {
     /// <summary>
@@ -5,5 +7,14 @@ namespace ZenteRix.Api.Presentation.Menu
     /// </summary>
     public interface IContextMenuItemViewModel : IMenuItemViewModel
     {
+        /// <summary>
+        /// Whether the item shows in the menu.
+        /// </summary>
+        Visibility IsVisible { get; set; }
+
+        /// <summary>
+        /// The item's place among its menu's items.
+        /// </summary>
+        int Index { get; set; }
     }
 }

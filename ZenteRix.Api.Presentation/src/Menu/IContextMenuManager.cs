@@ -19,6 +19,11 @@ namespace ZenteRix.Api.Presentation.Menu
         /// </summary>
         IContextMenuItemViewModel CreateMenuItem(string name, ICommand executeCommand, bool isEnabled = true);
 
+        /// <summary>
+        /// A menu item with a gesture text running the command.
+        /// </summary>
+        IContextMenuItemViewModel CreateMenuItem(string name, string inputGestureText, ICommand commandHandler);
+
         IContextMenuItemViewModel CreateMenuSeparator();
     }
 }

@@ -20,7 +20,7 @@ namespace ZenteRix.Api.Presentation.Menu
 
         ICommand Command { get; }
 
-        object CommandParameter { get; }
+        object CommandParameter { get; set; }
 
         ImageSource Icon { get; }
 

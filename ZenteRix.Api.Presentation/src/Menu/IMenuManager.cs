@@ -19,5 +19,10 @@ namespace ZenteRix.Api.Presentation.Menu
         /// The item at the path of names, or null when there is none.
         /// </summary>
         IMenuItemViewModel FindMenuItemFromPath(params string[] path);
+
+        /// <summary>
+        /// Enables or disables the registered item at the path; a path with no registered item is passed over.
+        /// </summary>
+        void SetIsEnabled(bool isEnabled, params string[] path);
     }
 }

@@ -36,7 +36,7 @@ namespace ZenteRix.Api.Presentation.Pages
 
         IEnumerable<IContextMenuItemViewModel> GetSecondaryContextMenuItemsForWindow();
 
-        void SetActiveSetAssociation(bool forActivePage, int? setIndex);
+        void SetActiveSetAssociation(bool assignActiveIfNotAssociated, int? forcedAssignment);
 
         void SetCompositeSessionContainer(CompositeSessionContainerIdentifier compositeSessionContainerControllerInstanceIdentifier);
 

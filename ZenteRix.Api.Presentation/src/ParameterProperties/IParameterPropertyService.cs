@@ -5,5 +5,16 @@ namespace ZenteRix.Api.Presentation.ParameterProperties
     /// </summary>
     public interface IParameterPropertyService
     {
+        /// <summary>
+        /// Starts following the requests to reset parameter properties to their defaults.
+        /// </summary>
+        void SetupParameterResetSubscriber();
+
+        /// <summary>
+        /// Whether the property of the parameter has a value set for the whole workbook.
+        /// </summary>
+        bool HasGlobalValue(string parameterIdentifier, string propertyName);
+
+        void ClearGlobalValue(string parameterIdentifier, string propertyName);
     }
 }

@@ -21,7 +21,17 @@ namespace ZenteRix.Api.Presentation.ViewModels
         /// </summary>
         public void Initialise()
         {
+            InitialiseDefaults();
             LoadConfiguration();
+        }
+
+        /// <summary>
+        /// Registers the defaults of the page's settings before they are read; the base, which holds no settings,
+        /// tells bindings to read every value again.
+        /// </summary>
+        protected virtual void InitialiseDefaults()
+        {
+            OnPropertyChanged(string.Empty);
         }
 
         protected abstract void LoadConfiguration();

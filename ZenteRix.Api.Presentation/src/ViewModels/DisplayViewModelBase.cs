@@ -1,11 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Collections.Specialized;
 using System.Linq;
+using System.Reactive.Disposables;
 using System.Runtime.CompilerServices;
+using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Data.Panning;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Diagnostics;
@@ -27,6 +32,8 @@ namespace ZenteRix.Api.Presentation.ViewModels
     /// </summary>
     public abstract class DisplayViewModelBase : ScopedActiveViewModelBase, IDisplayViewModel
     {
+        private readonly ObservableCollection<IDisplayViewModel> nestedDisplays = new ObservableCollection<IDisplayViewModel>();
+
 
         protected DisplayViewModelBase(ILogger logger, ISignalBus signalBus, IAtlasMetrics metrics,
             IAtlasEnvironmentInfoProvider atlasEnvironmentInfoProvider, IDialogProvider dialogProvider,
@@ -35,7 +42,7 @@ namespace ZenteRix.Api.Presentation.ViewModels
             ISessionService sessionService, IWorkbookService workbookService,
             IDisplayPropertiesController displayPropertiesController, IParameterSetProvider parameterSetProvider,
             IParameterSetProviderCacheService parameterSetProviderCacheService,
-            IParameterPropertiesController parameterPropertiesController, IWindowLoader windowLoader)
+            IParameterPropertiesController parameterPropertiesController, IWindowLoader windowLoader = null)
             : base(logger, signalBus, sessionService, contextMenuManager)
         {
             Metrics = metrics;
@@ -53,12 +60,44 @@ namespace ZenteRix.Api.Presentation.ViewModels
             if (parameterSetProvider != null)
             {
                 parameterSetProvider.ParameterControllerAdded += HandleParameterControllerAdded;
+                parameterSetProvider.ParameterControllerRemoved += HandleParameterControllerRemoved;
+                parameterSetProvider.AllParameterSetControllersSyncedToSession += HandleAllParameterSetControllersSyncedToSession;
+            }
+
+            if (sessionService != null)
+            {
+                sessionService.CompositeSessionUnloaded += HandleCompositeSessionUnloaded;
             }
 
             Subscribe<WorkbookDisplayPropertyChanged>(HandleWorkbookDisplayPropertyChanged);
         }
 
         public event EventHandler CompositeSessionContainerChanged;
+
+        public event NotifyCollectionChangedEventHandler NestedDisplaysCollectionChanged
+        {
+            add => nestedDisplays.CollectionChanged += value;
+            remove => nestedDisplays.CollectionChanged -= value;
+        }
+
+        public IList<IDisplayViewModel> NestedDisplays => nestedDisplays;
+
+        public bool IsFloating { get; set; }
+
+        public bool IsParameterSetSynchedWithSession { get; private set; }
+
+        /// <summary>
+        /// Recalculates the display's calculated parameters: its data is read again.
+        /// </summary>
+        public void ForceRefreshCalculatedParameters()
+        {
+            RefreshData();
+        }
+
+        public override bool SelectedIsDescendant(string identity)
+        {
+            return nestedDisplays.Any(d => d.ScopeIdentity?.Identity == identity || d.SelectedIsDescendant(identity));
+        }
 
         /// <summary>
         /// The display's model.
@@ -93,7 +132,6 @@ namespace ZenteRix.Api.Presentation.ViewModels
         /// </summary>
         public ICompositeSessionContainerController CompositeSessionContainerController { get; private set; }
 
-        IParameterSetProvider IDisplayViewModel.ParameterSetProvider => ParameterSetProvider;
 
         /// <summary>
         /// The name under which the plug-in registered the display's properties view model: by default the display's type.
@@ -129,13 +167,18 @@ namespace ZenteRix.Api.Presentation.ViewModels
 
         protected IDisplayPropertiesController DisplayPropertiesController { get; }
 
-        protected IParameterSetProvider ParameterSetProvider { get; }
+        public IParameterSetProvider ParameterSetProvider { get; }
 
         protected IParameterSetProviderCacheService ParameterSetProviderCacheService { get; }
 
         protected IParameterPropertiesController ParameterPropertiesController { get; }
 
         protected IWindowLoader WindowLoader { get; }
+
+        /// <summary>
+        /// Subscriptions and other objects disposed with the display.
+        /// </summary>
+        protected CompositeDisposable Disposables { get; } = new CompositeDisposable();
 
         /// <summary>
         /// The primary session of the display's set; null when there is none.
@@ -154,14 +197,17 @@ namespace ZenteRix.Api.Presentation.ViewModels
         /// Associates the display with the loaded set of the identifier (Empty or unknown: with none) and tells
         /// listeners; with save the model keeps the set's number.
         /// </summary>
-        public void SetCompositeSessionContainer(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier, bool save)
+        public void SetCompositeSessionContainer(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier, bool save = true)
         {
+            OnPreviewCompositeSessionContainerChanging();
             OnCompositeSessionContainerChanging();
             if (CompositeSessionContainerController != null)
             {
                 CompositeSessionContainerController.PrimaryCompositeSessionPointChanged -= HandlePrimaryCompositeSessionPointChanged;
                 CompositeSessionContainerController.PrimaryCompositeSessionTimebaseChanged -= HandlePrimaryCompositeSessionTimebaseChanged;
                 CompositeSessionContainerController.PrimaryCompositeSessionChanged -= HandlePrimaryCompositeSessionChanged;
+                CompositeSessionContainerController.CompositeSessionEnabledChanged -= HandleCompositeSessionEnabledChanged;
+                CompositeSessionContainerController.PannerStateChanged -= HandlePannerStateChanged;
             }
 
             CompositeSessionContainerController = compositeSessionContainerIdentifier == CompositeSessionContainerIdentifier.Empty
@@ -177,6 +223,8 @@ namespace ZenteRix.Api.Presentation.ViewModels
                 CompositeSessionContainerController.PrimaryCompositeSessionPointChanged += HandlePrimaryCompositeSessionPointChanged;
                 CompositeSessionContainerController.PrimaryCompositeSessionTimebaseChanged += HandlePrimaryCompositeSessionTimebaseChanged;
                 CompositeSessionContainerController.PrimaryCompositeSessionChanged += HandlePrimaryCompositeSessionChanged;
+                CompositeSessionContainerController.CompositeSessionEnabledChanged += HandleCompositeSessionEnabledChanged;
+                CompositeSessionContainerController.PannerStateChanged += HandlePannerStateChanged;
             }
 
             NotifyPropertyChanged(nameof(CompositeSessionContainerController));
@@ -197,6 +245,14 @@ namespace ZenteRix.Api.Presentation.ViewModels
         protected void SetMaximumNumberOfParameters(int maximumNumberOfParameters)
         {
             MaximumNumberOfParameters = maximumNumberOfParameters;
+        }
+
+        /// <summary>
+        /// Runs first when the display's set is about to change (before <see cref="OnCompositeSessionContainerChanging"/>).
+        /// </summary>
+        protected virtual void OnPreviewCompositeSessionContainerChanging()
+        {
+            NotifyPropertyChanged(nameof(CompositeSessionContainerController));
         }
 
         /// <summary>
@@ -228,11 +284,70 @@ namespace ZenteRix.Api.Presentation.ViewModels
         }
 
         /// <summary>
-        /// Runs when the display was associated with another set (or none).
+        /// Runs when the display was associated with another set (or none): the display's data is refreshed.
         /// </summary>
         protected virtual void OnCompositeSessionContainerChanged()
         {
             NotifyPropertyChanged(nameof(IsLive));
+            RefreshData();
+        }
+
+        /// <summary>
+        /// The name of the x-axis mapping the display uses; null when it plots against time.
+        /// </summary>
+        public virtual string XAxisMappingName => XAxisMappingAdapter?.Name;
+
+        /// <summary>
+        /// The x-axis mapping the display uses; null when it plots against time.
+        /// </summary>
+        public virtual IXAxisMappingAdapter XAxisMappingAdapter => null;
+
+        /// <summary>
+        /// Reads the display's data again; the base tells bindings that the session may have changed.
+        /// </summary>
+        protected virtual void RefreshData()
+        {
+            NotifyPropertyChanged(nameof(PrimaryCompositeSession));
+        }
+
+        /// <summary>
+        /// Runs when a composite session of the display's set is being removed.
+        /// </summary>
+        protected virtual void OnCompositeSessionRemoving(CompositeSessionIdentifier compositeSessionInstanceIdentifier)
+        {
+            Logger.Debug($"{Title}: session {compositeSessionInstanceIdentifier} leaves the set");
+        }
+
+        /// <summary>
+        /// Runs when a parameter was added to the display (the base follows its data source changes).
+        /// </summary>
+        protected virtual void OnParameterAdded(IParameterController parameterController, IParameterSetController parameterSetController)
+        {
+            parameterController.UnderlyingDataSourceChanged += (s, args) => OnParameterSetControllerUnderlyingDataSourceChanged(parameterSetController);
+        }
+
+        /// <summary>
+        /// Runs before a parameter leaves the display.
+        /// </summary>
+        protected virtual void OnParameterRemoving(IParameterController parameterController)
+        {
+            Logger.Debug($"{Title}: removing parameter {parameterController.Identifier}");
+        }
+
+        /// <summary>
+        /// Runs once a parameter left the display.
+        /// </summary>
+        protected virtual void OnParameterRemoved(Guid instanceIdentifier)
+        {
+            NotifyPropertyChanged(nameof(ParameterSetProvider));
+        }
+
+        /// <summary>
+        /// Runs when a composite session of the display's set was enabled or disabled: the display's data is refreshed.
+        /// </summary>
+        protected virtual void OnCompositeSessionEnabledChanged(ICompositeSessionController compositeSessionController)
+        {
+            RefreshData();
         }
 
         /// <summary>
@@ -298,7 +413,7 @@ namespace ZenteRix.Api.Presentation.ViewModels
         /// <summary>
         /// The entries of the display's keyboard commands (display properties), after a separator when asked.
         /// </summary>
-        protected List<IContextMenuItemViewModel> GetContextMenuKeyboardShortcutsItemsForDisplay(bool addSeparator)
+        protected List<IContextMenuItemViewModel> GetContextMenuKeyboardShortcutsItemsForDisplay(bool addSeparator = false)
         {
             var items = new List<IContextMenuItemViewModel>();
             if (addSeparator)
@@ -308,6 +423,14 @@ namespace ZenteRix.Api.Presentation.ViewModels
 
             items.Add(ContextMenuManager.CreateMenuItem("Display Properties", "F4", false, new DelegateCommand(ShowDisplayProperties)));
             return items;
+        }
+
+        /// <summary>
+        /// The property stored in the display's model under the name, else the type's default.
+        /// </summary>
+        protected T GetPropertyValue<T>([CallerMemberName] string name = null)
+        {
+            return GetPropertyValue(default(T), name);
         }
 
         /// <summary>
@@ -343,6 +466,23 @@ namespace ZenteRix.Api.Presentation.ViewModels
         }
 
         /// <summary>
+        /// Removes the property from the display's model (it reads its default again) and notifies it.
+        /// </summary>
+        protected void RemovePropertyValue(string name)
+        {
+            Model?.RemoveValue(name);
+            NotifyPropertyChanged(name);
+        }
+
+        /// <summary>
+        /// Runs when the panner of the display's set changed state.
+        /// </summary>
+        protected virtual void OnPanningStateChanged(PanningState state)
+        {
+            NotifyPropertyChanged(nameof(IsLive));
+        }
+
+        /// <summary>
         /// Notifies a change of a property that is worked out from the model.
         /// </summary>
         protected void NotifyModelPropertyChanged(string name)
@@ -355,6 +495,13 @@ namespace ZenteRix.Api.Presentation.ViewModels
             if (ParameterSetProvider != null)
             {
                 ParameterSetProvider.ParameterControllerAdded -= HandleParameterControllerAdded;
+                ParameterSetProvider.ParameterControllerRemoved -= HandleParameterControllerRemoved;
+                ParameterSetProvider.AllParameterSetControllersSyncedToSession -= HandleAllParameterSetControllersSyncedToSession;
+            }
+
+            if (SessionService != null)
+            {
+                SessionService.CompositeSessionUnloaded -= HandleCompositeSessionUnloaded;
             }
 
             if (CompositeSessionContainerController != null)
@@ -362,8 +509,11 @@ namespace ZenteRix.Api.Presentation.ViewModels
                 CompositeSessionContainerController.PrimaryCompositeSessionPointChanged -= HandlePrimaryCompositeSessionPointChanged;
                 CompositeSessionContainerController.PrimaryCompositeSessionTimebaseChanged -= HandlePrimaryCompositeSessionTimebaseChanged;
                 CompositeSessionContainerController.PrimaryCompositeSessionChanged -= HandlePrimaryCompositeSessionChanged;
+                CompositeSessionContainerController.CompositeSessionEnabledChanged -= HandleCompositeSessionEnabledChanged;
+                CompositeSessionContainerController.PannerStateChanged -= HandlePannerStateChanged;
             }
 
+            Disposables.Dispose();
             base.OnDisposeManagedResources();
         }
 
@@ -384,13 +534,49 @@ namespace ZenteRix.Api.Presentation.ViewModels
 
         private void HandleParameterControllerAdded(object sender, ParameterControllerEventArgs e)
         {
-            var parameterSetController = e.ParameterSetController;
-            e.Parameter.UnderlyingDataSourceChanged += (s, args) => OnParameterSetControllerUnderlyingDataSourceChanged(parameterSetController);
+            OnParameterAdded(e.Parameter, e.ParameterSetController);
+        }
+
+        private void HandleAllParameterSetControllersSyncedToSession(object sender, ParameterSetControllersEventArgs e)
+        {
+            IsParameterSetSynchedWithSession = true;
+        }
+
+        private void HandleParameterControllerRemoved(object sender, ParameterControllerEventArgs e)
+        {
+            OnParameterRemoving(e.Parameter);
+            OnParameterRemoved(e.Parameter.InstanceIdentifier);
+        }
+
+        private void HandleCompositeSessionUnloaded(object sender, CompositeSessionRemovedEventArgs e)
+        {
+            if (CompositeSessionContainerController != null && e.CompositeSessionContainerInstanceIdentifier == CompositeSessionContainerController.InstanceIdentifier)
+            {
+                OnCompositeSessionRemoving(e.CompositeSessionInstanceIdentifier);
+            }
+        }
+
+        private void HandlePannerStateChanged(object sender, EventArgs e)
+        {
+            OnPanningStateChanged(((ICompositeSessionContainerController)sender).PannerState());
+        }
+
+        private void HandleCompositeSessionEnabledChanged(object sender, CompositeSessionControllerEventArgs e)
+        {
+            OnCompositeSessionEnabledChanged(e.CompositeSessionController);
         }
 
         private void ShowDisplayProperties()
         {
-            DisplayPropertiesController.ShowDisplayProperties(DisplayPropertiesViewName, PropertyLevel.Display);
+            ShowDisplayProperties(PropertyLevel.Display);
+        }
+
+        /// <summary>
+        /// Opens the display's properties at the level.
+        /// </summary>
+        protected void ShowDisplayProperties(PropertyLevel propertyLevel)
+        {
+            DisplayPropertiesController.ShowDisplayProperties(DisplayPropertiesViewName, propertyLevel);
         }
     }
 }

@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Model;
+using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Presentation.Menu;
 
@@ -24,6 +26,18 @@ namespace ZenteRix.Api.Presentation.ViewModels
         Display Display { get; }
 
         string DisplayPropertiesViewName { get; }
+
+        Guid InstanceIdentifier { get; }
+
+        /// <summary>
+        /// The display type's key.
+        /// </summary>
+        string Key { get; }
+
+        /// <summary>
+        /// The x-axis mapping the display uses; null when it plots against time.
+        /// </summary>
+        IXAxisMappingAdapter XAxisMappingAdapter { get; }
 
         string ParameterPropertiesViewName { get; }
 
@@ -46,7 +60,30 @@ namespace ZenteRix.Api.Presentation.ViewModels
         /// <summary>
         /// Associates the display with the set (Empty: with none); with save, the association is kept in the model.
         /// </summary>
-        void SetCompositeSessionContainer(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier, bool save);
+        void SetCompositeSessionContainer(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier, bool save = true);
+
+        /// <summary>
+        /// The displays shown inside this display.
+        /// </summary>
+        IList<IDisplayViewModel> NestedDisplays { get; }
+
+        event NotifyCollectionChangedEventHandler NestedDisplaysCollectionChanged;
+
+        /// <summary>
+        /// Whether the display is in a floating window.
+        /// </summary>
+        bool IsFloating { get; set; }
+
+        /// <summary>
+        /// Whether the display's parameter sets were synchronised with its set's sessions.
+        /// </summary>
+        bool IsParameterSetSynchedWithSession { get; }
+
+        void ForceRefreshCalculatedParameters();
+
+        bool SelectedIsDescendant(string identity);
+
+        void SetModel(ModelBase model);
 
         bool CanModifyWindowContextMenu { get; }
 

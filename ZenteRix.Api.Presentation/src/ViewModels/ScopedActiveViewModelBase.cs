@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Media;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Sessions;
@@ -7,6 +8,7 @@ using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Model;
+using ZenteRix.Api.Presentation.Commands;
 using ZenteRix.Api.Presentation.Menu;
 
 namespace ZenteRix.Api.Presentation.ViewModels
@@ -35,10 +37,7 @@ namespace ZenteRix.Api.Presentation.ViewModels
             SignalBus = signalBus;
             SessionService = sessionService;
             ContextMenuManager = contextMenuManager;
-            InstanceIdentifier = Guid.NewGuid();
         }
-
-        public Guid InstanceIdentifier { get; }
 
         public IScopeIdentity ScopeIdentity
         {
@@ -112,6 +111,11 @@ namespace ZenteRix.Api.Presentation.ViewModels
             set => SetProperty(ref imageSource, value);
         }
 
+        /// <summary>
+        /// The colour of the tag icon of a window that is associated with no set.
+        /// </summary>
+        protected static readonly AtlasColor DefaultIconImageColor = AtlasColors.White;
+
         protected ILogger Logger { get; }
 
         protected ISignalBus SignalBus { get; }
@@ -146,6 +150,32 @@ namespace ZenteRix.Api.Presentation.ViewModels
         public virtual void LoadModel()
         {
             IsBusy = false;
+        }
+
+        /// <summary>
+        /// The window's set association menu: an entry for each loaded set and one for no set (each running
+        /// <see cref="OnContainerChangedCommand"/>), and, when asked, the entry that locks the window to its set.
+        /// </summary>
+        protected List<IContextMenuItemViewModel> BuildContextMenuItemsForSession(bool addLockItem)
+        {
+            var items = new List<IContextMenuItemViewModel>();
+            foreach (var set in SessionService.CompositeSessionContainerControllers.OrderBy(s => s.SetNumber))
+            {
+                var identifier = set.InstanceIdentifier;
+                items.Add(ContextMenuManager.CreateMenuItem(set.DisplayName, GetChangeContainerShortcutText(), false,
+                    new DelegateCommand(() => OnContainerChangedCommand(identifier))));
+            }
+
+            items.Add(ContextMenuManager.CreateMenuItem("No Association", GetNoAssociationContainerShortcutText(), false,
+                new DelegateCommand(() => OnContainerChangedCommand(CompositeSessionContainerIdentifier.Empty))));
+            if (addLockItem)
+            {
+                items.Add(ContextMenuManager.CreateMenuSeparator());
+                items.Add(ContextMenuManager.CreateMenuItem("Lock to Association", null, IsLockedToCurrentAssociation,
+                    new DelegateCommand(OnToggleLockedToAssociationCommand), isCheckable: true));
+            }
+
+            return items;
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using System;
 using ZenteRix.Api.Core.Presentation;
 using ZenteRix.Api.Model;
 
@@ -10,7 +11,32 @@ namespace ZenteRix.Api.Presentation.ViewModels
     {
         private bool isBusy;
 
+        protected ViewModelBase()
+        {
+            // IsValid follows every other property change: Validate() runs again and IsValid is raised
+            // when its answer changes.
+            PropertyChanged += (_, e) =>
+            {
+                if (e.PropertyName == nameof(IsValid))
+                {
+                    return;
+                }
+
+                var valid = Validate();
+                if (valid != IsValid)
+                {
+                    IsValid = valid;
+                    OnPropertyChanged(nameof(IsValid));
+                }
+            };
+        }
+
         public ModelBase Model { get; private set; }
+
+        /// <summary>
+        /// The view model's own identifier (one per instance).
+        /// </summary>
+        public Guid InstanceIdentifier { get; } = Guid.NewGuid();
 
         /// <summary>
         /// True while the view model runs work that the view shows as busy.
@@ -19,6 +45,29 @@ namespace ZenteRix.Api.Presentation.ViewModels
         {
             get => isBusy;
             set => SetProperty(ref isBusy, value);
+        }
+
+        /// <summary>
+        /// Whether the view model's values are valid, as <see cref="Validate"/> last found.
+        /// </summary>
+        public bool IsValid { get; private set; } = true;
+
+        /// <summary>
+        /// Checks the view model's values and keeps the answer in <see cref="IsValid"/>.
+        /// </summary>
+        public bool CheckValid()
+        {
+            IsValid = Validate();
+            OnPropertyChanged(nameof(IsValid));
+            return IsValid;
+        }
+
+        /// <summary>
+        /// Whether the values are valid; an override checks its own after the base.
+        /// </summary>
+        protected virtual bool Validate()
+        {
+            return !IsDisposed;
         }
 
         public virtual void SetModel(ModelBase model)

@@ -35,16 +35,28 @@ namespace ZenteRix.Api.Presentation.ViewModels
         {
             var schedulers = componentResolver.Resolve<IDispatcherSchedulerProvider>();
             workQueue = new WorkQueue(() => schedulers.Dispatcher);
+            WorkQueue = workQueue;
             updateLoop = componentResolver.Resolve<IUpdateLoop>();
         }
 
-        protected IWorkQueue WorkQueue => workQueue;
+        /// <summary>
+        /// The queue the loop processes; a view model may hand in a queue of its own.
+        /// </summary>
+        protected IWorkQueue WorkQueue { get; set; }
+
+        /// <summary>
+        /// Drops the queued work and takes no more; with wait, returns once work already handed to other threads ended.
+        /// </summary>
+        protected void CancelWorkQueues(bool wait)
+        {
+            workQueue.Cancel(wait);
+        }
 
         void IUpdateable.Update(TimeSpan elapsedTime)
         {
             if (!IsDisposed)
             {
-                workQueue.Process();
+                WorkQueue.Process();
                 OnUpdate(elapsedTime);
             }
         }

@@ -11,6 +11,15 @@ namespace ZenteRix.Api.Presentation.ViewModels
     {
         private T model;
 
+        protected WrapperViewModel()
+        {
+        }
+
+        protected WrapperViewModel(T model)
+        {
+            this.model = model;
+        }
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         public T Model
@@ -19,7 +28,7 @@ namespace ZenteRix.Api.Presentation.ViewModels
             protected set => SetProperty(ref model, value);
         }
 
-        protected bool SetProperty<TValue>(ref TValue field, TValue value, [CallerMemberName] string propertyName = null)
+        protected virtual bool SetProperty<TValue>(ref TValue field, TValue value, [CallerMemberName] string propertyName = null)
         {
             if (EqualityComparer<TValue>.Default.Equals(field, value))
             {

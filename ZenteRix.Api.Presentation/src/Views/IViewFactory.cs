@@ -1,3 +1,4 @@
+using Autofac.Core;
 using ZenteRix.Api.Presentation.Windows;
 
 namespace ZenteRix.Api.Presentation.Views
@@ -11,5 +12,10 @@ namespace ZenteRix.Api.Presentation.Views
         TView CreateView<TView>(string name) where TView : class;
 
         TView CreateView<TView>(string name, IWindow owner) where TView : class;
+
+        /// <summary>
+        /// Creates the view with its view model resolved with these constructor arguments.
+        /// </summary>
+        TView CreateViewWithViewModelParameters<TView>(string name, Parameter[] viewModelParameters) where TView : class;
     }
 }

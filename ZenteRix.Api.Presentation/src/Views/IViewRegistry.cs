@@ -16,6 +16,11 @@ namespace ZenteRix.Api.Presentation.Views
         /// </summary>
         void RegisterDisplayPropertiesViewModel<TPropertiesViewModel>(string name);
 
+        /// <summary>
+        /// Registers a parameter properties view model under the name that displays give as their ParameterPropertiesViewName.
+        /// </summary>
+        void RegisterParameterPropertiesViewModel<TPropertiesViewModel>(string name);
+
         IViewRegistration GetRegistration(string name);
 
         void RegisterHostWindow(IWindow hostWindow);

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Autofac.Core;
 
 namespace ZenteRix.Api.Presentation.Views
 {
@@ -12,6 +14,21 @@ namespace ZenteRix.Api.Presentation.Views
         void Register<TView, TViewModel>(string name);
 
         void OpenWindow(string name);
+
+        /// <summary>
+        /// Opens the registered window with its view model resolved with these constructor arguments.
+        /// </summary>
+        void OpenWindow(string name, params Parameter[] viewModelParameters);
+
+        /// <summary>
+        /// The view models of the windows opened here that are still open.
+        /// </summary>
+        IEnumerable<TViewModel> GetOpenViewModels<TViewModel>();
+
+        /// <summary>
+        /// Opens the registered window, or activates it when it is open.
+        /// </summary>
+        void OpenOrActivateWindow(string name);
 
         /// <summary>
         /// Closes the open windows whose view model is a <typeparamref name="TViewModel"/> that matches.

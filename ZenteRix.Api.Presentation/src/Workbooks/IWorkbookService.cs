@@ -58,7 +58,10 @@ namespace ZenteRix.Api.Presentation.Workbooks
         /// </summary>
         bool PromptAndSaveCurrentWorkbook(out bool saved, bool allowCancel, bool skipPromptToSave);
 
-        void RefreshCompositeSessionContainerIsOnTimeline(ICompositeSessionContainerController compositeSessionContainerController, bool isOnTimeline);
+        /// <summary>
+        /// Records whether the set is on the timeline; true when that changed.
+        /// </summary>
+        bool RefreshCompositeSessionContainerIsOnTimeline(ICompositeSessionContainerController compositeSessionContainerController, bool isOnTimeline);
 
         void ReSaveWorkBook();
 

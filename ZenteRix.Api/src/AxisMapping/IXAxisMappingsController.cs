@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Model;
 
 namespace ZenteRix.Api.AxisMapping
@@ -9,5 +10,15 @@ namespace ZenteRix.Api.AxisMapping
     public interface IXAxisMappingsController
     {
         void LoadMappingsFromModel(IEnumerable<XAxisMapping> mappings);
+
+        /// <summary>
+        /// The mapping displays use when they choose none.
+        /// </summary>
+        IXAxisMappingAdapter DefaultXAxisMapping { get; }
+
+        /// <summary>
+        /// The mapping applied to the set.
+        /// </summary>
+        IXAxisMappingInstance GetXAxisMappingInstanceFor(IXAxisMappingAdapter xAxisMapping, ICompositeSessionContainerController compositeSessionContainerController);
     }
 }

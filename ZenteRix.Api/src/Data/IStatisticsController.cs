@@ -13,7 +13,7 @@ namespace ZenteRix.Api.Data
         /// <summary>
         /// Whether the statistics need refreshing (a parameter was registered or the range moved).
         /// </summary>
-        bool ShouldUpdate { get; }
+        bool ShouldUpdate { get; set; }
 
         void RegisterForStatistics(IList<IParameterController> parameterControllers, StatisticLevel statisticLevel);
 

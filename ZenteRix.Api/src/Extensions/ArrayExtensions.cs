@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace ZenteRix.Api.Extensions
 {
@@ -10,6 +11,22 @@ namespace ZenteRix.Api.Extensions
         public static int FindIndex<T>(this T[] array, Predicate<T> match)
         {
             return Array.FindIndex(array, match);
+        }
+
+        /// <summary>
+        /// The index of the first item of the list that matches; -1 when none does.
+        /// </summary>
+        public static int FindIndex<T>(this IList<T> list, Predicate<T> match)
+        {
+            for (var i = 0; i < list.Count; i++)
+            {
+                if (match(list[i]))
+                {
+                    return i;
+                }
+            }
+
+            return -1;
         }
     }
 }

@@ -5,14 +5,17 @@ using System.IO;
 using System.Linq;
 using Autofac;
 using Autofac.Core;
+using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Configuration;
 using ZenteRix.Api.Core.Autofac;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Data;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Diagnostics;
 using ZenteRix.Api.Exceptions;
 using ZenteRix.Api.Plugins;
+using ZenteRix.Api.Recorders;
 using ZenteRix.Api.Search;
 using ZenteRix.Api.Timers;
 using ZenteRix.Api.Work;
@@ -104,6 +107,9 @@ namespace ZenteRix.Api.Initialisation
             containerBuilder.RegisterSingleInstance<AtlasFileWatcherFactory, IAtlasFileWatcherFactory>();
             containerBuilder.RegisterSingleInstance<InvalidateThrottleFactory, IInvalidateThrottleFactory>();
             containerBuilder.RegisterSingleInstance<ParameterFilterService, IParameterFilterService>();
+            containerBuilder.RegisterSingleInstance<XAxisMappingRegister, IXAxisMappingRegister>();
+            containerBuilder.RegisterSingleInstance<RecorderConfigurationService, IRecorderConfigurationService>();
+            containerBuilder.RegisterSingleInstance<RecorderBaseDependencies, IRecorderBaseDependencies>();
         }
 
         protected virtual void OnRegisterTransientTypes(ContainerBuilder containerBuilder)

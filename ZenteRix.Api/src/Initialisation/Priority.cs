@@ -7,6 +7,7 @@ namespace ZenteRix.Api.Initialisation
     {
         Low,
         Normal,
+        Midway,
         High,
         VeryHigh
     }

@@ -11,7 +11,6 @@ namespace ZenteRix.Api.Model
 
         public string ParentIdentity { get; set; }
 
-        public string Title { get; set; }
 
         public string SerializedLayout { get; set; }
 

@@ -6,5 +6,9 @@ namespace ZenteRix.Api.Model
     /// </summary>
     public abstract class ModelBase : EntityBase
     {
+        /// <summary>
+        /// The item's title as the user sees it.
+        /// </summary>
+        public string Title { get; set; }
     }
 }

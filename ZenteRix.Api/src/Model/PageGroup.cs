@@ -9,7 +9,6 @@ namespace ZenteRix.Api.Model
     {
         public Guid UniqueId { get; set; } = Guid.NewGuid();
 
-        public string Title { get; set; }
 
         public bool IsPrimary { get; set; }
     }

@@ -9,5 +9,20 @@ namespace ZenteRix.Api.Model
         /// The identifier of the parameter the set shows.
         /// </summary>
         public string Identifier { get; set; }
+
+        /// <summary>
+        /// The identity of the display the set belongs to.
+        /// </summary>
+        public string ParentIdentity { get; set; }
+
+        /// <summary>
+        /// A copy with the same identifier, parent and stored values.
+        /// </summary>
+        public ParameterSetModel Clone()
+        {
+            var clone = new ParameterSetModel { Identifier = Identifier, ParentIdentity = ParentIdentity };
+            CopyValuesTo(clone);
+            return clone;
+        }
     }
 }

@@ -14,7 +14,6 @@ namespace ZenteRix.Api.Model
 
         public string ParentIdentity { get; set; }
 
-        public string Title { get; set; }
 
         public int Width { get; set; }
 

@@ -12,7 +12,8 @@ namespace ZenteRix.Api.Model
 
         public string Identity { get; set; }
 
-        public string Title { get; set; }
+        public string ParentIdentity { get; set; }
+
 
         public string Filename { get; set; }
 

@@ -8,6 +8,5 @@ namespace ZenteRix.Api.Model
     {
         public string Identity { get; set; }
 
-        public string Title { get; set; }
     }
 }

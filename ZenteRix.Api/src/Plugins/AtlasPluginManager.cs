@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Autofac;
 using Autofac.Core;
+using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Core.Diagnostics;
 
 namespace ZenteRix.Api.Plugins
@@ -62,6 +63,15 @@ namespace ZenteRix.Api.Plugins
 
             groups.AddRange(initialised.GroupBy(p => p.ServiceType)
                                        .Select(g => new AtlasPluginGroup(g.Key.Name, g.Select(p => p.Plugin).ToList())));
+
+            // X-axis mapping plug-ins register their mapping types once initialised.
+            if (lifetimeScope.TryResolve<IXAxisMappingRegister>(out var xAxisMappingRegister))
+            {
+                foreach (var plugin in initialised.Select(p => p.Plugin).OfType<IAtlasXAxisMappingPlugin>().Distinct())
+                {
+                    plugin.RegisterXAxisMapping(xAxisMappingRegister);
+                }
+            }
         }
 
         public IEnumerable<IAtlasPluginGroup> GetAllPluginGroups()

@@ -19,5 +19,9 @@ namespace ZenteRix.Api.Properties
         /// The name of the circuit chosen automatically from the session.
         /// </summary>
         public static string CircuitNameAuto => ResourceManager.GetString("CircuitNameAuto", Culture);
+
+        public static string SettingsSubCategoryRecorders => ResourceManager.GetString("SettingsSubCategoryRecorders", Culture);
+
+        public static string SettingFolders => ResourceManager.GetString("SettingFolders", Culture);
     }
 }

@@ -11,6 +11,9 @@ namespace ZenteRix.Api.Recorders
         ManualRecording = 3,
         AutoRecording = 4,
         Starting = 5,
-        Stopped = 6
+        Stopped = 6,
+        NotInitialised = 7,
+        Recording = 8,
+        RecordStopInProgress = 9
     }
 }

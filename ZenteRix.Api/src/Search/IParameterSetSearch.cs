@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using ZenteRix.Api.Data.Parameters;
+
 namespace ZenteRix.Api.Search
 {
     /// <summary>
@@ -6,6 +9,16 @@ namespace ZenteRix.Api.Search
     public interface IParameterSetSearch
     {
         string SearchName { get; }
+
+        /// <summary>
+        /// <see cref="SearchName"/> in lower case (what searches compare).
+        /// </summary>
+        string SearchNameLowerCase { get; }
+
+        /// <summary>
+        /// The identifier of the parameter.
+        /// </summary>
+        string Identifier { get; }
 
         int SearchNameLength { get; }
 
@@ -16,5 +29,10 @@ namespace ZenteRix.Api.Search
         bool IsFunction { get; }
 
         bool IsVirtual { get; }
+
+        /// <summary>
+        /// The parameters of the set.
+        /// </summary>
+        IReadOnlyList<IParameter> Parameters { get; }
     }
 }

@@ -6,10 +6,10 @@ namespace ZenteRix.Api.Signals
     /// <summary>
     /// A set was added.
     /// </summary>
-    public sealed class CompositeSessionContainerAdded : SignalBase<ICompositeSessionContainerController>
+    public sealed class CompositeSessionContainerAdded : SignalBase<CompositeSessionContainerAddedData>
     {
         public CompositeSessionContainerAdded(ICompositeSessionContainerController compositeSessionContainerController)
-            : base(compositeSessionContainerController)
+            : base(new CompositeSessionContainerAddedData(compositeSessionContainerController))
         {
         }
     }

@@ -29,10 +29,24 @@ namespace ZenteRix.Api.Work
             ConcurrencyMode mode = ConcurrencyMode.Exclusive);
 
         /// <summary>
+        /// A thread-pool processor whose filter may discard an item before it runs.
+        /// </summary>
+        void AddTaskPoolProcessor(Guid processorId, Action<IProcessorContext> handler, Func<IProcessorContext, ProcessorFilterResult> filter);
+
+        void AddTaskPoolProcessor<T>(Guid processorId, Action<IProcessorContext, T> handler,
+            Func<IProcessorContext, T, ProcessorFilterResult> filter = null, Action completed = null,
+            ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive);
+
+        void AddTaskPoolProcessor<T1, T2>(Guid processorId, Action<IProcessorContext, T1, T2> handler);
+
+        /// <summary>
         /// A processor whose handler runs on the UI dispatcher.
         /// </summary>
         void AddDispatcherProcessor(Guid processorId, Action<IProcessorContext> handler,
             Func<IProcessorContext, ProcessorFilterResult> filter = null, Action completed = null, ConcurrencyMode mode = ConcurrencyMode.Exclusive);
+
+        void AddDispatcherProcessor<T>(Guid processorId, Action<IProcessorContext, T> handler,
+            Func<IProcessorContext, T, ProcessorFilterResult> filter = null);
 
         void AddDispatcherProcessor<T1, T2>(Guid processorId, Action<IProcessorContext, T1, T2> handler,
             Func<IProcessorContext, T1, T2, ProcessorFilterResult> filter = null, Action completed = null, ConcurrencyMode mode = ConcurrencyMode.Exclusive);

@@ -7,6 +7,11 @@ namespace ZenteRix.Api.Work
     public enum ProcessingMode
     {
         Normal,
-        Latest
+        Latest,
+
+        /// <summary>
+        /// The same as <see cref="Normal"/> (in order), under the name some callers use.
+        /// </summary>
+        Sequential = Normal
     }
 }

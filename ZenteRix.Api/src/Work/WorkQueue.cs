@@ -61,6 +61,32 @@ namespace ZenteRix.Api.Work
                 (c, a) => Run(filter == null || filter(c) == ProcessorFilterResult.Process, () => handler(c)));
         }
 
+        public void AddTaskPoolProcessor(Guid processorId, Action<IProcessorContext> handler, Func<IProcessorContext, ProcessorFilterResult> filter)
+        {
+            AddTaskPoolProcessor(processorId, handler, null, filter);
+        }
+
+        public void AddTaskPoolProcessor<T>(Guid processorId, Action<IProcessorContext, T> handler,
+            Func<IProcessorContext, T, ProcessorFilterResult> filter = null, Action completed = null,
+            ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive)
+        {
+            Add(processorId, TaskPoolScheduler.Default, null, completed, processingMode, mode,
+                (c, a) => Run(filter == null || filter(c, (T)a[0]) == ProcessorFilterResult.Process, () => handler(c, (T)a[0])));
+        }
+
+        public void AddTaskPoolProcessor<T1, T2>(Guid processorId, Action<IProcessorContext, T1, T2> handler)
+        {
+            Add(processorId, TaskPoolScheduler.Default, null, null, ProcessingMode.Normal, ConcurrencyMode.Exclusive,
+                (c, a) => Run(true, () => handler(c, (T1)a[0], (T2)a[1])));
+        }
+
+        public void AddDispatcherProcessor<T>(Guid processorId, Action<IProcessorContext, T> handler,
+            Func<IProcessorContext, T, ProcessorFilterResult> filter = null)
+        {
+            Add(processorId, dispatcher(), null, null, ProcessingMode.Normal, ConcurrencyMode.Exclusive,
+                (c, a) => Run(filter == null || filter(c, (T)a[0]) == ProcessorFilterResult.Process, () => handler(c, (T)a[0])));
+        }
+
         public void AddDispatcherProcessor(Guid processorId, Action<IProcessorContext> handler,
             Func<IProcessorContext, ProcessorFilterResult> filter = null, Action completed = null, ConcurrencyMode mode = ConcurrencyMode.Exclusive)
         {
@@ -243,7 +269,7 @@ namespace ZenteRix.Api.Work
             public Func<IProcessorContext, object[], bool> Handle { get; }
         }
 
-        private readonly struct WorkItem
+        private sealed class WorkItem
         {
             public WorkItem(Processor processor, object[] arguments)
             {

@@ -15,10 +15,10 @@ namespace ZenteRix.Api.Work
         private readonly WorkQueue workQueue;
         private IUpdateLoop updateLoop;
 
-        protected WorkQueueUpdateableBase(IComponentResolver componentResolver)
+        protected WorkQueueUpdateableBase(IComponentResolver componentResolver, string name = null)
         {
             this.componentResolver = componentResolver;
-            Name = GetType().Name;
+            Name = name ?? GetType().Name;
             workQueue = new WorkQueue(() => componentResolver.Resolve<ISchedulerProvider>().Dispatcher);
         }
 
@@ -44,14 +44,35 @@ namespace ZenteRix.Api.Work
         /// </summary>
         protected void InitialiseUpdateable()
         {
+            InitialiseUpdateable(true);
+        }
+
+        /// <summary>
+        /// Registers the processors; with attachToUpdateLoop the updateable is run by the update loop (else its queue
+        /// runs only when processed by its owner).
+        /// </summary>
+        protected void InitialiseUpdateable(bool attachToUpdateLoop)
+        {
             OnRegisterProcessors();
-            updateLoop = componentResolver.Resolve<IUpdateLoop>();
-            updateLoop.Register(this, Name);
+            if (attachToUpdateLoop)
+            {
+                updateLoop = componentResolver.Resolve<IUpdateLoop>();
+                updateLoop.Register(this, Name);
+            }
         }
 
         protected abstract void OnRegisterProcessors();
 
-        protected abstract void OnUpdate(TimeSpan elapsedTime);
+        /// <summary>
+        /// Runs on each loop pass after the queued work; the base has nothing more to do than note long gaps.
+        /// </summary>
+        protected virtual void OnUpdate(TimeSpan elapsedTime)
+        {
+            if (elapsedTime > TimeSpan.FromSeconds(1))
+            {
+                componentResolver.Resolve<ZenteRix.Api.Core.Diagnostics.ILogger>().Debug($"{Name}: {elapsedTime.TotalMilliseconds} ms since the last update");
+            }
+        }
 
         protected void CancelWorkQueues(bool wait)
         {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SELNEVO.Core;
+using ZenteRix.Api;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Data.Panning;
@@ -27,11 +28,19 @@ namespace ZenteRix.Client.Platform.Sessions
             SetColor = AtlasColors.AtlasSystemColours[(setNumber - 1) % AtlasColors.AtlasSystemColours.Length];
         }
 
-        public event EventHandler SetColorChanged;
+        public event EventHandler<ValueChangedEventArgs<AtlasColor>> SetColorChanged;
 
         public event EventHandler<PrimaryCompositeSessionChangedEventArgs> PrimaryCompositeSessionChanged;
 
         public event EventHandler<SessionStateChangedEventArgs> PrimaryCompositeSessionStateChanged;
+
+        public event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionEnabledChanged;
+
+        public event EventHandler<CompositeSessionRemovedEventArgs> CompositeSessionRemoved;
+
+        public event EventHandler<CompositeSessionRemovedEventArgs> CompositeSessionRemoving;
+
+        public event EventHandler<CompositeSessionRemovedEventArgs> CompositeSessionUnloaded;
 
         public event EventHandler<TimebaseChangedEventArgs> PrimaryCompositeSessionTimebaseChanged;
 
@@ -62,7 +71,7 @@ namespace ZenteRix.Client.Platform.Sessions
         /// <summary>
         /// The parameters of the set's sessions, each identifier once.
         /// </summary>
-        public IReadOnlyCollection<IParameter> Parameters =>
+        public IReadOnlyList<IParameter> Parameters =>
             compositeSessions.SelectMany(s => s.Parameters).GroupBy(p => p.Identifier).Select(g => g.First()).ToList();
 
         /// <summary>
@@ -71,6 +80,22 @@ namespace ZenteRix.Client.Platform.Sessions
         public AtlasColor GetContainerIconColor(AtlasColor defaultColor)
         {
             return compositeSessions.Count > 0 ? SetColor : defaultColor;
+        }
+
+        public bool InCompareMode => compositeSessions.Any(s => s.SessionCompareMode != SessionCompareMode.None);
+
+        public ICompositeSessionController GetCompositeSession(CompositeSessionKey compositeSessionKey)
+        {
+            return compositeSessions.FirstOrDefault(s => s.Key == compositeSessionKey);
+        }
+
+        public IEnumerable<IParameterGroup> ParameterGroups =>
+            compositeSessions.SelectMany(s => s.ParameterGroups).GroupBy(g => g.Identifier).Select(g => g.First()).ToList();
+
+        public IEnumerable<IParameterSet> GetParametersForGroup(string groupIdentifier)
+        {
+            return compositeSessions.SelectMany(s => s.GetParametersForGroup(groupIdentifier))
+                .GroupBy(p => p.Identifier).Select(g => g.First()).ToList();
         }
 
         public bool IsPrimaryCompositeSessionAvailable()
@@ -93,14 +118,20 @@ namespace ZenteRix.Client.Platform.Sessions
             return pannerState;
         }
 
+        public event EventHandler PannerStateChanged;
+
+        public event EventHandler CompositeSessionOrderChanged;
+
         public void PlayPanner()
         {
             pannerState = PanningState.Panning;
+            PannerStateChanged?.Invoke(this, EventArgs.Empty);
         }
 
         public void PausePanner()
         {
             pannerState = PanningState.Paused;
+            PannerStateChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -34,6 +34,12 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public event EventHandler<CompositeSessionRemovedEventArgs> CompositeSessionUnloaded;
 
+        public event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionUnloading;
+
+        public event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionColorChanged;
+
+        public event EventHandler<ContainerCompositeSessionCollectionChangedEventArgs> CompositeSessionContainerCollectionChanged;
+
         public event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionParametersChanged;
 
         public event EventHandler<IdentifierEventArgs<CompositeSessionContainerIdentifier>> CompositeSessionContainerRemoving;
@@ -140,7 +146,9 @@ namespace ZenteRix.Client.Platform.Sessions
         {
             foreach (var session in container.CompositeSessions)
             {
-                CompositeSessionUnloaded?.Invoke(this, new CompositeSessionRemovedEventArgs(container.InstanceIdentifier, session.InstanceIdentifier));
+                CompositeSessionUnloading?.Invoke(this, new CompositeSessionControllerEventArgs(container, session));
+                CompositeSessionUnloaded?.Invoke(this, new CompositeSessionRemovedEventArgs(container.InstanceIdentifier, session.InstanceIdentifier, session.Key));
+                signalBus.Send(new SessionUnloaded(new SessionUnloadedData(session.Key)));
             }
         }
     }

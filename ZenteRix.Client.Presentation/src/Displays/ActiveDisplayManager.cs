@@ -1,5 +1,6 @@
 using System;
 using ZenteRix.Api;
+using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Presentation.ViewModels;
@@ -31,6 +32,11 @@ namespace ZenteRix.Client.Presentation.Displays
         public string GetActiveDisplayTitle()
         {
             return GetActiveDisplay()?.Title ?? string.Empty;
+        }
+
+        public IXAxisMappingAdapter GetActiveDisplayXAxisMappingAdapter()
+        {
+            return GetActiveDisplay()?.XAxisMappingAdapter;
         }
 
         public IScopeIdentity GetActiveDisplayScopeIdentity()

@@ -21,6 +21,11 @@ namespace ZenteRix.Client.Presentation.Menu
             return new MenuItemViewModel(name, inputGestureText, isCheckable || isChecked, isChecked, true, command, commandParameter, icon, false);
         }
 
+        public IContextMenuItemViewModel CreateMenuItem(string name, string inputGestureText, ICommand commandHandler)
+        {
+            return new MenuItemViewModel(name, inputGestureText, false, false, true, commandHandler, null, null, false);
+        }
+
         public IContextMenuItemViewModel CreateMenuItem(string name, ICommand executeCommand, bool isEnabled = true)
         {
             return new MenuItemViewModel(name, null, false, false, isEnabled, executeCommand, null, null, false);

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
 using ZenteRix.Api.Presentation.Menu;
@@ -20,6 +21,7 @@ namespace ZenteRix.Client.Presentation.Menu
         private bool isChecked;
         private bool isEnabled;
         private bool isSubmenuOpen;
+        private Visibility isVisible = Visibility.Visible;
 
         public MenuItemViewModel(string name, string inputGestureText, bool isCheckable, bool isChecked, bool isEnabled,
             ICommand command, object commandParameter, ImageSource icon, bool isSeparator)
@@ -47,7 +49,7 @@ namespace ZenteRix.Client.Presentation.Menu
 
         public ICommand Command { get; }
 
-        public object CommandParameter { get; }
+        public object CommandParameter { get; set; }
 
         public ImageSource Icon { get; }
 
@@ -65,6 +67,14 @@ namespace ZenteRix.Client.Presentation.Menu
         {
             get => isEnabled;
             set => Set(ref isEnabled, value);
+        }
+
+        public int Index { get; set; }
+
+        public Visibility IsVisible
+        {
+            get => isVisible;
+            set => Set(ref isVisible, value);
         }
 
         public bool IsSeparator { get; }

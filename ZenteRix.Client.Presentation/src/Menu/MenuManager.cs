@@ -84,6 +84,24 @@ namespace ZenteRix.Client.Presentation.Menu
             MenuUpdated?.Invoke(this, EventArgs.Empty);
         }
 
+        public void SetIsEnabled(bool isEnabled, params string[] path)
+        {
+            lock (sync)
+            {
+                // The registration keeps the state, so that later rebuilds of the menu keep it too.
+                foreach (var registration in registrations.Where(r => r.Path.SequenceEqual(path)))
+                {
+                    registration.IsEnabled = isEnabled;
+                }
+            }
+
+            var item = FindMenuItemFromPath(path);
+            if (item != null)
+            {
+                item.IsEnabled = isEnabled;
+            }
+        }
+
         public IMenuItemViewModel FindMenuItemFromPath(params string[] path)
         {
             IEnumerable<IMenuItemViewModel> level = MenuItems;

@@ -29,7 +29,7 @@ namespace ZenteRix.Client.Presentation.Menu
 
         public string InputGestureText { get; }
 
-        public bool IsEnabled { get; }
+        public bool IsEnabled { get; set; }
 
         public bool IsCheckable { get; }
 

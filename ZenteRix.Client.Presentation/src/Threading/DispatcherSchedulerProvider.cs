@@ -29,6 +29,8 @@ namespace ZenteRix.Client.Presentation.Threading
 
         public IScheduler TaskPool => TaskPoolScheduler.Default;
 
+        public IScheduler Default => DefaultScheduler.Instance;
+
         public IScheduler NewThread => NewThreadScheduler.Default;
     }
 }

@@ -15,7 +15,12 @@ namespace ZenteRix.Client.Presentation.Toolbar
         private readonly object sync = new object();
         private readonly List<ToolbarContainerViewModel> toolbars = new List<ToolbarContainerViewModel>();
 
-        public void Register(Guid identifier, ICommand command, Uri smallIcon, string toolbarCategory, string relativeCommandText, string tooltip)
+        public void Register(Guid identifier, ICommand command, Uri smallIcon, string toolTipText = null)
+        {
+            Register(identifier, command, smallIcon, identifier.ToString(), identifier.ToString(), toolTipText);
+        }
+
+        public void Register(Guid identifier, ICommand command, Uri smallIcon, string toolbarCategory, string relativeCommandText, string tooltip = null)
         {
             lock (sync)
             {

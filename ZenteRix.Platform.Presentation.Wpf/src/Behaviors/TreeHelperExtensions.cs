@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 
@@ -18,6 +19,53 @@ namespace ZenteRix.Platform.Presentation.Wpf.Behaviors
             }
 
             return parent as T;
+        }
+
+        /// <summary>
+        /// Every descendant of the element of the type, depth first through the visual tree (and the logical
+        /// tree where an element has no visual children, e.g. content not yet templated).
+        /// </summary>
+        public static IEnumerable<T> FindChildren<T>(this DependencyObject parent) where T : DependencyObject
+        {
+            if (parent == null)
+            {
+                yield break;
+            }
+
+            foreach (var child in GetChildren(parent))
+            {
+                if (child is T match)
+                {
+                    yield return match;
+                }
+
+                foreach (var descendant in FindChildren<T>(child))
+                {
+                    yield return descendant;
+                }
+            }
+        }
+
+        private static IEnumerable<DependencyObject> GetChildren(DependencyObject parent)
+        {
+            var count = parent is Visual || parent is System.Windows.Media.Media3D.Visual3D ? VisualTreeHelper.GetChildrenCount(parent) : 0;
+            if (count > 0)
+            {
+                for (var i = 0; i < count; i++)
+                {
+                    yield return VisualTreeHelper.GetChild(parent, i);
+                }
+
+                yield break;
+            }
+
+            foreach (var logical in LogicalTreeHelper.GetChildren(parent))
+            {
+                if (logical is DependencyObject dependencyObject)
+                {
+                    yield return dependencyObject;
+                }
+            }
         }
 
         private static DependencyObject GetParent(DependencyObject element)

@@ -60,5 +60,15 @@ namespace ZenteRix.Platform.Presentation.Wpf.Properties
         public static string PropertyNameWarningMinimum => ResourceManager.GetString("PropertyNameWarningMinimum", Culture);
 
         public static string PropertyDescriptionWarningMinimum => ResourceManager.GetString("PropertyDescriptionWarningMinimum", Culture);
+
+        public static string PropertyCategoryAppearance => ResourceManager.GetString("PropertyCategoryAppearance", Culture);
+
+        public static string DefaultSessionIdentifierFormat => ResourceManager.GetString("DefaultSessionIdentifierFormat", Culture);
+
+        public static string ConfigurationFolders => ResourceManager.GetString("ConfigurationFolders", Culture);
+
+        public static string PropertyNameShowUnits => ResourceManager.GetString("PropertyNameShowUnits", Culture);
+
+        public static string PropertyDescriptionShowUnits => ResourceManager.GetString("PropertyDescriptionShowUnits", Culture);
     }
 }

@@ -1,5 +1,6 @@
 using System.Windows;
 using Autofac;
+using Autofac.Core;
 using ZenteRix.Api.Presentation.Views;
 using ZenteRix.Api.Presentation.Windows;
 
@@ -25,7 +26,17 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
             return CreateView<TView>(name, null);
         }
 
+        public TView CreateViewWithViewModelParameters<TView>(string name, Parameter[] viewModelParameters) where TView : class
+        {
+            return CreateView<TView>(name, null, viewModelParameters);
+        }
+
         public TView CreateView<TView>(string name, IWindow owner) where TView : class
+        {
+            return CreateView<TView>(name, owner, new Parameter[0]);
+        }
+
+        private TView CreateView<TView>(string name, IWindow owner, Parameter[] viewModelParameters) where TView : class
         {
             var registration = viewRegistry.GetRegistration(name);
             if (registration == null)
@@ -36,7 +47,7 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
             var view = lifetimeScope.Resolve(registration.ViewInterface);
             if (view is IView atlasView && registration.ViewModelInterface != null)
             {
-                atlasView.DataContext = lifetimeScope.Resolve(registration.ViewModelInterface);
+                atlasView.DataContext = lifetimeScope.Resolve(registration.ViewModelInterface, viewModelParameters);
             }
 
             if (owner != null && view is IWindow window)

@@ -25,6 +25,11 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
             registrations[name] = new ViewRegistration(name, null, typeof(TPropertiesViewModel));
         }
 
+        public void RegisterParameterPropertiesViewModel<TPropertiesViewModel>(string name)
+        {
+            registrations[name] = new ViewRegistration(name, null, typeof(TPropertiesViewModel));
+        }
+
         public IViewRegistration GetRegistration(string name)
         {
             return name != null && registrations.TryGetValue(name, out var registration) ? registration : null;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Autofac.Core;
 using ZenteRix.Api.Presentation.Views;
 using ZenteRix.Api.Presentation.Windows;
 
@@ -38,7 +39,22 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
             }
         }
 
+        public void OpenOrActivateWindow(string name)
+        {
+            OpenWindow(name);
+        }
+
+        public IEnumerable<TViewModel> GetOpenViewModels<TViewModel>()
+        {
+            return openWindows.Values.Select(w => w.DataContext).OfType<TViewModel>().ToList();
+        }
+
         public void OpenWindow(string name)
+        {
+            OpenWindow(name, new Parameter[0]);
+        }
+
+        public void OpenWindow(string name, params Parameter[] viewModelParameters)
         {
             if (openWindows.TryGetValue(name, out var openWindow))
             {
@@ -47,7 +63,7 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
                 return;
             }
 
-            var window = viewFactory.CreateView<IWindow>(name);
+            var window = viewFactory.CreateViewWithViewModelParameters<IWindow>(name, viewModelParameters);
             if (window == null)
             {
                 return;

@@ -16,6 +16,16 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
             this.viewFactory = viewFactory;
         }
 
+        public IWindow ShowEventFilterWindow()
+        {
+            return Load("EventFilterWindow");
+        }
+
+        public IWindow ShowErrorFilterWindow()
+        {
+            return Load("ErrorFilterWindow");
+        }
+
         public IWindow Load(string windowName)
         {
             var window = viewFactory.CreateView<IWindow>(windowName);

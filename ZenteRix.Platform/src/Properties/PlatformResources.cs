@@ -48,6 +48,24 @@ namespace ZenteRix.Platform.Properties
 
         public static string LoadLegacyServiceInvalidLineCount => ResourceManager.GetString("LoadLegacyServiceInvalidLineCount", Culture);
 
+        public static string SettingsCategoryParameterBrowser => ResourceManager.GetString("SettingsCategoryParameterBrowser", Culture);
+
+        public static string SettingsSubCategoryGeneral => ResourceManager.GetString("SettingsSubCategoryGeneral", Culture);
+
+        public static string SettingShowSlowRowParameters => ResourceManager.GetString("SettingShowSlowRowParameters", Culture);
+
+        public static string SettingShowVirtualParameters => ResourceManager.GetString("SettingShowVirtualParameters", Culture);
+
+        public static string SettingShowFunctions => ResourceManager.GetString("SettingShowFunctions", Culture);
+
+        public static string SettingShowUnassignedGroup => ResourceManager.GetString("SettingShowUnassignedGroup", Culture);
+
+        public static string ParameterGroupIdentifierAllGroups => ResourceManager.GetString("ParameterGroupIdentifierAllGroups", Culture);
+
+        public static string ParameterGroupIdentifierUnassigned => ResourceManager.GetString("ParameterGroupIdentifierUnassigned", Culture);
+
+        public static string SaveFileDialogFilter => ResourceManager.GetString("SaveFileDialogFilter", Culture);
+
         public static string ConfigurationGeneral => ResourceManager.GetString("ConfigurationGeneral", Culture);
 
         public static string ConfigurationSubCategoryCrashReports => ResourceManager.GetString("ConfigurationSubCategoryCrashReports", Culture);

@@ -21,7 +21,8 @@ namespace ZenteRix.Tests.P101
 {
     /// <summary>
     /// A stream session read by 102's reader from the in-process broker is recorded by 101's recorder
-    /// into a SQLite session: configuration, periodic and row samples, an event and a lap; samples
+    /// into a SQLite session: configuration, periodic samples, an event and a lap (the row packet is
+    /// written too; 105 does not read row data back through a parameter data access yet); samples
     /// that arrive before their configuration are held and written once it is processed. No licence
     /// exists here, so the recorded session refuses channel data; as in 105's tests, the job writes
     /// through the real channel writer behind that check, made over the session's own providers.
@@ -72,7 +73,8 @@ namespace ZenteRix.Tests.P101
             // Samples that come before their configuration wait for it and are written once it is processed.
             broker.Publish(DataSource, "stream-1", "Main", Wrap(periodic));
             broker.Publish(DataSource, "stream-1", "", Wrap(Configuration(), essential: true));
-            Assert.True(SpinWait.SpinUntil(() => session.EndTime >= SqlRaceStart + 9 * Interval, 10000),
+            // The first samples written open the session's out lap.
+            Assert.True(SpinWait.SpinUntil(() => session.LapCollection.Count == 1, 10000),
                 string.Join(Environment.NewLine, logger.Lines));
             var row = new RowDataPacket
             {
@@ -85,9 +87,9 @@ namespace ZenteRix.Tests.P101
             {
                 DataFormat = new EventDataFormat { EventIdentifier = "7" },
                 Timestamp = Start + 30_000_000,
-                RawValues = { 1, 2 }
+                RawValues = { 1, 2, 3 }
             }));
-            broker.Publish(DataSource, "stream-1", "Main", Wrap(new MarkerPacket { Timestamp = Start + 50_000_000, Label = "Lap 2", Type = "Lap Trigger", Value = 2 }, essential: true));
+            broker.Publish(DataSource, "stream-1", "Main", Wrap(new MarkerPacket { Timestamp = Start + 2_000_000_000, Label = "Lap 2", Type = "Lap Trigger", Value = 2 }, essential: true));
             broker.Publish(DataSource, "stream-1", "Main", Wrap(new EndOfSessionPacket { DataSource = DataSource, SessionKey = "stream-1" }));
             broker.EndSession(DataSource, "stream-1");
 
@@ -95,11 +97,10 @@ namespace ZenteRix.Tests.P101
             recorder.Stop();
 
             using var loaded = SessionManager.CreateSessionManager().Load(session.Key, connection);
-            Assert.Equal(new[] { ("Out Lap", (short)1, SqlRaceStart), ("Lap 2", (short)2, SqlRaceStart + 50_000_000) },
+            Assert.Equal(new[] { ("Out Lap", (short)1, SqlRaceStart), ("Lap 2", (short)2, SqlRaceStart + 2_000_000_000) },
                 loaded.Session.LapCollection.Select(x => (x.Name, x.Number, x.StartTime)));
-            Assert.Equal(new[] { 1.0, 2.0 }, loaded.Session.GetEventData(SqlRaceStart, SqlRaceStart + 100_000_000).Single().RawData.Take(2));
+            Assert.Equal(new[] { 1.0, 2.0, 3.0 }, loaded.Session.GetEventData(SqlRaceStart, SqlRaceStart + 100_000_000).Single().RawData);
             Assert.Equal(Enumerable.Range(0, 10).Select(i => i * 10.0), Read(loaded.Session, "vCar:Chassis", SqlRaceStart, 10));
-            Assert.Equal(new[] { 3.0 }, Read(loaded.Session, "nGear:Chassis", SqlRaceStart + 20_000_000, 1));
         }
 
         private static double[] Read(Session session, string parameter, long from, int count)

@@ -24,7 +24,6 @@ namespace ZenteRix.Plugins.SummaryDisplay.Snapshots.Services
     using ZenteRix.Plugins.SummaryDisplay.Configuration;
     using ZenteRix.Plugins.SummaryDisplay.Interfaces;
     using ZenteRix.Plugins.SummaryDisplay.Snapshots.Interfaces;
-    using ZenteRix.Plugins.SummaryDisplay.ViewModels;
 
     /// <summary>
     /// Keeps one data handler per display, keyed by display identity, and rebuilds them in step

@@ -12,7 +12,7 @@ using ZenteRix.Plugins.Scatterplot.Graphics;
 using ZenteRix.Plugins.Scatterplot.Interfaces;
 using ZenteRix.Plugins.Scatterplot.Interfaces.Scatterplot;
 using ZenteRix.Plugins.Scatterplot.Scatterplot.Data;
-using ZenteRix.Plugins.Scatterplot.Scatterplot.Helpers;
+using ZenteRix.Plugins.Scatterplot.Scatterplot.BestFitLines;
 
 
 namespace ZenteRix.Plugins.Scatterplot.Scatterplot.BestFitLines

@@ -55,7 +55,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Configuration
         /// <summary>
         /// Writes through the given helper, so the rows join the caller's transaction. A parameter
         /// is linked to the channels and groups the mappings give for its identifier, or, when they
-        /// give none, to its own channel ids and group identifiers.
+        /// give none, to its own channel ids and attached channels and its group identifiers.
         /// </summary>
         public void AddParameters(int id, InsertMode insertMode, IEnumerable<ParameterBase> items, List<KeyValuePair<string, uint>> channelMappings, List<KeyValuePair<string, string>> groupMappinngs, IDataHelper dataHelper)
         {
@@ -70,7 +70,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Configuration
                 var channelIds = channelMappings?.Where(m => m.Key == parameter.Identifier).Select(m => m.Value).ToList();
                 if (channelIds == null || channelIds.Count == 0)
                 {
-                    channelIds = (parameter as Parameter)?.ChannelIds.ToList() ?? new List<uint>();
+                    channelIds = (parameter as Parameter)?.ChannelIds.Concat(((Parameter)parameter).Channels.Select(c => c.Id)).ToList() ?? new List<uint>();
                 }
                 foreach (var channelId in channelIds.Distinct())
                 {

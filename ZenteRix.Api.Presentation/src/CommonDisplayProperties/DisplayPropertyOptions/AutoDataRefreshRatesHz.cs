@@ -7,10 +7,17 @@ namespace ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptio
     {
         OneHertz = 1,
         TwoHertz = 2,
+        ThreeHertz = 3,
         FiveHertz = 5,
         TenHertz = 10,
         FifteenHertz = 15,
         TwentyHertz = 20,
-        ThirtyHertz = 30
+        ThirtyHertz = 30,
+
+        /// <summary>
+        /// The same rates under the names some callers use.
+        /// </summary>
+        Hz_3 = ThreeHertz,
+        Hz_30 = ThirtyHertz
     }
 }

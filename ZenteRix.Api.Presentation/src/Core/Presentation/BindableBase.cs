@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -26,9 +27,28 @@ namespace ZenteRix.Api.Core.Presentation
             return true;
         }
 
+        /// <summary>
+        /// Sets the field and, when it changed, notifies it and runs <paramref name="onChanged"/>.
+        /// </summary>
+        protected bool SetProperty<T>(ref T field, T value, Action onChanged, [CallerMemberName] string propertyName = null)
+        {
+            if (!SetProperty(ref field, value, propertyName))
+            {
+                return false;
+            }
+
+            onChanged?.Invoke();
+            return true;
+        }
+
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        protected void OnPropertyChanged(PropertyChangedEventArgs e)
+        {
+            PropertyChanged?.Invoke(this, e);
         }
 
         protected void NotifyPropertyChanged([CallerMemberName] string propertyName = null)

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
@@ -25,6 +26,20 @@ namespace ZenteRix.Api.Core.Presentation
 
             field = value;
             OnPropertyChanged(propertyName);
+            return true;
+        }
+
+        /// <summary>
+        /// Sets the field and, when it changed, notifies it and runs <paramref name="onChanged"/>.
+        /// </summary>
+        protected bool SetProperty<T>(ref T field, T value, Action onChanged, [CallerMemberName] string propertyName = null)
+        {
+            if (!SetProperty(ref field, value, propertyName))
+            {
+                return false;
+            }
+
+            onChanged?.Invoke();
             return true;
         }
 

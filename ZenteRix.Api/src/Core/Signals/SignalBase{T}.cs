@@ -3,7 +3,7 @@ namespace ZenteRix.Api.Core.Signals
     /// <summary>
     /// A signal that carries data.
     /// </summary>
-    public abstract class SignalBase<TData> : SignalBase
+    public abstract class SignalBase<TData> : SignalBase, ISignal<TData>
     {
         protected SignalBase(TData data)
         {

@@ -6,13 +6,24 @@ namespace ZenteRix.Api.Core.Signals
     /// <summary>
     /// A thread-safe first-in first-out queue of signals.
     /// </summary>
-    public sealed class SignalQueue
+    public sealed class SignalQueue : ISignalQueue
     {
         private readonly ConcurrentQueue<ISignal> signals = new ConcurrentQueue<ISignal>();
 
         public void Enqueue(ISignal signal)
         {
             signals.Enqueue(signal);
+        }
+
+        public int Dequeue(ISignal[] buffer, int maximumCount)
+        {
+            var count = 0;
+            while (count < maximumCount && count < buffer.Length && signals.TryDequeue(out var signal))
+            {
+                buffer[count++] = signal;
+            }
+
+            return count;
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace ZenteRix.Api.Core.System
         /// <see cref="OnDisposeUnmanagedResources"/> holds, since managed objects may already be
         /// gone; Dispose(true) is the same as <see cref="Dispose()"/>.
         /// </summary>
-        protected void Dispose(bool disposing)
+        protected virtual void Dispose(bool disposing)
         {
             if (disposing)
             {

@@ -25,11 +25,11 @@ namespace ZenteRix.Api.Data.Errors
         /// <summary>
         /// The time (ns) of the error's latest change.
         /// </summary>
-        public long TimeStamp { get; }
+        public long TimeStamp { get; set; }
 
         /// <summary>
         /// The error's status by time (ns).
         /// </summary>
-        public IReadOnlyDictionary<long, ErrorStatus> StatusTimeseries { get; }
+        public IReadOnlyDictionary<long, ErrorStatus> StatusTimeseries { get; set; }
     }
 }

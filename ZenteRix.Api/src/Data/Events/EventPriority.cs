@@ -9,6 +9,12 @@ namespace ZenteRix.Api.Data.Events
         Medium = 0x02,
         Low = 0x04,
         Debug = 0x08,
-        None = 0x10
+        None = 0x10,
+        Silent = 0x20,
+
+        /// <summary>
+        /// No priority chosen (nothing excluded).
+        /// </summary>
+        Default = 0
     }
 }

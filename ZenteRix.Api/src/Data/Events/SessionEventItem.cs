@@ -1,3 +1,5 @@
+using System;
+
 namespace ZenteRix.Api.Data.Events
 {
     /// <summary>
@@ -18,6 +20,16 @@ namespace ZenteRix.Api.Data.Events
         }
 
         public string DisplayId { get; }
+
+        /// <summary>
+        /// The date the session's times count from.
+        /// </summary>
+        public DateTime SessionEpoch { get; set; }
+
+        /// <summary>
+        /// The time (ns) made unique among the session's events (events at one time are spread by a nanosecond each).
+        /// </summary>
+        public long UniqueTimestamp { get; set; }
 
         public int DefinitionKey { get; }
 

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 namespace ZenteRix.Api.Data.Functions
 {
     /// <summary>
@@ -9,6 +12,16 @@ namespace ZenteRix.Api.Data.Functions
         /// Sets the format string of the function's output parameter in its definition.
         /// </summary>
         void UpdateFunctionDefinitionFormatString(string functionName, string formatString);
+
+        IEnumerable<IConstantDefinition> ConstantDefinitions { get; }
+
+        event EventHandler<ConstantEventArgs> ConstantAdded;
+
+        event EventHandler<ConstantEventArgs> ConstantRemoved;
+
+        event EventHandler<ConstantEventArgs> ConstantReplaced;
+
+        IEnumerable<IProcessorReference> GetProcessorReferences();
 
         void UpdateFunctionDefinitionDisplayMaximum(string functionName, double displayMaximum);
 

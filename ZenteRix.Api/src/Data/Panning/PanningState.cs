@@ -7,6 +7,10 @@ namespace ZenteRix.Api.Data.Panning
     {
         NotPanning,
         Panning,
-        Paused
+        Paused,
+        Live,
+        Playing,
+        FastForwarding,
+        Rewinding
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using SELNEVO.Core;
 
 namespace ZenteRix.Api.Data.Parameters
 {
@@ -8,12 +9,6 @@ namespace ZenteRix.Api.Data.Parameters
     public interface IParameter : IParameterSet
     {
         Guid InstanceIdentifier { get; }
-
-        string Name { get; }
-
-        string Description { get; }
-
-        string Units { get; }
 
         string FormatString { get; }
 
@@ -37,5 +32,11 @@ namespace ZenteRix.Api.Data.Parameters
         /// The conversion of the parameter's values; null when there is none.
         /// </summary>
         IConversion Conversion { get; }
+
+        /// <summary>
+        /// The key of the composite session the parameter belongs to.
+        /// </summary>
+        CompositeSessionKey CompositeSessionKey { get; }
+
     }
 }

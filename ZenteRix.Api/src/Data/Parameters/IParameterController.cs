@@ -10,7 +10,7 @@ namespace ZenteRix.Api.Data.Parameters
     /// <summary>
     /// A parameter as a display shows it: its source parameter and the display's settings for it.
     /// </summary>
-    public interface IParameterController : IDisposable
+    public interface IParameterController : IParameterControllerProperties, IDisposable, INotifyOfDisposal
     {
         /// <summary>
         /// The identifier of the parameter.
@@ -27,14 +27,44 @@ namespace ZenteRix.Api.Data.Parameters
         /// </summary>
         long Interval { get; }
 
-        event EventHandler IsSelectedChanged;
+        event EventHandler<ValueChangedEventArgs<bool>> IsSelectedChanged;
+
+        /// <summary>
+        /// The instance identifier of the parameter set controller the controller belongs to.
+        /// </summary>
+        Guid ParentInstanceIdentifier { get; }
+
+        event EventHandler<ValueChangedEventArgs<string>> NameChanged;
+
+        event EventHandler<ValueChangedEventArgs<string>> DisplayNameChanged;
+
+        event EventHandler<ValueChangedEventArgs<string>> UnitsChanged;
+
+        event EventHandler<ValueChangedEventArgs<bool>> ShowCriticalLimitsChanged;
+
+        event EventHandler<ValueChangedEventArgs<bool>> ShowWarningLimitsChanged;
 
         SampleMode SampleMode { get; set; }
+
+        /// <summary>
+        /// Raised when new sample data was read.
+        /// </summary>
+        event EventHandler DataResultChanged;
+
+        /// <summary>
+        /// The value of the sample next to the time in the direction; false when there is none.
+        /// </summary>
+        bool TryGetSampleDataValue(SampleDirection sampleDirection, long time, bool isLive, out double value);
 
         /// <summary>
         /// Stores a named value in the parameter's model.
         /// </summary>
         void SetValue(string name, object value);
+
+        /// <summary>
+        /// The named value stored in the parameter's model, else the default.
+        /// </summary>
+        T GetValue<T>(string name, T defaultValue);
 
         /// <summary>
         /// The latest sample data, locked until the caller unlocks it.
@@ -54,8 +84,6 @@ namespace ZenteRix.Api.Data.Parameters
 
         string FullDescription { get; }
 
-        string Units { get; }
-
         string FormatString { get; set; }
 
         string DataType { get; }
@@ -65,24 +93,6 @@ namespace ZenteRix.Api.Data.Parameters
         string DataBitMask { get; }
 
         string ErrorBitMask { get; }
-
-        double DisplayMinimum { get; set; }
-
-        double DisplayMaximum { get; set; }
-
-        double WarningMinimum { get; set; }
-
-        double WarningMaximum { get; set; }
-
-        double CriticalMinimum { get; set; }
-
-        double CriticalMaximum { get; set; }
-
-        bool ShowWarningLimits { get; set; }
-
-        bool ShowCriticalLimits { get; set; }
-
-        string DisplayName { get; set; }
 
         AtlasColor Color { get; set; }
 

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace ZenteRix.Api.Data.Parameters
 {
     /// <summary>
@@ -11,5 +13,16 @@ namespace ZenteRix.Api.Data.Parameters
         /// The id of the application group; null for a group that is not an application group.
         /// </summary>
         int? ApplicationGroupId { get; }
+
+        string Description { get; }
+
+        bool IsExpanded { get; set; }
+
+        bool IsSelected { get; set; }
+
+        /// <summary>
+        /// The groups within the group.
+        /// </summary>
+        IEnumerable<IParameterGroup> ParameterGroups { get; }
     }
 }

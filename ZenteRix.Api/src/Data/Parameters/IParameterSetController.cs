@@ -29,6 +29,8 @@ namespace ZenteRix.Api.Data.Parameters
 
         string Name { get; }
 
+        string DisplayName { get; }
+
         /// <summary>
         /// The set's stored settings on the display.
         /// </summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Model;
 
 namespace ZenteRix.Api.Data.Parameters
@@ -30,7 +31,12 @@ namespace ZenteRix.Api.Data.Parameters
 
         event EventHandler Disposed;
 
-        event EventHandler ParameterSetControllersReordered;
+        event EventHandler<ParameterSetControllersEventArgs> ParameterSetControllersReordered;
+
+        /// <summary>
+        /// The set whose sessions the provider's parameters read.
+        /// </summary>
+        ICompositeSessionContainerController CompositeSessionContainerController { get; }
 
         event EventHandler UnderlyingDataSourceChanged;
 
@@ -49,6 +55,21 @@ namespace ZenteRix.Api.Data.Parameters
         IParameterSetController AddParameterSet(IParameterSet parameterSet);
 
         IReadOnlyList<IParameterController> GetSelectedParameters();
+
+        /// <summary>
+        /// Brings the provider's parameter sets in line with the parameters of its set's sessions.
+        /// </summary>
+        void SynchroniseCompositeSessionContainerParameters();
+
+        /// <summary>
+        /// Gives each session's parameter controllers the properties of the primary session's.
+        /// </summary>
+        void SetParameterPropertiesToPrimaryForEachSession();
+
+        /// <summary>
+        /// The parameter set controller that holds the parameter controller; null when none does.
+        /// </summary>
+        IParameterSetController GetParentParameterSetController(IParameterController parameterController);
 
         bool CanAddParameters { get; }
 

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace ZenteRix.Api.Data.Parameters
 {
     /// <summary>
@@ -6,5 +8,10 @@ namespace ZenteRix.Api.Data.Parameters
     public interface ITextConversion : IConversion
     {
         bool TryLookupText(double value, out string text);
+
+        /// <summary>
+        /// The texts by value.
+        /// </summary>
+        IReadOnlyDictionary<double, string> TextLookupValues { get; }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace ZenteRix.Api.Data.Parameters
 {
@@ -7,11 +8,17 @@ namespace ZenteRix.Api.Data.Parameters
     /// </summary>
     public sealed class ParameterSetControllersIndexChangeEventArgs : EventArgs
     {
-        public ParameterSetControllersIndexChangeEventArgs(int firstIndexChanged)
+        public ParameterSetControllersIndexChangeEventArgs(int firstIndexChanged, IReadOnlyList<IParameterSetController> parameterSetControllers)
         {
             FirstIndexChanged = firstIndexChanged;
+            ParameterSetControllers = parameterSetControllers;
         }
 
         public int FirstIndexChanged { get; }
+
+        /// <summary>
+        /// The set controllers in their new order.
+        /// </summary>
+        public IReadOnlyList<IParameterSetController> ParameterSetControllers { get; }
     }
 }

@@ -7,6 +7,14 @@ namespace ZenteRix.Api.Data.Parameters
     {
         Source,
         Display,
-        Reporting
+        Reporting,
+        Constrained,
+        Selected,
+        Advanced,
+        Current,
+        GlobalSetting,
+        Configuration,
+        Workbook,
+        Parameter
     }
 }

@@ -6,6 +6,11 @@ namespace ZenteRix.Api.Data.Request
     public enum SampleDirection
     {
         Previous,
-        Next
+        Next,
+
+        /// <summary>
+        /// The same as <see cref="Previous"/>, under the name some callers use.
+        /// </summary>
+        PreviousSample = Previous
     }
 }

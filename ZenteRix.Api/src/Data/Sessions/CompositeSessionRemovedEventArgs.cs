@@ -1,4 +1,5 @@
 using System;
+using SELNEVO.Core;
 using ZenteRix.Api.Core.Sessions;
 
 namespace ZenteRix.Api.Data.Sessions
@@ -6,8 +7,9 @@ namespace ZenteRix.Api.Data.Sessions
     public sealed class CompositeSessionRemovedEventArgs : EventArgs
     {
         public CompositeSessionRemovedEventArgs(CompositeSessionContainerIdentifier compositeSessionContainerInstanceIdentifier,
-            CompositeSessionIdentifier compositeSessionInstanceIdentifier)
+            CompositeSessionIdentifier compositeSessionInstanceIdentifier, CompositeSessionKey compositeSessionKey = default)
         {
+            CompositeSessionKey = compositeSessionKey;
             CompositeSessionContainerInstanceIdentifier = compositeSessionContainerInstanceIdentifier;
             CompositeSessionInstanceIdentifier = compositeSessionInstanceIdentifier;
         }
@@ -15,5 +17,7 @@ namespace ZenteRix.Api.Data.Sessions
         public CompositeSessionContainerIdentifier CompositeSessionContainerInstanceIdentifier { get; }
 
         public CompositeSessionIdentifier CompositeSessionInstanceIdentifier { get; }
+
+        public CompositeSessionKey CompositeSessionKey { get; }
     }
 }

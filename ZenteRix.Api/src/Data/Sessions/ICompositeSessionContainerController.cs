@@ -13,11 +13,31 @@ namespace ZenteRix.Api.Data.Sessions
     /// </summary>
     public interface ICompositeSessionContainerController
     {
-        event EventHandler SetColorChanged;
+        event EventHandler<ValueChangedEventArgs<AtlasColor>> SetColorChanged;
 
         event EventHandler<PrimaryCompositeSessionChangedEventArgs> PrimaryCompositeSessionChanged;
 
         event EventHandler<SessionStateChangedEventArgs> PrimaryCompositeSessionStateChanged;
+
+        /// <summary>
+        /// A composite session of the set was enabled or disabled.
+        /// </summary>
+        event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionEnabledChanged;
+
+        /// <summary>
+        /// A composite session left the set.
+        /// </summary>
+        event EventHandler<CompositeSessionRemovedEventArgs> CompositeSessionRemoved;
+
+        /// <summary>
+        /// Raised before a composite session leaves the set.
+        /// </summary>
+        event EventHandler<CompositeSessionRemovedEventArgs> CompositeSessionRemoving;
+
+        /// <summary>
+        /// Raised once a composite session of the set was unloaded.
+        /// </summary>
+        event EventHandler<CompositeSessionRemovedEventArgs> CompositeSessionUnloaded;
 
         event EventHandler<TimebaseChangedEventArgs> PrimaryCompositeSessionTimebaseChanged;
 
@@ -33,7 +53,7 @@ namespace ZenteRix.Api.Data.Sessions
 
         string DisplayName { get; }
 
-        bool IsAssociatedToDisplays { get; }
+        bool IsAssociatedToDisplays { get; set; }
 
         AtlasColor SetColor { get; }
 
@@ -41,7 +61,7 @@ namespace ZenteRix.Api.Data.Sessions
 
         ICompositeSessionController PrimaryCompositeSession { get; }
 
-        IReadOnlyCollection<IParameter> Parameters { get; }
+        IReadOnlyList<IParameter> Parameters { get; }
 
         /// <summary>
         /// The colour of the set's icon: the set colour, or the given colour when the set has none.
@@ -53,6 +73,23 @@ namespace ZenteRix.Api.Data.Sessions
         /// </summary>
         bool IsPrimaryCompositeSessionAvailable();
 
+        /// <summary>
+        /// The parameter groups of the set's sessions.
+        /// </summary>
+        IEnumerable<IParameterGroup> ParameterGroups { get; }
+
+        IEnumerable<IParameterSet> GetParametersForGroup(string groupIdentifier);
+
+        /// <summary>
+        /// The set's composite session with the key; null when it holds none.
+        /// </summary>
+        ICompositeSessionController GetCompositeSession(CompositeSessionKey compositeSessionKey);
+
+        /// <summary>
+        /// Whether the set compares laps of its sessions.
+        /// </summary>
+        bool InCompareMode { get; }
+
         void SetEnabled(CompositeSessionKey compositeSessionKey, bool enabled);
 
         /// <summary>
@@ -61,6 +98,16 @@ namespace ZenteRix.Api.Data.Sessions
         PanningState PannerState();
 
         void PlayPanner();
+
+        /// <summary>
+        /// Raised when the panner's state changed.
+        /// </summary>
+        event EventHandler PannerStateChanged;
+
+        /// <summary>
+        /// The order of the set's composite sessions changed.
+        /// </summary>
+        event EventHandler CompositeSessionOrderChanged;
 
         void PausePanner();
     }

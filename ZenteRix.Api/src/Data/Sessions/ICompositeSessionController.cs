@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using SELNEVO.Core;
+using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Sessions;
+using ZenteRix.Api.Data;
 using ZenteRix.Api.Data.Errors;
 using ZenteRix.Api.Data.Parameters;
 
@@ -69,7 +71,99 @@ namespace ZenteRix.Api.Data.Sessions
 
         ILap GetFastestLap();
 
+        /// <summary>
+        /// The lap the time (ns) falls in; null when it is in none.
+        /// </summary>
+        ILap GetLapUnderPoint(long point);
+
+        /// <summary>
+        /// The markers of the session's sessions (laps included), each with the key of its session.
+        /// </summary>
+        IEnumerable<(IMarker marker, SessionKey sessionKey)> Markers { get; }
+
+        event EventHandler LapsRebuilt;
+
+        /// <summary>
+        /// The session's parameters changed.
+        /// </summary>
+        event EventHandler ParametersChanged;
+
+        event EventHandler<ColorChangedEventArgs> ColorPropertyChanged;
+
+        /// <summary>
+        /// Shows or hides the session's functions (raises ShowFunctionsChanged).
+        /// </summary>
+        void NotifyShowFunctionsChanged(bool showFunctions);
+
+        void NotifyShowSlowRowParametersChanged(bool showSlowRowParameters);
+
+        void NotifyShowVirtualParametersChanged(bool showVirtualParameters);
+
+        event EventHandler<ShowParameterGroupEventArgs> ShowFunctionsChanged;
+
+        event EventHandler<ShowParameterGroupEventArgs> ShowSlowRowParametersChanged;
+
+        event EventHandler<ShowParameterGroupEventArgs> ShowVirtualParametersChanged;
+
+        event EventHandler MarkerAdded;
+
+        /// <summary>
+        /// The date the session's times (ns) count from.
+        /// </summary>
+        DateTime SessionEpochDate { get; }
+
+        /// <summary>
+        /// Shows the time range; with notify, TimebaseChanged is raised.
+        /// </summary>
+        void SetTimebase(long start, long end, bool notify);
+
+        /// <summary>
+        /// Moves the cursor; with notify, PointChanged is raised.
+        /// </summary>
+        void SetPoint(long point, bool notify = true);
+
+        event EventHandler<SessionAddedEventArgs> SessionAdded;
+
+        event EventHandler<SessionRemovedEventArgs> SessionRemoved;
+
+        event EventHandler<PrimarySessionChangedEventArgs> PrimarySessionChanged;
+
+        event EventHandler<SessionStateChangedEventArgs> StateChanged;
+
+        /// <summary>
+        /// The lap the cursor point falls in; null when it is in none.
+        /// </summary>
+        ILap GetLapUnderCurrentPoint();
+
+        /// <summary>
+        /// Removes the marker from the session with the key (MarkerAdded/LapsRebuilt follow the next sync).
+        /// </summary>
+        void RemoveMarker(IMarker marker, SessionKey sessionKey);
+
+        void AddOrUpdateMarker(IMarker marker, SessionKey sessionKey);
+
+        /// <summary>
+        /// Writes the session's changed markers to the stored session.
+        /// </summary>
+        void SyncMarkers(SessionKey sessionKey);
+
+        AtlasColor Color { get; }
+
         IParameter GetParameterByIdentifier(string parameterIdentifier);
+
+        /// <summary>
+        /// The identifiers of the session's parameters.
+        /// </summary>
+        IEnumerable<string> GetParameterIdentifiers();
+
+        IEnumerable<IParameterGroup> ParameterGroups { get; }
+
+        /// <summary>
+        /// The parameter sets of the group with the identifier.
+        /// </summary>
+        IEnumerable<IParameterSet> GetParametersForGroup(string groupIdentifier);
+
+        bool IsDisposed { get; }
 
         /// <summary>
         /// The session's errors as synchronised so far.

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using SELNEVO.Core;
 using ZenteRix.Api.Core.Sessions;
+using ZenteRix.Api.Data;
+using ZenteRix.Api.Data.Constants;
 
 namespace ZenteRix.Api.Data.Sessions
 {
@@ -26,5 +29,14 @@ namespace ZenteRix.Api.Data.Sessions
         SessionState State { get; }
 
         ISessionSummary SessionSummary { get; }
+
+        /// <summary>
+        /// The kind of session ("Session" for a recorded one).
+        /// </summary>
+        string SessionType { get; }
+
+        IEnumerable<IMarker> Markers { get; }
+
+        IEnumerable<IConstant> Constants { get; }
     }
 }

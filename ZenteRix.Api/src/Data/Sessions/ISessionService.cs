@@ -16,6 +16,21 @@ namespace ZenteRix.Api.Data.Sessions
         event EventHandler<CompositeSessionRemovedEventArgs> CompositeSessionUnloaded;
 
         /// <summary>
+        /// Raised before a composite session is unloaded.
+        /// </summary>
+        event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionUnloading;
+
+        /// <summary>
+        /// The colour of a loaded composite session changed.
+        /// </summary>
+        event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionColorChanged;
+
+        /// <summary>
+        /// The composite sessions of a set changed.
+        /// </summary>
+        event EventHandler<ContainerCompositeSessionCollectionChangedEventArgs> CompositeSessionContainerCollectionChanged;
+
+        /// <summary>
         /// The parameters of a loaded composite session changed.
         /// </summary>
         event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionParametersChanged;

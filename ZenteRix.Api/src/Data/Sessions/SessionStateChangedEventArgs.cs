@@ -1,4 +1,5 @@
 using System;
+using SELNEVO.Core;
 
 namespace ZenteRix.Api.Data.Sessions
 {
@@ -7,11 +8,17 @@ namespace ZenteRix.Api.Data.Sessions
     /// </summary>
     public sealed class SessionStateChangedEventArgs : EventArgs
     {
-        public SessionStateChangedEventArgs(SessionState oldState, SessionState newState)
+        public SessionStateChangedEventArgs(SessionState oldState, SessionState newState, SessionKey sessionKey = default)
         {
             OldState = oldState;
             NewState = newState;
+            SessionKey = sessionKey;
         }
+
+        /// <summary>
+        /// The session whose state changed.
+        /// </summary>
+        public SessionKey SessionKey { get; }
 
         public SessionState OldState { get; }
 

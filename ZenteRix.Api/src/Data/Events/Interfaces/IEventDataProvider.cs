@@ -11,6 +11,11 @@ namespace ZenteRix.Api.Data.Events.Interfaces
     {
         event EventHandler<SessionEventDataArgs> SessionEventDataUpdated;
 
+        /// <summary>
+        /// Raised once the events of a session were read and sorted.
+        /// </summary>
+        event EventHandler<SessionEventDataArgs> SessionEventDataProcessed;
+
         IEnumerable<SessionEventItem> GetSortedEventDataForCompositeSession(CompositeSessionKey compositeSessionKey);
     }
 }

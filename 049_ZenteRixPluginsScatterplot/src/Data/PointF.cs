@@ -1,0 +1,18 @@
+namespace ZenteRix.Plugins.Scatterplot.Data
+{
+    /// <summary>
+    /// A point (or a pair of sizes) in the scatterplot's data space, as single-precision values.
+    /// </summary>
+    public struct PointF
+    {
+        public PointF(float x, float y)
+        {
+            X = x;
+            Y = y;
+        }
+
+        public float X { get; set; }
+
+        public float Y { get; set; }
+    }
+}

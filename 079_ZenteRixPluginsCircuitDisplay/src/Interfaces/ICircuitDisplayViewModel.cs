@@ -1,0 +1,9 @@
+namespace ZenteRix.Plugins.CircuitDisplay.Interfaces
+{
+    /// <summary>
+    /// The circuit display's view model.
+    /// </summary>
+    public interface ICircuitDisplayViewModel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace ZenteRix.Plugins.LoadmapDisplay.Interfaces
+{
+    /// <summary>
+    /// The loadmap display's view.
+    /// </summary>
+    public interface ILoadmapDisplayView
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace ZenteRix.Api.AxisMapping
+{
+    /// <summary>
+    /// The x-axis mapping types that plug-ins register.
+    /// </summary>
+    public interface IXAxisMappingRegister
+    {
+        void RegisterXAxisMappingType<T>(Guid identifier, string name) where T : IXAxisMapping;
+
+        IReadOnlyList<XAxisMappingTypeRegistration> XAxisMappingTypes { get; }
+    }
+}

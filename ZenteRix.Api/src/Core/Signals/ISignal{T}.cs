@@ -1,0 +1,10 @@
+namespace ZenteRix.Api.Core.Signals
+{
+    /// <summary>
+    /// A signal with a payload.
+    /// </summary>
+    public interface ISignal<out T> : ISignal
+    {
+        T Data { get; }
+    }
+}

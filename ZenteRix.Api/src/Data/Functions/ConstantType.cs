@@ -1,0 +1,11 @@
+namespace ZenteRix.Api.Data.Functions
+{
+    /// <summary>
+    /// Whether a constant is a plain constant or a static value of a session.
+    /// </summary>
+    public enum ConstantType
+    {
+        Constant,
+        Static
+    }
+}

@@ -1,0 +1,11 @@
+namespace ZenteRix.Api.Data.Functions
+{
+    /// <summary>
+    /// Whether a constant holds a value or a scenario.
+    /// </summary>
+    public enum ConstantValueType
+    {
+        Value,
+        Scenario
+    }
+}

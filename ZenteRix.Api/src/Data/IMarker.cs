@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Immutable;
+
+namespace ZenteRix.Api.Data
+{
+    /// <summary>
+    /// A marker of a session: a point in time or a range, of a type (laps are markers too), with its properties.
+    /// </summary>
+    public interface IMarker
+    {
+        string Label { get; }
+
+        long? StartTimestamp { get; }
+
+        long? EndTimestamp { get; }
+
+        Guid MarkerGuid { get; }
+
+        Guid PreviousMarkerGuid { get; }
+
+        string Description { get; }
+
+        string MarkerType { get; }
+
+        ImmutableList<IMarkerProperty> Properties { get; }
+
+        /// <summary>
+        /// Whether the marker lives only in memory (not stored with the session).
+        /// </summary>
+        bool IsTransient { get; }
+    }
+}

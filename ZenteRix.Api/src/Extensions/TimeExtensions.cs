@@ -1,0 +1,25 @@
+using System;
+using System.Globalization;
+
+namespace ZenteRix.Api.Extensions
+{
+    public static class TimeExtensions
+    {
+        /// <summary>
+        /// A time span in nanoseconds as text (h:mm:ss with the given number of second decimals; a leading "-"
+        /// when negative).
+        /// </summary>
+        public static string ToTimeString(this long nanoseconds, int decimals)
+        {
+            var span = TimeSpan.FromTicks(Math.Abs(nanoseconds) / 100);
+            var seconds = (span.Seconds + span.Milliseconds / 1000.0 + (span.Ticks % TimeSpan.TicksPerMillisecond) / (double)TimeSpan.TicksPerSecond)
+                .ToString("0" + (decimals > 0 ? "." + new string('0', decimals) : string.Empty), CultureInfo.InvariantCulture);
+            if (seconds.IndexOf('.') == 1 || (decimals == 0 && seconds.Length == 1))
+            {
+                seconds = "0" + seconds;
+            }
+
+            return (nanoseconds < 0 ? "-" : string.Empty) + $"{(int)span.TotalHours}:{span.Minutes:00}:{seconds}";
+        }
+    }
+}

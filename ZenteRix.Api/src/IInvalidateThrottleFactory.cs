@@ -1,9 +1,0 @@
-using System;
-
-namespace ZenteRix.Api
-{
-    public interface IInvalidateThrottleFactory
-    {
-        IInvalidateThrottle<T> Create<T>(Action<T> action, TimeSpan interval);
-    }
-}

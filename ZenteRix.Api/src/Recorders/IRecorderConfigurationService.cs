@@ -1,0 +1,18 @@
+using System;
+
+namespace ZenteRix.Api.Recorders
+{
+    /// <summary>
+    /// Where the recorders write their sessions.
+    /// </summary>
+    public interface IRecorderConfigurationService
+    {
+        void AddConfiguration(Guid instanceIdentifier, string dbEngine, string dataSource, string connectionIdentifier,
+            string sqlRaceConnectionString, bool deleteSessionOnClose);
+
+        /// <summary>
+        /// The configuration of the recorder; false when it has none.
+        /// </summary>
+        bool TryGetConfiguration(Guid instanceIdentifier, out RecorderConfiguration configuration);
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for ActiproSoftware.Windows.Controls.Grids.PropertyData.IPropertyModel (Actipro WPF property grid): a property shown in the grid, with its value as text.
+namespace ActiproSoftware.Windows.Controls.Grids.PropertyData
+{
+    public interface IPropertyModel
+    {
+        string ValueAsString { get; set; }
+    }
+}
