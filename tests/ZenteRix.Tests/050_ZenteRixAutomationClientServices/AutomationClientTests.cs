@@ -75,10 +75,12 @@ namespace ZenteRix.Tests.P050
         {
             public ClientLoadContext() : base("P050") { }
 
-            // Only the two assemblies loaded by path live here; everything else comes from the default context.
+            // The two assemblies loaded by path and the WCF client stack live here (its generated channel proxies then see
+            // this context's contracts, whatever other tests loaded); everything else comes from the default context.
             protected override Assembly Load(AssemblyName assemblyName)
             {
-                return null;
+                var path = Path.Combine(AppContext.BaseDirectory, assemblyName.Name + ".dll");
+                return assemblyName.Name.StartsWith("System.ServiceModel", StringComparison.Ordinal) && File.Exists(path) ? LoadFromAssemblyPath(path) : null;
             }
         }
     }

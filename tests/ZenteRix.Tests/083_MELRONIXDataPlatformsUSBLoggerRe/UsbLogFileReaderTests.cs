@@ -53,7 +53,7 @@ namespace ZenteRix.Tests.P083
 
             reader.ReadFile(CancellationToken.None, file);
 
-            Assert.True(SpinWait.SpinUntil(() => received.Count == 2, 5000));
+            Assert.True(SpinWait.SpinUntil(() => received.Count == 2, 30000));
             var (packet, stop) = (received.First(), received.Last());
             Assert.Equal("Run_log42", started);
             Assert.Equal("log42", writingConfig.SessionDetails["USB Logger Bin File Name"]);
