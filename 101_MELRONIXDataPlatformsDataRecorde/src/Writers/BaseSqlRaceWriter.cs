@@ -6,8 +6,8 @@ using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Writers;
 namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
 {
     /// <summary>
-    /// Shared base for writers that write DTOs through one client session. It only holds the
-    /// session wrapper and logger for subclasses.
+    /// Shared base for writers that write DTOs through one client session. It holds the session
+    /// wrapper and logger for subclasses.
     /// </summary>
     internal abstract class BaseSqlRaceWriter : ISqlRaceWriter
     {
@@ -24,5 +24,27 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
         /// Each subclass decides which DTOs it handles and what the returned bool reports.
         /// </summary>
         public abstract bool TryWrite(ISqlRaceDto data);
+
+        /// <summary>
+        /// Writes a DTO of the given type with the given write; another DTO is not written, and a
+        /// failed write is logged and reported as not written.
+        /// </summary>
+        protected bool TryWrite<TDto>(ISqlRaceDto data, Func<TDto, bool> write) where TDto : ISqlRaceDto
+        {
+            if (data is not TDto dto)
+            {
+                return false;
+            }
+
+            try
+            {
+                return write(dto);
+            }
+            catch (Exception e)
+            {
+                Logger.Error($"Failed to write {data.DataType} data at {data.Timestamp}: {e.Message}");
+                return false;
+            }
+        }
     }
 }

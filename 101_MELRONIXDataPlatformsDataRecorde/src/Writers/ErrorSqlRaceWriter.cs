@@ -17,21 +17,11 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
 
         public override bool TryWrite(ISqlRaceDto data)
         {
-            if (data is not SqlRaceErrorDto dto)
-            {
-                return false;
-            }
-
-            try
+            return TryWrite<SqlRaceErrorDto>(data, dto =>
             {
                 ClientSessionWrapper.AddRowData(dto.Timestamp, new List<uint> { dto.ChannelId }, dto.Data);
                 return true;
-            }
-            catch (Exception e)
-            {
-                Logger.Error($"Failed to write {data.DataType} data at {data.Timestamp}: {e.Message}");
-                return false;
-            }
+            });
         }
     }
 }

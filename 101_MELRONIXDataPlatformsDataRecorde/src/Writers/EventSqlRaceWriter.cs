@@ -17,21 +17,11 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
 
         public override bool TryWrite(ISqlRaceDto data)
         {
-            if (data is not SqlRaceEventDto dto)
-            {
-                return false;
-            }
-
-            try
+            return TryWrite<SqlRaceEventDto>(data, dto =>
             {
                 ClientSessionWrapper.AddEventData(dto.EventId, dto.GroupName, dto.Timestamp, dto.Data);
                 return true;
-            }
-            catch (Exception e)
-            {
-                Logger.Error($"Failed to write {data.DataType} data at {data.Timestamp}: {e.Message}");
-                return false;
-            }
+            });
         }
     }
 }

@@ -17,12 +17,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
 
         public override bool TryWrite(ISqlRaceDto data)
         {
-            if (data is not SqlRaceMarkerDto dto)
-            {
-                return false;
-            }
-
-            try
+            return TryWrite<SqlRaceMarkerDto>(data, dto =>
             {
                 var marker = new Marker(dto.Timestamp, dto.Name);
                 if (ClientSessionWrapper.CheckIfMarkerExists(marker))
@@ -32,12 +27,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
 
                 ClientSessionWrapper.AddMarkerData(marker);
                 return true;
-            }
-            catch (Exception e)
-            {
-                Logger.Error($"Failed to write {data.DataType} data at {data.Timestamp}: {e.Message}");
-                return false;
-            }
+            });
         }
     }
 }

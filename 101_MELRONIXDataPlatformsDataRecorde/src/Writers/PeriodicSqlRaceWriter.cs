@@ -17,21 +17,11 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
 
         public override bool TryWrite(ISqlRaceDto data)
         {
-            if (data is not SqlRacePeriodicDto dto)
-            {
-                return false;
-            }
-
-            try
+            return TryWrite<SqlRacePeriodicDto>(data, dto =>
             {
                 ClientSessionWrapper.AddPeriodicData(dto.Channels[0], dto.Timestamp, dto.Count, dto.Data);
                 return true;
-            }
-            catch (Exception e)
-            {
-                Logger.Error($"Failed to write {data.DataType} data at {data.Timestamp}: {e.Message}");
-                return false;
-            }
+            });
         }
     }
 }

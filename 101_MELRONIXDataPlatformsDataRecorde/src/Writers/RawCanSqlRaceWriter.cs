@@ -17,21 +17,11 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
 
         public override bool TryWrite(ISqlRaceDto data)
         {
-            if (data is not SqlRaceRawCanDto dto)
-            {
-                return false;
-            }
-
-            try
+            return TryWrite<SqlRaceRawCanDto>(data, dto =>
             {
                 ClientSessionWrapper.AddRawCanData(dto.Timestamp, dto.CanType, dto.CanBus, dto.CanId, dto.Payload);
                 return true;
-            }
-            catch (Exception e)
-            {
-                Logger.Error($"Failed to write {data.DataType} data at {data.Timestamp}: {e.Message}");
-                return false;
-            }
+            });
         }
     }
 }

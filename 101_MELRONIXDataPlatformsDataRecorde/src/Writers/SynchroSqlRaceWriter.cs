@@ -17,21 +17,11 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
 
         public override bool TryWrite(ISqlRaceDto data)
         {
-            if (data is not SqlRaceSynchroDto dto)
-            {
-                return false;
-            }
-
-            try
+            return TryWrite<SqlRaceSynchroDto>(data, dto =>
             {
                 ClientSessionWrapper.AddSynchroData(dto.Timestamp, dto.ChannelId, dto.NumberOfSamples, dto.DeltaScale, dto.Data);
                 return true;
-            }
-            catch (Exception e)
-            {
-                Logger.Error($"Failed to write {data.DataType} data at {data.Timestamp}: {e.Message}");
-                return false;
-            }
+            });
         }
     }
 }
