@@ -39,8 +39,7 @@ namespace SELNEVO.ATLAS.StandaloneRecorder
             var myAtlasPath = string.Empty;
             RegistryKey regKey = Registry.CurrentUser;
             Core.TryGetRDASetting(UnlockListKey, out atlasPath);
-            // The registry key may be absent (and there is no registry at all off Windows); the
-            // setting is then synced to an empty path.
+            // The registry key may be absent; the setting is then synced to an empty path.
             RegistryKey key = regKey?.OpenSubKey(AtlasSettingsPath);
             if (key != null)
             {

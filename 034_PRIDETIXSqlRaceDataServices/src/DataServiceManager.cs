@@ -17,7 +17,7 @@ namespace PRIDETIX.SqlRace.DataServices
 {
     /// <summary>
     /// Process-wide registry of data services and of the transform and model metadata they serve.
-    /// It builds PDAs for derived identifiers and runs automatic models on local sessions when
+    /// It builds PDAs for derived identifiers and runs post-support models on local sessions when
     /// they are added.
     /// </summary>
     public sealed class DataServiceManager : IDataServiceManager, IDisposable
@@ -61,7 +61,7 @@ namespace PRIDETIX.SqlRace.DataServices
         
         /// <summary>
         /// Only Added events on non-remote sessions trigger models, and only services that are in
-        /// Automatic mode and configured.
+        /// PostSupport mode and configured.
         /// </summary>
         private void SessionEventOccurredEventHandler(object sender, SessionEventArgs e)
         {
@@ -86,8 +86,8 @@ namespace PRIDETIX.SqlRace.DataServices
         }
         
         /// <summary>
-        /// Runs only manual, configured services whose metadata has the same name;
-        /// automatic models are left to the session-added handler.
+        /// Runs only interactive, configured services whose metadata has the same name;
+        /// post-support models are left to the session-added handler.
         /// </summary>
         public void RunModel(Session session, IModelMetadata model)
         {

@@ -11,12 +11,7 @@ namespace ZenteRix.Graphics.Renderer
     {
         public enum BitmapCompressionMode : uint
         {
-            BI_RGB = 0,
-            BI_RLE8 = 1,
-            BI_RLE4 = 2,
-            BI_BITFIELDS = 3,
-            BI_JPEG = 4,
-            BI_PNG = 5
+            BI_RGB = 0
         }
 
         public enum TernaryRasterOperations : uint

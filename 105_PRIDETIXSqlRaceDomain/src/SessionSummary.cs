@@ -154,7 +154,7 @@ namespace PRIDETIX.SqlRace.Domain
         {
             get
             {
-                // While a session is live, a lap can start after the stored end time, so the end
+                // While a session is active, a lap can start after the stored end time, so the end
                 // time is pushed forward to the last lap's start. Example: endTime 500 and last
                 // lap start 800 gives 800.
                 if (State == SessionState.Live)

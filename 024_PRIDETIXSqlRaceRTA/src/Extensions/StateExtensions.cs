@@ -5,8 +5,8 @@ namespace PRIDETIX.SqlRace.RTA.Extensions;
 internal static class StateExtensions
 {
     /// <summary>
-    /// NONE (no data yet) maps to Empty, LIVE to Open and STOPPED to Closed; any state not
-    /// listed, including new server values, maps to Unknown.
+    /// NONE maps to STARTING; any state not listed, including new server values, maps to
+    /// INVALIDATED.
     /// </summary>
     public static Domain.MountedSessions.MountedSessionState ToMountedSessionState(this SessionState rtaState)
     {

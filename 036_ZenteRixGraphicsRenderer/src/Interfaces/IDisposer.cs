@@ -9,9 +9,6 @@ namespace ZenteRix.Graphics.Renderer.Interfaces
         /// <summary>
         /// Registers an object to be disposed later.
         /// </summary>
-        /// <summary>
-        /// Returns the disposable it was given.
-        /// </summary>
         IDisposable Add(IDisposable disposable);
 
         #endregion

@@ -52,7 +52,7 @@ namespace PRIDETIX.SqlRace.Domain.Database
 
         /// <summary>
         /// True when any SQLite recorder with this connection identifier has a delete-on-close
-        /// option other than NoSessionDelete.
+        /// option other than DoNotDeleteSession.
         /// </summary>
         public bool DeleteSqliteSession(string connectionString)
         {

@@ -3,7 +3,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions;
 internal static class ParameterExtensions
 {
     /// <summary>
-    /// Only Parameter-type parameters that are Parameter and ScalarParameter-type ones that are ScalarParameter yield
+    /// Only Designed laps that are Parameter and Calculated ones that are ScalarParameter yield
     /// mappings; any other type or mismatch gives an empty list.
     /// </summary>
     public static IEnumerable<KeyValuePair<string, uint>> GetChannelMappings(this ParameterBase parameter)

@@ -5,7 +5,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions;
 internal static class ParameterValuesExtensions
 {
     /// <summary>
-    /// Slots past the copied count stay zeroed with status Sample. The count is the smallest of
+    /// Slots past the copied count stay zeroed with status Regular. The count is the smallest of
     /// the source length, destination length and numberOfSamples; for example 10, 8 and 5 copy 5.
     /// </summary>
     public static void CopyToArrays(this ParameterValuesBase parameterValues, int numberOfSamples,

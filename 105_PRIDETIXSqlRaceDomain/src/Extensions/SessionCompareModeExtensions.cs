@@ -12,7 +12,7 @@ internal static class SessionCompareModeExtensions
     }
 
     /// <summary>
-    /// Only WholeSession and AbsoluteWholeSession count.
+    /// Only RelativeWholeSession and AbsoluteWholeSession count.
     /// </summary>
     public static bool IsWholeSessionMode(this SessionCompareMode sessionCompareMode)
     {

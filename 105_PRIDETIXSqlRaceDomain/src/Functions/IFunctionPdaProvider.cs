@@ -6,7 +6,7 @@ using PRIDETIX.SqlRace.Domain.Parameters;
 namespace PRIDETIX.SqlRace.Domain.Functions
 {
     /// <summary>
-    /// Makes and manages data access objects for function parameters; one a session.
+    /// Makes and manages data access objects for function parameters.
     /// </summary>
     internal interface IFunctionPdaProvider : ISessionSpecific
     {

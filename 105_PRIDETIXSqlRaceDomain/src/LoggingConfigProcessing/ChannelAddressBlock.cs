@@ -3,8 +3,7 @@ using System.Collections.Generic;
 namespace PRIDETIX.SqlRace.Domain.LoggingConfigProcessing
 {
     /// <summary>
-    /// Channels logged at adjacent addresses of a packet, from Offset bytes after the packet base,
-    /// with each channel's sample size in bytes.
+    /// Channels logged at adjacent addresses of a packet, from Offset bytes after the packet base.
     /// </summary>
     internal sealed class ChannelAddressBlock
     {
@@ -17,12 +16,9 @@ namespace PRIDETIX.SqlRace.Domain.LoggingConfigProcessing
 
         public List<uint> ChannelIds { get; } = new List<uint>();
 
-        public List<byte> SampleSizes { get; } = new List<byte>();
-
         public void Add(uint channelId, byte sampleSizeInBytes)
         {
             ChannelIds.Add(channelId);
-            SampleSizes.Add(sampleSizeInBytes);
         }
     }
 }

@@ -18,8 +18,6 @@ namespace PRIDETIX.SqlRace.Domain.LoggingConfigProcessing
 
         public int Id { get; }
 
-        public IReadOnlyDictionary<uint, DataType> Addresses => addresses;
-
         /// <summary>
         /// A repeated address keeps the data type given last.
         /// </summary>

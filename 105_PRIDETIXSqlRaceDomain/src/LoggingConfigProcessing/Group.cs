@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace PRIDETIX.SqlRace.Domain.LoggingConfigProcessing
 {
     /// <summary>
@@ -7,8 +5,5 @@ namespace PRIDETIX.SqlRace.Domain.LoggingConfigProcessing
     /// </summary>
     internal sealed class Group
     {
-        internal string Name { get; set; }
-
-        internal IEnumerable<string> ParameterNames { get; set; } = new List<string>();
     }
 }

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace PRIDETIX.SqlRace.Domain.LoggingConfigProcessing
 {
     /// <summary>
@@ -8,8 +6,5 @@ namespace PRIDETIX.SqlRace.Domain.LoggingConfigProcessing
     /// </summary>
     internal sealed class LoggingConfiguration
     {
-        internal List<Pgv> Pgvs { get; } = new List<Pgv>();
-
-        internal RowChannelMappings RowChannelMappings { get; } = new RowChannelMappings();
     }
 }

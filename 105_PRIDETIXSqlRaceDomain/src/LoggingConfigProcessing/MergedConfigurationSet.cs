@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 namespace PRIDETIX.SqlRace.Domain.LoggingConfigProcessing
 {
     /// <summary>
@@ -7,8 +5,5 @@ namespace PRIDETIX.SqlRace.Domain.LoggingConfigProcessing
     /// </summary>
     internal sealed class MergedConfigurationSet
     {
-        internal List<PgvInfo> PgvInfos { get; } = new List<PgvInfo>();
-
-        internal ConfigurationSetData ConfigurationSetData { get; } = new ConfigurationSetData();
     }
 }

@@ -17,8 +17,6 @@ namespace PRIDETIX.SqlRace.Domain.Query
             this.filePaths = new HashSet<string>(filePaths, StringComparer.OrdinalIgnoreCase);
         }
 
-        public IReadOnlyCollection<string> FilePaths => filePaths;
-
         public bool IsMatch(ISessionSummary sessionSummary)
         {
             return !string.IsNullOrEmpty(sessionSummary.FileSessionPath) && filePaths.Contains(sessionSummary.FileSessionPath);

@@ -60,7 +60,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         }
 
         /// <summary>
-        /// Selected for FormulaConversion messages from version 13.
+        /// Selected for FormulaConversion messages at version SqlRace2_1.
         /// </summary>
         public SerializerSelector selector => new SerializerSelector(MessageEntityType.FormulaConversion,
             MessageVersion.Version13);

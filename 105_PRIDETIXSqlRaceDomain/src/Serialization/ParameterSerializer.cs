@@ -8,7 +8,7 @@ using System.Linq;
 namespace PRIDETIX.SqlRace.Domain.Serialization
 {
     /// <summary>
-    /// Version 0 of the parameter message, selected by MessageVersion.Version0. Later versions repeat
+    /// Version 0 of the parameter message, selected by MessageVersion.None. Later versions repeat
     /// this field order and append new fields at the end, so older readers stop before fields they
     /// do not know.
     /// </summary>

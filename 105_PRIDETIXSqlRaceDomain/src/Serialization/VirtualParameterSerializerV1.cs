@@ -83,7 +83,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         {
             get
             {
-                // This class registers under MessageVersion.Version2, not Version1, so messages tagged Version2
+                // This class registers under MessageVersion.V2, not V1, so messages tagged V2
                 // carry the trailing format override.
                 return new SerializerSelector(
                                               MessageEntityType.VirtualParameter,

@@ -19,7 +19,7 @@ namespace PRIDETIX.SqlRace.Domain.Sort
 
         public int Compare(ISessionSummary sessionSummary1, ISessionSummary sessionSummary2)
         {
-            // Unspecified leaves every pair equal, so the sort order is not changed.
+            // None leaves every pair equal, so the sort order is not changed.
             if (sortOrder == SortOrder.Unspecified)
             {
                 return 0;

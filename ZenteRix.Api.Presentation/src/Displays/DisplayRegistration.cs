@@ -20,11 +20,5 @@ namespace ZenteRix.Api.Presentation.Displays
         public Type ViewModelType { get; set; }
 
         public DisplayCommandRegistration MenuRegistration { get; set; }
-
-        public DisplayCommandRegistration ToolbarRegistration { get; set; }
-
-        public Type DisplayPropertiesViewModelType { get; set; }
-
-        public Type ParameterPropertiesViewModelType { get; set; }
     }
 }

@@ -3,8 +3,7 @@ using System;
 namespace ZenteRix.Api.Presentation.Displays
 {
     /// <summary>
-    /// A display type registered by a plug-in: its name, the types of its view and view model, its menu entry and
-    /// toolbar button, and the view models of its display and parameter properties.
+    /// A display type registered by a plug-in: its name, the types of its view and view model, and its menu entry.
     /// </summary>
     public interface IDisplayRegistration
     {
@@ -20,11 +19,5 @@ namespace ZenteRix.Api.Presentation.Displays
         Type ViewModelType { get; }
 
         DisplayCommandRegistration MenuRegistration { get; }
-
-        DisplayCommandRegistration ToolbarRegistration { get; }
-
-        Type DisplayPropertiesViewModelType { get; }
-
-        Type ParameterPropertiesViewModelType { get; }
     }
 }

@@ -5,9 +5,5 @@ namespace ZenteRix.Api.AxisMapping
     /// </summary>
     public interface IXAxisMappingConfigurationView
     {
-        /// <summary>
-        /// Tells the view whether its mapping is the selected one.
-        /// </summary>
-        void ChangeSelectionState(bool isSelected);
     }
 }

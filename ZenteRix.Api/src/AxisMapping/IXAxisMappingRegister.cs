@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace ZenteRix.Api.AxisMapping
 {
@@ -9,7 +8,5 @@ namespace ZenteRix.Api.AxisMapping
     public interface IXAxisMappingRegister
     {
         void RegisterXAxisMappingType<T>(Guid identifier, string name) where T : IXAxisMapping;
-
-        IReadOnlyList<XAxisMappingTypeRegistration> XAxisMappingTypes { get; }
     }
 }

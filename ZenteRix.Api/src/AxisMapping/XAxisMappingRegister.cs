@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace ZenteRix.Api.AxisMapping
 {
@@ -11,17 +10,6 @@ namespace ZenteRix.Api.AxisMapping
     {
         private readonly object sync = new object();
         private readonly List<XAxisMappingTypeRegistration> registrations = new List<XAxisMappingTypeRegistration>();
-
-        public IReadOnlyList<XAxisMappingTypeRegistration> XAxisMappingTypes
-        {
-            get
-            {
-                lock (sync)
-                {
-                    return registrations.ToList();
-                }
-            }
-        }
 
         public void RegisterXAxisMappingType<T>(Guid identifier, string name) where T : IXAxisMapping
         {

@@ -9,10 +9,5 @@ namespace ZenteRix.Api.Recorders
     {
         void AddConfiguration(Guid instanceIdentifier, string dbEngine, string dataSource, string connectionIdentifier,
             string sqlRaceConnectionString, bool deleteSessionOnClose);
-
-        /// <summary>
-        /// The configuration of the recorder; false when it has none.
-        /// </summary>
-        bool TryGetConfiguration(Guid instanceIdentifier, out RecorderConfiguration configuration);
     }
 }

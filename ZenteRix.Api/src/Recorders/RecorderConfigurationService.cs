@@ -16,10 +16,5 @@ namespace ZenteRix.Api.Recorders
             configurations[instanceIdentifier] = new RecorderConfiguration(dbEngine, dataSource, connectionIdentifier, sqlRaceConnectionString,
                 deleteSessionOnClose);
         }
-
-        public bool TryGetConfiguration(Guid instanceIdentifier, out RecorderConfiguration configuration)
-        {
-            return configurations.TryGetValue(instanceIdentifier, out configuration);
-        }
     }
 }

@@ -7,8 +7,8 @@ using ZenteRix.Api.Presentation.Displays;
 namespace ZenteRix.Client.Presentation.Displays
 {
     /// <summary>
-    /// <see cref="IDisplayRegistry"/>: one registration a display type, to which the menu, toolbar and
-    /// properties registrations are added in any order; a later registration of a part replaces the earlier one.
+    /// <see cref="IDisplayRegistry"/>: one registration a display type, to which the view and menu
+    /// registrations are added in any order; a later registration of a part replaces the earlier one.
     /// </summary>
     public sealed class DisplayRegistry : IDisplayRegistry
     {
@@ -25,22 +25,20 @@ namespace ZenteRix.Client.Presentation.Displays
 
         public void RegisterMenu(string displayType, string name, string description, string iconUri)
         {
-            Update(displayType, r => r.MenuRegistration = new DisplayCommandRegistration(name, description, iconUri, false));
+            Update(displayType, r => r.MenuRegistration = new DisplayCommandRegistration(name, description, iconUri));
         }
 
+        // Nothing reads the toolbar and properties registrations yet: they are accepted and not kept.
         public void RegisterToolbar(string displayType, string name, string description, string iconUri, bool isHidden)
         {
-            Update(displayType, r => r.ToolbarRegistration = new DisplayCommandRegistration(name, description, iconUri, isHidden));
         }
 
         public void RegisterDisplayProperties<TPropertiesViewModel>(string displayType)
         {
-            Update(displayType, r => r.DisplayPropertiesViewModelType = typeof(TPropertiesViewModel));
         }
 
         public void RegisterParameterProperties<TPropertiesViewModel>(string displayType)
         {
-            Update(displayType, r => r.ParameterPropertiesViewModelType = typeof(TPropertiesViewModel));
         }
 
         public IDisplayRegistration GetRegistration(string displayType)

@@ -19,10 +19,7 @@ namespace ZenteRix.Platform.Presentation.Wpf.ParameterProperties
         protected SelectedParameterPropertiesViewModel(IParameterPropertyService parameterPropertyService, IParameterController parameterController,
             ISignalBus signalBus, IDispatcherSchedulerProvider dispatcherSchedulerProvider, IFunctionService functionService)
         {
-            ParameterPropertyService = parameterPropertyService;
             ParameterController = parameterController;
-            SignalBus = signalBus;
-            DispatcherSchedulerProvider = dispatcherSchedulerProvider;
             this.functionService = functionService;
         }
 
@@ -33,15 +30,9 @@ namespace ZenteRix.Platform.Presentation.Wpf.ParameterProperties
         /// </summary>
         public string Name => ParameterController.Name;
 
-        protected IParameterPropertyService ParameterPropertyService { get; }
-
         protected double FilterFrequency => ParameterController.FilterFrequency;
 
         protected FilterType FilterType => ParameterController.FilterType;
-
-        protected ISignalBus SignalBus { get; }
-
-        protected IDispatcherSchedulerProvider DispatcherSchedulerProvider { get; }
 
         protected void UpdateFunctionDefinitionFormatString(string functionName, string formatString)
         {

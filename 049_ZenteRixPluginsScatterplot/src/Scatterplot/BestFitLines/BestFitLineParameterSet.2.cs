@@ -12,7 +12,23 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.BestFitLines
     /// </remarks>
     public partial class BestFitLineParameterSet
     {
-        public DelegateCommand<Guid> GetDataSetBestfitLineCoefficientsCommand { get; set; }
+        private DelegateCommand<Guid> getDataSetBestfitLineCoefficientsCommand;
+
+        // Created on first use, as the parameterless constructor is the one in BestFitLineParameterSet.cs:
+        // invokes the coefficient action, when one is set, and overwrites ReferenceCoefficients
+        // only when it returns a non-null array.
+        public DelegateCommand<Guid> GetDataSetBestfitLineCoefficientsCommand
+        {
+            get => getDataSetBestfitLineCoefficientsCommand ??= new DelegateCommand<Guid>(data =>
+            {
+                double[] result = GetDataSetBestfitLineCoefficientsAction?.Invoke(data);
+                if (result != null)
+                {
+                    ReferenceCoefficients = result;
+                }
+            });
+            set => getDataSetBestfitLineCoefficientsCommand = value;
+        }
 
         public Func<Guid, double[]> GetDataSetBestfitLineCoefficientsAction { get; set; }
     }

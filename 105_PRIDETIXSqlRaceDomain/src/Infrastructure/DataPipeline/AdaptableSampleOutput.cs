@@ -85,13 +85,13 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline
 
         public Sample PeekSampleAtOrBefore(long timestamp)
         {
-            // This Missing NaN result is returned when there are no samples or every sample is
+            // This Dispersed NaN result is returned when there are no samples or every sample is
             // after the timestamp.
             var bestPrevSample = new Sample(0, double.NaN, DataStatusType.Missing);
             for (var i = 0; i < Count; i++)
             {
                 var sampleTimestamp = samplesDataContainer.Timestamp[i];
-                // Matches are reported as Sample, whatever status was stored.
+                // Matches are reported as Good, whatever status was stored.
                 var nextBestPrevSample = new Sample(sampleTimestamp, samplesDataContainer.Data[i], DataStatusType.Sample);
 
                 if (sampleTimestamp == timestamp)

@@ -32,7 +32,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Licensing
         }
 
         /// <summary>
-        /// Returns null when the registry key (or, off Windows, the registry) is absent. A present key with no Licence value yields
+        /// Returns null when the registry key is absent. A present key with no Licence value yields
         /// a null licence, and no Team value yields a null team.
         /// </summary>
         public LicenceInformation GetLicence()

@@ -91,7 +91,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.SlowRow
                 if (isValueInError)
                 {
                     // Marks the whole request as in error, yet the sample is still added, flagged
-                    // with Incomplete.
+                    // with EvaluationError.
                     parameterData.IsInError = true;
                     dataStatusType |= DataStatusType.Incomplete;
                 }

@@ -17,28 +17,12 @@ namespace MA.Streaming.Core.Configs
             StreamCreationStrategy = streamCreationStrategy;
             BrokerUrl = brokerUrl;
             PartitionMappings = partitionMappings;
-            StreamApiPort = streamApiPort;
-            IntegrateSessionManagement = integrateSessionManagement;
-            IntegrateDataFormatManagement = integrateDataFormatManagement;
-            UseRemoteKeyGenerator = useRemoteKeyGenerator;
-            RemoteKeyGeneratorServiceAddress = remoteKeyGeneratorServiceAddress;
-            BatchingResponses = batchingResponses;
-            InitialisationTimeoutSeconds = initialisationTimeoutSeconds;
-            PrometheusMetricPort = prometheusMetricPort;
             DomainName = domainName;
         }
 
         public StreamCreationStrategy StreamCreationStrategy { get; }
         public string BrokerUrl { get; }
         public IReadOnlyList<PartitionMapping> PartitionMappings { get; }
-        public int StreamApiPort { get; }
-        public bool IntegrateSessionManagement { get; }
-        public bool IntegrateDataFormatManagement { get; }
-        public bool UseRemoteKeyGenerator { get; }
-        public string RemoteKeyGeneratorServiceAddress { get; }
-        public bool BatchingResponses { get; }
-        public int InitialisationTimeoutSeconds { get; }
-        public int PrometheusMetricPort { get; }
         public string DomainName { get; }
     }
 }

@@ -24,7 +24,7 @@ namespace MA.Streaming.Core.InProcess
 
         public string DataSource { get; }
         public string SessionKey { get; }
-        public string Identifier { get; internal set; }
+        public string Identifier { get; }
         public string Type { get; }
         public uint Version { get; }
         public Dictionary<string, string> Details { get; }

@@ -20,11 +20,9 @@ namespace MA.Streaming.Core.InProcess
         private readonly Dictionary<(string dataSource, string sessionKey), List<BrokerPacket>> packets = new();
         private readonly Dictionary<(string dataSource, string sessionKey), List<Action<BrokerPacket>>> packetSubscribers = new();
         private readonly Dictionary<(string dataSource, ulong id), IReadOnlyList<string>> parameterFormats = new();
-        private readonly Dictionary<(string dataSource, ulong id), string> eventFormats = new();
         private ulong nextPacketId = 1;
 
         public event EventHandler<BrokerSession> SessionStarted;
-        public event EventHandler<BrokerSession> SessionUpdated;
         public event EventHandler<BrokerSession> SessionEnded;
 
         public static InProcessStreamBroker For(string brokerUrl)
@@ -45,14 +43,6 @@ namespace MA.Streaming.Core.InProcess
 
             SessionStarted?.Invoke(this, session);
             return session;
-        }
-
-        public void UpdateSessionIdentifier(string dataSource, string sessionKey, string identifier)
-        {
-            var session = GetSession(dataSource, sessionKey)
-                          ?? throw new InvalidOperationException($"Session {sessionKey} of {dataSource} is not known.");
-            session.Identifier = identifier;
-            SessionUpdated?.Invoke(this, session);
         }
 
         public void EndSession(string dataSource, string sessionKey)
@@ -149,27 +139,11 @@ namespace MA.Streaming.Core.InProcess
             }
         }
 
-        public void RegisterEventFormat(string dataSource, ulong dataFormatId, string eventIdentifier)
-        {
-            lock (brokerLock)
-            {
-                eventFormats[(dataSource, dataFormatId)] = eventIdentifier;
-            }
-        }
-
         public IReadOnlyList<string> GetParameterFormat(string dataSource, ulong dataFormatId)
         {
             lock (brokerLock)
             {
                 return parameterFormats.TryGetValue((dataSource, dataFormatId), out var list) ? list : null;
-            }
-        }
-
-        public string GetEventFormat(string dataSource, ulong dataFormatId)
-        {
-            lock (brokerLock)
-            {
-                return eventFormats.TryGetValue((dataSource, dataFormatId), out var name) ? name : null;
             }
         }
     }

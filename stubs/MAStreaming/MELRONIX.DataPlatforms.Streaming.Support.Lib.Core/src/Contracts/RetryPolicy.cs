@@ -7,13 +7,9 @@ namespace MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts
     {
         public RetryPolicy(int maxRetries, TimeSpan retryDelay, RetryMode retryMode)
         {
-            MaxRetries = maxRetries;
-            RetryDelay = retryDelay;
             RetryMode = retryMode;
         }
 
-        public int MaxRetries { get; }
-        public TimeSpan RetryDelay { get; }
         public RetryMode RetryMode { get; }
     }
 }

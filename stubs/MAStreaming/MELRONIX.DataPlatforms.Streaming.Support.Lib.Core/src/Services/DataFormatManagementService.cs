@@ -26,10 +26,8 @@ namespace MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Services
                 return ApiResult<EventFormatInfo>.Fail("Data format service is not started.");
             }
 
-            var name = broker.GetEventFormat(dataSource, dataFormatId);
-            return name is null
-                ? ApiResult<EventFormatInfo>.Fail($"Data format {dataFormatId} of {dataSource} is not known.")
-                : ApiResult<EventFormatInfo>.Ok(new EventFormatInfo(dataFormatId, name));
+            // The in-process broker registers no event formats.
+            return ApiResult<EventFormatInfo>.Fail($"Data format {dataFormatId} of {dataSource} is not known.");
         }
 
         public ApiResult<ParameterListFormatInfo> GetParametersList(string dataSource, ulong dataFormatId)

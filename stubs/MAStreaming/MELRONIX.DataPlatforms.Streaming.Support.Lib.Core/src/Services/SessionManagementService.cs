@@ -55,7 +55,6 @@ namespace MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Services
             }
 
             broker.SessionStarted += Broker_SessionStarted;
-            broker.SessionUpdated += Broker_SessionUpdated;
             broker.SessionEnded += Broker_SessionEnded;
             started = true;
         }
@@ -68,7 +67,6 @@ namespace MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Services
             }
 
             broker.SessionStarted -= Broker_SessionStarted;
-            broker.SessionUpdated -= Broker_SessionUpdated;
             broker.SessionEnded -= Broker_SessionEnded;
             started = false;
         }
@@ -79,8 +77,6 @@ namespace MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Services
         }
 
         private void Broker_SessionStarted(object sender, BrokerSession e) => LiveSessionStarted?.Invoke(this, new SessionInfo(e));
-
-        private void Broker_SessionUpdated(object sender, BrokerSession e) => LiveSessionStateChange?.Invoke(this, new SessionInfo(e));
 
         private void Broker_SessionEnded(object sender, BrokerSession e) => LiveSessionEnded?.Invoke(this, new SessionInfo(e));
     }

@@ -14,8 +14,6 @@ namespace MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.ReadingMod
             SessionIdentifierPattern = dataRegexFilter;
             ReadingType = readingType;
             Streams = validDataStreams;
-            IncludeMainStream = includeMainStream;
-            ReadingTimeoutSeconds = readingTimeoutSeconds;
             SessionKey = sessionKey;
             LiveType = liveType;
         }
@@ -24,8 +22,6 @@ namespace MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.ReadingMod
         public string SessionIdentifierPattern { get; }
         public ReadingType ReadingType { get; }
         public IReadOnlyList<string> Streams { get; }
-        public bool IncludeMainStream { get; }
-        public int ReadingTimeoutSeconds { get; }
         public string SessionKey { get; }
         public LiveReadingType LiveType { get; }
     }
