@@ -1,4 +1,5 @@
 using System;
+using ZenteRix.Api;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Plugins;
 using ZenteRix.Api.Presentation.Commands;

@@ -63,8 +63,8 @@ namespace ZenteRix.Plugins.StreamApiRecorder
                 this.streamApiConfigurationService.ConfigSubCategory);
             // The recorder and its editor are both keyed by StreamApiRecorder.UniqueId; the two
             // registrations must use the same id so the host can pair a recorder with its editor.
-            this.recordersService.Register<StreamApiRecorder>(StreamApiRecorder.UniqueId, Resources.RecorderName);
-            this.recorderEditorService.Register<StreamApiRecorderView, StreamApiRecorderViewModel>(StreamApiRecorder.UniqueId, "STR");
+            this.recordersService.Register<Recorder.StreamApiRecorder>(Recorder.StreamApiRecorder.UniqueId, Resources.RecorderName);
+            this.recorderEditorService.Register<StreamApiRecorderView, StreamApiRecorderViewModel>(Recorder.StreamApiRecorder.UniqueId, "STR");
         }
     }
 }

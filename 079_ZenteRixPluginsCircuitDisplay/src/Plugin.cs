@@ -120,7 +120,7 @@ namespace ZenteRix.Plugins.CircuitDisplay
             this.displayRegistry.Register<CircuitDisplayView, CircuitDisplayViewModel>(this.Name);
 
             this.displayRegistry.RegisterMenu(this.Name, Properties.Resources.PluginDescription, Properties.Resources.PluginDescription, PluginIconPath);
-            this.displayRegistry.RegisterToolbar(this.Name, Properties.Resources.PluginDescription, Properties.Resources.PluginDescription, PluginIconPath, isHotButton: true);
+            this.displayRegistry.RegisterToolbar(this.Name, Properties.Resources.PluginDescription, Properties.Resources.PluginDescription, PluginIconPath, true);
             this.displayRegistry.RegisterDisplayProperties<CircuitDisplayPropertiesViewModel>(this.Name);
             this.displayRegistry.RegisterParameterProperties<CircuitParameterPropertiesViewModel>(this.Name);
 

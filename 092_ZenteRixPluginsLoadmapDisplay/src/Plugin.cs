@@ -7,7 +7,6 @@ using SciChart.Charting;
 using ZenteRix.Api;
 using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Plugins;
-using ZenteRix.Api.Plugins.Extensions;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Presentation.ParameterBrowser;
 using ZenteRix.Api.Signals;

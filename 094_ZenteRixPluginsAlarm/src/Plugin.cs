@@ -1,3 +1,4 @@
+using Autofac;
 using ZenteRix.Api;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;

@@ -4,6 +4,8 @@ using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Abstractions;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Abstractions.Configs;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Abstractions.Factories;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Factories;
+using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Factories.Configuration;
+using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Factories.Data;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Filters;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Providers;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.PromMetrics;
@@ -51,9 +53,20 @@ public class ReaderModule : Module, IReaderModule
 
         var dataFeeder = new DataFeeder(logger, readingModuleMetrics);
         DataFeeder = dataFeeder;
-        var essentialsPacketFilter = new EssentialsHandlerPacketFilter(dataFeeder);
-        var mainHandlerPacketFilter = new MainHandlerPacketFilter(dataFeeder);
-        var packetHandlerProvider = new PacketHandlerProvider(essentialsPacketFilter, mainHandlerPacketFilter, dataFeeder);
+        // The converter receives every packet the feeder does, for a recorder that takes
+        // converted containers through its input pipeline (see StreamRecorder).
+        var textConversionFactory = new TextConversionDefinitionFactory();
+        var packetContainerConverter = new PacketContainerConverter(logger, packetReadingConfiguration.DataSource,
+            new ErrorDataFactory(), new EventDataFactory(), new PeriodicDataFactory(), new RowDataFactory(), new SynchroDataFactory(),
+            new MarkerDataFactory(),
+            new ConfigurationDataFactory(new EventDefinitionFactory(textConversionFactory), new ParameterDefinitionFactory(textConversionFactory),
+                new GroupDefinitionFactory()),
+            new RawCanDataFactory());
+        PacketContainerConverter = packetContainerConverter;
+        var packetHandlers = new PacketHandlers(dataFeeder, packetContainerConverter);
+        var essentialsPacketFilter = new EssentialsHandlerPacketFilter(packetHandlers);
+        var mainHandlerPacketFilter = new MainHandlerPacketFilter(packetHandlers);
+        var packetHandlerProvider = new PacketHandlerProvider(essentialsPacketFilter, mainHandlerPacketFilter, packetHandlers);
 
         // Support library calls are retried up to 10 times, 5 seconds apart, in permanent mode.
         supportLibApi = new SupportLibApiFactory().Create(supportLibLogger, streamingApiConfiguration,
@@ -84,6 +97,11 @@ public class ReaderModule : Module, IReaderModule
 
     /// <inheritdoc />
     public ISessionInfoProvider SessionInfoProvider => sessionInfoProvider;
+
+    /// <summary>
+    ///     Raises the received packets converted into packet containers.
+    /// </summary>
+    public IPacketContainerConverter PacketContainerConverter { get; }
 
     /// <inheritdoc />
     protected override void Initialising()

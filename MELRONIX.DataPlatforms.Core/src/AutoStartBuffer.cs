@@ -13,5 +13,13 @@ namespace MELRONIX.DataPlatforms.Core
         {
             Run();
         }
+
+        /// <summary>
+        /// A buffer with no consumer: its items reach subscribers only through ItemReady.
+        /// </summary>
+        public AutoStartBuffer(ILogger logger, string name, IBufferMetricUpdater metricUpdater)
+            : this(logger, name, metricUpdater, null)
+        {
+        }
     }
 }

@@ -118,6 +118,11 @@ namespace MELRONIX.DataPlatforms.Core
                         Interlocked.Decrement(ref count);
                         metricUpdater?.Decrement();
                         ItemReady?.Invoke(this, item);
+                        if (consumer == null)
+                        {
+                            continue;
+                        }
+
                         try
                         {
                             await consumer.Consume(item);

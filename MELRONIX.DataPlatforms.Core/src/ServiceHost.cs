@@ -19,6 +19,12 @@ namespace MELRONIX.DataPlatforms.Core
         private readonly IServiceProvider serviceProvider;
 
         public ServiceHost(ILogger logger, ICancellationTokenProvider cancellationTokenProvider,
+            ServiceRepository serviceRepository)
+            : this(logger, cancellationTokenProvider, serviceRepository, null)
+        {
+        }
+
+        public ServiceHost(ILogger logger, ICancellationTokenProvider cancellationTokenProvider,
             ServiceRepository serviceRepository, IServiceProvider serviceProvider)
         {
             this.logger = logger;
@@ -53,6 +59,28 @@ namespace MELRONIX.DataPlatforms.Core
                 logger.Info($"Stopping {service.Name}.");
                 service.Stop();
             }
+        }
+
+        /// <summary>
+        /// Raised with the UTC time once Terminate has finished.
+        /// </summary>
+        public event EventHandler<DateTime> TerminationComplete;
+
+        /// <summary>
+        /// Ends the host: the services still started are stopped, then TerminationComplete is
+        /// raised.
+        /// </summary>
+        public void Terminate()
+        {
+            cancellationTokenProvider.Cancel();
+            foreach (var service in GetServices().Where(x => x.IsStarted))
+            {
+                logger.Info($"Stopping {service.Name}.");
+                service.Stop();
+            }
+
+            logger.Info("Service host terminated.");
+            TerminationComplete?.Invoke(this, DateTime.UtcNow);
         }
 
         private IReadOnlyList<IService> GetServices()

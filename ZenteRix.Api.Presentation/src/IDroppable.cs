@@ -10,5 +10,10 @@ namespace ZenteRix.Api.Presentation
         /// the data was not taken.
         /// </summary>
         bool Drop(object data, IDropTarget dropTarget = null, bool removeDragSource = false);
+
+        /// <summary>
+        /// The data types the target takes; none unless the target names them.
+        /// </summary>
+        System.Type[] DataTypes => System.Array.Empty<System.Type>();
     }
 }

@@ -10,13 +10,18 @@ namespace ZenteRix.Api.Presentation
         IWindow Load(string windowName);
 
         /// <summary>
-        /// Shows the error filter window (registered by the error filter display as "ErrorFilterWindow").
+        /// Shows the error filter window through the error filter plug-in, when that plug-in is initialised.
         /// </summary>
-        IWindow ShowErrorFilterWindow();
+        void ShowErrorFilterWindow();
 
         /// <summary>
-        /// Shows the event filter window (registered by the event filter display as "EventFilterWindow").
+        /// Shows the event filter window through the event filter plug-in, when that plug-in is initialised.
         /// </summary>
-        IWindow ShowEventFilterWindow();
+        void ShowEventFilterWindow();
+
+        /// <summary>
+        /// Shows the parameter properties window for the parameters selected on the active display.
+        /// </summary>
+        void ShowParameterProperties();
     }
 }

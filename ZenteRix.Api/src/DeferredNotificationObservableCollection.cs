@@ -77,6 +77,29 @@ namespace ZenteRix.Api
         /// <summary>
         /// Replaces the contents with <paramref name="items"/>, notifying once.
         /// </summary>
+        /// <summary>
+        /// Adds the items at the end, notifying once.
+        /// </summary>
+        public void AddRange(IEnumerable<T> items)
+        {
+            deferNotifications = true;
+            try
+            {
+                foreach (var item in items)
+                {
+                    Add(item);
+                }
+            }
+            finally
+            {
+                deferNotifications = false;
+            }
+
+            OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
+            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
+            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+        }
+
         public void ClearAndAddRange(IEnumerable<T> items)
         {
             deferNotifications = true;

@@ -24,5 +24,15 @@ namespace ZenteRix.Api
         }
 
         public static bool IsNot(this double value, double other) => !value.Is(other);
+
+        /// <summary>
+        /// The value the fraction of the way from start to end (0 gives start, 1 gives end).
+        /// </summary>
+        public static double Lerp(double start, double end, double fraction) => start + (end - start) * fraction;
+
+        /// <summary>
+        /// The remainder of the division, with the sign of the divisor (so -1 mod 360 is 359).
+        /// </summary>
+        public static double Mod(this double value, double divisor) => ((value % divisor) + divisor) % divisor;
     }
 }

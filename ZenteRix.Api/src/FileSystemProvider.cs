@@ -46,6 +46,37 @@ namespace ZenteRix.Api
             }
         }
 
+        public IFileStreamAdapter OpenFileOrCreate(string filePath, FileMode fileMode, FileAccess fileAccess, FileShare fileShare)
+        {
+            var folder = Path.GetDirectoryName(filePath);
+            if (fileMode != FileMode.Open && fileMode != FileMode.Truncate && !string.IsNullOrEmpty(folder))
+            {
+                Directory.CreateDirectory(folder);
+            }
+
+            return new FileStreamAdapter(new FileStream(filePath, fileMode, fileAccess, fileShare));
+        }
+
+        public Stream OpenRead(string filePath) => File.OpenRead(filePath);
+
+        public Stream OpenFile(string filePath, FileMode fileMode, FileAccess fileAccess, FileShare fileShare) =>
+            new FileStream(filePath, fileMode, fileAccess, fileShare);
+
+        public bool CanWriteToFolder(string folderPath)
+        {
+            try
+            {
+                Directory.CreateDirectory(folderPath);
+                var probe = Path.Combine(folderPath, Path.GetRandomFileName());
+                new FileStream(probe, FileMode.CreateNew, FileAccess.Write, FileShare.None, 1, FileOptions.DeleteOnClose).Dispose();
+                return true;
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                return false;
+            }
+        }
+
         public void CreateTextFileWithContent(string filePath, string content)
         {
             var folder = Path.GetDirectoryName(filePath);

@@ -31,6 +31,26 @@ namespace ZenteRix.Api
 
         void CreateTextFileWithContent(string filePath, string content);
 
+        /// <summary>
+        /// Opens the file in the mode given (creating its folder when the mode may create the file).
+        /// </summary>
+        IFileStreamAdapter OpenFileOrCreate(string filePath, FileMode fileMode, FileAccess fileAccess, FileShare fileShare);
+
+        /// <summary>
+        /// Opens the file for reading (the caller disposes the stream); throws when it cannot be read.
+        /// </summary>
+        Stream OpenRead(string filePath);
+
+        /// <summary>
+        /// Opens the file in the mode given (a FileStream; the caller disposes it).
+        /// </summary>
+        Stream OpenFile(string filePath, FileMode fileMode, FileAccess fileAccess, FileShare fileShare);
+
+        /// <summary>
+        /// Whether a file can be written in the folder (it is created when missing).
+        /// </summary>
+        bool CanWriteToFolder(string folderPath);
+
         string GetDirectoryName(string path);
 
         string GetFileNameWithExtension(string path);

@@ -43,6 +43,17 @@ namespace ZenteRix.Api
             }
         }
 
+        /// <summary>
+        /// Sets each key of the range to its value, adding the keys not held yet.
+        /// </summary>
+        public void AddOrUpdateRange(IDictionary<TKey, TValue> range)
+        {
+            foreach (var pair in range)
+            {
+                this[pair.Key] = pair.Value;
+            }
+        }
+
         public void Add(TKey key, TValue value)
         {
             items.Add(key, value);

@@ -8,6 +8,10 @@ namespace ZenteRix.Api
         Left,
         Top,
         Right,
-        Bottom
+        Bottom,
+        South,
+        East,
+        SouthWest,
+        SouthEast
     }
 }

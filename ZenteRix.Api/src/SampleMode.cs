@@ -11,6 +11,26 @@ namespace ZenteRix.Api
         Resampled,
         Hybrid,
         Average,
-        Last
+        Last,
+
+        /// <summary>
+        /// The samples of the range the scene pans over.
+        /// </summary>
+        ScenePanning,
+
+        /// <summary>
+        /// Values interpolated over the window shown.
+        /// </summary>
+        WindowInterpolate,
+
+        /// <summary>
+        /// The mean of the samples around each time.
+        /// </summary>
+        Mean,
+
+        /// <summary>
+        /// The raw samples as stored.
+        /// </summary>
+        RawDataSample
     }
 }

@@ -1,5 +1,26 @@
 using Autofac;
+using PRIDETIX.SqlRace.Domain.Services;
+using ZenteRix.Api.AxisMapping;
+using ZenteRix.Api.Configuration;
+using ZenteRix.Api.Diagnostics;
+using ZenteRix.Api.Core.Sessions;
+using ZenteRix.Api.Data.DataSource;
+using ZenteRix.Api.Data.Events.Interfaces;
+using ZenteRix.Api.Data.ParameterDataAccess;
 using ZenteRix.Api.Data.Sessions;
+using ZenteRix.Api.Data;
+using ZenteRix.Api.Search;
+using IAutomationServicesRegistry = ZenteRix.Automation.Api.IAutomationServicesRegistry;
+using ZenteRix.Client.Platform.Automation;
+using ZenteRix.Client.Platform.AxisMapping;
+using ZenteRix.Client.Platform.Search;
+using ZenteRix.Client.Platform.Configuration;
+using ZenteRix.Client.Platform.Data;
+using ZenteRix.Client.Platform.Data.Events;
+using ZenteRix.Client.Platform.Diagnostics;
+using ZenteRix.Client.Platform.Data.ParameterDataAccess;
+using ZenteRix.Client.Platform.Recorders;
+using ZenteRix.Api.Recorders;
 using ZenteRix.Client.Platform.Sessions;
 using ZenteRix.Platform.Diagnostics.AppInsights;
 using ZenteRix.Platform.Interfaces;
@@ -16,7 +37,28 @@ namespace ZenteRix.Client.Platform
         {
             builder.RegisterType<TelemetryClient>().As<ITelemetryClient>().SingleInstance();
             builder.RegisterType<SessionService>().As<ISessionService>().SingleInstance();
+            builder.RegisterType<SessionReferenceService>().As<ISessionReferenceService>().SingleInstance();
+            builder.RegisterType<SessionMarkerService>().As<ZenteRix.Api.Services.ISessionMarkerService>().SingleInstance();
+            builder.RegisterType<SessionLoadRequestFactory>().As<ISessionLoadRequestFactory>().SingleInstance();
+            builder.RegisterType<SessionUnloadRequestFactory>().As<ISessionUnloadRequestFactory>().SingleInstance();
+            builder.RegisterType<TransientDataSourceFactory>().As<ITransientDataSourceFactory>().SingleInstance();
+            builder.RegisterType<ProgressSessionProcessingStatusUpdateFactory>().As<IProgressSessionProcessingStatusUpdateFactory>().SingleInstance();
+            builder.RegisterType<PdaService>().As<IPdaService>().SingleInstance();
+            builder.RegisterType<EventDefinitionProvider>().As<IEventDefinitionProvider>().SingleInstance();
+            builder.RegisterType<EventDataProvider>().As<IEventDataProvider>().SingleInstance();
+            builder.RegisterType<SessionEventService>().As<ISessionEventService>().SingleInstance();
+            builder.RegisterType<TransientDataService>().As<ITransientDataService>().SingleInstance();
+            builder.RegisterType<SessionQueryService>().As<ISessionQueryService>().SingleInstance();
+            builder.RegisterType<AutomationServicesRegistry>().As<IAutomationServicesRegistry>().SingleInstance();
+            builder.RegisterType<PreviewFeaturesConfigurationService>().As<IPreviewFeaturesConfigurationService>().SingleInstance();
+            builder.RegisterType<RecordersService>().As<IRecordersService>().SingleInstance();
+            builder.RegisterType<RecordersMappingManager>().As<IRecordersMappingManager>().SingleInstance();
+            builder.RegisterType<XAxisMappingsController>().As<IXAxisMappingsController>().SingleInstance();
+            builder.RegisterType<DistanceModeSettingService>().As<IDistanceModeSettingService>().SingleInstance();
+            builder.RegisterType<DistanceModeConfigurationService>().As<IDistanceModeConfigurationService>().SingleInstance();
+            builder.Register(c => new ProfilingService()).As<IProfilingService2>().SingleInstance();
             builder.RegisterType<JsonFileSerializer>().As<IFileSerializer>().SingleInstance();
+            builder.RegisterType<JsonFormatAdapter>().As<IJsonFormatAdapter>();
         }
     }
 }

@@ -1,14 +1,25 @@
 using Autofac;
 using ZenteRix.Api.Presentation;
+using ZenteRix.Api.Presentation.ParameterProperties;
 using ZenteRix.Api.Presentation.Views;
 using ZenteRix.Api.Presentation.Windows;
+using ZenteRix.Platform.Data;
+using ZenteRix.Platform.Interfaces;
+using ZenteRix.Platform.Services;
+using ZenteRix.Platform.Presentation.Wpf.AxisMapping;
+using ZenteRix.Platform.Presentation.Wpf.CommandSignalHandlers;
+using ZenteRix.Platform.Presentation.Wpf.Interfaces.AxisMapping;
+using ZenteRix.Platform.Presentation.Wpf.ParameterProperties;
 using ZenteRix.Platform.Presentation.Wpf.Views;
 
 namespace ZenteRix.Platform.Presentation.Wpf
 {
     /// <summary>
     /// Registers the platform's presentation services: the view registry, the view factory, the window
-    /// loader and the view service.
+    /// loader, the view service, the data source presenters, the parameter properties container view model,
+    /// the x-axis mapping view model factory, the C-style format string converter, the queue processors, the
+    /// system process service and the print handlers;
+    /// hands the built container to the <see cref="ServiceLocator"/>.
     /// </summary>
     public sealed class PresentationModule : Module
     {
@@ -18,6 +29,15 @@ namespace ZenteRix.Platform.Presentation.Wpf
             builder.RegisterType<ViewFactory>().As<IViewFactory>().SingleInstance();
             builder.RegisterType<WindowLoader>().As<IWindowLoader>().SingleInstance();
             builder.RegisterType<ViewService>().As<IViewService>().SingleInstance();
+            builder.RegisterType<DataSourcePresenterService>().As<IDataSourcePresenterService>().SingleInstance();
+            builder.RegisterGeneric(typeof(SelectedParameterPropertiesContainerViewModel<>)).As(typeof(ISelectedParameterPropertiesContainerViewModel<>));
+            builder.RegisterType<XAxisMappingAdapterViewModelFactory>().As<IXAxisMappingAdapterViewModelFactory>().SingleInstance();
+            builder.RegisterType<CStyleStringFormatConverter>().As<ICStyleStringFormatConverter>().SingleInstance();
+            builder.RegisterGeneric(typeof(QueueProcessor<>)).As(typeof(IQueueProcessor<>));
+            builder.RegisterType<SystemProcessService>().As<ISystemProcessService>().SingleInstance();
+            builder.RegisterType<HandlePrintPreviewDisplay>().AsSelf();
+            builder.RegisterType<HandleSystemPrintDisplay>().AsSelf();
+            builder.RegisterBuildCallback(ServiceLocator.SetLifetimeScope);
         }
     }
 }

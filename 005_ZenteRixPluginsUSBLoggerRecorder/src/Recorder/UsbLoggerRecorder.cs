@@ -268,7 +268,7 @@ namespace ZenteRix.Plugins.USBLoggerRecorder.Recorder
             {
                 UsbLogBinFileInfos.Add(new UsbLogBinFileInfo
                 {
-                    FileName = fileSystemProvider.GetFileName(file),
+                    FileName = fileSystemProvider.GetFileNameWithExtension(file),
                     FilePath = file,
                     IsProgressVisible = false,
                     IsSelected = false,
@@ -452,7 +452,7 @@ namespace ZenteRix.Plugins.USBLoggerRecorder.Recorder
         /// </summary>
         private void CreateRecorderModule()
         {
-            var processingConfig = new ProcessingConfig(namingIndex: 4, collectedBatchSize: 4, batchDecodingLevel: BatchDecodingLevel.Internal);
+            var processingConfig = new ProcessingConfig(numberWritingUnit: 4, numberProcessingUnit: 4, batchingLevel: BatchDecodingLevel.Internal);
             var sqlRaceWriteConfig = new WritingConfig(GetSQLRaceConnectionString(), AppendUsbLogFileNameToSession, SessionIdentifierText, true,
                 SessionDetails.ToDictionary(x => x.SessionDetailName, x => x.SessionDetailValue));
 

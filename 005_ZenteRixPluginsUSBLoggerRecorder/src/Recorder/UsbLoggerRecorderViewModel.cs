@@ -1,3 +1,5 @@
+using ZenteRix.Api;
+using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Presentation;
 using ZenteRix.Api.Core.Signals;

@@ -613,7 +613,7 @@ namespace ZenteRix.Plugins.F1Timeline.CanvasManagerAndItems
             foreach (ICompositeSessionItem compositeSessionItem in compositeSessionItems)
             {
                 compositeSessionItem.UpdateDisplayPositionOffsets(canvasCompareSetItem.Width,
-                    UiCompareSetDetailsWidth, globalSessionLapsDropDownStartPosX, timelinePadding: timelinePadding);
+                    UiCompareSetDetailsWidth, globalSessionLapsDropDownStartPosX, showSessionIcon: timelinePadding);
             }
         }
 

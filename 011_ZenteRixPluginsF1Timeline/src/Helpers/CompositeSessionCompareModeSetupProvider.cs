@@ -4,7 +4,7 @@ namespace ZenteRix.Plugins.F1Timeline.Helpers
     using Api.Core.Diagnostics;
     using Api.Data.Sessions;
     using Interfaces;
-    using OCS.Core;
+    using SELNEVO.Core;
 
     /// <summary>
     /// Provides default composite session compare mode setup

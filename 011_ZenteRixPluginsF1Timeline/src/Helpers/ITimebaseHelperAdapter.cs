@@ -1,4 +1,3 @@
-using ZenteRix.Api.Core.Advice;
 using ZenteRix.Api.Data;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Presentation;

@@ -4,6 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using ZenteRix.Api.Extensions;
 using ZenteRix.Plugins.F1Timeline.Properties;
 using ZenteRix.Plugins.F1Timeline.ViewModel;
 

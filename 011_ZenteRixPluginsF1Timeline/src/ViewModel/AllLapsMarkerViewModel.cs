@@ -28,7 +28,7 @@ public class AllLapsMarkerViewModel : MarkerViewModel
 
     #region Overrides of MarkerViewModel
 
-    public override string Label => Properties.Resources.AllLapsTitle;
+    public override string Label => F1Timeline.Properties.Resources.AllLapsTitle;
     public override string Description => "Select the whole session";
 
     #endregion

@@ -1,39 +1,24 @@
 using System;
+using ZenteRix.Api;
 using System.Windows;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Diagnostics;
-using ZenteRix.Api.Core.Event;
-using ZenteRix.Api.Core.Markers;
 using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Data;
 using ZenteRix.Api.Data.Events;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Displays;
-using ZenteRix.Api.Presentation.Threading;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Plugins.F1Timeline.EventArguments;
 using ZenteRix.Plugins.F1Timeline.Interfaces;
-using ZenteRix.Api.Presentation.Threading.State;
-using ZenteRix.Api.Data.Extensions.Pagination;
 using ZenteRix.Api.Presentation.Dialogs;
-using ZenteRix.Plugins.F1Timeline.Native;
 using System.Runtime.Versioning;
 using ZenteRix.Plugins.F1Timeline.CanvasManagerAndItems;
 using ZenteRix.Api.AxisMapping;
-using ZenteRix.Plugins.F1Timeline.Enums;
-using ZenteRix.Plugins.F1Timeline.Displays;
-using ZenteRix.Plugins.Controls.PickerControl.UserArea;
-using ZenteRix.Plugins.Controls.PickerControl;
-using ZenteRix.Plugins.F1Timeline.Displays.SessionSummary;
 using System.Reactive.Disposables;
 using System.Collections.Concurrent;
 using System.Reactive.Linq;
-using ZenteRix.Api.Presentation.Helpers;
-using ZenteRix.Api.Control;
-using ZenteRix.Api.Presentation.IconControl;
-using ZenteRix.Plugins.Helpers;
-using ZenteRix.Plugins.F1Timeline.MarkerFilterCommandPlugIn;
 
 namespace ZenteRix.Plugins.F1Timeline.ViewModel
 {
@@ -55,6 +40,16 @@ namespace ZenteRix.Plugins.F1Timeline.ViewModel
         /// Raised with the newly selected marker when the selection changes.
         /// </summary>
         event EventHandler<MarkerViewModel> SelectedMarkerChanged;
+
+        /// <summary>
+        /// The markers listed in the row's lap drop-down.
+        /// </summary>
+        DeferredNotificationObservableCollection<MarkerViewModel> Markers { get; }
+
+        /// <summary>
+        /// The marker chosen in the lap drop-down.
+        /// </summary>
+        MarkerViewModel SelectedMarker { get; set; }
 
         /// <summary>
         ///  Set the Marker Plugin SelectedMarker VM as the Take that is closest to the point given.

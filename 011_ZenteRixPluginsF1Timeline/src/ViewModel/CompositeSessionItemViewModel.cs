@@ -22,7 +22,7 @@ namespace ZenteRix.Plugins.F1Timeline.ViewModel
     /// timed laps), a separator, custom markers grouped by session, then lap markers grouped by
     /// marker type and session. Separators split each group.
     /// </summary>
-    class CompositeSessionItemViewModel : Atlas.Api.Presentation.ViewModels.ViewModelBase, ICompositeSessionItemViewModel
+    class CompositeSessionItemViewModel : ZenteRix.Api.Presentation.ViewModels.ViewModelBase, ICompositeSessionItemViewModel
     {
         private readonly ILapMarkerViewModelFactory lapMarkerViewModelFactory;
         public DeferredNotificationObservableCollection<MarkerViewModel> Markers { get; } = new DeferredNotificationObservableCollection<MarkerViewModel>();

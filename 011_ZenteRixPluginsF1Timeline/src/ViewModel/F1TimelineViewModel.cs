@@ -28,7 +28,7 @@ using ZenteRix.Api.Signals.Messages;
 using ZenteRix.Platform.Interfaces;
 using ZenteRix.Plugins.Controls.Helpers;
 using ZenteRix.Plugins.F1Timeline.CanvasManagerAndItems;
-using ZenteRix.Plugins.F1Timeline.Data;
+using ZenteRix.Platform.Data;
 using ZenteRix.Plugins.F1Timeline.Helpers;
 using ZenteRix.Plugins.F1Timeline.Interfaces;
 using ZenteRix.Plugins.F1Timeline.KeyHandling;
@@ -37,7 +37,7 @@ using SELNEVO.Core;
 
 namespace ZenteRix.Plugins.F1Timeline.ViewModel
 {
-    internal class F1TimelineViewModel : ViewModelBase, IF1TimelineViewModel
+    internal class F1TimelineViewModel : ViewModelBase, IF1TimelineViewModel, IUpdateable
     {
         private const int NewSignalsCount = 16;
         private const int OffsetChangedThrottling = 50;
@@ -1421,7 +1421,7 @@ namespace ZenteRix.Plugins.F1Timeline.ViewModel
             }
 
             PausePannerForSession(compositeSessionController);
-            TimebaseHelper.MoveToLapOrTimebase(dispatcherSchedulerProvider, compositeSessionController, previousLap:false, nextLap:true);
+            TimebaseHelper.MoveToLapOrTimebase(dispatcherSchedulerProvider, compositeSessionController, moveToPrevious:false, moveToNext:true);
         }
 
         private void MoveToCurrentLap()
@@ -1433,7 +1433,7 @@ namespace ZenteRix.Plugins.F1Timeline.ViewModel
             }
 
             PausePannerForSession(compositeSessionController);
-            TimebaseHelper.MoveToLapOrTimebase(dispatcherSchedulerProvider, compositeSessionController, previousLap:false, nextLap:false);
+            TimebaseHelper.MoveToLapOrTimebase(dispatcherSchedulerProvider, compositeSessionController, moveToPrevious:false, moveToNext:false);
         }
 
         private void MoveToPreviousLap()
@@ -1445,7 +1445,7 @@ namespace ZenteRix.Plugins.F1Timeline.ViewModel
             }
 
             PausePannerForSession(compositeSessionController);
-            TimebaseHelper.MoveToLapOrTimebase(dispatcherSchedulerProvider, compositeSessionController, previousLap:true, nextLap:false);
+            TimebaseHelper.MoveToLapOrTimebase(dispatcherSchedulerProvider, compositeSessionController, moveToPrevious:true, moveToNext:false);
         }
 
         private void SelectAllLaps()

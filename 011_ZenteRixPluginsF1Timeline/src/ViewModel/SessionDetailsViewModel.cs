@@ -3,6 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using ZenteRix.Api.Extensions;
 
 namespace ZenteRix.Plugins.F1Timeline.ViewModel
 {

@@ -15,7 +15,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using System.Windows.Media;
-using SetActiveSetAssociation = ZenteRix.Api.Signals.SetActiveSetAssociation;
+using SetActiveSetAssociation = ZenteRix.Api.Data.Sessions.SetActiveSetAssociation;
 
 namespace ZenteRix.Plugins.Dashboard.Viewer.SessionLoading;
 
@@ -76,7 +76,7 @@ internal sealed class Atlas10SessionLoader : DisposableBase, ISessionLoader, IDi
           SessionKey = selectedSessionKey,
           CompositeSessionContainerController = containerController
         };
-        IContextMenuItemViewModel contextMenuItemViewModel2 = this.contextMenuManager.CreateMenuItem(containerController.DisplayName, false, (ICommand) new DelegateCommand<Atlas10SessionLoader.SessionTarget>(new Action<Atlas10SessionLoader.SessionTarget>(this.LoadSessionToSet), (Predicate<Atlas10SessionLoader.SessionTarget>) null), (object) sessionTarget, IconGenerator.CreateSessionTagIcon(containerController.SetColor));
+        IContextMenuItemViewModel contextMenuItemViewModel2 = this.contextMenuManager.CreateMenuItem(containerController.DisplayName, false, (ICommand) new DelegateCommand<Atlas10SessionLoader.SessionTarget>(new Action<Atlas10SessionLoader.SessionTarget>(this.LoadSessionToSet), (Func<Atlas10SessionLoader.SessionTarget, bool>) null), (object) sessionTarget, IconGenerator.CreateSessionTagIcon(containerController.SetColor));
         contextMenuItemViewModel1.AddSubMenu((IMenuItemViewModel) contextMenuItemViewModel2);
       }
       // No container controller is set here, so LoadInternal sees a null target and creates a new
@@ -85,7 +85,7 @@ internal sealed class Atlas10SessionLoader : DisposableBase, ISessionLoader, IDi
       {
         SessionKey = selectedSessionKey
       };
-      IContextMenuItemViewModel contextMenuItemViewModel3 = this.contextMenuManager.CreateMenuItem(Resources.MenuItemAddToNewSet, false, (ICommand) new DelegateCommand<Atlas10SessionLoader.SessionTarget>(new Action<Atlas10SessionLoader.SessionTarget>(this.LoadSessionToSet), (Predicate<Atlas10SessionLoader.SessionTarget>) null), (object) sessionTarget1, (ImageSource) null);
+      IContextMenuItemViewModel contextMenuItemViewModel3 = this.contextMenuManager.CreateMenuItem(Resources.MenuItemAddToNewSet, false, (ICommand) new DelegateCommand<Atlas10SessionLoader.SessionTarget>(new Action<Atlas10SessionLoader.SessionTarget>(this.LoadSessionToSet), (Func<Atlas10SessionLoader.SessionTarget, bool>) null), (object) sessionTarget1, (ImageSource) null);
       contextMenuItemViewModel1.AddSubMenu((IMenuItemViewModel) contextMenuItemViewModel3);
       contextMenuItems.Add(contextMenuItemViewModel1);
     }
@@ -130,7 +130,7 @@ internal sealed class Atlas10SessionLoader : DisposableBase, ISessionLoader, IDi
     if (sessionLoadStrategy.HasFlag((Enum) SessionLoadStrategy.UnloadAll))
       loadRequest.ClearContainer = true;
     // Queued rather than run, so the load happens later and any failure is not seen by the caller.
-    this.sessionService.QueueSessionLoadRequest(loadRequest, (IEnumerable<string>) parameterIdentifiersToLoad);
+    this.sessionService.QueueSessionLoadRequest(loadRequest, parameterIdentifiersToLoad);
   }
 
   private void LoadSessionToSet(Atlas10SessionLoader.SessionTarget sessionTarget)

@@ -15,7 +15,19 @@ namespace ZenteRix.Plugins.Recorders.Common.SessionDetails
         [Description("Manual Entry")]
         ManualEntry,
         [Description("Broker")]
-        Broker
+        Broker,
+        [Description("Session Details Control")]
+        SessionDetailsControl,
+        [Description("Recorder")]
+        Recorder,
+        [Description("Live Data Session")]
+        LiveDataSession,
+        [Description("Recorder Default")]
+        RecorderDefault,
+        [Description("Automatically On All")]
+        AutomaticallyOnAll,
+        [Description("Manual On All")]
+        ManualOnAll
 
     }
 }

@@ -288,14 +288,14 @@ namespace ZenteRix.Plugins.ExportData.Service
             return (long)time.TotalMilliseconds * AtlasTimeMillisecondsResolution;
         }
 
-        public Tuple<long, long> TimeFromLap(ICompositeSessionController compositeSessionController, ILap startLap, ILap endLap)
+        public Tuple<long, long> TimeFromLap(ICompositeSessionController compositeSessionController, ZenteRix.Api.Data.ILap startLap, ZenteRix.Api.Data.ILap endLap)
         {
             var start = startLap.StartTime;
             var end = endLap.EndTime.GetValueOrDefault();
             return Tuple.Create(start, end);
         }
 
-        public Tuple<long, long> TimeFromLap(ICompositeSessionController compositeSessionController, ILap lap)
+        public Tuple<long, long> TimeFromLap(ICompositeSessionController compositeSessionController, ZenteRix.Api.Data.ILap lap)
         {
             var start = lap.StartTime;
             var end = lap.EndTime.GetValueOrDefault();

@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Media;
-using ZenteRix.Api.Base;
 using ZenteRix.Api.Model;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Platform.Presentation.Wpf.WindowsForms;
@@ -779,7 +778,7 @@ namespace ZenteRix.Plugins.SummaryDisplay.Controls
             else
             {
                 // Hide the Grid by using the header border style so that there is a separator between the headers and the cells
-                DataGridViewControl.CellBorderStyle = DataGridViewCellBorderStyle.ColumnHeaders;
+                DataGridViewControl.CellBorderStyle = DataGridViewCellBorderStyle.None;
             }
 
             DataGridViewHeaderControl.ColumnHeadersBorderStyle = DataGridViewHeaderBorderStyle.Single;

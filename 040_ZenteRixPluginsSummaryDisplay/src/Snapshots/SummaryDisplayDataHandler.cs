@@ -17,6 +17,7 @@ using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Extensions.ReadOnlyListExtensions;
 using ZenteRix.Api.Model;
 using ZenteRix.Api.Presentation.CommonDisplayProperties;
+using DisplayPropertyOptions = ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
 using ZenteRix.Api.Presentation.Extensions;
 using ZenteRix.Api.Presentation.Workbooks;
 using ZenteRix.Api.Work;
@@ -31,7 +32,6 @@ using ZenteRix.Plugins.SummaryDisplay.Models.DisplayCache;
 using ZenteRix.Plugins.SummaryDisplay.Properties;
 using ZenteRix.Plugins.SummaryDisplay.Snapshots.Interfaces;
 using ZenteRix.Plugins.SummaryDisplay.Snapshots.SnapshotFormatters;
-using SciChart.Charting.Common.Extensions;
 
 namespace ZenteRix.Plugins.SummaryDisplay.Snapshots
 {
@@ -482,7 +482,7 @@ namespace ZenteRix.Plugins.SummaryDisplay.Snapshots
 				RequestStatisticsRefreshWorkId, _ =>
 				{
 					ProcessRequestStatisticsForAllLaps();
-				}, workThrottler, null, null, ConcurrencyMode.UpdateAndInterruptUpdate
+				}, workThrottler, null, ProcessingMode.Normal, ConcurrencyMode.UpdateAndInterruptUpdate
 			);
 
 			// Snapshots have their own fixed 3 second throttle, separate from the display refresh
@@ -494,7 +494,7 @@ namespace ZenteRix.Plugins.SummaryDisplay.Snapshots
 				RequestSnapshotWorkId, _ =>
 				{
 					ProcessSnapshotToDataFile();
-				}, snapshotWorkThrottler, null, null, ConcurrencyMode.UpdateAndInterruptUpdate
+				}, snapshotWorkThrottler, null, ProcessingMode.Normal, ConcurrencyMode.UpdateAndInterruptUpdate
 			);
 		}
 
@@ -508,14 +508,7 @@ namespace ZenteRix.Plugins.SummaryDisplay.Snapshots
 
 		private object GetDisplayPropertyValue(string propertyName, object defaultValue)
 		{
-			ModelProperty property = Display.GetProperty(propertyName);
-
-			if (property == null)
-			{
-				return defaultValue;
-			}
-
-			return property.CurrentValueByType;
+			return Display.GetValue(propertyName, defaultValue);
 		}
 
 		private IList<IParameterController> GetEosParametersForThisLapRequest(
@@ -1049,9 +1042,9 @@ namespace ZenteRix.Plugins.SummaryDisplay.Snapshots
 		{
 			// Read workbook and display properties
 			TimeSpan frequency = Display
-				.GetModelValue(
-					workbookService.CurrentWorkbook, DisplayPropertyOptions.AutoDataRefreshRatesHz.Twice,
-					"AutoDataRefreshRateHz"
+				.GetValue(
+					"AutoDataRefreshRateHz",
+					workbookService.CurrentWorkbook.GetValue("AutoDataRefreshRateHz", DisplayPropertyOptions.AutoDataRefreshRatesHz.Twice)
 				).ConvertToTimeSpan();
 
 			workThrottler = workThrottlerFactory.CreateWorkThrottler(frequency);
@@ -1347,7 +1340,7 @@ namespace ZenteRix.Plugins.SummaryDisplay.Snapshots
 			// before this.
 			if (circuitInformationProvider.TryGetCircuitForCompositeSession(
 					CompositeSessionContainerController?.PrimaryCompositeSession,
-					CircuitInformationProvider.GlobalCircuitResolutionMode, out CircuitData circuit, out error
+					CircuitInformationProvider.GlobalCircuitResolutionMode, out CircuitData circuit, ref error
 				))
 			{
 				// copy it

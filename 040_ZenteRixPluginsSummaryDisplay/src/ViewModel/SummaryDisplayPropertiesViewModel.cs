@@ -6,6 +6,7 @@ using ActiproSoftware.Windows.Controls.Grids.PropertyEditors;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.CommonDisplayProperties;
+using DisplayPropertyOptions = ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
 using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Presentation.Workbooks;

@@ -9,6 +9,7 @@ using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Model;
 using ZenteRix.Api.Presentation.CommonDisplayProperties;
+using DisplayPropertyOptions = ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
 using ZenteRix.Api.Presentation.Extensions;
 using ZenteRix.Api.Presentation.Input;
 using ZenteRix.Api.Presentation.ParameterProperties;
@@ -773,13 +774,13 @@ namespace ZenteRix.Plugins.SummaryDisplay.ViewModel
                         RebuildTableAndSendToDisplay(true);
                     },
                     workThrottler,
-                    concurrencyMode: ConcurrencyMode.CancelPrevious);
+                    mode: ConcurrencyMode.CancelPrevious);
 
             // Interval changes also cancel any pending earlier change, so only the most recent
             // rate takes effect.
             WorkQueue.AddProcessor<TimeSpan>(UpdateFrequencyHertzWorkId,
                                              SetUpdateFrequencyHertz,
-                                             concurrencyMode: ConcurrencyMode.CancelPrevious);
+                                             mode: ConcurrencyMode.CancelPrevious);
         }
 
         protected override void ProcessModel()
@@ -1792,7 +1793,7 @@ namespace ZenteRix.Plugins.SummaryDisplay.ViewModel
             var data = SummaryControl.GetSummaryDisplayContents(tableColumnStrings, tableBuilder.GetParametersAndEnabledStatistics());
 
             // Nothing is copied when the control returns no contents.
-            if (data != null) clipboardService.CopyToClipboard(data);
+            if (data != null) clipboardService.CopyToClipboard(data.GetText());
         }
 
         private void ExecuteToggleDisplayModeFromContextMenu()

@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using ZenteRix.Api;
 
 namespace ZenteRix.Plugins.SessionBrowser.Interfaces
@@ -5,7 +6,7 @@ namespace ZenteRix.Plugins.SessionBrowser.Interfaces
     /// <summary>
     /// Node of a checkable tree. IsChecked is tri-state, with null for a partly checked parent.
     /// </summary>
-    public interface ITreeViewItemViewModel
+    public interface ITreeViewItemViewModel : INotifyPropertyChanged
     {
         IDeferredNotificationObservableCollection<ITreeViewItemViewModel> Children { get; }
 

@@ -20,7 +20,6 @@ using ZenteRix.Api.Presentation.Commands;
 using ZenteRix.Api.Recorders;
 using ZenteRix.Api.Signals;
 using ZenteRix.Platform.Data.Sessions;
-using ZenteRix.Plugins.SessionBrowser.Data;
 using ZenteRix.Plugins.SessionBrowser.Extensions;
 using ZenteRix.Plugins.SessionBrowser.Interfaces;
 using ZenteRix.Plugins.SessionBrowser.Properties;

@@ -35,7 +35,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
             this.recorder = recorder;
 
             this.EditorViewModel = recorderEditorService.CreateViewModel(recorder);
-            this.EditorView = recorderEditorService.CreateView(recorder);
+            this.EditorView = (System.Windows.FrameworkElement)recorderEditorService.CreateView(recorder);
             // A recorder type with no editor registered fails here. ArgumentNullException is used
             // with the name "editor", which is not a parameter.
             if (this.EditorView == null || this.EditorViewModel == null)

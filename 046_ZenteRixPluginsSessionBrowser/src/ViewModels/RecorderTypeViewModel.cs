@@ -40,7 +40,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
         newRecorder.Initialise();
 
         // Adding it to the type controller comes before the editor window opens for it.
-        Model.AddRecorder(newRecorder);
+        Model.Add(newRecorder);
         viewService.OpenDialogWindow(LayoutSettingCategories.RecorderWindow, new Parameter<IRecorder>(newRecorder));
       }
     }

@@ -3,6 +3,7 @@ using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Presentation;
 using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Presentation.Dialogs;
 using ZenteRix.Api.Presentation.Recorders;

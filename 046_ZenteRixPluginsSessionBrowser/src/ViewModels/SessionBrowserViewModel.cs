@@ -29,6 +29,7 @@ using ZenteRix.Api.Recorders;
 using ZenteRix.Api.Signals;
 using ZenteRix.Api.Status;
 using ZenteRix.Api.Timers;
+using ITimer = ZenteRix.Api.Timers.ITimer;
 using ZenteRix.Plugins.SessionBrowser.Controllers.Folder;
 using ZenteRix.Plugins.SessionBrowser.CustomEventArgs;
 using ZenteRix.Plugins.SessionBrowser.Interfaces;

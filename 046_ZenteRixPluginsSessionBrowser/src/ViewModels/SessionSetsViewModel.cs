@@ -13,7 +13,6 @@ using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Model;
 using ZenteRix.Api.Presentation;
-using ZenteRix.Api.Presentation.Behaviors;
 using ZenteRix.Api.Presentation.Commands;
 using ZenteRix.Api.Presentation.Signals;
 using ZenteRix.Api.Presentation.Workbooks;

@@ -1,6 +1,4 @@
 using ZenteRix.Api;
-using ZenteRix.Api.Communication.Client.SingleResponse;
-using ZenteRix.Api.Communication.Contracts;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Sessions;

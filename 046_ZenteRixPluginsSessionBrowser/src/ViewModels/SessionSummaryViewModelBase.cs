@@ -1,12 +1,10 @@
 using ZenteRix.Api;
-using ZenteRix.Api.Communication.Contracts;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Signals;
 using SELNEVO.Core;
-using SELNEVO.Core.Communication.Contracts;
 using SELNEVO.Core.Extensions;
 using System;
 using System.Collections.Specialized;

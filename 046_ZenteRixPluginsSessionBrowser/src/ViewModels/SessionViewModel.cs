@@ -1,12 +1,8 @@
-using ZenteRix.Api.Communication.Client.SingleResponse;
-using ZenteRix.Api.Communication.Contracts;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
-using ZenteRix.Api.Data.Contracts;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Signals;
-using SELNEVO.Core.UserRoles;
 using ZenteRix.Plugins.SessionBrowser.Interfaces;
 using System;
 using System.Reactive.Concurrency;

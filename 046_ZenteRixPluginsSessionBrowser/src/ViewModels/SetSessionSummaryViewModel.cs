@@ -1,5 +1,3 @@
-using ZenteRix.Api.Communication.Client.SingleResponse;
-using ZenteRix.Api.Communication.Contracts;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Presentation;

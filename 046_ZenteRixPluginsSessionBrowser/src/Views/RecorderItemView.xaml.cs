@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
-using ZenteRix.Plugins.SessionBrowser.ViewModels.RecorderItems;
 
 namespace ZenteRix.Plugins.SessionBrowser.Views
 {

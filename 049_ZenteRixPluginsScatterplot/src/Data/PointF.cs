@@ -5,6 +5,8 @@ namespace ZenteRix.Plugins.Scatterplot.Data
     /// </summary>
     public struct PointF
     {
+        public static readonly PointF Zero = new PointF(0, 0);
+
         public PointF(float x, float y)
         {
             X = x;

@@ -24,12 +24,12 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
     /// </summary>
     internal sealed class ScatterplotDataController : IScatterplotDataController, IUpdateable
     {
-        public const CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz DataRequestsMaximumUpdateRateInHz = CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz._16;
+        public const Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz DataRequestsMaximumUpdateRateInHz = Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz._16;
 
         /// <summary>
         /// 16 Hz gives an interval of about 62.5 ms between data request bursts.
         /// </summary>
-        private static readonly TimeSpan DataRefreshUpdateInterval = CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz._16.ConvertToTimeSpan();
+        private static readonly TimeSpan DataRefreshUpdateInterval = Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz._16.ConvertToTimeSpan();
 
         private readonly IScatterplotDisplaySetProvider displaySetProvider;
 

@@ -23,9 +23,9 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
         /// <summary>
         /// The conversion keeps only the coordinates and drops the timestamp.
         /// </summary>
-        public static implicit operator Data.PointF(ScatterplotDataPoint scatterplotDataPoint)
+        public static implicit operator Plugins.Scatterplot.Data.PointF(ScatterplotDataPoint scatterplotDataPoint)
         {
-            return new Data.PointF((float)scatterplotDataPoint.XCoord, (float)scatterplotDataPoint.YCoord);
+            return new Plugins.Scatterplot.Data.PointF((float)scatterplotDataPoint.XCoord, (float)scatterplotDataPoint.YCoord);
         }
     }
 

@@ -5,12 +5,8 @@ using ZenteRix.Api.Core.Presentation;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Request;
-using ZenteRix.Api.Platform.Modes.Assemblies.Api.Scatterplot;
-using ZenteRix.Api.Platform.Plugins;
 using ZenteRix.Api.Extensions;
 using ZenteRix.Plugins.Scatterplot.Interfaces.Scatterplot;
-using ZenteRix.Api.Core.Serialisation;
-using ZenteRix.Api.Platform.Modes.Signals.Session.Processing;
 using ZenteRix.Api.Model;
 using SELNEVO.Core;
 using System;
@@ -640,11 +636,11 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
             //Handle events raised by ParameterController
             switch (e.Data.PropertyName)
             {
-                case nameof(ParameterControllerPropertyChanging.DisplayMaximum):
+                case nameof(IParameterController.DisplayMaximum):
                     HandleDisplayMaximumChanged(parameterController, null);
                     break;
 
-                case nameof(ParameterControllerPropertyChanging.DisplayMinimum):
+                case nameof(IParameterController.DisplayMinimum):
                     HandleDisplayMinimumChanged(parameterController, null);
                     break;
             }

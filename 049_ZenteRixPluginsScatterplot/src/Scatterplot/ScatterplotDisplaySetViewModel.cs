@@ -5,6 +5,7 @@ using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.System;
 using ZenteRix.Api.Data.Parameters;
+using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Model;
 using ZenteRix.Api.Presentation;
@@ -183,7 +184,7 @@ internal sealed class ScatterplotDisplaySetViewModel : DisposableBase, IScatterp
         var parameterControllers = GetSelectedParameterControllers(payLoad);
 
         if (parameterControllers is not null)
-            _ = scatterplotDisplaySetProvider.RemoveParameterControllers(parameterControllers);
+            scatterplotDisplaySetProvider.RemoveParameterControllers(parameterControllers);
     }
 
     private void ExecuteShowParameterPropertiesCommand(object payLoad)

@@ -1,6 +1,7 @@
 using Autofac;
 using ZenteRix.Api;
 using ZenteRix.Api.Core;
+using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data;
 using ZenteRix.Api.Data.BestFit;
 using ZenteRix.Api.Data.Panning;
@@ -12,7 +13,6 @@ using ZenteRix.Api.Presentation.CommonDisplayProperties;
 using ZenteRix.Api.Presentation.Extensions;
 using ZenteRix.Graphics.Api;
 using ZenteRix.Graphics.Api.Interfaces;
-using ZenteRix.Graphics.Renderer.Rendering;
 using ZenteRix.Plugins.Scatterplot.Data;
 using ZenteRix.Plugins.Scatterplot.Graphics;
 using ZenteRix.Plugins.Scatterplot.Input;
@@ -33,9 +33,9 @@ using SignalIds = ZenteRix.Plugins.Scatterplot.Scatterplot.Signals.SignalIds;
 
 namespace ZenteRix.Plugins.Scatterplot.Scatterplot
 {
-  internal class ScatterplotScene : GraphicsSceneBase, IScatterplotScene
+  internal class ScatterplotScene : GraphicsSceneBase, IScatterplotScene, IGraphicsInteraction
   {
-    public const CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz DisplayRefreshUpdateRateInHz = CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz.Ten;
+    public const Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz DisplayRefreshUpdateRateInHz = Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz.Ten;
 
     private readonly IBestFitFactory bestFitFactory;
 
@@ -861,7 +861,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
     protected override void OnInitialise() {
       // The same 10 Hz period is used as both the normal and the maximum update interval, so the
       // renderer starts with a fixed rate.
-      TimeSpan refreshInternal = ((CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz)DisplayRefreshUpdateRateInHz).ConvertToTimeSpan();
+      TimeSpan refreshInternal = ((Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz)DisplayRefreshUpdateRateInHz).ConvertToTimeSpan();
       GraphicsRenderer.UpdateInterval = refreshInternal;
       GraphicsRenderer.MaximumUpdateInterval = refreshInternal;
     }
@@ -1072,7 +1072,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
         var zoomin = buttonState.Delta >= 0;
         LiveZoom(true, zoomin);
       } else {
-        RangeZoomController.ZoomRangeAroundTimelineValue(cursorDataPoint.Timestamp, buttonState.Delta);
+        RangeZoomController.ZoomRangeAroundTimelineValue(cursorDataPoint.Timestamp, buttonState.Delta, null);
       }
     }
     

@@ -9,6 +9,7 @@ using ZenteRix.Api;
 using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Diagnostics;
+using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data;
 using ZenteRix.Api.Data.Panning;

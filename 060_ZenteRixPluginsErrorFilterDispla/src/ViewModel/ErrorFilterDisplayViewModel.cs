@@ -10,7 +10,6 @@ using ZenteRix.Api.Presentation.FilterProviders;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Presentation.Windows;
 using ZenteRix.Api.Signals;
-using ZenteRix.Api.Types;
 using ZenteRix.Plugins.ErrorFilterDisplay.Interfaces;
 using ZenteRix.Plugins.ErrorFilterDisplay.Properties;
 

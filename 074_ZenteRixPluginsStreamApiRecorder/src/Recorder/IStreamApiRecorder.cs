@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using ZenteRix.Api.Recorders;
 using ZenteRix.Plugins.Recorders.Common.SessionDetails;
 using ZenteRix.Plugins.StreamApiRecorder.Configuration;
+using RecorderMode = ZenteRix.Plugins.StreamApiRecorder.Configuration.RecorderMode;
 using ZenteRix.Plugins.StreamApiRecorder.Configuration.StreamApi.Options.Abstractions;
 
 namespace ZenteRix.Plugins.StreamApiRecorder.Recorder

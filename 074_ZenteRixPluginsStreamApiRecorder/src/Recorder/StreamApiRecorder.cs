@@ -9,6 +9,7 @@ using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Configs;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Abstractions;
+using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Abstractions.Configs;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Configs;
 using MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.ReadingModule;
 using ZenteRix.Api;
@@ -17,6 +18,7 @@ using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Recorders;
 using ZenteRix.Plugins.StreamApiRecorder.Configuration;
+using RecorderMode = ZenteRix.Plugins.StreamApiRecorder.Configuration.RecorderMode;
 using ZenteRix.Plugins.StreamApiRecorder.Configuration.StreamApi;
 using ZenteRix.Plugins.StreamApiRecorder.Configuration.StreamApi.Options.Abstractions;
 using ZenteRix.Plugins.StreamApiRecorder.Properties;
@@ -408,19 +410,19 @@ namespace ZenteRix.Plugins.StreamApiRecorder.Recorder
 
             // Session naming and details are read once here, so edits to these settings only take
             // effect the next time the module is created.
-            var writingConfiguration = new WritingConfig(sqlRaceRecorder: GetSQLRaceConnectionString(),
-                                                         isBrokerSessionPresetKeyId: SessionIdentifierSource == SessionIdentifierSource.Broker,
-                                                         sessionName: SessionIdentifierText,
-                                                         isSessionDetailsProvidedOnSessionCreation: SessionDetailsSource == SessionDetailsSource.LiveDataSession,
-                                                         sessionDetailsCategories: SessionDetails.ToDictionary(x => x.SessionDetailName, x => x.SessionDetailValue));
+            var writingConfiguration = new WritingConfig(connectionString: GetSQLRaceConnectionString(),
+                                                         useStreamApiSessionIdentifier: SessionIdentifierSource == SessionIdentifierSource.Broker,
+                                                         sessionIdentifierText: SessionIdentifierText,
+                                                         useStreamApiSessionDetails: SessionDetailsSource == SessionDetailsSource.LiveDataSession,
+                                                         sessionDetails: SessionDetails.ToDictionary(x => x.SessionDetailName, x => x.SessionDetailValue));
 
-            var readingMode = new StreamReadingConfig(RecorderMode);
+            var readingMode = new StreamReadingConfig((ReadingMode)RecorderMode);
 
             var reader = readerModuleFactory.Create(streamingApiConfiguration: configuration.StreamingApiConfiguration,
-                                                    configuration: readingConfiguration,
+                                                    readingConfiguration: readingConfiguration,
                                                     streamReadingConfig: readingMode);
 
-            var sqlRecorder = sqlRaceRecorderFactory.Create(readerModule: reader, writingConfig: writingConfiguration, isConversionEnabled: false);
+            var sqlRecorder = sqlRaceRecorderFactory.Create(readerModule: reader, writingConfig: writingConfiguration, initializeSqlRace: false);
 
             // A stop requested while the module was being built must not publish it, otherwise a
             // stale recorder would be assigned after StopRecorderModule already ran.

@@ -5,11 +5,13 @@ using System.Linq;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Presentation;
 using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Recorders;
 using ZenteRix.Plugins.Recorders.Common.SessionDetails;
 using ZenteRix.Plugins.StreamApiRecorder.Configuration;
+using RecorderMode = ZenteRix.Plugins.StreamApiRecorder.Configuration.RecorderMode;
 using ZenteRix.Plugins.StreamApiRecorder.Configuration.StreamApi.Options.Abstractions;
 
 namespace ZenteRix.Plugins.StreamApiRecorder.Recorder

@@ -1308,8 +1308,8 @@ namespace ZenteRix.Plugins.CircuitDisplay.Controllers
                 this.circuitDataProvider = new CircuitDataProvider(this.model.CircuitData.Circuit);
                 this.model.Size = this.circuitDataProvider.Size;
                 this.model.CircuitViewModel = new CircuitViewModel(this.model.CircuitData.Circuit);
-                this.model.SectorsViewModel = new SectorsViewModel(this.circuitDataProvider);
-                this.model.SegmentsViewModel = new SegmentsViewModel(this.circuitDataProvider);
+                this.model.SectorsViewModel = new SectorsViewModel(this.circuitDataProvider, false);
+                this.model.SegmentsViewModel = new SegmentsViewModel(this.circuitDataProvider, false);
                 // New sector and segment view models take the stored visibility flags.
                 this.ProcessSetSectorsAndSegmentsVisibilityWork();
                 this.model.DistanceVisible = true;
@@ -1392,8 +1392,8 @@ namespace ZenteRix.Plugins.CircuitDisplay.Controllers
 
             // Resolution by composite session is tried first, then by session summary. Errors from
             // both attempts build up in the same list.
-            if (!this.circuitInformationProvider.TryGetCircuitForCompositeSession(this.compositeSessionContainerController.PrimaryCompositeSession, displayName, ref circuit, ref circuitResolutionErrors) &&
-                !this.circuitInformationProvider.TryGetCircuitForSessionSummary(this.compositeSessionContainerController.PrimaryCompositeSession, ref circuit, ref circuitResolutionErrors))
+            if (!this.circuitInformationProvider.TryGetCircuitForCompositeSession(this.compositeSessionContainerController.PrimaryCompositeSession, displayName, out circuit, ref circuitResolutionErrors) &&
+                !this.circuitInformationProvider.TryGetCircuitForSessionSummary(this.compositeSessionContainerController.PrimaryCompositeSession, out circuit, ref circuitResolutionErrors))
             {
                 if (circuitResolutionErrors.Any())
                 {
@@ -1403,9 +1403,9 @@ namespace ZenteRix.Plugins.CircuitDisplay.Controllers
                     // leave the current display and error text unchanged.
                     switch (response)
                     {
-                        case CircuitResolutionErrors.NoCircuitMatchesLocation:
-                        case CircuitResolutionErrors.NoCircuitLocationParameterAvailable:
-                            this.SetXAxisError(circuitResolutionErrors.First() == CircuitResolutionErrors.NoCircuitLocationParameterAvailable
+                        case CircuitResolutionErrors.NoMatchingSessionCircuits:
+                        case CircuitResolutionErrors.NoSessionLocationParameter:
+                            this.SetXAxisError(circuitResolutionErrors.First() == CircuitResolutionErrors.NoSessionLocationParameter
                                                     ? string.Format(Resources.NoCircuitLocationParameterAvailable, this.circuitConfigurationService.GetCircuitsLocationParameter())
                                                     : string.Format(Resources.NoCircuitMatchesLocationParameter, this.circuitConfigurationService.GetCircuitsLocationParameter()));
                             this.RequestHideColorMap();
@@ -2149,13 +2149,13 @@ namespace ZenteRix.Plugins.CircuitDisplay.Controllers
             {
                 var data = result.Result.Data;
                 var status = result.Result.DataStatus;
-                var timestamps = result.Result.Timestamp;
-                var sampleCount = result.Result.SampleCount;
+                var timestamps = result.Result.Timestamps;
+                var sampleCount = result.Result.Data.Length;
                 var validSampleCount = 0;
                 for (var i = 0; i < sampleCount; i++)
                 {
                     // Only process valid data.
-                    if (status[i] != DataStatusType.Good)
+                    if (status[i] != DataStatusType.Sample)
                     {
                         continue;
                     }

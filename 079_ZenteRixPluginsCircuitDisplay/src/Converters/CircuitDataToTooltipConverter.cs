@@ -5,7 +5,7 @@ using ZenteRix.Plugins.Circuit.Common;
 
 namespace ZenteRix.Plugins.CircuitDisplay.Converters
 {
-    internal sealed class CircuitDataToTooltipConverter : System.Windows.Data.OneWayValueConverterBase
+    internal sealed class CircuitDataToTooltipConverter : OneWayValueConverterBase
     {
         public override object Convert( object value, Type targetType, object parameter, CultureInfo culture )
         {

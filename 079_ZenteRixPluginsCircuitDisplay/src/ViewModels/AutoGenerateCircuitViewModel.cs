@@ -10,17 +10,12 @@ using ZenteRix.Api;
 using ZenteRix.Api.Core.Presentation;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data;
-using ZenteRix.Api.Data.Laps;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Sessions;
-using ZenteRix.Api.Events;
-using ZenteRix.Api.Extensibility;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Commands;
-using ZenteRix.Api.Serialization;
 using ZenteRix.Api.Signals;
 
-using ZenteRix.Plugins.CircuitDisplay.Data;
 
 namespace ZenteRix.Plugins.CircuitDisplay.ViewModels
 {

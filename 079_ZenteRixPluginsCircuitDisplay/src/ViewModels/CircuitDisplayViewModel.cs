@@ -19,6 +19,7 @@ using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Presentation.Extensions;
 using ZenteRix.Api.Presentation.Input;
 using ZenteRix.Api.Presentation.Menu;
+using ZenteRix.Api.Presentation.Signals;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Presentation.Views;
 using ZenteRix.Api.Presentation.Windows;
@@ -448,7 +449,7 @@ namespace ZenteRix.Plugins.CircuitDisplay.ViewModels
 
         public string SelectedColorBarName
         {
-            get => GetPropertyValue(Atlas.Api.Properties.Resources.DefaultColorBarName);
+            get => GetPropertyValue(Api.Properties.Resources.DefaultColorBarName);
             set
             {
                 // When the value is unchanged, the change notification is still raised so that a

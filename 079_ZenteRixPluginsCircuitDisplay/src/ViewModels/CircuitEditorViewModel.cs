@@ -349,7 +349,7 @@ namespace ZenteRix.Plugins.CircuitDisplay.ViewModels
         /// </summary>
         /// <param name="path">The path<see cref="string"/>.</param>
         /// <param name="circuit">The circuit<see cref="Circuit.Common.Circuit"/>.</param>
-        private void Save(string path, Circuit.Common.Circuit circuit)
+        private void Save(string path, Plugins.Circuit.Common.Circuit circuit)
         {
             if (this.circuitService.Save(path, circuit))
             {
@@ -370,7 +370,7 @@ namespace ZenteRix.Plugins.CircuitDisplay.ViewModels
             {
                 // The saved copy is a clone so the circuit still bound to the old file is not
                 // changed by the new identity.
-                var circuitClone = (Circuit.Common.Circuit)this.model.Circuit.Clone();
+                var circuitClone = (Plugins.Circuit.Common.Circuit)this.model.Circuit.Clone();
                 if (!CircuitConstants.IsLegacyFileFormat(this.fileSystemProvider, this.model))
                 {
                     // A newer-format circuit gets a fresh Id so the copy and the original are

@@ -18,7 +18,7 @@ namespace ZenteRix.Plugins.CircuitDisplay.ViewModels
     /// </summary>
     /// <typeparam name="TItemViewModel">.</typeparam>
     /// <typeparam name="TModel">.</typeparam>
-    internal abstract class CircuitPositionsViewModel<TItemViewModel, TModel> : SelectableWrapperViewModel<Circuit.Common.Circuit>
+    internal abstract class CircuitPositionsViewModel<TItemViewModel, TModel> : SelectableWrapperViewModel<Plugins.Circuit.Common.Circuit>
         where TItemViewModel : CircuitPositionViewModel<TModel>
         where TModel : CircuitPosition
     {
@@ -66,7 +66,7 @@ namespace ZenteRix.Plugins.CircuitDisplay.ViewModels
         /// <param name="model">The model<see cref="Circuit.Common.Circuit"/>.</param>
         /// <param name="circuitDataProvider">The circuitDataProvider<see cref="CircuitDataProvider"/>.</param>
         /// <param name="isInEditMode">The isInEditMode<see cref="bool"/>.</param>
-        protected CircuitPositionsViewModel(Circuit.Common.Circuit model, CircuitDataProvider circuitDataProvider, bool isInEditMode)
+        protected CircuitPositionsViewModel(Plugins.Circuit.Common.Circuit model, CircuitDataProvider circuitDataProvider, bool isInEditMode)
             : base(model)
         {
             this.CircuitDataProvider = circuitDataProvider;

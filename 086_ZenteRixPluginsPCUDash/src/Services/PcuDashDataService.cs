@@ -1,5 +1,3 @@
-using ActiproSoftware.Collections.Generic;
-using ActiproSoftware.Threading;
 using CDSimClient.Interop.Pcu;
 using ZenteRix.Api;
 using ZenteRix.Api.Configuration;
@@ -433,7 +431,7 @@ namespace ZenteRix.Plugins.PCUDash.Services
             {
                 // An error while listing or recursing subfolders is logged and stops this branch
                 // only. Files already hashed are kept.
-                foreach (IDirectoryInfoAdapter subFolder in this.fileSystemProvider.GetDirectories(folder, false, false).TakeWhile(d => !e.Cancel))
+                foreach (IFileSystemInfoAdapter subFolder in this.fileSystemProvider.GetDirectories(folder, false, false).TakeWhile(d => !e.Cancel))
                 {
                     this.ProcessFolder(subFolder.Path, resultRawFileDataDictionary, e, fileType);
                 }

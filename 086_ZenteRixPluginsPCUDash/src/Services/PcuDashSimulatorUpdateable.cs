@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using ZenteRix.Api;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Data;
+using ZenteRix.Api.Data.Request;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Utilities;

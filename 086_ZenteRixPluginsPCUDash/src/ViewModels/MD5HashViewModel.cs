@@ -3,6 +3,7 @@ using System.Text;
 using ZenteRix.Api;
 using ZenteRix.Api.Core.Presentation;
 using ZenteRix.Api.Data.Parameters;
+using ZenteRix.Api.Data.Request;
 using ZenteRix.Api.Extensions;
 
 namespace ZenteRix.Plugins.PCUDash.ViewModels

@@ -4,6 +4,7 @@ using System.Linq;
 using ZenteRix.Api;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Data.Parameters;
+using ZenteRix.Api.Data.Request;
 using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Presentation.ViewModels;
 

@@ -10,7 +10,6 @@ using CDSimClient.Interop.Pcu;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
-using ZenteRix.Api.Presentation.ContextMenuTypes;
 using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Presentation.Workbooks;

@@ -9,7 +9,6 @@ using CDSimClient.Interop.Pcu;
 using ZenteRix.Api;
 using ZenteRix.Api.Configuration;
 using ZenteRix.Api.Core;
-using ZenteRix.Api.Core.Environment;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Sessions;
@@ -26,7 +25,6 @@ using ZenteRix.Plugins.PCUDash.Input;
 using ZenteRix.Plugins.PCUDash.Interfaces;
 using ZenteRix.Plugins.PCUDash.Models;
 using ZenteRix.Plugins.PCUDash.Properties;
-using SELNEVO.Core.Monitor;
 
 namespace ZenteRix.Plugins.PCUDash.ViewModels
 {

@@ -1,7 +1,6 @@
 using System;
 
 using ZenteRix.Api.Data.Parameters;
-using ZenteRix.Api.Core.LapData;
 
 using SciChart.Charting.Visuals.Axes.LabelProviders;
 

@@ -13,7 +13,6 @@ using ZenteRix.Api;
 using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Sessions;
-using ZenteRix.Api.Core.Utilities;
 using ZenteRix.Api.Data;
 using ZenteRix.Api.Data.Panning;
 using ZenteRix.Api.Data.Parameters;
@@ -25,7 +24,6 @@ using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Commands;
 using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Presentation.Input;
-using ZenteRix.Api.Presentation.DisplayProperties;
 using ZenteRix.Api.Presentation.Menu;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Status;
@@ -268,7 +266,7 @@ namespace ZenteRix.Plugins.LoadmapDisplay.Loadmap
             get { return GetPropertyValue(ZenteRix.Api.Properties.Resources.DefaultColorBarName); }
             set
             {
-                if (SetPropertyValue(SelectedColorBarName, value))
+                if (SetPropertyValue(SelectedColorBarName, value, nameof(SelectedColorBarName)))
                 {
                     InitialiseColorBar(value);
                 }

@@ -15,7 +15,6 @@ using ZenteRix.Platform.Presentation.Wpf.UserControls.PropertyGrid;
 using ZenteRix.Plugins.DisplaySetHelper.Interfaces;
 using ZenteRix.Plugins.LoadmapDisplay.Interfaces;
 using ZenteRix.Plugins.Controls.Interfaces;
-using SELNEVO.Core.LevelControl;
 
 namespace ZenteRix.Plugins.LoadmapDisplay.Loadmap
 {

@@ -6,6 +6,7 @@ using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Sessions;
+using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Model;
 using ZenteRix.Api.Presentation.Workbooks;
 using ZenteRix.Api.Signals;

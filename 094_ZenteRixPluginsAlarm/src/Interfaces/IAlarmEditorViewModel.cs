@@ -1,3 +1,4 @@
+using ZenteRix.Api;
 using System.Windows.Input;
 using ZenteRix.Plugins.Alarm.ViewModels.ItemViewModels;
 

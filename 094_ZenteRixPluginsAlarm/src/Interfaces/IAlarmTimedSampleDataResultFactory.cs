@@ -1,4 +1,4 @@
-using SELNEVO.Core;
+using ZenteRix.Api.Data.Request;
 using ZenteRix.Plugins.Alarm.Models;
 
 namespace ZenteRix.Plugins.Alarm.Interfaces;
@@ -8,5 +8,5 @@ namespace ZenteRix.Plugins.Alarm.Interfaces;
 /// </summary>
 internal interface IAlarmTimedSampleDataResultFactory
 {
-    ITimedSampleDataResult Create(ParameterValues values);
+    ITimedSampleDataResult Create(ISampleData values);
 }

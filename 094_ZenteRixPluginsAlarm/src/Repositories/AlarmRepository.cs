@@ -84,7 +84,7 @@ namespace ZenteRix.Plugins.Alarm.Repositories
             try
             {
                 // Ensure directory exists
-                var directoryPath = fileSystemProvider.GetDirectoryPath(filePath);
+                var directoryPath = fileSystemProvider.GetDirectoryName(filePath);
                 // Creates the target folder first so serializing to a new location does not fail
                 // on a missing directory.
                 fileSystemProvider.CreateFolder(directoryPath);

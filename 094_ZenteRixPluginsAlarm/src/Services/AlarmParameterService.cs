@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZenteRix.Api;
-using ZenteRix.Api.Core.Properties;
 using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Sessions;

@@ -6,7 +6,6 @@ using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Services;
 using ZenteRix.Plugins.Alarm.Interfaces;
 using ZenteRix.Plugins.Alarm.Signal;
-using ZenteRix.Plugins.Alarm.Utils;
 
 namespace ZenteRix.Plugins.Alarm.Services
 {

@@ -108,19 +108,19 @@ namespace ZenteRix.Plugins.Alarm.Services
                 AlarmSummaryService.RequestClearAlarmSummariesWorkId,
                 _ => this.ProcessClearAlarmSummaries(),
                 processingMode: ProcessingMode.NoOrder,
-                concurrencyMode: ConcurrencyMode.NonConcurrent);
+                mode: ConcurrencyMode.NonConcurrent);
 
             this.WorkQueue.AddTaskPoolProcessor<AlarmSummaryViewItem>(
                 AlarmSummaryService.RequestAddSummaryWorkId,
                 (_, item) => this.ProcessAddSummary(item),
                 processingMode: ProcessingMode.Default,
-                concurrencyMode: ConcurrencyMode.NonConcurrent);
+                mode: ConcurrencyMode.NonConcurrent);
 
             this.WorkQueue.AddTaskPoolProcessor<ICompositeSessionController>(
                 AlarmSummaryService.RequestUpdateCompositeSessionLapNamesWorkId,
                 (_, compositeSessionController) => this.ProcessUpdateCompositeSessionLapNames(compositeSessionController),
                 processingMode: ProcessingMode.Default,
-                concurrencyMode: ConcurrencyMode.NonConcurrent);
+                mode: ConcurrencyMode.NonConcurrent);
         }
 
         private void HandleAlarmTriggered(AlarmTriggered signal)

@@ -38,7 +38,7 @@ internal sealed class AlarmsConfigurationService : IAlarmsConfigurationService
         if (!this.configurationService.TryGetInstanceNames("Plugins",
                                                            Resources.AlarmOptionsMenuName,
                                                            source.ToFriendlyString() + Alarms,
-                                                           ref alarmIdentifiers))
+                                                           out alarmIdentifiers))
         {
             // A failure to list the entries aborts the whole load and returns false.
             this.logger.Warning($"Failed to read {source} Alarms from configuration file.");
@@ -54,7 +54,7 @@ internal sealed class AlarmsConfigurationService : IAlarmsConfigurationService
                                                                   Resources.AlarmOptionsMenuName,
                                                                   source.ToFriendlyString() + Alarms,
                                                                   alarmIdentifier,
-                                                                  ref values))
+                                                                  out values))
             {
                 // One unreadable entry is logged and skipped, so the load still returns true with
                 // the remaining alarms.
@@ -84,7 +84,7 @@ internal sealed class AlarmsConfigurationService : IAlarmsConfigurationService
         if (!this.configurationService.TryGetInstanceNames("Plugins",
                                                            Resources.AlarmOptionsMenuName,
                                                            source.ToFriendlyString() + Groups,
-                                                           ref groupIdentifiers))
+                                                           out groupIdentifiers))
         {
             this.logger.Warning($"Failed to read {source} Groups from configuration file.");
             return false;
@@ -97,7 +97,7 @@ internal sealed class AlarmsConfigurationService : IAlarmsConfigurationService
                                                                   Resources.AlarmOptionsMenuName,
                                                                   source.ToFriendlyString() + Groups,
                                                                   groupIdentifier,
-                                                                  ref values))
+                                                                  out values))
             {
                 // One unreadable group is logged and skipped, so the load still returns true with
                 // the remaining groups.
@@ -176,7 +176,7 @@ internal sealed class AlarmsConfigurationService : IAlarmsConfigurationService
     private void RemoveItemValues(string     settingSource,
                                   List<string> settingNames)
     {
-        this.configurationService.RemoveInstances("Plugins", Resources.AlarmOptionsMenuName, settingSource, settingNames);
+        settingNames.ForEach(settingName => this.configurationService.RemoveInstance("Plugins", Resources.AlarmOptionsMenuName, settingSource, settingName));
     }
 
     /// <summary>

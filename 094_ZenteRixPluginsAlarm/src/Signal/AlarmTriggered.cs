@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Work;
 using ZenteRix.Plugins.Alarm.Interfaces;

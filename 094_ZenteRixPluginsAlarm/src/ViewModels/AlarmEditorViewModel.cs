@@ -1,3 +1,4 @@
+using ZenteRix.Api;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Commands;

@@ -8,6 +8,7 @@ namespace ZenteRix.Plugins.Alarm.ViewModels
     using System.Windows.Data;
     using System.Windows.Input;
 
+    using ZenteRix.Api;
     using ZenteRix.Api.Data.Events.Interfaces;
     using ZenteRix.Api.Data.Sessions;
     using ZenteRix.Api.Presentation;

@@ -7,6 +7,7 @@ using ZenteRix.Api;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Sessions;
+using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Commands;
 using ZenteRix.Api.Presentation.ViewModels;
@@ -191,7 +192,7 @@ internal sealed class AlarmStatusBarViewModel : ViewModelBase, IAlarmStatusBarVi
 
     private void InitialiseCommands()
     {
-        OpenAlarmSummaryViewCommand = new DelegateCommand(() => signalBus.SendAsync(new OpenSummaryView()));
+        OpenAlarmSummaryViewCommand = new DelegateCommand(() => signalBus.SendAsync(new OpenSummaryView(null)));
 
         OpenAlarmInSummaryViewCommand = new DelegateCommand<AlarmStatusBarViewItem>(item => signalBus.SendAsync(new OpenSummaryView(item.AlarmSummaryViewItem.AlarmTriggeredData)));
 

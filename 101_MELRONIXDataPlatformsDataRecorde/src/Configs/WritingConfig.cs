@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions;
 
 namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Configs;
 
@@ -13,7 +14,12 @@ public class WritingConfig
         bool? useStreamApiSessionIdentifier = null,
         string sessionIdentifierText = null,
         bool? useStreamApiSessionDetails = null,
-        Dictionary<string, string> sessionDetails = null)
+        Dictionary<string, string> sessionDetails = null,
+        SessionFormat? sessionFormat = null,
+        string recordingFolder = null,
+        string temporaryRecordingFolder = null,
+        bool? useTemporaryRecordingFolder = null,
+        bool? recordVpsSessions = null)
     {
         ConnectionString = connectionString
             ?? @"DbEngine=SQLite;Data Source=C:\DorroTor Applied\StreamAPIDemo.ssndb;PRAGMA journal_mode=WAL;";
@@ -47,6 +53,14 @@ public class WritingConfig
             { "Chassis Number", "" },
             { "Date of Recording", "%d/%m/%Y" }
         };
+        // Sessions go to the database of the connection string unless session files are asked
+        // for; session files are written in the recording folder, or first in the temporary one
+        // when that is chosen, and moved to the recording folder when they end.
+        SessionFormat = sessionFormat ?? SessionFormat.Database;
+        RecordingFolder = recordingFolder ?? @"C:\DorroTor Applied";
+        TemporaryRecordingFolder = temporaryRecordingFolder ?? Path.GetTempPath();
+        UseTemporaryRecordingFolder = useTemporaryRecordingFolder ?? false;
+        RecordVpsSessions = recordVpsSessions ?? false;
     }
 
     public string ConnectionString { get; }
@@ -58,4 +72,22 @@ public class WritingConfig
     public bool UseStreamApiSessionDetails { get; }
 
     public Dictionary<string, string> SessionDetails { get; }
+
+    public SessionFormat SessionFormat { get; }
+
+    /// <summary>
+    /// May hold the session's placeholders (for example "%y%m%d"), resolved against the session
+    /// when its file is moved there.
+    /// </summary>
+    public string RecordingFolder { get; }
+
+    public string TemporaryRecordingFolder { get; }
+
+    public bool UseTemporaryRecordingFolder { get; }
+
+    /// <summary>
+    /// Whether the virtual ("VIRT") results of a stream are recorded in sessions that are not
+    /// virtual sessions themselves.
+    /// </summary>
+    public bool RecordVpsSessions { get; }
 }

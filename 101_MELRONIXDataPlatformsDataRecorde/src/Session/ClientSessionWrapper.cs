@@ -1,3 +1,4 @@
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Session;
 using PRIDETIX.SqlRace.Domain;
 using PRIDETIX.SqlRace.Domain.Collections;
@@ -20,6 +21,19 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Session
         {
             this.clientSession = clientSession;
             session = clientSession.Session;
+            SessionType = session.SessionType;
+            SessionFormat = SessionFormat.Database;
+            SessionFilePath = string.Empty;
+        }
+
+        public ClientSessionWrapper(IClientSession clientSession, long utcOffset, string sessionType, SessionFormat sessionFormat, string sessionFilePath)
+        {
+            this.clientSession = clientSession;
+            session = clientSession.Session;
+            UtcOffset = utcOffset;
+            SessionType = sessionType;
+            SessionFormat = sessionFormat;
+            SessionFilePath = sessionFilePath;
         }
 
         public long StartTime => session.StartTime;
@@ -28,8 +42,16 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Session
         public SessionKey SessionKey => session.Key;
         public string SessionIdentifier => session.Identifier;
         public string ConnectionString => session.ConnectionString;
-        public string SessionType => session.SessionType;
+        public string SessionType { get; }
         public SessionState SessionState => session.State;
+        public long UtcOffset { get; }
+        public SessionFormat SessionFormat { get; }
+        public string SessionFilePath { get; }
+
+        public string ResolveString(string unresolved)
+        {
+            return session.ResolveString(unresolved);
+        }
 
         public void AddPeriodicData(uint channel, long timestamp, int sampleCount, byte[] data)
         {

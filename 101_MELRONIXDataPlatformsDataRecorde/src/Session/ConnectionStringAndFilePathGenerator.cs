@@ -20,7 +20,7 @@ internal class ConnectionStringAndFilePathGenerator : IConnectionStringAndFilePa
     }
 
     /// <summary>
-    /// Ssn sessions share the configured connection string and get an empty file path. Other
+    /// Database sessions share the configured connection string and get an empty file path. Other
     /// formats get a fresh SQLite file in the recording folder, ending in the partial extension.
     /// </summary>
     public ConnectionStringAndFilePath GenerateConnectionStringAndFilePath(string sessionIdentifier)
@@ -28,7 +28,7 @@ internal class ConnectionStringAndFilePathGenerator : IConnectionStringAndFilePa
         var sqlRaceConfiguration = sqlRaceConfigurationProvider.Provide();
         var writingConfig = writingConfigProvider.GetWritingConfig();
 
-        if (writingConfig.SessionFormat == Configs.SessionFormat.Ssn)
+        if (writingConfig.SessionFormat == Abstractions.SessionFormat.Database)
         {
             return new ConnectionStringAndFilePath(sqlRaceConfiguration.ConnectionString, string.Empty);
         }

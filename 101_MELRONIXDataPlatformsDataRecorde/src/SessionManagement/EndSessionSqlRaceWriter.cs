@@ -133,7 +133,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SessionManagement
             // provider agrees to retain it; otherwise the caller finalises it at once.
             if (!this.clientSessionWrapperProvider.TryGetAssociateSessionInfo(sessionKey, out var associateSessionInfo)
                 || !associateSessionInfo.HasValue
-                || !this.clientSessionWrapperProvider.TryGetClientSession(associateSessionInfo.Value.mainSessionKey, out var mainClientSessionWrapper)
+                || !this.clientSessionWrapperProvider.TryGetClientSession(associateSessionInfo.Value.MainSessionKey, out var mainClientSessionWrapper)
                 || mainClientSessionWrapper == null
                 || mainClientSessionWrapper.IsDisposed
                 || !this.clientSessionWrapperProvider.TryRetainAssociateSession(sessionKey))
@@ -144,7 +144,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SessionManagement
             // session.
             clientSessionWrapper.FlushData();
             this.logger.Info(
-                $"Associate session {sessionKey} stopped. Keeping it open until main session {associateSessionInfo.Value.mainSessionKey} ends, in case it continues.");
+                $"Associate session {sessionKey} stopped. Keeping it open until main session {associateSessionInfo.Value.MainSessionKey} ends, in case it continues.");
             return true;
         }
 
@@ -161,7 +161,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SessionManagement
             // updates.
             var updatedSessionIdentifier = UpdateSessionIdentifier(clientSessionWrapper);
 
-            var sessionStartLap = clientSessionWrapper.GetLapData();
+            var sessionStartLap = clientSessionWrapper.GetLapData(0);
             // An existing lap is moved to the session start; otherwise an out lap starting there
             // is added.
             if (sessionStartLap != null)
@@ -171,7 +171,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SessionManagement
             }
             else
             {
-                sessionStartLap = new Lap(clientSessionWrapper.StartTime, 1, 3, DefaultLapName);
+                sessionStartLap = new Lap(clientSessionWrapper.StartTime, 1, 3, DefaultLapName, false);
                 clientSessionWrapper.AddLapData(sessionStartLap);
             }
 
@@ -212,7 +212,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SessionManagement
             if (this.clientSessionWrapperProvider.TryGetAssociateSessionInfo(sessionKey, out var associateSessionInfo)
                 && associateSessionInfo.HasValue)
             {
-                var mainSessionKey = associateSessionInfo.Value.mainSessionKey;
+                var mainSessionKey = associateSessionInfo.Value.MainSessionKey;
                 if (this.clientSessionWrapperProvider.TryGetClientSession(mainSessionKey, out var mainClientSessionWrapper)
                     && mainClientSessionWrapper != null
                     && !mainClientSessionWrapper.IsDisposed)
@@ -273,7 +273,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SessionManagement
                 return sessionIdentifier;
             }
             var updatedSessionIdentifier = sessionIdentifier.Replace("%O",
-                sessionDetails.First(x => x.Name == "Unit Data Source").Value);
+                (string)sessionDetails.First(x => x.Name == "Unit Data Source").Value);
             clientSessionWrapper.UpdateIdentifier(updatedSessionIdentifier);
 
             return updatedSessionIdentifier;

@@ -47,19 +47,19 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SessionManagement
         }
 
         // For an associate session whose paired main session is still known, the identifier is built from the main
-        // session's identifier, the associate's hostname and its three-digit session number; otherwise the
+        // session's identifier, the associate's session type and its three-digit version; otherwise the
         // identifier reported for the session is used as is.
         private string ResolveIdentifier(RecorderSessionInfo sessionInfo)
         {
             if (this.clientSessionWrapperProvider.TryGetAssociateSessionInfo(sessionInfo.SessionKey, out var associateSessionInfo)
                 && associateSessionInfo.HasValue
-                && this.clientSessionWrapperProvider.TryGetClientSession(associateSessionInfo.Value.mainSessionKey, out var mainClientSessionWrapper)
+                && this.clientSessionWrapperProvider.TryGetClientSession(associateSessionInfo.Value.MainSessionKey, out var mainClientSessionWrapper)
                 && mainClientSessionWrapper != null)
             {
-                // The session number is zero-padded to three digits, for example main "R1", host
-                // "h2" and number 7 give "R1.h2.007". The main wrapper is used even if it is
+                // The version is zero-padded to three digits, for example main "R1", type "VIRT"
+                // and version 7 give "R1.VIRT.007". The main wrapper is used even if it is
                 // disposed.
-                return $"{mainClientSessionWrapper.SessionIdentifier}.{associateSessionInfo.Value.hostname}.{associateSessionInfo.Value.sessionNumber:D3}";
+                return $"{mainClientSessionWrapper.SessionIdentifier}.{associateSessionInfo.Value.SessionType}.{associateSessionInfo.Value.Version:D3}";
             }
 
             return sessionInfo.Identifier;

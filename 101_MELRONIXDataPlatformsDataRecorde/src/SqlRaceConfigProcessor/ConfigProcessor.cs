@@ -35,14 +35,16 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SqlRaceConfigProcessor
         private readonly JsonSerializerOptions jsonSerializerOptions;
         private readonly IChannelIdCounter channelIdCounter;
         private readonly IConfigurationDataAccess configurationDataAccess;
+        private readonly bool recordVpsSessions;
         /// <summary>
         /// Serialises activation of configuration sets so concurrent Process calls do not
         /// interleave their UseConfigurationSets calls.
         /// </summary>
         private readonly object configLock = new();
 
-        public ConfigProcessor(ISqlRaceSessionConfig sqlRaceSessionConfig, IParameterDefinitionFactory parameterDefinitionFactory, IErrorDefinitionFactory errorDefinitionFactory, IEventDefinitionFactory eventDefinitionFactory, IApplicationGroupFactory applicationGroupFactory, IClientSessionWrapper clientSessionWrapper, ILogger logger, IGroupDefinitionProvider groupDefinitionProvider, IChannelIdCounter channelIdCounter, IConfigurationDataAccess configurationDataAccess)
+        public ConfigProcessor(ISqlRaceSessionConfig sqlRaceSessionConfig, IParameterDefinitionFactory parameterDefinitionFactory, IErrorDefinitionFactory errorDefinitionFactory, IEventDefinitionFactory eventDefinitionFactory, IApplicationGroupFactory applicationGroupFactory, IClientSessionWrapper clientSessionWrapper, ILogger logger, IGroupDefinitionProvider groupDefinitionProvider, IChannelIdCounter channelIdCounter, IConfigurationDataAccess configurationDataAccess, bool recordVpsSessions = false)
         {
+            this.recordVpsSessions = recordVpsSessions;
             this.sqlRaceSessionConfig = sqlRaceSessionConfig;
             this.parameterDefinitionFactory = parameterDefinitionFactory;
             this.errorDefinitionFactory = errorDefinitionFactory;
@@ -281,8 +283,8 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SqlRaceConfigProcessor
         }
 
         /// <summary>
-        /// Outside a virtual session the "VIRT" app is removed from parameters, events and groups;
-        /// in a virtual session all are kept.
+        /// Outside a virtual session the "VIRT" app is removed from parameters, events and groups,
+        /// unless VPS sessions are recorded; in a virtual session all are kept.
         /// </summary>
         private (List<ParameterDefinition>, List<ConfigEventDefinition>, IReadOnlyList<GroupDefinition>) GetFilteredConfig(ConfigurationData packet, IReadOnlyList<GroupDefinition> groupDefinitions)
         {
@@ -290,7 +292,8 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SqlRaceConfigProcessor
             var (parameterDefinitions, eventDefinitions) = (packet.Parameters.ToList(), packet.Events.ToList());
             // We don't want to listen to VIRT calc results, they are only there to let us now if the session is virtual. This way we can have virtual data sources in
             // production continuing to run.
-            if (clientSessionWrapper.SessionType != "VirtualSession")
+            // Recording VPS sessions keeps them everywhere.
+            if (!recordVpsSessions && clientSessionWrapper.SessionType != "VirtualSession")
             {
                 parameterDefinitions = packet.Parameters.Where(x => x.AppName != "VIRT").ToList();
                 eventDefinitions = packet.Events.Where(x => x.AppName != "VIRT").ToList();

@@ -2,22 +2,44 @@ using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Session;
 using MELRONIX.DataPlatforms.Abstractions.Logging;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Dto;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Writers;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Pipelining.Providers;
 
 namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
 {
     /// <summary>
-    /// Shared base for writers that write DTOs through one client session. It holds the session
-    /// wrapper and logger for subclasses.
+    /// Shared base for writers that write DTOs through a client session: either the one session
+    /// the writer was made for, or, in the shared pipeline, the session the provider holds for each
+    /// DTO's session key.
     /// </summary>
     internal abstract class BaseSqlRaceWriter : ISqlRaceWriter
     {
         protected readonly ILogger Logger;
-        protected readonly IClientSessionWrapper ClientSessionWrapper;
+        private readonly IClientSessionWrapper clientSessionWrapper;
+        private readonly IClientSessionWrapperProvider clientSessionWrapperProvider;
 
         protected BaseSqlRaceWriter(IClientSessionWrapper clientSessionWrapper, ILogger logger)
         {
             this.Logger = logger;
-            this.ClientSessionWrapper = clientSessionWrapper;
+            this.clientSessionWrapper = clientSessionWrapper;
+        }
+
+        protected BaseSqlRaceWriter(IClientSessionWrapperProvider clientSessionWrapperProvider, ILogger logger)
+        {
+            this.Logger = logger;
+            this.clientSessionWrapperProvider = clientSessionWrapperProvider;
+        }
+
+        /// <summary>
+        /// The session a DTO is written to; null when the provider holds no session for its key.
+        /// </summary>
+        protected IClientSessionWrapper ClientSessionWrapperFor(ISqlRaceDto data)
+        {
+            if (clientSessionWrapperProvider == null)
+            {
+                return clientSessionWrapper;
+            }
+
+            return clientSessionWrapperProvider.TryGetClientSession(data.SessionKey, out var wrapper) ? wrapper : null;
         }
 
         /// <summary>
@@ -33,6 +55,12 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
         {
             if (data is not TDto dto)
             {
+                return false;
+            }
+
+            if (ClientSessionWrapperFor(dto) == null)
+            {
+                Logger.Warning($"No session is open for {data.DataType} data of session {data.SessionKey}.");
                 return false;
             }
 

@@ -1,6 +1,7 @@
 using MELRONIX.DataPlatforms.Abstractions.Logging;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Dto;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Session;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Pipelining.Providers;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Dto;
 using PRIDETIX.SqlRace.Domain;
 
@@ -15,11 +16,15 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
         {
         }
 
+        public ErrorSqlRaceWriter(IClientSessionWrapperProvider clientSessionWrapperProvider, ILogger logger) : base(clientSessionWrapperProvider, logger)
+        {
+        }
+
         public override bool TryWrite(ISqlRaceDto data)
         {
             return TryWrite<SqlRaceErrorDto>(data, dto =>
             {
-                ClientSessionWrapper.AddRowData(dto.Timestamp, new List<uint> { dto.ChannelId }, dto.Data);
+                ClientSessionWrapperFor(dto).AddRowData(dto.Timestamp, new List<uint> { dto.ChannelId }, dto.Data);
                 return true;
             });
         }

@@ -1,6 +1,7 @@
 using MELRONIX.DataPlatforms.Abstractions.Logging;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Dto;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Session;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Pipelining.Providers;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Dto;
 using PRIDETIX.SqlRace.Domain;
 
@@ -15,11 +16,15 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
         {
         }
 
+        public EventSqlRaceWriter(IClientSessionWrapperProvider clientSessionWrapperProvider, ILogger logger) : base(clientSessionWrapperProvider, logger)
+        {
+        }
+
         public override bool TryWrite(ISqlRaceDto data)
         {
             return TryWrite<SqlRaceEventDto>(data, dto =>
             {
-                ClientSessionWrapper.AddEventData(dto.EventId, dto.GroupName, dto.Timestamp, dto.Data);
+                ClientSessionWrapperFor(dto).AddEventData(dto.EventId, dto.GroupName, dto.Timestamp, dto.Data);
                 return true;
             });
         }

@@ -1,6 +1,7 @@
 using MELRONIX.DataPlatforms.Abstractions.Logging;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Dto;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Session;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Pipelining.Providers;
 using PRIDETIX.SqlRace.Domain;
 
 namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
@@ -22,6 +23,12 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
             debouncePeriod = debouncePeriodMilliseconds * NanosecondsPerMillisecond;
         }
 
+        public LapSqlRaceWriter(IClientSessionWrapperProvider clientSessionWrapperProvider, ILogger logger, int debouncePeriodMilliseconds)
+            : base(clientSessionWrapperProvider, logger)
+        {
+            debouncePeriod = debouncePeriodMilliseconds * NanosecondsPerMillisecond;
+        }
+
         public override bool TryWrite(ISqlRaceDto data)
         {
             if (data is not ISqlRaceLapDto dto)
@@ -32,9 +39,9 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
             try
             {
                 var lap = new Lap(dto.Timestamp, dto.LapNumber, dto.TriggerSource, dto.Name, dto.CountForFastestLap);
-                if (ClientSessionWrapper.CheckIfLapExists(lap))
+                if (ClientSessionWrapperFor(data).CheckIfLapExists(lap))
                 {
-                    ClientSessionWrapper.UpdateLap(lap);
+                    ClientSessionWrapperFor(data).UpdateLap(lap);
                 }
                 else if (lastLapStart.HasValue && Math.Abs(dto.Timestamp - lastLapStart.Value) < debouncePeriod)
                 {
@@ -43,7 +50,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
                 }
                 else
                 {
-                    ClientSessionWrapper.AddLapData(lap);
+                    ClientSessionWrapperFor(data).AddLapData(lap);
                 }
 
                 lastLapStart = dto.Timestamp;

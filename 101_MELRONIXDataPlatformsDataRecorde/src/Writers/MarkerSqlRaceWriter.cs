@@ -1,6 +1,7 @@
 using MELRONIX.DataPlatforms.Abstractions.Logging;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Dto;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Session;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Pipelining.Providers;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Dto;
 using PRIDETIX.SqlRace.Domain;
 
@@ -15,17 +16,21 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers
         {
         }
 
+        public MarkerSqlRaceWriter(IClientSessionWrapperProvider clientSessionWrapperProvider, ILogger logger) : base(clientSessionWrapperProvider, logger)
+        {
+        }
+
         public override bool TryWrite(ISqlRaceDto data)
         {
             return TryWrite<SqlRaceMarkerDto>(data, dto =>
             {
                 var marker = new Marker(dto.Timestamp, dto.Name);
-                if (ClientSessionWrapper.CheckIfMarkerExists(marker))
+                if (ClientSessionWrapperFor(dto).CheckIfMarkerExists(marker))
                 {
                     return false;
                 }
 
-                ClientSessionWrapper.AddMarkerData(marker);
+                ClientSessionWrapperFor(dto).AddMarkerData(marker);
                 return true;
             });
         }

@@ -7,7 +7,7 @@ namespace ZenteRix.Api.Presentation.Commands
     /// A command that runs an action on its parameter (a parameter of another type is passed as the default
     /// of <typeparamref name="T"/>); it can execute when no condition is given or the condition holds.
     /// </summary>
-    public class DelegateCommand<T> : ICommand
+    public class DelegateCommand<T> : IDelegateCommand<T>
     {
         private readonly Action<T> execute;
         private readonly Func<T, bool> canExecute;

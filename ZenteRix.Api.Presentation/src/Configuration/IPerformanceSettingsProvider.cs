@@ -1,3 +1,4 @@
+using System;
 using ZenteRix.Api.Core;
 
 namespace ZenteRix.Api.Presentation.Configuration
@@ -8,5 +9,35 @@ namespace ZenteRix.Api.Presentation.Configuration
     public interface IPerformanceSettingsProvider
     {
         RendererType GetRendererType();
+
+        /// <summary>
+        /// Raised when the performance settings' maximum update intervals change.
+        /// </summary>
+        event EventHandler<MaximumUpdateIntervalsChangedEventArgs> MaximumUpdateIntervalsChanged;
+
+        /// <summary>
+        /// The longest time a scatterplot waits between data requests.
+        /// </summary>
+        TimeSpan GetScatterplotDataRequestsMaximumUpdateInterval();
+
+        /// <summary>
+        /// The longest time a scatterplot waits between redraws.
+        /// </summary>
+        TimeSpan GetScatterplotDisplayRefreshMaximumUpdateInterval();
+
+        /// <summary>
+        /// The longest time a waveform waits between data requests.
+        /// </summary>
+        TimeSpan GetWaveformDataRequestsMaximumUpdateInterval();
+
+        /// <summary>
+        /// The longest time a waveform waits between redraws.
+        /// </summary>
+        TimeSpan GetWaveformDisplayRefreshMaximumUpdateInterval();
+
+        /// <summary>
+        /// The time between backfill data requests, in milliseconds.
+        /// </summary>
+        int GetBackfillDataRequestsUpdateInterval();
     }
 }

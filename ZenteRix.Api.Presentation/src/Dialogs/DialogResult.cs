@@ -7,6 +7,7 @@ namespace ZenteRix.Api.Presentation.Dialogs
     {
         None,
         Ok,
+        OK = Ok,
         Cancel,
         Yes,
         No

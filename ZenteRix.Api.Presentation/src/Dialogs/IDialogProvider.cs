@@ -17,11 +17,26 @@ namespace ZenteRix.Api.Presentation.Dialogs
         /// </summary>
         void ShowErrorMessageBox(string message, string title, System.Windows.Window owner, bool setOwned);
 
+        /// <summary>
+        /// As the four-argument form, owned by the main window when <paramref name="owner"/> is null.
+        /// </summary>
+        void ShowErrorMessageBox(string message, string title, System.Windows.Window owner) => ShowErrorMessageBox(message, title, owner, true);
+
         DialogResult ShowYesNoMessageBox(string message);
 
         DialogResult ShowYesNoMessageBox(string message, string title);
 
         void ShowOkMessageBox(string message, string title);
+
+        /// <summary>
+        /// As the two-argument form, with the main window's title.
+        /// </summary>
+        void ShowOkMessageBox(string message) => ShowOkMessageBox(message, System.Windows.Application.Current?.MainWindow?.Title ?? string.Empty);
+
+        /// <summary>
+        /// The file chosen, or an empty string when the user cancels.
+        /// </summary>
+        string ShowOpenFileDialog(string filter) => ShowOpenFileDialog(filter, null) ?? string.Empty;
 
         /// <summary>
         /// The file chosen, or null when the user cancels.
@@ -39,6 +54,65 @@ namespace ZenteRix.Api.Presentation.Dialogs
         string[] ShowOpenMultiFileDialog(string filter, string initialPath);
 
         string ShowSaveFileDialog(string filter, string initialDirectory, string fileName);
+
+        /// <summary>
+        /// The file chosen in <paramref name="initialDirectory"/> or elsewhere, or null when the user cancels.
+        /// </summary>
+        string ShowSaveFileDialog(string filter, string initialDirectory) => ShowSaveFileDialog(filter, initialDirectory, null);
+
+        /// <summary>
+        /// The folder chosen, starting in <paramref name="selectedPath"/> (under <paramref name="rootFolder"/> when given), or
+        /// null when the user cancels. The folder dialog always lets the user make a new folder, so
+        /// <paramref name="showNewFolderButton"/> changes nothing.
+        /// </summary>
+        string ShowFolderBrowserDialog(string selectedPath, string description = null, string rootFolder = null, bool showNewFolderButton = false)
+        {
+            var dialog = new Microsoft.Win32.OpenFolderDialog
+            {
+                InitialDirectory = selectedPath ?? string.Empty,
+                RootDirectory = rootFolder ?? string.Empty,
+                Title = description ?? string.Empty
+            };
+            return dialog.ShowDialog(System.Windows.Application.Current?.MainWindow) == true ? dialog.FolderName : null;
+        }
+
+        /// <summary>
+        /// Shows the message in a window with a button named <paramref name="actionButtonName"/> that runs
+        /// <paramref name="action"/> and a close button; <paramref name="closeAction"/> runs whenever the window closes. Modal
+        /// windows return once closed; the window is returned so that its text can be replaced and its closing followed.
+        /// </summary>
+        Windows.IWindow ShowManualMessageBox(string message, System.Action action, string actionButtonName, System.Action closeAction,
+            string title, bool modal)
+        {
+            var window = new ManualMessageWindow(message, action, actionButtonName, closeAction, title);
+            if (modal)
+            {
+                window.ShowDialog();
+            }
+            else
+            {
+                window.Show();
+            }
+
+            return window;
+        }
+
+        /// <summary>
+        /// As the six-argument form: no close action, the program's title, not modal.
+        /// </summary>
+        Windows.IWindow ShowManualMessageBox(string message, System.Action action, string actionButtonName) =>
+            ShowManualMessageBox(message, action, actionButtonName, null, null, false);
+
+        /// <summary>
+        /// Replaces the text of a window that <see cref="ShowManualMessageBox(string, System.Action, string)"/> showed.
+        /// </summary>
+        void UpdateManualMessageContent(Windows.IWindow window, string message)
+        {
+            if (window is ManualMessageWindow manualMessageWindow)
+            {
+                manualMessageWindow.Message = message;
+            }
+        }
 
         /// <summary>
         /// The display name of the set chosen, or an empty string when the user cancels. Sets without sessions

@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Reactive.Disposables;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -39,6 +41,11 @@ namespace ZenteRix.Api.Presentation.Displays
 
         protected ISignalBus SignalBus { get; }
 
+        /// <summary>
+        /// Subscriptions and other objects disposed with the properties view model.
+        /// </summary>
+        protected CompositeDisposable Disposables { get; } = new CompositeDisposable();
+
         public virtual void SetDisplayViewModel(IDisplayViewModel displayViewModel)
         {
             this.displayViewModel = displayViewModel;
@@ -67,6 +74,35 @@ namespace ZenteRix.Api.Presentation.Displays
         /// <summary>
         /// Restores the background colour kept as default; an override restores its own properties after the base.
         /// </summary>
+        /// <summary>
+        /// Whether the property offers a list of values to pick from: by default the properties of an enumeration or
+        /// yes/no type.
+        /// </summary>
+        public virtual bool GetPropertyHasStandardValues(string propertyName)
+        {
+            var propertyType = GetType().GetProperty(propertyName)?.PropertyType;
+            return propertyType != null && (propertyType.IsEnum || propertyType == typeof(bool));
+        }
+
+        /// <summary>
+        /// The values the property offers: by default an enumeration's values, or false and true; null for other types.
+        /// </summary>
+        public virtual IEnumerable GetPropertyStandardValues(string propertyName)
+        {
+            var propertyType = GetType().GetProperty(propertyName)?.PropertyType;
+            if (propertyType == null)
+            {
+                return null;
+            }
+
+            if (propertyType.IsEnum)
+            {
+                return Enum.GetValues(propertyType);
+            }
+
+            return propertyType == typeof(bool) ? new[] { false, true } : null;
+        }
+
         protected virtual void Reset()
         {
             if (displayViewModel != null && displayViewModel.IsSelected)
@@ -88,15 +124,34 @@ namespace ZenteRix.Api.Presentation.Displays
         /// <summary>
         /// Applies a changed value to the display, when the display is selected, and notifies the property.
         /// </summary>
-        protected void SetPropertyValue<T>(T currentValue, T newValue, Action<T> apply, [CallerMemberName] string propertyName = null)
+        /// <summary>
+        /// Whether the display shows its title bar.
+        /// </summary>
+        public virtual bool TitleBarVisible
+        {
+            get => displayViewModel?.TitleBarVisible ?? true;
+            set => SetPropertyValue(TitleBarVisible, value, v => displayViewModel.TitleBarVisible = v);
+        }
+
+        /// <summary>
+        /// Applies the new value to the selected display when it differs from the current one; true when it was applied.
+        /// </summary>
+        protected bool SetPropertyValue<T>(T currentValue, T newValue, Action<T> apply, [CallerMemberName] string propertyName = null)
         {
             if (EqualityComparer<T>.Default.Equals(currentValue, newValue) || displayViewModel == null || !displayViewModel.IsSelected)
             {
-                return;
+                return false;
             }
 
             apply(newValue);
             NotifyPropertyChanged(propertyName);
+            return true;
+        }
+
+        protected override void OnDisposeManagedResources()
+        {
+            Disposables.Dispose();
+            base.OnDisposeManagedResources();
         }
     }
 }

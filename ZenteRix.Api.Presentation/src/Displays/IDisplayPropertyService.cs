@@ -5,5 +5,9 @@ namespace ZenteRix.Api.Presentation.Displays
     /// </summary>
     public interface IDisplayPropertyService
     {
+        /// <summary>
+        /// Makes the property's value on the properties' display the value of every display of its type.
+        /// </summary>
+        void MakeGlobalValue(IDisplayPropertiesViewModel displayPropertiesViewModel, string propertyName);
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ZenteRix.Api.Data.Filter;
+using ZenteRix.Api.Data.Filter.Types;
 
 namespace ZenteRix.Api.Presentation.FilterProviders
 {
@@ -12,14 +13,25 @@ namespace ZenteRix.Api.Presentation.FilterProviders
     {
         event EventHandler<FilteredArgs> NewFiltersAvailable;
 
+        /// <summary>
+        /// Raised when a filter id is registered.
+        /// </summary>
+        event EventHandler FilterRegistered;
+
         void RegisterGroupedFiltersId(string filterId);
 
         GroupedFiltersResult GetGroupedFiltersToUseFor(string filterId);
 
-        bool TryGetGroupedFiltersConfigurationFor(string filterId, out GroupedFiltersResult configuration);
+        bool TryGetGroupedFiltersConfigurationFor(string filterId, out ReadOnlyGroupedFiltersConfiguration configuration);
 
         void SetGroupedFiltersSyncedToGlobal(string filterId, bool syncedToGlobal);
 
         void SetGroupedFilters(string filterId, IReadOnlyDictionary<string, ISet<string>> groupIdsToFilters);
+
+        /// <summary>
+        /// Copies the filters kept under <paramref name="fromFilterId"/> (the global filters for the empty id) to
+        /// <paramref name="toFilterId"/>.
+        /// </summary>
+        void MigrateFilter(string fromFilterId, string toFilterId);
     }
 }

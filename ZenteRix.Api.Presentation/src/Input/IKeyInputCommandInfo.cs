@@ -1,3 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Input;
+
 namespace ZenteRix.Api.Presentation.Input
 {
     /// <summary>
@@ -5,5 +9,14 @@ namespace ZenteRix.Api.Presentation.Input
     /// </summary>
     public interface IKeyInputCommandInfo
     {
+        /// <summary>
+        /// The command's fixed id, as the handlers register it.
+        /// </summary>
+        Guid CommandId { get; }
+
+        /// <summary>
+        /// The keys, each with its modifiers, that run the command.
+        /// </summary>
+        IEnumerable<(Key Key, ModifierKeys Modifiers)> KeyBindings { get; }
     }
 }

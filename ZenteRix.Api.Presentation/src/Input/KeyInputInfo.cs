@@ -6,7 +6,7 @@ namespace ZenteRix.Api.Presentation.Input
     /// <summary>
     /// A key command as delivered to a handler: the key pressed and the view model it is for.
     /// </summary>
-    public sealed class KeyInputInfo : EventArgs
+    public sealed class KeyInputInfo : EventArgs, IInputInfo
     {
         public KeyInputInfo(Guid viewModelId, Key key)
         {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using ZenteRix.Api.Data.Parameters;
 
 namespace ZenteRix.Api.Presentation.ParameterProperties
@@ -18,6 +19,18 @@ namespace ZenteRix.Api.Presentation.ParameterProperties
         /// </summary>
         void ShowParameterProperties(IReadOnlyList<IParameterController> parameterControllers, PropertyLevel propertyLevel,
             string parameterPropertiesViewName);
+
+        /// <summary>
+        /// Shows the parameter properties view for these parameters (any sequence of them).
+        /// </summary>
+        void ShowParameterProperties(IEnumerable<IParameterController> parameterControllers, PropertyLevel propertyLevel,
+            string parameterPropertiesViewName) => ShowParameterProperties(parameterControllers.ToList(), propertyLevel, parameterPropertiesViewName);
+
+        /// <summary>
+        /// Shows the parameter properties view for these parameters at the selected parameters' level.
+        /// </summary>
+        void ShowParameterProperties(IEnumerable<IParameterController> parameterControllers, string parameterPropertiesViewName) =>
+            ShowParameterProperties(parameterControllers, PropertyLevel.Selected, parameterPropertiesViewName);
 
         /// <summary>
         /// The properties objects for these parameters at the level; the level and parameters shown before are

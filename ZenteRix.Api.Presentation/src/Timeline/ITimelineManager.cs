@@ -8,5 +8,10 @@ namespace ZenteRix.Api.Presentation.Timeline
     public interface ITimelineManager
     {
         event EventHandler<TimelineViewChangedEventArgs> TimelineViewChanged;
+
+        /// <summary>
+        /// Makes the view the master timeline view and raises <see cref="TimelineViewChanged"/> with it.
+        /// </summary>
+        void SetTimelineView(ITimelineView timelineView);
     }
 }

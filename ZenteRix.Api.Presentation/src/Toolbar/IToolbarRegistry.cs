@@ -19,6 +19,14 @@ namespace ZenteRix.Api.Presentation.Toolbar
         /// </summary>
         void Register(Guid identifier, ICommand command, Uri smallIcon, string toolTipText = null);
 
+        /// <summary>
+        /// As <see cref="Register(Guid, ICommand, Uri, string, string, string)"/> with the command resolved from the program's
+        /// container.
+        /// </summary>
+        void Register<TCommand>(Guid identifier, Uri smallIcon, string toolbarCategory, string relativeCommandText, string tooltip = null)
+            where TCommand : ICommand =>
+            Register(identifier, ServiceLocator.Resolve<TCommand>(), smallIcon, toolbarCategory, relativeCommandText, tooltip);
+
         IEnumerable<IToolbarContainerViewModel> RetrieveAll();
     }
 }

@@ -5,6 +5,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Reactive.Disposables;
 using System.Runtime.CompilerServices;
+using System.Windows.Media;
 using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Diagnostics;
@@ -15,6 +16,7 @@ using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Diagnostics;
 using ZenteRix.Api.Model;
+using ZenteRix.Api.Presentation.CommandSignalHandlers;
 using ZenteRix.Api.Presentation.Commands;
 using ZenteRix.Api.Presentation.Dialogs;
 using ZenteRix.Api.Presentation.Displays;
@@ -33,6 +35,9 @@ namespace ZenteRix.Api.Presentation.ViewModels
     public abstract class DisplayViewModelBase : ScopedActiveViewModelBase, IDisplayViewModel
     {
         private readonly ObservableCollection<IDisplayViewModel> nestedDisplays = new ObservableCollection<IDisplayViewModel>();
+        private bool canAddParameters = true;
+        private bool? isLive;
+        private readonly Dictionary<string, DelegateCommand> commandSignalCommands = new Dictionary<string, DelegateCommand>();
 
 
         protected DisplayViewModelBase(ILogger logger, ISignalBus signalBus, IAtlasMetrics metrics,
@@ -62,6 +67,11 @@ namespace ZenteRix.Api.Presentation.ViewModels
                 parameterSetProvider.ParameterControllerAdded += HandleParameterControllerAdded;
                 parameterSetProvider.ParameterControllerRemoved += HandleParameterControllerRemoved;
                 parameterSetProvider.AllParameterSetControllersSyncedToSession += HandleAllParameterSetControllersSyncedToSession;
+                parameterSetProvider.ParameterSetControllerSyncedToSession += HandleParameterSetControllerSyncedToSession;
+                parameterSetProvider.ParameterControllerCleared += HandleParameterControllerCleared;
+                parameterSetProvider.LoadParametersFromModelCompleted += HandleLoadParametersFromModelCompleted;
+                parameterSetProvider.LoadCompareSetSessionCompleted += HandleLoadCompareSetSessionCompleted;
+                parameterSetProvider.ParameterSetControllerRemoved += HandleParameterSetControllerRemoved;
             }
 
             if (sessionService != null)
@@ -72,7 +82,27 @@ namespace ZenteRix.Api.Presentation.ViewModels
             Subscribe<WorkbookDisplayPropertyChanged>(HandleWorkbookDisplayPropertyChanged);
         }
 
+        /// <summary>
+        /// The base's services resolved from the container.
+        /// </summary>
+        protected DisplayViewModelBase(IComponentResolver componentResolver)
+            : this(componentResolver.Resolve<ILogger>(), componentResolver.Resolve<ISignalBus>(), componentResolver.Resolve<IAtlasMetrics>(),
+                componentResolver.Resolve<IAtlasEnvironmentInfoProvider>(), componentResolver.Resolve<IDialogProvider>(),
+                componentResolver.Resolve<IContextMenuManager>(), componentResolver.Resolve<IShutdownProcessRegistry>(),
+                componentResolver.Resolve<IActiveDisplayManager>(), componentResolver.Resolve<IDispatcherSchedulerProvider>(),
+                componentResolver.Resolve<ISessionService>(), componentResolver.Resolve<IWorkbookService>(),
+                componentResolver.Resolve<IDisplayPropertiesController>(), componentResolver.Resolve<IParameterSetProvider>(),
+                componentResolver.Resolve<IParameterSetProviderCacheService>(), componentResolver.Resolve<IParameterPropertiesController>(),
+                componentResolver.Resolve<IWindowLoader>())
+        {
+        }
+
         public event EventHandler CompositeSessionContainerChanged;
+
+        /// <summary>
+        /// Raised once the display has been associated with a set (or none), after <see cref="CompositeSessionContainerChanged"/>.
+        /// </summary>
+        protected event EventHandler CompositeSessionContainerControllerSet;
 
         public event NotifyCollectionChangedEventHandler NestedDisplaysCollectionChanged
         {
@@ -151,6 +181,38 @@ namespace ZenteRix.Api.Presentation.ViewModels
             set => SetPropertyValue(BackgroundColor, value);
         }
 
+        /// <summary>
+        /// Whether parameters may be added to the display (by drop or from the parameter browser).
+        /// </summary>
+        public bool CanAddParameters
+        {
+            get => canAddParameters;
+            set
+            {
+                if (canAddParameters != value)
+                {
+                    canAddParameters = value;
+                    NotifyPropertyChanged();
+                }
+            }
+        }
+
+        public virtual bool TitleBarVisible
+        {
+            get => GetPropertyValue(true);
+            set => SetPropertyValue(TitleBarVisible, value);
+        }
+
+        /// <summary>
+        /// Prints the display; null until a handler named "SystemPrintDisplay" is registered.
+        /// </summary>
+        public System.Windows.Input.ICommand SystemPrintDisplayCommand => GetCommandSignalCommand("SystemPrintDisplay");
+
+        /// <summary>
+        /// Shows the display's print preview; null until a handler named "PrintPreviewDisplay" is registered.
+        /// </summary>
+        public System.Windows.Input.ICommand PrintPreviewDisplayCommand => GetCommandSignalCommand("PrintPreviewDisplay");
+
         protected IAtlasMetrics Metrics { get; }
 
         protected IAtlasEnvironmentInfoProvider AtlasEnvironmentInfoProvider { get; }
@@ -167,18 +229,13 @@ namespace ZenteRix.Api.Presentation.ViewModels
 
         protected IDisplayPropertiesController DisplayPropertiesController { get; }
 
-        public IParameterSetProvider ParameterSetProvider { get; }
+        public virtual IParameterSetProvider ParameterSetProvider { get; }
 
         protected IParameterSetProviderCacheService ParameterSetProviderCacheService { get; }
 
         protected IParameterPropertiesController ParameterPropertiesController { get; }
 
         protected IWindowLoader WindowLoader { get; }
-
-        /// <summary>
-        /// Subscriptions and other objects disposed with the display.
-        /// </summary>
-        protected CompositeDisposable Disposables { get; } = new CompositeDisposable();
 
         /// <summary>
         /// The primary session of the display's set; null when there is none.
@@ -191,6 +248,20 @@ namespace ZenteRix.Api.Presentation.ViewModels
         public virtual void InitialiseModel()
         {
             SetPropertyValue(BackgroundColor, nameof(BackgroundColor));
+        }
+
+        /// <summary>
+        /// Takes the scope identity from the model; the display's parameter set provider then works for this display (its new
+        /// parameter sets belong to it) and is kept in the cache under the display's scope.
+        /// </summary>
+        protected override void ProcessModel()
+        {
+            base.ProcessModel();
+            if (ParameterSetProvider != null)
+            {
+                ParameterSetProvider.Initialise(ScopeIdentity, WorkbookService?.CurrentWorkbook, Display);
+                ParameterSetProviderCacheService?.AddParameterSetProviderToCache(ParameterSetProvider, ScopeIdentity);
+            }
         }
 
         /// <summary>
@@ -208,6 +279,8 @@ namespace ZenteRix.Api.Presentation.ViewModels
                 CompositeSessionContainerController.PrimaryCompositeSessionChanged -= HandlePrimaryCompositeSessionChanged;
                 CompositeSessionContainerController.CompositeSessionEnabledChanged -= HandleCompositeSessionEnabledChanged;
                 CompositeSessionContainerController.PannerStateChanged -= HandlePannerStateChanged;
+                CompositeSessionContainerController.PrimaryCompositeSessionReferencePointChanged -= HandleReferencePointChanged;
+                CompositeSessionContainerController.PrimaryCompositeSessionReferenceCursorStateChanged -= HandleReferenceCursorStateChanged;
             }
 
             CompositeSessionContainerController = compositeSessionContainerIdentifier == CompositeSessionContainerIdentifier.Empty
@@ -218,6 +291,13 @@ namespace ZenteRix.Api.Presentation.ViewModels
                 Display.CompositeSessionContainerSetNumber = CompositeSessionContainerController?.SetNumber ?? 0;
             }
 
+            // The display's parameters read the sessions of the display's set.
+            if (ParameterSetProvider != null)
+            {
+                ParameterSetProvider.CompositeSessionControllerContainerInstanceIdentifier = compositeSessionContainerIdentifier;
+                ParameterSetProvider.CompositeSessionContainerController = CompositeSessionContainerController;
+            }
+
             if (CompositeSessionContainerController != null)
             {
                 CompositeSessionContainerController.PrimaryCompositeSessionPointChanged += HandlePrimaryCompositeSessionPointChanged;
@@ -225,17 +305,28 @@ namespace ZenteRix.Api.Presentation.ViewModels
                 CompositeSessionContainerController.PrimaryCompositeSessionChanged += HandlePrimaryCompositeSessionChanged;
                 CompositeSessionContainerController.CompositeSessionEnabledChanged += HandleCompositeSessionEnabledChanged;
                 CompositeSessionContainerController.PannerStateChanged += HandlePannerStateChanged;
+                CompositeSessionContainerController.PrimaryCompositeSessionReferencePointChanged += HandleReferencePointChanged;
+                CompositeSessionContainerController.PrimaryCompositeSessionReferenceCursorStateChanged += HandleReferenceCursorStateChanged;
             }
 
             NotifyPropertyChanged(nameof(CompositeSessionContainerController));
             OnCompositeSessionContainerChanged();
             CompositeSessionContainerChanged?.Invoke(this, EventArgs.Empty);
+            CompositeSessionContainerControllerSet?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
-        /// Whether the display's set shows a live session.
+        /// Whether the display's set shows a live session (as the display last set it, else from the primary session's state).
         /// </summary>
-        public bool IsLive => CompositeSessionContainerController?.PrimaryCompositeSession?.State == SessionState.RecordingLive;
+        public bool IsLive
+        {
+            get => isLive ?? CompositeSessionContainerController?.PrimaryCompositeSession?.State == SessionState.RecordingLive;
+            protected set
+            {
+                isLive = value;
+                NotifyPropertyChanged();
+            }
+        }
 
         /// <summary>
         /// The most parameters the display takes.
@@ -245,6 +336,22 @@ namespace ZenteRix.Api.Presentation.ViewModels
         protected void SetMaximumNumberOfParameters(int maximumNumberOfParameters)
         {
             MaximumNumberOfParameters = maximumNumberOfParameters;
+        }
+
+        /// <summary>
+        /// Offers the handlers' commands for this display, each under its handler's name.
+        /// </summary>
+        protected void RegisterCommandSignalHandlers(params IDisplayViewModelCommandSignalHandler[] handlers)
+        {
+            foreach (var handler in handlers)
+            {
+                commandSignalCommands[handler.CommandName] = new DelegateCommand(() => handler.Execute(this), () => !IsDisposed);
+            }
+        }
+
+        private DelegateCommand GetCommandSignalCommand(string commandName)
+        {
+            return commandSignalCommands.TryGetValue(commandName, out var command) ? command : null;
         }
 
         /// <summary>
@@ -319,6 +426,63 @@ namespace ZenteRix.Api.Presentation.ViewModels
         }
 
         /// <summary>
+        /// Runs once a composite session left the display's set: the primary session may have changed.
+        /// </summary>
+        protected virtual void OnCompositeSessionRemoved(CompositeSessionIdentifier compositeSessionInstanceIdentifier)
+        {
+            NotifyPropertyChanged(nameof(PrimaryCompositeSession));
+            NotifyPropertyChanged(nameof(IsLive));
+        }
+
+        /// <summary>
+        /// Runs when every parameter set of the display was synchronised with the set's sessions.
+        /// </summary>
+        protected virtual void OnAllParameterSetControllersSyncedToSession(object sender, ParameterSetControllersEventArgs e)
+        {
+            IsParameterSetSynchedWithSession = true;
+        }
+
+        /// <summary>
+        /// Runs when the parameter sets kept in the display's model have been loaded.
+        /// </summary>
+        protected virtual void OnLoadParametersFromModelCompleted(object sender, ParameterSetControllersEventArgs e)
+        {
+            NotifyPropertyChanged(nameof(ParameterSetProvider));
+        }
+
+        /// <summary>
+        /// Runs when the parameter sets of a compare-set session have been loaded.
+        /// </summary>
+        protected virtual void OnLoadCompareSetSessionCompleted(object sender, ParameterSetControllersEventArgs e)
+        {
+            NotifyPropertyChanged(nameof(ParameterSetProvider));
+        }
+
+        /// <summary>
+        /// Runs when parameter sets of the display were synchronised with the set's sessions.
+        /// </summary>
+        protected virtual void OnParameterSetControllerSyncedToSession(object sender, ParameterSetControllersEventArgs e)
+        {
+            Logger.Debug($"{Title}: {e.ParameterSetControllers.Count} parameter set(s) synchronised with the session");
+        }
+
+        /// <summary>
+        /// Runs when a parameter of the display is being cleared of its data.
+        /// </summary>
+        protected virtual void OnParameterClearing(IParameterController parameterController)
+        {
+            Logger.Debug($"{Title}: clearing parameter {parameterController.Identifier}");
+        }
+
+        /// <summary>
+        /// Runs once a parameter of the display was cleared of its data: the display's data is refreshed.
+        /// </summary>
+        protected virtual void OnParameterCleared(IParameterController parameterController)
+        {
+            RefreshData();
+        }
+
+        /// <summary>
         /// Runs when a parameter was added to the display (the base follows its data source changes).
         /// </summary>
         protected virtual void OnParameterAdded(IParameterController parameterController, IParameterSetController parameterSetController)
@@ -343,6 +507,14 @@ namespace ZenteRix.Api.Presentation.ViewModels
         }
 
         /// <summary>
+        /// Runs once a parameter set left the display.
+        /// </summary>
+        protected virtual void OnParameterSetControllerRemoved(Guid instanceIdentifier)
+        {
+            NotifyPropertyChanged(nameof(ParameterSetProvider));
+        }
+
+        /// <summary>
         /// Runs when a composite session of the display's set was enabled or disabled: the display's data is refreshed.
         /// </summary>
         protected virtual void OnCompositeSessionEnabledChanged(ICompositeSessionController compositeSessionController)
@@ -356,6 +528,22 @@ namespace ZenteRix.Api.Presentation.ViewModels
         protected virtual void OnDataPointChanged(ICompositeSessionController compositeSessionController)
         {
             NotifyPropertyChanged(nameof(IsLive));
+        }
+
+        /// <summary>
+        /// Runs when the reference cursor of the set's primary session moved.
+        /// </summary>
+        protected virtual void OnReferenceCursorPointChanged()
+        {
+            NotifyPropertyChanged(nameof(PrimaryCompositeSession));
+        }
+
+        /// <summary>
+        /// Runs when the reference cursor of the set's primary session was shown or hidden.
+        /// </summary>
+        protected virtual void OnReferenceCursorStateChanged()
+        {
+            NotifyPropertyChanged(nameof(PrimaryCompositeSession));
         }
 
         /// <summary>
@@ -377,7 +565,7 @@ namespace ZenteRix.Api.Presentation.ViewModels
         /// <summary>
         /// The display's own context menu options: the display properties entry named after the display.
         /// </summary>
-        protected IEnumerable<IContextMenuItemViewModel> GetContextMenuOptionsForDisplay(string displayName, bool addSeparator)
+        protected IEnumerable<IContextMenuItemViewModel> GetContextMenuOptionsForDisplay(string displayName, bool addSeparator = false)
         {
             var items = new List<IContextMenuItemViewModel>();
             if (addSeparator)
@@ -444,11 +632,13 @@ namespace ZenteRix.Api.Presentation.ViewModels
         /// <summary>
         /// Stores the property in the display's model, notifies it and marks the workbook dirty.
         /// </summary>
-        protected void SetPropertyValue<T>(T value, [CallerMemberName] string name = null)
+        protected bool SetPropertyValue<T>(T value, [CallerMemberName] string name = null)
         {
+            var changed = !EqualityComparer<T>.Default.Equals(GetPropertyValue<T>(name), value);
             Model?.SetValue(name, value);
             NotifyPropertyChanged(name);
             WorkbookService?.SetWorkbookDirty();
+            return changed;
         }
 
         /// <summary>
@@ -462,6 +652,29 @@ namespace ZenteRix.Api.Presentation.ViewModels
             }
 
             SetPropertyValue(value, name);
+            return true;
+        }
+
+        /// <summary>
+        /// A colour property kept in the model as text, else the default.
+        /// </summary>
+        protected Color GetPropertyColorValue(Color defaultValue, [CallerMemberName] string name = null)
+        {
+            var text = GetPropertyValue<string>(null, name);
+            return text == null ? defaultValue : (Color)ColorConverter.ConvertFromString(text);
+        }
+
+        /// <summary>
+        /// Keeps the colour in the model as text when it differs from the current value.
+        /// </summary>
+        protected bool SetPropertyColorValue(Color currentValue, Color value, [CallerMemberName] string name = null)
+        {
+            if (currentValue == value)
+            {
+                return false;
+            }
+
+            SetPropertyValue(value.ConvertToString(), name);
             return true;
         }
 
@@ -497,6 +710,11 @@ namespace ZenteRix.Api.Presentation.ViewModels
                 ParameterSetProvider.ParameterControllerAdded -= HandleParameterControllerAdded;
                 ParameterSetProvider.ParameterControllerRemoved -= HandleParameterControllerRemoved;
                 ParameterSetProvider.AllParameterSetControllersSyncedToSession -= HandleAllParameterSetControllersSyncedToSession;
+                ParameterSetProvider.ParameterSetControllerSyncedToSession -= HandleParameterSetControllerSyncedToSession;
+                ParameterSetProvider.ParameterControllerCleared -= HandleParameterControllerCleared;
+                ParameterSetProvider.LoadParametersFromModelCompleted -= HandleLoadParametersFromModelCompleted;
+                ParameterSetProvider.LoadCompareSetSessionCompleted -= HandleLoadCompareSetSessionCompleted;
+                ParameterSetProvider.ParameterSetControllerRemoved -= HandleParameterSetControllerRemoved;
             }
 
             if (SessionService != null)
@@ -511,9 +729,10 @@ namespace ZenteRix.Api.Presentation.ViewModels
                 CompositeSessionContainerController.PrimaryCompositeSessionChanged -= HandlePrimaryCompositeSessionChanged;
                 CompositeSessionContainerController.CompositeSessionEnabledChanged -= HandleCompositeSessionEnabledChanged;
                 CompositeSessionContainerController.PannerStateChanged -= HandlePannerStateChanged;
+                CompositeSessionContainerController.PrimaryCompositeSessionReferencePointChanged -= HandleReferencePointChanged;
+                CompositeSessionContainerController.PrimaryCompositeSessionReferenceCursorStateChanged -= HandleReferenceCursorStateChanged;
             }
 
-            Disposables.Dispose();
             base.OnDisposeManagedResources();
         }
 
@@ -539,7 +758,33 @@ namespace ZenteRix.Api.Presentation.ViewModels
 
         private void HandleAllParameterSetControllersSyncedToSession(object sender, ParameterSetControllersEventArgs e)
         {
-            IsParameterSetSynchedWithSession = true;
+            OnAllParameterSetControllersSyncedToSession(sender, e);
+        }
+
+        private void HandleParameterSetControllerRemoved(object sender, ParameterSetControllerEventArgs e)
+        {
+            OnParameterSetControllerRemoved(e.ParameterSetController.InstanceIdentifier);
+        }
+
+        private void HandleLoadParametersFromModelCompleted(object sender, ParameterSetControllersEventArgs e)
+        {
+            OnLoadParametersFromModelCompleted(sender, e);
+        }
+
+        private void HandleLoadCompareSetSessionCompleted(object sender, ParameterSetControllersEventArgs e)
+        {
+            OnLoadCompareSetSessionCompleted(sender, e);
+        }
+
+        private void HandleParameterSetControllerSyncedToSession(object sender, ParameterSetControllersEventArgs e)
+        {
+            OnParameterSetControllerSyncedToSession(sender, e);
+        }
+
+        private void HandleParameterControllerCleared(object sender, ParameterControllerEventArgs e)
+        {
+            OnParameterClearing(e.Parameter);
+            OnParameterCleared(e.Parameter);
         }
 
         private void HandleParameterControllerRemoved(object sender, ParameterControllerEventArgs e)
@@ -553,7 +798,18 @@ namespace ZenteRix.Api.Presentation.ViewModels
             if (CompositeSessionContainerController != null && e.CompositeSessionContainerInstanceIdentifier == CompositeSessionContainerController.InstanceIdentifier)
             {
                 OnCompositeSessionRemoving(e.CompositeSessionInstanceIdentifier);
+                OnCompositeSessionRemoved(e.CompositeSessionInstanceIdentifier);
             }
+        }
+
+        private void HandleReferencePointChanged(object sender, EventArgs e)
+        {
+            OnReferenceCursorPointChanged();
+        }
+
+        private void HandleReferenceCursorStateChanged(object sender, EventArgs e)
+        {
+            OnReferenceCursorStateChanged();
         }
 
         private void HandlePannerStateChanged(object sender, EventArgs e)

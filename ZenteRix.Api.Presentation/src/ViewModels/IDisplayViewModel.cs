@@ -21,6 +21,11 @@ namespace ZenteRix.Api.Presentation.ViewModels
         AtlasColor BackgroundColor { get; set; }
 
         /// <summary>
+        /// Whether the display shows its title bar.
+        /// </summary>
+        bool TitleBarVisible { get; set; }
+
+        /// <summary>
         /// The display's model.
         /// </summary>
         Display Display { get; }
@@ -38,6 +43,11 @@ namespace ZenteRix.Api.Presentation.ViewModels
         /// The x-axis mapping the display uses; null when it plots against time.
         /// </summary>
         IXAxisMappingAdapter XAxisMappingAdapter { get; }
+
+        /// <summary>
+        /// The name of the x-axis mapping the display uses; null when it plots against time.
+        /// </summary>
+        string XAxisMappingName { get; }
 
         string ParameterPropertiesViewName { get; }
 

@@ -13,6 +13,8 @@ namespace ZenteRix.Api.Presentation.ViewModels
     /// </summary>
     public abstract class RecorderViewModelBase : DisposableBindableBase
     {
+        private bool refreshing;
+
         protected RecorderViewModelBase(ISignalBus signalBus, ILogger logger, IRecorder recorder,
             ISqlRaceConfigurationViewModel sqlRaceConfigurationViewModel, IDispatcherSchedulerProvider dispatcherSchedulerProvider)
         {
@@ -37,6 +39,11 @@ namespace ZenteRix.Api.Presentation.ViewModels
 
         public RecorderState RecorderState => Recorder.RecorderState;
 
+        /// <summary>
+        /// Whether the recorder is initialised.
+        /// </summary>
+        public bool IsInitialised => Recorder.IsInitialised;
+
         public virtual bool AutoRecordEnabled
         {
             get => Recorder.AutoRecordEnabled;
@@ -54,6 +61,33 @@ namespace ZenteRix.Api.Presentation.ViewModels
         /// Whether the recorder's session may be loaded as a session of the program.
         /// </summary>
         public virtual bool CanRecorderBeLoadedAsSession => !Recorder.IsRecording;
+
+        /// <summary>
+        /// Whether the user may start the recorder by hand now: it records by hand and is idle, and the view model is not
+        /// rebuilding its lists.
+        /// </summary>
+        public bool ManualStartRecordEnabled { get; private set; }
+
+        /// <summary>
+        /// Whether the user may stop the recorder by hand now: it records by hand and is recording.
+        /// </summary>
+        public bool ManualStopRecordEnabled { get; private set; }
+
+        /// <summary>
+        /// True while the view model rebuilds its lists.
+        /// </summary>
+        public bool Refreshing
+        {
+            get => refreshing;
+            set
+            {
+                if (refreshing != value)
+                {
+                    refreshing = value;
+                    OnPropertyChanged(nameof(Refreshing));
+                }
+            }
+        }
 
         protected ISignalBus SignalBus { get; }
 
@@ -73,6 +107,24 @@ namespace ZenteRix.Api.Presentation.ViewModels
             OnPropertyChanged(nameof(RecorderState));
             OnPropertyChanged(nameof(AutoRecordEnabled));
             OnPropertyChanged(nameof(CanRecorderBeLoadedAsSession));
+        }
+
+        /// <summary>
+        /// Works out <see cref="ManualStartRecordEnabled"/> again and tells bindings.
+        /// </summary>
+        protected void UpdateManualStartRecordEnabled()
+        {
+            ManualStartRecordEnabled = Recorder.ManualRecordAvailable && Recorder.IsIdle && !Refreshing;
+            OnPropertyChanged(nameof(ManualStartRecordEnabled));
+        }
+
+        /// <summary>
+        /// Works out <see cref="ManualStopRecordEnabled"/> again and tells bindings.
+        /// </summary>
+        protected void UpdateManualStopRecordEnabled()
+        {
+            ManualStopRecordEnabled = Recorder.ManualRecordAvailable && Recorder.IsRecording;
+            OnPropertyChanged(nameof(ManualStopRecordEnabled));
         }
 
         protected abstract void RefreshRecorderDetails();

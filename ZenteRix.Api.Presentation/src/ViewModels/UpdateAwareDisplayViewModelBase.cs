@@ -83,26 +83,6 @@ namespace ZenteRix.Api.Presentation.ViewModels
         /// </summary>
         protected abstract void OnUpdate();
 
-        /// <summary>
-        /// A colour property kept in the model as text, else the default.
-        /// </summary>
-        protected Color GetPropertyColorValue(Color defaultValue, [CallerMemberName] string name = null)
-        {
-            var text = GetPropertyValue<string>(null, name);
-            return text == null ? defaultValue : (Color)ColorConverter.ConvertFromString(text);
-        }
-
-        protected bool SetPropertyColorValue(Color currentValue, Color value, [CallerMemberName] string name = null)
-        {
-            if (currentValue == value)
-            {
-                return false;
-            }
-
-            SetPropertyValue(value.ConvertToString(), name);
-            return true;
-        }
-
         protected override void OnDisposeManagedResources()
         {
             updateLoop.Unregister(this);

@@ -1,4 +1,5 @@
 using System;
+using System.Reactive.Disposables;
 using ZenteRix.Api.Core.Presentation;
 using ZenteRix.Api.Model;
 
@@ -32,6 +33,11 @@ namespace ZenteRix.Api.Presentation.ViewModels
         }
 
         public ModelBase Model { get; private set; }
+
+        /// <summary>
+        /// Subscriptions and other objects disposed with the view model.
+        /// </summary>
+        protected CompositeDisposable Disposables { get; } = new CompositeDisposable();
 
         /// <summary>
         /// The view model's own identifier (one per instance).
@@ -68,6 +74,12 @@ namespace ZenteRix.Api.Presentation.ViewModels
         protected virtual bool Validate()
         {
             return !IsDisposed;
+        }
+
+        protected override void OnDisposeManagedResources()
+        {
+            Disposables.Dispose();
+            base.OnDisposeManagedResources();
         }
 
         public virtual void SetModel(ModelBase model)

@@ -6,5 +6,10 @@ namespace ZenteRix.Api.Presentation.Views
     public interface IConfigurationViewRegister
     {
         void RegisterPlugin<TView, TViewModel>(string description);
+
+        /// <summary>
+        /// A page under the category and sub-category of the configuration dialog.
+        /// </summary>
+        void Register<TView, TViewModel>(string category, string subCategory);
     }
 }

@@ -11,6 +11,11 @@ namespace ZenteRix.Api.Presentation.Views
     {
         TView CreateView<TView>(string name) where TView : class;
 
+        /// <summary>
+        /// The registered view with its view model as data context; null when no view is registered under the name.
+        /// </summary>
+        IView CreateView(string name);
+
         TView CreateView<TView>(string name, IWindow owner) where TView : class;
 
         /// <summary>

@@ -21,6 +21,12 @@ namespace ZenteRix.Api.Presentation.Views
         void OpenWindow(string name, params Parameter[] viewModelParameters);
 
         /// <summary>
+        /// Opens the registered window as a modal dialog, with its view model resolved with these constructor
+        /// arguments; returns when the dialog is closed.
+        /// </summary>
+        void OpenDialogWindow(string name, params Parameter[] viewModelParameters);
+
+        /// <summary>
         /// The view models of the windows opened here that are still open.
         /// </summary>
         IEnumerable<TViewModel> GetOpenViewModels<TViewModel>();
@@ -29,6 +35,12 @@ namespace ZenteRix.Api.Presentation.Views
         /// Opens the registered window, or activates it when it is open.
         /// </summary>
         void OpenOrActivateWindow(string name);
+
+        /// <summary>
+        /// Opens the registered window with its view model resolved with these constructor arguments, or activates it when
+        /// it is open.
+        /// </summary>
+        void OpenOrActivateWindow(string name, params Parameter[] viewModelParameters);
 
         /// <summary>
         /// Closes the open windows whose view model is a <typeparamref name="TViewModel"/> that matches.

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace ZenteRix.Api.AxisMapping
 {
     /// <summary>
@@ -6,5 +8,10 @@ namespace ZenteRix.Api.AxisMapping
     public interface IXAxisMappingAdapter
     {
         string Name { get; }
+
+        /// <summary>
+        /// The mapping's parameter inputs (none for the time mapping).
+        /// </summary>
+        IReadOnlyList<IXAxisMappingParameterInput> ParameterInputs { get; }
     }
 }

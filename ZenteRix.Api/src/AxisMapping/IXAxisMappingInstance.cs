@@ -1,3 +1,4 @@
+using ZenteRix.Api.Data;
 using ZenteRix.Api.Data.Sessions;
 
 namespace ZenteRix.Api.AxisMapping
@@ -19,5 +20,25 @@ namespace ZenteRix.Api.AxisMapping
         double GetAbsoluteAxisValueIntoSessionAtTimestamp(long timestamp);
 
         long CalculateTimeFromAbsoluteValue(ICompositeSessionController compositeSessionController, double value);
+
+        /// <summary>
+        /// The mapped value at the time minus the value at the start of the lap the time is in.
+        /// </summary>
+        double GetValueIntoLapOf(ICompositeSessionController compositeSession, long time);
+
+        /// <summary>
+        /// The mapped value at the lap's end minus at its start.
+        /// </summary>
+        double GetLapLength(ICompositeSessionController compositeSession, ILap lap);
+
+        /// <summary>
+        /// From the start time, searching later (Right) or earlier (Left), the first time whose value into the lap reaches the value.
+        /// </summary>
+        long CalculateTimeFromValue(ICompositeSessionController compositeSession, long startTime, PanningDirection direction, double value);
+
+        /// <summary>
+        /// <see cref="CalculateTimeFromValue(ICompositeSessionController, long, PanningDirection, double)"/> on the set's primary composite session.
+        /// </summary>
+        long CalculateTimeFromValue(long startTime, PanningDirection direction, double value);
     }
 }

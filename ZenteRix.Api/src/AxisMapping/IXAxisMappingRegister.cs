@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace ZenteRix.Api.AxisMapping
 {
@@ -8,5 +9,10 @@ namespace ZenteRix.Api.AxisMapping
     public interface IXAxisMappingRegister
     {
         void RegisterXAxisMappingType<T>(Guid identifier, string name) where T : IXAxisMapping;
+
+        /// <summary>
+        /// The mapping types registered so far.
+        /// </summary>
+        IReadOnlyList<XAxisMappingTypeRegistration> Registrations { get; }
     }
 }

@@ -17,6 +17,11 @@ namespace ZenteRix.Api.AxisMapping
         IXAxisMappingAdapter DefaultXAxisMapping { get; }
 
         /// <summary>
+        /// The mappings of the workbook, the default one first.
+        /// </summary>
+        IEnumerable<IXAxisMappingAdapter> XAxisMappings { get; }
+
+        /// <summary>
         /// The mapping applied to the set.
         /// </summary>
         IXAxisMappingInstance GetXAxisMappingInstanceFor(IXAxisMappingAdapter xAxisMapping, ICompositeSessionContainerController compositeSessionContainerController);

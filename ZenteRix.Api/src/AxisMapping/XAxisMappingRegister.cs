@@ -11,6 +11,17 @@ namespace ZenteRix.Api.AxisMapping
         private readonly object sync = new object();
         private readonly List<XAxisMappingTypeRegistration> registrations = new List<XAxisMappingTypeRegistration>();
 
+        public IReadOnlyList<XAxisMappingTypeRegistration> Registrations
+        {
+            get
+            {
+                lock (sync)
+                {
+                    return registrations.ToArray();
+                }
+            }
+        }
+
         public void RegisterXAxisMappingType<T>(Guid identifier, string name) where T : IXAxisMapping
         {
             lock (sync)

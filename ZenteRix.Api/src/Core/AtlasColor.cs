@@ -68,6 +68,17 @@ namespace ZenteRix.Api.Core
         /// </summary>
         public uint ColorValue => (uint)(A << 24 | R << 16 | G << 8 | B);
 
+        /// <summary>
+        /// A shade of the colour that stands out against it: darker for a light colour, lighter for a dark one.
+        /// </summary>
+        public AtlasColor GetContrastShade()
+        {
+            var luminance = 0.299 * R + 0.587 * G + 0.114 * B;
+            return luminance >= 128
+                ? new AtlasColor(A, (byte)(R / 4), (byte)(G / 4), (byte)(B / 4))
+                : new AtlasColor(A, (byte)(R + (255 - R) * 3 / 4), (byte)(G + (255 - G) * 3 / 4), (byte)(B + (255 - B) * 3 / 4));
+        }
+
         public static bool operator ==(AtlasColor left, AtlasColor right) => left.Equals(right);
 
         public static bool operator !=(AtlasColor left, AtlasColor right) => !(left == right);

@@ -27,6 +27,15 @@ namespace ZenteRix.Api.Core
         public static readonly AtlasColor Yellow = new AtlasColor(255, 255, 255, 0);
 
         /// <summary>
+        /// The colour to print in place of the colour: a colour too light to show on white paper prints black.
+        /// </summary>
+        public static AtlasColor GetPrintColour(AtlasColor color)
+        {
+            var luminance = 0.299 * color.R + 0.587 * color.G + 0.114 * color.B;
+            return luminance > 230 ? new AtlasColor(color.A, 0, 0, 0) : color;
+        }
+
+        /// <summary>
         /// The colours that sets take in turn by set number (set 1 the first): WPF's Red, DodgerBlue, LimeGreen,
         /// Orange, Magenta, Cyan, Yellow and White.
         /// </summary>

@@ -10,5 +10,15 @@ namespace ZenteRix.Api.Data
         void Post(T value);
 
         void UpdateInterval(TimeSpan interval);
+
+        /// <summary>
+        /// From now on posted values are dropped (a run already due is skipped).
+        /// </summary>
+        void Pause();
+
+        /// <summary>
+        /// Posted values go through again.
+        /// </summary>
+        void Resume();
     }
 }

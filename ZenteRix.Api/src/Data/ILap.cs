@@ -22,5 +22,20 @@ namespace ZenteRix.Api.Data
         long? LapTime { get; }
 
         TriggerSource TriggerSource { get; }
+
+        /// <summary>
+        /// Unique among the laps of a composite session.
+        /// </summary>
+        string Identifier { get; }
+
+        /// <summary>
+        /// Whether the lap counts (for the fastest lap and the lap statistics).
+        /// </summary>
+        bool IsSignificantLap { get; }
+
+        /// <summary>
+        /// Whether the lap is the fastest counting lap of its composite session.
+        /// </summary>
+        bool IsFastest { get; }
     }
 }

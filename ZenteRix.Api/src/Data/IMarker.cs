@@ -6,13 +6,9 @@ namespace ZenteRix.Api.Data
     /// <summary>
     /// A marker of a session: a point in time or a range, of a type (laps are markers too), with its properties.
     /// </summary>
-    public interface IMarker
+    public interface IMarker : IInterval
     {
         string Label { get; }
-
-        long? StartTimestamp { get; }
-
-        long? EndTimestamp { get; }
 
         Guid MarkerGuid { get; }
 

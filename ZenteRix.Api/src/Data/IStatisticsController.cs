@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Sessions;
 
@@ -8,7 +10,7 @@ namespace ZenteRix.Api.Data
     /// Keeps the statistics of registered parameters up to date; each parameter controller is told through its
     /// StatisticDataRequestComplete event.
     /// </summary>
-    public interface IStatisticsController
+    public interface IStatisticsController : IDisposable
     {
         /// <summary>
         /// Whether the statistics need refreshing (a parameter was registered or the range moved).
@@ -21,5 +23,27 @@ namespace ZenteRix.Api.Data
 
         void RefreshDataStatistics(ICompositeSessionController compositeSessionController, IDataRange dataRange,
             IEnumerable<IParameterSetController> parameterSetControllers, bool isLive);
+
+        /// <summary>
+        /// Reads the statistics of each lap's parameter sets; each parameter controller gets its lap's through
+        /// StatisticDataRequestComplete, then <see cref="StatisticsRequestCompleted"/> is raised.
+        /// </summary>
+        void RefreshDataStatistics(ICompositeSessionController compositeSessionController,
+            IDictionary<ILap, IEnumerable<IParameterSetController>> parameterSetControllersByLap);
+
+        /// <summary>
+        /// Reads each lap's end-of-straight values of the parameters: their values where the reference parameter, mapped
+        /// on the x-axis, reaches the end of the straight between <paramref name="low"/> and <paramref name="high"/> (0 and 0:
+        /// the whole lap); each parameter controller gets its values through EosStatisticRequestComplete, then
+        /// <see cref="EosStatisticsRequestCompleted"/> is raised.
+        /// </summary>
+        void RefreshEosStatistics(ICompositeSessionController compositeSessionController,
+            IParameterSetController referenceParameterSetController, IXAxisMappingInstance xAxisMappingInstance,
+            bool coalesceSequentialDUs, IDictionary<ILap, IEnumerable<IParameterController>> parameterControllersByLap,
+            double low, double high);
+
+        event EventHandler StatisticsRequestCompleted;
+
+        event EventHandler EosStatisticsRequestCompleted;
     }
 }

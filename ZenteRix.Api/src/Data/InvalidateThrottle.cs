@@ -15,6 +15,7 @@ namespace ZenteRix.Api.Data
         private TimeSpan interval;
         private DateTime lastRun = DateTime.MinValue;
         private bool pending;
+        private bool paused;
         private T latest;
 
         public InvalidateThrottle(Action<T> action, TimeSpan interval)
@@ -28,6 +29,11 @@ namespace ZenteRix.Api.Data
         {
             lock (sync)
             {
+                if (paused)
+                {
+                    return;
+                }
+
                 latest = value;
                 if (pending)
                 {
@@ -48,6 +54,22 @@ namespace ZenteRix.Api.Data
             }
         }
 
+        public void Pause()
+        {
+            lock (sync)
+            {
+                paused = true;
+            }
+        }
+
+        public void Resume()
+        {
+            lock (sync)
+            {
+                paused = false;
+            }
+        }
+
         public void Dispose()
         {
             timer.Dispose();
@@ -59,6 +81,11 @@ namespace ZenteRix.Api.Data
             lock (sync)
             {
                 pending = false;
+                if (paused)
+                {
+                    return;
+                }
+
                 lastRun = DateTime.UtcNow;
                 value = latest;
             }

@@ -6,6 +6,11 @@ namespace ZenteRix.Api.Data
     public enum StatisticLevel
     {
         Session,
-        Lap
+        Lap,
+
+        /// <summary>
+        /// Each lap of the session a display works on.
+        /// </summary>
+        WorkSession
     }
 }

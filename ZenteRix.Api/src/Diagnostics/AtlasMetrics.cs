@@ -12,6 +12,7 @@ namespace ZenteRix.Api.Diagnostics
     {
         private readonly object gate = new object();
         private readonly Dictionary<string, MetricTimer> running = new Dictionary<string, MetricTimer>();
+        private readonly Dictionary<(string Category, string Name), long> counters = new Dictionary<(string Category, string Name), long>();
         private readonly ILogger logger;
 
         public AtlasMetrics(ILogger logger)
@@ -31,6 +32,31 @@ namespace ZenteRix.Api.Diagnostics
 
                 return timer;
             }
+        }
+
+        public IMetricTimer GetMetricTimer(string metricName, object context, string details)
+        {
+            return GetMetricTimer(metricName, string.IsNullOrEmpty(details) ? context : context == null ? details : $"{context}, {details}");
+        }
+
+        public bool IsMetricsEnabled => logger.IsDebugEnabled;
+
+        public void Increment(IMetricCounterDefinition counter)
+        {
+            Increment(counter, 1);
+        }
+
+        public void Increment(IMetricCounterDefinition counter, long count)
+        {
+            long total;
+            lock (gate)
+            {
+                counters.TryGetValue((counter.Category, counter.Name), out total);
+                total += count;
+                counters[(counter.Category, counter.Name)] = total;
+            }
+
+            logger.Debug("[Metric] {0}/{1} = {2} {3}", counter.Category, counter.Name, total, counter.Unit);
         }
 
         public IStopwatchMetric GetStopwatchMetric(string name)

@@ -6,6 +6,11 @@ namespace ZenteRix.Api.Diagnostics
     public static class MetricDefinitions
     {
         public const string AddDisplay = "AddDisplay";
+        public const string BuildAlarmsBatch = "BuildAlarmsBatch";
+        public const string CarStatusRequestRoundTrip = "CarStatusRequestRoundTrip";
+        public const string CarStatusResponseProcessTime = "CarStatusResponseProcessTime";
+        public const string RunMonitorPingRoundTrip = "RunMonitorPingRoundTrip";
+        public const string SessionBrowserDisplay = "SessionBrowserDisplay";
         public const string AddNewPage = "AddNewPage";
         public const string ApplicationShutdown = "ApplicationShutdown";
         public const string CreateWorkbook = "CreateWorkbook";

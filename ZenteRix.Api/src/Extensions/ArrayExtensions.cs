@@ -28,5 +28,21 @@ namespace ZenteRix.Api.Extensions
 
             return -1;
         }
+
+        /// <summary>
+        /// Puts the new item in the old item's place, or adds it at the end when the list does not hold the old item.
+        /// </summary>
+        public static void ReplaceOrAddItem<T>(this IList<T> list, T oldItem, T newItem)
+        {
+            var index = list.IndexOf(oldItem);
+            if (index >= 0)
+            {
+                list[index] = newItem;
+            }
+            else
+            {
+                list.Add(newItem);
+            }
+        }
     }
 }

@@ -10,10 +10,11 @@ namespace ZenteRix.Api.Extensions
     {
         /// <summary>
         /// Adds to the provider the parameter sets of the models whose parameters the set holds (the display's set,
-        /// else the first loaded set).
+        /// else the first loaded set): after the provider's sets, or from the position on when one is given.
         /// </summary>
         public static void AddParameters(this IEnumerable<ParameterSetModel> parameterSetModels, ISessionService sessionService,
-            ICompositeSessionContainerController compositeSessionContainerController, IParameterSetProvider parameterSetProvider)
+            ICompositeSessionContainerController compositeSessionContainerController, IParameterSetProvider parameterSetProvider,
+            int position = -1)
         {
             var container = compositeSessionContainerController ?? sessionService.CompositeSessionContainerControllers.FirstOrDefault();
             if (container == null)
@@ -26,7 +27,11 @@ namespace ZenteRix.Api.Extensions
                 var parameterSet = container.Parameters.FirstOrDefault(p => p.Identifier == model.Identifier);
                 if (parameterSet != null)
                 {
-                    parameterSetProvider.AddParameterSet(parameterSet, model, false);
+                    var parameterSetController = parameterSetProvider.AddParameterSet(parameterSet, model, false);
+                    if (position >= 0 && parameterSetController != null)
+                    {
+                        parameterSetProvider.ReorderParameters(parameterSetController, position++);
+                    }
                 }
             }
         }

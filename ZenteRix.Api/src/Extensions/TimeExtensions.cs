@@ -9,6 +9,21 @@ namespace ZenteRix.Api.Extensions
         /// A time span in nanoseconds as text (h:mm:ss with the given number of second decimals; a leading "-"
         /// when negative).
         /// </summary>
+        /// <summary>
+        /// The time of day the nanoseconds from the session's epoch are (hh:mm:ss with the given second decimals); without
+        /// an epoch, as <see cref="ToTimeString(long, int)"/>.
+        /// </summary>
+        public static string ToTimeString(this long nanoseconds, DateTime? sessionEpoch, int decimals)
+        {
+            if (sessionEpoch == null)
+            {
+                return nanoseconds.ToTimeString(decimals);
+            }
+
+            var timeOfDay = sessionEpoch.Value.AddTicks(nanoseconds / 100).TimeOfDay;
+            return ((long)(timeOfDay.Ticks * 100)).ToTimeString(decimals);
+        }
+
         public static string ToTimeString(this long nanoseconds, int decimals)
         {
             var span = TimeSpan.FromTicks(Math.Abs(nanoseconds) / 100);

@@ -11,6 +11,8 @@ using ZenteRix.Api.Core.Autofac;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data;
+using ZenteRix.Api.Data.BestFit;
+using ZenteRix.Api.Data.Functions;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Diagnostics;
 using ZenteRix.Api.Exceptions;
@@ -108,6 +110,11 @@ namespace ZenteRix.Api.Initialisation
             containerBuilder.RegisterSingleInstance<InvalidateThrottleFactory, IInvalidateThrottleFactory>();
             containerBuilder.RegisterSingleInstance<ParameterFilterService, IParameterFilterService>();
             containerBuilder.RegisterSingleInstance<XAxisMappingRegister, IXAxisMappingRegister>();
+            containerBuilder.RegisterSingleInstance<BestFitFactory, IBestFitFactory>();
+            containerBuilder.RegisterSingleInstance<FunctionConstants, IFunctionConstants>();
+            containerBuilder.RegisterSingleInstance<FunctionsFactory, IFunctionsFactory>();
+            containerBuilder.RegisterSingleInstance<SystemTimeProvider, ITimeProvider>();
+            containerBuilder.RegisterSingleInstance<SignalQueueFactory, ISignalQueueFactory>();
             containerBuilder.RegisterSingleInstance<RecorderConfigurationService, IRecorderConfigurationService>();
             containerBuilder.RegisterSingleInstance<RecorderBaseDependencies, IRecorderBaseDependencies>();
         }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace ZenteRix.Api.Model
 {
     /// <summary>
@@ -5,5 +7,9 @@ namespace ZenteRix.Api.Model
     /// </summary>
     public sealed class CompositeSessionContainerModel : ModelBase
     {
+        /// <summary>
+        /// The recorders mapped to the set's composite sessions.
+        /// </summary>
+        public List<RecorderMappingModel> RecorderMappings { get; set; } = new List<RecorderMappingModel>();
     }
 }

@@ -21,6 +21,11 @@ namespace ZenteRix.Api.Model
         public bool IsLockedToCurrentAssociation { get; set; }
 
         /// <summary>
+        /// Whether the display is the selected (active) one.
+        /// </summary>
+        public bool IsSelected { get; set; }
+
+        /// <summary>
         /// A copy under new identities (this display's and its displays'), with the given parent.
         /// </summary>
         public Display Clone(string parentIdentity)

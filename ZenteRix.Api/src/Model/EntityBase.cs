@@ -10,7 +10,12 @@ namespace ZenteRix.Api.Model
     {
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        public void SetValue(string name, object value)
+        /// <summary>
+        /// The named values, as the workbook serializer writes and reads them.
+        /// </summary>
+        public IDictionary<string, object> Values => values;
+
+        public void SetValue<T>(string name, T value)
         {
             values[name] = value;
         }

@@ -1,3 +1,5 @@
+using ZenteRix.Api.Data.Parameters;
+
 namespace ZenteRix.Api.Model
 {
     /// <summary>
@@ -6,5 +8,10 @@ namespace ZenteRix.Api.Model
     public interface IModelController
     {
         Display CreateDisplay(string parentIdentity, string displayType);
+
+        /// <summary>
+        /// A new model for the parameter's settings on a display.
+        /// </summary>
+        ParameterModel CreateParameterModel(IParameter parameter);
     }
 }

@@ -30,6 +30,11 @@ namespace ZenteRix.Api.Model
         public int CompositeSessionContainerSetNumber { get; set; }
 
         /// <summary>
+        /// Whether the page stays with its set when the displays' association changes.
+        /// </summary>
+        public bool IsLockedToCurrentAssociation { get; set; }
+
+        /// <summary>
         /// A page can be shown when it has an identity and a title.
         /// </summary>
         public bool IsValid => !string.IsNullOrEmpty(Identity) && Title != null;
@@ -48,7 +53,8 @@ namespace ZenteRix.Api.Model
                 IsVisible = IsVisible,
                 TabColour = TabColour,
                 SerializedLayout = SerializedLayout,
-                CompositeSessionContainerSetNumber = CompositeSessionContainerSetNumber
+                CompositeSessionContainerSetNumber = CompositeSessionContainerSetNumber,
+                IsLockedToCurrentAssociation = IsLockedToCurrentAssociation
             };
             CopyValuesTo(clone);
             clone.Displays = Displays.Select(d => d.Clone(clone.Identity)).ToList();

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace ZenteRix.Api.Model
 {
     /// <summary>
@@ -14,6 +16,11 @@ namespace ZenteRix.Api.Model
         /// The identity of the display the set belongs to.
         /// </summary>
         public string ParentIdentity { get; set; }
+
+        /// <summary>
+        /// The models of the set's parameters (one a session of the set).
+        /// </summary>
+        public List<ParameterModel> Parameters { get; set; } = new List<ParameterModel>();
 
         /// <summary>
         /// A copy with the same identifier, parent and stored values.

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using ZenteRix.Api.Core.Sessions;
+using ZenteRix.Api.Data.Serialization;
 
 namespace ZenteRix.Api.Model
 {
@@ -26,6 +27,21 @@ namespace ZenteRix.Api.Model
         public string SerializedLayout { get; set; }
 
         public List<Page> Pages { get; set; } = new List<Page>();
+
+        /// <summary>
+        /// The displays that belong to the workbook rather than to a page.
+        /// </summary>
+        public List<Display> Displays { get; set; } = new List<Display>();
+
+        /// <summary>
+        /// The values the parameters' properties have for the whole workbook, one model a parameter.
+        /// </summary>
+        public List<ParameterModel> Parameters { get; set; } = new List<ParameterModel>();
+
+        /// <summary>
+        /// The plug-ins' configurations saved with the workbook, by section name; null until a plug-in adds one.
+        /// </summary>
+        public SerializableDictionary<string, WorkbookSection> Sections { get; set; }
 
         public List<PageGroup> PageGroups { get; set; } = new List<PageGroup>();
 

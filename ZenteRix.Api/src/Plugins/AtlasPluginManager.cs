@@ -5,6 +5,8 @@ using Autofac;
 using Autofac.Core;
 using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Core.Diagnostics;
+using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Signals;
 
 namespace ZenteRix.Api.Plugins
 {
@@ -16,6 +18,7 @@ namespace ZenteRix.Api.Plugins
     /// </summary>
     public sealed class AtlasPluginManager : IAtlasPluginManager
     {
+        private const string DisplayPluginServiceName = "IAtlasDisplayPlugin";
         private readonly ILifetimeScope lifetimeScope;
         private readonly ILogger logger;
         private readonly List<AtlasPluginGroup> groups = new List<AtlasPluginGroup>();
@@ -63,6 +66,16 @@ namespace ZenteRix.Api.Plugins
 
             groups.AddRange(initialised.GroupBy(p => p.ServiceType)
                                        .Select(g => new AtlasPluginGroup(g.Key.Name, g.Select(p => p.Plugin).ToList())));
+
+            // The display plug-ins (registered as IAtlasDisplayPlugin) are reported once all plug-ins are initialised,
+            // so that the plug-ins that extend the displays find them all.
+            if (lifetimeScope.TryResolve<ISignalBus>(out var signalBus))
+            {
+                foreach (var plugin in initialised.Where(p => p.ServiceType.Name == DisplayPluginServiceName).Select(p => p.Plugin))
+                {
+                    signalBus.Send(new DisplayPluginInitialised(plugin));
+                }
+            }
 
             // X-axis mapping plug-ins register their mapping types once initialised.
             if (lifetimeScope.TryResolve<IXAxisMappingRegister>(out var xAxisMappingRegister))

@@ -20,6 +20,10 @@ namespace ZenteRix.Api.Properties
         /// </summary>
         public static string CircuitNameAuto => ResourceManager.GetString("CircuitNameAuto", Culture);
 
+        public static string DefaultColorBarName => ResourceManager.GetString("DefaultColorBarName", Culture);
+
+        public static string FilterUnspecifiedItemValue => ResourceManager.GetString("FilterUnspecifiedItemValue", Culture);
+
         public static string SettingsSubCategoryRecorders => ResourceManager.GetString("SettingsSubCategoryRecorders", Culture);
 
         public static string SettingFolders => ResourceManager.GetString("SettingFolders", Culture);

@@ -24,9 +24,19 @@ namespace ZenteRix.Api.Recorders
 
         PersistenceLevel PersistenceLevel { get; }
 
+        /// <summary>
+        /// Whether the recorder is kept at the level (its persistence level holds the level's bit).
+        /// </summary>
+        bool HasPersistenceLevel(PersistenceLevel persistenceLevel);
+
+        /// <summary>
+        /// A setting of the recorder changed (the new value is the setting's name).
+        /// </summary>
+        event EventHandler<ValueChangedEventArgs<string>> RecorderSettingChanged;
+
         RecorderState RecorderState { get; }
 
-        string SessionIdentifierText { get; }
+        string SessionIdentifierText { get; set; }
 
         bool Enabled { get; }
 

@@ -1,12 +1,22 @@
+using System;
 using System.Collections.Generic;
 
 namespace ZenteRix.Api.Recorders
 {
-    /// <summary>
-    /// The recorders of one kind.
-    /// </summary>
     public interface IRecorderTypeController
     {
         IEnumerable<IRecorder> Recorders { get; }
+
+        /// <summary>
+        /// The identity of the recorder type.
+        /// </summary>
+        Guid Id { get; }
+
+        string Name { get; }
+
+        /// <summary>
+        /// Adds a recorder of the type.
+        /// </summary>
+        void Add(IRecorder recorder);
     }
 }

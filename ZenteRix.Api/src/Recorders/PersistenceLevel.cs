@@ -6,6 +6,11 @@ namespace ZenteRix.Api.Recorders
     public enum PersistenceLevel
     {
         Local = 1,
-        Workbook = 2
+        Workbook = 2,
+
+        /// <summary>
+        /// Kept with the user's recorders.
+        /// </summary>
+        UserRecorders = 4
     }
 }

@@ -162,9 +162,17 @@ namespace ZenteRix.Api.Recorders
             return $"{Name} ({InstanceIdentifier:N})";
         }
 
+        public event EventHandler<ValueChangedEventArgs<string>> RecorderSettingChanged;
+
+        public bool HasPersistenceLevel(PersistenceLevel persistenceLevel)
+        {
+            return (PersistenceLevel & persistenceLevel) != 0;
+        }
+
         protected void NotifyRecorderSettingChanged(string settingName)
         {
             SignalBus.Send(new RecorderUpdated(this, settingName));
+            RecorderSettingChanged?.Invoke(this, new ValueChangedEventArgs<string>(settingName));
         }
 
         protected void NotifyRecorderStateChanged(RecorderState oldState, RecorderState newState)

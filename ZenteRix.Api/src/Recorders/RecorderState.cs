@@ -14,6 +14,11 @@ namespace ZenteRix.Api.Recorders
         Stopped = 6,
         NotInitialised = 7,
         Recording = 8,
-        RecordStopInProgress = 9
+        RecordStopInProgress = 9,
+
+        /// <summary>
+        /// Auto record is armed and waits for a session; not recording.
+        /// </summary>
+        ReadyToAutoRecord = 10
     }
 }

@@ -5,5 +5,9 @@ namespace ZenteRix.Api.Work
     /// </summary>
     public interface IProcessorContext
     {
+        /// <summary>
+        /// Cancelled when the queue is cancelled (its owner is disposed): a long handler stops early.
+        /// </summary>
+        System.Threading.CancellationToken Token { get; }
     }
 }

@@ -12,6 +12,22 @@ namespace ZenteRix.Api.Work
         /// <summary>
         /// The same as <see cref="Normal"/> (in order), under the name some callers use.
         /// </summary>
-        Sequential = Normal
+        Sequential = Normal,
+
+        /// <summary>
+        /// The same as <see cref="Normal"/>, under the name some callers use.
+        /// </summary>
+        Default = Normal,
+
+        /// <summary>
+        /// Items whose order does not matter (run as <see cref="Normal"/>).
+        /// </summary>
+        NoOrder = Normal,
+
+        /// <summary>
+        /// In order, but an item that comes while the processor is still busy with an earlier one is dropped rather than
+        /// waiting.
+        /// </summary>
+        NonBlocking
     }
 }

@@ -1,7 +1,7 @@
 namespace ZenteRix.Api.Work
 {
     /// <summary>
-    /// What a processor's filter decides for a queued item: process it, or discard it unprocessed.
+    /// What a processor's filter decides for a queued item: process it, discard it unprocessed, or keep it queued.
     /// </summary>
     public enum ProcessorFilterResult
     {
@@ -16,6 +16,21 @@ namespace ZenteRix.Api.Work
         /// <summary>
         /// The same as <see cref="Discard"/>, under the name some callers use.
         /// </summary>
-        Suppress = Discard
+        Suppress = Discard,
+
+        /// <summary>
+        /// Keep the item in the queue and offer it again on the next processing.
+        /// </summary>
+        Requeue,
+
+        /// <summary>
+        /// Keep the item in the queue until a frame is ready (offered again on the next processing, as <see cref="Requeue"/>).
+        /// </summary>
+        FramePending,
+
+        /// <summary>
+        /// Discard the item and the processor's other items still queued.
+        /// </summary>
+        ClearPending
     }
 }

@@ -18,6 +18,7 @@ namespace ZenteRix.Api.Work
         private readonly Func<IScheduler> dispatcher;
         private readonly ConcurrentDictionary<Guid, Processor> processors = new ConcurrentDictionary<Guid, Processor>();
         private readonly ConcurrentQueue<WorkItem> items = new ConcurrentQueue<WorkItem>();
+        private readonly CancellationTokenSource cancellation = new CancellationTokenSource();
         private int inFlight;
         private volatile bool cancelled;
 
@@ -34,7 +35,7 @@ namespace ZenteRix.Api.Work
             ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive)
         {
             Add(processorId, null, null, completed, processingMode, mode,
-                (c, a) => Run(filter == null || filter(c) == ProcessorFilterResult.Process, () => handler(c)));
+                (c, a) => Run(filter == null ? ProcessorFilterResult.Process : filter(c), () => handler(c)));
         }
 
         public void AddProcessor<T>(Guid processorId, Action<IProcessorContext, T> handler,
@@ -42,7 +43,7 @@ namespace ZenteRix.Api.Work
             ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive)
         {
             Add(processorId, null, null, completed, processingMode, mode,
-                (c, a) => Run(filter == null || filter(c, (T)a[0]) == ProcessorFilterResult.Process, () => handler(c, (T)a[0])));
+                (c, a) => Run(filter == null ? ProcessorFilterResult.Process : filter(c, (T)a[0]), () => handler(c, (T)a[0])));
         }
 
         public void AddProcessor<T1, T2>(Guid processorId, Action<IProcessorContext, T1, T2> handler,
@@ -50,15 +51,15 @@ namespace ZenteRix.Api.Work
             ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive)
         {
             Add(processorId, null, null, completed, processingMode, mode,
-                (c, a) => Run(filter == null || filter(c, (T1)a[0], (T2)a[1]) == ProcessorFilterResult.Process, () => handler(c, (T1)a[0], (T2)a[1])));
+                (c, a) => Run(filter == null ? ProcessorFilterResult.Process : filter(c, (T1)a[0], (T2)a[1]), () => handler(c, (T1)a[0], (T2)a[1])));
         }
 
         public void AddTaskPoolProcessor(Guid processorId, Action<IProcessorContext> handler, IWorkThrottler throttler = null,
             Func<IProcessorContext, ProcessorFilterResult> filter = null, ProcessingMode processingMode = ProcessingMode.Normal,
-            ConcurrencyMode mode = ConcurrencyMode.Exclusive)
+            ConcurrencyMode mode = ConcurrencyMode.Exclusive, Action endProcessingAction = null)
         {
-            Add(processorId, TaskPoolScheduler.Default, throttler, null, processingMode, mode,
-                (c, a) => Run(filter == null || filter(c) == ProcessorFilterResult.Process, () => handler(c)));
+            Add(processorId, TaskPoolScheduler.Default, throttler, endProcessingAction, processingMode, mode,
+                (c, a) => Run(filter == null ? ProcessorFilterResult.Process : filter(c), () => handler(c)));
         }
 
         public void AddTaskPoolProcessor(Guid processorId, Action<IProcessorContext> handler, Func<IProcessorContext, ProcessorFilterResult> filter)
@@ -71,34 +72,99 @@ namespace ZenteRix.Api.Work
             ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive)
         {
             Add(processorId, TaskPoolScheduler.Default, null, completed, processingMode, mode,
-                (c, a) => Run(filter == null || filter(c, (T)a[0]) == ProcessorFilterResult.Process, () => handler(c, (T)a[0])));
+                (c, a) => Run(filter == null ? ProcessorFilterResult.Process : filter(c, (T)a[0]), () => handler(c, (T)a[0])));
         }
 
         public void AddTaskPoolProcessor<T1, T2>(Guid processorId, Action<IProcessorContext, T1, T2> handler)
         {
             Add(processorId, TaskPoolScheduler.Default, null, null, ProcessingMode.Normal, ConcurrencyMode.Exclusive,
-                (c, a) => Run(true, () => handler(c, (T1)a[0], (T2)a[1])));
+                (c, a) => Run(ProcessorFilterResult.Process, () => handler(c, (T1)a[0], (T2)a[1])));
+        }
+
+        public void AddTaskPoolProcessor<T>(Guid processorId, Action<IProcessorContext, T> handler, IWorkThrottler throttler,
+            Func<IProcessorContext, T, ProcessorFilterResult> filter)
+        {
+            Add(processorId, TaskPoolScheduler.Default, throttler, null, ProcessingMode.Normal, ConcurrencyMode.Exclusive,
+                (c, a) => Run(filter == null ? ProcessorFilterResult.Process : filter(c, (T)a[0]), () => handler(c, (T)a[0])));
+        }
+
+        public void AddTaskPoolProcessor<T1, T2>(Guid processorId, Action<IProcessorContext, T1, T2> handler, IWorkThrottler throttler,
+            Func<IProcessorContext, T1, T2, ProcessorFilterResult> filter)
+        {
+            Add(processorId, TaskPoolScheduler.Default, throttler, null, ProcessingMode.Normal, ConcurrencyMode.Exclusive,
+                (c, a) => Run(filter == null ? ProcessorFilterResult.Process : filter(c, (T1)a[0], (T2)a[1]), () => handler(c, (T1)a[0], (T2)a[1])));
+        }
+
+        public void AddTaskPoolProcessor<T1, T2>(Guid processorId, Action<IProcessorContext, T1, T2> handler,
+            Func<IProcessorContext, T1, T2, ProcessorFilterResult> filter, Action completed = null,
+            ProcessingMode processingMode = ProcessingMode.Normal)
+        {
+            Add(processorId, TaskPoolScheduler.Default, null, completed, processingMode, ConcurrencyMode.Exclusive,
+                (c, a) => Run(filter == null ? ProcessorFilterResult.Process : filter(c, (T1)a[0], (T2)a[1]), () => handler(c, (T1)a[0], (T2)a[1])));
+        }
+
+        public void AddTaskPoolProcessor<T1, T2, T3>(Guid processorId, Action<IProcessorContext, T1, T2, T3> handler,
+            Func<IProcessorContext, T1, T2, T3, ProcessorFilterResult> filter = null)
+        {
+            Add(processorId, TaskPoolScheduler.Default, null, null, ProcessingMode.Normal, ConcurrencyMode.Exclusive,
+                (c, a) => Run(filter == null ? ProcessorFilterResult.Process : filter(c, (T1)a[0], (T2)a[1], (T3)a[2]),
+                    () => handler(c, (T1)a[0], (T2)a[1], (T3)a[2])));
+        }
+
+        public void AddLongRunningProcessor(Guid processorId, Action<IProcessorContext> handler,
+            Func<IProcessorContext, ProcessorFilterResult> filter = null, Action completed = null,
+            ProcessingMode processingMode = ProcessingMode.Normal)
+        {
+            Add(processorId, TaskPoolScheduler.Default, null, completed, processingMode, ConcurrencyMode.Exclusive,
+                (c, a) => Run(filter == null ? ProcessorFilterResult.Process : filter(c), () => handler(c)), true);
+        }
+
+        public void AddLongRunningProcessor<T>(Guid processorId, Action<IProcessorContext, T> handler, IWorkThrottler throttler,
+            Func<IProcessorContext, T, ProcessorFilterResult> filter)
+        {
+            Add(processorId, TaskPoolScheduler.Default, throttler, null, ProcessingMode.Normal, ConcurrencyMode.Exclusive,
+                (c, a) => Run(filter == null ? ProcessorFilterResult.Process : filter(c, (T)a[0]), () => handler(c, (T)a[0])), true);
+        }
+
+        public void LongRunningWorkCompleted(Guid processorId)
+        {
+            if (processors.TryGetValue(processorId, out var processor))
+            {
+                processor.LongRunningWorkCompleted();
+            }
         }
 
         public void AddDispatcherProcessor<T>(Guid processorId, Action<IProcessorContext, T> handler,
             Func<IProcessorContext, T, ProcessorFilterResult> filter = null)
         {
             Add(processorId, dispatcher(), null, null, ProcessingMode.Normal, ConcurrencyMode.Exclusive,
-                (c, a) => Run(filter == null || filter(c, (T)a[0]) == ProcessorFilterResult.Process, () => handler(c, (T)a[0])));
+                (c, a) => Run(filter == null ? ProcessorFilterResult.Process : filter(c, (T)a[0]), () => handler(c, (T)a[0])));
+        }
+
+        public void AddDispatcherProcessor(Guid processorId, Action<IProcessorContext> handler, IWorkThrottler throttler)
+        {
+            Add(processorId, dispatcher(), throttler, null, ProcessingMode.Normal, ConcurrencyMode.Exclusive,
+                (c, a) => Run(ProcessorFilterResult.Process, () => handler(c)));
+        }
+
+        public void AddDispatcherProcessor<T1, T2, T3, T4, T5>(Guid processorId, Action<IProcessorContext, T1, T2, T3, T4, T5> handler)
+        {
+            Add(processorId, dispatcher(), null, null, ProcessingMode.Normal, ConcurrencyMode.Exclusive,
+                (c, a) => Run(ProcessorFilterResult.Process, () => handler(c, (T1)a[0], (T2)a[1], (T3)a[2], (T4)a[3], (T5)a[4])));
         }
 
         public void AddDispatcherProcessor(Guid processorId, Action<IProcessorContext> handler,
             Func<IProcessorContext, ProcessorFilterResult> filter = null, Action completed = null, ConcurrencyMode mode = ConcurrencyMode.Exclusive)
         {
             Add(processorId, dispatcher(), null, completed, ProcessingMode.Normal, mode,
-                (c, a) => Run(filter == null || filter(c) == ProcessorFilterResult.Process, () => handler(c)));
+                (c, a) => Run(filter == null ? ProcessorFilterResult.Process : filter(c), () => handler(c)));
         }
 
         public void AddDispatcherProcessor<T1, T2>(Guid processorId, Action<IProcessorContext, T1, T2> handler,
             Func<IProcessorContext, T1, T2, ProcessorFilterResult> filter = null, Action completed = null, ConcurrencyMode mode = ConcurrencyMode.Exclusive)
         {
             Add(processorId, dispatcher(), null, completed, ProcessingMode.Normal, mode,
-                (c, a) => Run(filter == null || filter(c, (T1)a[0], (T2)a[1]) == ProcessorFilterResult.Process, () => handler(c, (T1)a[0], (T2)a[1])));
+                (c, a) => Run(filter == null ? ProcessorFilterResult.Process : filter(c, (T1)a[0], (T2)a[1]), () => handler(c, (T1)a[0], (T2)a[1])));
         }
 
         public void Enqueue(Guid processorId)
@@ -116,6 +182,16 @@ namespace ZenteRix.Api.Work
             EnqueueItem(processorId, new object[] { argument1, argument2 });
         }
 
+        public void Enqueue<T1, T2, T3>(Guid processorId, T1 argument1, T2 argument2, T3 argument3)
+        {
+            EnqueueItem(processorId, new object[] { argument1, argument2, argument3 });
+        }
+
+        public void Enqueue<T1, T2, T3, T4, T5>(Guid processorId, T1 argument1, T2 argument2, T3 argument3, T4 argument4, T5 argument5)
+        {
+            EnqueueItem(processorId, new object[] { argument1, argument2, argument3, argument4, argument5 });
+        }
+
         public void Process()
         {
             var taken = new List<WorkItem>();
@@ -125,13 +201,14 @@ namespace ZenteRix.Api.Work
                 taken.Add(item);
             }
 
-            // A Latest processor runs only its newest item of this pass.
-            var latest = taken.Where(w => w.Processor.ProcessingMode == ProcessingMode.Latest)
+            // A Latest processor, and one that cancels or interrupts the previous items, runs only its newest item of
+            // this pass.
+            var latest = taken.Where(w => RunsNewestOnly(w.Processor))
                 .GroupBy(w => w.Processor)
                 .ToDictionary(g => g.Key, g => g.Last());
             foreach (var item in taken)
             {
-                if (item.Processor.ProcessingMode == ProcessingMode.Latest && !ReferenceEquals(latest[item.Processor], item))
+                if (RunsNewestOnly(item.Processor) && !ReferenceEquals(latest[item.Processor], item))
                 {
                     continue;
                 }
@@ -140,6 +217,23 @@ namespace ZenteRix.Api.Work
                 {
                     // Waits for a later pass.
                     items.Enqueue(item);
+                    continue;
+                }
+
+                if (item.Generation != item.Processor.Generation)
+                {
+                    // Queued before its processor cleared its pending items.
+                    continue;
+                }
+
+                if (item.Processor.IsBusy)
+                {
+                    // A non-blocking processor drops what comes while it is busy; the others wait for a later pass.
+                    if (item.Processor.ProcessingMode != ProcessingMode.NonBlocking)
+                    {
+                        items.Enqueue(item);
+                    }
+
                     continue;
                 }
 
@@ -154,6 +248,7 @@ namespace ZenteRix.Api.Work
         public void Cancel(bool wait)
         {
             cancelled = true;
+            cancellation.Cancel();
             while (items.TryDequeue(out _))
             {
             }
@@ -165,20 +260,29 @@ namespace ZenteRix.Api.Work
             }
         }
 
-        private static bool Run(bool accepted, Action handler)
+        private static bool RunsNewestOnly(Processor processor)
         {
-            if (accepted)
+            return processor.ProcessingMode == ProcessingMode.Latest
+                || processor.ConcurrencyMode == ConcurrencyMode.CancelPrevious
+                || processor.ConcurrencyMode == ConcurrencyMode.UpdateAndInterruptUpdate;
+        }
+
+        private static ProcessorFilterResult Run(ProcessorFilterResult filterResult, Action handler)
+        {
+            if (filterResult == ProcessorFilterResult.Process)
             {
                 handler();
             }
 
-            return accepted;
+            return filterResult;
         }
 
         private void Add(Guid processorId, IScheduler scheduler, IWorkThrottler throttler, Action completed,
-            ProcessingMode processingMode, ConcurrencyMode concurrencyMode, Func<IProcessorContext, object[], bool> handle)
+            ProcessingMode processingMode, ConcurrencyMode concurrencyMode, Func<IProcessorContext, object[], ProcessorFilterResult> handle,
+            bool isLongRunning = false)
         {
-            processors[processorId] = new Processor(scheduler, throttler, completed, processingMode, concurrencyMode, handle);
+            processors[processorId] = new Processor(scheduler, throttler, completed, processingMode, concurrencyMode, handle, isLongRunning,
+                cancellation.Token);
         }
 
         private void EnqueueItem(Guid processorId, object[] arguments)
@@ -193,11 +297,13 @@ namespace ZenteRix.Api.Work
                 throw new InvalidOperationException($"No processor is registered under {processorId}.");
             }
 
-            items.Enqueue(new WorkItem(processor, arguments));
+            items.Enqueue(new WorkItem(processor, arguments, processor.Generation));
         }
 
         private void Dispatch(WorkItem item)
         {
+            // Taken before the item runs, so that a later pass sees the processor busy at once.
+            item.Processor.BeginItem();
             if (item.Processor.Scheduler == null)
             {
                 Execute(item);
@@ -213,6 +319,10 @@ namespace ZenteRix.Api.Work
                     {
                         Execute(item);
                     }
+                    else
+                    {
+                        item.Processor.EndItem(false);
+                    }
                 }
                 finally
                 {
@@ -221,32 +331,70 @@ namespace ZenteRix.Api.Work
             });
         }
 
-        private static void Execute(WorkItem item)
+        private void Execute(WorkItem item)
         {
             var processor = item.Processor;
-            bool processed;
-            if (processor.ConcurrencyMode == ConcurrencyMode.Exclusive)
+            var result = ProcessorFilterResult.Discard;
+            try
             {
-                lock (processor)
+                if (processor.ConcurrencyMode == ConcurrencyMode.Exclusive || processor.ConcurrencyMode == ConcurrencyMode.CancelPrevious)
                 {
-                    processed = processor.Handle(processor, item.Arguments);
+                    lock (processor)
+                    {
+                        result = processor.Handle(processor, item.Arguments);
+                    }
+                }
+                else
+                {
+                    result = processor.Handle(processor, item.Arguments);
                 }
             }
-            else
+            finally
             {
-                processed = processor.Handle(processor, item.Arguments);
+                // A long-running item that ran stays busy until LongRunningWorkCompleted.
+                processor.EndItem(result == ProcessorFilterResult.Process);
             }
 
-            if (processed)
+            switch (result)
             {
-                processor.Completed?.Invoke();
+                case ProcessorFilterResult.Process:
+                    processor.Completed?.Invoke();
+                    break;
+                case ProcessorFilterResult.Requeue:
+                case ProcessorFilterResult.FramePending:
+                    if (!cancelled)
+                    {
+                        items.Enqueue(item);
+                    }
+
+                    break;
+                case ProcessorFilterResult.ClearPending:
+                    ClearPending(processor);
+                    break;
+            }
+        }
+
+        private void ClearPending(Processor processor)
+        {
+            processor.ClearPending();
+            var count = items.Count;
+            for (var i = 0; i < count && items.TryDequeue(out var queued); i++)
+            {
+                if (!ReferenceEquals(queued.Processor, processor))
+                {
+                    items.Enqueue(queued);
+                }
             }
         }
 
         private sealed class Processor : IProcessorContext
         {
+            private int running;
+            private int longRunningBusy;
+
             public Processor(IScheduler scheduler, IWorkThrottler throttler, Action completed, ProcessingMode processingMode,
-                ConcurrencyMode concurrencyMode, Func<IProcessorContext, object[], bool> handle)
+                ConcurrencyMode concurrencyMode, Func<IProcessorContext, object[], ProcessorFilterResult> handle, bool isLongRunning,
+                CancellationToken token)
             {
                 Scheduler = scheduler;
                 Throttler = throttler;
@@ -254,6 +402,54 @@ namespace ZenteRix.Api.Work
                 ProcessingMode = processingMode;
                 ConcurrencyMode = concurrencyMode;
                 Handle = handle;
+                IsLongRunning = isLongRunning;
+                Token = token;
+            }
+
+            public CancellationToken Token { get; }
+
+            public bool IsLongRunning { get; }
+
+            /// <summary>
+            /// A long-running processor is busy from the start of an item until its work is reported completed; a
+            /// non-blocking one while an item runs.
+            /// </summary>
+            public bool IsBusy => (IsLongRunning && Volatile.Read(ref longRunningBusy) != 0)
+                || (ProcessingMode == ProcessingMode.NonBlocking && Volatile.Read(ref running) != 0);
+
+            public void BeginItem()
+            {
+                Interlocked.Increment(ref running);
+                if (IsLongRunning)
+                {
+                    Interlocked.Exchange(ref longRunningBusy, 1);
+                }
+            }
+
+            public void EndItem(bool processed)
+            {
+                Interlocked.Decrement(ref running);
+                if (IsLongRunning && !processed)
+                {
+                    Interlocked.Exchange(ref longRunningBusy, 0);
+                }
+            }
+
+            private int generation;
+
+            /// <summary>
+            /// Counts the clearings of the processor's pending items; an item queued in an earlier generation is dropped.
+            /// </summary>
+            public int Generation => Volatile.Read(ref generation);
+
+            public void ClearPending()
+            {
+                Interlocked.Increment(ref generation);
+            }
+
+            public void LongRunningWorkCompleted()
+            {
+                Interlocked.Exchange(ref longRunningBusy, 0);
             }
 
             public IScheduler Scheduler { get; }
@@ -266,16 +462,22 @@ namespace ZenteRix.Api.Work
 
             public ConcurrencyMode ConcurrencyMode { get; }
 
-            public Func<IProcessorContext, object[], bool> Handle { get; }
+            public Func<IProcessorContext, object[], ProcessorFilterResult> Handle { get; }
         }
 
         private sealed class WorkItem
         {
-            public WorkItem(Processor processor, object[] arguments)
+            public WorkItem(Processor processor, object[] arguments, int generation)
             {
                 Processor = processor;
                 Arguments = arguments;
+                Generation = generation;
             }
+
+            /// <summary>
+            /// The processor's generation when the item was queued.
+            /// </summary>
+            public int Generation { get; }
 
             public Processor Processor { get; }
 

@@ -28,9 +28,15 @@ namespace ZenteRix.Api.Work
 
         internal long PendingWorkCount => workQueue.PendingWorkCount;
 
+        /// <summary>
+        /// Whether the loop's passes run the queued work and <see cref="OnUpdate"/>; while false the work waits in
+        /// the queue.
+        /// </summary>
+        public bool ShouldUpdate { get; set; } = true;
+
         public void Update(TimeSpan elapsedTime)
         {
-            if (IsDisposed)
+            if (IsDisposed || !ShouldUpdate)
             {
                 return;
             }

@@ -12,8 +12,9 @@ using ZenteRix.Api.Data.Sessions;
 namespace ZenteRix.Client.Platform.Sessions
 {
     /// <summary>
-    /// A set: the composite sessions loaded into it (the first primary one leads), its number and colour
-    /// (the system colours in turn by number), its alias, and its panner.
+    /// A set: the composite sessions loaded into it (the first one is primary and leads; the set passes on its
+    /// time base, cursor, state and definitions changes), its number and colour (the system colours in turn by
+    /// number), its alias, and its panner.
     /// </summary>
     public sealed class CompositeSessionContainerController : ICompositeSessionContainerController
     {
@@ -46,6 +47,25 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public event EventHandler<PointChangedEventArgs> PrimaryCompositeSessionPointChanged;
 
+        /// <summary>
+        /// The event definitions of the primary composite session changed (another became primary, or its sessions changed).
+        /// </summary>
+        public event EventHandler<CompositeSessionContainerControllerEventArgs> EventDefinitionsChanged;
+
+        /// <summary>
+        /// The error definitions of the primary composite session changed.
+        /// </summary>
+        public event EventHandler<CompositeSessionContainerControllerEventArgs> ErrorDefinitionsChanged;
+
+        /// <summary>
+        /// Raised before a composite session of the set is unloaded.
+        /// </summary>
+        public event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionUnloading;
+
+        public event EventHandler PrimaryCompositeSessionReferencePointChanged;
+
+        public event EventHandler PrimaryCompositeSessionReferenceCursorStateChanged;
+
         public CompositeSessionContainerIdentifier InstanceIdentifier { get; }
 
         public CompositeSessionContainerKey Key { get; }
@@ -63,38 +83,47 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public AtlasColor SetColor { get; }
 
-        public IReadOnlyList<ICompositeSessionController> CompositeSessions => compositeSessions.ToList();
+        public IReadOnlyList<ICompositeSessionController> CompositeSessions
+        {
+            get
+            {
+                lock (compositeSessions)
+                {
+                    return compositeSessions.ToList();
+                }
+            }
+        }
 
         public ICompositeSessionController PrimaryCompositeSession =>
-            compositeSessions.FirstOrDefault(s => s.IsPrimary) ?? compositeSessions.FirstOrDefault();
+            CompositeSessions.FirstOrDefault(s => s.IsPrimary) ?? CompositeSessions.FirstOrDefault();
 
         /// <summary>
         /// The parameters of the set's sessions, each identifier once.
         /// </summary>
         public IReadOnlyList<IParameter> Parameters =>
-            compositeSessions.SelectMany(s => s.Parameters).GroupBy(p => p.Identifier).Select(g => g.First()).ToList();
+            CompositeSessions.SelectMany(s => s.Parameters).GroupBy(p => p.Identifier).Select(g => g.First()).ToList();
 
         /// <summary>
         /// The set's colour while it holds sessions, else the default.
         /// </summary>
         public AtlasColor GetContainerIconColor(AtlasColor defaultColor)
         {
-            return compositeSessions.Count > 0 ? SetColor : defaultColor;
+            return CompositeSessions.Count > 0 ? SetColor : defaultColor;
         }
 
-        public bool InCompareMode => compositeSessions.Any(s => s.SessionCompareMode != SessionCompareMode.None);
+        public bool InCompareMode => CompositeSessions.Any(s => s.SessionCompareMode != SessionCompareMode.None);
 
         public ICompositeSessionController GetCompositeSession(CompositeSessionKey compositeSessionKey)
         {
-            return compositeSessions.FirstOrDefault(s => s.Key == compositeSessionKey);
+            return CompositeSessions.FirstOrDefault(s => s.Key == compositeSessionKey);
         }
 
         public IEnumerable<IParameterGroup> ParameterGroups =>
-            compositeSessions.SelectMany(s => s.ParameterGroups).GroupBy(g => g.Identifier).Select(g => g.First()).ToList();
+            CompositeSessions.SelectMany(s => s.ParameterGroups).GroupBy(g => g.Identifier).Select(g => g.First()).ToList();
 
         public IEnumerable<IParameterSet> GetParametersForGroup(string groupIdentifier)
         {
-            return compositeSessions.SelectMany(s => s.GetParametersForGroup(groupIdentifier))
+            return CompositeSessions.SelectMany(s => s.GetParametersForGroup(groupIdentifier))
                 .GroupBy(p => p.Identifier).Select(g => g.First()).ToList();
         }
 
@@ -105,12 +134,131 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public void SetEnabled(CompositeSessionKey compositeSessionKey, bool enabled)
         {
-            if (compositeSessions.All(s => s.Key != compositeSessionKey))
+            if (CompositeSessions.All(s => s.Key != compositeSessionKey))
             {
                 throw new ArgumentException($"The set holds no session {compositeSessionKey}.", nameof(compositeSessionKey));
             }
 
-            throw new NotSupportedException("Sessions are not loaded into sets yet (issue [D]), so none can be enabled.");
+            var compositeSession = (CompositeSessionController)GetCompositeSession(compositeSessionKey);
+            if (compositeSession.Enabled == enabled)
+            {
+                return;
+            }
+
+            compositeSession.Enabled = enabled;
+            CompositeSessionEnabledChanged?.Invoke(this, new CompositeSessionControllerEventArgs(this, compositeSession));
+        }
+
+        /// <summary>
+        /// Adds a loaded composite session to the set; the first one becomes the primary composite session.
+        /// </summary>
+        public void Add(CompositeSessionController compositeSession)
+        {
+            var oldPrimary = PrimaryCompositeSession;
+            lock (compositeSessions)
+            {
+                compositeSessions.Add(compositeSession);
+            }
+
+            if (oldPrimary == null)
+            {
+                compositeSession.IsPrimary = true;
+                Follow(compositeSession);
+                PrimaryCompositeSessionChanged?.Invoke(this, new PrimaryCompositeSessionChangedEventArgs(null, compositeSession));
+                OnPrimaryDefinitionsChanged(compositeSession, EventArgs.Empty);
+            }
+
+            CompositeSessionOrderChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Removes the composite session from the set and closes its sessions; the next one becomes primary.
+        /// </summary>
+        public bool Remove(CompositeSessionKey compositeSessionKey)
+        {
+            if (!(GetCompositeSession(compositeSessionKey) is CompositeSessionController compositeSession))
+            {
+                return false;
+            }
+
+            CompositeSessionUnloading?.Invoke(this, new CompositeSessionControllerEventArgs(this, compositeSession));
+            var args = new CompositeSessionRemovedEventArgs(InstanceIdentifier, compositeSession.InstanceIdentifier, compositeSession.Key);
+            CompositeSessionRemoving?.Invoke(this, args);
+            lock (compositeSessions)
+            {
+                compositeSessions.Remove(compositeSession);
+            }
+
+            CompositeSessionRemoved?.Invoke(this, args);
+            if (compositeSession.IsPrimary)
+            {
+                compositeSession.IsPrimary = false;
+                Unfollow(compositeSession);
+                var newPrimary = CompositeSessions.FirstOrDefault() as CompositeSessionController;
+                if (newPrimary != null)
+                {
+                    newPrimary.IsPrimary = true;
+                    Follow(newPrimary);
+                }
+
+                PrimaryCompositeSessionChanged?.Invoke(this, new PrimaryCompositeSessionChangedEventArgs(compositeSession, newPrimary));
+                OnPrimaryDefinitionsChanged(newPrimary, EventArgs.Empty);
+            }
+
+            compositeSession.Dispose();
+            CompositeSessionUnloaded?.Invoke(this, args);
+            return true;
+        }
+
+        private void Follow(CompositeSessionController primary)
+        {
+            primary.TimebaseChanged += OnPrimaryTimebaseChanged;
+            primary.PointChanged += OnPrimaryPointChanged;
+            primary.StateChanged += OnPrimaryStateChanged;
+            primary.ParametersChanged += OnPrimaryDefinitionsChanged;
+            primary.ReferencePointChanged += OnPrimaryReferencePointChanged;
+            primary.ReferenceCursorStateChanged += OnPrimaryReferenceCursorStateChanged;
+        }
+
+        private void Unfollow(CompositeSessionController primary)
+        {
+            primary.TimebaseChanged -= OnPrimaryTimebaseChanged;
+            primary.PointChanged -= OnPrimaryPointChanged;
+            primary.StateChanged -= OnPrimaryStateChanged;
+            primary.ParametersChanged -= OnPrimaryDefinitionsChanged;
+            primary.ReferencePointChanged -= OnPrimaryReferencePointChanged;
+            primary.ReferenceCursorStateChanged -= OnPrimaryReferenceCursorStateChanged;
+        }
+
+        private void OnPrimaryDefinitionsChanged(object sender, EventArgs e)
+        {
+            EventDefinitionsChanged?.Invoke(this, new CompositeSessionContainerControllerEventArgs(this));
+            ErrorDefinitionsChanged?.Invoke(this, new CompositeSessionContainerControllerEventArgs(this));
+        }
+
+        private void OnPrimaryTimebaseChanged(object sender, TimebaseChangedEventArgs e)
+        {
+            PrimaryCompositeSessionTimebaseChanged?.Invoke(this, e);
+        }
+
+        private void OnPrimaryPointChanged(object sender, PointChangedEventArgs e)
+        {
+            PrimaryCompositeSessionPointChanged?.Invoke(this, e);
+        }
+
+        private void OnPrimaryReferencePointChanged(object sender, EventArgs e)
+        {
+            PrimaryCompositeSessionReferencePointChanged?.Invoke(this, e);
+        }
+
+        private void OnPrimaryReferenceCursorStateChanged(object sender, EventArgs e)
+        {
+            PrimaryCompositeSessionReferenceCursorStateChanged?.Invoke(this, e);
+        }
+
+        private void OnPrimaryStateChanged(object sender, SessionStateChangedEventArgs e)
+        {
+            PrimaryCompositeSessionStateChanged?.Invoke(this, e);
         }
 
         public PanningState PannerState()

@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
+using PRIDETIX.SqlRace.Domain;
+using SELNEVO.Core;
 using ZenteRix.Api;
+using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Core.Signals;
@@ -9,13 +13,15 @@ using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Data.Workflows;
 using ZenteRix.Api.Model;
 using ZenteRix.Api.Signals;
+using ISessionSummary = ZenteRix.Api.Data.Sessions.ISessionSummary;
 
 namespace ZenteRix.Client.Platform.Sessions
 {
     /// <summary>
     /// <see cref="ISessionService"/>: the sets of the program (each added set takes the lowest free set number)
-    /// and the composite sessions loaded into them. Loading SQL Race sessions waits for issue [D]: load
-    /// requests are refused and logged.
+    /// and the composite sessions loaded into them. Load and unload requests are queued and run one after
+    /// another in the background: a session file or database session is loaded through SQL Race's
+    /// <see cref="SessionManager"/> (a session file is a SQLite database) with its associated sessions.
     /// </summary>
     public sealed class SessionService : ISessionService
     {
@@ -23,11 +29,16 @@ namespace ZenteRix.Client.Platform.Sessions
         private readonly List<CompositeSessionContainerController> containers = new List<CompositeSessionContainerController>();
         private readonly ISignalBus signalBus;
         private readonly ILogger logger;
+        private readonly IClipboardService clipboardService;
+        private readonly object queueSync = new object();
+        private Task queue = Task.CompletedTask;
+        private Workbook workbook;
 
-        public SessionService(ISignalBus signalBus, ILogger logger)
+        public SessionService(ISignalBus signalBus, ILogger logger, IClipboardService clipboardService)
         {
             this.signalBus = signalBus;
             this.logger = logger;
+            this.clipboardService = clipboardService;
         }
 
         public event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionLoaded;
@@ -43,6 +54,11 @@ namespace ZenteRix.Client.Platform.Sessions
         public event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionParametersChanged;
 
         public event EventHandler<IdentifierEventArgs<CompositeSessionContainerIdentifier>> CompositeSessionContainerRemoving;
+
+        /// <summary>
+        /// A loaded session that was live (recording) is no longer live.
+        /// </summary>
+        public event EventHandler<SessionSummaryEventArgs> LiveSessionClosed;
 
         public IReadOnlyCollection<ICompositeSessionContainerController> CompositeSessionContainerControllers
         {
@@ -93,14 +109,36 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public bool QueueSessionLoadRequest(ISessionLoadRequest sessionLoadRequest, IList<string> viewTypes)
         {
-            logger.Warning("Session load refused: loading SQL Race sessions into sets is not available in this build.");
-            return false;
+            var container = FindContainer(sessionLoadRequest.CompositeSessionContainerIdentifier);
+            if (container == null)
+            {
+                logger.Warning($"Session load refused: there is no set {sessionLoadRequest.CompositeSessionContainerIdentifier}.");
+                return false;
+            }
+
+            if (!(sessionLoadRequest.Context is FileSessionLoadRequestContext) && !(sessionLoadRequest.Context is DatabaseSessionLoadRequestContext))
+            {
+                logger.Warning("Session load refused: only session files and database sessions are loaded through SQL Race.");
+                return false;
+            }
+
+            Enqueue(() => Load(container, sessionLoadRequest));
+            return true;
         }
 
         public bool QueueSessionUnloadRequest(ISessionUnloadRequest sessionUnloadRequest)
         {
-            logger.Warning("Session unload refused: no session can have been loaded in this build.");
-            return false;
+            var container = FindContainer(sessionUnloadRequest.CompositeSessionContainerIdentifier);
+            var compositeSession = container?.CompositeSessions.FirstOrDefault(s =>
+                s.Key == sessionUnloadRequest.CompositeSessionKey || s.InstanceIdentifier == sessionUnloadRequest.CompositeSessionIdentifier);
+            if (compositeSession == null)
+            {
+                logger.Warning("Session unload refused: the set holds no such session.");
+                return false;
+            }
+
+            Enqueue(() => Unload(container, compositeSession));
+            return true;
         }
 
         public void UnloadAllSessions()
@@ -119,37 +157,222 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public bool CanConnectToDatabase(string connectionString)
         {
-            throw new NotSupportedException("Database sessions wait for issue [D].");
+            Core.Initialize();
+            return SessionManager.CreateSessionManager().IsAvailable(connectionString);
         }
 
+        /// <summary>
+        /// Puts the reference of the set of that name (its workbook, name and sessions: <see cref="SessionReferenceText"/>) on the clipboard.
+        /// </summary>
         public void SessionReferenceCopy(string setName)
         {
-            throw new NotSupportedException("Session references wait for session loading (issue [D]).");
+            var set = CompositeSessionContainerControllers.FirstOrDefault(s => s.DisplayName == setName);
+            if (set == null)
+            {
+                logger.Warning($"Session reference not copied: there is no set named '{setName}'.");
+                return;
+            }
+
+            clipboardService.CopyToClipboard(SessionReferenceText.Write(workbook?.Filename ?? string.Empty, set));
         }
 
+        /// <summary>
+        /// Loads the sessions of the reference into the set as the reference groups them: each composite session of the
+        /// reference becomes a new composite session of the set, its sessions loaded into it one after another.
+        /// </summary>
         public void SessionReferenceLoad(SessionReference sessionReference, CompositeSessionContainerIdentifier targetSetIdentifier)
         {
-            throw new NotSupportedException("Session references wait for session loading (issue [D]).");
+            var container = FindContainer(targetSetIdentifier);
+            if (container == null)
+            {
+                logger.Warning($"Session reference not loaded: there is no set {targetSetIdentifier}.");
+                return;
+            }
+
+            if (!SessionReferenceText.TryRead(sessionReference.SessionReferenceText, out var compositeSessions, out var reason))
+            {
+                logger.Warning("Session reference not loaded: " + reason);
+                return;
+            }
+
+            foreach (var sessions in compositeSessions)
+            {
+                var compositeSessionIdentifier = new CompositeSessionIdentifier(Guid.NewGuid());
+                foreach (var (key, connectionString) in sessions)
+                {
+                    Enqueue(() => LoadReferencedSession(container, compositeSessionIdentifier, key, connectionString));
+                }
+            }
         }
 
+        /// <summary>
+        /// Puts the whole of the set's primary composite session on the timeline: its time base becomes the session's range.
+        /// </summary>
         public void SetLoadedSessionIsOnTimeLine(ICompositeSessionContainerController compositeSessionContainerController)
         {
-            throw new NotSupportedException("The timeline waits for session loading (issue [D]).");
+            var primary = compositeSessionContainerController.PrimaryCompositeSession;
+            primary?.SetTimebase(primary.StartTime, primary.EndTime, true);
         }
 
+        /// <summary>
+        /// In the background, after the loads queued before it: the program holds a set for each set of the workbook, then
+        /// <see cref="WorkbookSessionsLoaded"/> is sent. Sessions are loaded with all their parameters, so the visible
+        /// parameters need nothing more.
+        /// </summary>
         public void ScheduleBackgroundWorkbookProcessing(Workbook workbook, IList<string> visibleParameters)
         {
-            throw new NotSupportedException("Workbook processing waits for session loading (issue [D]).");
+            this.workbook = workbook;
+            Enqueue(() =>
+            {
+                try
+                {
+                    while (CompositeSessionContainerControllers.Count < workbook.CompositeSessionContainerModels.Count)
+                    {
+                        AddCompositeSessionContainer();
+                    }
+
+                    signalBus.Send(new WorkbookSessionsLoaded());
+                }
+                catch (Exception ex)
+                {
+                    logger.Error("Workbook processing failed", ex);
+                }
+            });
         }
 
         private void UnloadSessionsOf(CompositeSessionContainerController container)
         {
             foreach (var session in container.CompositeSessions)
             {
-                CompositeSessionUnloading?.Invoke(this, new CompositeSessionControllerEventArgs(container, session));
-                CompositeSessionUnloaded?.Invoke(this, new CompositeSessionRemovedEventArgs(container.InstanceIdentifier, session.InstanceIdentifier, session.Key));
-                signalBus.Send(new SessionUnloaded(new SessionUnloadedData(session.Key)));
+                Unload(container, session);
             }
+        }
+
+        private CompositeSessionContainerController FindContainer(CompositeSessionContainerIdentifier identifier)
+        {
+            lock (sync)
+            {
+                return containers.FirstOrDefault(c => c.InstanceIdentifier == identifier);
+            }
+        }
+
+        private void Enqueue(Action work)
+        {
+            lock (queueSync)
+            {
+                queue = queue.ContinueWith(_ => work(), TaskScheduler.Default);
+            }
+        }
+
+        /// <summary>
+        /// Loads the session and its associated sessions into a composite session of the set: an overlaid load joins
+        /// the set's last composite session, a load for a composite session the set holds joins that one, any other
+        /// load makes a new composite session.
+        /// </summary>
+        private void Load(CompositeSessionContainerController container, ISessionLoadRequest request)
+        {
+            try
+            {
+                Core.Initialize();
+                var manager = SessionManager.CreateSessionManager();
+                var connectionString = request.Context is FileSessionLoadRequestContext file
+                    ? SqlRaceConnections.ForFile(file.FilePath)
+                    : ((DatabaseSessionLoadRequestContext)request.Context).ConnectionString;
+                var summary = request.SessionSummary ?? FirstSessionOf(connectionString);
+                var existing = (request.LoadStrategy & SessionLoadStrategy.Overlay) != 0
+                    ? container.CompositeSessions.LastOrDefault()
+                    : container.CompositeSessions.FirstOrDefault(s => s.InstanceIdentifier == request.CompositeSessionIdentifier);
+                var compositeSession = existing as CompositeSessionController ?? new CompositeSessionController(
+                    request.CompositeSessionIdentifier == CompositeSessionIdentifier.Empty ? new CompositeSessionIdentifier(Guid.NewGuid()) : request.CompositeSessionIdentifier,
+                    container.InstanceIdentifier,
+                    AtlasColors.AtlasSystemColours[container.CompositeSessions.Count % AtlasColors.AtlasSystemColours.Length]);
+
+                compositeSession.AddSession(Follow(new SessionController(manager.Load(summary.Key, connectionString), summary, container.InstanceIdentifier,
+                    compositeSession.InstanceIdentifier)));
+                foreach (var associate in AssociatesOf(manager, request.Context, summary.Key, connectionString))
+                {
+                    compositeSession.AddSession(Follow(new SessionController(manager.Load(associate.Key, associate.ConnectionString), associate, container.InstanceIdentifier,
+                        compositeSession.InstanceIdentifier)));
+                }
+
+                if (existing != null)
+                {
+                    CompositeSessionParametersChanged?.Invoke(this, new CompositeSessionControllerEventArgs(container, compositeSession));
+                    return;
+                }
+
+                container.Add(compositeSession);
+                CompositeSessionContainerCollectionChanged?.Invoke(this,
+                    new ContainerCompositeSessionCollectionChangedEventArgs(container.InstanceIdentifier, SessionCollectionChangedState.Added));
+                CompositeSessionLoaded?.Invoke(this, new CompositeSessionControllerEventArgs(container, compositeSession));
+                signalBus.Send(new SessionLoaded(new SessionLoadedData(container)));
+            }
+            catch (Exception ex)
+            {
+                logger.Error("Session load failed", ex);
+            }
+        }
+
+        /// <summary>
+        /// Loads a session of a reference alone (without its stored associates: the reference names each session it loads).
+        /// </summary>
+        private void LoadReferencedSession(CompositeSessionContainerController container, CompositeSessionIdentifier compositeSessionIdentifier, SessionKey key, string connectionString)
+        {
+            Core.Initialize();
+            var summary = SessionManager.CreateSessionManager().FindSummaryBy(key, connectionString);
+            if (summary == null)
+            {
+                logger.Warning($"Session {key} of the session reference is not found at its connection.");
+                return;
+            }
+
+            Load(container, new SessionLoadRequest(container.InstanceIdentifier, compositeSessionIdentifier, new SqlRaceSessionSummary(summary, connectionString, null),
+                new DatabaseSessionLoadRequestContext(connectionString, Array.Empty<SessionKey>()), SessionLoadStrategy.Add, Guid.Empty));
+        }
+
+        private SessionController Follow(SessionController sessionController)
+        {
+            sessionController.LiveSessionClosed += (sender, e) => LiveSessionClosed?.Invoke(this, new SessionSummaryEventArgs(sessionController.SessionSummary));
+            return sessionController;
+        }
+
+        private static ISessionSummary FirstSessionOf(string connectionString)
+        {
+            var found = SqlRaceConnections.FindSessions(connectionString).FirstOrDefault()
+                ?? throw new InvalidOperationException("The session file holds no session.");
+            return new SqlRaceSessionSummary(found, connectionString, null);
+        }
+
+        /// <summary>
+        /// The associated sessions the request names (all sessions of the associated files, the given keys), or, where it
+        /// names none, those stored with the session.
+        /// </summary>
+        private static IEnumerable<SqlRaceSessionSummary> AssociatesOf(SessionManager manager, ISessionLoadRequestContext context, SessionKey key, string connectionString)
+        {
+            if (context is FileSessionLoadRequestContext file && file.AssociateFilePaths != null)
+            {
+                return file.AssociateFilePaths.SelectMany(path =>
+                    SqlRaceConnections.FindSessions(SqlRaceConnections.ForFile(path)).Select(s => new SqlRaceSessionSummary(s, SqlRaceConnections.ForFile(path), path))).ToList();
+            }
+
+            var stored = manager.LoadAssociatesForSession(key, connectionString);
+            var keys = (context as DatabaseSessionLoadRequestContext)?.AssociateSessionKeys;
+            return stored.Where(s => keys == null || keys.Contains(s.Key))
+                .Select(s => new SqlRaceSessionSummary(s, connectionString, (context as FileSessionLoadRequestContext)?.FilePath)).ToList();
+        }
+
+        private void Unload(CompositeSessionContainerController container, ICompositeSessionController compositeSession)
+        {
+            CompositeSessionUnloading?.Invoke(this, new CompositeSessionControllerEventArgs(container, compositeSession));
+            if (!container.Remove(compositeSession.Key))
+            {
+                return;
+            }
+
+            CompositeSessionUnloaded?.Invoke(this, new CompositeSessionRemovedEventArgs(container.InstanceIdentifier, compositeSession.InstanceIdentifier, compositeSession.Key));
+            CompositeSessionContainerCollectionChanged?.Invoke(this,
+                new ContainerCompositeSessionCollectionChangedEventArgs(container.InstanceIdentifier, SessionCollectionChangedState.Removed));
+            signalBus.Send(new SessionUnloaded(new SessionUnloadedData(compositeSession.Key)));
         }
     }
 }

@@ -72,8 +72,12 @@ namespace ZenteRix.Client.Presentation.Displays
             ActivePageChanged?.Invoke(this, new ScopeIdentityEventArgs(null));
         }
 
+        /// <summary>
+        /// The active display's model is marked selected, and the previous one's no longer.
+        /// </summary>
         public void SetActiveDisplay(IDisplayViewModel displayViewModel)
         {
+            IDisplayViewModel previous;
             lock (sync)
             {
                 if (ReferenceEquals(activeDisplay, displayViewModel))
@@ -81,7 +85,18 @@ namespace ZenteRix.Client.Presentation.Displays
                     return;
                 }
 
+                previous = activeDisplay;
                 activeDisplay = displayViewModel;
+            }
+
+            if (previous?.Display != null)
+            {
+                previous.Display.IsSelected = false;
+            }
+
+            if (displayViewModel?.Display != null)
+            {
+                displayViewModel.Display.IsSelected = true;
             }
 
             ActiveDisplayChanged?.Invoke(this, new ScopeIdentityEventArgs(displayViewModel?.ScopeIdentity));

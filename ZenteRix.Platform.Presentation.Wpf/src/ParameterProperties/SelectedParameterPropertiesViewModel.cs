@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using ZenteRix.Api;
 using ZenteRix.Api.Core.Presentation;
 using ZenteRix.Api.Core.Signals;
@@ -21,6 +22,53 @@ namespace ZenteRix.Platform.Presentation.Wpf.ParameterProperties
         {
             ParameterController = parameterController;
             this.functionService = functionService;
+            parameterController.ModelPropertyChanged += HandleParameterControllerModelPropertyChanged;
+            SyncDefaultValues();
+        }
+
+        /// <summary>
+        /// Whether the property cannot be edited: by default while the parameter is not available.
+        /// </summary>
+        public virtual bool GetPropertyReadOnly(string propertyName)
+        {
+            return !ParameterController.IsAvailable;
+        }
+
+        /// <summary>
+        /// Puts the properties back to the values they had when the view model was made; the base tells bindings to read
+        /// every property again.
+        /// </summary>
+        public virtual void Reset()
+        {
+            NotifyPropertyChanged(string.Empty);
+        }
+
+        /// <summary>
+        /// Keeps the parameter's current values as the ones <see cref="Reset"/> puts back (run when the view model is made);
+        /// the base tells bindings to read every property.
+        /// </summary>
+        protected virtual void SyncDefaultValues()
+        {
+            NotifyPropertyChanged(string.Empty);
+        }
+
+        /// <summary>
+        /// Runs when a property of the parameter's model changed: the property of that name is read again.
+        /// </summary>
+        protected virtual void ParameterControllerModelPropertyChanged(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
+        {
+            NotifyPropertyChanged(propertyChangedEventArgs.PropertyName);
+        }
+
+        protected override void OnDisposeManagedResources()
+        {
+            ParameterController.ModelPropertyChanged -= HandleParameterControllerModelPropertyChanged;
+            base.OnDisposeManagedResources();
+        }
+
+        private void HandleParameterControllerModelPropertyChanged(object sender, PropertyChangedEventArgs e)
+        {
+            ParameterControllerModelPropertyChanged(sender, e);
         }
 
         public IParameterController ParameterController { get; }

@@ -67,6 +67,28 @@ namespace ZenteRix.Platform.Presentation.Wpf.Properties
 
         public static string ConfigurationFolders => ResourceManager.GetString("ConfigurationFolders", Culture);
 
+        public static string PrintingCategoryName => ResourceManager.GetString("PrintingCategoryName", Culture);
+
+        public static string PrintOptionSessionDetailsViewName => ResourceManager.GetString("PrintOptionSessionDetailsViewName", Culture);
+
+        public static string PrintOptionSessionDetailsHeader => ResourceManager.GetString("PrintOptionSessionDetailsHeader", Culture);
+
+        public static string PropertyNameIsHidden => ResourceManager.GetString("PropertyNameIsHidden", Culture);
+
+        public static string PropertyDescriptionIsHidden => ResourceManager.GetString("PropertyDescriptionIsHidden", Culture);
+
+        public static string PropertyNameShowCriticalLimits => ResourceManager.GetString("PropertyNameShowCriticalLimits", Culture);
+
+        public static string PropertyDescriptionShowCriticalLimits => ResourceManager.GetString("PropertyDescriptionShowCriticalLimits", Culture);
+
+        public static string PropertyNameShowWarningLimits => ResourceManager.GetString("PropertyNameShowWarningLimits", Culture);
+
+        public static string PropertyDescriptionShowWarningLimits => ResourceManager.GetString("PropertyDescriptionShowWarningLimits", Culture);
+
+        public static string FolderBrowserControl => ResourceManager.GetString("FolderBrowserControl", Culture);
+
+        public static string RemoveSelectedIndexedFolderText => ResourceManager.GetString("RemoveSelectedIndexedFolderText", Culture);
+
         public static string PropertyNameShowUnits => ResourceManager.GetString("PropertyNameShowUnits", Culture);
 
         public static string PropertyDescriptionShowUnits => ResourceManager.GetString("PropertyDescriptionShowUnits", Culture);

@@ -26,6 +26,11 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
             return CreateView<TView>(name, null);
         }
 
+        public IView CreateView(string name)
+        {
+            return CreateView<IView>(name);
+        }
+
         public TView CreateViewWithViewModelParameters<TView>(string name, Parameter[] viewModelParameters) where TView : class
         {
             return CreateView<TView>(name, null, viewModelParameters);

@@ -44,6 +44,11 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
             OpenWindow(name);
         }
 
+        public void OpenOrActivateWindow(string name, params Parameter[] viewModelParameters)
+        {
+            OpenWindow(name, viewModelParameters);
+        }
+
         public IEnumerable<TViewModel> GetOpenViewModels<TViewModel>()
         {
             return openWindows.Values.Select(w => w.DataContext).OfType<TViewModel>().ToList();
@@ -73,6 +78,26 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
             window.Closed += (sender, e) => openWindows.Remove(name);
             openWindows[name] = window;
             window.Show();
+        }
+
+        public void OpenDialogWindow(string name, params Parameter[] viewModelParameters)
+        {
+            var window = viewFactory.CreateViewWithViewModelParameters<IWindow>(name, viewModelParameters);
+            if (window == null)
+            {
+                return;
+            }
+
+            viewRegistry.SetHostWindowOn(window);
+            openWindows[name] = window;
+            try
+            {
+                window.ShowDialog();
+            }
+            finally
+            {
+                openWindows.Remove(name);
+            }
         }
     }
 }

@@ -12,5 +12,10 @@ namespace ZenteRix.Platform.Interfaces
         void Serialize<T>(string filePath, T value, bool keepTypeNames);
 
         T Deserialize<T>(string filePath);
+
+        /// <summary>
+        /// Files with the extension are written and read through the adapter the factory gives.
+        /// </summary>
+        void Register(string fileExtension, System.Func<IJsonFormatAdapter> formatAdapterFactory);
     }
 }

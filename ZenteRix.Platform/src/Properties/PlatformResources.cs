@@ -22,6 +22,26 @@ namespace ZenteRix.Platform.Properties
 
         public static string ConfigurationAutoFitLimit => ResourceManager.GetString("ConfigurationAutoFitLimit", Culture);
 
+        public static string ConfigurationSnapshotsDirectoryParameter => ResourceManager.GetString("ConfigurationSnapshotsDirectoryParameter", Culture);
+
+        public static string SummaryDisplay => ResourceManager.GetString("SummaryDisplay", Culture);
+
+        public static string ConfigurationCircuitsGain => ResourceManager.GetString("ConfigurationCircuitsGain", Culture);
+
+        public static string ConfigurationCircuitsOffset => ResourceManager.GetString("ConfigurationCircuitsOffset", Culture);
+
+        public static string ConfigurationCircuitsRotation => ResourceManager.GetString("ConfigurationCircuitsRotation", Culture);
+
+        public static string ConfigurationCircuitsShape => ResourceManager.GetString("ConfigurationCircuitsShape", Culture);
+
+        public static string ConfigurationInvertCircuit => ResourceManager.GetString("ConfigurationInvertCircuit", Culture);
+
+        public static string LegacyCircuitDialogFilter => ResourceManager.GetString("LegacyCircuitDialogFilter", Culture);
+
+        public static string ConfigurationCategoryPlugins => ResourceManager.GetString("ConfigurationCategoryPlugins", Culture);
+
+        public static string ConfigurationSubCategoryF1Timeline => ResourceManager.GetString("ConfigurationSubCategoryF1Timeline", Culture);
+
         public static string ConfigurationCircuitsLocationParameter => ResourceManager.GetString("ConfigurationCircuitsLocationParameter", Culture);
 
         public static string ConfigurationGlobalCircuit => ResourceManager.GetString("ConfigurationGlobalCircuit", Culture);

@@ -13,5 +13,42 @@ namespace ZenteRix.Plugins.Controls.CommonDisplayProperties
             countdown,
             timerOfDay
         }
+
+        /// <summary>
+        /// Which laps a snapshot holds and how its times are given.
+        /// </summary>
+        public enum SnapshotExportType
+        {
+            Absolute,
+            AllLapsInSnapshot,
+            RelativeToApplication
+        }
+
+        /// <summary>
+        /// The file format a snapshot is written in.
+        /// </summary>
+        public enum SnapshotFileFormat
+        {
+            Csv,
+            Psv,
+            Ssv,
+            Text,
+            Tsv,
+            Xml,
+            XML = Xml
+        }
+
+        /// <summary>
+        /// The names under which the parameter and display properties of these options are kept.
+        /// </summary>
+        public const string StatisticsToDisplay = nameof(StatisticsToDisplay);
+
+        public const string EndOfStraightStatisticsToDisplay = nameof(EndOfStraightStatisticsToDisplay);
+
+        public const string ShowShading = nameof(ShowShading);
+
+        public const string ShadingColorPrimary = nameof(ShadingColorPrimary);
+
+        public const string ShadingColorSecondary = nameof(ShadingColorSecondary);
     }
 }

@@ -54,8 +54,11 @@ namespace ZenteRix.Tests.P085
         }
 
         /// <summary>
-        /// Stands in for a service 085 resolves that the program does not register yet; the endpoint under test does not
-        /// call it (its events can be subscribed to).
+        /// Stands in for a service 085 resolves that the program does not register yet, or registers only in
+        /// ClientPresentationModule with types that load WPF (the workbook service through the dialog provider, the display
+        /// and parameter properties controllers through their properties view, the clipboard), or that calls Windows (the
+        /// profiler's network-path check), which is not here; the endpoint under test does not call it (its events can be
+        /// subscribed to).
         /// </summary>
         public class UnusedService : DispatchProxy
         {
@@ -73,14 +76,9 @@ namespace ZenteRix.Tests.P085
         private static readonly Type[] ServicesNotRegisteredByTheProgram =
         {
             typeof(ZenteRix.Api.Presentation.Workbooks.IWorkbookService), typeof(ZenteRix.Api.Presentation.AxisMapping.IXAxisMappingSelector),
-            typeof(ZenteRix.Platform.Services.ISummarySnapshotService), typeof(ZenteRix.Api.Data.Sessions.IProgressSessionProcessingStatusUpdateFactory),
+            typeof(ZenteRix.Platform.Services.ISummarySnapshotService), typeof(ZenteRix.Api.IClipboardService),
             typeof(IDisplayPropertiesController), typeof(ZenteRix.Api.Presentation.ParameterProperties.IParameterPropertiesController),
-            typeof(ZenteRix.Automation.Api.IAutomationServicesRegistry), typeof(ZenteRix.Api.Core.Sessions.ISessionLoadRequestFactory),
-            typeof(ZenteRix.Api.Data.Sessions.ISessionUnloadRequestFactory), typeof(ZenteRix.Api.Data.DataSource.ITransientDataSourceFactory),
-            typeof(ZenteRix.Api.Search.ISessionQueryService), typeof(ZenteRix.Api.Recorders.IRecordersMappingManager),
-            typeof(ZenteRix.Api.Data.Events.Interfaces.IEventDataProvider), typeof(ZenteRix.Api.Diagnostics.IProfilingService2),
-            typeof(ZenteRix.Api.Data.ParameterDataAccess.IPdaService), typeof(ZenteRix.Api.Data.ITransientDataService),
-            typeof(ZenteRix.Api.Data.Events.Interfaces.ISessionEventService)
+            typeof(ZenteRix.Api.Recorders.IRecordersMappingManager), typeof(ZenteRix.Api.Diagnostics.IProfilingService2)
         };
 
         /// <summary>

@@ -150,7 +150,7 @@ namespace ZenteRix.Tests.P101
             IsEssential = essential
         };
 
-        private static void UseLicensedWriter(Session session)
+        internal static void UseLicensedWriter(Session session)
         {
             const BindingFlags all = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
             var assembly = typeof(Session).Assembly;

@@ -8,7 +8,6 @@ namespace ZenteRix.Plugins.Dashboard.Viewer.Interfaces.Views
     /// Marker interface adding nothing to IWindow, so the dashboard window can be resolved by its
     /// own type.
     /// </summary>
-    [ExcludeFromCodeCoverage]
     internal interface IDashboardWindow : IWindow
     {
     }

@@ -4,6 +4,9 @@ using ZenteRix.Plugins.SummaryDisplay.Snapshots.SnapshotFormatters;
 
 namespace ZenteRix.Plugins.SummaryDisplay.Snapshots.Services
 {
+    // Controls below is ZenteRix.Plugins.Controls, not this plug-in's own Controls namespace.
+    using Controls = ZenteRix.Plugins.Controls;
+
     internal class SnapshotFormatterFactory : ISnapshotFormatterFactory
     {
         /// <summary>

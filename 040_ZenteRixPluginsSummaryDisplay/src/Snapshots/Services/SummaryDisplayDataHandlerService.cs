@@ -233,7 +233,7 @@ namespace ZenteRix.Plugins.SummaryDisplay.Snapshots.Services
                 Page page = workbookService.CurrentWorkbook.Pages.FirstOrDefault(p => p.Identity.Equals(display.ParentIdentity));
                 if (page == null)
                 {
-                    logger.Error($"Unable to map display ({display.Name}, {display.Identity}) to an existing page in the workbook " +
+                    logger.Error($"Unable to map display ({display.Title}, {display.Identity}) to an existing page in the workbook " +
                                  $"({workbookService.CurrentWorkbook.Pages.Count} pages) based on its parent identity ({display.ParentIdentity})");
                 }
                 else if (page.IsLockedToCurrentAssociation)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -27,12 +28,12 @@ namespace ZenteRix.Plugins.SummaryDisplay.Snapshots.SnapshotFormatters
         {
             this.formatterSettings = formatterSettings;
 
-            csvConfiguration = new CsvConfiguration
+            csvConfiguration = new CsvConfiguration(CultureInfo.CurrentCulture)
             {
                 Delimiter = delimiter.ToString(),
-                QuoteNoFields = true,
-                TrimFields = true,
-                TrimHeaders = true
+                ShouldQuote = _ => false,
+                // Trimming only applies to reading; with no trimmed characters a space can be the delimiter.
+                WhiteSpaceChars = Array.Empty<char>()
             };
         }
 
@@ -93,7 +94,7 @@ namespace ZenteRix.Plugins.SummaryDisplay.Snapshots.SnapshotFormatters
                         // each parameter.
                         if (parameterStatistic.EosValue.HasValue)
                         {
-                            var eosValue = parameterStatistic.EosValue;
+                            var eosValue = parameterStatistic.EosValue.Value;
                             var formattedValue = parameterController.FormatValue(eosValue);
                             csv.WriteField(formattedValue);
                         }

@@ -1,6 +1,5 @@
 using System;
 using ZenteRix.Plugins.SessionBrowser.Model;
-using ZenteRix.Plugins.SessionBrowser.ViewModels.Folders;
 
 namespace ZenteRix.Plugins.SessionBrowser.Controllers.Folder
 {

@@ -16,7 +16,6 @@ using ZenteRix.Plugins.SessionBrowser.CustomEventArgs;
 using ZenteRix.Plugins.SessionBrowser.Interfaces;
 using ZenteRix.Plugins.SessionBrowser.Model;
 using ZenteRix.Plugins.SessionBrowser.Properties;
-using ZenteRix.Plugins.SessionBrowser.Utility;
 using ZenteRix.Plugins.SessionBrowser.ViewModels.DataSource;
 
 namespace ZenteRix.Plugins.SessionBrowser.ViewModels.DataSource

@@ -7,7 +7,6 @@ using ZenteRix.Api.Presentation.Dialogs;
 using ZenteRix.Api.Presentation.Windows;
 using ZenteRix.Plugins.SessionBrowser.Interfaces;
 using ZenteRix.Plugins.SessionBrowser.Properties;
-using Microsoft.Xaml.Behaviors.Core;
 using System;
 using System.Windows.Input;
 

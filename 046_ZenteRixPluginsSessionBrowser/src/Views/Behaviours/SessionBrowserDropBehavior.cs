@@ -104,7 +104,7 @@ internal sealed class SessionBrowserDropBehavior : FrameworkElementDropBehavior
             {
                 // Removes the dragged item from its source after an accepted drop, even when the
                 // effect was Copy.
-                _ = draggable.Remove(draggedObject);
+                draggable.Remove(draggedObject);
             }
             if (draggedObject is List<IDataSourceSessionSummaryViewModel> draggedList)
             {

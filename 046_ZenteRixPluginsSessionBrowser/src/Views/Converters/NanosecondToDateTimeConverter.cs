@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Data;
 using ZenteRix.Api;
-using ZenteRix.Api.Data.SimpleModel;
 using Microsoft.Win32;
 using ZenteRix.Api.Extensions;
 

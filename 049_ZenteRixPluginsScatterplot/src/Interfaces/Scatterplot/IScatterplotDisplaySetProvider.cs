@@ -40,7 +40,12 @@ namespace ZenteRix.Plugins.Scatterplot.Interfaces.Scatterplot
 
         [System.ComponentModel.Description("Y Parameter")] YParameter = 4,
 
-        [System.ComponentModel.Description("Z Parameter")] ZParameter = 5
+        [System.ComponentModel.Description("Z Parameter")] ZParameter = 5,
+
+        /// <summary>
+        /// Samples at the timestamps of the display set's parameters, linked like the X, Y and Z modes.
+        /// </summary>
+        [System.ComponentModel.Description("Timestamp Only")] TimestampOnly = 6
     }
 
     /// <summary>

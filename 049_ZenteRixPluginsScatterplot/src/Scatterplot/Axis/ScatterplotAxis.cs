@@ -75,7 +75,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Axis
         public double Maximum { get; set; }
         public double Minimum { get; set; }
         public IList<IParameterController> Parameters { get; set; }
-        public GraphicsRectangle PixelBounds { get; set; } = null!;
+        public GraphicsRectangle PixelBounds { get; set; }
         public float Right { get; set; }
         public int Rows { get; set; }
         public IList<Guid> ScatterplotDisplaySetIds { get; set; }

@@ -468,7 +468,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Axis
             this.tickSize = conversions.PixelToDataSize(this.tickSizePixels);
             this.RebuildAxis(graphics, conversions);
 
-            return RenderType.Interactive | RenderType.Instanced;
+            return RenderType.RenderInteractiveGraphics;
         }
 
         #endregion Protected Methods

@@ -59,6 +59,6 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Background
             Color = AtlasColors.Black;
         }
 
-        protected override RenderType OnUpdate(IGraphics graphics, IGraphicsConversions conversions) => RenderType.Native;
+        protected override RenderType OnUpdate(IGraphics graphics, IGraphicsConversions conversions) => RenderType.RenderGraphics;
     }
 }

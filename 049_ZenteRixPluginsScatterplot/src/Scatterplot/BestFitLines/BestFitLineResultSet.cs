@@ -36,7 +36,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.BestFitLines
 
         public Guid BestFitLineParameterSetIdentifier { get; private set; }
 
-        public double[] Coefficients { get; private set; }
+        public double[] Coefficients { get; internal set; }
 
         public ColorDetails ColorDetail { get; private set; }
 

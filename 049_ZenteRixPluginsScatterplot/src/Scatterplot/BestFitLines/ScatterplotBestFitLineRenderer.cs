@@ -170,7 +170,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.BestFitLines
                     //lines only need to be updated if they were drawn before, but now should no longer be drawn
                     return RenderType.All;
                 }
-                return RenderType.NeverDraw;
+                return RenderType.None;
             }
 
             // update the in-memory points rendered for each best fit line

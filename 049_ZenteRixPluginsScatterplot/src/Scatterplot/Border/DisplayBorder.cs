@@ -414,7 +414,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Border
             // margins exceed the client area.
             border = new GraphicsRectangle(ActualLeft, ActualTop, ActualRight, ActualBottom);
 
-            return RenderType.ControlAndGraph;
+            return RenderType.All;
         }
 
         /// <summary>

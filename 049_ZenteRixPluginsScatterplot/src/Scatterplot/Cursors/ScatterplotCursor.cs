@@ -196,7 +196,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Cursors
 
             // Returning Interactive without rebuilding leaves the previous cursorPoints in place.
             if ((crosshairPoint == null && hoverPoint == null) || renderDetails?.IsDrawable == false)
-                return RenderType.Interactive;
+                return RenderType.RenderInteractiveGraphics;
 
             var minX = conversions.DataToPixelX(border.Left);
             var maxX = conversions.DataToPixelX(border.Right);
@@ -281,7 +281,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Cursors
                 }
             }
 
-            return RenderType.Interactive;
+            return RenderType.RenderInteractiveGraphics;
         }
 
         #endregion

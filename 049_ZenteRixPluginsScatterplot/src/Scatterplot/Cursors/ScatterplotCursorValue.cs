@@ -127,7 +127,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Cursors
             {
                 text = string.Empty;
 
-                return RenderType.Interactive;
+                return RenderType.RenderInteractiveGraphics;
             }
 
             text = $"Ptr ({mousePoint.XValue}, {mousePoint.YValue})  Csr ({hoverPoint.XValue}, {hoverPoint.YValue})";
@@ -146,7 +146,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Cursors
             if (xAxis != null)
                 textColor = xAxis.TextColor;
 
-            return RenderType.Interactive;
+            return RenderType.RenderInteractiveGraphics;
         }
 
         #endregion

@@ -448,9 +448,9 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Data
 										break;
 									}
 
-									if (xstatus[sampIndex] == DataStatusType.Unavailable ||
-										ystatus[sampIndex] == DataStatusType.Unavailable ||
-										zstatus[sampIndex] == DataStatusType.Unavailable)
+									if (xstatus[sampIndex] == DataStatusType.Missing ||
+										ystatus[sampIndex] == DataStatusType.Missing ||
+										zstatus[sampIndex] == DataStatusType.Missing)
 									{
 										continue;
 									}
@@ -555,8 +555,8 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Data
 						}
 
 						// Data status has to be good.  We already know both parameters aren't "unavailable"
-						if (xDataResult.Result.DataStatus[xIndex] == DataStatusType.Unavailable ||
-							yDataResult.Result.DataStatus[yIndex] == DataStatusType.Unavailable)
+						if (xDataResult.Result.DataStatus[xIndex] == DataStatusType.Missing ||
+							yDataResult.Result.DataStatus[yIndex] == DataStatusType.Missing)
 						{
 							yIndex++;
 							xIndex++;
@@ -752,7 +752,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Data
 				{
 					if (bestFitLineResultSet.DisplaySetIdentifier == displaySet.InstanceIdentifier)
 					{
-						bestFitLineResultSet.Coefficients.ClearAndTrimExcess();
+						((BestFitLineResultSet)bestFitLineResultSet).Coefficients = Array.Empty<double>();
 					}
 				}
 			}

@@ -188,7 +188,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Grid
                 }
             }
 
-            return RenderType.Default;
+            return RenderType.RenderGraphics;
         }
 
         /// <summary>

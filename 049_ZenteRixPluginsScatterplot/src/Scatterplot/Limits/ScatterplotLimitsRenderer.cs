@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Graphics.Api;
@@ -116,7 +117,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Limits
                 BuildLimitsFor(monitor, conversions);
             }
 
-            return RenderType.Default;
+            return RenderType.RenderGraphics;
         }
 
         private void BuildLimitsFor(IScatterplotLimits scatterplotLimits,

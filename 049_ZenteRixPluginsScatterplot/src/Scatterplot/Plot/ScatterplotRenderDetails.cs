@@ -6,6 +6,7 @@ using System.Linq;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Model;
+using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Graphics.Api;
 using ZenteRix.Graphics.Api.Geometry;

@@ -18,6 +18,7 @@ using ZenteRix.Plugins.Scatterplot.Interfaces.Scatterplot;
 using ZenteRix.Plugins.Scatterplot.Scatterplot.Data;
 using ZenteRix.Plugins.Scatterplot.Timeline;
 using static System.Threading.Tasks.Parallel;
+using PointChangedEventArgs = ZenteRix.Plugins.Scatterplot.Timeline.PointChangedEventArgs;
 
 namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Plot
 {
@@ -335,7 +336,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Plot
         {
             if (!Enabled)
             {
-                return RenderType.NoGraphics;
+                return RenderType.None;
             }
 
             // Recomputes data-derived geometry for every plot first, so the counts below reflect
@@ -408,7 +409,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Plot
                 scatterplot.GenerateGraphics(conversions.ClientDetails, linesToRender, symbolsToRender);
             }
 
-            return RenderType.Full;
+            return RenderType.All;
         }
 
         /// <summary>

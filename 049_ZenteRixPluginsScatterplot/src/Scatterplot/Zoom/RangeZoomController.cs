@@ -90,10 +90,10 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Zoom
         {
             if (!Enabled)
             {
-                return RenderType.NoRender;
+                return RenderType.None;
             }
 
-            return RenderType.BackgroundGraphics;
+            return RenderType.RenderGraphics;
         }
 
         private void HandleRangeChanged(object sender, RangeChangedEventArgs e)

@@ -65,7 +65,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Zoom
         {
             if (!Enabled)
             {
-                return RenderType.NoRender;
+                return RenderType.None;
             }
 
             int prevDepth = zoomHistoryManager.UndoStackDepth;
@@ -89,7 +89,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Zoom
                 zoomLevelTextPosition = new GraphicsPoint(conversions.DataToPixelX((float)x) - halfTextWidth, 0);
             }
 
-            return RenderType.ForegroundGraphics;
+            return RenderType.RenderInteractiveGraphics;
         }
         #endregion // IGraphicsItem
 

@@ -78,7 +78,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Zoom
         {
             if (!Enabled)
             {
-                return RenderType.NoRender;
+                return RenderType.None;
             }
 
             if (isInZoom)
@@ -95,7 +95,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Zoom
                     new GraphicsSize(Math.Abs(endX - startX), Math.Abs(endY - startY)));
             }
 
-            return RenderType.ForegroundGraphics;
+            return RenderType.RenderInteractiveGraphics;
         }
         #endregion // IGraphicsItem
 

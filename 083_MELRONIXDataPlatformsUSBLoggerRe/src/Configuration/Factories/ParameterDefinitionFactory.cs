@@ -25,7 +25,7 @@ namespace MELRONIX.DataPlatforms.USB.Logger.Recorder.Configuration.Factories
                 parameterCalcInfo.MinValue, parameterCalcInfo.MaxValue, parameterCalcInfo.WarningMinValue, parameterCalcInfo.WarningMaxValue, parameterCalcInfo.Frequencies,
                 parameterCalcInfo.IncludesRowData, parameterCalcInfo.IncludesSynchroData,
                 textConversionFactory.Create(parameterCalcInfo.Conversion),
-            formula: null);
+            formulaDefinition: null);
         }
 
         /// <summary>

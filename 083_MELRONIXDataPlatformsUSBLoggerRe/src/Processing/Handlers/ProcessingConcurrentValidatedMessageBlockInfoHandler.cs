@@ -8,6 +8,7 @@ using MELRONIX.DataPlatforms.Contracts.Specification;
 using MELRONIX.DataPlatforms.Core;
 using MELRONIX.DataPlatforms.EngineeringConversion.Core.Abstractions;
 using MELRONIX.DataPlatforms.EngineeringConversion.Core.Factories;
+using MELRONIX.DataPlatforms.USB.Logger.Recorder.Processing.Utilities;
 using MELRONIX.DataPlatforms.MessageValidator.Component.Abstraction;
 
 namespace MELRONIX.DataPlatforms.USB.Logger.Recorder.Processing.Handlers;

@@ -22,6 +22,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.Configuration
         LongLong,
         UnsignedChar,
         UnsignedShort,
-        UnsignedLong
+        UnsignedLong,
+        DateTime
     }
 }

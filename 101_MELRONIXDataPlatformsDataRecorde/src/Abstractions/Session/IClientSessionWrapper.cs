@@ -21,6 +21,23 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Session
         SessionState SessionState { get; }
 
         /// <summary>
+        /// Offset of the session's local time from UTC, in nanoseconds.
+        /// </summary>
+        long UtcOffset { get; }
+
+        SessionFormat SessionFormat { get; }
+
+        /// <summary>
+        /// The session file being written; empty when the session is written to a database.
+        /// </summary>
+        string SessionFilePath { get; }
+
+        /// <summary>
+        /// Replaces the session's placeholders in the text, such as "%y%m%d" or detail values.
+        /// </summary>
+        string ResolveString(string unresolved);
+
+        /// <summary>
         /// Sample count states how many samples the data bytes hold for the one channel.
         /// </summary>
         void AddPeriodicData(uint channel, long timestamp, int sampleCount, byte[] data);

@@ -1,3 +1,5 @@
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Writers;
+
 namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Writers
 {
     /// <summary>
@@ -5,6 +7,11 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.Writers
     /// </summary>
     internal interface ISqlRaceSessionWriter : ISqlRaceWriter
     {
+        /// <summary>
+        /// Raised when a session's end has been written, after all that came before it.
+        /// </summary>
+        event EventHandler<SqlRaceSessionWritingCompleteEventArgs> SqlRaceSessionWritingComplete;
+
         long StartTimestamp { get; }
         long EndTimestamp { get; }
     }

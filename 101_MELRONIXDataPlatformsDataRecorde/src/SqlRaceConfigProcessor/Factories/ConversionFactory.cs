@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.Configuration;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.SqlRaceConfigProcessor.Factories;
+using MELRONIX.DataPlatforms.Functions.Services.SECU;
 using PRIDETIX.SqlRace.Domain;
 using EventDefinition = MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.Configuration.EventDefinition;
 
@@ -12,6 +13,21 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SqlRaceConfigProcessor.Fac
     /// </summary>
     internal class ConversionFactory : IConversionFactory
     {
+        // Issue [G]: as in ParameterFactory, the shared pipeline's VPS flag and expression
+        // serializer are kept; nothing in the tree shows how they change the conversions made here.
+        private readonly IExpressionJsonSerializer expressionJsonSerializer;
+        private readonly bool recordVpsSessions;
+
+        public ConversionFactory()
+        {
+        }
+
+        public ConversionFactory(IExpressionJsonSerializer expressionJsonSerializer, bool recordVpsSessions)
+        {
+            this.expressionJsonSerializer = expressionJsonSerializer;
+            this.recordVpsSessions = recordVpsSessions;
+        }
+
         public IReadOnlyList<ConversionBase> CreateEventConversionBases(EventDefinition eventDefinition)
         {
             var conversions = new List<ConversionBase>();

@@ -3,12 +3,29 @@ using System.Linq;
 using MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.Configuration;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions.SqlRaceConfigProcessor.Factories;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Contracts;
+using MELRONIX.DataPlatforms.Functions.Services.SECU;
 using PRIDETIX.SqlRace.Domain;
 
 namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SqlRaceConfigProcessor.Factories
 {
     internal class ParameterFactory : IParameterFactory
     {
+        // Issue [G]: the shared pipeline hands in whether VPS sessions are recorded and the
+        // expression serializer of formula parameters; nothing in the tree shows how they change
+        // the parameters made here, so they are kept for that and parameters are made as before.
+        private readonly bool recordVpsSessions;
+        private readonly IExpressionJsonSerializer expressionJsonSerializer;
+
+        public ParameterFactory()
+        {
+        }
+
+        public ParameterFactory(bool recordVpsSessions, IExpressionJsonSerializer expressionJsonSerializer)
+        {
+            this.recordVpsSessions = recordVpsSessions;
+            this.expressionJsonSerializer = expressionJsonSerializer;
+        }
+
         public Parameter Create(string conversionName, ParameterDefinition parameterDefinition)
         {
             // Parameter definitions supply their own limits, while the three fixed values after

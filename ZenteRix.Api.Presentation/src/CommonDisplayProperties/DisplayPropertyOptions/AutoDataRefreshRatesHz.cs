@@ -18,6 +18,17 @@ namespace ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptio
         /// The same rates under the names some callers use.
         /// </summary>
         Hz_3 = ThreeHertz,
-        Hz_30 = ThirtyHertz
+        Hz_30 = ThirtyHertz,
+        Hz30 = ThirtyHertz,
+        Hz4 = 4,
+        FiveHz = FiveHertz,
+        Ten = TenHertz,
+        _16 = 16,
+        Twice = TwoHertz,
+
+        /// <summary>
+        /// The highest rate.
+        /// </summary>
+        High = ThirtyHertz
     }
 }

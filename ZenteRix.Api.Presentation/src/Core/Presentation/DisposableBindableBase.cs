@@ -30,6 +30,22 @@ namespace ZenteRix.Api.Core.Presentation
         }
 
         /// <summary>
+        /// Sets the field and notifies the change with the given arguments (kept by callers that raise them often); returns
+        /// false, notifying nothing, when the value is unchanged.
+        /// </summary>
+        protected bool SetProperty<T>(ref T field, T value, PropertyChangedEventArgs propertyChangedEventArgs)
+        {
+            if (EqualityComparer<T>.Default.Equals(field, value))
+            {
+                return false;
+            }
+
+            field = value;
+            OnPropertyChanged(propertyChangedEventArgs);
+            return true;
+        }
+
+        /// <summary>
         /// Sets the field and, when it changed, notifies it and runs <paramref name="onChanged"/>.
         /// </summary>
         protected bool SetProperty<T>(ref T field, T value, Action onChanged, [CallerMemberName] string propertyName = null)
@@ -43,7 +59,7 @@ namespace ZenteRix.Api.Core.Presentation
             return true;
         }
 
-        protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
+        protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }

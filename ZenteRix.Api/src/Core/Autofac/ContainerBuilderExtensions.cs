@@ -39,5 +39,17 @@ namespace ZenteRix.Api.Core.Autofac
         {
             return builder.RegisterType<TImplementation>().As<TService>().SingleInstance();
         }
+
+        /// <summary>
+        /// Registers <typeparamref name="TImplementation"/> as <typeparamref name="TService"/>, one instance per lifetime scope
+        /// (rather than one shared by the container).
+        /// </summary>
+        public static IRegistrationBuilder<TImplementation, ConcreteReflectionActivatorData, SingleRegistrationStyle> RegisterMonitorInstance<TImplementation, TService>(
+            this ContainerBuilder builder)
+            where TImplementation : notnull, TService
+            where TService : notnull
+        {
+            return builder.RegisterType<TImplementation>().As<TService>().InstancePerLifetimeScope();
+        }
     }
 }

@@ -14,5 +14,10 @@ namespace ZenteRix.Api.Core.Data
         public long Start { get; }
 
         public long End { get; }
+
+        /// <summary>
+        /// End minus start (ns).
+        /// </summary>
+        public long Length => End - Start;
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 
@@ -9,6 +10,31 @@ namespace ZenteRix.Api.Core.Signals
     public sealed class SignalQueue : ISignalQueue
     {
         private readonly ConcurrentQueue<ISignal> signals = new ConcurrentQueue<ISignal>();
+        private readonly ConcurrentDictionary<Guid, Action<ISignal>> processors = new ConcurrentDictionary<Guid, Action<ISignal>>();
+
+        /// <summary>
+        /// The handler that <see cref="ProcessSignals"/> hands the signals with the id to.
+        /// </summary>
+        public void AddSignalProcessor<TSignal>(Guid signalId, Action<TSignal> handler)
+            where TSignal : ISignal
+        {
+            processors[signalId] = signal => handler((TSignal)signal);
+        }
+
+        /// <summary>
+        /// Hands each queued signal, in the order queued, to the handler added for its id (a signal with none is
+        /// dropped).
+        /// </summary>
+        public void ProcessSignals()
+        {
+            foreach (var signal in DequeueAllNew())
+            {
+                if (processors.TryGetValue(signal.SignalId, out var handler))
+                {
+                    handler(signal);
+                }
+            }
+        }
 
         public void Enqueue(ISignal signal)
         {

@@ -13,6 +13,16 @@ namespace ZenteRix.Api.Data.Events
         Silent = 0x20,
 
         /// <summary>
+        /// The priority of an item that has none (an error shown among events).
+        /// </summary>
+        Unknown = 0x40,
+
+        /// <summary>
+        /// Every priority: tested as a bit flag, it matches an item of any priority.
+        /// </summary>
+        All = High | Medium | Low | Debug | None | Silent | Unknown,
+
+        /// <summary>
         /// No priority chosen (nothing excluded).
         /// </summary>
         Default = 0

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace ZenteRix.Api.Data.Events
 {
@@ -45,5 +46,10 @@ namespace ZenteRix.Api.Data.Events
         public EventPriority Priority { get; }
 
         public string Status { get; }
+
+        /// <summary>
+        /// The event's raw data, formatted.
+        /// </summary>
+        public IEnumerable<string> Data { get; set; }
     }
 }

@@ -15,6 +15,26 @@ namespace ZenteRix.Api.Data.Functions
 
         IEnumerable<IConstantDefinition> ConstantDefinitions { get; }
 
+        /// <summary>
+        /// A new, empty function definition whose implementation is of the type given (see <see cref="IFunctionConstants"/>).
+        /// </summary>
+        IFunctionDefinition CreateFunctionDefinition(Guid implementationTypeId);
+
+        /// <summary>
+        /// Checks the definition and tries to build it, without adding it.
+        /// </summary>
+        IFunctionValidationResult Validate(IFunctionDefinition functionDefinition);
+
+        /// <summary>
+        /// Builds the function and adds it to the sessions' functions.
+        /// </summary>
+        IFunctionBuildResults BuildFunction(IFunctionDefinition functionDefinition);
+
+        /// <summary>
+        /// Removes the function built from the definition from the sessions' functions.
+        /// </summary>
+        void RemoveFunction(IFunctionDefinition functionDefinition);
+
         event EventHandler<ConstantEventArgs> ConstantAdded;
 
         event EventHandler<ConstantEventArgs> ConstantRemoved;

@@ -11,6 +11,61 @@ namespace ZenteRix.Api.Data.Panning
         Live,
         Playing,
         FastForwarding,
-        Rewinding
+        Rewinding,
+
+        /// <summary>
+        /// Nothing panned yet.
+        /// </summary>
+        Initial,
+
+        /// <summary>
+        /// The panner is held where it is.
+        /// </summary>
+        Locked,
+
+        /// <summary>
+        /// The panner slides the range along.
+        /// </summary>
+        Sliding,
+
+        /// <summary>
+        /// The panner is busy with a move.
+        /// </summary>
+        Busy,
+
+        /// <summary>
+        /// The range shown is zoomed in.
+        /// </summary>
+        Zoomed,
+
+        /// <summary>
+        /// The range shown is zoomed out.
+        /// </summary>
+        ZoomedOut,
+
+        /// <summary>
+        /// The panner shows a fixed interval.
+        /// </summary>
+        Interval,
+
+        /// <summary>
+        /// The panner follows a recording rule.
+        /// </summary>
+        RuleRecording,
+
+        /// <summary>
+        /// The panner is stopped.
+        /// </summary>
+        Stopped,
+
+        /// <summary>
+        /// The panner plays forwards in time.
+        /// </summary>
+        Playing_Forwards,
+
+        /// <summary>
+        /// The panner plays backwards in time.
+        /// </summary>
+        Playing_Backwards
     }
 }

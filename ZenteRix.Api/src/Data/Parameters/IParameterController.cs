@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using SELNEVO.Core;
+using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Data.Request;
 using ZenteRix.Api.Model;
@@ -20,7 +21,7 @@ namespace ZenteRix.Api.Data.Parameters
         /// <summary>
         /// The key of the composite session the controller reads from.
         /// </summary>
-        CompositeSessionKey CompositeSessionKey { get; }
+        CompositeSessionKey CompositeSessionKey { get; set; }
 
         /// <summary>
         /// The parameter's sample interval (ns); 0 when it has none.
@@ -67,9 +68,19 @@ namespace ZenteRix.Api.Data.Parameters
         T GetValue<T>(string name, T defaultValue);
 
         /// <summary>
+        /// The named value stored in the parameter's model; the default of <typeparamref name="T"/> when there is none.
+        /// </summary>
+        T GetValue<T>(string name);
+
+        /// <summary>
         /// The latest sample data, locked until the caller unlocks it.
         /// </summary>
         ISampleDataResult GetSampleDataResultLocked();
+
+        /// <summary>
+        /// The latest data result, locked until the caller unlocks it; null when there is none.
+        /// </summary>
+        IDataResult GetDataResultLocked();
 
         IParameter Parameter { get; }
 
@@ -120,6 +131,74 @@ namespace ZenteRix.Api.Data.Parameters
 
         event EventHandler<ParameterStatisticDataRequestCompleteEventArgs> StatisticDataRequestComplete;
 
+        /// <summary>
+        /// The parameter's end-of-straight value of a lap was read.
+        /// </summary>
+        event EventHandler<IEosStatistic> EosStatisticRequestComplete;
+
+        /// <summary>
+        /// Whether the parameter is hidden on the display.
+        /// </summary>
+        event EventHandler<ValueChangedEventArgs<bool>> IsHiddenChanged;
+
+        /// <summary>
+        /// Whether the parameter's settings were taken from the workbook (a restored display).
+        /// </summary>
+        bool IsSynchronisedFromWorkbook { get; }
+
+        /// <summary>
+        /// Whether the display shows the parameter's units.
+        /// </summary>
+        bool ShowUnits { get; set; }
+
+        event EventHandler<ValueChangedEventArgs<bool>> ShowUnitsChanged;
+
+        /// <summary>
+        /// The x-axis mapping the parameter's samples are read against.
+        /// </summary>
+        IXAxisMappingInstance AxisMappingInstance { get; set; }
+
+        /// <summary>
+        /// Raised when the parameter's latest sample data result changed.
+        /// </summary>
+        event EventHandler SampleDataResultChanged;
+
+        /// <summary>
+        /// The time range (ns) <see cref="RefreshSampleData"/> reads.
+        /// </summary>
+        long Start { get; set; }
+
+        long End { get; set; }
+
+        /// <summary>
+        /// Reads the parameter's samples over Start..End into the result <see cref="GetSampleDataResultLocked"/> gives
+        /// (SampleDataResultChanged follows).
+        /// </summary>
+        /// <returns>The identity of the data request (named again by the result's Request).</returns>
+        Guid RefreshSampleData();
+
+        /// <summary>
+        /// Lets the parameter's data requests run again after they were held.
+        /// </summary>
+        void ResumeDataRetrieval();
+
+        /// <summary>
+        /// The identifier the parameter's data are read under.
+        /// </summary>
+        string DataAccessIdentifier { get; }
+
+        /// <summary>
+        /// Points the controller at the parameter (of a newly loaded session), in the colour given.
+        /// </summary>
+        void SynchroniseParameter(IParameter parameter, AtlasColor color);
+
+        /// <summary>
+        /// Whether the parameter's statistics are weighted by the time each sample holds.
+        /// </summary>
+        bool WeightedStatistics { get; set; }
+
+        event EventHandler<ValueChangedEventArgs<bool>> WeightedStatisticsChanged;
+
         event EventHandler UnderlyingDataSourceChanged;
 
         event PropertyChangedEventHandler ModelPropertyChanged;
@@ -154,7 +233,27 @@ namespace ZenteRix.Api.Data.Parameters
 
         FilterType FilterType { get; }
 
-        bool InterpolateBetweenSamples { get; }
+        bool InterpolateBetweenSamples { get; set; }
+
+        /// <summary>
+        /// The parameter's name as the display shows it (with its set's alias when it has one).
+        /// </summary>
+        string FormattedName { get; }
+
+        /// <summary>
+        /// The parameter's value at its point, in its format.
+        /// </summary>
+        string FormattedValue { get; }
+
+        /// <summary>
+        /// Whether the display hides the parameter.
+        /// </summary>
+        bool IsHidden { get; set; }
+
+        /// <summary>
+        /// The offset added to the parameter's sample values.
+        /// </summary>
+        double SampleValueOffset { get; set; }
 
         ParameterYScaleMode YScaleMode { get; }
     }

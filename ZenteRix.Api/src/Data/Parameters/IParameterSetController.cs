@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using SELNEVO.Core;
+using ZenteRix.Api.Core;
 using ZenteRix.Api.Data.Request;
 using ZenteRix.Api.Model;
 
@@ -10,7 +11,7 @@ namespace ZenteRix.Api.Data.Parameters
     /// <summary>
     /// A parameter of a display across the sets it shows: one parameter controller a set, the primary one first.
     /// </summary>
-    public interface IParameterSetController
+    public interface IParameterSetController : IDisposable
     {
         string Identifier { get; }
 
@@ -42,6 +43,21 @@ namespace ZenteRix.Api.Data.Parameters
         IReadOnlyList<IParameterController> AvailableParameterControllers { get; }
 
         IParameterController FirstAvailableParameterController { get; }
+
+        /// <summary>
+        /// The colour the set is drawn in.
+        /// </summary>
+        AtlasColor Color { get; }
+
+        /// <summary>
+        /// Whether the set is a background parameter (read by the display, not shown as one of its parameters).
+        /// </summary>
+        bool IsBackgroundParameter { get; set; }
+
+        /// <summary>
+        /// Whether at least one of the set's parameter controllers has its parameter in its session.
+        /// </summary>
+        bool IsAtLeastOneParameterAvailable { get; }
 
         /// <summary>
         /// The time range (ns) the next sample data request reads.

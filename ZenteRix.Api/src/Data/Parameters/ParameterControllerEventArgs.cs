@@ -5,9 +5,9 @@ namespace ZenteRix.Api.Data.Parameters
     /// <summary>
     /// A parameter controller of a parameter set controller was added, removed or cleared.
     /// </summary>
-    public sealed class ParameterControllerEventArgs : EventArgs
+    public class ParameterControllerEventArgs : EventArgs
     {
-        public ParameterControllerEventArgs(IParameterSetController parameterSetController, IParameterController parameter)
+        public ParameterControllerEventArgs(IParameterController parameter, IParameterSetController parameterSetController)
         {
             ParameterSetController = parameterSetController;
             Parameter = parameter;
@@ -17,7 +17,7 @@ namespace ZenteRix.Api.Data.Parameters
         /// A parameter controller not tied to a set controller.
         /// </summary>
         public ParameterControllerEventArgs(IParameterController parameter)
-            : this(null, parameter)
+            : this(parameter, null)
         {
         }
 

@@ -15,6 +15,21 @@ namespace ZenteRix.Api.Data.Parameters
         GlobalSetting,
         Configuration,
         Workbook,
-        Parameter
+        Parameter,
+
+        /// <summary>
+        /// The properties a display plug-in shows of its parameters.
+        /// </summary>
+        PluginDisplay,
+
+        /// <summary>
+        /// The properties the user edits.
+        /// </summary>
+        UserLevel,
+
+        /// <summary>
+        /// The properties the parameter has for the session.
+        /// </summary>
+        Session
     }
 }

@@ -8,6 +8,11 @@ namespace ZenteRix.Api.Data.Request
         ISampleData Result { get; }
 
         /// <summary>
+        /// The request the result answers.
+        /// </summary>
+        IDataRequest Request { get; }
+
+        /// <summary>
         /// Releases the lock taken when the result was handed out.
         /// </summary>
         void Unlock();

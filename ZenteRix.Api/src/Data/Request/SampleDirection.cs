@@ -11,6 +11,16 @@ namespace ZenteRix.Api.Data.Request
         /// <summary>
         /// The same as <see cref="Previous"/>, under the name some callers use.
         /// </summary>
-        PreviousSample = Previous
+        PreviousSample = Previous,
+
+        /// <summary>
+        /// The same as <see cref="Previous"/>, under the name some callers use.
+        /// </summary>
+        Before = Previous,
+
+        /// <summary>
+        /// The same as <see cref="Next"/>, under the name some callers use.
+        /// </summary>
+        Forward = Next
     }
 }

@@ -39,7 +39,32 @@ namespace ZenteRix.Api.Data.Sessions
         /// </summary>
         event EventHandler<CompositeSessionRemovedEventArgs> CompositeSessionUnloaded;
 
+        /// <summary>
+        /// Raised before a composite session of the set is unloaded.
+        /// </summary>
+        event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionUnloading;
+
+        /// <summary>
+        /// The event definitions of the set's sessions changed.
+        /// </summary>
+        event EventHandler<CompositeSessionContainerControllerEventArgs> EventDefinitionsChanged;
+
+        /// <summary>
+        /// The error definitions of the set's sessions changed.
+        /// </summary>
+        event EventHandler<CompositeSessionContainerControllerEventArgs> ErrorDefinitionsChanged;
+
         event EventHandler<TimebaseChangedEventArgs> PrimaryCompositeSessionTimebaseChanged;
+
+        /// <summary>
+        /// The reference cursor of the set's primary composite session moved.
+        /// </summary>
+        event EventHandler PrimaryCompositeSessionReferencePointChanged;
+
+        /// <summary>
+        /// The reference cursor of the set's primary composite session was shown or hidden.
+        /// </summary>
+        event EventHandler PrimaryCompositeSessionReferenceCursorStateChanged;
 
         event EventHandler<PointChangedEventArgs> PrimaryCompositeSessionPointChanged;
 

@@ -6,7 +6,10 @@ using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Data;
 using ZenteRix.Api.Data.Errors;
+using ZenteRix.Api.Data.Errors.Interfaces;
+using ZenteRix.Api.Data.Events.Interfaces;
 using ZenteRix.Api.Data.Parameters;
+using ZenteRix.Api.Model;
 
 namespace ZenteRix.Api.Data.Sessions
 {
@@ -54,7 +57,12 @@ namespace ZenteRix.Api.Data.Sessions
 
         SessionKey CompareLapSessionKey { get; }
 
-        IEnumerable<ILap> Laps { get; }
+        IReadOnlyList<ILap> Laps { get; }
+
+        /// <summary>
+        /// The composite session as the workbook keeps it (its sessions, the leading one first).
+        /// </summary>
+        CompositeSessionModel CompositeSessionModel { get; }
 
         IReadOnlyList<IParameter> Parameters { get; }
 
@@ -164,6 +172,46 @@ namespace ZenteRix.Api.Data.Sessions
         IEnumerable<IParameterSet> GetParametersForGroup(string groupIdentifier);
 
         bool IsDisposed { get; }
+
+        /// <summary>
+        /// The event definitions of the session's configurations.
+        /// </summary>
+        IEnumerable<IEventDefinition> EventDefinitions { get; }
+
+        /// <summary>
+        /// The error definitions of the session's configurations.
+        /// </summary>
+        IEnumerable<IErrorDefinition> ErrorDefinitions { get; }
+
+        /// <summary>
+        /// Whether the composite session is shown on the displays.
+        /// </summary>
+        bool IsVisible { get; }
+
+        /// <summary>
+        /// Raised when the manual offset changed.
+        /// </summary>
+        event EventHandler<OffsetChangedEventArgs> OffsetChanged;
+
+        /// <summary>
+        /// The time (ns) of the reference cursor.
+        /// </summary>
+        long ReferencePoint { get; }
+
+        /// <summary>
+        /// Moves the reference cursor (the set's PrimaryCompositeSessionReferencePointChanged follows for the primary).
+        /// </summary>
+        void SetReferencePoint(long point);
+
+        /// <summary>
+        /// Whether the reference cursor is shown.
+        /// </summary>
+        bool IsReferenceCursorEnabled { get; set; }
+
+        /// <summary>
+        /// Raised (sender = the composite session) when its fastest lap changed.
+        /// </summary>
+        event EventHandler<NewFastestLapEventArgs> NewFastestLap;
 
         /// <summary>
         /// The session's errors as synchronised so far.

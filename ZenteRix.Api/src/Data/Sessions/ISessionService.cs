@@ -13,6 +13,11 @@ namespace ZenteRix.Api.Data.Sessions
     {
         event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionLoaded;
 
+        /// <summary>
+        /// A loaded session that was live has ended (its recording closed).
+        /// </summary>
+        event EventHandler<SessionSummaryEventArgs> LiveSessionClosed;
+
         event EventHandler<CompositeSessionRemovedEventArgs> CompositeSessionUnloaded;
 
         /// <summary>

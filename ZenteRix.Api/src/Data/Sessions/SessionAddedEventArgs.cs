@@ -13,6 +13,20 @@ namespace ZenteRix.Api.Data.Sessions
             SessionKey = sessionKey;
         }
 
+        /// <summary>
+        /// The session controller added.
+        /// </summary>
+        public SessionAddedEventArgs(ISessionController sessionController)
+            : this(sessionController.Key)
+        {
+            SessionController = sessionController;
+        }
+
         public SessionKey SessionKey { get; }
+
+        /// <summary>
+        /// The session controller added; null when only its key was given.
+        /// </summary>
+        public ISessionController SessionController { get; }
     }
 }

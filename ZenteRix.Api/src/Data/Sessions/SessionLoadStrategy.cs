@@ -11,6 +11,26 @@ namespace ZenteRix.Api.Data.Sessions
     {
         Add = 1,
         Overlay = 2,
-        OpenInTimeline = 4
+        OpenInTimeline = 4,
+
+        /// <summary>
+        /// Only the default parameters are loaded (not those of the active display).
+        /// </summary>
+        DefaultParameters = 8,
+
+        /// <summary>
+        /// The user chose the session: the target set becomes the active association.
+        /// </summary>
+        Explicit = 16,
+
+        /// <summary>
+        /// The target set's sessions are unloaded first.
+        /// </summary>
+        UnloadAll = 32,
+
+        /// <summary>
+        /// The session is added to a chosen set.
+        /// </summary>
+        Append = 64
     }
 }

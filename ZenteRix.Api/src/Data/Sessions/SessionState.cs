@@ -19,8 +19,48 @@ namespace ZenteRix.Api.Data.Sessions
         Open = 102,
 
         /// <summary>
+        /// A live session whose recording is paused.
+        /// </summary>
+        Paused = 103,
+
+        /// <summary>
+        /// A session whose loading was given up.
+        /// </summary>
+        Abandoned = 104,
+
+        /// <summary>
+        /// A session being opened.
+        /// </summary>
+        Opening = 105,
+
+        /// <summary>
+        /// A session whose recording has started.
+        /// </summary>
+        Started = 106,
+
+        /// <summary>
+        /// A session not yet confirmed complete.
+        /// </summary>
+        Prelim = 107,
+
+        /// <summary>
+        /// A session whose data can be read.
+        /// </summary>
+        Available = 108,
+
+        /// <summary>
+        /// A session with no data.
+        /// </summary>
+        Empty = 109,
+
+        /// <summary>
         /// The same state as <see cref="RecordingLive"/>, under the name some callers use.
         /// </summary>
-        Live = RecordingLive
+        Live = RecordingLive,
+
+        /// <summary>
+        /// The same state as <see cref="RecordingLive"/>, under the name some callers use.
+        /// </summary>
+        Recording = RecordingLive
     }
 }

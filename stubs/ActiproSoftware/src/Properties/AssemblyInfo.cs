@@ -6,3 +6,4 @@ using System.Windows.Markup;
 
 // The gauge XAML namespace of Actipro's gauge controls, mapped to the stand-in's gauge types.
 [assembly: XmlnsDefinition("http://schemas.actiprosoftware.com/winfx/xaml/gauge", "ActiproSoftware.Windows.Controls.Gauge")]
+[assembly: XmlnsDefinition("http://schemas.actiprosoftware.com/winfx/xaml/grids", "ActiproSoftware.Windows.Controls.Grids")]

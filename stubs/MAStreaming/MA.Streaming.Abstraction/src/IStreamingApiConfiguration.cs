@@ -13,5 +13,10 @@ namespace MA.Streaming.Abstraction
         string BrokerUrl { get; }
 
         IReadOnlyList<PartitionMapping> PartitionMappings { get; }
+
+        /// <summary>
+        /// The broker domain the streams belong to.
+        /// </summary>
+        string Domain { get; }
     }
 }

@@ -88,7 +88,7 @@ namespace ZenteRix.Plugins.StreamApiRecorder.Configuration.StreamApi.Options
             {
                 lock (this.fileLock)
                 {
-                    var streamApiConfigDirectoryPath = this.fileSystemProvider.GetDirectoryPath(filePath);
+                    var streamApiConfigDirectoryPath = this.fileSystemProvider.GetDirectoryName(filePath);
                     // The folder is created first so writing into a new settings location does not
                     // fail.
                     this.fileSystemProvider.CreateFolder(streamApiConfigDirectoryPath);

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Input;
 using ZenteRix.Api.Configuration;
+using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Presentation.Commands;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Plugins.StreamApiRecorder.Configuration.StreamApi.Options.Abstractions;

@@ -23,6 +23,11 @@ namespace ActiproSoftware.Windows.Themes
 
         public static bool AreNativeThemesEnabled { get; set; }
 
+        /// <summary>
+        /// Raised when the current theme is set to another theme.
+        /// </summary>
+        public static event EventHandler CurrentThemeChanged;
+
         public static string CurrentTheme
         {
             get { return currentTheme; }
@@ -33,6 +38,7 @@ namespace ActiproSoftware.Windows.Themes
                     throw new ArgumentException($"'{value}' is not a known theme.", nameof(value));
                 }
 
+                var changed = currentTheme != value;
                 currentTheme = value;
                 if (AreNativeThemesEnabled && Application.Current != null)
                 {
@@ -41,6 +47,12 @@ namespace ActiproSoftware.Windows.Themes
                     resources[SystemColors.ControlBrushKey] = new SolidColorBrush(palette.Control);
                     resources[SystemColors.WindowTextBrushKey] = new SolidColorBrush(palette.Text);
                     resources[SystemColors.ControlTextBrushKey] = new SolidColorBrush(palette.Text);
+                    resources[AssetResourceKeys.ControlForegroundNormalBrushKey] = new SolidColorBrush(palette.Text);
+                }
+
+                if (changed)
+                {
+                    CurrentThemeChanged?.Invoke(null, EventArgs.Empty);
                 }
             }
         }

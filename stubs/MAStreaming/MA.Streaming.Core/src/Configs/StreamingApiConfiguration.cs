@@ -12,17 +12,17 @@ namespace MA.Streaming.Core.Configs
         public StreamingApiConfiguration(StreamCreationStrategy streamCreationStrategy, string brokerUrl,
             IReadOnlyList<PartitionMapping> partitionMappings, int streamApiPort, bool integrateSessionManagement,
             bool integrateDataFormatManagement, bool useRemoteKeyGenerator, string remoteKeyGeneratorServiceAddress,
-            bool batchingResponses, int initialisationTimeoutSeconds, int prometheusMetricPort, string domainName)
+            bool batchingResponses, int initialisationTimeoutSeconds, int prometheusMetricPort, string domain)
         {
             StreamCreationStrategy = streamCreationStrategy;
             BrokerUrl = brokerUrl;
             PartitionMappings = partitionMappings;
-            DomainName = domainName;
+            Domain = domain;
         }
 
         public StreamCreationStrategy StreamCreationStrategy { get; }
         public string BrokerUrl { get; }
         public IReadOnlyList<PartitionMapping> PartitionMappings { get; }
-        public string DomainName { get; }
+        public string Domain { get; }
     }
 }

@@ -1,0 +1,23 @@
+using System;
+
+namespace MELRONIX.DataPlatforms.Contracts.QuadDecoder.Entities
+{
+    /// <summary>
+    /// Marks where the data of a session ends.
+    /// </summary>
+    public class EndOfSessionInfo : IMessageBlockInfo
+    {
+        public EndOfSessionInfo(string dataSource, string sessionKey, DateTimeOffset timestampEpoch)
+        {
+            DataSource = dataSource;
+            SessionKey = sessionKey;
+            TimestampEpoch = timestampEpoch;
+        }
+
+        public string DataSource { get; }
+
+        public string SessionKey { get; }
+
+        public DateTimeOffset TimestampEpoch { get; }
+    }
+}

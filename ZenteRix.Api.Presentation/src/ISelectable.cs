@@ -1,0 +1,10 @@
+namespace ZenteRix.Api.Presentation
+{
+    /// <summary>
+    /// Something the user can select.
+    /// </summary>
+    public interface ISelectable
+    {
+        bool IsSelected { get; set; }
+    }
+}

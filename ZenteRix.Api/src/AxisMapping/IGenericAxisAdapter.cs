@@ -1,0 +1,13 @@
+namespace ZenteRix.Api.AxisMapping
+{
+    /// <summary>
+    /// The axis of an x-axis mapping, as the displays zoom over it.
+    /// </summary>
+    public interface IGenericAxisAdapter
+    {
+        /// <summary>
+        /// The narrowest range (in the axis' units) a display may zoom to.
+        /// </summary>
+        double GetMinRangeAllowed();
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZenteRix.Api.Core.Signals
+{
+    public interface ISignalQueueFactory
+    {
+        /// <summary>
+        /// A new, empty signal queue.
+        /// </summary>
+        ISignalQueue Create();
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZenteRix.Api.Data.BestFit
+{
+    public sealed class BestFitFactory : IBestFitFactory
+    {
+        public IBestFit Create()
+        {
+            return new PolynomialBestFit();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZenteRix.Api.Data.BestFit
+{
+    public interface IBestFitFactory
+    {
+        /// <summary>
+        /// A fit with no samples.
+        /// </summary>
+        IBestFit Create();
+    }
+}

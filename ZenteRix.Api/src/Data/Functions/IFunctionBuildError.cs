@@ -1,0 +1,7 @@
+namespace ZenteRix.Api.Data.Functions
+{
+    public interface IFunctionBuildError
+    {
+        string ErrorText { get; }
+    }
+}

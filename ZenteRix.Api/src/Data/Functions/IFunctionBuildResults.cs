@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+
+namespace ZenteRix.Api.Data.Functions
+{
+    /// <summary>
+    /// The outcome of building a function: no errors when it built.
+    /// </summary>
+    public interface IFunctionBuildResults
+    {
+        IReadOnlyList<IFunctionBuildError> Errors { get; }
+    }
+}

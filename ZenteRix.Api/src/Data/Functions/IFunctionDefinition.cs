@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+
+namespace ZenteRix.Api.Data.Functions
+{
+    /// <summary>
+    /// A user function: its name, how it calculates, its input parameters, its output parameters and its implementation.
+    /// </summary>
+    public interface IFunctionDefinition
+    {
+        string Name { get; set; }
+
+        bool CalculateOverWholeSession { get; set; }
+
+        bool InterpolateBetweenSamples { get; set; }
+
+        bool JoinGapsAroundNull { get; set; }
+
+        bool StoreInSession { get; set; }
+
+        /// <summary>
+        /// The implementation, of the kind the definition was created for.
+        /// </summary>
+        IFunctionImplementationDefinition ImplementationDefinition { get; }
+
+        void AddInputParameterIdentifiers(IEnumerable<string> parameterIdentifiers);
+
+        void AddOutputParameterDefinition(FunctionOutputParameterDefinition outputParameterDefinition);
+
+        IEnumerable<FunctionOutputParameterDefinition> OutputParameterDefinitions { get; }
+    }
+}

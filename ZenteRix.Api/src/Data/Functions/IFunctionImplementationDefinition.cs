@@ -1,0 +1,9 @@
+namespace ZenteRix.Api.Data.Functions
+{
+    /// <summary>
+    /// How a function is implemented (its kind decides what it holds: FDL code, ...).
+    /// </summary>
+    public interface IFunctionImplementationDefinition
+    {
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+
+namespace ZenteRix.Api.Data
+{
+    /// <summary>
+    /// The statistics a display shows of a parameter (flags, in the order of their columns).
+    /// </summary>
+    [Flags]
+    public enum StatisticOption
+    {
+        Min = 0x0001,
+        Max = 0x0002,
+        Mean = 0x0004,
+        Start = 0x0008,
+        End = 0x0010,
+
+        /// <summary>
+        /// The value at the end of the main straight.
+        /// </summary>
+        EosValue = 0x0020,
+        Change = 0x0040,
+        Range = 0x0080,
+        AbsoluteMean = 0x0100,
+        GeometricMean = 0x0200,
+        StandardDeviation = 0x0400,
+        Slope = 0x0800,
+        SlopeIntercept = 0x1000,
+        SlopeRSquared = 0x2000,
+
+        /// <summary>
+        /// The same as <see cref="Min"/>, under the name the menus use.
+        /// </summary>
+        Minimum = Min,
+
+        /// <summary>
+        /// The same as <see cref="Max"/>, under the name the menus use.
+        /// </summary>
+        Maximum = Max,
+
+        MinMaxMean = Min | Max | Mean
+    }
+}

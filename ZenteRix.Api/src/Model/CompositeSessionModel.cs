@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+namespace ZenteRix.Api.Model
+{
+    /// <summary>
+    /// A composite session of a set that the workbook restores, held as named values.
+    /// </summary>
+    public sealed class CompositeSessionModel : ModelBase
+    {
+        /// <summary>
+        /// The sessions of the composite session, the primary one first.
+        /// </summary>
+        public List<SessionModel> Sessions { get; } = new List<SessionModel>();
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace ZenteRix.Api.Model
+{
+    /// <summary>
+    /// A session of a composite session that the workbook restores, held as named values.
+    /// </summary>
+    public sealed class SessionModel : ModelBase
+    {
+        /// <summary>
+        /// The key of the session.
+        /// </summary>
+        public Guid Key { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using ZenteRix.Api.Core.Signals;
+
+namespace ZenteRix.Api.Signals
+{
+    /// <summary>
+    /// Asks the active display to hide its cursor.
+    /// </summary>
+    public sealed class HideDisplayCursor : SignalBase
+    {
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ZenteRix.Api.Recorders;
+
+namespace ZenteRix.Client.Platform.Recorders
+{
+    /// <summary>
+    /// A registered recorder type (its identifier, name and class) and the recorders of that type the program holds.
+    /// </summary>
+    public sealed class RecorderTypeController : IRecorderTypeController
+    {
+        private readonly List<IRecorder> recorders = new List<IRecorder>();
+
+        public RecorderTypeController(Guid id, string name, Type recorderType)
+        {
+            Id = id;
+            Name = name;
+            RecorderType = recorderType;
+        }
+
+        public Guid Id { get; }
+
+        public string Name { get; }
+
+        public Type RecorderType { get; }
+
+        public IEnumerable<IRecorder> Recorders
+        {
+            get
+            {
+                lock (recorders)
+                {
+                    return recorders.ToList();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Whether the recorder is of this type: registered under its identifier, or of its class.
+        /// </summary>
+        public bool IsTypeOf(IRecorder recorder)
+        {
+            return string.Equals(recorder.RegistrationId, Id.ToString(), StringComparison.OrdinalIgnoreCase) || RecorderType.IsInstanceOfType(recorder);
+        }
+
+        public void Add(IRecorder recorder)
+        {
+            lock (recorders)
+            {
+                if (!recorders.Contains(recorder))
+                {
+                    recorders.Add(recorder);
+                }
+            }
+        }
+
+        public bool Remove(IRecorder recorder)
+        {
+            lock (recorders)
+            {
+                return recorders.Remove(recorder);
+            }
+        }
+    }
+}

@@ -1,0 +1,513 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Immutable;
+using System.Linq;
+using PRIDETIX.SqlRace.Domain;
+using SELNEVO.Core;
+using ZenteRix.Api.Core;
+using ZenteRix.Api.Core.Sessions;
+using ZenteRix.Api.Data;
+using ZenteRix.Api.Data.Errors;
+using ZenteRix.Api.Data.Parameters;
+using ZenteRix.Api.Data.Sessions;
+using ZenteRix.Api.Model;
+using ZenteRix.Client.Platform.Data;
+using ZenteRix.Client.Platform.Data.Parameters;
+using IParameter = ZenteRix.Api.Data.Parameters.IParameter;
+using ILap = ZenteRix.Api.Data.ILap;
+using SessionState = ZenteRix.Api.Data.Sessions.SessionState;
+using ErrorData = ZenteRix.Api.Data.Errors.ErrorData;
+using ZenteRix.Api.Data.Errors.Interfaces;
+using ZenteRix.Api.Data.Events.Interfaces;
+using SessionCompareMode = ZenteRix.Api.Data.Sessions.SessionCompareMode;
+using CompositeSessionMode = ZenteRix.Api.Data.Sessions.CompositeSessionMode;
+
+namespace ZenteRix.Client.Platform.Sessions
+{
+    /// <summary>
+    /// A composite session of a set: the SQL Race sessions loaded into it (the first leads), their laps,
+    /// markers and parameters (each identifier once, the leading session's first), its time base and cursor.
+    /// Marker edits are kept per session until <see cref="SyncMarkers"/> writes them to the stored session.
+    /// </summary>
+    public sealed class CompositeSessionController : ICompositeSessionController, IDisposable
+    {
+        private readonly object sync = new object();
+        private readonly List<SessionController> sessions = new List<SessionController>();
+        private readonly List<TransientParameter> transientParameters = new List<TransientParameter>();
+        private readonly Dictionary<SessionKey, Dictionary<Guid, IMarker>> pendingMarkers = new Dictionary<SessionKey, Dictionary<Guid, IMarker>>();
+        private readonly Dictionary<SessionKey, HashSet<Guid>> pendingMarkerRemovals = new Dictionary<SessionKey, HashSet<Guid>>();
+        private List<IParameter> parameters = new List<IParameter>();
+        private IDataRange timebase = new DataRange(0, 0);
+        private SessionState state = SessionState.Loading;
+        private ManualOffset manualOffset = ManualOffset.Zero;
+        private bool isReferenceCursorEnabled;
+
+        public CompositeSessionController(CompositeSessionIdentifier instanceIdentifier, CompositeSessionContainerIdentifier compositeSessionContainerInstanceIdentifier,
+            AtlasColor color)
+        {
+            InstanceIdentifier = instanceIdentifier;
+            CompositeSessionContainerInstanceIdentifier = compositeSessionContainerInstanceIdentifier;
+            Color = color;
+        }
+
+        public event EventHandler<TimebaseChangedEventArgs> TimebaseChanged;
+
+        public event EventHandler<PointChangedEventArgs> PointChanged;
+
+        public event EventHandler LapsRebuilt;
+
+        public event EventHandler ParametersChanged;
+
+        public event EventHandler<ColorChangedEventArgs> ColorPropertyChanged;
+
+        public event EventHandler<ShowParameterGroupEventArgs> ShowFunctionsChanged;
+
+        public event EventHandler<ShowParameterGroupEventArgs> ShowSlowRowParametersChanged;
+
+        public event EventHandler<ShowParameterGroupEventArgs> ShowVirtualParametersChanged;
+
+        public event EventHandler MarkerAdded;
+
+        public event EventHandler<SessionAddedEventArgs> SessionAdded;
+
+        public event EventHandler<SessionRemovedEventArgs> SessionRemoved;
+
+        public event EventHandler<PrimarySessionChangedEventArgs> PrimarySessionChanged;
+
+        public event EventHandler<SessionStateChangedEventArgs> StateChanged;
+
+        public event EventHandler ErrorsSynchronized;
+
+        public event EventHandler<OffsetChangedEventArgs> OffsetChanged;
+
+        /// <summary>
+        /// A session of the composite session reports a new fastest lap.
+        /// </summary>
+        public event EventHandler<NewFastestLapEventArgs> NewFastestLap;
+
+        internal event EventHandler ReferencePointChanged;
+
+        internal event EventHandler ReferenceCursorStateChanged;
+
+        public CompositeSessionIdentifier InstanceIdentifier { get; }
+
+        public CompositeSessionContainerIdentifier CompositeSessionContainerInstanceIdentifier { get; }
+
+        public CompositeSessionKey Key { get; } = CompositeSessionKey.NewKey();
+
+        public string Identifier => PrimarySession?.Name;
+
+        public IReadOnlyList<ISessionController> SessionControllers
+        {
+            get
+            {
+                lock (sync)
+                {
+                    return sessions.ToList();
+                }
+            }
+        }
+
+        public long StartTime => Sessions.Count == 0 ? 0 : Sessions.Min(s => s.StartTime);
+
+        public long EndTime => Sessions.Count == 0 ? 0 : Sessions.Max(s => s.EndTime);
+
+        public bool IsPrimary { get; internal set; }
+
+        public bool Enabled { get; internal set; } = true;
+
+        public bool IsVisible => Enabled;
+
+        /// <summary>
+        /// The time of the reference cursor.
+        /// </summary>
+        public long ReferencePoint { get; private set; }
+
+        public bool IsReferenceCursorEnabled
+        {
+            get => isReferenceCursorEnabled;
+            set
+            {
+                isReferenceCursorEnabled = value;
+                ReferenceCursorStateChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        public SessionState State => state;
+
+        public CompositeSessionMode CompositeSessionMode { get; internal set; } = CompositeSessionMode.Overlaid;
+
+        public SessionCompareMode SessionCompareMode { get; internal set; } = SessionCompareMode.None;
+
+        public bool AutoFitLaps { get; internal set; }
+
+        public double AutoFitLimit { get; internal set; }
+
+        public short CompareLapNumber { get; internal set; }
+
+        public ManualOffset ManualOffset
+        {
+            get => manualOffset;
+            set
+            {
+                manualOffset = value;
+                OffsetChanged?.Invoke(this, new OffsetChangedEventArgs(value));
+            }
+        }
+
+        public SessionKey CompareLapSessionKey { get; internal set; }
+
+        public IReadOnlyList<ILap> Laps => SqlRaceLap.Of(Sessions.SelectMany(s => s.Session.LapCollection.Select(l => (l, s.Key))));
+
+
+        /// <summary>
+        /// The composite session's sessions, the leading one first.
+        /// </summary>
+        public CompositeSessionModel CompositeSessionModel
+        {
+            get
+            {
+                var model = new CompositeSessionModel();
+                model.Sessions.AddRange(Sessions.Select(s => new SessionModel { Key = s.Key }));
+                return model;
+            }
+        }
+
+        public IReadOnlyList<IParameter> Parameters
+        {
+            get
+            {
+                lock (sync)
+                {
+                    return parameters;
+                }
+            }
+        }
+
+        public IDataRange Timebase => timebase;
+
+        public long Point { get; private set; }
+
+        public IEnumerable<(IMarker marker, SessionKey sessionKey)> Markers =>
+            Sessions.SelectMany(s => s.Markers.Select(m => (m, s.Key))).ToList();
+
+        public DateTime SessionEpochDate => PrimarySession?.Session.TimeOfRecording.Date ?? DateTime.MinValue;
+
+        public AtlasColor Color { get; }
+
+        public IEnumerable<IParameterGroup> ParameterGroups =>
+            Sessions.SelectMany(s => s.Session.ApplicationGroups).GroupBy(g => g.Identifier)
+                .Select(g => (IParameterGroup)new SqlRaceParameterGroup(g.First())).ToList();
+
+        public bool IsDisposed { get; private set; }
+
+        public IEnumerable<IEventDefinition> EventDefinitions =>
+            Sessions.SelectMany(s => s.Session.EventDefinitions).GroupBy(d => d.EventDefinitionId)
+                .Select(g => (IEventDefinition)new SqlRaceEventDefinition(g.First())).ToList();
+
+        public IEnumerable<IErrorDefinition> ErrorDefinitions =>
+            Sessions.SelectMany(s => s.Session.ErrorDefinitions).GroupBy(d => d.ErrorDefinitionName)
+                .Select(g => (IErrorDefinition)new SqlRaceErrorDefinition(g.First())).ToList();
+
+        public IImmutableList<ErrorData> Errors { get; } = ImmutableList<ErrorData>.Empty;
+
+        public bool ErrorsSynchronizing => false;
+
+        private List<SessionController> Sessions
+        {
+            get
+            {
+                lock (sync)
+                {
+                    return sessions.ToList();
+                }
+            }
+        }
+
+        private SessionController PrimarySession => Sessions.FirstOrDefault();
+
+        /// <summary>
+        /// Adds a loaded session; the first one leads, and the time base and cursor start over its whole range.
+        /// </summary>
+        public void AddSession(SessionController sessionController)
+        {
+            bool first;
+            lock (sync)
+            {
+                first = sessions.Count == 0;
+                sessions.Add(sessionController);
+                parameters = BuildParameters();
+            }
+
+            sessionController.Session.NewFastestLap += OnNewFastestLap;
+            SessionAdded?.Invoke(this, new SessionAddedEventArgs(sessionController.Key));
+            if (first)
+            {
+                PrimarySessionChanged?.Invoke(this, new PrimarySessionChangedEventArgs(sessionController.Key));
+                SetTimebase(StartTime, EndTime, true);
+                SetPoint(StartTime);
+                var oldState = state;
+                state = SessionState.Loaded;
+                StateChanged?.Invoke(this, new SessionStateChangedEventArgs(oldState, state, sessionController.Key));
+            }
+
+            ParametersChanged?.Invoke(this, EventArgs.Empty);
+            LapsRebuilt?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// Removes and closes the session with the key; false when the composite session holds none.
+        /// </summary>
+        public bool RemoveSession(SessionKey sessionKey)
+        {
+            SessionController removed;
+            bool wasPrimary;
+            lock (sync)
+            {
+                removed = sessions.FirstOrDefault(s => s.Key == sessionKey);
+                if (removed == null)
+                {
+                    return false;
+                }
+
+                wasPrimary = sessions.IndexOf(removed) == 0;
+                sessions.Remove(removed);
+                parameters = BuildParameters();
+            }
+
+            removed.Session.NewFastestLap -= OnNewFastestLap;
+            removed.Dispose();
+            SessionRemoved?.Invoke(this, new SessionRemovedEventArgs(sessionKey));
+            var primary = PrimarySession;
+            if (wasPrimary && primary != null)
+            {
+                PrimarySessionChanged?.Invoke(this, new PrimarySessionChangedEventArgs(primary.Key));
+            }
+
+            ParametersChanged?.Invoke(this, EventArgs.Empty);
+            LapsRebuilt?.Invoke(this, EventArgs.Empty);
+            return true;
+        }
+
+        /// <summary>
+        /// Adds a parameter held in memory; false when the composite session has a parameter of its identifier.
+        /// </summary>
+        public bool AddTransientParameter(TransientParameter parameter)
+        {
+            lock (sync)
+            {
+                if (parameters.Any(p => p.Identifier == parameter.Identifier))
+                {
+                    return false;
+                }
+
+                transientParameters.Add(parameter);
+                parameters = BuildParameters();
+            }
+
+            ParametersChanged?.Invoke(this, EventArgs.Empty);
+            return true;
+        }
+
+        /// <summary>
+        /// Removes the parameter held in memory with the identifier; false when the composite session holds none.
+        /// </summary>
+        public bool RemoveTransientParameter(string parameterIdentifier)
+        {
+            lock (sync)
+            {
+                if (transientParameters.RemoveAll(p => p.Identifier == parameterIdentifier) == 0)
+                {
+                    return false;
+                }
+
+                parameters = BuildParameters();
+            }
+
+            ParametersChanged?.Invoke(this, EventArgs.Empty);
+            return true;
+        }
+
+        public TransientParameter GetTransientParameter(string parameterIdentifier)
+        {
+            lock (sync)
+            {
+                return transientParameters.FirstOrDefault(p => p.Identifier == parameterIdentifier);
+            }
+        }
+
+        public ILap GetLap(int lapNumber)
+        {
+            return Laps.FirstOrDefault(l => l.Number == lapNumber);
+        }
+
+        public ILap GetLap(int lapId, SessionKey sessionKey)
+        {
+            return Laps.FirstOrDefault(l => l.LapId == lapId && l.SessionKey == sessionKey);
+        }
+
+        public ILap GetFastestLap()
+        {
+            return Laps.OfType<SqlRaceLap>().FirstOrDefault(l => l.IsFastest);
+        }
+
+        public ILap GetLapUnderPoint(long point)
+        {
+            return Laps.FirstOrDefault(l => l.StartTime <= point && (!l.EndTime.HasValue || point < l.EndTime.Value));
+        }
+
+        public ILap GetLapUnderCurrentPoint()
+        {
+            return GetLapUnderPoint(Point);
+        }
+
+        public void NotifyShowFunctionsChanged(bool showFunctions)
+        {
+            ShowFunctionsChanged?.Invoke(this, new ShowParameterGroupEventArgs(showFunctions));
+        }
+
+        public void NotifyShowSlowRowParametersChanged(bool showSlowRowParameters)
+        {
+            ShowSlowRowParametersChanged?.Invoke(this, new ShowParameterGroupEventArgs(showSlowRowParameters));
+        }
+
+        public void NotifyShowVirtualParametersChanged(bool showVirtualParameters)
+        {
+            ShowVirtualParametersChanged?.Invoke(this, new ShowParameterGroupEventArgs(showVirtualParameters));
+        }
+
+        public void SetTimebase(long start, long end, bool notify)
+        {
+            timebase = new DataRange(start, end);
+            if (notify)
+            {
+                TimebaseChanged?.Invoke(this, new TimebaseChangedEventArgs(timebase));
+            }
+        }
+
+        public void SetPoint(long point, bool notify = true)
+        {
+            Point = point;
+            if (notify)
+            {
+                PointChanged?.Invoke(this, new PointChangedEventArgs(point));
+            }
+        }
+
+        public void SetReferencePoint(long point)
+        {
+            ReferencePoint = point;
+            ReferencePointChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        public void RemoveMarker(IMarker marker, SessionKey sessionKey)
+        {
+            lock (sync)
+            {
+                Pending(pendingMarkers, sessionKey).Remove(marker.MarkerGuid);
+                Pending(pendingMarkerRemovals, sessionKey).Add(marker.MarkerGuid);
+            }
+        }
+
+        public void AddOrUpdateMarker(IMarker marker, SessionKey sessionKey)
+        {
+            lock (sync)
+            {
+                Pending(pendingMarkerRemovals, sessionKey).Remove(marker.MarkerGuid);
+                Pending(pendingMarkers, sessionKey)[marker.MarkerGuid] = marker;
+            }
+        }
+
+        public void SyncMarkers(SessionKey sessionKey)
+        {
+            var session = Sessions.FirstOrDefault(s => s.Key == sessionKey)?.Session;
+            if (session == null)
+            {
+                return;
+            }
+
+            List<Guid> removals;
+            List<IMarker> changes;
+            lock (sync)
+            {
+                removals = Pending(pendingMarkerRemovals, sessionKey).ToList();
+                changes = Pending(pendingMarkers, sessionKey).Values.ToList();
+                pendingMarkerRemovals.Remove(sessionKey);
+                pendingMarkers.Remove(sessionKey);
+            }
+
+            foreach (var stored in session.Markers.Where(m => removals.Contains(m.MarkerGuid) || changes.Any(c => c.MarkerGuid == m.MarkerGuid)).ToList())
+            {
+                session.Markers.Remove(stored);
+            }
+
+            foreach (var marker in changes)
+            {
+                session.Markers.Add(new Marker(marker.StartTimestamp, marker.EndTimestamp, marker.Label, marker.MarkerType, marker.Description, marker.MarkerGuid.ToString()));
+            }
+
+            MarkerAdded?.Invoke(this, EventArgs.Empty);
+            LapsRebuilt?.Invoke(this, EventArgs.Empty);
+        }
+
+        public IParameter GetParameterByIdentifier(string parameterIdentifier)
+        {
+            return Parameters.FirstOrDefault(p => p.Identifier == parameterIdentifier);
+        }
+
+        public IEnumerable<string> GetParameterIdentifiers()
+        {
+            return Parameters.Select(p => p.Identifier).ToList();
+        }
+
+        public IEnumerable<IParameterSet> GetParametersForGroup(string groupIdentifier)
+        {
+            return Parameters.OfType<SqlRaceParameter>()
+                .Where(p => p.ApplicationName == groupIdentifier || (p.Parameter.GroupIdentifiers?.Contains(groupIdentifier) ?? false))
+                .Cast<IParameterSet>()
+                .Concat(Parameters.OfType<TransientParameter>().Where(p => p.Groups.Contains(groupIdentifier)))
+                .ToList();
+        }
+
+        /// <summary>
+        /// Closes the composite session's SQL Race sessions.
+        /// </summary>
+        public void Dispose()
+        {
+            if (IsDisposed)
+            {
+                return;
+            }
+
+            IsDisposed = true;
+            foreach (var session in Sessions)
+            {
+                session.Dispose();
+            }
+        }
+
+        private void OnNewFastestLap(object sender, PRIDETIX.SqlRace.Domain.Collections.LapEventArgs e)
+        {
+            NewFastestLap?.Invoke(this, new NewFastestLapEventArgs(new SqlRaceLap(e.Lap, e.SessionKey, true)));
+        }
+
+        private List<IParameter> BuildParameters()
+        {
+            return sessions.SelectMany(s => s.Session.Parameters.Select(p => (IParameter)new SqlRaceParameter(p, s.Session, Key)))
+                .Concat(transientParameters)
+                .GroupBy(p => p.Identifier).Select(g => g.First()).ToList();
+        }
+
+        private static TValue Pending<TValue>(Dictionary<SessionKey, TValue> pending, SessionKey sessionKey)
+            where TValue : new()
+        {
+            if (!pending.TryGetValue(sessionKey, out var value))
+            {
+                value = new TValue();
+                pending[sessionKey] = value;
+            }
+
+            return value;
+        }
+    }
+}

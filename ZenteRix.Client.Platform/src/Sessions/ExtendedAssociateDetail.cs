@@ -1,0 +1,24 @@
+using SELNEVO.Core;
+using ZenteRix.Api.Data.Sessions;
+
+namespace ZenteRix.Client.Platform.Sessions
+{
+    /// <summary>
+    /// An associated session of a stored session: its group, version and key.
+    /// </summary>
+    public sealed class ExtendedAssociateDetail : IExtendedAssociateDetail
+    {
+        public ExtendedAssociateDetail(string associatedGroup, int version, SessionKey sessionKey)
+        {
+            AssociatedGroup = associatedGroup;
+            Version = version;
+            SessionKey = sessionKey;
+        }
+
+        public string AssociatedGroup { get; }
+
+        public int Version { get; }
+
+        public SessionKey SessionKey { get; }
+    }
+}

@@ -1,0 +1,16 @@
+using SELNEVO.Core;
+using ZenteRix.Api.Core.Sessions;
+using ZenteRix.Api.Data.Sessions;
+using ZenteRix.Api.Data.Workflows;
+
+namespace ZenteRix.Client.Platform.Sessions
+{
+    public sealed class SessionUnloadRequestFactory : ISessionUnloadRequestFactory
+    {
+        public ISessionUnloadRequest Create(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier, CompositeSessionContainerKey compositeSessionContainerKey,
+            CompositeSessionIdentifier compositeSessionIdentifier, CompositeSessionKey compositeSessionKey)
+        {
+            return new SessionUnloadRequest(compositeSessionContainerIdentifier, compositeSessionContainerKey, compositeSessionIdentifier, compositeSessionKey);
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+
+namespace ZenteRix.Platform.Presentation.Wpf
+{
+    /// <summary>
+    /// Models that tell when items are added or removed; a <see cref="NotifyingViewModelsCollection{TModel,TViewModel}"/> follows them.
+    /// </summary>
+    public class NotifyingCollection<T> : ObservableCollection<T>
+    {
+        public NotifyingCollection(IEnumerable<T> items)
+            : base(items)
+        {
+        }
+    }
+}
