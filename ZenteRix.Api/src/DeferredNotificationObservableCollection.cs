@@ -75,37 +75,31 @@ namespace ZenteRix.Api
         }
 
         /// <summary>
-        /// Replaces the contents with <paramref name="items"/>, notifying once.
-        /// </summary>
-        /// <summary>
         /// Adds the items at the end, notifying once.
         /// </summary>
         public void AddRange(IEnumerable<T> items)
         {
-            deferNotifications = true;
-            try
-            {
-                foreach (var item in items)
-                {
-                    Add(item);
-                }
-            }
-            finally
-            {
-                deferNotifications = false;
-            }
-
-            OnPropertyChanged(new PropertyChangedEventArgs(nameof(Count)));
-            OnPropertyChanged(new PropertyChangedEventArgs("Item[]"));
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            AddItems(items, false);
         }
 
+        /// <summary>
+        /// Replaces the contents with <paramref name="items"/>, notifying once.
+        /// </summary>
         public void ClearAndAddRange(IEnumerable<T> items)
+        {
+            AddItems(items, true);
+        }
+
+        private void AddItems(IEnumerable<T> items, bool clearFirst)
         {
             deferNotifications = true;
             try
             {
-                Clear();
+                if (clearFirst)
+                {
+                    Clear();
+                }
+
                 foreach (var item in items)
                 {
                     Add(item);

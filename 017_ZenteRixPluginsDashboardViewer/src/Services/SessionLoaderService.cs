@@ -211,7 +211,7 @@ namespace ZenteRix.Plugins.Dashboard.Viewer.Services
                 Resources.SettingsSubCategoryGeneral,
                 Resources.SettingSelectedSessionLoader,
                 string.Empty,
-                saveChanges: false);
+                persistDefaultValue: false);
         }
 
         private void SetSelectedSessionLoaderMenuItem(string sessionLoader)

@@ -292,7 +292,6 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SqlRaceConfigProcessor
             var (parameterDefinitions, eventDefinitions) = (packet.Parameters.ToList(), packet.Events.ToList());
             // We don't want to listen to VIRT calc results, they are only there to let us now if the session is virtual. This way we can have virtual data sources in
             // production continuing to run.
-            // Recording VPS sessions keeps them everywhere.
             if (!recordVpsSessions && clientSessionWrapper.SessionType != "VirtualSession")
             {
                 parameterDefinitions = packet.Parameters.Where(x => x.AppName != "VIRT").ToList();

@@ -13,27 +13,6 @@ namespace ZenteRix.Api.Presentation.Displays
         public AtlasDisplayViewModelDescriptorAttribute(string tooltipTextKey, string titleKey, string iconPaths, string version,
             string licenceOption, ConnectivityRequirement connectivityRequirement)
         {
-            TooltipTextKey = tooltipTextKey;
-            TitleKey = titleKey;
-            IconPaths = iconPaths;
-            Version = version;
-            LicenceOption = licenceOption;
-            ConnectivityRequirement = connectivityRequirement;
         }
-
-        public string TooltipTextKey { get; }
-
-        public string TitleKey { get; }
-
-        /// <summary>
-        /// The icon's path, followed by "|Name=path" entries for the icon's other sizes.
-        /// </summary>
-        public string IconPaths { get; }
-
-        public string Version { get; }
-
-        public string LicenceOption { get; }
-
-        public ConnectivityRequirement ConnectivityRequirement { get; }
     }
 }

@@ -24,14 +24,7 @@ namespace ZenteRix.Api.Presentation.ViewModels
         private bool processorsRegistered;
 
         protected WorkQueueUpdateableViewModelBase(IComponentResolver componentResolver)
-            : base(componentResolver.Resolve<ILogger>(), componentResolver.Resolve<ISignalBus>(), componentResolver.Resolve<IAtlasMetrics>(),
-                componentResolver.Resolve<IAtlasEnvironmentInfoProvider>(), componentResolver.Resolve<IDialogProvider>(),
-                componentResolver.Resolve<IContextMenuManager>(), componentResolver.Resolve<IShutdownProcessRegistry>(),
-                componentResolver.Resolve<IActiveDisplayManager>(), componentResolver.Resolve<IDispatcherSchedulerProvider>(),
-                componentResolver.Resolve<ISessionService>(), componentResolver.Resolve<IWorkbookService>(),
-                componentResolver.Resolve<IDisplayPropertiesController>(), componentResolver.Resolve<IParameterSetProvider>(),
-                componentResolver.Resolve<IParameterSetProviderCacheService>(), componentResolver.Resolve<IParameterPropertiesController>(),
-                componentResolver.Resolve<IWindowLoader>())
+            : base(componentResolver)
         {
             var schedulers = componentResolver.Resolve<IDispatcherSchedulerProvider>();
             workQueue = new WorkQueue(() => schedulers.Dispatcher);

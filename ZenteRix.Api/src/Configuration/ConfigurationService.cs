@@ -39,10 +39,10 @@ namespace ZenteRix.Api.Configuration
             }
         }
 
-        public void RegisterDefaultValue<T>(string category, string subCategory, string name, T value, bool saveChanges)
+        public void RegisterDefaultValue<T>(string category, string subCategory, string name, T value, bool persistDefaultValue)
         {
             RegisterDefaultValue(category, subCategory, name, value);
-            if (saveChanges)
+            if (persistDefaultValue)
             {
                 SaveChanges();
             }

@@ -13,9 +13,9 @@ namespace ZenteRix.Api.Configuration
         void RegisterDefaultValue<T>(string category, string subCategory, string name, T value);
 
         /// <summary>
-        /// Registers the default; with saveChanges the settings are saved at once.
+        /// Registers the default; with persistDefaultValue the settings are saved at once.
         /// </summary>
-        void RegisterDefaultValue<T>(string category, string subCategory, string name, T value, bool saveChanges);
+        void RegisterDefaultValue<T>(string category, string subCategory, string name, T value, bool persistDefaultValue);
 
         bool TryGetStringValue(string category, string subCategory, string name, out string value);
 

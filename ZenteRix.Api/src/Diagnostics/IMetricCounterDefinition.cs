@@ -9,13 +9,6 @@ namespace ZenteRix.Api.Diagnostics
 
         string Name { get; }
 
-        string Description { get; }
-
-        /// <summary>
-        /// Whether the counter is kept apart for each instance that counts (false: one counter for the program).
-        /// </summary>
-        bool IsMultiInstance { get; }
-
         string Unit { get; }
     }
 }

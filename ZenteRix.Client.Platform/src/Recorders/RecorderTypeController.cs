@@ -11,19 +11,18 @@ namespace ZenteRix.Client.Platform.Recorders
     public sealed class RecorderTypeController : IRecorderTypeController
     {
         private readonly List<IRecorder> recorders = new List<IRecorder>();
+        private readonly Type recorderType;
 
         public RecorderTypeController(Guid id, string name, Type recorderType)
         {
             Id = id;
             Name = name;
-            RecorderType = recorderType;
+            this.recorderType = recorderType;
         }
 
         public Guid Id { get; }
 
         public string Name { get; }
-
-        public Type RecorderType { get; }
 
         public IEnumerable<IRecorder> Recorders
         {
@@ -41,7 +40,7 @@ namespace ZenteRix.Client.Platform.Recorders
         /// </summary>
         public bool IsTypeOf(IRecorder recorder)
         {
-            return string.Equals(recorder.RegistrationId, Id.ToString(), StringComparison.OrdinalIgnoreCase) || RecorderType.IsInstanceOfType(recorder);
+            return string.Equals(recorder.RegistrationId, Id.ToString(), StringComparison.OrdinalIgnoreCase) || recorderType.IsInstanceOfType(recorder);
         }
 
         public void Add(IRecorder recorder)

@@ -293,7 +293,7 @@ namespace ZenteRix.Tests.ClientPlatform
             var configurationName = "hostc-config-" + Guid.NewGuid().ToString("N");
             using var clientSession = SessionManager.CreateSessionManager().CreateSession(connection, SessionKey.NewKey(), "Run 7", new DateTime(2024, 5, 1), "Session");
             var session = clientSession.Session;
-            UseLicensedWriter(session);
+            P101.RecorderJobTests.UseLicensedWriter(session);
             var configuration = ConfigurationSetManager.CreateConfigurationSetManager().Create(connection, configurationName, "host test");
             configuration.AddConversion(RationalConversion.CreateSimple1To1Conversion("speedConversion", "kph", "%5.1f"));
             configuration.AddGroup(new ApplicationGroup("Chassis", "Chassis"));
@@ -305,25 +305,6 @@ namespace ZenteRix.Tests.ClientPlatform
             session.LapCollection.Add(new Lap(Start, 1, 0, "Out lap", false));
             session.AddChannelData(1, Start, 10, Enumerable.Range(0, 10).SelectMany(i => BitConverter.GetBytes((short)(i * 10))).ToArray());
             session.Flush();
-        }
-
-        private static void UseLicensedWriter(Session session)
-        {
-            const BindingFlags all = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
-            var assembly = typeof(Session).Assembly;
-            var context = typeof(Session).GetProperty("SessionChannelContext", all).GetValue(session);
-            var refusing = context.GetType().GetProperty("PrimaryChannelDataWriter").GetValue(context);
-            var writerType = assembly.GetType("PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders.ChannelDataWriter");
-            object Field(string name) => writerType.GetField(name, all).GetValue(refusing);
-            var writer = Activator.CreateInstance(writerType, all, null, new[]
-            {
-                session, Field("periodicDataProvider"), Field("rowDataProvider"), Field("synchroDataProvider"), Field("subSampledDataProvider"),
-                Field("memoryManager"), Field("sessionMetaDataDal"), Field("scalarDataProvider"),
-            }, null);
-            var contextType = assembly.GetType("PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders.SessionChannelContext");
-            var reader = context.GetType().GetProperty("PrimaryChannelDataReader").GetValue(context);
-            var licensed = contextType.GetMethod("CreateLocalPrimary").Invoke(null, new[] { reader, writer });
-            typeof(Session).GetMethod("SetChannelContext", all).Invoke(session, new[] { licensed });
         }
     }
 }

@@ -13,22 +13,16 @@ namespace ZenteRix.Platform.Presentation.Wpf.UserControls.FolderBrowser
         private bool isSelected;
         private bool isLoading;
 
-        public FolderTreeNodeViewModel(string name, string path, bool dataSourcePath, FolderType folderType)
+        public FolderTreeNodeViewModel(string name, string path, FolderType folderType)
         {
             Name = name;
             Path = path;
-            IsDataSourcePath = dataSourcePath;
             FolderType = folderType;
         }
 
         public string Name { get; }
 
         public string Path { get; }
-
-        /// <summary>
-        /// Whether the folder is a data source of its own (its sessions are listed), rather than a folder leading to one.
-        /// </summary>
-        public bool IsDataSourcePath { get; }
 
         public FolderType FolderType { get; }
 

@@ -9,7 +9,7 @@ namespace ZenteRix.Platform.Presentation.Wpf.UserControls.FolderBrowser
     {
         public IFolderTreeNodeViewModel Create(string name, string path, bool dataSourcePath, FolderType folderType)
         {
-            return new FolderTreeNodeViewModel(name, path, dataSourcePath, folderType);
+            return new FolderTreeNodeViewModel(name, path, folderType);
         }
     }
 }

@@ -96,36 +96,5 @@ namespace ZenteRix.Platform.Presentation.Wpf.UserControls.VerticalColorBar
 
             return starts;
         }
-
-        /// <summary>
-        /// Shows the colour bar of the title the user chose and tells the display; an unknown title is reported and changes
-        /// nothing.
-        /// </summary>
-        public void SelectColorBar(string title)
-        {
-            var model = colorBarProvider.GetColorBarModel(title);
-            if (model == null)
-            {
-                dialogProvider.ShowErrorMessageBox($"The colour bar '{title}' does not exist.");
-                return;
-            }
-
-            SetColorBarViewModel(colorBarProvider.CreateColorBarViewModel(model));
-            dispatcherSchedulerProvider.Dispatcher.Schedule(() => ColorBarChanged?.Invoke(this, title));
-        }
-
-        /// <summary>
-        /// Hides or shows the values of the segment at the index and tells the display.
-        /// </summary>
-        public void SetSegmentHidden(int index, bool hidden)
-        {
-            if (ColorBarViewModel == null || index < 0 || index >= ColorBarViewModel.Segments.Count)
-            {
-                return;
-            }
-
-            ColorBarViewModel.Segments[index].IsHidden = hidden;
-            dispatcherSchedulerProvider.Dispatcher.Schedule(() => SegmentVisibilityChanged?.Invoke(this, EventArgs.Empty));
-        }
     }
 }

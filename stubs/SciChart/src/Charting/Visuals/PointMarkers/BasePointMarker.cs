@@ -12,7 +12,6 @@ namespace SciChart.Charting.Visuals.PointMarkers
     public abstract class BasePointMarker : Control, IDisposable
     {
         private readonly List<Point> batchCenters = new List<Point>();
-        private IRenderContext2D batchContext;
 
         /// <summary>
         /// The series the marker is drawn for.
@@ -28,7 +27,6 @@ namespace SciChart.Charting.Visuals.PointMarkers
         /// </summary>
         public virtual void BeginBatch(IRenderContext2D context, Color? strokeColor, Color? fillColor)
         {
-            batchContext = context;
             batchCenters.Clear();
         }
 
@@ -41,15 +39,6 @@ namespace SciChart.Charting.Visuals.PointMarkers
             {
                 batchCenters.Add(new Point(x, y));
             }
-        }
-
-        /// <summary>
-        /// Draws the batch's points and ends the batch.
-        /// </summary>
-        public virtual void EndBatch(IRenderContext2D context)
-        {
-            Draw(context ?? batchContext, batchCenters.ToArray());
-            batchCenters.Clear();
         }
 
         public abstract void Draw(IRenderContext2D context, IEnumerable<Point> centers);
@@ -65,7 +54,6 @@ namespace SciChart.Charting.Visuals.PointMarkers
         public virtual void Dispose()
         {
             batchCenters.Clear();
-            batchContext = null;
         }
     }
 }
