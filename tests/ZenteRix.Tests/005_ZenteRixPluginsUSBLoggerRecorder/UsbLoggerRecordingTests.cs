@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reactive.Concurrency;
 using System.Threading;
 using MELRONIX.DataPlatforms.DataRecorder.SqlRace;
 using MELRONIX.DataPlatforms.USB.Logger.Recorder;
@@ -37,9 +36,9 @@ namespace ZenteRix.Tests.P005
             // One frame (version 1) of one empty quad: the session holds no data.
             File.WriteAllBytes(Path.Combine(folder, "log1.BIN"), [0, 1, 0, 0, 0, 1, .. new byte[142]]);
             var logger = new SecuILoggerToAtlasILogger(new Logger(nameof(UsbLoggerRecordingTests)));
-            var dependencies = new RecorderBaseDependencies(new Schedulers(), new RecorderConfigurationService(), new SignalBus());
+            var dependencies = new RecorderBaseDependencies(new P056.TcpListenerRecordingTests.Schedulers(), new RecorderConfigurationService(), new SignalBus());
             var factory = new UsbLoggerRecorderFactory(logger, new SqlRaceRecorderFactory(logger), new ProcessingServiceBuilder(), new ProgressUpdater(logger));
-            using var recorder = new UsbLoggerRecorder(logger, dependencies, factory, new Schedulers(), new LegacySettings(folder),
+            using var recorder = new UsbLoggerRecorder(logger, dependencies, factory, new P056.TcpListenerRecordingTests.Schedulers(), new LegacySettings(folder),
                 new FileSystemProvider(), null, null);
             recorder.Initialise();
             Assert.True(SpinWait.SpinUntil(() => recorder.IsInitialised, 10_000));
@@ -67,19 +66,6 @@ namespace ZenteRix.Tests.P005
             }
 
             public void GetValue(string subKey, string registryKey, out string value) => value = folder;
-        }
-
-        private sealed class Schedulers : ISchedulerProvider
-        {
-            public IScheduler Dispatcher => CurrentThreadScheduler.Instance;
-
-            public IScheduler BackgroundDispatcher => TaskPoolScheduler.Default;
-
-            public IScheduler NewThread => NewThreadScheduler.Default;
-
-            public IScheduler TaskPool => TaskPoolScheduler.Default;
-
-            public IScheduler Default => DefaultScheduler.Instance;
         }
     }
 }

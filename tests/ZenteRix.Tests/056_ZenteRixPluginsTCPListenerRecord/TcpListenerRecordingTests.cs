@@ -189,7 +189,7 @@ namespace ZenteRix.Tests.P056
             stream.Write(message, 0, message.Length);
         }
 
-        private sealed class Schedulers : ISchedulerProvider
+        internal sealed class Schedulers : ISchedulerProvider
         {
             public IScheduler Dispatcher => CurrentThreadScheduler.Instance;
 

@@ -286,7 +286,7 @@ namespace ZenteRix.Tests.ClientPlatform
             return set;
         }
 
-        private static void WriteSession(string file)
+        internal static void WriteSession(string file)
         {
             Core.Initialize();
             var connection = $"DbEngine=SQLite;Data Source={file};Pooling=False";

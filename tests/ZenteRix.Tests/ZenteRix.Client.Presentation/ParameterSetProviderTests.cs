@@ -5,9 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
-using PRIDETIX.SqlRace.Domain;
-using PRIDETIX.SqlRace.Enumerators;
-using SELNEVO.Core;
 using Xunit;
 using ZenteRix.Api;
 using ZenteRix.Api.Core.Diagnostics;
@@ -184,7 +181,7 @@ namespace ZenteRix.Tests.ClientPresentation
         private static ICompositeSessionContainerController LoadSessionFile(IContainer container, ICompositeSessionContainerController set)
         {
             var file = Path.Combine(Directory.CreateTempSubdirectory("hostp-").FullName, "run.ssndb");
-            WriteSession(file);
+            ClientPlatform.SessionLoadingTests.WriteSession(file);
             var sessionService = container.Resolve<ISessionService>();
             var loaded = new ManualResetEventSlim();
             sessionService.CompositeSessionLoaded += (s, e) => loaded.Set();
@@ -196,26 +193,6 @@ namespace ZenteRix.Tests.ClientPresentation
             Assert.True(sessionService.QueueSessionLoadRequest(request, new List<string>()));
             Assert.True(loaded.Wait(TimeSpan.FromSeconds(60)));
             return set;
-        }
-
-        private static void WriteSession(string file)
-        {
-            Core.Initialize();
-            var connection = $"DbEngine=SQLite;Data Source={file};Pooling=False";
-            var configurationName = "hostp-config-" + Guid.NewGuid().ToString("N");
-            using var clientSession = SessionManager.CreateSessionManager().CreateSession(connection, SessionKey.NewKey(), "Run 8", new DateTime(2024, 5, 1), "Session");
-            var session = clientSession.Session;
-            P101.RecorderJobTests.UseLicensedWriter(session);
-            var configuration = ConfigurationSetManager.CreateConfigurationSetManager().Create(connection, configurationName, "host test");
-            configuration.AddConversion(RationalConversion.CreateSimple1To1Conversion("speedConversion", "kph", "%5.1f"));
-            configuration.AddGroup(new ApplicationGroup("Chassis", "Chassis"));
-            configuration.AddChannel(new Channel(1, "vCar", Interval, DataType.Signed16Bit, ChannelDataSourceType.Periodic));
-            configuration.AddParameter(new Parameter("vCar:Chassis", "vCar", "car speed", 400, 0, 400, 0, 0, 0xFFFF, 0,
-                "speedConversion", new List<string>(), 1u, "Chassis"));
-            configuration.Commit();
-            session.UseLoggingConfigurationSet(configurationName);
-            session.AddChannelData(1, Start, 10, Enumerable.Range(0, 10).SelectMany(i => BitConverter.GetBytes((short)(i * 10))).ToArray());
-            session.Flush();
         }
     }
 }
