@@ -90,8 +90,8 @@ namespace ZenteRix.Plugins.TelraVex
             telraVexConfigurationService.RegisterDefaults();
 
             // The recorder and its editor share TelraVex.UniqueId, which is what pairs them.
-            recordersService.Register<TelraVex>(TelraVex.UniqueId, Resources.RecorderName);
-            recorderEditorService.Register<TelraVexView, TelraVexViewModel>(TelraVex.UniqueId, "NTR");
+            recordersService.Register<Recorder.TelraVex>(Recorder.TelraVex.UniqueId, Resources.RecorderName);
+            recorderEditorService.Register<TelraVexView, TelraVexViewModel>(Recorder.TelraVex.UniqueId, "NTR");
 
              // The connections settings page appears under the category and subcategory supplied
              // by the configuration service.

@@ -86,6 +86,7 @@ namespace ZenteRix.Graphics.Renderer
                 case SwapChainSubSystem.WindowsFormsDirect3D:
                     return new WindowsFormsDirect3DSwapChain(logger, graphicsOptions, renderer);
                 case SwapChainSubSystem.WpfDrawingContext:
+                case SwapChainSubSystem.Wpf:
                     return new WpfDrawingContextSwapChain(logger, graphicsOptions, renderer);
             }
 

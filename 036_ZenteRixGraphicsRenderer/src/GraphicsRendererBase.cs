@@ -51,7 +51,7 @@ namespace ZenteRix.Graphics.Renderer
         private Event frontBufferRenderPending;
         /// <summary>
         /// Non-null while an invalidation is in progress; holding at most one callback is what
-        /// makes a second Invalidate report Pending instead of starting again.
+        /// makes a second Invalidate report Invalidated instead of starting again.
         /// </summary>
         private Action<InvalidationStatus> invalidationStatusCallback;
         private bool isDisabled;
@@ -320,7 +320,7 @@ namespace ZenteRix.Graphics.Renderer
 
                 if (invalidationStatusCallback != null)
                 {
-                    completeAction(InvalidationStatus.InProgress);
+                    completeAction(InvalidationStatus.Invalidated);
                     return false;
                 }
 
@@ -546,7 +546,7 @@ namespace ZenteRix.Graphics.Renderer
                     ForceRedraw();
                 }
             }
-            else if (status == InvalidationStatus.InProgress)
+            else if ((status == InvalidationStatus.InProgress) || (status == InvalidationStatus.Invalidated))
             {
                 Scheduler.Schedule(SchedulerProvider.BackgroundDispatcher, ForceRedraw);
             }
@@ -626,7 +626,8 @@ namespace ZenteRix.Graphics.Renderer
 
             var result = false;
 
-            if (renderType.HasFlag(RenderType.RenderGraphics))
+            // An item changed on demand draws in the graphics layer.
+            if (renderType.HasFlag(RenderType.RenderGraphics) || renderType.HasFlag(RenderType.OnDemand))
             {
                 try
                 {

@@ -208,6 +208,7 @@ namespace ZenteRix.Graphics.Wpf
                         CreateContent<GraphicsWin32HwndContent>(this);
                     break;
                 case SwapChainSubSystem.WpfDrawingContext:
+                case SwapChainSubSystem.Wpf:
                     if (!(Content is DrawingContextContent))
                         CreateContent<DrawingContextContent>(this);
                     break;

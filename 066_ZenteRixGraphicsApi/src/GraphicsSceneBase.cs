@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Autofac;
 using ZenteRix.Api.Configuration;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Diagnostics;
@@ -56,6 +57,21 @@ namespace ZenteRix.Graphics.Api
             GraphicsFactory = graphicsFactory;
 
             this.performanceSettingsProvider = performanceSettingsProvider;
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="GraphicsSceneBase"/> class with its services taken from the
+        /// program's main container, for a scene built without them.
+        /// </summary>
+        protected GraphicsSceneBase()
+        {
+            var container = AtlasAutofacModule.MainModule.Container;
+            Logger = container.Resolve<ILogger>();
+            SchedulerProvider = container.Resolve<IDispatcherSchedulerProvider>();
+            GraphicsPresenter = container.Resolve<IGraphicsPresenter>();
+            GraphicsFactory = container.Resolve<IGraphicsFactory>();
+
+            this.performanceSettingsProvider = container.Resolve<IPerformanceSettingsProvider>();
         }
 
         #endregion Constructors and Destructors

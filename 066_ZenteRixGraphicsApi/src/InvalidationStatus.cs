@@ -9,6 +9,12 @@ namespace ZenteRix.Graphics.Api
         Complete,
         Error,
         Shutdown,
-        Disabled
+        Disabled,
+
+        /// <summary>
+        /// The renderer is already invalidated: an invalidation was running when this one was
+        /// asked for, so this request was not drawn and the caller asks again if it still needs it.
+        /// </summary>
+        Invalidated
     }
 }

@@ -11,6 +11,12 @@ namespace ZenteRix.Graphics.Api
         None = 0x0,
         RenderGraphics = 0x1,
         RenderInteractiveGraphics = 0x2,
-        All = RenderGraphics | RenderInteractiveGraphics
+        All = RenderGraphics | RenderInteractiveGraphics,
+
+        /// <summary>
+        /// The item changed on the user's demand (a handle dragged, a placer opened or closed): the
+        /// renderer redraws the graphics layer it draws in.
+        /// </summary>
+        OnDemand = 0x4
     }
 }

@@ -11,6 +11,11 @@ namespace ZenteRix.Graphics.Api
         ImageSourceDirect3D,
         Win32HwndDirect3D,
         WindowsFormsDirect3D,
-        WpfDrawingContext
+        WpfDrawingContext,
+
+        /// <summary>
+        /// Presented by WPF: drawn through the WPF drawing context.
+        /// </summary>
+        Wpf
     }
 }

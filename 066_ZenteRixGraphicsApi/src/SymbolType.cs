@@ -14,6 +14,7 @@ namespace ZenteRix.Graphics.Api
         ClosedArrowHead,
         OpenArrowHead,
         FilledArrowHead,
-        Square
+        Square,
+        LargePoint
     }
 }

@@ -15,5 +15,11 @@ namespace SELNEVO.Core
         AfterEnd = 0x8,
         Incomplete = 0x10,
         Interpolated = 0x20,
+
+        /// <summary>
+        /// The value is the last sample before the time asked for, held: no sample of the parameter
+        /// falls at that time.
+        /// </summary>
+        DataOld = 0x40,
     }
 }

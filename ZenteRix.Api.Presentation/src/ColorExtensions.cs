@@ -61,6 +61,23 @@ namespace ZenteRix
             return Color.FromArgb(color.A, color.R, color.G, color.B);
         }
 
+        /// <summary>
+        /// Black or white, whichever reads better as text on the colour.
+        /// </summary>
+        public static Color ToComplementaryTextColor(this Color color)
+        {
+            var luminance = 0.299 * color.R + 0.587 * color.G + 0.114 * color.B;
+            return luminance >= 128 ? Colors.Black : Colors.White;
+        }
+
+        /// <summary>
+        /// The colour a solid brush paints with; transparent for any other brush.
+        /// </summary>
+        public static Color ExtractColor(this Brush brush)
+        {
+            return brush is SolidColorBrush solid ? solid.Color : Colors.Transparent;
+        }
+
         public static System.Drawing.Color ToDrawingColor(this AtlasColor color)
         {
             return System.Drawing.Color.FromArgb(color.A, color.R, color.G, color.B);

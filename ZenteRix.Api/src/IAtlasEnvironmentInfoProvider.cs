@@ -22,5 +22,10 @@ namespace ZenteRix.Api
         string AtlasBuildVersion { get; }
 
         string SQLRaceBuildVersion { get; }
+
+        /// <summary>
+        /// The root folder of the earlier (ATLAS 9) installation, beside this version's folder.
+        /// </summary>
+        string Atlas9RootPath => System.IO.Path.Combine(DorroTorAppliedTechnologiesRootFolder, "ATLAS 9");
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace ZenteRix.Api
 {
     /// <summary>
@@ -14,5 +16,10 @@ namespace ZenteRix.Api
         /// True only when a licence for this machine is held, a team is chosen and the option is enabled in it.
         /// </summary>
         bool ValidateLicenceOption(string licenceOption);
+
+        /// <summary>
+        /// The consortiums the licence names (a new list each call); empty when there is no valid licence.
+        /// </summary>
+        IList<IConsortium> GetLicenceConsortiums();
     }
 }

@@ -31,6 +31,42 @@ namespace ZenteRix.Api
         /// <summary>
         /// The raw samples as stored.
         /// </summary>
-        RawDataSample
+        RawDataSample,
+
+        /// <summary>
+        /// At each time, the sample there or the value interpolated between the samples around it.
+        /// </summary>
+        ActualOrInterpolate,
+
+        /// <summary>
+        /// Samples at times kept in step with the lap marks (a fixed-rate grid from a lap's start): the sample at each
+        /// time or the value interpolated there, as <see cref="ActualOrInterpolate"/>.
+        /// </summary>
+        LapMarkSync = ActualOrInterpolate,
+
+        /// <summary>
+        /// At each time, the value the data holds there (held between samples).
+        /// </summary>
+        Smooth,
+
+        /// <summary>
+        /// The largest sample within each time's interval.
+        /// </summary>
+        Max,
+
+        /// <summary>
+        /// The largest sample within each time's interval, not interpolated.
+        /// </summary>
+        SmoothNoInterpolate,
+
+        /// <summary>
+        /// The first sample within each time's interval, else the previous value.
+        /// </summary>
+        ActualOrPrevious,
+
+        /// <summary>
+        /// The sample at each time, else the previous value.
+        /// </summary>
+        ActualForOrPrevious
     }
 }

@@ -14,6 +14,15 @@ namespace ZenteRix.Api
         }
 
         /// <summary>
+        /// A change of the value of the thing with the identifier.
+        /// </summary>
+        public ValueChangedEventArgs(Guid identifier, T oldValue, T newValue)
+            : this(oldValue, newValue)
+        {
+            Identifier = identifier;
+        }
+
+        /// <summary>
         /// A change whose earlier value is not told (OldValue is the default).
         /// </summary>
         public ValueChangedEventArgs(T newValue)
@@ -24,5 +33,10 @@ namespace ZenteRix.Api
         public T OldValue { get; }
 
         public T NewValue { get; }
+
+        /// <summary>
+        /// The identifier of the thing whose value changed; empty when the sender did not tell it.
+        /// </summary>
+        public Guid Identifier { get; }
     }
 }

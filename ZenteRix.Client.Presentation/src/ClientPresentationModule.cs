@@ -3,6 +3,7 @@ using ZenteRix.Api;
 using ZenteRix.Api.Model;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Presentation;
+using ZenteRix.Api.Presentation.AxisMapping;
 using ZenteRix.Api.Presentation.Dialogs;
 using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Presentation.FilterProviders;
@@ -17,6 +18,7 @@ using ZenteRix.Api.Presentation.Workbooks;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces.Page;
 using ZenteRix.Client.Presentation.Appearance;
+using ZenteRix.Client.Presentation.AxisMapping;
 using ZenteRix.Client.Presentation.Clipboard;
 using ZenteRix.Client.Presentation.Data.Parameters;
 using ZenteRix.Client.Presentation.Dialogs;
@@ -50,12 +52,15 @@ namespace ZenteRix.Client.Presentation
         protected override void Load(ContainerBuilder builder)
         {
             builder.RegisterType<DisplayRegistry>().As<IDisplayRegistry>().AsSelf().SingleInstance();
+            builder.RegisterType<XAxisMappingSelector>().As<IXAxisMappingSelector>().SingleInstance();
             builder.RegisterType<DisplayFactory>().As<IDisplayFactory>().SingleInstance();
             builder.RegisterType<ActiveDisplayManager>().As<IActiveDisplayManager>().SingleInstance();
             builder.RegisterType<PageService>().As<IPageService>().SingleInstance();
             builder.RegisterType<MenuManager>().As<IMenuRegistry, IMenuManager>().SingleInstance();
             builder.RegisterType<ToolbarRegistry>().As<IToolbarRegistry>().SingleInstance();
             builder.RegisterType<SelectedParameterPresenterRegistry>().As<ISelectedParameterPresenterRegistry>().SingleInstance();
+            // One a parameter browser: the browser's view model disposes of its controller.
+            builder.RegisterType<ParameterBrowserController>().As<IParameterBrowserController>();
             builder.RegisterType<RecorderEditorService>().As<IRecorderEditorService>().SingleInstance();
             builder.RegisterType<ContextMenuManager>().As<IContextMenuManager>().SingleInstance();
             builder.RegisterType<DialogProvider>().As<IDialogProvider>().SingleInstance();

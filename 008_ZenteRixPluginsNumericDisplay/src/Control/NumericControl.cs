@@ -13,6 +13,7 @@ using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Model;
+using ZenteRix.Api.Presentation.Views;
 using ZenteRix.Api.Status;
 using ZenteRix.Api.Work;
 using ZenteRix.Platform.Presentation.Wpf.WindowsForms;
@@ -1547,6 +1548,23 @@ namespace ZenteRix.Plugins.NumericDisplay.Control
             {
                 this.numericControlUpdater.EnqueueRedrawWork();
             }
+        }
+
+        /// <summary>
+        /// Marks the coming paint as the one the queue asked for and has the control repaint on its own thread; the
+        /// paint reports the end of the redraw back to the queue. A control with no window yet gets no paint, so the
+        /// redraw ends at once.
+        /// </summary>
+        private void ProcessRedrawWork()
+        {
+            this.redrawRequestedViaWorkQueue = true;
+            if (!IsHandleCreated || IsDisposed)
+            {
+                OnRedrawComplete();
+                return;
+            }
+
+            BeginInvoke(new Action(Invalidate));
         }
 
         /// <summary>

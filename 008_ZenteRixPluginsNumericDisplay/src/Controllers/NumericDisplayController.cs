@@ -9,6 +9,7 @@ using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Core.System;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Data.Parameters;
+using ZenteRix.Api.Data.Request;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;

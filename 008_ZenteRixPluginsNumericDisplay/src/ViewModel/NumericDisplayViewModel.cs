@@ -30,7 +30,7 @@ using System.Windows.Input;
 
 namespace ZenteRix.Plugins.NumericDisplay.ViewModel
 {
-    internal sealed class NumericDisplayViewModel : WorkQueueUpdateableViewModelBase, INumericDisplayViewModel, IAutomationServiceProvider<INumericDisplayService>
+    internal sealed class NumericDisplayViewModel : WorkQueueUpdateableViewModelBase, INumericDisplayViewModel, IAutomationServiceProvider<INumericDisplayService>, INumericProperties
     {
         private static readonly ThicknessConverter ThicknessConverter = new ThicknessConverter();
         private static readonly Thickness DefaultPaddingThickness = new Thickness(1,0,1,0);
@@ -791,7 +791,7 @@ namespace ZenteRix.Plugins.NumericDisplay.ViewModel
         {
             // Pending work is cancelled first so no queued item runs against the view or
             // controller after they are disposed below.
-            CancelWorkQueues(cancelPendingWork: true);
+            CancelWorkQueues(true);
 
             // This stops the view updating before event handlers and the controller go away.
             View?.ShouldUpdate(false);

@@ -702,7 +702,7 @@ namespace ZenteRix.Plugins.F1Timeline.CanvasManagerAndItems
             else
             {
                 // We've merely clicked on the body, which makes it the active one.
-                signalBus.Send(new Api.Signals.SetActiveSetAssociation(setNumber));
+                signalBus.Send(new Api.Data.Sessions.SetActiveSetAssociation(setNumber));
             }
         }
 

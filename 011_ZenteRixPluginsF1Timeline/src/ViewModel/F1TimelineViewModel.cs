@@ -343,7 +343,7 @@ namespace ZenteRix.Plugins.F1Timeline.ViewModel
 
         private void HandleCompareModeSignal(TimelineCompareModeSignal signal)
         {
-            compareSetManager.UpdateCompareMode(signal.Data.Container, signal.Data.Mode);
+            compareSetManager.UpdateCompareMode(signal.Data.CompositeSessionContainerController, signal.Data.SessionCompareMode);
         }
 
         #endregion
@@ -358,7 +358,7 @@ namespace ZenteRix.Plugins.F1Timeline.ViewModel
         {
             // With no session in the signal the active display's primary session is used; if
             // neither exists the next line throws.
-            var compositeSession = signal.Data.CompositeSession ?? GetCompositeSessionControllerForActiveDisplay();
+            var compositeSession = signal.Data.CompositeSessionController ?? GetCompositeSessionControllerForActiveDisplay();
 
             var containerId = compositeSession.CompositeSessionContainerInstanceIdentifier;
             var container = sessionService.CompositeSessionContainerControllers.FirstOrDefault(cssc =>
@@ -391,23 +391,23 @@ namespace ZenteRix.Plugins.F1Timeline.ViewModel
 
         private void HandleMoveToLap(TimelineMoveToLapSignal signal)
         {
-            MoveToLap(signal.Data.LapId, signal.Data.SessionKey, signal.Data.Session);
+            MoveToLap(signal.Data.LapId, signal.Data.SessionKey, signal.Data.CompositeSessionController);
         }
 
         private void HandleMoveToLaps(TimelineMoveToLapsSignal signal)
         {
-            MoveToLaps(signal.Data.StartLapId, signal.Data.StartLapSessionKey, signal.Data.EndLapId, signal.Data.EndLapSessionKey,
-                signal.Data.Session);
+            MoveToLaps(signal.Data.FirstLapId, signal.Data.FirstSessionKey, signal.Data.LastLapId, signal.Data.LastSessionKey,
+                signal.Data.CompositeSessionController);
         }
 
         private void HandleMoveToTime(TimelineSetCursorSignal signal)
         {
-            MoveToTime(signal.Data.Point, signal.Data.Session);
+            MoveToTime(signal.Data.Time, signal.Data.CompositeSessionController);
         }
 
         private void HandleMoveToTimeBase(TimelineMoveToTimeBaseSignal signal)
         {
-            MoveToTimeBase(signal.Data.StartTime, signal.Data.EndTime, signal.Data.Session);
+            MoveToTimeBase(signal.Data.StartTime, signal.Data.EndTime, signal.Data.CompositeSessionController);
         }
 
         #endregion
@@ -416,7 +416,7 @@ namespace ZenteRix.Plugins.F1Timeline.ViewModel
 
         private void HandleSessionOffsetSignal(TimelineSessionOffsetSignal signal)
         {
-            compareSetManager.UpdateSessionOffset(signal.Data.Container, signal.Data.Session, signal.Data.Offset);
+            compareSetManager.UpdateSessionOffset(signal.Data.CompositeSessionContainerController, signal.Data.CompositeSessionController, signal.Data.Offset);
         }
 
         #endregion

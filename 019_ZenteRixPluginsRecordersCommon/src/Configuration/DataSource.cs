@@ -5,6 +5,7 @@ namespace ZenteRix.Plugins.Recorders.Common.Configuration
     /// </summary>
     public enum DataSource
     {
-        Periodic
+        Periodic,
+        NETWORK
     }
 }

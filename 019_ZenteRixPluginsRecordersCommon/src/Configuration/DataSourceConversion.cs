@@ -11,7 +11,9 @@ namespace ZenteRix.Plugins.Recorders.Common.Configuration
     {
         private static readonly Dictionary<DataSource, ChannelDataSourceType> DataSourceConversions = new Dictionary<DataSource, ChannelDataSourceType>
         {
-            {DataSource.Periodic, ChannelDataSourceType.Periodic}
+            {DataSource.Periodic, ChannelDataSourceType.Periodic},
+            // Values received over the network land as samples of a periodic channel.
+            {DataSource.NETWORK, ChannelDataSourceType.Periodic}
         };
 
         /// <summary>

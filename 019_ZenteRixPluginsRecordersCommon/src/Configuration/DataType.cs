@@ -14,6 +14,7 @@ namespace ZenteRix.Plugins.Recorders.Common.Configuration
         Double,
         UShort,
         UInt,
-        TripleFloat
+        TripleFloat,
+        STRING
     }
 }

@@ -21,6 +21,8 @@ namespace ZenteRix.Plugins.Recorders.Common.Configuration
                 { DataType.Float, PRIDETIX.SqlRace.Enumerators.DataType.FloatingPoint32Bit },
                 { DataType.TripleFloat, PRIDETIX.SqlRace.Enumerators.DataType.TripleFloatingPoint32Bit },
                 { DataType.Double, PRIDETIX.SqlRace.Enumerators.DataType.Double },
+                // A text value is carried as the 32-bit unsigned number that its text conversion looks up.
+                { DataType.STRING, PRIDETIX.SqlRace.Enumerators.DataType.Unsigned32Bit },
             };
 
         private static readonly Dictionary<PRIDETIX.SqlRace.Enumerators.DataType, DataType> SqlRaceDataTypeConversions =

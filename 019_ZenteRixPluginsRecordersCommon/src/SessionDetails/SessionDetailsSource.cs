@@ -27,7 +27,19 @@ namespace ZenteRix.Plugins.Recorders.Common.SessionDetails
         [Description("Automatically On All")]
         AutomaticallyOnAll,
         [Description("Manual On All")]
-        ManualOnAll
+        ManualOnAll,
+        [Description("Incident")]
+        Incident,
+        [Description("Event")]
+        Event,
+        [Description("Release")]
+        Release,
+        [Description("VSC")]
+        VSC,
+        [Description("VSC/VPC")]
+        VSC_VPC,
+        [Description("ECU")]
+        Ecu
 
     }
 }

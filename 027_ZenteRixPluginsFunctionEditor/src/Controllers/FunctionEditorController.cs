@@ -10,7 +10,6 @@ using ZenteRix.Api;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Functions;
-using ZenteRix.Api.Data.Functions.Fdl;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Dialogs;
 using ZenteRix.Api.Presentation.Views;

@@ -1,5 +1,4 @@
 using System;
-using ZenteRix.Api.Input;
 
 namespace ZenteRix.Plugins.ExportData.Input
 {

@@ -1,4 +1,5 @@
 using ZenteRix.Api;
+using ZenteRix.Platform.Presentation.Wpf;
 using ZenteRix.Plugins.ExportData.Interfaces;
 using ZenteRix.Plugins.ExportData.Model;
 

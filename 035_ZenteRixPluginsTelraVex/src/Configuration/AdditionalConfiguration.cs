@@ -42,10 +42,10 @@ internal class AdditionalConfiguration
     {
         var groupChannelDefinitions = new List<ChannelDefinition>
         {
-            new(Properties.Resources.RunId, "Run Id", "Run Id", DataType.INT32),
-            new(Properties.Resources.RaceId, "Race Id", "Race Id", DataType.INT32),
-            new(Properties.Resources.RunType, "Run Type", "Run Type", DataType.INT32),
-            new(Properties.Resources.SeriesId, "Series Id", "Series Id", DataType.INT32),
+            new(Properties.Resources.RunId, "Run Id", "Run Id", DataType.Int),
+            new(Properties.Resources.RaceId, "Race Id", "Race Id", DataType.Int),
+            new(Properties.Resources.RunType, "Run Type", "Run Type", DataType.Int),
+            new(Properties.Resources.SeriesId, "Series Id", "Series Id", DataType.Int),
             new(Properties.Resources.VehicleId, "Vehicle Id", "Vehicle Id", DataType.STRING)
         };
         // These entries are added before ProcessConfiguration so it finds them and uses their "%d"
@@ -67,13 +67,13 @@ internal class AdditionalConfiguration
     {
         var groupChannelDefinitions = new List<ChannelDefinition>
         {
-            new(Properties.Resources.Flag, "Flag", "Flag", DataType.INT32),
+            new(Properties.Resources.Flag, "Flag", "Flag", DataType.Int),
             new(Properties.Resources.Lap, "Current Lap", "Current Lap", DataType.STRING),
             new(Properties.Resources.LeaderLap, "Leader Lap", "Leader Lap",
-                DataType.INT32),
+                DataType.Int),
             new(Properties.Resources.ElapsedTime, "Elapsed Time", "Elapsed Time",
-                DataType.INT32),
-            new(Properties.Resources.LapsRemaining, "Laps Remaining", "Laps Remaining", DataType.INT32),
+                DataType.Int),
+            new(Properties.Resources.LapsRemaining, "Laps Remaining", "Laps Remaining", DataType.Int),
             new(Properties.Resources.TimeRemaining, "Time Remaining", "Time Remaining", DataType.STRING),
             new(Properties.Resources.TotalEntries, "Total Entries", "Total Entries", DataType.STRING),
             new(Properties.Resources.ActiveEntries, "Active Entries", "Active Entries", DataType.STRING)
@@ -104,7 +104,7 @@ internal class AdditionalConfiguration
             {
                 this.logger.Information($"Adding New ELBETIA Parameters: {parameter}");
                 // Every new parameter uses its own name as identifier, name and description.
-                var channelDef = new ChannelDefinition(parameter, parameter, parameter, DataType.UINT32);
+                var channelDef = new ChannelDefinition(parameter, parameter, parameter, DataType.UInt);
                 channelDataDetails.Add(channelDef);
             }
 
@@ -149,13 +149,13 @@ internal class AdditionalConfiguration
                     {
                         // Whatever DataType the definition declares, the stored parameter is
                         // always UINT32 with an 8-bit field at bit 0.
-                        ByteOrder = ByteOrder.BIG_ENDIAN,
+                        ByteOrder = ByteOrder.MsbFirst,
                         Conversion = BuildConversion(channelDef.Identifier),
                         Description = channelDef.Description,
                         Format = channelInfo.Format,
                         Mask = uint.MaxValue,
                         Name = channelDef.Name,
-                        DataType = DataType.UINT32,
+                        DataType = DataType.UInt,
                         DataSource = DataSource.NETWORK,
                         Frequency = 1.0f,
                         NumBits = 8,
@@ -200,7 +200,7 @@ internal class AdditionalConfiguration
             {
                 Name = $"{parameterName}_TextConversion",
                 Formula = null,
-                Type = ConversionType.TEXT,
+                Type = ConversionType.Text,
                 Values = new double[] {0, 1, 2, 3},
                 StringValues = new[] {"-", "Cup", "NXS", "Trucks"},
                 DefaultValue = "-"
@@ -209,7 +209,7 @@ internal class AdditionalConfiguration
             {
                 Name = $"{parameterName}_TextConversion",
                 Formula = null,
-                Type = ConversionType.TEXT,
+                Type = ConversionType.Text,
                 Values = new double[] {0, 1, 2, 3},
                 StringValues = new[] {"-", "Practice", "Qualifying", "Race"},
                 DefaultValue = "-"
@@ -218,7 +218,7 @@ internal class AdditionalConfiguration
             {
                 Name = $"{parameterName}_TextConversion",
                 Formula = null,
-                Type = ConversionType.TEXT,
+                Type = ConversionType.Text,
                 Values = new double[] {0, 1, 2, 3, 4, 5, 6, 7, 8},
                 StringValues = new[] {"-", "Green", "Yellow", "Red", "Checker", "-", "Stop", "-", "Warmup"},
                 DefaultValue = "-"
@@ -228,7 +228,7 @@ internal class AdditionalConfiguration
                 Name = $"{parameterName}_RationalConversion",
                 Formula = null,
                 StringValues = null,
-                Type = ConversionType.POINT_SLOPE,
+                Type = ConversionType.Rational,
                 Values = new double[] {0, 1, 0, 0, 0, 1}
             }
         };

@@ -116,8 +116,7 @@ internal class BaseConfiguration
                 }
                 else
                 {
-                    // This branch sets Channel, not ChannelId.
-                    ci.Channel = channelId++;
+                    ci.ChannelId = channelId++;
                     ChannelInfo[definition.Identifier] = ci;
                 }
             }

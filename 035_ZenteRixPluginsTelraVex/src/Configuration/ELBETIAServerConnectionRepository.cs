@@ -47,7 +47,7 @@ namespace ZenteRix.Plugins.TelraVex.Configuration
         {
             try
             {
-                var directory = fileSystemProvider.GetDirectoryPath(filePath);
+                var directory = fileSystemProvider.GetDirectoryName(filePath);
                 // The folder is created first so that saving to a new location does not fail.
                 fileSystemProvider.CreateFolder(directory);
 

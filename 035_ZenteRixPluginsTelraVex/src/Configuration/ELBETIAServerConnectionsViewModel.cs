@@ -5,6 +5,7 @@ namespace ZenteRix.Plugins.TelraVex.Configuration
     using System.Linq;
     using System.Windows.Input;
     using ZenteRix.Api.Configuration;
+    using ZenteRix.Api.Extensions;
     using ZenteRix.Api.Presentation.Commands;
     using ZenteRix.Api.Presentation.ViewModels;
     using ZenteRix.Plugins.TelraVex.Interfaces;

@@ -11,8 +11,9 @@ namespace ZenteRix.Plugins.TelraVex.Constants
         // Same tag that ServerConnection reads through Resources.MessageTypeJsonTag.
         public const string TypeProperty = "msgType_t";
 
-        // Same key that ServerConnection reads through Resources.Timestamp.
-        public const string TimestampProperty = "Timestamp";
+        // Nanoseconds since midnight of the message's data; the Unix-millisecond send time that
+        // ServerConnection reads for the day offset is under Resources.Timestamp.
+        public const string TimestampProperty = "time_t";
 
         public const string IdProperty = "id_t";
 

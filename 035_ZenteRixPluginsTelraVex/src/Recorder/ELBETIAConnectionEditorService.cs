@@ -22,7 +22,7 @@ namespace ZenteRix.Plugins.TelraVex.Recorder
         public void OpenElbetiaConnectionEditor(INASCARServerConnection elbetiaServerConnection = null)
         {
             viewService.OpenDialogWindow(Resources.ServerConnectionEditorIdentity,
-                new Parameter<INASCARServerConnection>(elbetiaServerConnection));
+                new Api.Presentation.Views.Parameter<INASCARServerConnection>(elbetiaServerConnection));
         }
     }
 }

@@ -45,10 +45,10 @@ namespace ZenteRix.Plugins.HistogramDisplay.Model {
         /// at zero.
         /// </summary>
         public void Refresh(ISampleDataResult dataResult, ICompositeSessionController compositeSession, Boolean inGenericXAxisMode, ISignalQueue signalQueue) {
-            ParameterValues parameterValues = dataResult.Result;
+            ISampleData parameterValues = dataResult.Result;
             IDataRange expectedDataRange = dataResult.Request.DataRange;
 
-            Int64[] timestamps = parameterValues.Timestamp;
+            Int64[] timestamps = parameterValues.Timestamps;
             Double[] data = parameterValues.Data;
             DataStatusType[] dataValueStatus = parameterValues.DataStatus;
 

@@ -65,7 +65,7 @@ namespace ZenteRix.Plugins.HistogramDisplay.Services
                 {
                     // Count mode copies each bin's own percentage; any other mode copies the
                     // aggregated one.
-                    var percentage = displayMode == HistogramDisplayMode.Count
+                    var percentage = displayMode == HistogramDisplayMode.Spectral
                         ? percentages.Percentage
                         : percentages.AggregatedPercentage;
                     array2[index2++] = percentage + "%";

@@ -43,7 +43,7 @@ namespace ZenteRix.Plugins.HistogramDisplay.Services
                 double yAxisValue;
                 double labelsValue;
 
-                if (mode == HistogramDisplayMode.Count)
+                if (mode == HistogramDisplayMode.Spectral)
                 {
                     yAxisValue = bins[binIndex].Absolute;
                     labelsValue = bins[binIndex].Percentage;

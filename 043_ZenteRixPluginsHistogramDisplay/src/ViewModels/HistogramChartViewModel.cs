@@ -9,9 +9,11 @@ using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Request;
 using ZenteRix.Api.Data.Sessions;
+using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Input;
 using ZenteRix.Api.Presentation.ViewModels;
+using ZenteRix.Platform.Presentation.Wpf;
 using ZenteRix.Plugins.HistogramDisplay.Enums;
 using ZenteRix.Plugins.HistogramDisplay.Factories;
 using ZenteRix.Plugins.HistogramDisplay.Helpers;
@@ -41,7 +43,7 @@ namespace ZenteRix.Plugins.HistogramDisplay.ViewModels
         /// Sentinel returned by FindIndex when no series view model matches an identifier.
         /// </summary>
         private const int NotFound = -1;
-        private static readonly Type[] SupportedDragDropTypes = { typeof(Atlas.Platform.Presentation.Wpf.DraggedParameters) };
+        private static readonly Type[] SupportedDragDropTypes = { typeof(Platform.Presentation.Wpf.DraggedParameters) };
         private readonly IDispatcherSchedulerProvider dispatcherSchedulerProvider;
         private readonly IHistogramSeriesProcessor histogramSeriesProcessor;
         private readonly ISeriesViewModelFactory seriesViewModelFactory;
@@ -352,7 +354,7 @@ namespace ZenteRix.Plugins.HistogramDisplay.ViewModels
         /// </summary>
         public void RefreshLabels()
         {
-            if (this.LabelFormat == LabelFormat.Off)
+            if (this.LabelFormat == LabelFormat.None)
             {
                 return;
             }
@@ -383,8 +385,8 @@ namespace ZenteRix.Plugins.HistogramDisplay.ViewModels
 
                 if (seriesIndex != NotFound)
                 {
-                    this.seriesViewModels.RemoveWhere(a => a.Identifier == identifier);
-                    this.RenderableSeriesViewModels.RemoveWhere(a => a.StackedGroupId == seriesIndex.ToString());
+                    this.seriesViewModels.RemoveAll(a => a.Identifier == identifier);
+                    this.RenderableSeriesViewModels.RemoveAll(a => a.StackedGroupId == seriesIndex.ToString());
                     this.OnPropertyChanged(nameof(this.RenderableSeriesViewModels));
                 }
             });
@@ -529,7 +531,7 @@ namespace ZenteRix.Plugins.HistogramDisplay.ViewModels
             return !this.RenderableSeriesViewModels.Any()
                    || !this.seriesViewModels.Any()
                    || !this.ChartLabels.Any()
-                   && this.LabelFormat != LabelFormat.Off;
+                   && this.LabelFormat != LabelFormat.None;
         }
 
         private void RenderExistingSeries(

@@ -50,7 +50,7 @@ namespace ZenteRix.Plugins.HistogramDisplay.ViewModels
     /// <summary>
     ///     Histogram display view model.
     /// </summary>
-    internal sealed class HistogramDisplayViewModel : DisplayViewModelBase, IHistogramDisplayViewModel
+    internal sealed class HistogramDisplayViewModel : DisplayViewModelBase, IHistogramDisplayViewModel, IUpdateable
     {
         private static readonly Type[] SupportedDragDropTypes = new[] { typeof(DraggedParameters) };
 
@@ -783,7 +783,7 @@ namespace ZenteRix.Plugins.HistogramDisplay.ViewModels
                 false,
                 this.ContextMenuCycleXAxisModesCommand));
 
-            if (this.xAxisMappingsController.XAxisMappings.Count > 0)
+            if (this.xAxisMappingsController.XAxisMappings.Count() > 0)
             {
                 foreach (var adapter in this.xAxisMappingsController.XAxisMappings)
                 {

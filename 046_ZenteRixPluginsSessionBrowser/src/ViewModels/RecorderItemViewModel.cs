@@ -152,7 +152,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
       signalBus.Send(new RemoveRecorderFromWorkbook(Model.InstanceIdentifier));
     }
 
-    private string GetCompositeSessionItem(IGrouping<CompositeSessionContainerIdentifier, IRecorderMappingItem> group)
+    private string GetCompositeSessionItem(IGrouping<Guid, IRecorderMappingItem> group)
     {
       var compositeSessionContainerController = sessionService.CompositeSessionContainerControllers.FirstOrDefault(c => c.InstanceIdentifier == group.Key);
       if (compositeSessionContainerController == null)

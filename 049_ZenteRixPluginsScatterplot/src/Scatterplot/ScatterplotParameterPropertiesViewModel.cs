@@ -59,7 +59,22 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
             // This is built once per instance from the shared static table. Changing that table
             // affects every panel.
             SortComparer = new OrderedCategorySortComparer(OrderedCategories);
+            Color = parameterController.Color.ToMediaColor();
+            Units = parameterController.Units;
+            SubscribeToEvents();
         }
+
+        /// <summary>
+        /// The parameter's colour, kept in step with the controller's.
+        /// </summary>
+        [Browsable(false)]
+        public Color Color { get; set; }
+
+        /// <summary>
+        /// The parameter's units, kept in step with the controller's and put back by Reset.
+        /// </summary>
+        [Browsable(false)]
+        public string Units { get; set; }
 
         [LocalizedCategory(nameof(PresentationResources.PropertyCategoryGeneral), typeof(PresentationResources))]
         [LocalizedDisplayName(nameof(PresentationResources.PropertyNameFormatString), typeof(PresentationResources))]
@@ -615,6 +630,38 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
             defaultUnits = ParameterController.Units;
             defaultWarningMaximum = ParameterController.WarningMaximum;
             defaultWarningMinimum = ParameterController.WarningMinimum;
+        }
+
+        private void SubscribeToEvents()
+        {
+            ParameterController.ColorChanged += HandleColorChanged;
+            ParameterController.CriticalMaximumChanged += HandleCriticalMaximumChanged;
+            ParameterController.CriticalMinimumChanged += HandleCriticalMinimumChanged;
+            ParameterController.DisplayMaximumChanged += HandleDisplayMaximumChanged;
+            ParameterController.DisplayMinimumChanged += HandleDisplayMinimumChanged;
+            ParameterController.IsHiddenChanged += HandleIsHiddenChanged;
+            ParameterController.ShowCriticalLimitsChanged += HandleShowCriticalLimitsChanged;
+            ParameterController.ShowUnitsChanged += HandleShowUnitsChanged;
+            ParameterController.ShowWarningLimitsChanged += HandleShowWarningLimitsChanged;
+            ParameterController.UnitsChanged += HandleUnitsChanged;
+            ParameterController.WarningMaximumChanged += HandleWarningMaximumChanged;
+            ParameterController.WarningMinimumChanged += HandleWarningMinimumChanged;
+        }
+
+        private void UnsubscribeFromEvents()
+        {
+            ParameterController.ColorChanged -= HandleColorChanged;
+            ParameterController.CriticalMaximumChanged -= HandleCriticalMaximumChanged;
+            ParameterController.CriticalMinimumChanged -= HandleCriticalMinimumChanged;
+            ParameterController.DisplayMaximumChanged -= HandleDisplayMaximumChanged;
+            ParameterController.DisplayMinimumChanged -= HandleDisplayMinimumChanged;
+            ParameterController.IsHiddenChanged -= HandleIsHiddenChanged;
+            ParameterController.ShowCriticalLimitsChanged -= HandleShowCriticalLimitsChanged;
+            ParameterController.ShowUnitsChanged -= HandleShowUnitsChanged;
+            ParameterController.ShowWarningLimitsChanged -= HandleShowWarningLimitsChanged;
+            ParameterController.UnitsChanged -= HandleUnitsChanged;
+            ParameterController.WarningMaximumChanged -= HandleWarningMaximumChanged;
+            ParameterController.WarningMinimumChanged -= HandleWarningMinimumChanged;
         }
 
         private void HandleColorChanged(object sender, ValueChangedEventArgs<AtlasColor> eventArgs)

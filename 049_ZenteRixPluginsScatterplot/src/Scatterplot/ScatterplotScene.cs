@@ -1295,7 +1295,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
     /// the loop until something invalidates again.
     /// </summary>
     private void OnRenderingComplete(InvalidationStatus status) {
-      if (status == InvalidationStatus.Success) {
+      if (status == InvalidationStatus.Complete) {
        signalQueue.Enqueue(new InvalidateGraphics());
       }
     }

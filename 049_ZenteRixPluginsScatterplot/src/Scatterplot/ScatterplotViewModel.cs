@@ -65,7 +65,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
     /// (GetPropertyValue/SetPropertyValue); most setters persist the value and then push it to the
     /// Scene or the data controller, which hold working copies that must be kept in step.
     /// </summary>
-    internal sealed class ScatterplotViewModel : DisplayViewModelBase, IScatterplotViewModel, IPrintableDisplayViewModel
+    internal sealed class ScatterplotViewModel : DisplayViewModelBase, IScatterplotViewModel, IPrintableDisplayViewModel, IUpdateable
     {
         private readonly IScatterplotPrintOptionsService scatterplotPrintOptionsService;
 
@@ -148,6 +148,16 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
         public IEnumerable<PrintOption> PrintOptions => printOptions;
 
         public string PrintTitle => Title ?? "";
+
+        /// <summary>
+        /// True while the user drags on the scene: a zoom box being drawn or the reference line being moved.
+        /// </summary>
+        private bool IsDragging { get; set; }
+
+        /// <summary>
+        /// The number of samples the scene shows across (the width of its plot), as the scene reports it.
+        /// </summary>
+        private int SampleCount { get; set; }
 
         public ScatterplotPrintOptionsViewModel ScatterplotPrintOptionsViewModel =>
             scatterplotPrintOptionsService.ScatterplotPrintOptionsViewModel;
@@ -574,7 +584,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
         public AtlasColor[] DisplaySetColors
         {
             // An empty array is the default when the model has no stored colours.
-            get => GetPropertyValue([]);
+            get => GetPropertyValue<AtlasColor[]>([]);
             set => SetPropertyValue(DisplaySetColors, value);
         }
 
@@ -1000,7 +1010,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
                 else
                 {
                     var panningState = CompositeSessionContainerController.PannerState();
-                    if (panningState == PanningState.MovingBackward || panningState == PanningState.MovingForward)
+                    if (panningState == PanningState.Playing_Backwards || panningState == PanningState.Playing_Forwards)
                     {
                         var endTime = session.Timebase.End;
                         // Worked example: End = 10,000 and interval = 2,000 give the range [8,000,
@@ -1331,7 +1341,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
                     LivePrivateTimebaseInterval = session.Timebase.Length;
                 }
 
-                if (panningState == PanningState.MovingBackward || panningState == PanningState.MovingForward)
+                if (panningState == PanningState.Playing_Backwards || panningState == PanningState.Playing_Forwards)
                 {
                     var end = session.Timebase.End;
                     var start = end - LivePrivateTimebaseInterval;
@@ -1575,7 +1585,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
                 // The range is narrowed to the private window only while panning live and once a
                 // window has been captured (non-zero). Worked example: End = 5,000 and interval =
                 // 1,000 request [4,000, 5,000].
-                if ((panningState == PanningState.MovingBackward || panningState == PanningState.MovingForward) && LivePrivateTimebaseInterval != 0)
+                if ((panningState == PanningState.Playing_Backwards || panningState == PanningState.Playing_Forwards) && LivePrivateTimebaseInterval != 0)
                 {
                     dataRange = new DataRange(dataRange.End - LivePrivateTimebaseInterval, dataRange.End);
                 }
@@ -2148,6 +2158,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
 
         private void HandleInteractionModeChanged(object sender, InteractionMode interactionMode)
         {
+            IsDragging = interactionMode == InteractionMode.ZoomingWithZoomBox || interactionMode == InteractionMode.DraggingReferenceLine;
             switch (interactionMode)
             {
                 case InteractionMode.Normal:
@@ -2880,7 +2891,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
             foreach (var displaySetId in invalidDisplaySets)
             {
                 logger.Error(
-                    $"Removing best fit lines for scatterplot {Model.Title} on page {Model.ParentIdentity} for display set {displaySetId}. Reopen #68836 if there is no good reason why best fit lines should be out of sync with display sets.");
+                    $"Removing best fit lines for scatterplot {Model.Title} on page {Display.ParentIdentity} for display set {displaySetId}. Reopen #68836 if there is no good reason why best fit lines should be out of sync with display sets.");
                 Scene.RemoveDisplaySetBestFitLines(displaySetId, true);
             }
 

@@ -467,6 +467,10 @@ namespace ZenteRix.Graphics.Api.Extensions
                         graphics.Draw(x - halfSize, y, x + halfSize, y, colour);
                         graphics.Draw(x, y - halfSize, x, y + halfSize, colour);
                         break;
+                    case SymbolType.LargePoint:
+                        // A point drawn as a filled square, larger than the plus of Point.
+                        graphics.FillRectangle(x - halfSize, y - halfSize, x + halfSize, y + halfSize, colour);
+                        break;
                     default:
                         // Reached only by SymbolType values that are not listed here.
                         throw new NotImplementedException();
@@ -566,6 +570,7 @@ namespace ZenteRix.Graphics.Api.Extensions
                 // Point shares the smallest half size with SmallPlus.
                 case SymbolType.Point:             sizeHalf = 1; break;
                 case SymbolType.Plus:              sizeHalf = 2; break;
+                case SymbolType.LargePoint:        sizeHalf = 2; break;
                 default: throw new NotImplementedException();
             }
             // If the DPI scaling rounds a small half size down to 0, the symbol collapses to a

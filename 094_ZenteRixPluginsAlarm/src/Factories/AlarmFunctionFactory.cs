@@ -98,11 +98,11 @@ namespace ZenteRix.Plugins.Alarm.Factories
                 case LogicOperatorType.And:
                     return $"({primary} && {secondary})";
                 case LogicOperatorType.AndNot:
-                    return $"({primary} && not{secondary})";
+                    return $"({primary} && !{secondary})";
                 case LogicOperatorType.Or:
                     return $"({primary} || {secondary})";
                 case LogicOperatorType.OrNot:
-                    return $"({primary} || not{secondary})";
+                    return $"({primary} || !{secondary})";
                 case LogicOperatorType.Xor:
                     return $"({primary} != {secondary})";
                 case LogicOperatorType.XorNot:

@@ -22,6 +22,12 @@ namespace ZenteRix.Api.Presentation.Dialogs
         /// </summary>
         void ShowErrorMessageBox(string message, string title, System.Windows.Window owner) => ShowErrorMessageBox(message, title, owner, true);
 
+        /// <summary>
+        /// As the four-argument form, under the program's title (the main window's).
+        /// </summary>
+        void ShowErrorMessageBox(string message, System.Windows.Window owner, bool setOwned) =>
+            ShowErrorMessageBox(message, System.Windows.Application.Current?.MainWindow?.Title ?? string.Empty, owner, setOwned);
+
         DialogResult ShowYesNoMessageBox(string message);
 
         DialogResult ShowYesNoMessageBox(string message, string title);

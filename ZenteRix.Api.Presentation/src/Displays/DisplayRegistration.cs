@@ -20,5 +20,7 @@ namespace ZenteRix.Api.Presentation.Displays
         public Type ViewModelType { get; set; }
 
         public DisplayCommandRegistration MenuRegistration { get; set; }
+
+        public DisplayCapabilities Capabilities { get; set; }
     }
 }

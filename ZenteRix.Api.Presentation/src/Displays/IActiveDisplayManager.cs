@@ -14,6 +14,21 @@ namespace ZenteRix.Api.Presentation.Displays
 
         event EventHandler<ScopeIdentityEventArgs> ActivePageChanged;
 
+        /// <summary>
+        /// The active display was removed (closed); there is no active display now.
+        /// </summary>
+        event EventHandler ActiveDisplayRemoved;
+
+        /// <summary>
+        /// A dialog on the active display was opened or closed.
+        /// </summary>
+        event EventHandler<OverlayOnActiveDisplayChangedEventArgs> DialogOpenOnActiveDisplayChanged;
+
+        /// <summary>
+        /// Whether a dialog is open on the active display.
+        /// </summary>
+        bool IsDialogOpenOnActiveDisplay { get; }
+
         IDisplayViewModel GetActiveDisplay();
 
         /// <summary>
@@ -34,6 +49,11 @@ namespace ZenteRix.Api.Presentation.Displays
         IXAxisMappingAdapter GetActiveDisplayXAxisMappingAdapter();
 
         bool IsActivePage(IScopeIdentity pageScopeIdentity);
+
+        /// <summary>
+        /// Whether the display of the scope is the active one.
+        /// </summary>
+        bool IsActiveDisplay(IScopeIdentity displayScopeIdentity);
 
         /// <summary>
         /// Forgets the page when it is the active one (it is being closed).

@@ -19,5 +19,7 @@ namespace ZenteRix.Api.Presentation.Displays
         Type ViewModelType { get; }
 
         DisplayCommandRegistration MenuRegistration { get; }
+
+        DisplayCapabilities Capabilities { get; }
     }
 }

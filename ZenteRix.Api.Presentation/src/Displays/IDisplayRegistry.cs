@@ -16,13 +16,18 @@ namespace ZenteRix.Api.Presentation.Displays
         void RegisterMenu(string displayType, string name, string description, string iconUri);
 
         /// <summary>
-        /// The toolbar button that opens a display of the type.
+        /// The toolbar button that opens a display of the type; a button that is not visible is not put on the toolbar.
         /// </summary>
-        void RegisterToolbar(string displayType, string name, string description, string iconUri, bool isHidden);
+        void RegisterToolbar(string displayType, string name, string description, string iconUri, bool visible);
 
         void RegisterDisplayProperties<TPropertiesViewModel>(string displayType);
 
         void RegisterParameterProperties<TPropertiesViewModel>(string displayType);
+
+        /// <summary>
+        /// Records what the display type can take part in; its registration reports it.
+        /// </summary>
+        void RegisterCapabilities(string displayType, DisplayCapabilities capabilities);
 
         IDisplayRegistration GetRegistration(string displayType);
 

@@ -15,6 +15,12 @@ namespace ZenteRix.Api.Presentation.Input
         /// </summary>
         void RegisterKeyInputHandler(Guid commandId, EventHandler<KeyInputInfo> handler, bool isGlobal);
 
+        /// <summary>
+        /// Registers a handler that runs only for a key that came to this service's own display (the one with the
+        /// focus), not for every display that registered the command.
+        /// </summary>
+        void RegisterSingleDisplayKeyInputHandler(Guid commandId, EventHandler<KeyInputInfo> handler);
+
 
         /// <summary>
         /// Raised before a key goes to the command handlers; a handler that sets IsSuppressed keeps the key

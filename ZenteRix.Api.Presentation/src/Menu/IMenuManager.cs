@@ -24,5 +24,10 @@ namespace ZenteRix.Api.Presentation.Menu
         /// Enables or disables the registered item at the path; a path with no registered item is passed over.
         /// </summary>
         void SetIsEnabled(bool isEnabled, params string[] path);
+
+        /// <summary>
+        /// Ticks or unticks the registered item at the path; a path with no registered item is passed over.
+        /// </summary>
+        void SetIsChecked(bool isChecked, params string[] path);
     }
 }

@@ -21,6 +21,12 @@ namespace ZenteRix.Api.Presentation.ParameterProperties
             string parameterPropertiesViewName);
 
         /// <summary>
+        /// Shows the parameter properties view for these parameters of a session (not shown on a display), with the
+        /// settings the workbook keeps for them.
+        /// </summary>
+        void ShowParameterProperties(IReadOnlyList<IParameter> parameters, PropertyLevel propertyLevel, string parameterPropertiesViewName);
+
+        /// <summary>
         /// Shows the parameter properties view for these parameters (any sequence of them).
         /// </summary>
         void ShowParameterProperties(IEnumerable<IParameterController> parameterControllers, PropertyLevel propertyLevel,

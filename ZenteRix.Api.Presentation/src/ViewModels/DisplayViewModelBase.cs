@@ -117,6 +117,12 @@ namespace ZenteRix.Api.Presentation.ViewModels
         public bool IsParameterSetSynchedWithSession { get; private set; }
 
         /// <summary>
+        /// What the display does when a property of its model is set from outside it (for every display of its
+        /// type), by property name.
+        /// </summary>
+        protected IDictionary<string, Action> PropertyEvents { get; } = new Dictionary<string, Action>();
+
+        /// <summary>
         /// Recalculates the display's calculated parameters: its data is read again.
         /// </summary>
         public void ForceRefreshCalculatedParameters()
@@ -213,6 +219,22 @@ namespace ZenteRix.Api.Presentation.ViewModels
         /// </summary>
         public System.Windows.Input.ICommand PrintPreviewDisplayCommand => GetCommandSignalCommand("PrintPreviewDisplay");
 
+        /// <summary>
+        /// Prints the display through <see cref="SystemPrintDisplayCommand"/> when its handler is registered.
+        /// </summary>
+        protected void ExecuteSystemPrintDialogCommand()
+        {
+            SystemPrintDisplayCommand?.Execute(null);
+        }
+
+        /// <summary>
+        /// Shows the display's print preview through <see cref="PrintPreviewDisplayCommand"/> when its handler is registered.
+        /// </summary>
+        protected void ExecutePrintCommand()
+        {
+            PrintPreviewDisplayCommand?.Execute(null);
+        }
+
         protected IAtlasMetrics Metrics { get; }
 
         protected IAtlasEnvironmentInfoProvider AtlasEnvironmentInfoProvider { get; }
@@ -241,6 +263,12 @@ namespace ZenteRix.Api.Presentation.ViewModels
         /// The primary session of the display's set; null when there is none.
         /// </summary>
         public ICompositeSessionController PrimaryCompositeSession => CompositeSessionContainerController?.PrimaryCompositeSession;
+
+        /// <summary>
+        /// The composite sessions of the display's set; empty when the display has no set.
+        /// </summary>
+        public IReadOnlyList<ICompositeSessionController> CompositeSessions =>
+            CompositeSessionContainerController?.CompositeSessions ?? Array.Empty<ICompositeSessionController>();
 
         /// <summary>
         /// Sets the display's properties to their first values in a new model: the base stores the background colour.
@@ -387,6 +415,10 @@ namespace ZenteRix.Api.Presentation.ViewModels
             if (workbookDisplayPropertyChanged.Data.DisplayType == Key)
             {
                 NotifyPropertyChanged(workbookDisplayPropertyChanged.Data.PropertyName);
+                if (PropertyEvents.TryGetValue(workbookDisplayPropertyChanged.Data.PropertyName, out var propertyEvent))
+                {
+                    propertyEvent();
+                }
             }
         }
 

@@ -100,6 +100,14 @@ namespace ZenteRix.Api.Presentation.ViewModels
         protected CompositeDisposable Disposables { get; } = new CompositeDisposable();
 
         /// <summary>
+        /// Gives the recorder its SQL Race connection as it is now, before a change that starts or stops what it records.
+        /// </summary>
+        protected void SaveSqlRaceConfig()
+        {
+            Recorder.SetSQLRaceConnectionString();
+        }
+
+        /// <summary>
         /// Tells bindings that the recorder's state (and what follows from it) changed.
         /// </summary>
         protected void NotifyRecorderStateChanged()

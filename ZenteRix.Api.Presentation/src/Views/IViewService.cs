@@ -38,9 +38,9 @@ namespace ZenteRix.Api.Presentation.Views
 
         /// <summary>
         /// Opens the registered window with its view model resolved with these constructor arguments, or activates it when
-        /// it is open.
+        /// it is open; returns the window (null when none could be made).
         /// </summary>
-        void OpenOrActivateWindow(string name, params Parameter[] viewModelParameters);
+        System.Windows.Window OpenOrActivateWindow(string name, params Parameter[] viewModelParameters);
 
         /// <summary>
         /// Closes the open windows whose view model is a <typeparamref name="TViewModel"/> that matches.

@@ -22,6 +22,12 @@ namespace ZenteRix.Api.AxisMapping
         IEnumerable<IXAxisMappingAdapter> XAxisMappings { get; }
 
         /// <summary>
+        /// The mapping after the one given in <see cref="XAxisMappings"/>, the first after the last; the first when the one
+        /// given is not among them.
+        /// </summary>
+        IXAxisMappingAdapter GetNextXAxisMapping(IXAxisMappingAdapter xAxisMapping);
+
+        /// <summary>
         /// The mapping applied to the set.
         /// </summary>
         IXAxisMappingInstance GetXAxisMappingInstanceFor(IXAxisMappingAdapter xAxisMapping, ICompositeSessionContainerController compositeSessionContainerController);

@@ -15,6 +15,7 @@ namespace ZenteRix.Api.Configuration
     {
         private readonly object gate = new object();
         private readonly string file;
+        private bool dirty;
         private readonly Dictionary<(string, string, string), Setting> values = new Dictionary<(string, string, string), Setting>();
         private readonly Dictionary<(string, string, string), Setting> defaults = new Dictionary<(string, string, string), Setting>();
         private readonly Dictionary<(string, string, string), Dictionary<string, Dictionary<string, string>>> instances =
@@ -81,6 +82,7 @@ namespace ZenteRix.Api.Configuration
             lock (gate)
             {
                 values[(category, subCategory, name)] = ToSetting(name, value);
+                dirty = true;
             }
 
             if (saveChanges)
@@ -139,6 +141,7 @@ namespace ZenteRix.Api.Configuration
                 }
 
                 details[key] = value;
+                dirty = true;
             }
 
             if (saveChanges)
@@ -154,6 +157,7 @@ namespace ZenteRix.Api.Configuration
                 if (instances.TryGetValue((category, subCategory, multiInstanceName), out var named))
                 {
                     named.Remove(instanceName);
+                    dirty = true;
                 }
             }
         }
@@ -186,12 +190,26 @@ namespace ZenteRix.Api.Configuration
             }
         }
 
+        public void MarkAsDirty()
+        {
+            lock (gate)
+            {
+                dirty = true;
+            }
+        }
+
+        /// <summary>
+        /// Writes the settings when they changed since they were read or last written (or when there is no file
+        /// yet), then tells <see cref="ConfigurationSaved"/>.
+        /// </summary>
         public void SaveChanges()
         {
             XElement document;
             lock (gate)
             {
-                document = new XElement("Configuration",
+                var unchanged = !dirty && File.Exists(file);
+                dirty = false;
+                document = unchanged ? null : new XElement("Configuration",
                     values.Select(v => new XElement("Setting",
                         new XAttribute("Category", v.Key.Item1),
                         new XAttribute("SubCategory", v.Key.Item2),
@@ -206,12 +224,21 @@ namespace ZenteRix.Api.Configuration
                         n.Value.Select(d => new XElement("Detail", new XAttribute("Key", d.Key), new XAttribute("Value", d.Value ?? string.Empty)))))));
             }
 
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            document.Save(file);
+            if (document != null)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(file));
+                document.Save(file);
+            }
+
             ConfigurationSaved?.Invoke(this, EventArgs.Empty);
         }
 
         public event EventHandler ConfigurationSaved;
+
+        /// <summary>
+        /// The settings are read once, when the service is made; nothing reads them again, so this is not raised.
+        /// </summary>
+        public event EventHandler ConfigurationRefreshed;
 
         private Setting Find(string category, string subCategory, string name)
         {
@@ -265,6 +292,8 @@ namespace ZenteRix.Api.Configuration
                         (string)detail.Attribute("Key"), (string)detail.Attribute("Value"));
                 }
             }
+
+            dirty = false;
         }
     }
 }

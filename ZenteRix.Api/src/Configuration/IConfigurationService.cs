@@ -42,8 +42,18 @@ namespace ZenteRix.Api.Configuration
         void SaveChanges();
 
         /// <summary>
+        /// Tells that settings changed that <see cref="SaveChanges"/> is to write.
+        /// </summary>
+        void MarkAsDirty();
+
+        /// <summary>
         /// Raised after the settings were saved.
         /// </summary>
         event EventHandler ConfigurationSaved;
+
+        /// <summary>
+        /// Raised after the settings were read again.
+        /// </summary>
+        event EventHandler ConfigurationRefreshed;
     }
 }

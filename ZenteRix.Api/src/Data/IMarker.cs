@@ -24,5 +24,23 @@ namespace ZenteRix.Api.Data
         /// Whether the marker lives only in memory (not stored with the session).
         /// </summary>
         bool IsTransient { get; }
+
+        /// <summary>
+        /// The marker's start; a marker whose times are fixed refuses a new one.
+        /// </summary>
+        new long? StartTimestamp
+        {
+            get => ((IInterval)this).StartTimestamp;
+            set => throw new InvalidOperationException("The marker's times cannot be changed.");
+        }
+
+        /// <summary>
+        /// The marker's end; a marker whose times are fixed refuses a new one.
+        /// </summary>
+        new long? EndTimestamp
+        {
+            get => ((IInterval)this).EndTimestamp;
+            set => throw new InvalidOperationException("The marker's times cannot be changed.");
+        }
     }
 }

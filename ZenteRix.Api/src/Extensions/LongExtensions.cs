@@ -13,9 +13,9 @@ namespace ZenteRix.Api.Extensions
         }
 
         /// <summary>
-        /// A time in nanoseconds from the epoch date as a date and time.
+        /// A time in nanoseconds from the epoch date (without one, from the start of day one) as a date and time.
         /// </summary>
-        public static DateTime ToDateTime(this long nanoseconds, DateTime epoch)
+        public static DateTime ToDateTime(this long nanoseconds, DateTime epoch = default)
         {
             return epoch.AddTicks(nanoseconds / 100);
         }

@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Linq;
 
 namespace ZenteRix.Api.Extensions
 {
@@ -13,6 +14,14 @@ namespace ZenteRix.Api.Extensions
         public static int ToInt(this string text, int defaultValue)
         {
             return int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out var value) ? value : defaultValue;
+        }
+
+        /// <summary>
+        /// The text without its white-space characters.
+        /// </summary>
+        public static string RemoveWhitespace(this string text)
+        {
+            return new string(text.Where(c => !char.IsWhiteSpace(c)).ToArray());
         }
     }
 }

@@ -24,7 +24,7 @@ namespace ZenteRix.Api.Extensions
             return ((long)(timeOfDay.Ticks * 100)).ToTimeString(decimals);
         }
 
-        public static string ToTimeString(this long nanoseconds, int decimals)
+        public static string ToTimeString(this long nanoseconds, int decimals = 3)
         {
             var span = TimeSpan.FromTicks(Math.Abs(nanoseconds) / 100);
             var seconds = (span.Seconds + span.Milliseconds / 1000.0 + (span.Ticks % TimeSpan.TicksPerMillisecond) / (double)TimeSpan.TicksPerSecond)

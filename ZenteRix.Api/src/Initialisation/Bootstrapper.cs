@@ -7,6 +7,7 @@ using Autofac;
 using Autofac.Core;
 using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Configuration;
+using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Autofac;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
@@ -62,6 +63,7 @@ namespace ZenteRix.Api.Initialisation
             OnRegisterTransientTypes(containerBuilder);
 
             Container = containerBuilder.Build();
+            AtlasAutofacModule.Initialise(Container);
             OnConfigurationComplete();
 
             RunStartup();
@@ -97,6 +99,7 @@ namespace ZenteRix.Api.Initialisation
             containerBuilder.RegisterSingleInstance<AssemblyInfoProvider, IAssemblyInfoProvider>();
             containerBuilder.RegisterSingleInstance<PluginVersion, IPluginVersion>();
             containerBuilder.RegisterSingleInstance<ConfigurationService, IConfigurationService>();
+            containerBuilder.RegisterSingleInstance<LegacyConfigurationService, ILegacyConfigurationService>();
             containerBuilder.RegisterSingleInstance<AtlasEnvironmentInfoProvider, IAtlasEnvironmentInfoProvider>();
             containerBuilder.RegisterSingleInstance<FileSystemProvider, IFileSystemProvider>();
             containerBuilder.RegisterSingleInstance<FileService, IFileService>();

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Microsoft.Win32;
 using RENVINIX.LicenceRoutines.Licence;
 
@@ -31,6 +33,13 @@ namespace ZenteRix.Api.Licensing
         public bool ValidateLicenceOption(string licenceOption)
         {
             return licence != null && licence.ValidateOption(licenceOption);
+        }
+
+        public IList<IConsortium> GetLicenceConsortiums()
+        {
+            return licence == null
+                ? new List<IConsortium>()
+                : licence.GetPrograms().SelectMany(p => p.GetConsortiums()).Select(c => (IConsortium)new LicencedConsortium(c)).ToList();
         }
 
         private static License ReadLicence(string licenceFile)

@@ -11,5 +11,10 @@ namespace ZenteRix.Api.Model
         /// The sessions of the composite session, the primary one first.
         /// </summary>
         public List<SessionModel> Sessions { get; } = new List<SessionModel>();
+
+        /// <summary>
+        /// The compare mode the composite session was put in (kept with the workbook).
+        /// </summary>
+        public Data.Sessions.SessionCompareMode SessionCompareMode { get; set; }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace ZenteRix.Api.Model
 {
@@ -15,9 +16,31 @@ namespace ZenteRix.Api.Model
         /// </summary>
         public IDictionary<string, object> Values => values;
 
+        /// <summary>
+        /// The named values as properties, by name and current value.
+        /// </summary>
+        public IEnumerable<ModelProperty> Properties => values.Select(v => new ModelProperty(v.Key, v.Value)).ToList();
+
         public void SetValue<T>(string name, T value)
         {
             values[name] = value;
+        }
+
+        /// <summary>
+        /// Stores the value only: unlike a display's SetPropertyValue, no change is notified and the workbook is not
+        /// marked changed (for values the user does not see).
+        /// </summary>
+        public void SetValueWithoutNotify<T>(string name, T value)
+        {
+            values[name] = value;
+        }
+
+        /// <summary>
+        /// The property stored under the name; null when there is none.
+        /// </summary>
+        public ModelProperty GetProperty(string name)
+        {
+            return values.TryGetValue(name, out var value) ? new ModelProperty(name, value) : null;
         }
 
         /// <summary>

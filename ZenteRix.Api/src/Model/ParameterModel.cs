@@ -18,6 +18,11 @@ namespace ZenteRix.Api.Model
         public string MappedIdentifier { get; set; }
 
         /// <summary>
+        /// The identifier of the parameter the model was made for.
+        /// </summary>
+        public string Identifier { get; set; }
+
+        /// <summary>
         /// The model's identity.
         /// </summary>
         public Guid Guid { get; set; } = Guid.NewGuid();

@@ -11,5 +11,10 @@ namespace ZenteRix.Api.Model
         /// The key of the session.
         /// </summary>
         public Guid Key { get; set; }
+
+        /// <summary>
+        /// The instance identifier of the session as loaded.
+        /// </summary>
+        public Guid InstanceIdentifier { get; set; }
     }
 }

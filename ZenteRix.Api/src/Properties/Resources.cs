@@ -27,5 +27,15 @@ namespace ZenteRix.Api.Properties
         public static string SettingsSubCategoryRecorders => ResourceManager.GetString("SettingsSubCategoryRecorders", Culture);
 
         public static string SettingFolders => ResourceManager.GetString("SettingFolders", Culture);
+
+        public static string RecordersConfigurationCategory => ResourceManager.GetString("RecordersConfigurationCategory", Culture);
+
+        public static string RecordersConfigurationSubCategorySQLRace => ResourceManager.GetString("RecordersConfigurationSubCategorySQLRace", Culture);
+
+        public static string RecordersConfigurationDbEngine => ResourceManager.GetString("RecordersConfigurationDbEngine", Culture);
+
+        public static string RecordersConfigurationConnectionString => ResourceManager.GetString("RecordersConfigurationConnectionString", Culture);
+
+        public static string SQLiteDbEngineIdentifier => ResourceManager.GetString("SQLiteDbEngineIdentifier", Culture);
     }
 }

@@ -30,9 +30,31 @@ namespace ZenteRix.Api.Recorders
         bool HasPersistenceLevel(PersistenceLevel persistenceLevel);
 
         /// <summary>
+        /// Keeps the recorder at the level too.
+        /// </summary>
+        void AddPersistenceLevel(PersistenceLevel persistenceLevel);
+
+        /// <summary>
+        /// No longer keeps the recorder at the level.
+        /// </summary>
+        void RemovePersistenceLevel(PersistenceLevel persistenceLevel);
+
+        void Initialise();
+
+        /// <summary>
         /// A setting of the recorder changed (the new value is the setting's name).
         /// </summary>
         event EventHandler<ValueChangedEventArgs<string>> RecorderSettingChanged;
+
+        /// <summary>
+        /// The data source state of the recorder changed.
+        /// </summary>
+        event EventHandler<ValueChangedEventArgs<DataSourceState>> RecorderStatusChanged;
+
+        /// <summary>
+        /// Gives the recorder's SQL Race connection (engine and data source) to what records.
+        /// </summary>
+        void SetSQLRaceConnectionString();
 
         RecorderState RecorderState { get; }
 

@@ -61,6 +61,11 @@ namespace ZenteRix.Api.Recorders
 
         public bool PromoteToPrimary { get; set; }
 
+        /// <summary>
+        /// The folder the recorded sessions are exported to.
+        /// </summary>
+        public string ExportFolder { get; set; }
+
         public abstract bool AutoRecordAvailable { get; }
 
         public abstract bool AutoRecordEnabled { get; set; }
@@ -111,6 +116,11 @@ namespace ZenteRix.Api.Recorders
             if (recorderSettings.TryGetValue(nameof(AutoExportSessionsEnabled), out var autoExport) && bool.TryParse(autoExport, out var autoExportEnabled))
             {
                 AutoExportSessionsEnabled = autoExportEnabled;
+            }
+
+            if (recorderSettings.TryGetValue(nameof(ExportFolder), out var exportFolder))
+            {
+                ExportFolder = exportFolder;
             }
 
             if (recorderSettings.TryGetValue(nameof(PromoteToPrimary), out var promote) && bool.TryParse(promote, out var promoteToPrimary))
@@ -167,6 +177,16 @@ namespace ZenteRix.Api.Recorders
         public bool HasPersistenceLevel(PersistenceLevel persistenceLevel)
         {
             return (PersistenceLevel & persistenceLevel) != 0;
+        }
+
+        public void AddPersistenceLevel(PersistenceLevel persistenceLevel)
+        {
+            PersistenceLevel |= persistenceLevel;
+        }
+
+        public void RemovePersistenceLevel(PersistenceLevel persistenceLevel)
+        {
+            PersistenceLevel &= ~persistenceLevel;
         }
 
         protected void NotifyRecorderSettingChanged(string settingName)

@@ -19,6 +19,26 @@ namespace ZenteRix.Api.Recorders
         /// <summary>
         /// Auto record is armed and waits for a session; not recording.
         /// </summary>
-        ReadyToAutoRecord = 10
+        ReadyToAutoRecord = 10,
+
+        /// <summary>
+        /// Armed and waiting for its source; not recording.
+        /// </summary>
+        Waiting = 11,
+
+        /// <summary>
+        /// Recording while its source is not connected.
+        /// </summary>
+        RecordingDisconnected = 12,
+
+        /// <summary>
+        /// Connected to its unit and ready; not recording.
+        /// </summary>
+        LCTActive = 13,
+
+        /// <summary>
+        /// Connected to its unit and waiting for it to start logging; not recording.
+        /// </summary>
+        LCTIdle = 14
     }
 }

@@ -12,6 +12,7 @@ namespace ZenteRix.Api.Recorders
                 case RecorderState.NotInitialised:
                     return DataSourceState.NotInitialised;
                 case RecorderState.Recording:
+                case RecorderState.RecordingDisconnected:
                 case RecorderState.ManualRecording:
                 case RecorderState.AutoRecording:
                 case RecorderState.Starting:

@@ -1,3 +1,4 @@
+using SELNEVO.Core;
 using ZenteRix.Api.Core.Signals;
 
 namespace ZenteRix.Api.Signals
@@ -12,9 +13,20 @@ namespace ZenteRix.Api.Signals
             Identifer = identifier;
         }
 
+        public SessionIdentifierChanged(string identifier, SessionKey sessionKey)
+            : this(identifier)
+        {
+            SessionKey = sessionKey;
+        }
+
         /// <summary>
         /// The new identifier (the name as the callers spell it).
         /// </summary>
         public string Identifer { get; }
+
+        /// <summary>
+        /// The session whose identifier changed.
+        /// </summary>
+        public SessionKey SessionKey { get; }
     }
 }

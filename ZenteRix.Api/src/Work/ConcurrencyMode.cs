@@ -15,6 +15,10 @@ namespace ZenteRix.Api.Work
         /// <summary>
         /// The same as <see cref="Exclusive"/>, under the name some callers use.
         /// </summary>
-        NonConcurrent = Exclusive
+        NonConcurrent = Exclusive,
+        /// <summary>
+        /// The same as <see cref="Exclusive"/>, under the name some callers use.
+        /// </summary>
+        Exclusively = Exclusive
     }
 }

@@ -33,6 +33,32 @@ namespace ZenteRix.Api.Work
         /// </summary>
         void AddTaskPoolProcessor(Guid processorId, Action<IProcessorContext> handler, Func<IProcessorContext, ProcessorFilterResult> filter);
 
+        /// <summary>
+        /// A task-pool processor whose post-execute action runs after each item it processed.
+        /// </summary>
+        void AddTaskPoolProcessor(Guid processorId, Action<IProcessorContext> handler, Action postExecute);
+
+        void AddTaskPoolProcessor(Guid processorId, Action<IProcessorContext> handler, Func<IProcessorContext, ProcessorFilterResult> filter,
+            Action postExecute);
+
+        void AddTaskPoolProcessor<T>(Guid processorId, Action<IProcessorContext, T> handler, ProcessingMode processingMode,
+            ConcurrencyMode concurrencyMode);
+
+        void AddTaskPoolProcessor<T>(Guid processorId, Action<IProcessorContext, T> handler, IWorkThrottler throttler,
+            Func<IProcessorContext, T, ProcessorFilterResult> filter, Action postExecute);
+
+        void AddTaskPoolProcessor<T1, T2, T3>(Guid processorId, Action<IProcessorContext, T1, T2, T3> handler, ConcurrencyMode concurrencyMode,
+            ProcessingMode processingMode);
+
+        void AddTaskPoolProcessor<T1, T2, T3, T4>(Guid processorId, Action<IProcessorContext, T1, T2, T3, T4> handler);
+
+        void AddProcessor(Guid processorId, Action<IProcessorContext> handler, ConcurrencyMode concurrencyMode, ProcessingMode processingMode);
+
+        void AddLongRunningProcessor(Guid processorId, Action<IProcessorContext> handler, Func<IProcessorContext, ProcessorFilterResult> filter,
+            ProcessingMode processingMode, ConcurrencyMode concurrencyMode);
+
+        void AddDispatcherProcessor(Guid processorId, Action<IProcessorContext> handler, IWorkThrottler throttler, ConcurrencyMode concurrencyMode);
+
         void AddTaskPoolProcessor<T>(Guid processorId, Action<IProcessorContext, T> handler,
             Func<IProcessorContext, T, ProcessorFilterResult> filter = null, Action completed = null,
             ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive);
@@ -97,6 +123,8 @@ namespace ZenteRix.Api.Work
         void Enqueue<T1, T2>(Guid processorId, T1 argument1, T2 argument2);
 
         void Enqueue<T1, T2, T3>(Guid processorId, T1 argument1, T2 argument2, T3 argument3);
+
+        void Enqueue<T1, T2, T3, T4>(Guid processorId, T1 argument1, T2 argument2, T3 argument3, T4 argument4);
 
         void Enqueue<T1, T2, T3, T4, T5>(Guid processorId, T1 argument1, T2 argument2, T3 argument3, T4 argument4, T5 argument5);
 

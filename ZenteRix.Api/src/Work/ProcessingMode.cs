@@ -28,6 +28,14 @@ namespace ZenteRix.Api.Work
         /// In order, but an item that comes while the processor is still busy with an earlier one is dropped rather than
         /// waiting.
         /// </summary>
-        NonBlocking
+        NonBlocking,
+        /// <summary>
+        /// The same as <see cref="Normal"/> (each item in turn), under the name some callers use.
+        /// </summary>
+        Exclusively = Normal,
+        /// <summary>
+        /// Each item is handed to its processor as soon as it is queued, without waiting for the next processing.
+        /// </summary>
+        Immediately
     }
 }

@@ -17,6 +17,18 @@ namespace ZenteRix.Api.Work
         /// The same as <see cref="Discard"/>, under the name some callers use.
         /// </summary>
         Suppress = Discard,
+        /// <summary>
+        /// The same as <see cref="Process"/>, under the name some callers use.
+        /// </summary>
+        Accept = Process,
+        /// <summary>
+        /// The same as <see cref="Process"/> (the filter lets the item through), under the name some callers use.
+        /// </summary>
+        DoNotFilter = Process,
+        /// <summary>
+        /// The same as <see cref="Discard"/> (the filter takes the item out), under the name some callers use.
+        /// </summary>
+        FilterAndDiscard = Discard,
 
         /// <summary>
         /// Keep the item in the queue and offer it again on the next processing.

@@ -67,6 +67,63 @@ namespace ZenteRix.Api.Work
             AddTaskPoolProcessor(processorId, handler, null, filter);
         }
 
+        public void AddTaskPoolProcessor(Guid processorId, Action<IProcessorContext> handler, Action postExecute)
+        {
+            AddTaskPoolProcessor(processorId, handler, null, null, endProcessingAction: postExecute);
+        }
+
+        public void AddTaskPoolProcessor(Guid processorId, Action<IProcessorContext> handler, Func<IProcessorContext, ProcessorFilterResult> filter,
+            Action postExecute)
+        {
+            AddTaskPoolProcessor(processorId, handler, null, filter, endProcessingAction: postExecute);
+        }
+
+        public void AddTaskPoolProcessor<T>(Guid processorId, Action<IProcessorContext, T> handler, ProcessingMode processingMode,
+            ConcurrencyMode concurrencyMode)
+        {
+            AddTaskPoolProcessor(processorId, handler, null, null, processingMode, concurrencyMode);
+        }
+
+        public void AddTaskPoolProcessor<T>(Guid processorId, Action<IProcessorContext, T> handler, IWorkThrottler throttler,
+            Func<IProcessorContext, T, ProcessorFilterResult> filter, Action postExecute)
+        {
+            Add(processorId, TaskPoolScheduler.Default, throttler, postExecute, ProcessingMode.Normal, ConcurrencyMode.Exclusive,
+                (c, a) => Run(filter == null ? ProcessorFilterResult.Process : filter(c, (T)a[0]), () => handler(c, (T)a[0])));
+        }
+
+        public void AddTaskPoolProcessor<T1, T2, T3>(Guid processorId, Action<IProcessorContext, T1, T2, T3> handler,
+            ConcurrencyMode concurrencyMode, ProcessingMode processingMode)
+        {
+            Add(processorId, TaskPoolScheduler.Default, null, null, processingMode, concurrencyMode,
+                (c, a) => Run(ProcessorFilterResult.Process, () => handler(c, (T1)a[0], (T2)a[1], (T3)a[2])));
+        }
+
+        public void AddTaskPoolProcessor<T1, T2, T3, T4>(Guid processorId, Action<IProcessorContext, T1, T2, T3, T4> handler)
+        {
+            Add(processorId, TaskPoolScheduler.Default, null, null, ProcessingMode.Normal, ConcurrencyMode.Exclusive,
+                (c, a) => Run(ProcessorFilterResult.Process, () => handler(c, (T1)a[0], (T2)a[1], (T3)a[2], (T4)a[3])));
+        }
+
+        public void AddProcessor(Guid processorId, Action<IProcessorContext> handler, ConcurrencyMode concurrencyMode,
+            ProcessingMode processingMode)
+        {
+            AddProcessor(processorId, handler, null, null, processingMode, concurrencyMode);
+        }
+
+        public void AddLongRunningProcessor(Guid processorId, Action<IProcessorContext> handler,
+            Func<IProcessorContext, ProcessorFilterResult> filter, ProcessingMode processingMode, ConcurrencyMode concurrencyMode)
+        {
+            Add(processorId, TaskPoolScheduler.Default, null, null, processingMode, concurrencyMode,
+                (c, a) => Run(filter == null ? ProcessorFilterResult.Process : filter(c), () => handler(c)), true);
+        }
+
+        public void AddDispatcherProcessor(Guid processorId, Action<IProcessorContext> handler, IWorkThrottler throttler,
+            ConcurrencyMode concurrencyMode)
+        {
+            Add(processorId, dispatcher(), throttler, null, ProcessingMode.Normal, concurrencyMode,
+                (c, a) => Run(ProcessorFilterResult.Process, () => handler(c)));
+        }
+
         public void AddTaskPoolProcessor<T>(Guid processorId, Action<IProcessorContext, T> handler,
             Func<IProcessorContext, T, ProcessorFilterResult> filter = null, Action completed = null,
             ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive)
@@ -187,6 +244,11 @@ namespace ZenteRix.Api.Work
             EnqueueItem(processorId, new object[] { argument1, argument2, argument3 });
         }
 
+        public void Enqueue<T1, T2, T3, T4>(Guid processorId, T1 argument1, T2 argument2, T3 argument3, T4 argument4)
+        {
+            EnqueueItem(processorId, new object[] { argument1, argument2, argument3, argument4 });
+        }
+
         public void Enqueue<T1, T2, T3, T4, T5>(Guid processorId, T1 argument1, T2 argument2, T3 argument3, T4 argument4, T5 argument5)
         {
             EnqueueItem(processorId, new object[] { argument1, argument2, argument3, argument4, argument5 });
@@ -297,7 +359,15 @@ namespace ZenteRix.Api.Work
                 throw new InvalidOperationException($"No processor is registered under {processorId}.");
             }
 
-            items.Enqueue(new WorkItem(processor, arguments, processor.Generation));
+            var item = new WorkItem(processor, arguments, processor.Generation);
+            if (processor.ProcessingMode == ProcessingMode.Immediately)
+            {
+                // Handed over at once rather than on the next processing.
+                Dispatch(item);
+                return;
+            }
+
+            items.Enqueue(item);
         }
 
         private void Dispatch(WorkItem item)

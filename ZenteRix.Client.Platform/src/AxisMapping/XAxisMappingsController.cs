@@ -53,6 +53,12 @@ namespace ZenteRix.Client.Platform.AxisMapping
             }
         }
 
+        public IXAxisMappingAdapter GetNextXAxisMapping(IXAxisMappingAdapter xAxisMapping)
+        {
+            var all = XAxisMappings.ToList();
+            return all[(all.IndexOf(xAxisMapping) + 1) % all.Count];
+        }
+
         public void LoadMappingsFromModel(IEnumerable<XAxisMapping> models)
         {
             var registrations = xAxisMappingRegister.Registrations;

@@ -22,6 +22,11 @@ namespace ZenteRix.Client.Platform.Recorders
 
         public Guid Id { get; }
 
+        /// <summary>
+        /// The class of the type's recorders.
+        /// </summary>
+        public Type RecorderType => recorderType;
+
         public string Name { get; }
 
         public IEnumerable<IRecorder> Recorders

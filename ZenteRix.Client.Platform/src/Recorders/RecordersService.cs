@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Autofac;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Recorders;
@@ -16,12 +17,14 @@ namespace ZenteRix.Client.Platform.Recorders
     {
         private readonly List<RecorderTypeController> typeControllers = new List<RecorderTypeController>();
         private readonly ILogger logger;
+        private readonly ILifetimeScope lifetimeScope;
         private readonly IDisposable addedSubscription;
         private readonly IDisposable removedSubscription;
 
-        public RecordersService(ISignalBus signalBus, ILogger logger)
+        public RecordersService(ISignalBus signalBus, ILogger logger, ILifetimeScope lifetimeScope)
         {
             this.logger = logger;
+            this.lifetimeScope = lifetimeScope;
             addedSubscription = signalBus.Subscribe<RecorderAdded>(OnRecorderAdded);
             removedSubscription = signalBus.Subscribe<RecorderRemoved>(OnRecorderRemoved);
         }
@@ -48,6 +51,26 @@ namespace ZenteRix.Client.Platform.Recorders
 
                 typeControllers.Add(new RecorderTypeController(uniqueId, name, typeof(TRecorder)));
             }
+        }
+
+        /// <summary>
+        /// The program keeps the recorders the user makes on this machine.
+        /// </summary>
+        public PersistenceLevel PersistenceLevel { get; } = PersistenceLevel.Local;
+
+        /// <summary>
+        /// Builds a recorder of the type's class, its constructor's services taken from the container.
+        /// </summary>
+        public IRecorder CreateRecorder(Guid recorderTypeId)
+        {
+            var typeController = RecorderTypeControllers.OfType<RecorderTypeController>().FirstOrDefault(c => c.Id == recorderTypeId);
+            if (typeController == null)
+            {
+                return null;
+            }
+
+            var recorderScope = lifetimeScope.BeginLifetimeScope(builder => builder.RegisterType(typeController.RecorderType).ExternallyOwned());
+            return (IRecorder)recorderScope.Resolve(typeController.RecorderType);
         }
 
         public void Dispose()

@@ -20,6 +20,7 @@ namespace ZenteRix.Client.Platform.Sessions
     {
         private readonly List<ICompositeSessionController> compositeSessions = new List<ICompositeSessionController>();
         private PanningState pannerState = PanningState.NotPanning;
+        private string alias;
 
         public CompositeSessionContainerController(int setNumber)
         {
@@ -37,6 +38,8 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionEnabledChanged;
 
+        public event EventHandler<CompositeSessionAddedEventArgs> CompositeSessionAdded;
+
         public event EventHandler<CompositeSessionRemovedEventArgs> CompositeSessionRemoved;
 
         public event EventHandler<CompositeSessionRemovedEventArgs> CompositeSessionRemoving;
@@ -46,6 +49,16 @@ namespace ZenteRix.Client.Platform.Sessions
         public event EventHandler<TimebaseChangedEventArgs> PrimaryCompositeSessionTimebaseChanged;
 
         public event EventHandler<PointChangedEventArgs> PrimaryCompositeSessionPointChanged;
+
+        /// <summary>
+        /// The parameters of one of the set's composite sessions changed.
+        /// </summary>
+        public event EventHandler<CompositeSessionControllerEventArgs> ParametersChanged;
+
+        /// <summary>
+        /// A composite session was loaded into the set (raised by the session service once it is added).
+        /// </summary>
+        public event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionLoaded;
 
         /// <summary>
         /// The event definitions of the primary composite session changed (another became primary, or its sessions changed).
@@ -72,7 +85,28 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public int SetNumber { get; }
 
-        public string Alias { get; set; }
+        public string Alias
+        {
+            get => alias;
+            set
+            {
+                if (alias == value)
+                {
+                    return;
+                }
+
+                var oldAlias = alias;
+                alias = value;
+                AliasChanged?.Invoke(this, new ValueChangedEventArgs<string>(oldAlias, value));
+            }
+        }
+
+        /// <summary>
+        /// A set keeps the number it was made with, so this is not raised.
+        /// </summary>
+        public event EventHandler<ValueChangedEventArgs<int>> SetNumberChanged;
+
+        public event EventHandler<ValueChangedEventArgs<string>> AliasChanged;
 
         /// <summary>
         /// The alias, else "Set n".
@@ -160,6 +194,10 @@ namespace ZenteRix.Client.Platform.Sessions
                 compositeSessions.Add(compositeSession);
             }
 
+            compositeSession.Container = this;
+
+            compositeSession.ParametersChanged += OnCompositeSessionParametersChanged;
+            CompositeSessionAdded?.Invoke(this, new CompositeSessionAddedEventArgs(InstanceIdentifier, compositeSession.InstanceIdentifier, compositeSession.Key));
             if (oldPrimary == null)
             {
                 compositeSession.IsPrimary = true;
@@ -189,6 +227,7 @@ namespace ZenteRix.Client.Platform.Sessions
                 compositeSessions.Remove(compositeSession);
             }
 
+            compositeSession.ParametersChanged -= OnCompositeSessionParametersChanged;
             CompositeSessionRemoved?.Invoke(this, args);
             if (compositeSession.IsPrimary)
             {
@@ -208,6 +247,19 @@ namespace ZenteRix.Client.Platform.Sessions
             compositeSession.Dispose();
             CompositeSessionUnloaded?.Invoke(this, args);
             return true;
+        }
+
+        /// <summary>
+        /// Raises <see cref="CompositeSessionLoaded"/> for the composite session the set holds.
+        /// </summary>
+        public void NotifyCompositeSessionLoaded(CompositeSessionController compositeSession)
+        {
+            CompositeSessionLoaded?.Invoke(this, new CompositeSessionControllerEventArgs(this, compositeSession));
+        }
+
+        private void OnCompositeSessionParametersChanged(object sender, EventArgs e)
+        {
+            ParametersChanged?.Invoke(this, new CompositeSessionControllerEventArgs(this, (ICompositeSessionController)sender));
         }
 
         private void Follow(CompositeSessionController primary)

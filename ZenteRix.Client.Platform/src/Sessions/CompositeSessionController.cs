@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Linq;
+using System.Threading;
 using PRIDETIX.SqlRace.Domain;
 using SELNEVO.Core;
 using ZenteRix.Api.Core;
@@ -38,9 +39,16 @@ namespace ZenteRix.Client.Platform.Sessions
         private readonly Dictionary<SessionKey, HashSet<Guid>> pendingMarkerRemovals = new Dictionary<SessionKey, HashSet<Guid>>();
         private List<IParameter> parameters = new List<IParameter>();
         private IDataRange timebase = new DataRange(0, 0);
+
+        /// <summary>
+        /// A zoom command halves or doubles the range; a mouse-wheel zoom takes a smaller step.
+        /// </summary>
+        private const double ZoomFactor = 2.0;
+        private const double MouseZoomFactor = 1.25;
         private SessionState state = SessionState.Loading;
         private ManualOffset manualOffset = ManualOffset.Zero;
         private bool isReferenceCursorEnabled;
+        private long lastEndTime;
 
         public CompositeSessionController(CompositeSessionIdentifier instanceIdentifier, CompositeSessionContainerIdentifier compositeSessionContainerInstanceIdentifier,
             AtlasColor color)
@@ -57,6 +65,11 @@ namespace ZenteRix.Client.Platform.Sessions
         public event EventHandler LapsRebuilt;
 
         public event EventHandler ParametersChanged;
+
+        /// <summary>
+        /// Raised when new data moved the end time of the composite session on.
+        /// </summary>
+        public event EventHandler EndTimeChanged;
 
         public event EventHandler<ColorChangedEventArgs> ColorPropertyChanged;
 
@@ -157,6 +170,17 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public SessionKey CompareLapSessionKey { get; internal set; }
 
+        public string SetAlias => Container?.Alias ?? string.Empty;
+
+        public ZenteRix.Api.Data.Sessions.ISessionSummary SessionSummary => PrimarySession?.SessionSummary;
+
+        public uint TeamId => PrimarySession?.Session.TeamId ?? 0;
+
+        /// <summary>
+        /// The set it is loaded into.
+        /// </summary>
+        internal CompositeSessionContainerController Container { get; set; }
+
         public IReadOnlyList<ILap> Laps => SqlRaceLap.Of(Sessions.SelectMany(s => s.Session.LapCollection.Select(l => (l, s.Key))));
 
 
@@ -201,6 +225,13 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public bool IsDisposed { get; private set; }
 
+        public bool IsAvailable => !IsDisposed && !IsRemoving && Sessions.Count > 0;
+
+        /// <summary>
+        /// Set by the session service when it starts to unload the composite session.
+        /// </summary>
+        public bool IsRemoving { get; internal set; }
+
         public IEnumerable<IEventDefinition> EventDefinitions =>
             Sessions.SelectMany(s => s.Session.EventDefinitions).GroupBy(d => d.EventDefinitionId)
                 .Select(g => (IEventDefinition)new SqlRaceEventDefinition(g.First())).ToList();
@@ -240,7 +271,9 @@ namespace ZenteRix.Client.Platform.Sessions
             }
 
             sessionController.Session.NewFastestLap += OnNewFastestLap;
-            SessionAdded?.Invoke(this, new SessionAddedEventArgs(sessionController.Key));
+            sessionController.Session.NewDataArrived += OnNewDataArrived;
+            lastEndTime = EndTime;
+            SessionAdded?.Invoke(this, new SessionAddedEventArgs(sessionController));
             if (first)
             {
                 PrimarySessionChanged?.Invoke(this, new PrimarySessionChangedEventArgs(sessionController.Key));
@@ -276,6 +309,7 @@ namespace ZenteRix.Client.Platform.Sessions
             }
 
             removed.Session.NewFastestLap -= OnNewFastestLap;
+            removed.Session.NewDataArrived -= OnNewDataArrived;
             removed.Dispose();
             SessionRemoved?.Invoke(this, new SessionRemovedEventArgs(sessionKey));
             var primary = PrimarySession;
@@ -385,6 +419,36 @@ namespace ZenteRix.Client.Platform.Sessions
             }
         }
 
+        public void SetTimebase(IDataRange range, bool notify)
+        {
+            SetTimebase(range.Start, range.End, notify);
+        }
+
+        public IDataRange CalculateZoomTimebase(bool isMouseZoom, bool keepEnd, bool zoomIn)
+        {
+            return CalculateZoomTimebase(timebase.Start, timebase.End, isMouseZoom, keepEnd, zoomIn);
+        }
+
+        public IDataRange CalculateZoomTimebase(long start, long end, bool isMouseZoom, bool keepEnd, bool zoomIn)
+        {
+            var factor = isMouseZoom ? MouseZoomFactor : ZoomFactor;
+            var length = Math.Max(1L, (long)((end - start) * (zoomIn ? 1 / factor : factor)));
+            var newStart = keepEnd ? end - length : start + (end - start) / 2 - length / 2;
+            return new DataRange(newStart, newStart + length);
+        }
+
+        public IDataRange GetValidRange(long start, long end, bool keepLength)
+        {
+            if (!keepLength)
+            {
+                return new DataRange(Math.Max(start, StartTime), Math.Min(end, EndTime));
+            }
+
+            var length = Math.Min(end - start, EndTime - StartTime);
+            var validStart = Math.Max(StartTime, Math.Min(start, EndTime - length));
+            return new DataRange(validStart, validStart + length);
+        }
+
         public void SetPoint(long point, bool notify = true)
         {
             Point = point;
@@ -489,6 +553,17 @@ namespace ZenteRix.Client.Platform.Sessions
         private void OnNewFastestLap(object sender, PRIDETIX.SqlRace.Domain.Collections.LapEventArgs e)
         {
             NewFastestLap?.Invoke(this, new NewFastestLapEventArgs(new SqlRaceLap(e.Lap, e.SessionKey, true)));
+        }
+
+        private void OnNewDataArrived(object sender, SessionEventArgs e)
+        {
+            var endTime = EndTime;
+            if (endTime == Interlocked.Exchange(ref lastEndTime, endTime))
+            {
+                return;
+            }
+
+            EndTimeChanged?.Invoke(this, EventArgs.Empty);
         }
 
         private List<IParameter> BuildParameters()

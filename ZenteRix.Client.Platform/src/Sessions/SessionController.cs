@@ -7,7 +7,10 @@ using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Data;
 using ZenteRix.Api.Data.Constants;
 using ZenteRix.Api.Data.Sessions;
+using ZenteRix.Api.Model;
 using ZenteRix.Client.Platform.Data;
+using ZenteRix.Client.Platform.Data.Parameters;
+using IParameter = ZenteRix.Api.Data.Parameters.IParameter;
 using SessionState = ZenteRix.Api.Data.Sessions.SessionState;
 using ISessionSummary = ZenteRix.Api.Data.Sessions.ISessionSummary;
 using ILap = ZenteRix.Api.Data.ILap;
@@ -32,6 +35,7 @@ namespace ZenteRix.Client.Platform.Sessions
             CompositeSessionInstanceIdentifier = compositeSessionInstanceIdentifier;
             wasLive = State != SessionState.Historical;
             clientSession.Session.SessionStatusChangedEventOccurred += OnSessionStatusChanged;
+            clientSession.Session.SessionDetailChangedEventOccurred += OnSessionDetailChanged;
         }
 
         public Session Session => clientSession.Session;
@@ -65,6 +69,17 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public ISessionSummary SessionSummary { get; }
 
+        public SessionModel SessionModel => new SessionModel { Key = Key, InstanceIdentifier = InstanceIdentifier };
+
+        /// <summary>
+        /// The session's parameter; its composite session key is left for the caller to set.
+        /// </summary>
+        public IParameter GetParameter(string identifier)
+        {
+            var parameter = Session.GetParameterOrDefault(identifier);
+            return parameter == null ? null : new SqlRaceParameter(parameter, Session, CompositeSessionKey.Empty);
+        }
+
         public string SessionType => string.IsNullOrEmpty(Session.SessionType) ? "Session" : Session.SessionType;
 
         public IEnumerable<IMarker> Markers => Session.Markers.Select(m => new SqlRaceMarker(m)).ToList();
@@ -72,6 +87,14 @@ namespace ZenteRix.Client.Platform.Sessions
         public IEnumerable<IConstant> Constants => Session.Constants.Select(c => new SqlRaceConstant(c)).ToList();
 
         public IReadOnlyList<ILap> Laps => SqlRaceLap.Of(Session.LapCollection.Select(l => (l, Key)));
+
+        public IEnumerable<ZenteRix.Api.Utilities.ICanInstance> GetCanDataSamples(ushort busId, long time, ZenteRix.Api.Data.Request.SampleDirection direction)
+        {
+            return Session.CanData.GetCanDataSamples(busId, time, 1, direction == ZenteRix.Api.Data.Request.SampleDirection.Next
+                    ? PRIDETIX.SqlRace.Domain.Infrastructure.Enumerators.StepDirection.Forward
+                    : PRIDETIX.SqlRace.Domain.Infrastructure.Enumerators.StepDirection.Reverse)
+                .Select(c => new SqlRaceCanInstance(c)).ToList();
+        }
 
         /// <summary>
         /// Raised once when the session, loaded while live, is no longer live.
@@ -81,11 +104,22 @@ namespace ZenteRix.Client.Platform.Sessions
         public void Dispose()
         {
             clientSession.Session.SessionStatusChangedEventOccurred -= OnSessionStatusChanged;
+            clientSession.Session.SessionDetailChangedEventOccurred -= OnSessionDetailChanged;
             clientSession.Dispose();
+        }
+
+        public event EventHandler StateChanged;
+
+        public event EventHandler<ZenteRix.Api.Data.Sessions.SessionDetailChangedEventArgs> SessionDetailChanged;
+
+        private void OnSessionDetailChanged(object sender, PRIDETIX.SqlRace.Domain.SessionDetailChangedEventArgs e)
+        {
+            SessionDetailChanged?.Invoke(this, new ZenteRix.Api.Data.Sessions.SessionDetailChangedEventArgs(e.SessionDetailItem.Key, e.SessionDetailItem.Value));
         }
 
         private void OnSessionStatusChanged(object sender, SessionStatusChangedEventArgs e)
         {
+            StateChanged?.Invoke(this, EventArgs.Empty);
             if (wasLive && State == SessionState.Historical)
             {
                 wasLive = false;

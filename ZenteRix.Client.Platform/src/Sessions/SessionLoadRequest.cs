@@ -29,5 +29,7 @@ namespace ZenteRix.Client.Platform.Sessions
         public SessionLoadStrategy LoadStrategy { get; }
 
         public Guid RequestGroupIdentifier { get; }
+
+        public bool ClearContainer { get; set; }
     }
 }

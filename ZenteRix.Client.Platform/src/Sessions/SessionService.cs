@@ -71,6 +71,11 @@ namespace ZenteRix.Client.Platform.Sessions
             }
         }
 
+        public ICompositeSessionContainerController GetCompositeSessionContainerController(CompositeSessionKey key)
+        {
+            return CompositeSessionContainerControllers.FirstOrDefault(c => c.GetCompositeSession(key) != null);
+        }
+
         public ICompositeSessionContainerController AddCompositeSessionContainer()
         {
             lock (sync)
@@ -279,6 +284,11 @@ namespace ZenteRix.Client.Platform.Sessions
                     ? SqlRaceConnections.ForFile(file.FilePath)
                     : ((DatabaseSessionLoadRequestContext)request.Context).ConnectionString;
                 var summary = request.SessionSummary ?? FirstSessionOf(connectionString);
+                if (request.ClearContainer)
+                {
+                    UnloadSessionsOf(container);
+                }
+
                 var existing = (request.LoadStrategy & SessionLoadStrategy.Overlay) != 0
                     ? container.CompositeSessions.LastOrDefault()
                     : container.CompositeSessions.FirstOrDefault(s => s.InstanceIdentifier == request.CompositeSessionIdentifier);
@@ -305,6 +315,7 @@ namespace ZenteRix.Client.Platform.Sessions
                 CompositeSessionContainerCollectionChanged?.Invoke(this,
                     new ContainerCompositeSessionCollectionChangedEventArgs(container.InstanceIdentifier, SessionCollectionChangedState.Added));
                 CompositeSessionLoaded?.Invoke(this, new CompositeSessionControllerEventArgs(container, compositeSession));
+                container.NotifyCompositeSessionLoaded(compositeSession);
                 signalBus.Send(new SessionLoaded(new SessionLoadedData(container)));
             }
             catch (Exception ex)
@@ -363,6 +374,11 @@ namespace ZenteRix.Client.Platform.Sessions
 
         private void Unload(CompositeSessionContainerController container, ICompositeSessionController compositeSession)
         {
+            if (compositeSession is CompositeSessionController removing)
+            {
+                removing.IsRemoving = true;
+            }
+
             CompositeSessionUnloading?.Invoke(this, new CompositeSessionControllerEventArgs(container, compositeSession));
             if (!container.Remove(compositeSession.Key))
             {

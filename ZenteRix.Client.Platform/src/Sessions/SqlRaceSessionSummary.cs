@@ -6,6 +6,9 @@ using SELNEVO.Core;
 using ZenteRix.Api.Data.Sessions;
 using SqlRaceSummary = PRIDETIX.SqlRace.Domain.SessionSummary;
 using ISessionSummary = ZenteRix.Api.Data.Sessions.ISessionSummary;
+using SessionState = ZenteRix.Api.Data.Sessions.SessionState;
+using ILap = ZenteRix.Api.Data.ILap;
+using ZenteRix.Client.Platform.Data;
 
 namespace ZenteRix.Client.Platform.Sessions
 {
@@ -17,6 +20,10 @@ namespace ZenteRix.Client.Platform.Sessions
     {
         private readonly SqlRaceSummary summary;
         private readonly Dictionary<string, object> properties;
+        private SessionState? state;
+        private long? liveStartTime;
+        private long? liveEndTime;
+        private IReadOnlyList<ILap> liveLaps;
 
         public SqlRaceSessionSummary(SqlRaceSummary summary, string connectionString, string fileSessionPath)
         {
@@ -39,6 +46,8 @@ namespace ZenteRix.Client.Platform.Sessions
         public IEnumerable<IExtendedAssociateDetail> ExtendedAssociates =>
             summary.ExtendedAssociates.Select(a => new ExtendedAssociateDetail(a.AssociateGroup, a.Version, a.SessionKey)).ToList();
 
+        public IEnumerable<SessionKey> AssociateKeys => summary.Associates.AsNewList();
+
         public IReadOnlyDictionary<string, object> Properties => properties;
 
         public SessionKey Key => summary.Key;
@@ -59,6 +68,8 @@ namespace ZenteRix.Client.Platform.Sessions
                 return false;
             }
 
+            SessionSummaryItemRemoved?.Invoke(this, name);
+
             if (save)
             {
                 foreach (var item in summary.Items.Where(i => i.Name == name).ToList())
@@ -68,6 +79,53 @@ namespace ZenteRix.Client.Platform.Sessions
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// The state the browser set, else the stored session's.
+        /// </summary>
+        public SessionState State
+        {
+            get
+            {
+                if (state != null)
+                {
+                    return state.Value;
+                }
+
+                switch (summary.State)
+                {
+                    case PRIDETIX.SqlRace.Domain.SessionState.Live: return SessionState.RecordingLive;
+                    case PRIDETIX.SqlRace.Domain.SessionState.LiveNotInServer: return SessionState.LiveViewNoConnection;
+                    default: return SessionState.Historical;
+                }
+            }
+            set => state = value;
+        }
+
+        public long StartTime => liveStartTime ?? summary.StartTime;
+
+        public long EndTime => liveEndTime ?? summary.EndTime;
+
+        public DateTime TimeOfRecording => summary.TimeOfRecording;
+
+        public IReadOnlyList<ILap> Laps => liveLaps ?? SqlRaceLap.Of(summary.Laps.Select(l => (l, Key)));
+
+        public event EventHandler SessionSummaryRefreshed;
+
+        public event EventHandler<string> SessionSummaryItemRemoved;
+
+        public void AddOrUpdateTransientProperty(string name, object value)
+        {
+            AddOrUpdateProperty(name, value, false);
+        }
+
+        public void UpdateLiveSessionDetails(long startTime, long endTime, IReadOnlyList<ILap> laps)
+        {
+            liveStartTime = startTime;
+            liveEndTime = endTime;
+            liveLaps = laps;
+            SessionSummaryRefreshed?.Invoke(this, EventArgs.Empty);
         }
 
         private static SessionDataItem ToItem(string name, object value)

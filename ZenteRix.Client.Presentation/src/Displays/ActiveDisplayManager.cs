@@ -2,14 +2,18 @@ using System;
 using ZenteRix.Api;
 using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Core;
+using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Presentation.ViewModels;
+using ZenteRix.Api.Signals;
 
 namespace ZenteRix.Client.Presentation.Displays
 {
     /// <summary>
     /// <see cref="IActiveDisplayManager"/>: pages are compared by identity; a change is announced only when
-    /// the active page or display changes.
+    /// the active page or display changes. When the active display is removed (<see cref="DisplayRemoved"/>) there is
+    /// no active display and <see cref="ActiveDisplayRemoved"/> is raised. Nothing in the program opens dialogs on a
+    /// display, so <see cref="DialogOpenOnActiveDisplayChanged"/> is not raised and no dialog is open.
     /// </summary>
     public sealed class ActiveDisplayManager : IActiveDisplayManager
     {
@@ -17,9 +21,20 @@ namespace ZenteRix.Client.Presentation.Displays
         private IDisplayViewModel activeDisplay;
         private IScopeIdentity activePage;
 
+        public ActiveDisplayManager(ISignalBus signalBus)
+        {
+            signalBus.Subscribe<DisplayRemoved>(HandleDisplayRemoved);
+        }
+
         public event EventHandler<ScopeIdentityEventArgs> ActiveDisplayChanged;
 
         public event EventHandler<ScopeIdentityEventArgs> ActivePageChanged;
+
+        public event EventHandler ActiveDisplayRemoved;
+
+        public event EventHandler<OverlayOnActiveDisplayChangedEventArgs> DialogOpenOnActiveDisplayChanged;
+
+        public bool IsDialogOpenOnActiveDisplay { get; private set; }
 
         public IDisplayViewModel GetActiveDisplay()
         {
@@ -55,6 +70,11 @@ namespace ZenteRix.Client.Presentation.Displays
         public bool IsActivePage(IScopeIdentity pageScopeIdentity)
         {
             return SameIdentity(GetActivePageScopeIdentity(), pageScopeIdentity);
+        }
+
+        public bool IsActiveDisplay(IScopeIdentity displayScopeIdentity)
+        {
+            return SameIdentity(GetActiveDisplayScopeIdentity(), displayScopeIdentity);
         }
 
         public void RemoveActivePage(IScopeIdentity pageScopeIdentity)
@@ -115,6 +135,21 @@ namespace ZenteRix.Client.Presentation.Displays
             }
 
             ActivePageChanged?.Invoke(this, new ScopeIdentityEventArgs(pageScopeIdentity));
+        }
+
+        private void HandleDisplayRemoved(DisplayRemoved displayRemoved)
+        {
+            lock (sync)
+            {
+                if (activeDisplay?.ScopeIdentity == null || activeDisplay.ScopeIdentity.Identity != displayRemoved.Data)
+                {
+                    return;
+                }
+
+                activeDisplay = null;
+            }
+
+            ActiveDisplayRemoved?.Invoke(this, EventArgs.Empty);
         }
 
         private static bool SameIdentity(IScopeIdentity first, IScopeIdentity second)

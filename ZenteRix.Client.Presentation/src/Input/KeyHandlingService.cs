@@ -40,6 +40,17 @@ namespace ZenteRix.Client.Presentation.Input
             }
         }
 
+        public void RegisterSingleDisplayKeyInputHandler(Guid commandId, EventHandler<KeyInputInfo> handler)
+        {
+            RegisterKeyInputHandler(commandId, (sender, keyInputInfo) =>
+            {
+                if (keyInputInfo.ViewModelId == ViewModelId)
+                {
+                    handler(sender, keyInputInfo);
+                }
+            });
+        }
+
         public void Dispose()
         {
             lock (sync)

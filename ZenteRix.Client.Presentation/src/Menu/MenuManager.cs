@@ -102,6 +102,24 @@ namespace ZenteRix.Client.Presentation.Menu
             }
         }
 
+        public void SetIsChecked(bool isChecked, params string[] path)
+        {
+            lock (sync)
+            {
+                // As with SetIsEnabled, the registration keeps the state for later rebuilds.
+                foreach (var registration in registrations.Where(r => r.Path.SequenceEqual(path)))
+                {
+                    registration.IsChecked = isChecked;
+                }
+            }
+
+            var item = FindMenuItemFromPath(path);
+            if (item != null)
+            {
+                item.IsChecked = isChecked;
+            }
+        }
+
         public IMenuItemViewModel FindMenuItemFromPath(params string[] path)
         {
             IEnumerable<IMenuItemViewModel> level = MenuItems;
@@ -159,7 +177,7 @@ namespace ZenteRix.Client.Presentation.Menu
                 .Select(c =>
                 {
                     var r = c.Registration;
-                    var item = new MenuItemViewModel(c.Name, r?.InputGestureText, r?.IsCheckable ?? false, false, r?.IsEnabled ?? true,
+                    var item = new MenuItemViewModel(c.Name, r?.InputGestureText, r?.IsCheckable ?? false, r?.IsChecked ?? false, r?.IsEnabled ?? true,
                         r?.Command, r?.CommandParameter, null, c.IsSeparator);
                     foreach (var child in Build(c))
                     {

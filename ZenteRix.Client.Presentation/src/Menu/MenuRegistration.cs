@@ -33,6 +33,8 @@ namespace ZenteRix.Client.Presentation.Menu
 
         public bool IsCheckable { get; }
 
+        public bool IsChecked { get; set; }
+
         public int Order { get; }
 
         public string[] Path { get; }

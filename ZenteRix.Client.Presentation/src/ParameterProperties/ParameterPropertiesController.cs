@@ -3,12 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using Autofac;
 using ZenteRix.Api;
+using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Parameters;
+using ZenteRix.Api.Model;
 using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Presentation.ParameterProperties;
 using ZenteRix.Api.Presentation.Signals;
 using ZenteRix.Api.Presentation.Views;
+using ZenteRix.Api.Presentation.Workbooks;
 using ZenteRix.Client.Presentation.Displays;
 using ZenteRix.Client.Presentation.PropertiesWindows;
 
@@ -28,15 +31,22 @@ namespace ZenteRix.Client.Presentation.ParameterProperties
         private readonly IActiveDisplayManager activeDisplayManager;
         private readonly DisplayRegistry displayRegistry;
         private readonly ILifetimeScope lifetimeScope;
+        private readonly IModelController modelController;
+        private readonly IParameterControllerFactory parameterControllerFactory;
         private readonly ISignalBus signalBus;
         private readonly IViewRegistry viewRegistry;
+        private readonly IWorkbookService workbookService;
         private IReadOnlyCollection<IParameterController> currentParameterControllers = new List<IParameterController>();
         private PropertyLevel currentPropertyLevel = PropertyLevel.Display;
         private PropertiesView view;
 
         public ParameterPropertiesController(ILifetimeScope lifetimeScope, IViewRegistry viewRegistry, DisplayRegistry displayRegistry,
-            IActiveDisplayManager activeDisplayManager, ISignalBus signalBus)
+            IActiveDisplayManager activeDisplayManager, ISignalBus signalBus, IParameterControllerFactory parameterControllerFactory,
+            IModelController modelController, IWorkbookService workbookService)
         {
+            this.parameterControllerFactory = parameterControllerFactory;
+            this.modelController = modelController;
+            this.workbookService = workbookService;
             this.lifetimeScope = lifetimeScope;
             this.viewRegistry = viewRegistry;
             this.displayRegistry = displayRegistry;
@@ -79,6 +89,20 @@ namespace ZenteRix.Client.Presentation.ParameterProperties
                                                .SelectMany(s => s.ParameterControllers)
                                                .ToList() ?? new List<IParameterController>();
             ShowParameterProperties(selected, propertyLevel, parameterPropertiesViewName);
+        }
+
+        /// <summary>
+        /// The parameters get controllers of their own (on no display), with the settings the open workbook keeps for
+        /// each parameter (its model with that mapped identifier), and their properties are shown.
+        /// </summary>
+        public void ShowParameterProperties(IReadOnlyList<IParameter> parameters, PropertyLevel propertyLevel, string parameterPropertiesViewName)
+        {
+            var workbook = workbookService.CurrentWorkbook;
+            var parameterControllers = parameters
+                .Select(p => parameterControllerFactory.Create(p, null, modelController, AtlasColor.Default, workbook,
+                    workbook?.Parameters.FirstOrDefault(m => m.MappedIdentifier == p.Identifier)))
+                .ToList();
+            ShowParameterProperties(parameterControllers, propertyLevel, parameterPropertiesViewName);
         }
 
         public void ShowParameterProperties(IReadOnlyList<IParameterController> parameterControllers, PropertyLevel propertyLevel,

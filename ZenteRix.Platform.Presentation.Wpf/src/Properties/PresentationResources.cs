@@ -21,6 +21,12 @@ namespace ZenteRix.Platform.Presentation.Wpf.Properties
 
         public static string MenuSeparator => ResourceManager.GetString("MenuSeparator", Culture);
 
+        public static string MenuFile => ResourceManager.GetString("MenuFile", Culture);
+
+        public static string MenuFileNew => ResourceManager.GetString("MenuFileNew", Culture);
+
+        public static string MenuFileNewDisplay => ResourceManager.GetString("MenuFileNewDisplay", Culture);
+
         public static string FunctionsFolderPathSetting => ResourceManager.GetString("FunctionsFolderPathSetting", Culture);
 
         public static string ConstantsFolderPathSetting => ResourceManager.GetString("ConstantsFolderPathSetting", Culture);

@@ -44,9 +44,10 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
             OpenWindow(name);
         }
 
-        public void OpenOrActivateWindow(string name, params Parameter[] viewModelParameters)
+        public System.Windows.Window OpenOrActivateWindow(string name, params Parameter[] viewModelParameters)
         {
             OpenWindow(name, viewModelParameters);
+            return openWindows.TryGetValue(name, out var window) ? window as System.Windows.Window : null;
         }
 
         public IEnumerable<TViewModel> GetOpenViewModels<TViewModel>()

@@ -119,5 +119,15 @@ namespace ZenteRix.Platform.Properties
         public static string WidebandMinLapTime => ResourceManager.GetString("WidebandMinLapTime", Culture);
 
         public static string SqlRaceConfigurationResolveWithoutAppNameEnabled => ResourceManager.GetString("SqlRaceConfigurationResolveWithoutAppNameEnabled", Culture);
+
+        public static string CopyToClipboardErrorText => ResourceManager.GetString("CopyToClipboardErrorText", Culture);
+
+        public static string SettingsCategoryRecorders => ResourceManager.GetString("SettingsCategoryRecorders", Culture);
+
+        public static string SettingsSubCategoryRecording => ResourceManager.GetString("SettingsSubCategoryRecording", Culture);
+
+        public static string RecorderConfigLowDiskSpaceThresholdSettingName => ResourceManager.GetString("RecorderConfigLowDiskSpaceThresholdSettingName", Culture);
+
+        public static string RecorderConfigLowDiskSpacePollingFrequencySettingName => ResourceManager.GetString("RecorderConfigLowDiskSpacePollingFrequencySettingName", Culture);
     }
 }

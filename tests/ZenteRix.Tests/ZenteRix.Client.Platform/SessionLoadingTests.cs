@@ -233,7 +233,7 @@ namespace ZenteRix.Tests.ClientPlatform
         /// <summary>
         /// A plug-in's mapping type: the x value is its input's value.
         /// </summary>
-        private sealed class ValueMapping : IXAxisMapping
+        internal sealed class ValueMapping : IXAxisMapping
         {
             public static readonly Guid UniqueId = Guid.NewGuid();
 
@@ -252,7 +252,7 @@ namespace ZenteRix.Tests.ClientPlatform
             }
         }
 
-        private static IContainer BuildContainer()
+        internal static IContainer BuildContainer()
         {
             var builder = new ContainerBuilder();
             builder.RegisterModule(new ClientPlatformModule());

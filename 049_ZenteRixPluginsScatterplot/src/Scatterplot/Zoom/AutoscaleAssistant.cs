@@ -95,7 +95,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Zoom
             {
                 for (int i = dataResult.Result.SampleCount - 1; i >= 0; i--)
                 {
-                    if ((status[i] & (DataStatusType.DataOld | DataStatusType.DataValid)) != 0)
+                    if ((status[i] & (DataStatusType.DataOld | DataStatusType.Sample)) != 0)
                     {
                         double temp = data[i];
                         min = temp < min ? temp : min;
@@ -140,7 +140,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Zoom
                 {
                     DataStatusType statusFlags = status[i];
 
-                    if (statusFlags.HasBitFlag(DataStatusType.DataValid))
+                    if (statusFlags.HasBitFlag(DataStatusType.Sample))
                     {
                         // For example, a low of 2 and a high of 6 gives 4.
                         double averageValue = ExtendedMath.Lerp(dataMin[i], dataMax[i], 0.5);

@@ -13,6 +13,11 @@ namespace ZenteRix.Api.Core.Diagnostics
         /// </summary>
         bool IsDebugEnabled { get; }
 
+        /// <summary>
+        /// Trace messages are written. Trace is below debug: a logger that knows no trace level answers as for debug.
+        /// </summary>
+        bool IsTraceEnabled => IsDebugEnabled;
+
         bool IsErrorEnabled { get; }
 
         bool IsInformationEnabled { get; }

@@ -17,6 +17,8 @@ namespace ZenteRix.Api.Core.Diagnostics
 
         public bool IsDebugEnabled => log.IsDebugEnabled;
 
+        public bool IsTraceEnabled => log.IsTraceEnabled;
+
         public bool IsErrorEnabled => log.IsErrorEnabled;
 
         public bool IsInformationEnabled => log.IsInfoEnabled;

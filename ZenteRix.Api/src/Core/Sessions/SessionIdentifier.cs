@@ -7,6 +7,8 @@ namespace ZenteRix.Api.Core.Sessions
     /// </summary>
     public readonly struct SessionIdentifier : IEquatable<SessionIdentifier>
     {
+        public static readonly SessionIdentifier Empty = new SessionIdentifier(Guid.Empty);
+
         public SessionIdentifier(Guid value)
         {
             Value = value;

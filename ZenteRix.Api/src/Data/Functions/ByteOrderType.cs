@@ -6,6 +6,7 @@ namespace ZenteRix.Api.Data.Functions
     public enum ByteOrderType
     {
         BigEndian,
-        LittleEndian
+        LittleEndian,
+        NotApplicable
     }
 }

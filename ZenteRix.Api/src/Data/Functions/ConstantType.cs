@@ -6,6 +6,11 @@ namespace ZenteRix.Api.Data.Functions
     public enum ConstantType
     {
         Constant,
-        Static
+        Static,
+
+        // The names the function editor uses, with the same values.
+        Global = Constant,
+        Default = Constant,
+        Session = Static
     }
 }

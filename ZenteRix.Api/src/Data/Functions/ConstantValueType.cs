@@ -6,6 +6,10 @@ namespace ZenteRix.Api.Data.Functions
     public enum ConstantValueType
     {
         Value,
-        Scenario
+        Scenario,
+
+        // The names the function editor uses, with the same values.
+        Number = Value,
+        String = Scenario
     }
 }

@@ -4,7 +4,7 @@ namespace ZenteRix.Api.Data.Functions
     /// An output parameter of a function: its name and application group, description, raw value layout, display
     /// format, range and warning limits, units, and whether the parameter browser shows it.
     /// </summary>
-    public sealed class FunctionOutputParameterDefinition
+    public sealed class FunctionOutputParameterDefinition : IFunctionOutputParameterDefinition
     {
         public FunctionOutputParameterDefinition(string name, string applicationName, string description, short bitShift,
             ByteOrderType? byteOrder, string conversionFunctionName, uint dataBitMask, uint? errorBitMask, string formatOverride,
@@ -30,7 +30,7 @@ namespace ZenteRix.Api.Data.Functions
             WarningMinimumValue = warningMinimumValue;
         }
 
-        public string Name { get; }
+        public string Name { get; set; }
 
         /// <summary>
         /// The identifier of the output parameter: its name in its application group ("name:application").
@@ -39,7 +39,7 @@ namespace ZenteRix.Api.Data.Functions
 
         public string ApplicationName { get; }
 
-        public string Description { get; }
+        public string Description { get; set; }
 
         public short BitShift { get; }
 
@@ -54,22 +54,22 @@ namespace ZenteRix.Api.Data.Functions
 
         public uint? ErrorBitMask { get; }
 
-        public string FormatOverride { get; }
+        public string FormatOverride { get; set; }
 
-        public string Format { get; }
+        public string Format { get; set; }
 
-        public string MaximumValue { get; }
+        public string MaximumValue { get; set; }
 
-        public string MinimumValue { get; }
+        public string MinimumValue { get; set; }
 
         public double OffsetValue { get; }
 
         public bool ShowInBrowser { get; }
 
-        public string Units { get; }
+        public string Units { get; set; }
 
-        public double? WarningMaximumValue { get; }
+        public double? WarningMaximumValue { get; set; }
 
-        public double? WarningMinimumValue { get; }
+        public double? WarningMinimumValue { get; set; }
     }
 }

@@ -7,6 +7,6 @@ namespace ZenteRix.Api.Data.Functions
     /// </summary>
     public interface IFunctionBuildResults
     {
-        IReadOnlyList<IFunctionBuildError> Errors { get; }
+        IList<IFunctionBuildError> Errors { get; }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace ZenteRix.Api.Data.Functions
@@ -7,7 +8,16 @@ namespace ZenteRix.Api.Data.Functions
     /// </summary>
     public interface IFunctionDefinition
     {
+        /// <summary>
+        /// Identifies the definition while it is edited and after it is saved.
+        /// </summary>
+        Guid InstanceIdentifier { get; }
+
         string Name { get; set; }
+
+        CalculationModeInfoDefinition CalculationModeInfoDefinition { get; }
+
+        FunctionMode FunctionMode { get; set; }
 
         bool CalculateOverWholeSession { get; set; }
 
@@ -22,10 +32,12 @@ namespace ZenteRix.Api.Data.Functions
         /// </summary>
         IFunctionImplementationDefinition ImplementationDefinition { get; }
 
+        IEnumerable<string> InputParameterIdentifiers { get; }
+
         void AddInputParameterIdentifiers(IEnumerable<string> parameterIdentifiers);
 
         void AddOutputParameterDefinition(FunctionOutputParameterDefinition outputParameterDefinition);
 
-        IEnumerable<FunctionOutputParameterDefinition> OutputParameterDefinitions { get; }
+        IReadOnlyList<IFunctionOutputParameterDefinition> OutputParameterDefinitions { get; }
     }
 }

@@ -1,3 +1,5 @@
+using System;
+
 namespace ZenteRix.Api.Data.Functions
 {
     /// <summary>
@@ -5,5 +7,9 @@ namespace ZenteRix.Api.Data.Functions
     /// </summary>
     public interface IFunctionImplementationDefinition
     {
+        /// <summary>
+        /// The implementation type (see <see cref="IFunctionConstants"/>).
+        /// </summary>
+        Guid ImplementationId { get; }
     }
 }

@@ -16,6 +16,44 @@ namespace ZenteRix.Api.Data.Functions
         IEnumerable<IConstantDefinition> ConstantDefinitions { get; }
 
         /// <summary>
+        /// The saved function definitions.
+        /// </summary>
+        IEnumerable<IFunctionDefinition> FunctionDefinitions { get; }
+
+        /// <summary>
+        /// The saved definition with that identifier; null when there is none.
+        /// </summary>
+        IFunctionDefinition GetFunctionDefinition(Guid instanceIdentifier);
+
+        /// <summary>
+        /// Keeps the definition: raises FunctionAdded for a new one, else FunctionModified (and FunctionRenamed when its
+        /// name changed), then FunctionSaved.
+        /// </summary>
+        void Save(IFunctionDefinition functionDefinition);
+
+        /// <summary>
+        /// Keeps the constant; one of the same name is replaced.
+        /// </summary>
+        void AddConstantDefinition(IConstantDefinition constantDefinition);
+
+        void RemoveConstantDefinition(string name);
+
+        /// <summary>
+        /// The build's errors as text, one a line.
+        /// </summary>
+        string FormatBuildResults(IFunctionBuildResults buildResults);
+
+        event EventHandler<FunctionEventArgs> FunctionAdded;
+
+        event EventHandler<FunctionEventArgs> FunctionModified;
+
+        event EventHandler<FunctionEventArgs> FunctionRemoved;
+
+        event EventHandler<FunctionEventArgs> FunctionRenamed;
+
+        event EventHandler<FunctionSavedEventArgs> FunctionSaved;
+
+        /// <summary>
         /// A new, empty function definition whose implementation is of the type given (see <see cref="IFunctionConstants"/>).
         /// </summary>
         IFunctionDefinition CreateFunctionDefinition(Guid implementationTypeId);
@@ -31,7 +69,7 @@ namespace ZenteRix.Api.Data.Functions
         IFunctionBuildResults BuildFunction(IFunctionDefinition functionDefinition);
 
         /// <summary>
-        /// Removes the function built from the definition from the sessions' functions.
+        /// Removes the function built from the definition, and the saved definition (raising FunctionRemoved).
         /// </summary>
         void RemoveFunction(IFunctionDefinition functionDefinition);
 

@@ -66,6 +66,11 @@ namespace ZenteRix.Api.Data.Panning
         /// <summary>
         /// The panner plays backwards in time.
         /// </summary>
-        Playing_Backwards
+        Playing_Backwards,
+
+        /// <summary>
+        /// The range shown does not line up with the laps of the sessions.
+        /// </summary>
+        NotLapAligned
     }
 }

@@ -11,6 +11,12 @@ namespace ZenteRix.Api.Data.ParameterDataAccess
     {
         void GetNextData(int numberOfSamples, SampleMode sampleMode, bool interpolate, out double[] data, out DataStatusType[] status);
 
+        /// <summary>
+        /// The values at the times: the value there (held or interpolated) in Data, and the first value and the maximum
+        /// within each time's interval (up to the next time) in DataFirst and DataMax.
+        /// </summary>
+        ParameterValues GetNextData(long[] timestamps, SampleMode sampleMode, bool interpolate);
+
         ParameterValues GetNextSamples(int numberOfSamples);
 
         ParameterValues GetNextSamples(long endTime);

@@ -1,4 +1,5 @@
 using SELNEVO.Core;
+using ZenteRix.Api.Data.Parameters;
 
 namespace ZenteRix.Api.Data.ParameterDataAccess
 {
@@ -11,5 +12,15 @@ namespace ZenteRix.Api.Data.ParameterDataAccess
         /// The data access of the parameter in the composite session; null when either is not loaded.
         /// </summary>
         ICompositePdaAdapter GetCompositePda(CompositeSessionKey key, string parameterIdentifier);
+
+        /// <summary>
+        /// The times from start to end (both included) at the frequency (Hz).
+        /// </summary>
+        long[] TimestampsFor(long start, long end, double frequency);
+
+        /// <summary>
+        /// The values as the parameter shows them (its text conversion or format string).
+        /// </summary>
+        string[] GetFormattedValues(IParameter parameter, double[] values);
     }
 }

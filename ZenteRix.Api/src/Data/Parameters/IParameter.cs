@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using SELNEVO.Core;
 
 namespace ZenteRix.Api.Data.Parameters
@@ -34,9 +35,19 @@ namespace ZenteRix.Api.Data.Parameters
         IConversion Conversion { get; }
 
         /// <summary>
+        /// The time between its samples (nanoseconds); 0 when it is not sampled at a fixed rate.
+        /// </summary>
+        long Interval { get; }
+
+        /// <summary>
+        /// The identifiers of the parameter groups it belongs to.
+        /// </summary>
+        IReadOnlyList<string> GroupIdentifiers { get; }
+
+        /// <summary>
         /// The key of the composite session the parameter belongs to.
         /// </summary>
-        CompositeSessionKey CompositeSessionKey { get; }
+        CompositeSessionKey CompositeSessionKey { get; set; }
 
     }
 }

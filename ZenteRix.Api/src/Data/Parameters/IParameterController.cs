@@ -31,6 +31,18 @@ namespace ZenteRix.Api.Data.Parameters
         event EventHandler<ValueChangedEventArgs<bool>> IsSelectedChanged;
 
         /// <summary>
+        /// True for the parameter controller that leads its parameter set (the first of the set).
+        /// </summary>
+        bool IsPrimary { get; }
+
+        event EventHandler<ValueChangedEventArgs<bool>> IsPrimaryChanged;
+
+        /// <summary>
+        /// The conversion of the parameter's values (a text conversion names values).
+        /// </summary>
+        IConversion Conversion { get; }
+
+        /// <summary>
         /// The instance identifier of the parameter set controller the controller belongs to.
         /// </summary>
         Guid ParentInstanceIdentifier { get; }

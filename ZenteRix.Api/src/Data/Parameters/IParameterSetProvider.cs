@@ -19,6 +19,11 @@ namespace ZenteRix.Api.Data.Parameters
         IReadOnlyList<IParameterSetController> ParameterSetControllers { get; }
 
         /// <summary>
+        /// The provider holds no parameter set.
+        /// </summary>
+        bool IsEmpty => ParameterSetControllers.Count == 0;
+
+        /// <summary>
         /// The primary parameter controllers of the sets whose parameters are available.
         /// </summary>
         IReadOnlyList<IParameterController> AvailablePrimaryParameterControllers { get; }

@@ -11,5 +11,10 @@ namespace ZenteRix.Api.Data.Request
         /// The identity of the request (as a parameter controller's refresh returned it).
         /// </summary>
         Guid DataRequestId { get; }
+
+        /// <summary>
+        /// The session time range the request reads.
+        /// </summary>
+        IDataRange DataRange { get; }
     }
 }

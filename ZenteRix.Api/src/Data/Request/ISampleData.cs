@@ -7,6 +7,11 @@ namespace ZenteRix.Api.Data.Request
     {
         double[] Data { get; }
 
+        /// <summary>
+        /// The number of samples in <see cref="Data"/>.
+        /// </summary>
+        int SampleCount { get; }
+
         long[] Timestamps { get; }
 
         SELNEVO.Core.DataStatusType[] DataStatus { get; }

@@ -19,6 +19,11 @@ namespace ZenteRix.Api.Data.Request
         Before = Previous,
 
         /// <summary>
+        /// The same as <see cref="Previous"/>, under the name some callers use.
+        /// </summary>
+        Backward = Previous,
+
+        /// <summary>
         /// The same as <see cref="Next"/>, under the name some callers use.
         /// </summary>
         Forward = Next

@@ -25,6 +25,11 @@ namespace ZenteRix.Api.Data.Sessions
         event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionEnabledChanged;
 
         /// <summary>
+        /// A composite session joined the set.
+        /// </summary>
+        event EventHandler<CompositeSessionAddedEventArgs> CompositeSessionAdded;
+
+        /// <summary>
         /// A composite session left the set.
         /// </summary>
         event EventHandler<CompositeSessionRemovedEventArgs> CompositeSessionRemoved;
@@ -68,13 +73,33 @@ namespace ZenteRix.Api.Data.Sessions
 
         event EventHandler<PointChangedEventArgs> PrimaryCompositeSessionPointChanged;
 
+        /// <summary>
+        /// The parameters of one of the set's composite sessions changed.
+        /// </summary>
+        event EventHandler<CompositeSessionControllerEventArgs> ParametersChanged;
+
+        /// <summary>
+        /// A composite session was loaded into the set.
+        /// </summary>
+        event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionLoaded;
+
         CompositeSessionContainerIdentifier InstanceIdentifier { get; }
 
         CompositeSessionContainerKey Key { get; }
 
         int SetNumber { get; }
 
+        /// <summary>
+        /// The set's number changed.
+        /// </summary>
+        event EventHandler<ValueChangedEventArgs<int>> SetNumberChanged;
+
         string Alias { get; set; }
+
+        /// <summary>
+        /// The set's alias changed.
+        /// </summary>
+        event EventHandler<ValueChangedEventArgs<string>> AliasChanged;
 
         string DisplayName { get; }
 

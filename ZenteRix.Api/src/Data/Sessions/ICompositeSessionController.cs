@@ -37,6 +37,11 @@ namespace ZenteRix.Api.Data.Sessions
 
         long EndTime { get; }
 
+        /// <summary>
+        /// The end time grew (new data arrived in one of the sessions).
+        /// </summary>
+        event EventHandler EndTimeChanged;
+
         bool IsPrimary { get; }
 
         bool Enabled { get; }
@@ -56,6 +61,21 @@ namespace ZenteRix.Api.Data.Sessions
         ManualOffset ManualOffset { get; set; }
 
         SessionKey CompareLapSessionKey { get; }
+
+        /// <summary>
+        /// The alias of the set it is loaded into; empty when the set has none.
+        /// </summary>
+        string SetAlias { get; }
+
+        /// <summary>
+        /// The summary of its leading session; null before one is loaded.
+        /// </summary>
+        ISessionSummary SessionSummary { get; }
+
+        /// <summary>
+        /// The team (consortium) id its leading session was recorded for.
+        /// </summary>
+        uint TeamId { get; }
 
         IReadOnlyList<ILap> Laps { get; }
 
@@ -124,6 +144,38 @@ namespace ZenteRix.Api.Data.Sessions
         /// Shows the time range; with notify, TimebaseChanged is raised.
         /// </summary>
         void SetTimebase(long start, long end, bool notify);
+
+        /// <summary>
+        /// Shows the range (as <see cref="SetTimebase(long, long, bool)"/>).
+        /// </summary>
+        void SetTimebase(IDataRange range, bool notify);
+
+        /// <summary>
+        /// The session's data can be read: it is loaded, holds a session and is not being removed.
+        /// </summary>
+        bool IsAvailable { get; }
+
+        /// <summary>
+        /// The session is being unloaded.
+        /// </summary>
+        bool IsRemoving { get; }
+
+        /// <summary>
+        /// The timebase zoomed in or out (<see cref="CalculateZoomTimebase(long, long, bool, bool, bool)"/> of the timebase shown).
+        /// </summary>
+        IDataRange CalculateZoomTimebase(bool isMouseZoom, bool keepEnd, bool zoomIn);
+
+        /// <summary>
+        /// The range zoomed in (a shorter range) or out (a longer one): by half (twice) for a zoom command, by a smaller step
+        /// for a mouse-wheel zoom; about its end when keepEnd (live data arrives at the end), else about its centre.
+        /// </summary>
+        IDataRange CalculateZoomTimebase(long start, long end, bool isMouseZoom, bool keepEnd, bool zoomIn);
+
+        /// <summary>
+        /// The range brought within the session's data: moved inside it keeping its length when keepLength (no longer than
+        /// the session's), else cut at the session's start and end.
+        /// </summary>
+        IDataRange GetValidRange(long start, long end, bool keepLength);
 
         /// <summary>
         /// Moves the cursor; with notify, PointChanged is raised.

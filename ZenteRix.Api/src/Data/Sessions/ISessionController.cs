@@ -4,6 +4,10 @@ using SELNEVO.Core;
 using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Data;
 using ZenteRix.Api.Data.Constants;
+using ZenteRix.Api.Data.Request;
+using ZenteRix.Api.Utilities;
+using ZenteRix.Api.Data.Parameters;
+using ZenteRix.Api.Model;
 
 namespace ZenteRix.Api.Data.Sessions
 {
@@ -28,7 +32,27 @@ namespace ZenteRix.Api.Data.Sessions
 
         SessionState State { get; }
 
+        /// <summary>
+        /// The session's state changed (for example a live session closed).
+        /// </summary>
+        event EventHandler StateChanged;
+
+        /// <summary>
+        /// A detail of the session was set.
+        /// </summary>
+        event EventHandler<SessionDetailChangedEventArgs> SessionDetailChanged;
+
         ISessionSummary SessionSummary { get; }
+
+        /// <summary>
+        /// The session as the workbook keeps it (its key and the controller's instance identifier).
+        /// </summary>
+        SessionModel SessionModel { get; }
+
+        /// <summary>
+        /// The session's parameter with the identifier (no composite session key set); null when the session has none.
+        /// </summary>
+        IParameter GetParameter(string identifier);
 
         /// <summary>
         /// The kind of session ("Session" for a recorded one).
@@ -38,5 +62,10 @@ namespace ZenteRix.Api.Data.Sessions
         IEnumerable<IMarker> Markers { get; }
 
         IEnumerable<IConstant> Constants { get; }
+
+        /// <summary>
+        /// The CAN message of the bus at or after the time (<see cref="SampleDirection.Next"/>), or at or before it.
+        /// </summary>
+        IEnumerable<ICanInstance> GetCanDataSamples(ushort busId, long time, SampleDirection direction);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using SELNEVO.Core;
 using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Data.Workflows;
 using ZenteRix.Api.Model;
@@ -46,6 +47,11 @@ namespace ZenteRix.Api.Data.Sessions
         event EventHandler<IdentifierEventArgs<CompositeSessionContainerIdentifier>> CompositeSessionContainerRemoving;
 
         IReadOnlyCollection<ICompositeSessionContainerController> CompositeSessionContainerControllers { get; }
+
+        /// <summary>
+        /// The set that holds the composite session with the key; null when no set holds it.
+        /// </summary>
+        ICompositeSessionContainerController GetCompositeSessionContainerController(CompositeSessionKey key);
 
         ICompositeSessionContainerController AddCompositeSessionContainer();
 

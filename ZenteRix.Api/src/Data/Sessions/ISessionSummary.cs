@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using SELNEVO.Core;
 
@@ -22,6 +23,11 @@ namespace ZenteRix.Api.Data.Sessions
         IEnumerable<IExtendedAssociateDetail> ExtendedAssociates { get; }
 
         /// <summary>
+        /// The keys of the session's associated sessions.
+        /// </summary>
+        IEnumerable<SessionKey> AssociateKeys { get; }
+
+        /// <summary>
         /// The session's details (name/value), such as "VersionString".
         /// </summary>
         IReadOnlyDictionary<string, object> Properties { get; }
@@ -37,5 +43,40 @@ namespace ZenteRix.Api.Data.Sessions
         /// Removes the named property; with save, from the stored session too. False when there is none.
         /// </summary>
         bool RemoveProperty(string name, bool save);
+
+        string Identifier { get; }
+
+        /// <summary>
+        /// The session's state; the browser may set the state it has found (for example deleted).
+        /// </summary>
+        SessionState State { get; set; }
+
+        long StartTime { get; }
+
+        long EndTime { get; }
+
+        DateTime TimeOfRecording { get; }
+
+        IReadOnlyList<ILap> Laps { get; }
+
+        /// <summary>
+        /// The summary's times or laps were brought up to date.
+        /// </summary>
+        event EventHandler SessionSummaryRefreshed;
+
+        /// <summary>
+        /// A detail (of the name given) was removed.
+        /// </summary>
+        event EventHandler<string> SessionSummaryItemRemoved;
+
+        /// <summary>
+        /// Sets a detail that is shown with the session but never stored.
+        /// </summary>
+        void AddOrUpdateTransientProperty(string name, object value);
+
+        /// <summary>
+        /// Takes the times and laps of the live session the summary is of.
+        /// </summary>
+        void UpdateLiveSessionDetails(long startTime, long endTime, IReadOnlyList<ILap> laps);
     }
 }

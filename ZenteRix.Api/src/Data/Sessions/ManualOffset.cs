@@ -1,4 +1,5 @@
 using System;
+using ZenteRix.Api.AxisMapping;
 
 namespace ZenteRix.Api.Data.Sessions
 {
@@ -19,6 +20,21 @@ namespace ZenteRix.Api.Data.Sessions
         public long Time { get; }
 
         public double Generic { get; }
+
+        /// <summary>
+        /// The offset in session time (nanoseconds) of a composite session for an offset of this time, or with an
+        /// x-axis mapping of this value in the mapping's units (the time it takes from the session's start).
+        /// </summary>
+        public static long ToTimeOffset(ICompositeSessionController compositeSession, IXAxisMappingInstance xAxisMappingInstance, long time, double generic)
+        {
+            if (xAxisMappingInstance == null)
+            {
+                return time;
+            }
+
+            var startValue = xAxisMappingInstance.GetAbsoluteAxisValueIntoSessionAtTimestamp(compositeSession, compositeSession.StartTime);
+            return xAxisMappingInstance.CalculateTimeFromAbsoluteValue(compositeSession, startValue + generic) - compositeSession.StartTime;
+        }
 
         public bool Equals(ManualOffset other) => Time == other.Time && Generic.Equals(other.Generic);
 

@@ -31,6 +31,21 @@ namespace ZenteRix.Api.Data.Sessions
         /// <summary>
         /// The session is added to a chosen set.
         /// </summary>
-        Append = 64
+        Append = 64,
+
+        /// <summary>
+        /// A live session shown in place of the target set's sessions; that set becomes the active association.
+        /// </summary>
+        LoadLive = Add | Explicit | UnloadAll,
+
+        /// <summary>
+        /// A session opened in a new set (not the active display's) for drill-down; the new set becomes the active association.
+        /// </summary>
+        LoadDrillDown = Add | Explicit | DefaultParameters,
+
+        /// <summary>
+        /// A session added beside the target set's sessions, none unloaded; that set becomes the active association.
+        /// </summary>
+        LoadLiveAndDrillDownMulti = Add | Explicit | Append
     }
 }

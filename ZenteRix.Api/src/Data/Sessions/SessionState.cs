@@ -54,6 +54,16 @@ namespace ZenteRix.Api.Data.Sessions
         Empty = 109,
 
         /// <summary>
+        /// A session whose data are in step with their source.
+        /// </summary>
+        Synced = 110,
+
+        /// <summary>
+        /// A session whose data shown are out of date and are to be read again.
+        /// </summary>
+        Invalidated = 111,
+
+        /// <summary>
         /// The same state as <see cref="RecordingLive"/>, under the name some callers use.
         /// </summary>
         Live = RecordingLive,

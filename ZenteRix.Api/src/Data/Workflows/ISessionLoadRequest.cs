@@ -20,5 +20,10 @@ namespace ZenteRix.Api.Data.Workflows
         SessionLoadStrategy LoadStrategy { get; }
 
         Guid RequestGroupIdentifier { get; }
+
+        /// <summary>
+        /// The target set's sessions are unloaded before the session is loaded.
+        /// </summary>
+        bool ClearContainer { get; set; }
     }
 }

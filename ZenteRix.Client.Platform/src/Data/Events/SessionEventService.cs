@@ -45,6 +45,34 @@ namespace ZenteRix.Client.Platform.Data.Events
         }
 
         /// <summary>
+        /// A new definition on the loaded session with the key; null when no such session is loaded.
+        /// </summary>
+        public IEventDefinition AddEventDefinition(SessionKey key, string description, string groupName, EventPriority eventPriority, bool persist)
+        {
+            var session = sessionService.CompositeSessionContainerControllers.SelectMany(c => c.CompositeSessions)
+                .SelectMany(s => s.SessionControllers).OfType<SessionController>().FirstOrDefault(s => s.Key == key);
+            if (session == null)
+            {
+                return null;
+            }
+
+            var definition = EventsFactory.CreateSessionEventService().AddEventDefinition(session.Key, description, ToSqlRace(eventPriority), groupName, persist);
+            return definition == null ? null : new SqlRaceEventDefinition(definition);
+        }
+
+        /// <summary>
+        /// Adds the event to the composite session's session that holds the definition (SQL Race records a single
+        /// zero for the missing raw data); false when there is none or SQL Race refuses the event.
+        /// </summary>
+        public bool AddEvent(CompositeSessionKey key, int eventDefinitionId, long timestamp)
+        {
+            var session = sessionService.CompositeSessionContainerControllers.SelectMany(c => c.CompositeSessions)
+                .FirstOrDefault(s => s.Key == key)?.SessionControllers.OfType<SessionController>()
+                .FirstOrDefault(s => s.Session.EventDefinitions.Any(d => d.EventDefinitionId == eventDefinitionId));
+            return session != null && AddEvent(session, eventDefinitionId, timestamp, null);
+        }
+
+        /// <summary>
         /// Adds the event to the composite session's leading session; false when no such composite session is loaded,
         /// its leading session has no definition of the id, or SQL Race refuses the event.
         /// </summary>
@@ -56,6 +84,11 @@ namespace ZenteRix.Client.Platform.Data.Events
                 return false;
             }
 
+            return AddEvent(session, eventDefinitionId, timestamp, rawData);
+        }
+
+        private bool AddEvent(SessionController session, int eventDefinitionId, long timestamp, double[] rawData)
+        {
             try
             {
                 EventsFactory.CreateSessionEventService().AddEvent(session.Key, eventDefinitionId, timestamp, rawData);

@@ -33,9 +33,16 @@ namespace ZenteRix.Client.Platform.Data.ParameterDataAccess
 
         public void GetNextData(int numberOfSamples, SampleMode sampleMode, bool interpolate, out double[] data, out DataStatusType[] status)
         {
-            var values = pda.GetNextData(numberOfSamples, sampleMode == SampleMode.Average ? SampleModeType.Mean : SampleModeType.RawData, interpolate);
+            var values = pda.GetNextData(numberOfSamples, sampleMode == SampleMode.Average || sampleMode == SampleMode.Mean ? SampleModeType.Mean : SampleModeType.RawData, interpolate);
             data = values.Data.Take(values.SampleCount).ToArray();
             status = values.DataStatus.Take(values.SampleCount).ToArray();
+        }
+
+        public ParameterValues GetNextData(long[] timestamps, SampleMode sampleMode, bool interpolate)
+        {
+            // Every kind of value is read at the times (held or interpolated value, first value and maximum within each
+            // time's interval); the caller takes the one its sample mode names.
+            return pda.GetData(timestamps, SampleModeType.All, interpolate || sampleMode == SampleMode.ActualOrInterpolate);
         }
 
         public ParameterValues GetNextSamples(int numberOfSamples)

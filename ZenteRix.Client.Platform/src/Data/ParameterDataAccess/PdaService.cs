@@ -1,6 +1,10 @@
+using System;
+using System.Globalization;
 using System.Linq;
+using PRIDETIX.SqlRace.Domain.Infrastructure.Formatting;
 using SELNEVO.Core;
 using ZenteRix.Api.Data.ParameterDataAccess;
+using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Client.Platform.Sessions;
 
@@ -31,6 +35,41 @@ namespace ZenteRix.Client.Platform.Data.ParameterDataAccess
             var sessions = compositeSession?.SessionControllers.OfType<SessionController>()
                 .Where(s => s.Session.GetParameterOrDefault(parameterIdentifier) != null).ToList();
             return sessions == null || sessions.Count == 0 ? null : new CompositePdaAdapter(sessions, parameterIdentifier);
+        }
+    
+
+        public long[] TimestampsFor(long start, long end, double frequency)
+        {
+            // One timestamp every 1/frequency seconds (times in nanoseconds), from start up to and including end.
+            var step = (long)Math.Round(1e9 / frequency);
+            var count = end < start || step <= 0 ? 0 : (end - start) / step + 1;
+            var timestamps = new long[count];
+            for (var i = 0; i < count; i++)
+            {
+                timestamps[i] = start + i * step;
+            }
+
+            return timestamps;
+        }
+
+        public string[] GetFormattedValues(IParameter parameter, double[] values)
+        {
+            // As a parameter's value is shown: its text conversion's text, else its format string (C style or .NET).
+            var formatString = parameter.FormatString;
+            return values.Select(value =>
+            {
+                if (parameter.Conversion is ITextConversion textConversion && textConversion.TryLookupText(value, out var text))
+                {
+                    return text;
+                }
+
+                if (CStyleStringFormatting.IsCStyleFormatstring(formatString))
+                {
+                    return CStyleStringFormatting.CStyleFormat(formatString, value).Trim();
+                }
+
+                return string.IsNullOrEmpty(formatString) ? value.ToString(CultureInfo.CurrentCulture) : value.ToString(formatString, CultureInfo.CurrentCulture);
+            }).ToArray();
         }
     }
 }

@@ -48,7 +48,7 @@ namespace ZenteRix.Client.Platform.Data.ParameterDataAccess
             {
                 var first = LowerBound(times, cursor);
                 var end = LowerBound(times, cursor + sampleIncrement);
-                if (sampleMode == SampleMode.Average && end > first)
+                if ((sampleMode == SampleMode.Average || sampleMode == SampleMode.Mean) && end > first)
                 {
                     data[i] = values.Skip(first).Take(end - first).Average();
                     status[i] = DataStatusType.Sample;
@@ -80,6 +80,62 @@ namespace ZenteRix.Client.Platform.Data.ParameterDataAccess
                     status[i] = DataStatusType.Default;
                 }
             }
+        }
+
+        public ParameterValues GetNextData(long[] timestamps, SampleMode sampleMode, bool interpolate)
+        {
+            // At each time: the sample there, or the held (or interpolated) value between samples; the first value and the
+            // maximum of the samples within the time's interval (up to the next time).
+            var (times, values) = parameter.GetSamples();
+            var count = timestamps.Length;
+            var data = new double[count];
+            var status = new DataStatusType[count];
+            var dataFirst = new double[count];
+            var dataMax = new double[count];
+            interpolate = interpolate || sampleMode == SampleMode.ActualOrInterpolate;
+            for (var i = 0; i < count; i++)
+            {
+                var time = timestamps[i];
+                var first = LowerBound(times, time);
+                if (first < times.Length && times[first] == time)
+                {
+                    data[i] = values[first];
+                    status[i] = DataStatusType.Sample;
+                }
+                else if (first == 0)
+                {
+                    data[i] = times.Length > 0 ? values[0] : double.NaN;
+                    status[i] = DataStatusType.BeforeStart;
+                }
+                else if (first == times.Length)
+                {
+                    data[i] = values[first - 1];
+                    status[i] = DataStatusType.AfterEnd;
+                }
+                else if (interpolate)
+                {
+                    var fraction = (double)(time - times[first - 1]) / (times[first] - times[first - 1]);
+                    data[i] = values[first - 1] + fraction * (values[first] - values[first - 1]);
+                    status[i] = DataStatusType.Interpolated;
+                }
+                else
+                {
+                    data[i] = values[first - 1];
+                    status[i] = DataStatusType.Default;
+                }
+
+                var end = i + 1 < count ? LowerBound(times, timestamps[i + 1]) : first + 1;
+                end = Math.Min(end, times.Length);
+                dataFirst[i] = end > first ? values[first] : data[i];
+                dataMax[i] = end > first ? values.Skip(first).Take(end - first).Max() : data[i];
+            }
+
+            var result = new ParameterValues();
+            result.AssignData(count, data, timestamps.ToArray(), status);
+            result.DataFirst = dataFirst;
+            result.DataMax = dataMax;
+            result.SampleCount = count;
+            return result;
         }
 
         public ParameterValues GetNextSamples(int numberOfSamples)

@@ -78,7 +78,11 @@ namespace ZenteRix.Client.Platform.Data.Parameters
 
         public IConversion Conversion { get; }
 
-        public CompositeSessionKey CompositeSessionKey { get; }
+        public long Interval => FirstChannel?.Interval ?? 0;
+
+        public IReadOnlyList<string> GroupIdentifiers => Parameter.GroupIdentifiers ?? new List<string>();
+
+        public CompositeSessionKey CompositeSessionKey { get; set; }
 
         private IChannel FirstChannel => (Parameter as ChannelBasedParameter)?.Channels.FirstOrDefault();
 

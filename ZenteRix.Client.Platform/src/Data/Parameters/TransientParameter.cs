@@ -83,7 +83,14 @@ namespace ZenteRix.Client.Platform.Data.Parameters
 
         public IConversion Conversion => null;
 
-        public CompositeSessionKey CompositeSessionKey { get; }
+        /// <summary>
+        /// The narrowest gap between its samples (nanoseconds); 0 with fewer than two.
+        /// </summary>
+        public long Interval => MaximumFrequency > 0 ? (long)Math.Round(1e9 / MaximumFrequency) : 0;
+
+        public IReadOnlyList<string> GroupIdentifiers => Groups;
+
+        public CompositeSessionKey CompositeSessionKey { get; set; }
 
         public void AddSamples(IReadOnlyList<long> sampleTimestamps, IReadOnlyList<double> sampleValues)
         {

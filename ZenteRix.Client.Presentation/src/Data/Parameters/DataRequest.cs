@@ -1,4 +1,5 @@
 using System;
+using ZenteRix.Api.Data;
 using ZenteRix.Api.Data.Request;
 
 namespace ZenteRix.Client.Presentation.Data.Parameters
@@ -8,11 +9,14 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
     /// </summary>
     public sealed class DataRequest : IDataRequest
     {
-        public DataRequest(Guid dataRequestId)
+        public DataRequest(Guid dataRequestId, IDataRange dataRange)
         {
             DataRequestId = dataRequestId;
+            DataRange = dataRange;
         }
 
         public Guid DataRequestId { get; }
+
+        public IDataRange DataRange { get; }
     }
 }

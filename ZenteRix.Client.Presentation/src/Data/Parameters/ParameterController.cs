@@ -34,6 +34,7 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
         private ParameterValues sampleValues;
         private IDataRequest sampleRequest;
         private bool isSelected;
+        private bool isPrimary;
         private IDataRange statisticsRequestLapRange;
 
         public ParameterController(IParameter parameter, ParameterModel model, AtlasColor color, bool isSynchronisedFromWorkbook,
@@ -54,6 +55,8 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
         public event EventHandler Disposed;
 
         public event EventHandler<ValueChangedEventArgs<bool>> IsSelectedChanged;
+
+        public event EventHandler<ValueChangedEventArgs<bool>> IsPrimaryChanged;
 
         public event EventHandler<ValueChangedEventArgs<string>> NameChanged;
 
@@ -159,6 +162,24 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
         public string Units => Parameter.Units;
 
         public bool IsSynchronisedFromWorkbook { get; }
+
+        /// <summary>
+        /// Set by the parameter set as its first controller changes.
+        /// </summary>
+        public bool IsPrimary
+        {
+            get => isPrimary;
+            internal set
+            {
+                if (isPrimary != value)
+                {
+                    isPrimary = value;
+                    IsPrimaryChanged?.Invoke(this, new ValueChangedEventArgs<bool>(InstanceIdentifier, !value, value));
+                }
+            }
+        }
+
+        public IConversion Conversion => Parameter.Conversion;
 
         public bool IsSelected
         {
@@ -397,7 +418,7 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
 
             resultLock.Wait();
             sampleValues = values;
-            sampleRequest = new DataRequest(requestId);
+            sampleRequest = new DataRequest(requestId, new DataRange(Start, End));
             resultLock.Release();
             SampleDataResultChanged?.Invoke(this, EventArgs.Empty);
             DataResultChanged?.Invoke(this, EventArgs.Empty);
@@ -496,7 +517,8 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
         }
 
         /// <summary>
-        /// The value at or before each time (NaN, with no sample status, where there is none).
+        /// The value at or before each time (NaN, with no sample status, where there is none); a value held from a
+        /// sample before the time is marked <see cref="DataStatusType.DataOld"/>.
         /// </summary>
         internal ParameterDataResult ReadValuesAt(long[] times)
         {
@@ -507,6 +529,10 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
                 var sample = ReadSampleAt(SampleDirection.Previous, times[i]);
                 data[i] = sample?.Data[0] ?? double.NaN;
                 status[i] = sample?.DataStatus[0] ?? default;
+                if (sample != null && sample.Timestamp[0] < times[i])
+                {
+                    status[i] = DataStatusType.DataOld;
+                }
             }
 
             var values = new ParameterValues();
@@ -572,7 +598,7 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
             }
 
             Model.SetValue(name, value);
-            changed?.Invoke(this, new ValueChangedEventArgs<T>(currentValue, value));
+            changed?.Invoke(this, new ValueChangedEventArgs<T>(InstanceIdentifier, currentValue, value));
             ModelPropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
         }
     }

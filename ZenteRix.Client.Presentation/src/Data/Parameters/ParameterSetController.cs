@@ -141,6 +141,8 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
                 parameterControllers = parameterControllers.Append(parameterController).ToList();
             }
 
+            UpdatePrimary();
+
             ParameterControllerAdded?.Invoke(this, new ParameterControllerEventArgs(parameterController, this));
         }
 
@@ -158,6 +160,8 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
 
                 parameterControllers = parameterControllers.Where(p => p != parameterController).ToList();
             }
+
+            UpdatePrimary();
 
             if (notify)
             {
@@ -188,6 +192,21 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
             }
 
             return cleared;
+        }
+
+        /// <summary>
+        /// Marks the first parameter controller of the set as the primary and the others as not.
+        /// </summary>
+        private void UpdatePrimary()
+        {
+            var controllers = ParameterControllers;
+            for (var i = 0; i < controllers.Count; i++)
+            {
+                if (controllers[i] is ParameterController controller)
+                {
+                    controller.IsPrimary = i == 0;
+                }
+            }
         }
 
         public void Dispose()

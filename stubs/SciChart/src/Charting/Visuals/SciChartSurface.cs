@@ -1,16 +1,20 @@
 // Stand-in for SciChart.Charting.Visuals.SciChartSurface (SciChart WPF charts): the chart surface holding its series, axes and modifiers (a renderer: nothing is drawn here); the host registers its runtime licence key here.
+using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Windows.Controls;
 using SciChart.Charting.ChartModifiers;
+using SciChart.Charting.Visuals.Annotations;
 using SciChart.Charting.Visuals.Axes;
 using SciChart.Charting.Visuals.RenderableSeries;
 
 namespace SciChart.Charting.Visuals
 {
-    public class SciChartSurface : Control, ISciChartSurface
+    public class SciChartSurface : Control, ISciChartSurface, ISciChartController
     {
         private static string runtimeLicenseKey;
+        private ChartModifierBase chartModifier;
+        private int suspendCount;
 
         public SciChartSurface()
         {
@@ -44,7 +48,53 @@ namespace SciChart.Charting.Visuals
 
         public IAxis YAxis { get; set; }
 
-        public ChartModifierBase ChartModifier { get; set; }
+        /// <summary>
+        /// The modifier is attached to the surface when it is set.
+        /// </summary>
+        public ChartModifierBase ChartModifier
+        {
+            get => chartModifier;
+            set
+            {
+                chartModifier = value;
+                chartModifier?.AttachTo(this);
+            }
+        }
+
+        public AnnotationCollection Annotations { get; set; } = new AnnotationCollection();
+
+        /// <summary>
+        /// True while some caller holds the updates back.
+        /// </summary>
+        public bool IsSuspended => suspendCount > 0;
+
+        /// <summary>
+        /// Holds the surface's updates back until the returned object is disposed; suspensions nest.
+        /// </summary>
+        public IDisposable SuspendUpdates()
+        {
+            suspendCount++;
+            return new UpdateSuspender(this);
+        }
+
+        private sealed class UpdateSuspender : IDisposable
+        {
+            private SciChartSurface surface;
+
+            public UpdateSuspender(SciChartSurface surface)
+            {
+                this.surface = surface;
+            }
+
+            public void Dispose()
+            {
+                if (surface != null)
+                {
+                    surface.suspendCount--;
+                    surface = null;
+                }
+            }
+        }
 
         /// <summary>
         /// The panel the grid lines are drawn on: the surface itself here.

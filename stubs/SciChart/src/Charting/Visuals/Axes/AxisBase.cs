@@ -2,6 +2,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using SciChart.Charting.Numerics.CoordinateCalculators;
 using SciChart.Charting.Visuals.Axes.LabelProviders;
 using SciChart.Data.Model;
 
@@ -30,5 +31,18 @@ namespace SciChart.Charting.Visuals.Axes
         public Style TickLabelStyle { get; set; }
 
         public ILabelProvider LabelProvider { get; set; }
+
+        private bool IsVertical => AxisAlignment == AxisAlignment.Left || AxisAlignment == AxisAlignment.Right;
+
+        public double GetAxisSize()
+        {
+            return IsVertical ? ActualHeight : ActualWidth;
+        }
+
+        public ICoordinateCalculator<double> GetCurrentCoordinateCalculator()
+        {
+            var range = VisibleRange as DoubleRange ?? new DoubleRange(0, 0);
+            return new LinearCoordinateCalculator(range.Min, range.Max, GetAxisSize(), IsVertical);
+        }
     }
 }

@@ -1,4 +1,6 @@
-namespace ZenteRix.Api.Core.Signals
+using ZenteRix.Api.Core.Signals;
+
+namespace ZenteRix.Api
 {
     /// <summary>
     /// A thread-safe first-in first-out queue of signals.
