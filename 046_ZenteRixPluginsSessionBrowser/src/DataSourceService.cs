@@ -16,7 +16,7 @@ using ZenteRix.Api.Core.System;
 using ZenteRix.Api.Data.DataSource;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Extensions;
-using ZenteRix.Api.Localization;
+using ZenteRix.Api.Data.Functions;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Recorders;
 using ZenteRix.Api.Signals;

@@ -261,7 +261,7 @@ namespace ZenteRix.Plugins.Recorders
 
         private void OnRecorderStateChanged(RecorderState state)
         {
-            this.OnStatusChanged?.Invoke(this, new RecordStateChangeEventArgs(state));
+            this.OnStatusChanged?.Invoke(this, new RecordStateChangeEventArgs(state.ToRecorderState()));
         }
     }
 }

@@ -91,7 +91,7 @@ namespace ZenteRix.Plugins.Recorders
 
         public override bool IsRecording
         {
-            get { return RecorderState == RecorderState.ManualRecord || RecorderState == RecorderState.AutoRecord; }
+            get { return RecorderState == RecorderState.ManualRecording || RecorderState == RecorderState.AutoRecording; }
         }
 
         public override bool ManualRecordAvailable

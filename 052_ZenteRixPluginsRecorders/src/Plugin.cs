@@ -19,6 +19,10 @@ using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Status;
 using ZenteRix.Plugins.Recorders.Configuration;
 using AtlasPlatformResources = ZenteRix.Api.Properties.Resources;
+using EthernetMultiSessionOffloadRecorder = ZenteRix.Plugins.Recorders.EthernetTelemetry.EthernetMultiSessionOffloadRecorder;
+using EthernetOffloadRecorder = ZenteRix.Plugins.Recorders.EthernetTelemetry.EthernetOffloadRecorder;
+using EthernetTelemetryRecorder = ZenteRix.Plugins.Recorders.EthernetTelemetry.EthernetTelemetryRecorder;
+using FileTelemetryRecorder = ZenteRix.Plugins.Recorders.FileTelemetry.FileTelemetryRecorder;
 
 namespace ZenteRix.Plugins.Recorders
 {
@@ -82,7 +86,7 @@ namespace ZenteRix.Plugins.Recorders
             ISqlRaceConfigurationService sqlRaceConfigurationService,
             ILicenceService licenceSerive,
             IDecodeDllPathsConfigurationService decodeDllPathsConfigurationService) :
-            base(pluginVersion, assemblyInfoProvider, null)
+            base(pluginVersion, assemblyInfoProvider)
         {
             this.logger = logger;
             this.configurationService = configurationService;

@@ -15,5 +15,7 @@ namespace ZenteRix.Api.Presentation
         int Level { get; set; }
 
         bool IsSelected { get; set; }
+
+        bool HasChildren { get; }
     }
 }

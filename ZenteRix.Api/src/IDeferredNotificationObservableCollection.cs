@@ -10,5 +10,10 @@ namespace ZenteRix.Api
     public interface IDeferredNotificationObservableCollection<T> : IList<T>, INotifyCollectionChanged, INotifyPropertyChanged
     {
         void ClearAndAddRange(IEnumerable<T> items);
+
+        /// <summary>
+        /// Adds the items at the end, notifying once.
+        /// </summary>
+        void AddRange(IEnumerable<T> items);
     }
 }

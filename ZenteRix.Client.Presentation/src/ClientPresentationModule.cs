@@ -14,6 +14,7 @@ using ZenteRix.Api.Presentation.ParameterBrowser;
 using ZenteRix.Api.Presentation.Recorders;
 using ZenteRix.Api.Presentation.Timeline;
 using ZenteRix.Api.Presentation.Toolbar;
+using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Presentation.Workbooks;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces.Page;
@@ -62,11 +63,14 @@ namespace ZenteRix.Client.Presentation
             // One a parameter browser: the browser's view model disposes of its controller.
             builder.RegisterType<ParameterBrowserController>().As<IParameterBrowserController>();
             builder.RegisterType<RecorderEditorService>().As<IRecorderEditorService>().SingleInstance();
+            builder.RegisterType<SqlRaceConfigurationViewModel>().As<ISqlRaceConfigurationViewModel>();
             builder.RegisterType<ContextMenuManager>().As<IContextMenuManager>().SingleInstance();
             builder.RegisterType<DialogProvider>().As<IDialogProvider>().SingleInstance();
             builder.RegisterType<WpfDispatcherAdapter>().As<IWpfDispatcherAdapter>().SingleInstance();
             builder.RegisterType<Windows.WindowLayoutSerializer>().As<ZenteRix.Api.Presentation.Windows.IWindowLayoutSerializer>().AsSelf().SingleInstance();
             builder.RegisterType<DispatcherSchedulerProvider>().As<IDispatcherSchedulerProvider, ISchedulerProvider>().SingleInstance();
+            builder.RegisterType<Configuration.PerformanceSettingsProvider>().As<ZenteRix.Api.Presentation.Configuration.IPerformanceSettingsProvider>().SingleInstance();
+            builder.RegisterType<Appearance.ColorBarProvider>().As<ZenteRix.Api.Presentation.IColorBarProvider>().SingleInstance();
             builder.RegisterType<ParameterSetProvider>().As<IParameterSetProvider>().InstancePerDependency();
             builder.RegisterType<ParameterSetProviderFactory>().As<IParameterSetProviderFactory>().SingleInstance();
             builder.RegisterType<ParameterControllerFactory>().As<IParameterControllerFactory>().SingleInstance();

@@ -15,7 +15,7 @@ using ZenteRix.Platform.Presentation.Wpf.Views;
 namespace ZenteRix.Platform.Presentation.Wpf
 {
     /// <summary>
-    /// Registers the platform's presentation services: the view registry, the view factory, the window
+    /// Registers the platform's presentation services: the view registry, the configuration page register, the view factory, the window
     /// loader, the view service, the data source presenters, the parameter properties container view model,
     /// the x-axis mapping view model factory, the C-style format string converter, the queue processors, the
     /// system process service and the print handlers;
@@ -26,6 +26,7 @@ namespace ZenteRix.Platform.Presentation.Wpf
         protected override void Load(ContainerBuilder builder)
         {
             builder.RegisterType<ViewRegistry>().As<IViewRegistry>().SingleInstance();
+            builder.RegisterType<ConfigurationViewRegister>().As<IConfigurationViewRegister>().SingleInstance();
             builder.RegisterType<ViewFactory>().As<IViewFactory>().SingleInstance();
             builder.RegisterType<WindowLoader>().As<IWindowLoader>().SingleInstance();
             builder.RegisterType<ViewService>().As<IViewService>().SingleInstance();

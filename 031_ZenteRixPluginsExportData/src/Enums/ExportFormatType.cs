@@ -22,5 +22,11 @@ namespace ZenteRix.Plugins.ExportData.Enums
 
         [Description(@"SQL Race Database")]
         SqlRaceDb,
+
+        [Description(@"IBRC")]
+        Ibrc,
+
+        [Description(@"LIB")]
+        Lib,
     }
 }

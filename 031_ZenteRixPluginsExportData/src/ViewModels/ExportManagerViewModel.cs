@@ -8,12 +8,11 @@ using System.Reactive.Concurrency;
 using System.Windows.Input;
 using Autofac;
 using ZenteRix.Api;
-using ZenteRix.Api.Collections.Extensions;
+using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Commands;
 using ZenteRix.Api.Presentation.Dialogs;
-using ZenteRix.Api.Presentation.Sessions.Extensions;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Presentation.Views;
 using ZenteRix.Api.Presentation.Windows;
@@ -112,7 +111,7 @@ namespace ZenteRix.Plugins.ExportData.ViewModels
                 {
                     // A null session writes the empty key, so setups never keep a key from an
                     // earlier session.
-                    config.CompositeSessionKey = value?.Key ?? OCS.Core.CompositeSessionKey.Empty;
+                    config.CompositeSessionKey = value?.Key ?? SELNEVO.Core.CompositeSessionKey.Empty;
                 }
 
                 UpdateConfigurationConsortiumNames();
@@ -167,10 +166,10 @@ namespace ZenteRix.Plugins.ExportData.ViewModels
                 model.ExportStatus = ExportStatus.InProgress;
 
                 // The continuation may run off the UI thread. Only a faulted task counts as
-                // failed; a cancelled task is marked Complete.
+                // failed; a cancelled task is marked Done.
                 controller.ExecuteExport(model.ProgressReport).ContinueWith(prevTask =>
                 {
-                    model.ExportStatus = prevTask.IsFaulted ? ExportStatus.Failed : ExportStatus.Complete;
+                    model.ExportStatus = prevTask.IsFaulted ? ExportStatus.Failed : ExportStatus.Done;
                 });
                 return true;
             }

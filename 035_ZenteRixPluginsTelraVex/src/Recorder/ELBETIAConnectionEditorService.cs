@@ -22,7 +22,7 @@ namespace ZenteRix.Plugins.TelraVex.Recorder
         public void OpenElbetiaConnectionEditor(INASCARServerConnection elbetiaServerConnection = null)
         {
             viewService.OpenDialogWindow(Resources.ServerConnectionEditorIdentity,
-                new Api.Presentation.Views.Parameter<INASCARServerConnection>(elbetiaServerConnection));
+                new Parameter<INASCARServerConnection>(elbetiaServerConnection));
         }
     }
 }

@@ -16,7 +16,7 @@ namespace ZenteRix.Plugins.HistogramDisplay.Views
         DependencyProperty.RegisterAttached("PassSurfaceToViewModel", typeof (bool), typeof (SciChartControllerInjector),
                                             new PropertyMetadata(false, OnPassSurfaceToViewModelPropertyChanged));
 
-    public static void SetPassSurfaceToViewModel(DependencyObject element, ISuspendable value)
+    public static void SetPassSurfaceToViewModel(DependencyObject element, bool value)
     {
       element.SetValue(PassSurfaceToViewModelProperty, value);
     }

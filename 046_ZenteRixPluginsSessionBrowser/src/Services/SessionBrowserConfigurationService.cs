@@ -318,12 +318,11 @@ namespace ZenteRix.Plugins.SessionBrowser.Services
     /// </summary>
     public void RegisterDefaultSettings()
     {
-      // Defaults are registered untransformed, while the setters below write with shouldTransform
-      // set to true. The interval default is stored in seconds, the same unit
+      // The interval default is stored in seconds, the same unit
       // GetAutoRefreshInterval reads.
-      this.configurationService.RegisterDefaultValue("Plugins", Resources.SettingsSubCategorySessionBrowser, Resources.SettingNameAutoRefreshInterval, (int)this.defaultAutoRefreshInterval.TotalSeconds, shouldTransform: false);
-      this.configurationService.RegisterDefaultValue("Plugins", Resources.SettingsSubCategorySessionBrowser, Resources.SettingNameShouldAutoRefresh, DefaultShouldAutoRefresh, shouldTransform: false);
-      this.configurationService.RegisterDefaultValue("Plugins", Resources.SettingsSubCategorySessionBrowser, Resources.SettingNameFilterLimit, this.defaultFilterLimit, shouldTransform: false);
+      this.configurationService.RegisterDefaultValue("Plugins", Resources.SettingsSubCategorySessionBrowser, Resources.SettingNameAutoRefreshInterval, (int)this.defaultAutoRefreshInterval.TotalSeconds);
+      this.configurationService.RegisterDefaultValue("Plugins", Resources.SettingsSubCategorySessionBrowser, Resources.SettingNameShouldAutoRefresh, DefaultShouldAutoRefresh);
+      this.configurationService.RegisterDefaultValue("Plugins", Resources.SettingsSubCategorySessionBrowser, Resources.SettingNameFilterLimit, this.defaultFilterLimit);
     }
 
     /// <summary>
@@ -356,7 +355,7 @@ namespace ZenteRix.Plugins.SessionBrowser.Services
     {
       // TotalSeconds is truncated to an int, so 90.7 seconds is stored and read back as 90. The
       // event still carries the untruncated TimeSpan.
-      if (this.configurationService.WriteValue("Plugins", Resources.SettingsSubCategorySessionBrowser, Resources.SettingNameAutoRefreshInterval, (int)timeSpan.TotalSeconds, shouldTransform: true))
+      if (this.configurationService.WriteValue("Plugins", Resources.SettingsSubCategorySessionBrowser, Resources.SettingNameAutoRefreshInterval, (int)timeSpan.TotalSeconds))
       {
         // The change event is raised only when the configuration service reports that the write
         // took effect.
@@ -393,7 +392,7 @@ namespace ZenteRix.Plugins.SessionBrowser.Services
       // the two formats must stay in step.
       var serializedState = this.serializer.Serialize(state);
       var path = Resources.FilterStateConfigurationPath.Split('/');
-      this.configurationService.WriteValue(path[0], path[1], path[2], serializedState, shouldTransform: true);
+      this.configurationService.WriteValue(path[0], path[1], path[2], serializedState);
     }
 
     /// <summary>
@@ -402,7 +401,7 @@ namespace ZenteRix.Plugins.SessionBrowser.Services
     public void SetFilterLimit(int limit)
     {
       // FilterLimitChanged is raised only when the write reports success.
-      if (this.configurationService.WriteValue("Plugins", Resources.SettingsSubCategorySessionBrowser, Resources.SettingNameFilterLimit, limit, shouldTransform: true))
+      if (this.configurationService.WriteValue("Plugins", Resources.SettingsSubCategorySessionBrowser, Resources.SettingNameFilterLimit, limit))
       {
         OnFilterLimitChanged(limit);
       }
@@ -418,7 +417,7 @@ namespace ZenteRix.Plugins.SessionBrowser.Services
       // GetFolderFavouriteControllerSerializedState reads from.
       var serializedState = this.serializer.Serialize(state);
       var path = Resources.FolderFavouriteStateConfigurationPath.Split('/');
-      this.configurationService.WriteValue(path[0], path[1], path[2], serializedState, shouldTransform: true);
+      this.configurationService.WriteValue(path[0], path[1], path[2], serializedState);
     }
 
     /// <summary>
@@ -426,7 +425,7 @@ namespace ZenteRix.Plugins.SessionBrowser.Services
     /// </summary>
     public void SetLoadAssociates(bool loadAssociates)
     {
-      this.configurationService.WriteValue(Resources.SettingsCategorySessionBrowser, Resources.SettingsSubCategoryLoadAssociates, Resources.SettingLoadAssociates, loadAssociates, shouldTransform: true);
+      this.configurationService.WriteValue(Resources.SettingsCategorySessionBrowser, Resources.SettingsSubCategoryLoadAssociates, Resources.SettingLoadAssociates, loadAssociates);
     }
 
     /// <summary>
@@ -434,7 +433,7 @@ namespace ZenteRix.Plugins.SessionBrowser.Services
     /// </summary>
     public void SetPinLiveSessionsEnabled(bool enabled)
     {
-      this.configurationService.WriteValue(Resources.SettingsCategorySessionBrowser, Resources.SettingsSubCategoryPinnedSessions, Resources.SettingPinLiveSessions, enabled, shouldTransform: true);
+      this.configurationService.WriteValue(Resources.SettingsCategorySessionBrowser, Resources.SettingsSubCategoryPinnedSessions, Resources.SettingPinLiveSessions, enabled);
     }
 
     /// <summary>
@@ -444,7 +443,7 @@ namespace ZenteRix.Plugins.SessionBrowser.Services
     public void SetRecorderLocation(string recorderLocation)
     {
       // This writes the shared platform workbook setting that GetRecorderLocation reads.
-      this.configurationService.WriteValue(PlatformResources.ConfigurationGeneral, PlatformResources.ConfigurationWorkbook, PlatformResources.ConfigurationRecorderLocation, recorderLocation, shouldTransform: true);
+      this.configurationService.WriteValue(PlatformResources.ConfigurationGeneral, PlatformResources.ConfigurationWorkbook, PlatformResources.ConfigurationRecorderLocation, recorderLocation);
     }
 
     /// <summary>
@@ -453,7 +452,7 @@ namespace ZenteRix.Plugins.SessionBrowser.Services
     public void SetSelectedDataSourceTabIndex(int selectedIndex)
     {
       // Writes the same key as WriteSelectedDataSourceTabIndex, so both methods set one value.
-      this.configurationService.WriteValue(Resources.SettingsCategorySessionBrowser, Resources.SettingsSubCategoryHistory, Resources.SettingSelectedDataSourceTabIndex, selectedIndex, shouldTransform: true);
+      this.configurationService.WriteValue(Resources.SettingsCategorySessionBrowser, Resources.SettingsSubCategoryHistory, Resources.SettingSelectedDataSourceTabIndex, selectedIndex);
     }
 
     /// <summary>
@@ -474,7 +473,7 @@ namespace ZenteRix.Plugins.SessionBrowser.Services
     public void SetShouldAutoRefresh(bool shouldAutoRefresh)
     {
       // ShouldAutoRefreshChanged is raised only when the write reports success.
-      if (this.configurationService.WriteValue("Plugins", Resources.SettingsSubCategorySessionBrowser, Resources.SettingNameShouldAutoRefresh, shouldAutoRefresh, shouldTransform: true))
+      if (this.configurationService.WriteValue("Plugins", Resources.SettingsSubCategorySessionBrowser, Resources.SettingNameShouldAutoRefresh, shouldAutoRefresh))
       {
         OnShouldAutoRefreshChanged(shouldAutoRefresh);
       }
@@ -496,8 +495,7 @@ namespace ZenteRix.Plugins.SessionBrowser.Services
         Resources.SettingColumnDetails,
         columnName,
         settingName,
-        value,
-        shouldTransform: true);
+        value);
     }
 
     /// <summary>
@@ -511,8 +509,7 @@ namespace ZenteRix.Plugins.SessionBrowser.Services
         Resources.SettingsCategorySessionBrowser,
         Resources.SettingsSubCategoryHistory,
         Resources.SettingSelectedDataSourceTabIndex,
-        index,
-        shouldTransform: true);
+        index);
     }
 
     /// <summary>

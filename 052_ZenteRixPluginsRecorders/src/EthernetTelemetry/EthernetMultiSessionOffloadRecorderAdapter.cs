@@ -32,7 +32,7 @@ namespace ZenteRix.Plugins.Recorders.EthernetTelemetry
 
         #region Constructors
 
-        public EthernetMultiSessionOffloadRecorderAdapter(EthernetMultiSessionOffloadRecorder recorder, ISignalBus signalBus) : base(recorder)
+        public EthernetMultiSessionOffloadRecorderAdapter(SELNEVO.ATLAS.Recording.EthernetMultiSessionOffloadRecorder recorder, ISignalBus signalBus) : base(recorder)
         {
             this.signalBus = signalBus;
             carList = new List<string>();
@@ -50,7 +50,7 @@ namespace ZenteRix.Plugins.Recorders.EthernetTelemetry
         /// Returns null if the wrapped recorder is another type, and every member below would then
         /// throw.
         /// </summary>
-        private EthernetMultiSessionOffloadRecorder msoRecorder => Recorder as EthernetMultiSessionOffloadRecorder;
+        private SELNEVO.ATLAS.Recording.EthernetMultiSessionOffloadRecorder msoRecorder => Recorder as SELNEVO.ATLAS.Recording.EthernetMultiSessionOffloadRecorder;
 
         public IList<OffloadSession> Sessions { get; private set; }
 

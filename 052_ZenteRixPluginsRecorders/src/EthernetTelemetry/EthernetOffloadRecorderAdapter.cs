@@ -12,7 +12,7 @@ namespace ZenteRix.Plugins.Recorders.EthernetTelemetry
         /// Re-cast on every access; it is null if the wrapped recorder is not an
         /// EthernetOffloadRecorder, and every member below would then throw.
         /// </summary>
-        private EthernetOffloadRecorder ethernetOffloadRecorder => Recorder as EthernetOffloadRecorder;
+        private SELNEVO.ATLAS.Recording.EthernetOffloadRecorder ethernetOffloadRecorder => Recorder as SELNEVO.ATLAS.Recording.EthernetOffloadRecorder;
         /// <summary>
         /// Filled only by GetCarList, so SetCar resolves names against the list from the last
         /// GetCarList call and sees an empty list before one.
@@ -20,7 +20,7 @@ namespace ZenteRix.Plugins.Recorders.EthernetTelemetry
         private List<string> carList;
         private List<string> unitList = [];
 
-        public EthernetOffloadRecorderAdapter(EthernetOffloadRecorder recorder) : base(recorder)
+        public EthernetOffloadRecorderAdapter(SELNEVO.ATLAS.Recording.EthernetOffloadRecorder recorder) : base(recorder)
         {
             // Starts empty so SetCar before GetCarList passes index -1 instead of failing on a
             // null list.

@@ -235,7 +235,7 @@ namespace ZenteRix.Plugins.Recorders.EthernetTelemetry
                 { ExportMFilesEnabledKey, ExportMFilesEnabled.ToString() },
                 { RowDataEnabledKey, RowDataEnabled.ToString() },
                 { "AutoRecordEnabled", AutoRecordEnabled.ToString() },
-                { "SessionDetails", SessionDetailHelper.GetSessionDetailSettingString(EthernetRecorder.GetSessionDetails()) },
+                { "SessionDetails", SessionDetails.SessionDetailHelper.GetSessionDetailSettingString(EthernetRecorder.GetSessionDetails()) },
                 { "SessionDetailsSource", EthernetRecorder.GetCurrentSessionDetailsSource().ToString() },
                 { "DeleteSessionOnClose", DeleteRecordedSessionOnClose.ToString() },
                 { "AutoExportSessionsEnabled", AutoExportSessionsEnabled.ToString() }
@@ -316,9 +316,9 @@ namespace ZenteRix.Plugins.Recorders.EthernetTelemetry
 
             // Stored details are applied only when the current source is UserDefined, so the
             // source must be restored first.
-            if (EthernetRecorder.GetCurrentSessionDetailsSource() == SessionDetailsSource.UserDefined && recorderSettings.ContainsKey("SessionDetails"))
+            if (EthernetRecorder.GetCurrentSessionDetailsSource() == SessionDetailsSource.ManualEntry && recorderSettings.ContainsKey("SessionDetails"))
             {
-                var sessionDetails = SessionDetailHelper.GetSessionDetailsFromString(recorderSettings["SessionDetails"]);
+                var sessionDetails = SessionDetails.SessionDetailHelper.GetSessionDetailsFromString(recorderSettings["SessionDetails"]);
                 foreach (var sessionDetail in sessionDetails)
                 {
                     EthernetRecorder.SetSessionDetail(sessionDetail.DetailName, sessionDetail.DetailValue);

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using ZenteRix.Plugins.Recorders.Common.Controls;
 using ZenteRix.Plugins.Recorders.Common.SessionDetails;
 
 namespace ZenteRix.Plugins.Recorders.EthernetTelemetry;

@@ -68,7 +68,7 @@ namespace ZenteRix.Plugins.Recorders.FileTelemetry
             return new Dictionary<string, string>
             {
                 { nameof(TelemetryFilePath), this.TelemetryFilePath },
-                { "SessionDetails", SessionDetailHelper.GetSessionDetailSettingString(this.FileTelemetryRecorderAdapter.GetSessionDetails()) },
+                { "SessionDetails", SessionDetails.SessionDetailHelper.GetSessionDetailSettingString(this.FileTelemetryRecorderAdapter.GetSessionDetails()) },
                 { "SessionDetailsSource", this.FileTelemetryRecorderAdapter.GetCurrentSessionDetailsSource().ToString() },
                 { DeleteSessionOnCloseKey, this.DeleteRecordedSessionOnClose.ToString() },
                 { nameof(this.AutoExportSessionsEnabled), this.AutoExportSessionsEnabled.ToString() }
@@ -104,9 +104,9 @@ namespace ZenteRix.Plugins.Recorders.FileTelemetry
 
             // Checked after the source update above, so a saved source of ManuallyDefine allows
             // its saved details through in the same call.
-            if (this.FileTelemetryRecorderAdapter.GetCurrentSessionDetailsSource() == Common.SessionDetails.SessionDetailsSource.ManuallyDefine && recorderSettings.ContainsKey("SessionDetails"))
+            if (this.FileTelemetryRecorderAdapter.GetCurrentSessionDetailsSource() == Common.SessionDetails.SessionDetailsSource.ManualEntry && recorderSettings.ContainsKey("SessionDetails"))
             {
-                var sessionDetails = SessionDetailHelper.GetSessionDetailsFromString(recorderSettings["SessionDetails"]);
+                var sessionDetails = SessionDetails.SessionDetailHelper.GetSessionDetailsFromString(recorderSettings["SessionDetails"]);
                 foreach (var sessionDetail in sessionDetails)
                 {
                     this.FileTelemetryRecorderAdapter.SetSessionDetail(sessionDetail.DetailName, sessionDetail.DetailValue);

@@ -30,9 +30,9 @@ namespace ZenteRix.Plugins.Recorders.FileTelemetry
 
             this.BrowseFileCommand = new DelegateCommand(ExecuteBrowseFileCommand);
 
-            // LiveData is left out of the choices because this recorder reads from a file, not a
+            // LiveDataSession is left out of the choices because this recorder reads from a file, not a
             // live feed.
-            this.SessionDetailsViewModel = new SessionDetailsViewModel(FileTelemetryRecorder.GetCurrentSessionDetailsSource(), Enum.GetValues<SessionDetailsSource>().Where(x => x != SessionDetailsSource.LiveData));
+            this.SessionDetailsViewModel = new SessionDetailsViewModel(FileTelemetryRecorder.GetCurrentSessionDetailsSource(), Enum.GetValues<SessionDetailsSource>().Where(x => x != SessionDetailsSource.LiveDataSession));
             this.SessionDetailsViewModel.UpdateSessionDetails(FileTelemetryRecorder.GetSessionDetails());
 
             this.SessionDetailsViewModel.SessionDetailItemChanged += HandleSessionDetailItemChanged;

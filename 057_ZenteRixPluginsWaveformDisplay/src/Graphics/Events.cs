@@ -145,7 +145,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
             border.RegisterCell(BorderSide.Bottom, 1, verticalForEvents + (ShowDateMarker ? height : 0));
         }
 
-        private void AddEvent(int x, int y, Atlas.Api.Core.AtlasColor eventColor, double axisValueAtStartOfBox)
+        private void AddEvent(int x, int y, ZenteRix.Api.Core.AtlasColor eventColor, double axisValueAtStartOfBox)
         {
             var r = new GraphicsRectangle(x, y, x + 8, y + 8);
             events.Add(new ColoredEntity<GraphicsRectangle>(r, eventColor));

@@ -4,7 +4,7 @@ using ZenteRix.Graphics.Api;
 using ZenteRix.Graphics.Api.Extensions;
 using ZenteRix.Graphics.Api.Geometry;
 using ZenteRix.Graphics.Api.Interfaces;
-using ZenteRix.Plugins.Controls.CommonDisplayProperties.PluginDisplayPropertyOptions;
+using static ZenteRix.Plugins.Controls.CommonDisplayProperties.PluginDisplayPropertyOptions;
 using ZenteRix.Plugins.WaveformDisplay.Graphics.Interfaces;
 
 namespace ZenteRix.Plugins.WaveformDisplay.Graphics

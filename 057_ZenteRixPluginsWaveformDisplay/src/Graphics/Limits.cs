@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ZenteRix.Api.Core;
-using ZenteRix.Plugins.WaveformDisplay.Graphics.Styles;
 using ZenteRix.Plugins.WaveformDisplay.Graphics.Interfaces;
 
 using ZenteRix.Graphics.Api;

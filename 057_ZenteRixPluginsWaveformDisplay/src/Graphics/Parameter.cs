@@ -5,6 +5,7 @@ using ZenteRix.Plugins.WaveformDisplay.Graphics.Interfaces;
 using ZenteRix.Plugins.WaveformDisplay.Models;
 using ZenteRix.Plugins.WaveformDisplay.Models.DisplayCache;
 using ZenteRix.Plugins.WaveformDisplay.Models.DisplayCache.Models;
+using ZenteRix.Plugins.WaveformDisplay.Models.ParameterPropertyCache;
 
 namespace ZenteRix.Plugins.WaveformDisplay.Graphics
 {
@@ -65,7 +66,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
 
         public ILimits Limits { get; }
 
-        public ParameterPropertyCache.IParameterTraceProperties Properties => details.Parameter.ParameterProperties;
+        public Models.ParameterPropertyCache.IParameterTraceProperties Properties => details.Parameter.ParameterProperties;
 
         public ITrace Trace { get; } = new Trace();
 

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Diagnostics;
-using ZenteRix.Api.Core.Utils;
 using ZenteRix.Api.Extensions;
 using ZenteRix.Graphics.Api;
 using ZenteRix.Graphics.Api.Extensions;

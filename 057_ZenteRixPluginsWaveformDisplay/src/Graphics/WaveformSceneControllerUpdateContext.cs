@@ -7,6 +7,7 @@ using ZenteRix.Platform;
 using ZenteRix.Plugins.WaveformDisplay.Graphics.Interfaces;
 using ZenteRix.Plugins.WaveformDisplay.Models.Cursors;
 using ZenteRix.Plugins.WaveformDisplay.UpdateLoop.Signals;
+using ZenteRix.Api;
 
 namespace ZenteRix.Plugins.WaveformDisplay.Graphics
 {

@@ -7,6 +7,7 @@ using ZenteRix.Graphics.Api;
 using ZenteRix.Graphics.Api.Interfaces;
 using ZenteRix.Plugins.WaveformDisplay.Graphics.Interfaces;
 using ZenteRix.Plugins.WaveformDisplay.UpdateLoop.Signals;
+using CommonDisplayProperties = ZenteRix.Api.Presentation.CommonDisplayProperties;
 
 namespace ZenteRix.Plugins.WaveformDisplay.Graphics
 {

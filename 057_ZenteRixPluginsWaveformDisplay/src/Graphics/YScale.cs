@@ -12,6 +12,7 @@ using ZenteRix.Graphics.Api.Geometry;
 using ZenteRix.Graphics.Api.Extensions;
 using ZenteRix.Graphics.Api.Interfaces;
 using ZenteRix.Plugins.WaveformDisplay.Graphics.Interfaces;
+using IParameter = ZenteRix.Plugins.WaveformDisplay.Graphics.Interfaces.IParameter;
 using ZenteRix.Plugins.WaveformDisplay.Models.DisplayDrawing.InteractionItems;
 using ZenteRix.Plugins.WaveformDisplay.Models.DisplayDrawing.TextItems;
 using ZenteRix.Plugins.WaveformDisplay.Models.ParameterPropertyCache;

@@ -5,7 +5,8 @@ using ZenteRix.Graphics.Api.Extensions;
 using ZenteRix.Graphics.Api.Geometry;
 using ZenteRix.Graphics.Api.Interfaces;
 using ZenteRix.Plugins.WaveformDisplay.Graphics.Interfaces;
-using ZenteRix.Plugins.WaveformDisplay.Models.Interaction;
+using ZenteRix.Graphics.Api;
+using static ZenteRix.Plugins.WaveformDisplay.Models.Interaction;
 
 namespace ZenteRix.Plugins.WaveformDisplay.Graphics
 {

@@ -2,6 +2,7 @@ using System;
 
 using ZenteRix.Api;
 using ZenteRix.Plugins.WaveformDisplay.Models;
+using ZenteRix.Api.Data;
 
 namespace ZenteRix.Plugins.WaveformDisplay.Interfaces
 {

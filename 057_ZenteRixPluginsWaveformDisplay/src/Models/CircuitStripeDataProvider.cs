@@ -4,6 +4,7 @@ using System.Linq;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Plugins.WaveformDisplay.Models.LapMarkers;
 using ZenteRix.Plugins.WaveformDisplay.Models.XAxis;
+using ZenteRix.Api.Data;
 
 namespace ZenteRix.Plugins.WaveformDisplay.Models
 {

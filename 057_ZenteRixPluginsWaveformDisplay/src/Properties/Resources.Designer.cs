@@ -127,6 +127,12 @@ namespace ZenteRix.Plugins.WaveformDisplay.Properties {
             }
         }
         
+        public static string ConfirmCloseDisplay {
+            get {
+                return ResourceManager.GetString("ConfirmCloseDisplay", resourceCulture);
+            }
+        }
+        
         public static string ContextMenuCopyLegend {
             get {
                 return ResourceManager.GetString("ContextMenuCopyLegend", resourceCulture);

@@ -4,6 +4,7 @@ using ZenteRix.Api.Configuration;
 using ZenteRix.Plugins.WaveformDisplay.Interfaces;
 using ZenteRix.Plugins.WaveformDisplay.Models;
 using ZenteRix.Plugins.WaveformDisplay.Properties;
+using ZenteRix.Api.Data;
 
 namespace ZenteRix.Plugins.WaveformDisplay.Services
 {

@@ -4,7 +4,7 @@ using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Plugins.WaveformDisplay.UpdateLoop.Interfaces;
 
-using RENVINIXSignalQueue = ZenteRix.Api.SignalQueue;
+using RENVINIXSignalQueue = ZenteRix.Api.Core.Signals.SignalQueue;
 
 namespace ZenteRix.Plugins.WaveformDisplay.UpdateLoop
 {

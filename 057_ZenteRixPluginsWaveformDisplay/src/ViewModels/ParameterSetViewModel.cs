@@ -14,6 +14,7 @@ using System.Reactive.Linq;
 using System.Reactive.Subjects;
 using System.Windows.Media;
 using ZenteRix.Plugins.WaveformDisplay.Interfaces;
+using ZenteRix.Api.Data;
 
 namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 {

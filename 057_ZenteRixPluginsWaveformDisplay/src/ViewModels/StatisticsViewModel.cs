@@ -9,7 +9,6 @@ using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data;
 using ZenteRix.Api.Presentation.ViewModels;
-using ZenteRix.Plugins.Circuit.Common.Resources;
 using ZenteRix.Plugins.WaveformDisplay.Models;
 using ZenteRix.Plugins.WaveformDisplay.Signals;
 

@@ -4,6 +4,8 @@ using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Plugins.WaveformDisplay.Models;
 using SELNEVO.Core;
 
+using WarningIndicator = ZenteRix.Plugins.WaveformDisplay.Models.WarningIndicator;
+
 namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 {
     /// <summary>

@@ -24,6 +24,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using ActiproSoftware.Windows.Controls.Grids.PropertyEditors;
+using ZenteRix.Platform.Presentation.Wpf.Interfaces.AtlasPropertyGrid;
 
 namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 {
@@ -61,7 +62,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         /// Hidden from the grid because it drives how the grid sorts, not a user setting.
         /// </summary>
         [Browsable(false)]
-        public Atlas.Platform.Presentation.Wpf.Interfaces.AtlasPropertyGrid.ISortComparer SortComparer
+        public ZenteRix.Platform.Presentation.Wpf.Interfaces.AtlasPropertyGrid.ISortComparer SortComparer
         {
             get;
         }
@@ -71,7 +72,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         [LocalizedCategory(nameof(Resources.DisplayPropertyCategoryGeneral), typeof(Resources))]
         [LocalizedDisplayName(nameof(Resources.DisplayPropertyBackgroundColourName), typeof(Resources))]
         [LocalizedDescription(nameof(Resources.DisplayPropertyBackgroundColourDescription), typeof(Resources))]
-        [Editor(typeof(Atlas.Platform.Presentation.Wpf.UserControls.PropertyGrid.AtlasColorPropertyEditor), typeof(ActiproSoftware.Windows.Controls.Grids.PropertyEditors.PropertyEditor))]
+        [Editor(typeof(ZenteRix.Platform.Presentation.Wpf.UserControls.PropertyGrid.AtlasColorPropertyEditor), typeof(ActiproSoftware.Windows.Controls.Grids.PropertyEditors.PropertyEditor))]
         [Display(Order = 2)]
         public System.Windows.Media.Color BackgroundColor
         {

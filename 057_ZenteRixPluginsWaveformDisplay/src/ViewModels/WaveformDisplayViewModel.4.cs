@@ -16,6 +16,7 @@ using ZenteRix.Plugins.WaveformDisplay.Models.TimeDelta;
 using ZenteRix.Plugins.WaveformDisplay.Properties;
 using IWaveformDisplayViewModel = ZenteRix.Plugins.WaveformDisplay.Interfaces.IWaveformDisplayViewModel;
 using ZenteRix.Api.Presentation.ViewModels;
+using ZenteRix.Api.Presentation.Signals;
 
 
 namespace ZenteRix.Plugins.WaveformDisplay.ViewModels

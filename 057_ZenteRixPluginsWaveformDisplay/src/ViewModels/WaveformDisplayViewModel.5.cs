@@ -30,11 +30,11 @@ using ZenteRix.Plugins.Automation.Interfaces;
 using ZenteRix.Plugins.Circuit.Common;
 using ZenteRix.Plugins.WaveformDisplay.Interfaces;
 using ZenteRix.Plugins.WaveformDisplay.Models;
-using ZenteRix.Plugins.WaveformDisplay.Models.AutoScale;
 using ZenteRix.Plugins.WaveformDisplay.Models.LapMarkers;
 using ZenteRix.Plugins.WaveformDisplay.Properties;
 using ZenteRix.Plugins.WaveformDisplay.Views.Enums;
 using SELNEVO.Core;
+using ZenteRix.Api.Data.Request;
 
 namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 {
@@ -63,7 +63,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 
             currentEventFilters = groupedFilterResult.GroupIdsToFilters;
 
-            eventFilterService.UpdateFilter(currentEventFilters, EventPriority.Display);
+            eventFilterService.UpdateFilter(currentEventFilters, EventPriority.All);
 
             Display.PropertyChanged += HandleDisplayModelPropertyChanged;
 
@@ -392,7 +392,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             // Widen the filter temporarily so masked events are included in the query. The normal
             // priority mask is restored at the end of this method on both branches, so any early
             // return added after this point would leave the filter widened.
-            eventFilterService.UpdateFilter(currentEventFilters, EventPriority.Display, true);
+            eventFilterService.UpdateFilter(currentEventFilters, EventPriority.All, true);
 
             IReadOnlyList<SessionEventItem> sessionEvents = eventFilterService.GetFilteredEventsForCompositeSession(compositeSession.Key, compositeSession.StartTime, compositeSession.EndTime);
 

@@ -11,28 +11,18 @@ using System.Reactive.Linq;
 using Autofac;
 
 using SELNEVO.Core;
-using SELNEVO.Core.Identities;
 using ZenteRix.Api;
 using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Data;
 using ZenteRix.Api.Core;
-using ZenteRix.Api.Core.Messages;
-using ZenteRix.Api.Core.Parameters;
 using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Core.System;
-using ZenteRix.Api.Core.Themes;
-using ZenteRix.Api.Data.Caching;
-using ZenteRix.Api.Data.Fetcher;
 using ZenteRix.Api.Data.Filter;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Events;
 using ZenteRix.Api.Data.Panning;
-using ZenteRix.Api.Data.Scene;
 using ZenteRix.Api.Data.Sessions;
-using ZenteRix.Api.Data.Time;
-using ZenteRix.Api.FlowDirection;
-using ZenteRix.Api.Localization;
 using ZenteRix.Api.Model;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Configuration;
@@ -44,27 +34,18 @@ using ZenteRix.Api.Status;
 using ZenteRix.Automation.Api;
 using ZenteRix.Graphics.Api;
 using ZenteRix.Plugins.Automation.Interfaces;
-using ZenteRix.Plugins.Circuit.Common.Backup;
-using ZenteRix.Plugins.Controls.Dialogs;
 using ZenteRix.Plugins.WaveformDisplay.Graphics;
 using ZenteRix.Plugins.WaveformDisplay.Graphics.Interfaces;
-using ZenteRix.Plugins.WaveformDisplay.Graphics.Gradient;
 using ZenteRix.Plugins.WaveformDisplay.Interfaces;
 using ZenteRix.Plugins.WaveformDisplay.Models;
 using ZenteRix.Plugins.WaveformDisplay.Models.Cursors;
 using ZenteRix.Plugins.WaveformDisplay.Models.DataRequests;
 using ZenteRix.Plugins.WaveformDisplay.Models.Distribution;
-using ZenteRix.Plugins.WaveformDisplay.Models.Panning;
-using ZenteRix.Plugins.WaveformDisplay.Models.Statistics;
-using ZenteRix.Plugins.WaveformDisplay.Models.Interaction;
-using ZenteRix.Plugins.WaveformDisplay.Ui.Dialogs;
-using ZenteRix.Plugins.WaveformDisplay.XAxis.Interfaces;
+using static ZenteRix.Plugins.WaveformDisplay.Models.Interaction;
 using ZenteRix.Plugins.WaveformDisplay.Services;
-using ZenteRix.Automation.Extensions;
 using ZenteRix.Platform.Interfaces;
 using ZenteRix.Platform;
 
-using ZoomSettings = ZenteRix.Api.Data.Scene.ZoomSettings;
 
 namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 {

@@ -21,6 +21,7 @@ using ZenteRix.Plugins.WaveformDisplay.Interfaces;
 using ZenteRix.Plugins.WaveformDisplay.Models.Cursors;
 using ZenteRix.Plugins.WaveformDisplay.Signals;
 using SELNEVO.Core;
+using ZenteRix.Api.Data.XAxisMapping;
 
 namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 {

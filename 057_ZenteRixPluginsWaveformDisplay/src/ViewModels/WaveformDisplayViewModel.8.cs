@@ -26,6 +26,7 @@ using ZenteRix.Plugins.WaveformDisplay.Models.DisplayDrawing.EventMarkerToolTip.
 using ZenteRix.Plugins.WaveformDisplay.Models.TimeDelta;
 using ZenteRix.Plugins.WaveformDisplay.Signals;
 using ZenteRix.Plugins.WaveformDisplay.Views.Enums;
+using ZenteRix.Api.Signals;
 
 namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 {

@@ -10,40 +10,28 @@ using ActiproSoftware.Windows.Controls.Grids;
 using Autofac;
 using SELNEVO.Core;
 using ZenteRix.Api.Data;
-using ZenteRix.Api.Data.Decompression;
-using ZenteRix.Api.Data.DtoExtensions;
 using ZenteRix.Api.Data.Panning;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Presentation.ViewModels;
-using ZenteRix.Api.Presentation.Input.KeyHandling;
-using SELNEVO.Core.Logging;
 using ZenteRix.Api;
 using ZenteRix.Api.AxisMapping;
-using ZenteRix.Api.Context;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Sessions;
-using ZenteRix.Api.Print;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Input;
 using ZenteRix.Api.Signals;
-using ZenteRix.Plugins.WaveformDisplay.Data;
 using ZenteRix.Plugins.WaveformDisplay.Graphics.Interfaces;
 using ZenteRix.Plugins.WaveformDisplay.Input;
 using ZenteRix.Plugins.WaveformDisplay.Interfaces;
-using ZenteRix.Plugins.WaveformDisplay.ViewModels.Legend;
 using ZenteRix.Plugins.Circuit.Common;
 using ZenteRix.Plugins.WaveformDisplay.Models;
 using ZenteRix.Plugins.WaveformDisplay.Models.Cursors;
-using ZenteRix.Plugins.WaveformDisplay.Models.Events;
 using ZenteRix.Plugins.WaveformDisplay.Models.LapMarkers;
 using ZenteRix.Plugins.WaveformDisplay.Graphics;
 using System.Windows.Media;
-using ZenteRix.Plugins.WaveformDisplay.ViewModels.Preferences;
 using ZenteRix.Api.Plugins;
-using ZenteRix.Api.Automation;
 using ZenteRix.Plugins.WaveformDisplay.Automation;
-using ZenteRix.Api.Drawing.Geometry;
 using System.Windows.Interop;
 using ZenteRix.Graphics.Api;
 using ZenteRix.Automation.Api;
@@ -326,7 +314,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             keyHandlingService.RegisterSingleDisplayKeyInputHandler(InputCommandId.PrintPreview, (s, e) => ExecutePrintCommand(), false);
         }
 
-        private void RegisterStatisticLevelOption(Api.StatisticLevel level, StatisticOption option, string owner = "ShowStatistics")
+        private void RegisterStatisticLevelOption(Api.Data.StatisticLevel level, StatisticOption option, string owner = "ShowStatistics")
         {
             // The x-axis mapping instance is passed only in generic-axis mode. In time mode
             // statistics are registered with a null mapping.
@@ -439,7 +427,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             refreshReferenceCursorStateRequired = true;
         }
 
-        private void ResetUnderlyingStatisticLevelSelections(Api.StatisticLevel level)
+        private void ResetUnderlyingStatisticLevelSelections(Api.Data.StatisticLevel level)
         {
             UpdateUnderlyingStatisticLevelSelections(level, GetCurrentStatisticLevelOption(level), false);
         }
@@ -453,9 +441,9 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         private void SetDefaultReferenceCursorColumnsVisibility(bool visible)
         {
             if (visible)
-                RegisterStatisticLevelOption(Api.StatisticLevel.Session, StatisticOption.Reference, "ShowStatistics");
+                RegisterStatisticLevelOption(Api.Data.StatisticLevel.Session, StatisticOption.Reference, "ShowStatistics");
             else
-                UnregisterStatisticLevel(Api.StatisticLevel.Session, "ShowStatistics");
+                UnregisterStatisticLevel(Api.Data.StatisticLevel.Session, "ShowStatistics");
             Legend.SetDefaultReferenceCursorColumnsVisibility(visible);
         }
 

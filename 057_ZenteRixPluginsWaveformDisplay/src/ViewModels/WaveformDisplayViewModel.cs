@@ -30,6 +30,8 @@ using ZenteRix.Api.Presentation.ParameterProperties;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Presentation.Workbooks;
 using ZenteRix.Automation.Api;
+using ISessionService = ZenteRix.Api.Data.Sessions.ISessionService;
+using IWorkbookService = ZenteRix.Api.Presentation.Workbooks.IWorkbookService;
 using ZenteRix.Graphics.Api;
 using ZenteRix.Graphics.Api.Geometry;
 using ZenteRix.Graphics.Api.Interfaces;
@@ -131,7 +133,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 		private ICompositeSessionContainerController compositeSessionContainer;
 		private bool isContextMenuOpen;
 		private int compositeSessionCount;
-		private ZenteRix.Api.StatisticLevel referenceCursorSharedStatisticLevel = ZenteRix.Api.StatisticLevel.None;
+		private ZenteRix.Api.Data.StatisticLevel referenceCursorSharedStatisticLevel = ZenteRix.Api.Data.StatisticLevel.None;
 		private long referenceCursorStartPoint;
 
 		private bool refreshReferenceCursorStateRequired;

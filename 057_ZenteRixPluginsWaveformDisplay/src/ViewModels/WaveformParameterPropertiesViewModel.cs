@@ -19,6 +19,8 @@ using ZenteRix.Api;
 using ZenteRix.Platform.Presentation.Wpf.ParameterProperties;
 using ZenteRix.Platform.Presentation.Wpf.UserControls.PropertyGrid;
 using ZenteRix.Plugins.WaveformDisplay.Properties;
+using ZenteRix.Graphics.Api;
+using ZenteRix.Platform.Presentation.Wpf.Interfaces.AtlasPropertyGrid;
 
 namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 {

@@ -11,6 +11,13 @@ namespace ZenteRix.Api.Presentation.Configuration
         RendererType GetRendererType();
 
         /// <summary>
+        /// The most sessions one session query loads.
+        /// </summary>
+        int GetSessionQueryLimit();
+
+        void SetSessionQueryLimit(int limit);
+
+        /// <summary>
         /// Raised when the performance settings' maximum update intervals change.
         /// </summary>
         event EventHandler<MaximumUpdateIntervalsChangedEventArgs> MaximumUpdateIntervalsChanged;

@@ -126,5 +126,26 @@ namespace ZenteRix.Api.Presentation.Dialogs
         /// </summary>
         string ShowSetSelectionDialog(IEnumerable<ICompositeSessionContainerController> sets, ICompositeSessionContainerController selectedSet,
             bool allowEmptySets, string text, string title);
+
+        /// <summary>
+        /// Asks for a folder of session files (its name, whether associates are read) and indexes it; owned by
+        /// <paramref name="owner"/> when given.
+        /// </summary>
+        void ShowIndexingFolderDialog(Windows.IWindow owner);
+
+        /// <summary>
+        /// Shows the indexed folder's path and lets the user rename it.
+        /// </summary>
+        void ShowIndexingFolderProperties(ZenteRix.Api.Data.DataSource.IFolderDataSource folderDataSource, Windows.IWindow owner);
+
+        /// <summary>
+        /// Shows the user's database connections, where they can be removed.
+        /// </summary>
+        void ShowDatabaseConnectionManagerDialog(Windows.IWindow owner);
+
+        /// <summary>
+        /// Shows the program's data service connections.
+        /// </summary>
+        void ShowServiceConnectionManagerDialog(Windows.IWindow owner);
     }
 }

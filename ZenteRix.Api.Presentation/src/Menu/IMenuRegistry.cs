@@ -16,8 +16,19 @@ namespace ZenteRix.Api.Presentation.Menu
         /// </summary>
         void Register<TCommand>(Guid identifier, int order, params string[] path) where TCommand : ICommand;
 
+        /// <summary>
+        /// As <see cref="Register{TCommand}(Guid, int, string[])"/>, showing the key that runs the command.
+        /// </summary>
+        void Register<TCommand>(Guid identifier, string inputGestureText, int order, params string[] path) where TCommand : ICommand;
+
         void Register(Guid identifier, ICommand command, string inputGestureText, bool isEnabled, bool isCheckable, int order,
             params string[] path);
+
+        /// <summary>
+        /// Registers an item whose command the registry creates, with its input gesture text and state.
+        /// </summary>
+        void Register<TCommand>(Guid identifier, string inputGestureText, bool isEnabled, bool isCheckable, int order, params string[] path)
+            where TCommand : ICommand;
 
         void Register(Guid identifier, ICommand command, object commandParameter, string inputGestureText, bool isEnabled,
             bool isCheckable, int order, params string[] path);

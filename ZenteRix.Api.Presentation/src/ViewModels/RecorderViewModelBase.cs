@@ -89,6 +89,22 @@ namespace ZenteRix.Api.Presentation.ViewModels
             }
         }
 
+        /// <summary>
+        /// Keeps the recorder at the level too.
+        /// </summary>
+        public void AddPersistenceLevel(PersistenceLevel persistenceLevel)
+        {
+            Recorder.AddPersistenceLevel(persistenceLevel);
+        }
+
+        /// <summary>
+        /// No longer keeps the recorder at the level.
+        /// </summary>
+        public void RemovePersistenceLevel(PersistenceLevel persistenceLevel)
+        {
+            Recorder.RemovePersistenceLevel(persistenceLevel);
+        }
+
         protected ISignalBus SignalBus { get; }
 
         protected ILogger Logger { get; }

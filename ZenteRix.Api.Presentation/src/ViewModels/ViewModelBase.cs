@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reactive.Disposables;
 using ZenteRix.Api.Core.Presentation;
 using ZenteRix.Api.Model;
@@ -42,7 +43,7 @@ namespace ZenteRix.Api.Presentation.ViewModels
         /// <summary>
         /// The view model's own identifier (one per instance).
         /// </summary>
-        public Guid InstanceIdentifier { get; } = Guid.NewGuid();
+        public Guid InstanceIdentifier { get; protected set; } = Guid.NewGuid();
 
         /// <summary>
         /// True while the view model runs work that the view shows as busy.
@@ -80,6 +81,22 @@ namespace ZenteRix.Api.Presentation.ViewModels
         {
             Disposables.Dispose();
             base.OnDisposeManagedResources();
+        }
+
+        /// <summary>
+        /// Tells bindings that each value of the model may have changed.
+        /// </summary>
+        protected void NotifyModelPropertiesChanged()
+        {
+            if (Model == null)
+            {
+                return;
+            }
+
+            foreach (var name in Model.Values.Keys.ToList())
+            {
+                OnPropertyChanged(name);
+            }
         }
 
         public virtual void SetModel(ModelBase model)

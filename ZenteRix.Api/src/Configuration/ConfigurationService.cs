@@ -77,11 +77,14 @@ namespace ZenteRix.Api.Configuration
             return setting != null && double.TryParse(setting.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
         }
 
-        public void WriteValue<T>(string category, string subCategory, string name, T value, bool saveChanges = false)
+        public bool WriteValue<T>(string category, string subCategory, string name, T value, bool saveChanges = false)
         {
+            bool changed;
             lock (gate)
             {
-                values[(category, subCategory, name)] = ToSetting(name, value);
+                var setting = ToSetting(name, value);
+                changed = !values.TryGetValue((category, subCategory, name), out var written) || written.Value != setting.Value;
+                values[(category, subCategory, name)] = setting;
                 dirty = true;
             }
 
@@ -89,6 +92,15 @@ namespace ZenteRix.Api.Configuration
             {
                 SaveChanges();
             }
+
+            return changed;
+        }
+
+        public bool TryGetMultiInstanceSettings(string category, string subCategory, string multiInstanceName, out IList<string> instanceNames)
+        {
+            var found = TryGetInstanceNames(category, subCategory, multiInstanceName, out var names);
+            instanceNames = names.ToList();
+            return found;
         }
 
         public bool TryGetInstanceNames(string category, string subCategory, string multiInstanceName, out IEnumerable<string> instanceNames)

@@ -25,9 +25,17 @@ namespace ZenteRix.Api.Configuration
 
         bool TryGetDoubleValue(string category, string subCategory, string name, out double value);
 
-        void WriteValue<T>(string category, string subCategory, string name, T value, bool saveChanges = false);
+        /// <summary>
+        /// Writes the value; true when it differs from the value written before.
+        /// </summary>
+        bool WriteValue<T>(string category, string subCategory, string name, T value, bool saveChanges = false);
 
         bool TryGetInstanceNames(string category, string subCategory, string multiInstanceName, out IEnumerable<string> instanceNames);
+
+        /// <summary>
+        /// The names of the instances of the multi-instance setting (false when it has none).
+        /// </summary>
+        bool TryGetMultiInstanceSettings(string category, string subCategory, string multiInstanceName, out IList<string> instanceNames);
 
         bool TryGetInstanceSettings(string category, string subCategory, string multiInstanceName, string instanceName,
             out IDictionary<string, string> settings);

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace ZenteRix.Api.Configuration
@@ -8,6 +9,11 @@ namespace ZenteRix.Api.Configuration
     public interface IDatabaseConnectionConfigurationService
     {
         IEnumerable<IDatabaseConnection> DatabaseConnections { get; }
+
+        /// <summary>
+        /// The connections were read again.
+        /// </summary>
+        event EventHandler ConnectionsRefreshed;
 
         void AddConnection(IDatabaseConnection connection);
 

@@ -16,6 +16,16 @@ namespace ZenteRix.Api.Extensions
         }
 
         /// <summary>
+        /// The composite session's manual offset as the user reads it: in seconds, or with an x-axis mapping in the
+        /// mapping's units.
+        /// </summary>
+        public static double ToGenericOffset(this ICompositeSessionController compositeSession, IXAxisMappingInstance xAxisMappingInstance)
+        {
+            var manualOffset = compositeSession.ManualOffset;
+            return xAxisMappingInstance == null ? manualOffset.Time / 1e9 : manualOffset.Generic;
+        }
+
+        /// <summary>
         /// How far the composite session's times lie from the primary's: compared sessions are shown on their own
         /// times, so only the offset given moves a session that is not the primary; the primary does not move.
         /// </summary>

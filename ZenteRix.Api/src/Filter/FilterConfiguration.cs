@@ -42,7 +42,8 @@ namespace ZenteRix.Api.Filter
         public FilterGroup this[string name] => Groups.FirstOrDefault(g => g.Name == name);
 
         /// <summary>
-        /// Adds the groups this configuration lacks (as copies) and merges the values of those it has.
+        /// Adds the groups this configuration lacks (as copies of the same kind) and merges the values of each group
+        /// into its own, up to <see cref="FilterGroup.MaxFilterItems"/>.
         /// </summary>
         public virtual void Merge(IEnumerable<FilterGroup> groups)
         {
@@ -51,12 +52,12 @@ namespace ZenteRix.Api.Filter
                 var existing = this[group.Name];
                 if (existing == null)
                 {
-                    Groups.Add(group.Clone());
+                    existing = group.Clone();
+                    existing.Items = new List<FilterItem>();
+                    Groups.Add(existing);
                 }
-                else
-                {
-                    existing.Merge(group);
-                }
+
+                existing.Merge(group);
             }
         }
 

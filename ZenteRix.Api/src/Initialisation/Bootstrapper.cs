@@ -100,6 +100,7 @@ namespace ZenteRix.Api.Initialisation
             containerBuilder.RegisterSingleInstance<PluginVersion, IPluginVersion>();
             containerBuilder.RegisterSingleInstance<ConfigurationService, IConfigurationService>();
             containerBuilder.RegisterSingleInstance<LegacyConfigurationService, ILegacyConfigurationService>();
+            containerBuilder.RegisterSingleInstance<SqlRaceConfigurationService, ISqlRaceConfigurationService>();
             containerBuilder.RegisterSingleInstance<AtlasEnvironmentInfoProvider, IAtlasEnvironmentInfoProvider>();
             containerBuilder.RegisterSingleInstance<FileSystemProvider, IFileSystemProvider>();
             containerBuilder.RegisterSingleInstance<FileService, IFileService>();

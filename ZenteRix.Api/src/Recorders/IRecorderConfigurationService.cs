@@ -9,5 +9,10 @@ namespace ZenteRix.Api.Recorders
     {
         void AddConfiguration(Guid instanceIdentifier, string dbEngine, string dataSource, string connectionIdentifier,
             string sqlRaceConnectionString, bool deleteSessionOnClose);
+
+        /// <summary>
+        /// A database was added to those the recorders write to.
+        /// </summary>
+        event EventHandler<IDbConfiguration> NewDatabaseAdded;
     }
 }

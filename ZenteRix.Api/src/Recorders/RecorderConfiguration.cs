@@ -3,7 +3,7 @@ namespace ZenteRix.Api.Recorders
     /// <summary>
     /// Where a recorder writes its sessions, and whether they are deleted when closed.
     /// </summary>
-    public sealed class RecorderConfiguration
+    public sealed class RecorderConfiguration : IDbConfiguration
     {
         public RecorderConfiguration(string dbEngine, string dataSource, string connectionIdentifier, string sqlRaceConnectionString,
             bool deleteSessionOnClose)

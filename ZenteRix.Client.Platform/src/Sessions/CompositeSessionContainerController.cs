@@ -21,6 +21,7 @@ namespace ZenteRix.Client.Platform.Sessions
         private readonly List<ICompositeSessionController> compositeSessions = new List<ICompositeSessionController>();
         private PanningState pannerState = PanningState.NotPanning;
         private string alias;
+        private bool isOnTimeline;
 
         public CompositeSessionContainerController(int setNumber)
         {
@@ -318,20 +319,89 @@ namespace ZenteRix.Client.Platform.Sessions
             return pannerState;
         }
 
-        public event EventHandler PannerStateChanged;
+        public event EventHandler<ZenteRix.Api.Data.Panning.PannerStateChangedEventArgs> PannerStateChanged;
 
         public event EventHandler CompositeSessionOrderChanged;
 
         public void PlayPanner()
         {
             pannerState = PanningState.Panning;
-            PannerStateChanged?.Invoke(this, EventArgs.Empty);
+            PannerStateChanged?.Invoke(this, new ZenteRix.Api.Data.Panning.PannerStateChangedEventArgs(pannerState));
         }
 
         public void PausePanner()
         {
             pannerState = PanningState.Paused;
-            PannerStateChanged?.Invoke(this, EventArgs.Empty);
+            PannerStateChanged?.Invoke(this, new ZenteRix.Api.Data.Panning.PannerStateChangedEventArgs(pannerState));
+        }
+
+        public bool IsOnTimeline => isOnTimeline;
+
+        public event EventHandler<ValueChangedEventArgs<bool>> IsOnTimelineChanged;
+
+        public bool IsPinnedOnTimeline { get; set; }
+
+        public event EventHandler<SessionCompareModeArgs> CompositeSessionCompareModeChanged;
+
+        public string GenerateSetDescription()
+        {
+            var compositeSessions = CompositeSessions;
+            return compositeSessions.Count == 0
+                ? DisplayName
+                : $"{DisplayName}: {string.Join(", ", compositeSessions.Select(s => s.Identifier))}";
+        }
+
+        /// <summary>
+        /// The composite session takes the mode and the lap it compares (the lap's number of the session with the key).
+        /// </summary>
+        public void SetSessionCompareMode(CompositeSessionKey compositeSessionKey, SessionCompareMode sessionCompareMode, SessionKey sessionKey, int lapId)
+        {
+            if (!(GetCompositeSession(compositeSessionKey) is CompositeSessionController compositeSession))
+            {
+                return;
+            }
+
+            compositeSession.SessionCompareMode = sessionCompareMode;
+            compositeSession.CompareLapSessionKey = sessionKey;
+            compositeSession.CompareLapNumber = compositeSession.GetLap(lapId, sessionKey)?.Number ?? 0;
+            CompositeSessionCompareModeChanged?.Invoke(this, new SessionCompareModeArgs(compositeSession.InstanceIdentifier));
+        }
+
+        /// <summary>
+        /// Shows the set on the timeline or takes it off.
+        /// </summary>
+        internal void SetIsOnTimeline(bool value)
+        {
+            if (isOnTimeline == value)
+            {
+                return;
+            }
+
+            isOnTimeline = value;
+            IsOnTimelineChanged?.Invoke(this, new ValueChangedEventArgs<bool>(!value, value));
+        }
+
+        /// <summary>
+        /// Makes the composite session of the set its primary one.
+        /// </summary>
+        internal void SetPrimary(CompositeSessionController newPrimary)
+        {
+            var oldPrimary = PrimaryCompositeSession as CompositeSessionController;
+            if (ReferenceEquals(oldPrimary, newPrimary) || !CompositeSessions.Contains(newPrimary))
+            {
+                return;
+            }
+
+            if (oldPrimary != null)
+            {
+                oldPrimary.IsPrimary = false;
+                Unfollow(oldPrimary);
+            }
+
+            newPrimary.IsPrimary = true;
+            Follow(newPrimary);
+            PrimaryCompositeSessionChanged?.Invoke(this, new PrimaryCompositeSessionChangedEventArgs(oldPrimary, newPrimary));
+            OnPrimaryDefinitionsChanged(newPrimary, EventArgs.Empty);
         }
     }
 }

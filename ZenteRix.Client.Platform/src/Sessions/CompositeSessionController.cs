@@ -49,6 +49,7 @@ namespace ZenteRix.Client.Platform.Sessions
         private ManualOffset manualOffset = ManualOffset.Zero;
         private bool isReferenceCursorEnabled;
         private long lastEndTime;
+        private AtlasColor color;
 
         public CompositeSessionController(CompositeSessionIdentifier instanceIdentifier, CompositeSessionContainerIdentifier compositeSessionContainerInstanceIdentifier,
             AtlasColor color)
@@ -191,7 +192,7 @@ namespace ZenteRix.Client.Platform.Sessions
         {
             get
             {
-                var model = new CompositeSessionModel();
+                var model = new CompositeSessionModel { SessionCompareMode = SessionCompareMode };
                 model.Sessions.AddRange(Sessions.Select(s => new SessionModel { Key = s.Key }));
                 return model;
             }
@@ -210,14 +211,31 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public IDataRange Timebase => timebase;
 
+        public IList<ZenteRix.Api.Data.Zoom.ZoomItem> ZoomHistory { get; } = new List<ZenteRix.Api.Data.Zoom.ZoomItem>();
+
+        public bool CanUndoZoom => ZoomHistory.Count > 0;
+
         public long Point { get; private set; }
 
-        public IEnumerable<(IMarker marker, SessionKey sessionKey)> Markers =>
-            Sessions.SelectMany(s => s.Markers.Select(m => (m, s.Key))).ToList();
+        public IImmutableList<(IMarker marker, SessionKey sessionKey)> Markers =>
+            Sessions.SelectMany(s => s.Markers.Select(m => (m, s.Key))).ToImmutableList();
 
         public DateTime SessionEpochDate => PrimarySession?.Session.TimeOfRecording.Date ?? DateTime.MinValue;
 
-        public AtlasColor Color { get; }
+        /// <summary>
+        /// The colour the composite session is drawn in; a new one is announced with <see cref="ColorPropertyChanged"/>.
+        /// </summary>
+        public AtlasColor Color
+        {
+            get => color;
+            set
+            {
+                color = value;
+                ColorPropertyChanged?.Invoke(this, new ColorChangedEventArgs(InstanceIdentifier, value));
+            }
+        }
+
+        public int SetNumber => Container?.SetNumber ?? 0;
 
         public IEnumerable<IParameterGroup> ParameterGroups =>
             Sessions.SelectMany(s => s.Session.ApplicationGroups).GroupBy(g => g.Identifier)
@@ -311,7 +329,7 @@ namespace ZenteRix.Client.Platform.Sessions
             removed.Session.NewFastestLap -= OnNewFastestLap;
             removed.Session.NewDataArrived -= OnNewDataArrived;
             removed.Dispose();
-            SessionRemoved?.Invoke(this, new SessionRemovedEventArgs(sessionKey));
+            SessionRemoved?.Invoke(this, new SessionRemovedEventArgs(sessionKey, removed));
             var primary = PrimarySession;
             if (wasPrimary && primary != null)
             {
@@ -583,6 +601,87 @@ namespace ZenteRix.Client.Platform.Sessions
             }
 
             return value;
+        }
+
+        public void MoveToSessionStart()
+        {
+            SetPoint(StartTime);
+        }
+
+        public void MoveToSessionEnd()
+        {
+            SetPoint(EndTime);
+        }
+
+        public void SetTimeBaseToLapId(int lapId, SessionKey sessionKey)
+        {
+            var lap = GetLap(lapId, sessionKey);
+            if (lap != null)
+            {
+                ShowRange(lap.StartTime, lap.EndTime ?? EndTime);
+            }
+        }
+
+        public void SetTimeBaseToLaps(int startLapId, SessionKey startLapSessionKey, int endLapId, SessionKey endLapSessionKey)
+        {
+            var startLap = GetLap(startLapId, startLapSessionKey);
+            var endLap = GetLap(endLapId, endLapSessionKey);
+            if (startLap != null && endLap != null)
+            {
+                ShowRange(Math.Min(startLap.StartTime, endLap.StartTime), Math.Max(startLap.EndTime ?? EndTime, endLap.EndTime ?? EndTime));
+            }
+        }
+
+        public void SetTimebaseToAllLaps()
+        {
+            ShowRange(StartTime, EndTime);
+        }
+
+        /// <summary>
+        /// The significant laps (the first lap when none is); the whole session when there are no laps. An open last lap
+        /// runs to the session's end.
+        /// </summary>
+        public void SetTimebaseToTimedLaps()
+        {
+            var laps = Laps;
+            if (laps.Count == 0)
+            {
+                ShowRange(StartTime, EndTime);
+                return;
+            }
+
+            var first = laps.FirstOrDefault(l => l.IsSignificantLap) ?? laps[0];
+            var last = laps.LastOrDefault(l => l.IsSignificantLap) ?? laps[0];
+            ShowRange(first.StartTime, last.EndTime ?? EndTime);
+        }
+
+        public void ZoomIn(ZenteRix.Api.Data.Panning.PanningState panningState)
+        {
+            Zoom(panningState, true);
+        }
+
+        public void ZoomOut(ZenteRix.Api.Data.Panning.PanningState panningState)
+        {
+            Zoom(panningState, false);
+        }
+
+        /// <summary>
+        /// While live the end of the time base stays (the newest data stays in view), else its middle; the new time base
+        /// keeps its length within the session.
+        /// </summary>
+        private void Zoom(ZenteRix.Api.Data.Panning.PanningState panningState, bool zoomIn)
+        {
+            var range = CalculateZoomTimebase(false, panningState == ZenteRix.Api.Data.Panning.PanningState.Live, zoomIn);
+            SetTimebase(GetValidRange(range.Start, range.End, true), true);
+        }
+
+        /// <summary>
+        /// The time base becomes the range and the point its middle (as the timeline's range selectors show it).
+        /// </summary>
+        private void ShowRange(long start, long end)
+        {
+            SetTimebase(start, end, true);
+            SetPoint(start + (end - start) / 2);
         }
     }
 }

@@ -8,14 +8,17 @@ namespace ZenteRix.Client.Platform.Sessions
     /// </summary>
     public sealed class ExtendedAssociateDetail : IExtendedAssociateDetail
     {
-        public ExtendedAssociateDetail(string associatedGroup, int version, SessionKey sessionKey)
+        public ExtendedAssociateDetail(string associatedGroup, string associatedName, int version, SessionKey sessionKey)
         {
             AssociatedGroup = associatedGroup;
+            AssociatedName = associatedName;
             Version = version;
             SessionKey = sessionKey;
         }
 
         public string AssociatedGroup { get; }
+
+        public string AssociatedName { get; }
 
         public int Version { get; }
 

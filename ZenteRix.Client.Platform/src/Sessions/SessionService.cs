@@ -53,6 +53,8 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionParametersChanged;
 
+        public event EventHandler<CompositeSessionNewDataArrivedEventArgs> CompositeSessionNewDataArrived;
+
         public event EventHandler<IdentifierEventArgs<CompositeSessionContainerIdentifier>> CompositeSessionContainerRemoving;
 
         /// <summary>
@@ -215,6 +217,7 @@ namespace ZenteRix.Client.Platform.Sessions
         /// </summary>
         public void SetLoadedSessionIsOnTimeLine(ICompositeSessionContainerController compositeSessionContainerController)
         {
+            (compositeSessionContainerController as CompositeSessionContainerController)?.SetIsOnTimeline(true);
             var primary = compositeSessionContainerController.PrimaryCompositeSession;
             primary?.SetTimebase(primary.StartTime, primary.EndTime, true);
         }
@@ -311,6 +314,7 @@ namespace ZenteRix.Client.Platform.Sessions
                     return;
                 }
 
+                compositeSession.EndTimeChanged += OnCompositeSessionEndTimeChanged;
                 container.Add(compositeSession);
                 CompositeSessionContainerCollectionChanged?.Invoke(this,
                     new ContainerCompositeSessionCollectionChangedEventArgs(container.InstanceIdentifier, SessionCollectionChangedState.Added));
@@ -343,6 +347,8 @@ namespace ZenteRix.Client.Platform.Sessions
 
         private SessionController Follow(SessionController sessionController)
         {
+            sessionController.StateChanged += (sender, e) => OnLiveSessionUpdated(sessionController);
+            sessionController.SessionDetailChanged += (sender, e) => OnLiveSessionUpdated(sessionController);
             sessionController.LiveSessionClosed += (sender, e) => LiveSessionClosed?.Invoke(this, new SessionSummaryEventArgs(sessionController.SessionSummary));
             return sessionController;
         }
@@ -372,11 +378,17 @@ namespace ZenteRix.Client.Platform.Sessions
                 .Select(s => new SqlRaceSessionSummary(s, connectionString, (context as FileSessionLoadRequestContext)?.FilePath)).ToList();
         }
 
+        private void OnCompositeSessionEndTimeChanged(object sender, EventArgs e)
+        {
+            CompositeSessionNewDataArrived?.Invoke(this, new CompositeSessionNewDataArrivedEventArgs((ICompositeSessionController)sender));
+        }
+
         private void Unload(CompositeSessionContainerController container, ICompositeSessionController compositeSession)
         {
             if (compositeSession is CompositeSessionController removing)
             {
                 removing.IsRemoving = true;
+                removing.EndTimeChanged -= OnCompositeSessionEndTimeChanged;
             }
 
             CompositeSessionUnloading?.Invoke(this, new CompositeSessionControllerEventArgs(container, compositeSession));
@@ -389,6 +401,88 @@ namespace ZenteRix.Client.Platform.Sessions
             CompositeSessionContainerCollectionChanged?.Invoke(this,
                 new ContainerCompositeSessionCollectionChangedEventArgs(container.InstanceIdentifier, SessionCollectionChangedState.Removed));
             signalBus.Send(new SessionUnloaded(new SessionUnloadedData(compositeSession.Key)));
+        }
+
+        public event EventHandler<LiveSessionSummaryEventArgs> LiveSessionUpdated;
+
+        /// <summary>
+        /// The set whose number the display (by identity) has in the workbook whose sets are loaded.
+        /// </summary>
+        public ICompositeSessionContainerController GetCompositeSessionContainerControllerForDisplay(IScopeIdentity displayScopeIdentity)
+        {
+            var currentWorkbook = workbook;
+            if (currentWorkbook == null || displayScopeIdentity == null)
+            {
+                return null;
+            }
+
+            var display = AllDisplays(currentWorkbook.Pages.SelectMany(p => p.Displays).Concat(currentWorkbook.Displays))
+                .FirstOrDefault(d => d.Identity == displayScopeIdentity.Identity);
+            return display == null
+                ? null
+                : CompositeSessionContainerControllers.FirstOrDefault(c => c.SetNumber == display.CompositeSessionContainerSetNumber);
+        }
+
+        public bool IsSessionLive(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier, CompositeSessionIdentifier compositeSessionIdentifier)
+        {
+            return FindCompositeSession(compositeSessionContainerIdentifier, compositeSessionIdentifier)?.SessionControllers.Any(IsLive) == true;
+        }
+
+        public void SetPrimaryCompositeSession(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier, CompositeSessionIdentifier compositeSessionIdentifier)
+        {
+            var container = CompositeSessionContainerControllers.FirstOrDefault(c => c.InstanceIdentifier == compositeSessionContainerIdentifier) as CompositeSessionContainerController;
+            if (FindCompositeSession(compositeSessionContainerIdentifier, compositeSessionIdentifier) is CompositeSessionController compositeSession)
+            {
+                container?.SetPrimary(compositeSession);
+            }
+        }
+
+        public void SetAllLoadedSessionsIsOnTimeLine()
+        {
+            foreach (var container in CompositeSessionContainerControllers.Where(c => c.CompositeSessions.Count > 0))
+            {
+                SetLoadedSessionIsOnTimeLine(container);
+            }
+        }
+
+        /// <summary>
+        /// The colour of the composite session's place in its set, as a composite session gets it when it is loaded.
+        /// </summary>
+        public void SetLoadedSessionCompositeSessionColor(ICompositeSessionController compositeSessionController)
+        {
+            var container = CompositeSessionContainerControllers.FirstOrDefault(c => c.InstanceIdentifier == compositeSessionController.CompositeSessionContainerInstanceIdentifier);
+            var index = container?.CompositeSessions.ToList().IndexOf(compositeSessionController) ?? -1;
+            if (index < 0)
+            {
+                return;
+            }
+
+            compositeSessionController.Color = AtlasColors.AtlasSystemColours[index % AtlasColors.AtlasSystemColours.Length];
+            CompositeSessionColorChanged?.Invoke(this, new CompositeSessionControllerEventArgs(container, compositeSessionController));
+        }
+
+        private ICompositeSessionController FindCompositeSession(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier, CompositeSessionIdentifier compositeSessionIdentifier)
+        {
+            return CompositeSessionContainerControllers.FirstOrDefault(c => c.InstanceIdentifier == compositeSessionContainerIdentifier)?
+                .CompositeSessions.FirstOrDefault(s => s.InstanceIdentifier == compositeSessionIdentifier);
+        }
+
+        private static bool IsLive(ISessionController sessionController)
+        {
+            return sessionController.State == ZenteRix.Api.Data.Sessions.SessionState.RecordingLive || sessionController.State == ZenteRix.Api.Data.Sessions.SessionState.LiveViewNoConnection;
+        }
+
+        private void OnLiveSessionUpdated(SessionController sessionController)
+        {
+            if (IsLive(sessionController))
+            {
+                LiveSessionUpdated?.Invoke(this, new LiveSessionSummaryEventArgs(sessionController.SessionSummary));
+            }
+        }
+
+        private static IEnumerable<ZenteRix.Api.Model.Display> AllDisplays(IEnumerable<ZenteRix.Api.Model.Display> displays)
+        {
+            return displays.SelectMany(d => new[] { d }.Concat(AllDisplays(d.Displays)));
         }
     }
 }

@@ -44,7 +44,7 @@ namespace ZenteRix.Client.Platform.Sessions
         public string Identifier => summary.Identifier;
 
         public IEnumerable<IExtendedAssociateDetail> ExtendedAssociates =>
-            summary.ExtendedAssociates.Select(a => new ExtendedAssociateDetail(a.AssociateGroup, a.Version, a.SessionKey)).ToList();
+            summary.ExtendedAssociates.Select(a => new ExtendedAssociateDetail(a.AssociateGroup, a.AssociatedName, a.Version, a.SessionKey)).ToList();
 
         public IEnumerable<SessionKey> AssociateKeys => summary.Associates.AsNewList();
 
@@ -103,6 +103,23 @@ namespace ZenteRix.Client.Platform.Sessions
             set => state = value;
         }
 
+        /// <summary>
+        /// The session's "Version" detail.
+        /// </summary>
+        public string Version => properties.TryGetValue("Version", out var version) ? Convert.ToString(version) : null;
+
+        /// <summary>
+        /// The session's "Group" detail.
+        /// </summary>
+        public string Group => properties.TryGetValue("Group", out var group) ? Convert.ToString(group) : null;
+
+        public bool HasAssociates => summary.ExtendedAssociates.Any();
+
+        /// <summary>
+        /// Set by the data source that read the summary when it holds other sessions with the same identifier.
+        /// </summary>
+        public bool HasAlternates { get; internal set; }
+
         public long StartTime => liveStartTime ?? summary.StartTime;
 
         public long EndTime => liveEndTime ?? summary.EndTime;
@@ -140,6 +157,20 @@ namespace ZenteRix.Client.Platform.Sessions
                 case byte[] bytes: return new SessionDataItem(name, bytes);
                 default: return new SessionDataItem(name, Convert.ToString(value));
             }
+        }
+
+        /// <summary>
+        /// The properties of the summary read again replace the ones held; <see cref="SessionSummaryRefreshed"/> is raised.
+        /// </summary>
+        public void RefreshProperties(ISessionSummary sessionSummary)
+        {
+            properties.Clear();
+            foreach (var property in sessionSummary.Properties)
+            {
+                properties[property.Key] = property.Value;
+            }
+
+            SessionSummaryRefreshed?.Invoke(this, EventArgs.Empty);
         }
     }
 }

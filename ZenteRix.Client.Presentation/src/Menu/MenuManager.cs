@@ -45,14 +45,26 @@ namespace ZenteRix.Client.Presentation.Menu
 
         public void Register<TCommand>(Guid identifier, int order, params string[] path) where TCommand : ICommand
         {
+            Register<TCommand>(identifier, null, order, path);
+        }
+
+        public void Register<TCommand>(Guid identifier, string inputGestureText, int order, params string[] path) where TCommand : ICommand
+        {
             var commandScope = lifetimeScope.BeginLifetimeScope(b => b.RegisterType<TCommand>());
-            Register(identifier, commandScope.Resolve<TCommand>(), order, path);
+            Register(identifier, commandScope.Resolve<TCommand>(), inputGestureText, true, false, order, path);
         }
 
         public void Register(Guid identifier, ICommand command, string inputGestureText, bool isEnabled, bool isCheckable, int order,
             params string[] path)
         {
             Register(identifier, command, null, inputGestureText, isEnabled, isCheckable, order, path);
+        }
+
+        public void Register<TCommand>(Guid identifier, string inputGestureText, bool isEnabled, bool isCheckable, int order, params string[] path)
+            where TCommand : ICommand
+        {
+            var commandScope = lifetimeScope.BeginLifetimeScope(b => b.RegisterType<TCommand>());
+            Register(identifier, commandScope.Resolve<TCommand>(), inputGestureText, isEnabled, isCheckable, order, path);
         }
 
         public void Register(Guid identifier, ICommand command, object commandParameter, string inputGestureText, bool isEnabled,

@@ -22,7 +22,7 @@ namespace ZenteRix.Client.Presentation.Model
 
         public ParameterModel CreateParameterModel(IParameter parameter)
         {
-            return new ParameterModel { Title = parameter.Name };
+            return new ParameterModel { Title = parameter.Name, Identifier = parameter.Identifier };
         }
     }
 }

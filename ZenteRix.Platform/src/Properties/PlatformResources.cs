@@ -110,6 +110,8 @@ namespace ZenteRix.Platform.Properties
 
         public static string ConfigurationWorkbook => ResourceManager.GetString("ConfigurationWorkbook", Culture);
 
+        public static string ConfigurationRecorderLocation => ResourceManager.GetString("ConfigurationRecorderLocation", Culture);
+
         public static string CrashReportsWarningMessage => ResourceManager.GetString("CrashReportsWarningMessage", Culture);
 
         public static string CircuitDisplay => ResourceManager.GetString("CircuitDisplay", Culture);

@@ -39,6 +39,30 @@ namespace ZenteRix.Plugins.Controls.CommonDisplayProperties
         }
 
         /// <summary>
+        /// Which grid lines the waveform draws: both directions (AllLines), one direction (Horizontal,
+        /// Vertical), or lines placed by the display itself (Behind, Required, Scales), where Required
+        /// and Scales also decide the alignment to the y scales.
+        /// </summary>
+        public enum GridDisplayMode
+        {
+            Behind,
+            AllLines,
+            Horizontal,
+            Vertical,
+            Required,
+            Scales
+        }
+
+        /// <summary>
+        /// Whether the selected parameter's trace is drawn in front of the others or behind them.
+        /// </summary>
+        public enum ParameterZOrder
+        {
+            Backmost,
+            Front
+        }
+
+        /// <summary>
         /// The names under which the parameter and display properties of these options are kept.
         /// </summary>
         public const string StatisticsToDisplay = nameof(StatisticsToDisplay);

@@ -24,7 +24,7 @@ namespace ZenteRix.Tests.P063
             var laps = new (IMarker, SessionKey)[] { (new Lap(1000, 4000), key), (new Lap(4000, 9000), key) };
             var session = Fake.Create(new Dictionary<string, object>
             {
-                ["Markers"] = laps.AsEnumerable(), ["StartTime"] = 0L, ["EndTime"] = 10000L, ["State"] = SessionState.Historical,
+                ["Markers"] = laps.ToImmutableList(), ["StartTime"] = 0L, ["EndTime"] = 10000L, ["State"] = SessionState.Historical,
             });
             var schedulers = GotoCustomMarkersComponentViewModelTests.Fake<IDispatcherSchedulerProvider>.Create(new Dictionary<string, object> { ["Dispatcher"] = ImmediateScheduler.Instance });
             var viewModel = new GoToExactSettingsViewModel(null, schedulers, new GotoLapMarkersComponentViewModel(schedulers));

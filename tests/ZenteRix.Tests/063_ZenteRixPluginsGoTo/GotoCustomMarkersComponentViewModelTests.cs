@@ -31,7 +31,7 @@ namespace ZenteRix.Tests.P063
             };
             var session = Fake<ICompositeSessionController>.Create(new Dictionary<string, object>
             {
-                ["Markers"] = markers.AsEnumerable(), ["StartTime"] = 0L, ["EndTime"] = 1000L,
+                ["Markers"] = markers.ToImmutableList(), ["StartTime"] = 0L, ["EndTime"] = 1000L,
             });
             var schedulers = Fake<IDispatcherSchedulerProvider>.Create(new Dictionary<string, object> { ["Dispatcher"] = ImmediateScheduler.Instance });
             var component = new GotoCustomMarkersComponentViewModel(schedulers);

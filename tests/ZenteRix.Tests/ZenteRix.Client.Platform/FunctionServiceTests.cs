@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -9,40 +10,32 @@ using ZenteRix.Client.Platform.Data.Functions;
 namespace ZenteRix.Tests.ClientPlatform
 {
     /// <summary>
-    /// A user function written in FDL is checked and built through the program's function service, as the alarm and
-    /// quick-access plug-ins do; a function whose code does not compile gives build errors and is not built.
+    /// The function service keeps the constants in the constants folder, where a new service finds them again, and
+    /// announces each one added, replaced (same name) or removed, as the constant browser and editor follow them.
     /// </summary>
     public class FunctionServiceTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "functions-" + Guid.NewGuid().ToString("N"));
 
         [Fact]
-        public void UserFunctionIsValidatedAndBuiltAndBadCodeGivesBuildErrors()
+        public void ConstantsAreKeptInTheConstantsFolderAndTheirChangesAreAnnounced()
         {
             var constants = new FunctionConstants();
-            var service = new FunctionService(new TestEnvironment(folder), constants);
             var factory = new FunctionsFactory(constants);
+            var service = new FunctionService(new TestEnvironment(folder), constants);
+            var events = new List<string>();
+            service.ConstantAdded += (s, e) => events.Add("added " + e.ConstantDefinition.Name);
+            service.ConstantReplaced += (s, e) => events.Add("replaced " + e.ConstantDefinition.Value);
+            service.ConstantRemoved += (s, e) => events.Add("removed " + e.ConstantDefinition.Name);
 
-            var function = CreateFunction(service, constants, factory, "Brakes", "return ($vCar:Chassis > 100) * 2;");
-            var validation = service.Validate(function);
-            Assert.Empty(validation.Errors);
-            Assert.Empty(validation.BuildResults.Errors);
-            Assert.Empty(service.BuildFunction(function).Errors);
+            service.AddConstantDefinition(factory.CreateConstantDefinition("Gain", ConstantType.Constant, "2.5", ConstantValueType.Value));
+            service.AddConstantDefinition(factory.CreateConstantDefinition("Gain", ConstantType.Constant, "3", ConstantValueType.Value));
+            service.AddConstantDefinition(factory.CreateConstantDefinition("Track", ConstantType.Constant, "Monza", ConstantValueType.Scenario));
+            service.RemoveConstantDefinition("Track");
 
-            var bad = CreateFunction(service, constants, factory, "Bad", "return $vCar:Chassis +* ;");
-            Assert.NotEmpty(service.Validate(bad).BuildResults.Errors);
-            Assert.NotEmpty(service.BuildFunction(bad).Errors);
-        }
-
-        private static IFunctionDefinition CreateFunction(IFunctionService service, IFunctionConstants constants, IFunctionsFactory factory, string name, string code)
-        {
-            var function = service.CreateFunctionDefinition(constants.FdlUniqueId);
-            function.Name = name;
-            ((IFdlFunctionImplementationDefinition)function.ImplementationDefinition).FunctionCode = code;
-            function.AddInputParameterIdentifiers(new[] { "vCar:Chassis" });
-            function.AddOutputParameterDefinition(factory.CreateFunctionOutputParameterDefinition(name, string.Empty, name, 0, null, null, 0, null, null,
-                "%1.0f", "1", "0", 0, false, string.Empty));
-            return function;
+            Assert.Equal(new[] { "added Gain", "replaced 3", "added Track", "removed Track" }, events);
+            var kept = new FunctionService(new TestEnvironment(folder), constants).ConstantDefinitions.Single();
+            Assert.Equal(("Gain", "3", ConstantType.Constant, ConstantValueType.Value), (kept.Name, kept.Value, kept.Type, kept.ValueType));
         }
 
         public void Dispose()

@@ -5,7 +5,7 @@ using ZenteRix.Plugins.WaveformDisplay.Models.DisplayCache.Models;
 using ZenteRix.Plugins.WaveformDisplay.Models.DisplayDrawing.InteractionItems;
 using ZenteRix.Plugins.WaveformDisplay.Models.DisplayDrawing.Models;
 using ZenteRix.Plugins.WaveformDisplay.Models.DisplayDrawing.TextItems;
-using ZenteRix.Plugins.WaveformDisplay.Models.Interaction;
+using static ZenteRix.Plugins.WaveformDisplay.Models.Interaction;
 
 namespace ZenteRix.Plugins.WaveformDisplay.Graphics.Interfaces
 {

@@ -16,7 +16,7 @@ using ZenteRix.Plugins.WaveformDisplay.Models.DisplayCache;
 using ZenteRix.Plugins.WaveformDisplay.Models.DisplayCache.Models;
 using ZenteRix.Plugins.WaveformDisplay.Models.DisplayDrawing;
 using ZenteRix.Plugins.WaveformDisplay.Models.DisplayDrawing.InteractionItems;
-using ZenteRix.Plugins.WaveformDisplay.Models.Interaction;
+using static ZenteRix.Plugins.WaveformDisplay.Models.Interaction;
 using ZenteRix.Plugins.WaveformDisplay.Models.LapMarkers;
 using ZenteRix.Plugins.WaveformDisplay.Models.ParameterPropertyCache;
 using ZenteRix.Plugins.WaveformDisplay.Models.Zoom;

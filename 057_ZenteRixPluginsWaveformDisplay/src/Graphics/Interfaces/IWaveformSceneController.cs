@@ -3,7 +3,7 @@ using ZenteRix.Plugins.WaveformDisplay.Models;
 using ZenteRix.Plugins.WaveformDisplay.Models.Cursors;
 using ZenteRix.Plugins.WaveformDisplay.Models.DataRequests;
 using ZenteRix.Plugins.WaveformDisplay.Models.DisplayCache;
-using ZenteRix.Plugins.WaveformDisplay.Models.Interaction;
+using static ZenteRix.Plugins.WaveformDisplay.Models.Interaction;
 using ZenteRix.Plugins.WaveformDisplay.Models.ParameterPropertyCache;
 using ZenteRix.Plugins.WaveformDisplay.Models.Zoom;
 using ZenteRix.Plugins.WaveformDisplay.Models.XAxis;

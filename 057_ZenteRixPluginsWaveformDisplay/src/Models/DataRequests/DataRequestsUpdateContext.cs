@@ -10,7 +10,7 @@ using ZenteRix.Api.Presentation.CommonDisplayProperties;
 using ZenteRix.Plugins.WaveformDisplay.UpdateLoop.Signals;
 using ZenteRix.Platform;
 
-using static ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
+using ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
 using static ZenteRix.Api.Presentation.Extensions.DisplayPropertyOptionsExtensions;
 
 namespace ZenteRix.Plugins.WaveformDisplay.Models.DataRequests

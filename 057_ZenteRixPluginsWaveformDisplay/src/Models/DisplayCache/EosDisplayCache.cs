@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ZenteRix.Api.Data;
 using SELNEVO.Core;
+using ZenteRix.Api.Data.Parameters;
 
 namespace ZenteRix.Plugins.WaveformDisplay.Models.DisplayCache
 {

@@ -75,10 +75,10 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.EventVisibility
         {
             get
             {
-                var priorityMask = EventPriority.AllExceptCritical;
+                var priorityMask = EventPriority.All;
                 if (MaskLow)
                 {
-                    // XOR clears the bit only because AllExceptCritical already contains it; using
+                    // XOR clears the bit only because All already contains it; using
                     // it on a mask without the bit would set it instead.
                     priorityMask ^= EventPriority.Low;
                 }

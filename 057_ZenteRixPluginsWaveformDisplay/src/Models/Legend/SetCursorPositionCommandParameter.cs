@@ -2,6 +2,7 @@
 
 using ZenteRix.Api;
 using SELNEVO.Core;
+using ZenteRix.Api.Data;
 #endregion
 
 namespace ZenteRix.Plugins.WaveformDisplay.Models.Legend

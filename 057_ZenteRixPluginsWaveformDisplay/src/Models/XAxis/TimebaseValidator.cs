@@ -6,14 +6,11 @@ using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Data;
 using ZenteRix.Api.Data.Panning;
 using ZenteRix.Api.Data.Sessions;
-using ZenteRix.Api.ExternalInterfaces;
 using ZenteRix.Api.Extensions;
-using ZenteRix.Api.Proxies.XAxisMappings;
 using SELNEVO.Core;
 using ZenteRix.Plugins.WaveformDisplay.Models.DataRequests;
 using ZenteRix.Plugins.WaveformDisplay.Models.DisplayCache;
 using ZenteRix.Plugins.WaveformDisplay.Models.LapMarkers;
-using ZenteRix.Plugins.WaveformDisplay.Models.Panning;
 
 namespace ZenteRix.Plugins.WaveformDisplay.Models.XAxis
 {

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 
 using Microsoft.Xaml.Behaviors;
-using ActiproSoftware.Windows.Media;
 
 namespace ZenteRix.Plugins.WaveformDisplay.Views.Behaviours
 {

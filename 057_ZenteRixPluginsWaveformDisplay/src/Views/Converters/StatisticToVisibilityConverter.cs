@@ -14,7 +14,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Views.Converters
     using ZenteRix.Plugins.WaveformDisplay.Interfaces;
     using System.Globalization;
 
-    internal class StatisticToVisibilityConverter : System.Windows.Data.OneWayValueConverterBase
+    internal class StatisticToVisibilityConverter : ZenteRix.OneWayValueConverterBase
     {
         public override object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {

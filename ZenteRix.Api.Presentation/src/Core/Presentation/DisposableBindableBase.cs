@@ -69,6 +69,17 @@ namespace ZenteRix.Api.Core.Presentation
             PropertyChanged?.Invoke(this, e);
         }
 
+        /// <summary>
+        /// Tells bindings that each of the properties changed.
+        /// </summary>
+        protected void OnPropertiesChanged(IEnumerable<string> propertyNames)
+        {
+            foreach (var propertyName in propertyNames)
+            {
+                OnPropertyChanged(propertyName);
+            }
+        }
+
         protected void NotifyPropertyChanged([CallerMemberName] string propertyName = null)
         {
             OnPropertyChanged(propertyName);

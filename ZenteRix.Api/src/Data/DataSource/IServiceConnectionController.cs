@@ -10,5 +10,14 @@ namespace ZenteRix.Api.Data.DataSource
         IReadOnlyCollection<IServiceDataSource> ServiceConnections { get; }
 
         void Initialise();
+
+        /// <summary>
+        /// A connection was added, removed or changed (its identifier).
+        /// </summary>
+        event System.EventHandler<System.Guid> ConnectionAdded;
+
+        event System.EventHandler<System.Guid> ConnectionRemoved;
+
+        event System.EventHandler<System.Guid> ConnectionModified;
     }
 }

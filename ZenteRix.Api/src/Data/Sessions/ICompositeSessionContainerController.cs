@@ -152,7 +152,7 @@ namespace ZenteRix.Api.Data.Sessions
         /// <summary>
         /// Raised when the panner's state changed.
         /// </summary>
-        event EventHandler PannerStateChanged;
+        event EventHandler<ZenteRix.Api.Data.Panning.PannerStateChangedEventArgs> PannerStateChanged;
 
         /// <summary>
         /// The order of the set's composite sessions changed.
@@ -160,5 +160,32 @@ namespace ZenteRix.Api.Data.Sessions
         event EventHandler CompositeSessionOrderChanged;
 
         void PausePanner();
+
+        /// <summary>
+        /// Whether the set is shown on the timeline.
+        /// </summary>
+        bool IsOnTimeline { get; }
+
+        event EventHandler<ValueChangedEventArgs<bool>> IsOnTimelineChanged;
+
+        /// <summary>
+        /// Whether the user pinned the set to the timeline.
+        /// </summary>
+        bool IsPinnedOnTimeline { get; set; }
+
+        /// <summary>
+        /// The set's name and the identifiers of its composite sessions, as a line of text.
+        /// </summary>
+        string GenerateSetDescription();
+
+        /// <summary>
+        /// A composite session of the set was put in another compare mode.
+        /// </summary>
+        event EventHandler<SessionCompareModeArgs> CompositeSessionCompareModeChanged;
+
+        /// <summary>
+        /// Puts the composite session with the key in the compare mode, comparing the lap (by id) of the session with the key.
+        /// </summary>
+        void SetSessionCompareMode(CompositeSessionKey compositeSessionKey, SessionCompareMode sessionCompareMode, SessionKey sessionKey, int lapId);
     }
 }

@@ -1,3 +1,4 @@
+using ZenteRix.Api.Data.Panning;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;
@@ -9,6 +10,7 @@ using ZenteRix.Api.Data.Errors;
 using ZenteRix.Api.Data.Errors.Interfaces;
 using ZenteRix.Api.Data.Events.Interfaces;
 using ZenteRix.Api.Data.Parameters;
+using ZenteRix.Api.Data.Zoom;
 using ZenteRix.Api.Model;
 
 namespace ZenteRix.Api.Data.Sessions
@@ -88,6 +90,16 @@ namespace ZenteRix.Api.Data.Sessions
 
         IDataRange Timebase { get; }
 
+        /// <summary>
+        /// The ranges shown before each zoom, oldest first; undoing a zoom goes back along it.
+        /// </summary>
+        IList<ZoomItem> ZoomHistory { get; }
+
+        /// <summary>
+        /// True while the zoom history holds a step to go back to.
+        /// </summary>
+        bool CanUndoZoom { get; }
+
         long Point { get; }
 
         ILap GetLap(int lapNumber);
@@ -107,7 +119,7 @@ namespace ZenteRix.Api.Data.Sessions
         /// <summary>
         /// The markers of the session's sessions (laps included), each with the key of its session.
         /// </summary>
-        IEnumerable<(IMarker marker, SessionKey sessionKey)> Markers { get; }
+        IImmutableList<(IMarker marker, SessionKey sessionKey)> Markers { get; }
 
         event EventHandler LapsRebuilt;
 
@@ -207,7 +219,7 @@ namespace ZenteRix.Api.Data.Sessions
         /// </summary>
         void SyncMarkers(SessionKey sessionKey);
 
-        AtlasColor Color { get; }
+        AtlasColor Color { get; set; }
 
         IParameter GetParameterByIdentifier(string parameterIdentifier);
 
@@ -276,5 +288,50 @@ namespace ZenteRix.Api.Data.Sessions
         bool ErrorsSynchronizing { get; }
 
         event EventHandler ErrorsSynchronized;
+
+        /// <summary>
+        /// The number of the set the composite session is loaded into (0 while it is in none).
+        /// </summary>
+        int SetNumber { get; }
+
+        /// <summary>
+        /// Moves the point to the start of the composite session.
+        /// </summary>
+        void MoveToSessionStart();
+
+        /// <summary>
+        /// Moves the point to the end of the composite session.
+        /// </summary>
+        void MoveToSessionEnd();
+
+        /// <summary>
+        /// Shows the lap (by id, of the session with the key): the time base becomes the lap, the point its middle.
+        /// </summary>
+        void SetTimeBaseToLapId(int lapId, SessionKey sessionKey);
+
+        /// <summary>
+        /// Shows the laps from the first to the last given: the time base runs from the first's start to the last's end.
+        /// </summary>
+        void SetTimeBaseToLaps(int startLapId, SessionKey startLapSessionKey, int endLapId, SessionKey endLapSessionKey);
+
+        /// <summary>
+        /// Shows the whole composite session.
+        /// </summary>
+        void SetTimebaseToAllLaps();
+
+        /// <summary>
+        /// Shows the timed laps: from the first significant lap's start to the last one's end.
+        /// </summary>
+        void SetTimebaseToTimedLaps();
+
+        /// <summary>
+        /// Halves the time base about its middle (while live, keeping its end).
+        /// </summary>
+        void ZoomIn(PanningState panningState);
+
+        /// <summary>
+        /// Doubles the time base about its middle (while live, keeping its end), within the session.
+        /// </summary>
+        void ZoomOut(PanningState panningState);
     }
 }

@@ -9,6 +9,8 @@ namespace ZenteRix.Api.Data.Sessions
     {
         string AssociatedGroup { get; }
 
+        string AssociatedName { get; }
+
         int Version { get; }
 
         SessionKey SessionKey { get; }

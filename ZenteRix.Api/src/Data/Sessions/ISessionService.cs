@@ -1,3 +1,4 @@
+using ZenteRix.Api.Core;
 using System;
 using System.Collections.Generic;
 using SELNEVO.Core;
@@ -42,6 +43,11 @@ namespace ZenteRix.Api.Data.Sessions
         event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionParametersChanged;
 
         /// <summary>
+        /// Raised when a loaded composite session received new data (its end time moved on).
+        /// </summary>
+        event EventHandler<CompositeSessionNewDataArrivedEventArgs> CompositeSessionNewDataArrived;
+
+        /// <summary>
         /// Raised before a set is removed.
         /// </summary>
         event EventHandler<IdentifierEventArgs<CompositeSessionContainerIdentifier>> CompositeSessionContainerRemoving;
@@ -72,5 +78,35 @@ namespace ZenteRix.Api.Data.Sessions
         void SetLoadedSessionIsOnTimeLine(ICompositeSessionContainerController compositeSessionContainerController);
 
         void ScheduleBackgroundWorkbookProcessing(Workbook workbook, IList<string> visibleParameters);
+
+        /// <summary>
+        /// The summary of a session loaded live changed (its state or details).
+        /// </summary>
+        event EventHandler<LiveSessionSummaryEventArgs> LiveSessionUpdated;
+
+        /// <summary>
+        /// The set the display (its scope identity) is associated with in the workbook; null when there is none.
+        /// </summary>
+        ICompositeSessionContainerController GetCompositeSessionContainerControllerForDisplay(IScopeIdentity displayScopeIdentity);
+
+        /// <summary>
+        /// Whether a session of the composite session of the set is live.
+        /// </summary>
+        bool IsSessionLive(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier, CompositeSessionIdentifier compositeSessionIdentifier);
+
+        /// <summary>
+        /// Makes the composite session the set's primary one.
+        /// </summary>
+        void SetPrimaryCompositeSession(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier, CompositeSessionIdentifier compositeSessionIdentifier);
+
+        /// <summary>
+        /// Puts every set that holds sessions on the timeline.
+        /// </summary>
+        void SetAllLoadedSessionsIsOnTimeLine();
+
+        /// <summary>
+        /// Gives the composite session the colour of its place in its set (the colours of the sessions of a set, in order).
+        /// </summary>
+        void SetLoadedSessionCompositeSessionColor(ICompositeSessionController compositeSessionController);
     }
 }

@@ -47,6 +47,23 @@ namespace ZenteRix.Api.Data.Sessions
         string Identifier { get; }
 
         /// <summary>
+        /// The session's version within its group of associates; null when it has none.
+        /// </summary>
+        string Version { get; }
+
+        /// <summary>
+        /// The group of associates the session belongs to; null when it has none.
+        /// </summary>
+        string Group { get; }
+
+        bool HasAssociates { get; }
+
+        /// <summary>
+        /// Whether its data source holds other sessions with the same identifier.
+        /// </summary>
+        bool HasAlternates { get; }
+
+        /// <summary>
         /// The session's state; the browser may set the state it has found (for example deleted).
         /// </summary>
         SessionState State { get; set; }
@@ -78,5 +95,10 @@ namespace ZenteRix.Api.Data.Sessions
         /// Takes the times and laps of the live session the summary is of.
         /// </summary>
         void UpdateLiveSessionDetails(long startTime, long endTime, IReadOnlyList<ILap> laps);
+
+        /// <summary>
+        /// Takes the properties of the other summary (of the same session, read again) in place of its own.
+        /// </summary>
+        void RefreshProperties(ISessionSummary sessionSummary);
     }
 }

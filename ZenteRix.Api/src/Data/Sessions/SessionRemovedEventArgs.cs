@@ -8,11 +8,17 @@ namespace ZenteRix.Api.Data.Sessions
     /// </summary>
     public sealed class SessionRemovedEventArgs : EventArgs
     {
-        public SessionRemovedEventArgs(SessionKey sessionKey)
+        public SessionRemovedEventArgs(SessionKey sessionKey, ISessionController sessionController)
         {
             SessionKey = sessionKey;
+            SessionController = sessionController;
         }
 
         public SessionKey SessionKey { get; }
+
+        /// <summary>
+        /// The session that left.
+        /// </summary>
+        public ISessionController SessionController { get; }
     }
 }

@@ -59,6 +59,16 @@ namespace ZenteRix.Api.Data.Sessions
         Synced = 110,
 
         /// <summary>
+        /// A session removed from its store.
+        /// </summary>
+        Deleted = 112,
+
+        /// <summary>
+        /// A session that cannot be read.
+        /// </summary>
+        Invalid = 113,
+
+        /// <summary>
         /// A session whose data shown are out of date and are to be read again.
         /// </summary>
         Invalidated = 111,

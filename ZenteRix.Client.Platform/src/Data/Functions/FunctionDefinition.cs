@@ -14,11 +14,20 @@ namespace ZenteRix.Client.Platform.Data.Functions
         private readonly List<IFunctionOutputParameterDefinition> outputParameterDefinitions = new List<IFunctionOutputParameterDefinition>();
 
         public FunctionDefinition(IFunctionImplementationDefinition implementationDefinition)
+            : this(Guid.NewGuid(), implementationDefinition)
         {
+        }
+
+        /// <summary>
+        /// A definition read back from where it was saved, under its identifier.
+        /// </summary>
+        public FunctionDefinition(Guid instanceIdentifier, IFunctionImplementationDefinition implementationDefinition)
+        {
+            InstanceIdentifier = instanceIdentifier;
             ImplementationDefinition = implementationDefinition;
         }
 
-        public Guid InstanceIdentifier { get; } = Guid.NewGuid();
+        public Guid InstanceIdentifier { get; }
 
         public string Name { get; set; }
 

@@ -25,9 +25,9 @@ namespace ZenteRix.Client.Platform.Data.Functions
 {
     /// <summary>
     /// <see cref="IFunctionService"/> over SQL Race's function framework: FDL functions are turned into C# and
-    /// compiled the way SQL Race builds a session's FDL parameters, built and saved functions are kept by identifier, the constants
-    /// are kept in the constants folder and held at run time by SQL Race's constants store, and the processors
-    /// functions call are those of its register of built-in processors.
+    /// compiled the way SQL Race builds a session's FDL parameters; built and saved functions are kept by identifier
+    /// (saved ones also in the functions folder); the constants are kept in the constants folder and held at run time
+    /// by SQL Race's constants store; the processors functions call are those of its register of built-in processors.
     /// </summary>
     public sealed class FunctionService : IFunctionService
     {
@@ -36,12 +36,12 @@ namespace ZenteRix.Client.Platform.Data.Functions
 
         private readonly IFunctionConstants functionConstants;
         private readonly IConstantsRepository constantsRepository;
+        private readonly FunctionDefinitionStore functionDefinitionStore;
         private readonly IConstantsStore constantsStore = new ConstantsStore();
         private readonly IProcessorReferenceProvider processorReferenceProvider;
         private readonly VirtualParameterContextService contextService = new VirtualParameterContextService();
         private readonly CSharpVirtualParameterCompilerService compilerService = new CSharpVirtualParameterCompilerService();
         private readonly Dictionary<Guid, IFunctionDefinition> builtFunctions = new Dictionary<Guid, IFunctionDefinition>();
-        private readonly Dictionary<Guid, IVirtualTemplate> compiledFunctions = new Dictionary<Guid, IVirtualTemplate>();
         private readonly Dictionary<Guid, IFunctionDefinition> savedFunctions = new Dictionary<Guid, IFunctionDefinition>();
         private readonly Dictionary<Guid, string> savedNames = new Dictionary<Guid, string>();
 
@@ -58,6 +58,13 @@ namespace ZenteRix.Client.Platform.Data.Functions
             constantsStore.AddOrReplace(constantsRepository.ConstantDefinitions.Values);
             constantsStore.ConstantAdded += (s, e) => ConstantAdded?.Invoke(this, new ConstantEventArgs(new FunctionConstantDefinition(e.ConstantDefinition)));
             constantsStore.ConstantReplaced += (s, e) => ConstantReplaced?.Invoke(this, new ConstantEventArgs(new FunctionConstantDefinition(e.NewConstantDefinition)));
+
+            functionDefinitionStore = new FunctionDefinitionStore(environmentInfoProvider.FunctionsFolderPath);
+            foreach (var functionDefinition in functionDefinitionStore.Load())
+            {
+                savedFunctions[functionDefinition.InstanceIdentifier] = functionDefinition;
+                savedNames[functionDefinition.InstanceIdentifier] = functionDefinition.Name;
+            }
         }
 
         public event EventHandler<ConstantEventArgs> ConstantAdded;
@@ -124,6 +131,7 @@ namespace ZenteRix.Client.Platform.Data.Functions
         {
             var id = functionDefinition.InstanceIdentifier;
             var isNew = !savedNames.TryGetValue(id, out var savedName);
+            functionDefinitionStore.Save(functionDefinition);
             savedFunctions[id] = functionDefinition;
             savedNames[id] = functionDefinition.Name;
 
@@ -156,16 +164,15 @@ namespace ZenteRix.Client.Platform.Data.Functions
                 errors.Add(new FunctionBuildError(FunctionBuildResources.NoNameSpecifiedError));
             }
 
-            return new FunctionValidationResult(errors, Build(functionDefinition, out _));
+            return new FunctionValidationResult(errors, Build(functionDefinition));
         }
 
         public IFunctionBuildResults BuildFunction(IFunctionDefinition functionDefinition)
         {
-            var buildResults = Build(functionDefinition, out var compiledFunction);
+            var buildResults = Build(functionDefinition);
             if (buildResults.Errors.Count == 0)
             {
                 builtFunctions[functionDefinition.InstanceIdentifier] = functionDefinition;
-                compiledFunctions[functionDefinition.InstanceIdentifier] = compiledFunction;
             }
 
             return buildResults;
@@ -175,10 +182,10 @@ namespace ZenteRix.Client.Platform.Data.Functions
         {
             var id = functionDefinition.InstanceIdentifier;
             builtFunctions.Remove(id);
-            compiledFunctions.Remove(id);
             savedNames.Remove(id);
             if (savedFunctions.Remove(id))
             {
+                functionDefinitionStore.Delete(id);
                 FunctionRemoved?.Invoke(this, new FunctionEventArgs(id));
             }
         }
@@ -217,15 +224,14 @@ namespace ZenteRix.Client.Platform.Data.Functions
         /// The FDL code in C# through SQL Race's FDL# grammar, compiled; each failure is a build error. A function reads
         /// its inputs as "$name" in its code.
         /// </summary>
-        private IFunctionBuildResults Build(IFunctionDefinition functionDefinition, out IVirtualTemplate compiledFunction)
+        private IFunctionBuildResults Build(IFunctionDefinition functionDefinition)
         {
-            compiledFunction = null;
             var buildResults = new FunctionBuildResults();
             var code = (functionDefinition.ImplementationDefinition as IFdlFunctionImplementationDefinition)?.FunctionCode;
             try
             {
                 var context = contextService.Create(FunctionLanguage.FdlSharp, ReturnedExpression(code), ImmutableList<string>.Empty);
-                compiledFunction = compilerService.Compile(context.FunctionText);
+                compilerService.Compile(context.FunctionText);
             }
             catch (VirtualParameterException ex)
             {

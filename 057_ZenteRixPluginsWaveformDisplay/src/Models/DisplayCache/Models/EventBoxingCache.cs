@@ -277,19 +277,19 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.DisplayCache.Models
                     {
                         switch (RawData[i].Priority)
                         {
-                            // Marker-priority events never colour a box.
-                            case EventPriority.MarkerPriority:
+                            // Marker (silent) events never colour a box.
+                            case EventPriority.Silent:
                                 break;
-                            case EventPriority.HighPriority:
+                            case EventPriority.High:
                                 haveHighPriority = true;
                                 break;
-                            case EventPriority.MediumPriority:
+                            case EventPriority.Medium:
                                 haveMediumPriority = true;
                                 break;
-                            case EventPriority.LowPriority:
+                            case EventPriority.Low:
                                 haveLowPriority = true;
                                 break;
-                            case EventPriority.DebugPriority:
+                            case EventPriority.Debug:
                                 haveDebugPriority = true;
                                 break;
                             default:

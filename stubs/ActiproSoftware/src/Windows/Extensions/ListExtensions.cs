@@ -1,4 +1,5 @@
 // Stand-in for the list extension methods of ActiproSoftware.Windows.Extensions (Actipro WPF controls).
+using System;
 using System.Collections.Generic;
 
 namespace ActiproSoftware.Windows.Extensions
@@ -13,6 +14,20 @@ namespace ActiproSoftware.Windows.Extensions
             foreach (T item in items)
             {
                 list.Add(item);
+            }
+        }
+
+        /// <summary>
+        /// Removes every item that matches, from the end of the list back to its start.
+        /// </summary>
+        public static void RemoveAll<T>(this IList<T> list, Predicate<T> match)
+        {
+            for (int i = list.Count - 1; i >= 0; i--)
+            {
+                if (match(list[i]))
+                {
+                    list.RemoveAt(i);
+                }
             }
         }
     }

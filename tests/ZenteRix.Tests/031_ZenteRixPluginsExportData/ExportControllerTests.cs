@@ -10,6 +10,7 @@ using SELNEVO.Core;
 using Xunit;
 using ZenteRix.Api;
 using ZenteRix.Api.Core.Diagnostics;
+using ZenteRix.Api.Licensing;
 using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.DataSource;
@@ -31,10 +32,11 @@ namespace ZenteRix.Tests.P031
 {
     /// <summary>
     /// Two parameters of a SQLite session written through SQL Race and loaded into a set through the host's session
-    /// services are exported over a lap to a text file, as the export controller runs it: the export service with the
-    /// parameter data access provider over the host's data access service.
+    /// services are exported by the export controller over the session's fastest lap to a text file, with the chosen
+    /// column separator and time base. No licence exists here: the licence service answers with no consortium. The
+    /// controller is given no dialog provider (its interface names WPF types): a valid export shows no dialog.
     /// </summary>
-    public class ExportServiceTests
+    public class ExportControllerTests
     {
         private const long Start = 1_000_000_000L;
         private const long Interval = 1_000_000_000L;
@@ -52,7 +54,7 @@ namespace ZenteRix.Tests.P031
             var builder = new ContainerBuilder();
             builder.RegisterModule(new ClientPlatformModule());
             builder.RegisterType<SignalBus>().As<ISignalBus>().SingleInstance();
-            builder.Register(c => new Logger(nameof(ExportServiceTests))).As<ILogger>();
+            builder.Register(c => new Logger(nameof(ExportControllerTests))).As<ILogger>();
             builder.RegisterType<NoClipboard>().As<IClipboardService>();
             builder.RegisterType<ParameterSetProvider>().As<IParameterSetProvider>().InstancePerDependency();
             builder.RegisterType<ParameterControllerFactory>().As<IParameterControllerFactory>().SingleInstance();
@@ -73,37 +75,34 @@ namespace ZenteRix.Tests.P031
                 CompositeSessionIdentifier.Empty, summary, new FileSessionLoadRequestContext(summary.FileSessionPath), SessionLoadStrategy.Add), new List<string>()));
             Assert.True(loaded.Wait(TimeSpan.FromSeconds(60)));
 
-            var exportService = new ExportService(container.Resolve<ISessionExportService>());
-            var session = exportService.LoadedSessions(sessionService).Single();
-            var lap = exportService.LoadedLaps(session.Source).Single(l => l.Name == "Lap 1");
-            var setting = new ExportSetting
-            {
-                Format = ExportFormatType.Text,
-                FileFolder = folder,
-                FileName = "lap1.csv",
-                FileAutoName = false,
-                ColumnSeparator = ColumnSeparatorType.Semicolon,
-                TimeColumn = TimeType.TimeIntoExport,
-                ParameterTitle = ParameterTitleType.Name,
-                ExportSessionInformation = false,
-                SampleRate = 1,
-                Timing = (TimeBase)lap.Timing,
-                SelectedParameters = exportService.AvailableParameters(session.Source).Where(p => p.ParameterName != "gLat").ToList()
-            };
-            var provider = new PdaParameterValuesProvider(new ExecutionContext
-            {
-                ParameterSetProvider = container.Resolve<IParameterSetProvider>(),
-                PdaService = container.Resolve<IPdaService>(),
-                Session = session
-            });
+            var controller = new ExportController(sessionService, container.Resolve<IParameterSetProvider>(), container.Resolve<ISignalBus>(),
+                container.Resolve<IPdaService>(), null,
+                new LicenceService(Path.Combine(folder, "no-licence.lic")), container.Resolve<ISessionExportService>(),
+                container.Resolve<ISessionSourceTypeProvider>());
+            controller.LapMode = LapMode.Fastest;
+            controller.Session = controller.GetLoadedSessions().Single();
+            controller.SetSelectedParameters(controller.GetAvailableParameters().Where(p => p.ParameterName != "gLat").ToList());
+            controller.FileFormat = ExportFormatType.Text;
+            controller.FileFolder = folder;
+            controller.FileName = "lap1.csv";
+            controller.FileAutoName = false;
+            controller.ColumnSeparator = ColumnSeparatorType.Semicolon;
+            controller.TimeColumn = TimeType.TimeIntoExport;
+            controller.ParameterTitle = ParameterTitleType.Name;
+            controller.ExportSessionInformation = false;
+            controller.SampleRate = 1;
+            string error = null;
+            Assert.True(controller.ValidateExport(ref error), error);
             var report = new ProgressReport();
 
-            string written = exportService.Export(setting, session, provider, ref report);
+            // As ExecuteExport runs it once validated (its method body names WPF dialog types, so it cannot run here).
+            string written = new ExportService(container.Resolve<ISessionExportService>()).Export(controller.ExportSetting, controller.Session,
+                controller.ParameterValuesProvider, ref report);
 
             Assert.Equal(Path.Combine(folder, "lap1.csv"), written);
             Assert.True(report.IsCompleted());
-            var expected = new List<string> { "TimeIntoExport;vCar;nEngine", ";kph;rpm" };
-            expected.AddRange(Enumerable.Range(0, 6).Select(i => $"00:00:0{i}.000;{50 + i * 10}.0;{1500 + i * 100}"));
+            var expected = new List<string> { "TimeIntoExport;nEngine;vCar", ";rpm;kph" };
+            expected.AddRange(Enumerable.Range(0, 6).Select(i => $"00:00:0{i}.000;{1500 + i * 100};{50 + i * 10}.0"));
             Assert.Equal(expected, File.ReadAllLines(written));
         }
 

@@ -1,0 +1,13 @@
+namespace ZenteRix.Api.Data.DataSource
+{
+    /// <summary>
+    /// A data source over the session files of a folder.
+    /// </summary>
+    public interface IFolderDataSource : IDataSource
+    {
+        /// <summary>
+        /// Whether the associates of the folder's sessions are read (and shown under them).
+        /// </summary>
+        bool ProcessAssociates { get; }
+    }
+}
