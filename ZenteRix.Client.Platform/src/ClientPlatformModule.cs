@@ -46,7 +46,9 @@ namespace ZenteRix.Client.Platform
             builder.RegisterType<SessionSummaryFactory>().As<ISessionSummaryFactory>().SingleInstance();
             builder.RegisterType<SessionUnloadRequestFactory>().As<ISessionUnloadRequestFactory>().SingleInstance();
             builder.RegisterType<TransientDataSourceFactory>().As<ITransientDataSourceFactory>().SingleInstance();
-            builder.RegisterType<FileSessionWatcherService>().As<IFileSessionWatcherService>().SingleInstance();
+            builder.RegisterType<FileSessionWatcherService>().As<IFileSessionWatcherService>().As<IFileSessionService>().SingleInstance();
+            builder.RegisterType<SessionSummaryService>().As<ISessionSummaryService>().SingleInstance();
+            builder.RegisterType<SessionBrowserController>().As<ISessionBrowserController>().SingleInstance();
             builder.RegisterType<ProgressSessionProcessingStatusUpdateFactory>().As<IProgressSessionProcessingStatusUpdateFactory>().SingleInstance();
             builder.RegisterType<PdaService>().As<IPdaService>().SingleInstance();
             builder.RegisterType<SessionExportService>().As<ISessionExportService>().SingleInstance();

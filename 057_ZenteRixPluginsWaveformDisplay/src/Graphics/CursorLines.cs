@@ -39,7 +39,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
 
             var cursorMode = Mode;
             // Hidden and Gradient modes draw no lines here.
-            if ((cursorMode == CursorMode.Hidden) || (cursorMode == CursorMode.Gradient))
+            if ((cursorMode == CursorMode.None) || (cursorMode == CursorMode.Gradient))
             {
                 return;
             }

@@ -429,7 +429,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
 
             // Adds the legend flag without dropping flags already set on the context, such as
             // scene initialisation.
-            context.Updates |= (sendLegendData ? UpdateMode.LegendData : 0);
+            context.Updates |= (sendLegendData ? UpdateMode.LegendValues : 0);
 
             if (clearDisplay)
             {

@@ -1223,7 +1223,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
             if (pointData.SessionSpansMultipleDays)
             {
                 string dateText = string.Empty;
-                if (dateNotation == DateNotation.Relative)
+                if (dateNotation == DateNotation.DayNumber)
                 {
                     // Relative notation shows a day counter rather than a calendar date.
                     dateText = cursorDayNumberText + (pointData.PointDayNumber.ToString() + " ");
@@ -2195,7 +2195,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
 
         private void UpdateGradientCursor(GraphicsPoint point)
         {
-            if (currentGradientCursorHandle.Equals(GradientCursorType.Cursor))
+            if (currentGradientCursorHandle.Equals(GradientCursorType.Middle))
             {
                 scene.MoveGradientCursor(point);
             }

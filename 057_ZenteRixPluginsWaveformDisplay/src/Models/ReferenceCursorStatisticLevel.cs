@@ -10,5 +10,10 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models
         Lap,
         Display,
         Session,
+
+        /// <summary>
+        /// The reference cursor is linked to no statistic level.
+        /// </summary>
+        None,
     }
 }

@@ -46,7 +46,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 
     private static readonly List<LegendColumnDefinition> ReferenceColumns = new List<LegendColumnDefinition>
       {
-        new LegendColumnDefinition(StatisticLevel.Reference, StatisticOption.Min, Properties.Resources.LegendReferenceMinColumnHeader, "RMin", 16), new LegendColumnDefinition(StatisticLevel.Reference, StatisticOption.Max, Properties.Resources.LegendReferenceMaxColumnHeader, "RMax", 17), new LegendColumnDefinition(StatisticLevel.Reference, StatisticOption.Mean, Properties.Resources.LegendReferenceMeanColumnHeader, "RMean", 18), new LegendColumnDefinition(StatisticLevel.Reference, StatisticOption.Delta, Properties.Resources.LegendReferenceDeltaColumnHeader, "RDelta", 19), new LegendColumnDefinition(StatisticLevel.Reference, StatisticOption.StdDev, Properties.Resources.LegendReferenceStdDevColumnHeader, "RStandardDeviation", 20)
+        new LegendColumnDefinition(StatisticLevel.Reference, StatisticOption.Min, Properties.Resources.LegendReferenceMinColumnHeader, "RMin", 16), new LegendColumnDefinition(StatisticLevel.Reference, StatisticOption.Max, Properties.Resources.LegendReferenceMaxColumnHeader, "RMax", 17), new LegendColumnDefinition(StatisticLevel.Reference, StatisticOption.Mean, Properties.Resources.LegendReferenceMeanColumnHeader, "RMean", 18), new LegendColumnDefinition(StatisticLevel.Reference, StatisticOption.Delta, Properties.Resources.LegendReferenceDeltaColumnHeader, "RDelta", 19), new LegendColumnDefinition(StatisticLevel.Reference, StatisticOption.StandardDeviation, Properties.Resources.LegendReferenceStdDevColumnHeader, "RStandardDeviation", 20)
       };
 
     private static readonly LegendColumnDefinition WarningIndicatorColumn = new LegendColumnDefinition(StatisticLevel.None, StatisticOption.Value, Properties.Resources.LegendWarningIndicatorColumnHeader, string.Empty, -1);
@@ -96,7 +96,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 
     private readonly List<LegendColumnDefinition> statisticsColumns = new List<LegendColumnDefinition>
       {
-        new LegendColumnDefinition(StatisticLevel.Lap, StatisticOption.Min, Properties.Resources.LegendLapMinColumnHeader, "LMin", 1), new LegendColumnDefinition(StatisticLevel.Lap, StatisticOption.Max, Properties.Resources.LegendLapMaxColumnHeader, "LMax", 2), new LegendColumnDefinition(StatisticLevel.Lap, StatisticOption.Mean, Properties.Resources.LegendLapMeanColumnHeader, "LMean", 3), new LegendColumnDefinition(StatisticLevel.Lap, StatisticOption.Delta, Properties.Resources.LegendLapDeltaColumnHeader, "LDelta", 4), new LegendColumnDefinition(StatisticLevel.Lap, StatisticOption.StdDev, Properties.Resources.LegendLapStdDevColumnHeader, "LStandardDeviation", 5), new LegendColumnDefinition(StatisticLevel.Display, StatisticOption.Min, Properties.Resources.LegendDisplayMinColumnHeader, "DMin", 6), new LegendColumnDefinition(StatisticLevel.Display, StatisticOption.Max, Properties.Resources.LegendDisplayMaxColumnHeader, "DMax", 7), new LegendColumnDefinition(StatisticLevel.Display, StatisticOption.Mean, Properties.Resources.LegendDisplayMeanColumnHeader, "DMean", 8), new LegendColumnDefinition(StatisticLevel.Display, StatisticOption.Delta, Properties.Resources.LegendDisplayDeltaColumnHeader, "DDelta", 9), new LegendColumnDefinition(StatisticLevel.Display, StatisticOption.StdDev, Properties.Resources.LegendDisplayStdDevColumnHeader, "DStandardDeviation", 10), new LegendColumnDefinition(StatisticLevel.Session, StatisticOption.Min, Properties.Resources.LegendSessionMinColumnHeader, "SMin", 11), new LegendColumnDefinition(StatisticLevel.Session, StatisticOption.Max, Properties.Resources.LegendSessionMaxColumnHeader, "SMax", 12), new LegendColumnDefinition(StatisticLevel.Session, StatisticOption.Mean, Properties.Resources.LegendSessionMeanColumnHeader, "SMean", 13), new LegendColumnDefinition(StatisticLevel.Session, StatisticOption.Delta, Properties.Resources.LegendSessionDeltaColumnHeader, "SDelta", 14), new LegendColumnDefinition(StatisticLevel.Session, StatisticOption.StdDev, Properties.Resources.LegendSessionStdDevColumnHeader, "SStandardDeviation", 15)
+        new LegendColumnDefinition(StatisticLevel.Lap, StatisticOption.Min, Properties.Resources.LegendLapMinColumnHeader, "LMin", 1), new LegendColumnDefinition(StatisticLevel.Lap, StatisticOption.Max, Properties.Resources.LegendLapMaxColumnHeader, "LMax", 2), new LegendColumnDefinition(StatisticLevel.Lap, StatisticOption.Mean, Properties.Resources.LegendLapMeanColumnHeader, "LMean", 3), new LegendColumnDefinition(StatisticLevel.Lap, StatisticOption.Delta, Properties.Resources.LegendLapDeltaColumnHeader, "LDelta", 4), new LegendColumnDefinition(StatisticLevel.Lap, StatisticOption.StandardDeviation, Properties.Resources.LegendLapStdDevColumnHeader, "LStandardDeviation", 5), new LegendColumnDefinition(StatisticLevel.Display, StatisticOption.Min, Properties.Resources.LegendDisplayMinColumnHeader, "DMin", 6), new LegendColumnDefinition(StatisticLevel.Display, StatisticOption.Max, Properties.Resources.LegendDisplayMaxColumnHeader, "DMax", 7), new LegendColumnDefinition(StatisticLevel.Display, StatisticOption.Mean, Properties.Resources.LegendDisplayMeanColumnHeader, "DMean", 8), new LegendColumnDefinition(StatisticLevel.Display, StatisticOption.Delta, Properties.Resources.LegendDisplayDeltaColumnHeader, "DDelta", 9), new LegendColumnDefinition(StatisticLevel.Display, StatisticOption.StandardDeviation, Properties.Resources.LegendDisplayStdDevColumnHeader, "DStandardDeviation", 10), new LegendColumnDefinition(StatisticLevel.Session, StatisticOption.Min, Properties.Resources.LegendSessionMinColumnHeader, "SMin", 11), new LegendColumnDefinition(StatisticLevel.Session, StatisticOption.Max, Properties.Resources.LegendSessionMaxColumnHeader, "SMax", 12), new LegendColumnDefinition(StatisticLevel.Session, StatisticOption.Mean, Properties.Resources.LegendSessionMeanColumnHeader, "SMean", 13), new LegendColumnDefinition(StatisticLevel.Session, StatisticOption.Delta, Properties.Resources.LegendSessionDeltaColumnHeader, "SDelta", 14), new LegendColumnDefinition(StatisticLevel.Session, StatisticOption.StandardDeviation, Properties.Resources.LegendSessionStdDevColumnHeader, "SStandardDeviation", 15)
       };
     private readonly LegendColumnDefinition unitsColumn = new LegendColumnDefinition(StatisticLevel.None, StatisticOption.Value, Properties.Resources.LegendUnitColumnHeader, string.Empty, -1);
 
@@ -1102,9 +1102,9 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         columns.AddRange(referenceColumn.Where(c => c.Level == level && c.Option == StatisticOption.Delta));
       }
 
-      if (option.HasFlag(StatisticOption.StdDev))
+      if (option.HasFlag(StatisticOption.StandardDeviation))
       {
-        columns.AddRange(referenceColumn.Where(c => c.Level == level && c.Option == StatisticOption.StdDev));
+        columns.AddRange(referenceColumn.Where(c => c.Level == level && c.Option == StatisticOption.StandardDeviation));
       }
 
       return columns;
@@ -1173,7 +1173,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 
     private string GetStatisticColumnPropertyName(LegendColumnDefinition column)
     {
-      if (column.Option.Equals(StatisticOption.StdDev))
+      if (column.Option.Equals(StatisticOption.StandardDeviation))
       {
         // Property names spell standard deviation in full while headers use StdDev.
         return column.Header.Replace("StdDev", "StandardDeviation");

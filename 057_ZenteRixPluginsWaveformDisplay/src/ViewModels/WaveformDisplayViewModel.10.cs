@@ -525,7 +525,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 
         private void ToggleShowStatisticsStdDev()
         {
-            ToggleShowStatistics(GetContextMenuAndShortCutKeyStatisticLevel(), StatisticOption.StdDev);
+            ToggleShowStatistics(GetContextMenuAndShortCutKeyStatisticLevel(), StatisticOption.StandardDeviation);
         }
 
         private void UndoAllZooms()

@@ -114,7 +114,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 
 			// Calculate StdDev
 			IContextMenuItemViewModel calculateStdDevItem = contextMenuManager.CreateMenuItem (Resources.DisplayPropertyShowStatisticsColumnStdDevItemsName, Resources.ContextMenuShowStatisticsStdDevShortcut, false, ContextMenuShowStatisticsStdDevCommand);
-			calculateStdDevItem.IsChecked = GetStatisticStateForLevel (level, StatisticOption.StdDev);
+			calculateStdDevItem.IsChecked = GetStatisticStateForLevel (level, StatisticOption.StandardDeviation);
 			items.Add (calculateStdDevItem);
 
 			items.Add (contextMenuManager.CreateMenuSeparator ());

@@ -21,6 +21,7 @@ using ZenteRix.Api.Core.System;
 using ZenteRix.Api.Data.Filter;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Events;
+using ZenteRix.Api.Data.Events.Interfaces;
 using ZenteRix.Api.Data.Panning;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Model;

@@ -75,6 +75,15 @@ namespace ZenteRix.Api.Presentation.Displays
         /// Restores the background colour kept as default; an override restores its own properties after the base.
         /// </summary>
         /// <summary>
+        /// Whether the property's value can be made the default of every display of the kind: by default each property
+        /// that can be written.
+        /// </summary>
+        public virtual bool GetPropertyCanMakeGlobal(string propertyName)
+        {
+            return GetType().GetProperty(propertyName)?.CanWrite == true;
+        }
+
+        /// <summary>
         /// Whether the property offers a list of values to pick from: by default the properties of an enumeration or
         /// yes/no type.
         /// </summary>

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Sessions;
+using ZenteRix.Api.Model;
 
 namespace ZenteRix.Api.Presentation.Signals
 {
@@ -10,31 +11,34 @@ namespace ZenteRix.Api.Presentation.Signals
     /// </summary>
     public sealed class SessionLoadingInProgress : SignalBase
     {
-        public SessionLoadingInProgress(ISessionSummary sessionSummary, IEnumerable<ISessionSummary> associateSummaries,
-            CompositeSessionIdentifier compositeSessionIdentifier, CompositeSessionContainerIdentifier compositeSessionContainerIdentifier,
-            IList<string> viewTypes, SessionLoadStrategy sessionLoadStrategy)
+        public SessionLoadingInProgress(ISessionSummary sessionSummary, IEnumerable<ISessionSummary> associateSessionSummaries,
+            CompositeSessionIdentifier sessionIdentifier, CompositeSessionContainerIdentifier compositeSessionContainerIdentifier,
+            RecorderMappingModel recorderMappingModel, SessionLoadStrategy loadStrategy)
         {
             SessionSummary = sessionSummary;
-            AssociateSummaries = associateSummaries;
-            CompositeSessionIdentifier = compositeSessionIdentifier;
+            AssociateSessionSummaries = associateSessionSummaries;
+            SessionIdentifier = sessionIdentifier;
             CompositeSessionContainerIdentifier = compositeSessionContainerIdentifier;
-            ViewTypes = viewTypes;
-            SessionLoadStrategy = sessionLoadStrategy;
+            RecorderMappingModel = recorderMappingModel;
+            LoadStrategy = loadStrategy;
         }
 
         public ISessionSummary SessionSummary { get; }
 
-        public IEnumerable<ISessionSummary> AssociateSummaries { get; }
+        public IEnumerable<ISessionSummary> AssociateSessionSummaries { get; }
 
-        public CompositeSessionIdentifier CompositeSessionIdentifier { get; }
+        /// <summary>
+        /// The composite session the session is loaded into (Empty: a new one).
+        /// </summary>
+        public CompositeSessionIdentifier SessionIdentifier { get; }
 
         public CompositeSessionContainerIdentifier CompositeSessionContainerIdentifier { get; }
 
         /// <summary>
-        /// The display types to open for the session; null for none.
+        /// The recorder mapping the session is loaded for; null for none.
         /// </summary>
-        public IList<string> ViewTypes { get; }
+        public RecorderMappingModel RecorderMappingModel { get; }
 
-        public SessionLoadStrategy SessionLoadStrategy { get; }
+        public SessionLoadStrategy LoadStrategy { get; }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using SELNEVO.Core;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
@@ -309,6 +310,12 @@ namespace ZenteRix.Api.Presentation.ViewModels
                 CompositeSessionContainerController.PannerStateChanged -= HandlePannerStateChanged;
                 CompositeSessionContainerController.PrimaryCompositeSessionReferencePointChanged -= HandleReferencePointChanged;
                 CompositeSessionContainerController.PrimaryCompositeSessionReferenceCursorStateChanged -= HandleReferenceCursorStateChanged;
+                CompositeSessionContainerController.CompositeSessionCompareModeChanged -= HandleCompositeSessionCompareModeChanged;
+                CompositeSessionContainerController.CompositeSessionAdded -= HandleCompositeSessionAdded;
+                foreach (var compositeSession in CompositeSessionContainerController.CompositeSessions)
+                {
+                    compositeSession.TimebaseChanged -= HandleCompositeSessionTimebaseChanged;
+                }
             }
 
             CompositeSessionContainerController = compositeSessionContainerIdentifier == CompositeSessionContainerIdentifier.Empty
@@ -335,6 +342,12 @@ namespace ZenteRix.Api.Presentation.ViewModels
                 CompositeSessionContainerController.PannerStateChanged += HandlePannerStateChanged;
                 CompositeSessionContainerController.PrimaryCompositeSessionReferencePointChanged += HandleReferencePointChanged;
                 CompositeSessionContainerController.PrimaryCompositeSessionReferenceCursorStateChanged += HandleReferenceCursorStateChanged;
+                CompositeSessionContainerController.CompositeSessionCompareModeChanged += HandleCompositeSessionCompareModeChanged;
+                CompositeSessionContainerController.CompositeSessionAdded += HandleCompositeSessionAdded;
+                foreach (var compositeSession in CompositeSessionContainerController.CompositeSessions)
+                {
+                    compositeSession.TimebaseChanged += HandleCompositeSessionTimebaseChanged;
+                }
             }
 
             NotifyPropertyChanged(nameof(CompositeSessionContainerController));
@@ -587,6 +600,22 @@ namespace ZenteRix.Api.Presentation.ViewModels
         }
 
         /// <summary>
+        /// Runs when the time range of a session of the set other than the primary one changed.
+        /// </summary>
+        protected virtual void OnSecondarySessionDataRangeChanged(ICompositeSessionController compositeSessionController)
+        {
+            Logger.Debug($"{Title}: range of {compositeSessionController.Key} changed");
+        }
+
+        /// <summary>
+        /// Runs when a session of the set was given another compare mode.
+        /// </summary>
+        protected virtual void OnSessionCompareModeChanged(CompositeSessionKey compositeSessionKey)
+        {
+            NotifyPropertyChanged(nameof(CompositeSessionContainerController));
+        }
+
+        /// <summary>
         /// Runs when a parameter of the set's data source changed where its data comes from.
         /// </summary>
         protected virtual void OnParameterSetControllerUnderlyingDataSourceChanged(IParameterSetController parameterSetController)
@@ -763,6 +792,12 @@ namespace ZenteRix.Api.Presentation.ViewModels
                 CompositeSessionContainerController.PannerStateChanged -= HandlePannerStateChanged;
                 CompositeSessionContainerController.PrimaryCompositeSessionReferencePointChanged -= HandleReferencePointChanged;
                 CompositeSessionContainerController.PrimaryCompositeSessionReferenceCursorStateChanged -= HandleReferenceCursorStateChanged;
+                CompositeSessionContainerController.CompositeSessionCompareModeChanged -= HandleCompositeSessionCompareModeChanged;
+                CompositeSessionContainerController.CompositeSessionAdded -= HandleCompositeSessionAdded;
+                foreach (var compositeSession in CompositeSessionContainerController.CompositeSessions)
+                {
+                    compositeSession.TimebaseChanged -= HandleCompositeSessionTimebaseChanged;
+                }
             }
 
             base.OnDisposeManagedResources();
@@ -776,6 +811,32 @@ namespace ZenteRix.Api.Presentation.ViewModels
         private void HandlePrimaryCompositeSessionPointChanged(object sender, PointChangedEventArgs e)
         {
             OnDataPointChanged(CompositeSessionContainerController?.PrimaryCompositeSession);
+        }
+
+        private void HandleCompositeSessionTimebaseChanged(object sender, TimebaseChangedEventArgs e)
+        {
+            if (sender is ICompositeSessionController compositeSession && compositeSession != CompositeSessionContainerController?.PrimaryCompositeSession)
+            {
+                OnSecondarySessionDataRangeChanged(compositeSession);
+            }
+        }
+
+        private void HandleCompositeSessionAdded(object sender, CompositeSessionAddedEventArgs e)
+        {
+            var compositeSession = CompositeSessionContainerController?.CompositeSessions.FirstOrDefault(s => s.InstanceIdentifier == e.CompositeSessionInstanceIdentifier);
+            if (compositeSession != null)
+            {
+                compositeSession.TimebaseChanged += HandleCompositeSessionTimebaseChanged;
+            }
+        }
+
+        private void HandleCompositeSessionCompareModeChanged(object sender, SessionCompareModeArgs e)
+        {
+            var compositeSession = CompositeSessionContainerController?.CompositeSessions.FirstOrDefault(s => s.InstanceIdentifier == e.CompositeSessionInstanceIdentifier);
+            if (compositeSession != null)
+            {
+                OnSessionCompareModeChanged(compositeSession.Key);
+            }
         }
 
         private void HandlePrimaryCompositeSessionTimebaseChanged(object sender, TimebaseChangedEventArgs e)

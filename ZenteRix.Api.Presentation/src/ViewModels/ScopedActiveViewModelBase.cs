@@ -90,7 +90,15 @@ namespace ZenteRix.Api.Presentation.ViewModels
         public bool IsActive
         {
             get => isActive;
-            set => SetProperty(ref isActive, value);
+            set => SetProperty(ref isActive, value, OnIsActiveChanged);
+        }
+
+        /// <summary>
+        /// Runs when the view model became the active one or stopped being it.
+        /// </summary>
+        protected virtual void OnIsActiveChanged()
+        {
+            Logger.Debug($"{Title}: active {IsActive}");
         }
 
         /// <summary>

@@ -37,6 +37,34 @@ namespace ZenteRix.Api.Data
         /// </summary>
         Maximum = Max,
 
-        MinMaxMean = Min | Max | Mean
+        MinMaxMean = Min | Max | Mean,
+
+        /// <summary>
+        /// No statistic chosen.
+        /// </summary>
+        None = 0,
+
+        Delta = 0x4000,
+
+        /// <summary>
+        /// The waveform's own statistics, kept in step with what it shows; an owner holding only this asks for nothing more.
+        /// </summary>
+        WaveformSync = 0x8000,
+
+        Value = 0x10000,
+
+        Reference = 0x20000,
+
+        DisplayInLegend = 0x40000,
+
+        Median = 0x80000,
+
+        Average = 0x100000,
+
+        Count = 0x200000,
+
+        BestFitPeriodStatistics = 0x400000,
+
+        PerCycleAnalysisFunctionValue = 0x800000
     }
 }

@@ -11,5 +11,10 @@ namespace ZenteRix.Api.Model
         /// The recorders mapped to the set's composite sessions.
         /// </summary>
         public List<RecorderMappingModel> RecorderMappings { get; set; } = new List<RecorderMappingModel>();
+
+        /// <summary>
+        /// The set's number (0: the next free number).
+        /// </summary>
+        public int SetNumber { get; set; }
     }
 }

@@ -26,6 +26,7 @@ namespace ZenteRix.Client.Platform.Sessions
         public CompositeSessionContainerController(int setNumber)
         {
             SetNumber = setNumber;
+            CompositeSessionContainerModel = new ZenteRix.Api.Model.CompositeSessionContainerModel { SetNumber = setNumber };
             InstanceIdentifier = new CompositeSessionContainerIdentifier(Guid.NewGuid());
             Key = CompositeSessionContainerKey.NewKey();
             SetColor = AtlasColors.AtlasSystemColours[(setNumber - 1) % AtlasColors.AtlasSystemColours.Length];
@@ -85,6 +86,8 @@ namespace ZenteRix.Client.Platform.Sessions
         public CompositeSessionContainerKey Key { get; }
 
         public int SetNumber { get; }
+
+        public ZenteRix.Api.Model.CompositeSessionContainerModel CompositeSessionContainerModel { get; }
 
         public string Alias
         {

@@ -149,7 +149,7 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public SessionState State => state;
 
-        public CompositeSessionMode CompositeSessionMode { get; internal set; } = CompositeSessionMode.Overlaid;
+        public CompositeSessionMode CompositeSessionMode { get; set; } = CompositeSessionMode.Overlaid;
 
         public SessionCompareMode SessionCompareMode { get; internal set; } = SessionCompareMode.None;
 
@@ -290,6 +290,9 @@ namespace ZenteRix.Client.Platform.Sessions
 
             sessionController.Session.NewFastestLap += OnNewFastestLap;
             sessionController.Session.NewDataArrived += OnNewDataArrived;
+            sessionController.Session.ParametersAdded += OnSessionParametersChanged;
+            sessionController.Session.FunctionParametersRemoved += OnSessionParametersChanged;
+            sessionController.SessionDetailChanged += OnSessionDetailChanged;
             lastEndTime = EndTime;
             SessionAdded?.Invoke(this, new SessionAddedEventArgs(sessionController));
             if (first)
@@ -328,6 +331,9 @@ namespace ZenteRix.Client.Platform.Sessions
 
             removed.Session.NewFastestLap -= OnNewFastestLap;
             removed.Session.NewDataArrived -= OnNewDataArrived;
+            removed.Session.ParametersAdded -= OnSessionParametersChanged;
+            removed.Session.FunctionParametersRemoved -= OnSessionParametersChanged;
+            removed.SessionDetailChanged -= OnSessionDetailChanged;
             removed.Dispose();
             SessionRemoved?.Invoke(this, new SessionRemovedEventArgs(sessionKey, removed));
             var primary = PrimarySession;
@@ -573,6 +579,13 @@ namespace ZenteRix.Client.Platform.Sessions
             NewFastestLap?.Invoke(this, new NewFastestLapEventArgs(new SqlRaceLap(e.Lap, e.SessionKey, true)));
         }
 
+        public event EventHandler<ZenteRix.Api.Data.Sessions.SessionDetailChangedEventArgs> SessionDetailChanged;
+
+        private void OnSessionDetailChanged(object sender, ZenteRix.Api.Data.Sessions.SessionDetailChangedEventArgs e)
+        {
+            SessionDetailChanged?.Invoke(this, e);
+        }
+
         private void OnNewDataArrived(object sender, SessionEventArgs e)
         {
             var endTime = EndTime;
@@ -582,6 +595,20 @@ namespace ZenteRix.Client.Platform.Sessions
             }
 
             EndTimeChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// A session's parameters were added to (a configuration merged into it, such as a function's output) or
+        /// removed from: the composite session's parameters are gathered again.
+        /// </summary>
+        private void OnSessionParametersChanged(object sender, SessionEventArgs e)
+        {
+            lock (sync)
+            {
+                parameters = BuildParameters();
+            }
+
+            ParametersChanged?.Invoke(this, EventArgs.Empty);
         }
 
         private List<IParameter> BuildParameters()

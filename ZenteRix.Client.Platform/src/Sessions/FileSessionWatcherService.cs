@@ -2,18 +2,23 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using SELNEVO.Core;
+using ZenteRix.Api;
 using ZenteRix.Api.Configuration;
 using ZenteRix.Api.Data.DataSource;
 using ZenteRix.Api.Data.Sessions;
+using ZenteRix.Platform.Data.Sessions;
 
 namespace ZenteRix.Client.Platform.Sessions
 {
     /// <summary>
     /// <see cref="IFileSessionWatcherService"/> over the settings: each indexed folder is an instance of the
     /// SessionBrowser/IndexedFolders/IndexedFolder setting (its path, name and whether associates are read); a file
-    /// system watcher a folder announces changes of its session files.
+    /// system watcher a folder announces changes of its session files. As <see cref="IFileSessionService"/> it announces the
+    /// sessions of a deleted session file of an indexed folder; indexing and configuration processing belong to the ATLAS
+    /// session file (.ssn) loader, which is not in the tree, so those events are not raised.
     /// </summary>
-    public sealed class FileSessionWatcherService : IFileSessionWatcherService, IDisposable
+    public sealed class FileSessionWatcherService : IFileSessionWatcherService, IFileSessionService, IDisposable
     {
         private const string Category = "SessionBrowser";
         private const string SubCategory = "IndexedFolders";
@@ -48,6 +53,14 @@ namespace ZenteRix.Client.Platform.Sessions
         public event EventHandler FolderRemoved;
 
         public event EventHandler FolderUpdated;
+
+        public event EventHandler<FileSessionEventArgs> FileSessionIndexed;
+
+        public event EventHandler<IdentifierEventArgsWithMessage<SessionKey>> FileSessionConfigurationProcessingStep;
+
+        public event EventHandler<IdentifierEventArgsWithMessage<SessionKey>> FileSessionConfigurationProcessingError;
+
+        public event EventHandler<FileSessionEventArgs> FileSessionDeleted;
 
         public void Refresh()
         {
@@ -168,6 +181,15 @@ namespace ZenteRix.Client.Platform.Sessions
 
         private void HandleFileChanged(object sender, FileSystemEventArgs e)
         {
+            if (e.ChangeType == WatcherChangeTypes.Deleted || e is RenamedEventArgs)
+            {
+                var filePath = e is RenamedEventArgs renamed ? renamed.OldFullPath : e.FullPath;
+                foreach (var sessionKey in FolderConnections.OfType<FolderDataSource>().SelectMany(f => f.SessionKeysOf(filePath)).ToList())
+                {
+                    FileSessionDeleted?.Invoke(this, new FileSessionEventArgs(sessionKey, filePath));
+                }
+            }
+
             FolderUpdated?.Invoke(this, EventArgs.Empty);
         }
     }

@@ -144,6 +144,14 @@ namespace ZenteRix.Client.Platform.Sessions
             return files.GetSessionSummariesAsync(expression, cancellationToken, progress);
         }
 
+        /// <summary>
+        /// The keys of the sessions of the file as last read.
+        /// </summary>
+        internal IReadOnlyList<SessionKey> SessionKeysOf(string filePath)
+        {
+            return files.Summaries.Where(s => string.Equals(s.FileSessionPath, filePath, StringComparison.OrdinalIgnoreCase)).Select(s => s.Key).ToList();
+        }
+
         private List<string> FindSessionFiles()
         {
             return Directory.Exists(FolderPath)

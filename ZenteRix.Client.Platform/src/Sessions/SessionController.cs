@@ -24,6 +24,7 @@ namespace ZenteRix.Client.Platform.Sessions
     public sealed class SessionController : ISessionController, IDisposable
     {
         private readonly IClientSession clientSession;
+        private readonly List<SessionKey> loadedAssociates = new List<SessionKey>();
         private bool wasLive;
 
         public SessionController(IClientSession clientSession, ISessionSummary sessionSummary,
@@ -68,6 +69,28 @@ namespace ZenteRix.Client.Platform.Sessions
         }
 
         public ISessionSummary SessionSummary { get; }
+
+        public IReadOnlyCollection<SessionKey> LoadedAssociates
+        {
+            get
+            {
+                lock (loadedAssociates)
+                {
+                    return loadedAssociates.ToList();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Notes an associated session loaded with this one.
+        /// </summary>
+        internal void AddLoadedAssociate(SessionKey sessionKey)
+        {
+            lock (loadedAssociates)
+            {
+                loadedAssociates.Add(sessionKey);
+            }
+        }
 
         public SessionModel SessionModel => new SessionModel { Key = Key, InstanceIdentifier = InstanceIdentifier };
 

@@ -95,6 +95,30 @@ namespace ZenteRix.Client.Platform.Sessions
             }
         }
 
+        /// <summary>
+        /// A set of the model's number, when no set has it (the next free number when none is named).
+        /// </summary>
+        public ICompositeSessionContainerController TryAddCompositeSessionContainer(CompositeSessionContainerModel compositeSessionContainerModel)
+        {
+            if (compositeSessionContainerModel == null || compositeSessionContainerModel.SetNumber <= 0)
+            {
+                return AddCompositeSessionContainer();
+            }
+
+            lock (sync)
+            {
+                if (containers.Any(c => c.SetNumber == compositeSessionContainerModel.SetNumber))
+                {
+                    return null;
+                }
+
+                var container = new CompositeSessionContainerController(compositeSessionContainerModel.SetNumber);
+                containers.Add(container);
+                signalBus.Send(new CompositeSessionContainerAdded(container));
+                return container;
+            }
+        }
+
         public void RemoveCompositeSessionContainer(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier)
         {
             CompositeSessionContainerRemoving?.Invoke(this, new IdentifierEventArgs<CompositeSessionContainerIdentifier>(compositeSessionContainerIdentifier));
@@ -300,12 +324,14 @@ namespace ZenteRix.Client.Platform.Sessions
                     container.InstanceIdentifier,
                     AtlasColors.AtlasSystemColours[container.CompositeSessions.Count % AtlasColors.AtlasSystemColours.Length]);
 
-                compositeSession.AddSession(Follow(new SessionController(manager.Load(summary.Key, connectionString), summary, container.InstanceIdentifier,
-                    compositeSession.InstanceIdentifier)));
+                var sessionController = Follow(new SessionController(manager.Load(summary.Key, connectionString), summary, container.InstanceIdentifier,
+                    compositeSession.InstanceIdentifier));
+                compositeSession.AddSession(sessionController);
                 foreach (var associate in AssociatesOf(manager, request.Context, summary.Key, connectionString))
                 {
                     compositeSession.AddSession(Follow(new SessionController(manager.Load(associate.Key, associate.ConnectionString), associate, container.InstanceIdentifier,
                         compositeSession.InstanceIdentifier)));
+                    sessionController.AddLoadedAssociate(associate.Key);
                 }
 
                 if (existing != null)
@@ -320,6 +346,11 @@ namespace ZenteRix.Client.Platform.Sessions
                     new ContainerCompositeSessionCollectionChangedEventArgs(container.InstanceIdentifier, SessionCollectionChangedState.Added));
                 CompositeSessionLoaded?.Invoke(this, new CompositeSessionControllerEventArgs(container, compositeSession));
                 container.NotifyCompositeSessionLoaded(compositeSession);
+                if ((request.LoadStrategy & SessionLoadStrategy.FocusOnLoadCompletion) != 0)
+                {
+                    SetPrimaryCompositeSession(container.InstanceIdentifier, compositeSession.InstanceIdentifier);
+                }
+
                 signalBus.Send(new SessionLoaded(new SessionLoadedData(container)));
             }
             catch (Exception ex)

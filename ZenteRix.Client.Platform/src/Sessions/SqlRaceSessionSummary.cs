@@ -160,6 +160,14 @@ namespace ZenteRix.Client.Platform.Sessions
         }
 
         /// <summary>
+        /// Raises <see cref="SessionSummaryRefreshed"/>, so that its listeners read the summary again.
+        /// </summary>
+        public void InvokeRefresh()
+        {
+            SessionSummaryRefreshed?.Invoke(this, EventArgs.Empty);
+        }
+
+        /// <summary>
         /// The properties of the summary read again replace the ones held; <see cref="SessionSummaryRefreshed"/> is raised.
         /// </summary>
         public void RefreshProperties(ISessionSummary sessionSummary)

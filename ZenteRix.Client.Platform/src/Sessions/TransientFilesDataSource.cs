@@ -162,6 +162,11 @@ namespace ZenteRix.Client.Platform.Sessions
             return ReadSummaries().FirstOrDefault(s => s.Key == sessionKey);
         }
 
+        /// <summary>
+        /// The summaries of the files' sessions as last read.
+        /// </summary>
+        internal IReadOnlyList<SqlRaceSessionSummary> Summaries => ReadSummaries();
+
         private List<SqlRaceSessionSummary> ReadSummaries()
         {
             lock (summariesLock)

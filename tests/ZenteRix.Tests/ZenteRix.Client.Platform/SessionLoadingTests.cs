@@ -267,7 +267,7 @@ namespace ZenteRix.Tests.ClientPlatform
         /// <summary>
         /// Writes a session file and loads it into a new set as 085's file load does: data source, load request, session service.
         /// </summary>
-        private static ICompositeSessionContainerController LoadSessionFile(IContainer container)
+        internal static ICompositeSessionContainerController LoadSessionFile(IContainer container)
         {
             var file = Path.Combine(Directory.CreateTempSubdirectory("hostc-").FullName, "run.ssndb");
             WriteSession(file);

@@ -93,7 +93,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Views.Converters
                 case "Delta":
                     return StatisticOption.Delta;
                 case "StdDev":
-                    return StatisticOption.StdDev;
+                    return StatisticOption.StandardDeviation;
                 default:
                     throw new ArgumentException("Unhandled statistic option '" + statisticName + "'");
             }

@@ -6,6 +6,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Views.Enums
     internal enum DeselectSource
     {
         DockSite,
-        Legend
+        Legend,
+        WaveformDisplay
     }
 }

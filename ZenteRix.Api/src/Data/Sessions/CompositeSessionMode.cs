@@ -6,6 +6,16 @@ namespace ZenteRix.Api.Data.Sessions
     public enum CompositeSessionMode
     {
         Overlaid,
-        Joined
+        Joined,
+
+        /// <summary>
+        /// The composite session is used for analysis (shown with its set).
+        /// </summary>
+        UseForAnalysis,
+
+        /// <summary>
+        /// The composite session is kept only to compute from.
+        /// </summary>
+        Compute
     }
 }

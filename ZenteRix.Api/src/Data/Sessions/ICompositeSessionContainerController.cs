@@ -90,6 +90,11 @@ namespace ZenteRix.Api.Data.Sessions
         int SetNumber { get; }
 
         /// <summary>
+        /// The set as the workbook keeps it (its number and recorder mappings).
+        /// </summary>
+        ZenteRix.Api.Model.CompositeSessionContainerModel CompositeSessionContainerModel { get; }
+
+        /// <summary>
         /// The set's number changed.
         /// </summary>
         event EventHandler<ValueChangedEventArgs<int>> SetNumberChanged;

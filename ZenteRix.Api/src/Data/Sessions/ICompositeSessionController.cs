@@ -50,7 +50,12 @@ namespace ZenteRix.Api.Data.Sessions
 
         SessionState State { get; }
 
-        CompositeSessionMode CompositeSessionMode { get; }
+        CompositeSessionMode CompositeSessionMode { get; set; }
+
+        /// <summary>
+        /// A detail of one of its sessions changed.
+        /// </summary>
+        event EventHandler<SessionDetailChangedEventArgs> SessionDetailChanged;
 
         SessionCompareMode SessionCompareMode { get; }
 

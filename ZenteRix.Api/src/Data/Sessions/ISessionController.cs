@@ -45,6 +45,11 @@ namespace ZenteRix.Api.Data.Sessions
         ISessionSummary SessionSummary { get; }
 
         /// <summary>
+        /// The keys of the associated sessions loaded with this session.
+        /// </summary>
+        IReadOnlyCollection<SELNEVO.Core.SessionKey> LoadedAssociates { get; }
+
+        /// <summary>
         /// The session as the workbook keeps it (its key and the controller's instance identifier).
         /// </summary>
         SessionModel SessionModel { get; }

@@ -61,6 +61,12 @@ namespace ZenteRix.Api.Data.Sessions
 
         ICompositeSessionContainerController AddCompositeSessionContainer();
 
+        /// <summary>
+        /// Adds a set with the model's number (the next free number when the model is null or names none); null when
+        /// that number is taken.
+        /// </summary>
+        ICompositeSessionContainerController TryAddCompositeSessionContainer(ZenteRix.Api.Model.CompositeSessionContainerModel compositeSessionContainerModel);
+
         void RemoveCompositeSessionContainer(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier);
 
         bool QueueSessionLoadRequest(ISessionLoadRequest sessionLoadRequest, IList<string> viewTypes);

@@ -100,5 +100,10 @@ namespace ZenteRix.Api.Data.Sessions
         /// Takes the properties of the other summary (of the same session, read again) in place of its own.
         /// </summary>
         void RefreshProperties(ISessionSummary sessionSummary);
+
+        /// <summary>
+        /// Tells the summary's listeners to read it again (raises <see cref="SessionSummaryRefreshed"/>).
+        /// </summary>
+        void InvokeRefresh();
     }
 }

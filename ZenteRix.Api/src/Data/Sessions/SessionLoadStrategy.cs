@@ -34,6 +34,26 @@ namespace ZenteRix.Api.Data.Sessions
         Append = 64,
 
         /// <summary>
+        /// The loaded composite session becomes its set's primary one (given to the last load of a batch).
+        /// </summary>
+        FocusOnLoadCompletion = 128,
+
+        /// <summary>
+        /// The session replaces the target set's sessions (none of them is kept).
+        /// </summary>
+        ReplaceNoExisting = 256,
+
+        /// <summary>
+        /// The session is loaded into the set selected in the session browser (a new set when there is none).
+        /// </summary>
+        AddToCurrentSet = 512,
+
+        /// <summary>
+        /// The session is loaded into the set of the number given with it.
+        /// </summary>
+        AddSpecifiedParameterSet = 1024,
+
+        /// <summary>
         /// A live session shown in place of the target set's sessions; that set becomes the active association.
         /// </summary>
         LoadLive = Add | Explicit | UnloadAll,

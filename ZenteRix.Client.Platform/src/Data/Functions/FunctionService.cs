@@ -3,12 +3,16 @@ using System.Collections.Generic;
 using System.Collections.Immutable;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using MELRONIX.DataPlatforms.Functions.Services.Virtuals;
+using PRIDETIX.SqlRace.Domain;
 using PRIDETIX.SqlRace.Domain.Functions;
 using PRIDETIX.SqlRace.Domain.Properties;
 using PRIDETIX.SqlRace.Domain.VirtualParameters;
 using ZenteRix.Api;
 using ZenteRix.Api.Data.Functions;
+using ZenteRix.Api.Data.Sessions;
+using ZenteRix.Client.Platform.Sessions;
 using ConstantDefinition = PRIDETIX.SqlRace.Domain.Functions.ConstantDefinition;
 using ConstantType = ZenteRix.Api.Data.Functions.ConstantType;
 using ConstantValueType = ZenteRix.Api.Data.Functions.ConstantValueType;
@@ -18,6 +22,7 @@ using FunctionOutputParameterDefinition = ZenteRix.Api.Data.Functions.FunctionOu
 using IConstantDefinition = ZenteRix.Api.Data.Functions.IConstantDefinition;
 using IFunctionBuildError = ZenteRix.Api.Data.Functions.IFunctionBuildError;
 using IFunctionDefinition = ZenteRix.Api.Data.Functions.IFunctionDefinition;
+using LanguageType = PRIDETIX.SqlRace.Enumerators.LanguageType;
 using SqlRaceConstantType = PRIDETIX.SqlRace.Domain.Functions.ConstantType;
 using SqlRaceConstantValueType = PRIDETIX.SqlRace.Domain.Functions.ConstantValueType;
 
@@ -28,6 +33,8 @@ namespace ZenteRix.Client.Platform.Data.Functions
     /// compiled the way SQL Race builds a session's FDL parameters; built and saved functions are kept by identifier
     /// (saved ones also in the functions folder); the constants are kept in the constants folder and held at run time
     /// by SQL Race's constants store; the processors functions call are those of its register of built-in processors.
+    /// A built function's output parameters join every loaded session that holds its inputs (and each session loaded
+    /// later) as SQL Race virtual parameters held in memory, whose values SQL Race works out through the function.
     /// </summary>
     public sealed class FunctionService : IFunctionService
     {
@@ -44,10 +51,19 @@ namespace ZenteRix.Client.Platform.Data.Functions
         private readonly Dictionary<Guid, IFunctionDefinition> builtFunctions = new Dictionary<Guid, IFunctionDefinition>();
         private readonly Dictionary<Guid, IFunctionDefinition> savedFunctions = new Dictionary<Guid, IFunctionDefinition>();
         private readonly Dictionary<Guid, string> savedNames = new Dictionary<Guid, string>();
+        private readonly Dictionary<Guid, List<(Session session, string identifier)>> outputParameters = new Dictionary<Guid, List<(Session session, string identifier)>>();
+        private readonly ISessionService sessionService;
 
-        public FunctionService(IAtlasEnvironmentInfoProvider environmentInfoProvider, IFunctionConstants functionConstants)
+        /// <param name="sessionService">The loaded sessions that built functions join; with none, functions are built only.</param>
+        public FunctionService(IAtlasEnvironmentInfoProvider environmentInfoProvider, IFunctionConstants functionConstants, ISessionService sessionService = null)
         {
             this.functionConstants = functionConstants;
+            this.sessionService = sessionService;
+            if (sessionService != null)
+            {
+                sessionService.CompositeSessionLoaded += (s, e) => AddOutputParameters(e.CompositeSessionController);
+                sessionService.CompositeSessionParametersChanged += (s, e) => AddOutputParameters(e.CompositeSessionController);
+            }
 
             var processorRegister = new ProcessorRegister();
             new BuiltInProcessorsInitializer(processorRegister).Initialize();
@@ -172,7 +188,17 @@ namespace ZenteRix.Client.Platform.Data.Functions
             var buildResults = Build(functionDefinition);
             if (buildResults.Errors.Count == 0)
             {
-                builtFunctions[functionDefinition.InstanceIdentifier] = functionDefinition;
+                lock (outputParameters)
+                {
+                    builtFunctions[functionDefinition.InstanceIdentifier] = functionDefinition;
+                }
+
+                RemoveOutputParameters(functionDefinition.InstanceIdentifier);
+                foreach (var compositeSession in sessionService?.CompositeSessionContainerControllers.SelectMany(c => c.CompositeSessions).ToList()
+                             ?? new List<ICompositeSessionController>())
+                {
+                    AddOutputParameters(compositeSession, functionDefinition);
+                }
             }
 
             return buildResults;
@@ -181,7 +207,12 @@ namespace ZenteRix.Client.Platform.Data.Functions
         public void RemoveFunction(IFunctionDefinition functionDefinition)
         {
             var id = functionDefinition.InstanceIdentifier;
-            builtFunctions.Remove(id);
+            lock (outputParameters)
+            {
+                builtFunctions.Remove(id);
+            }
+
+            RemoveOutputParameters(id);
             savedNames.Remove(id);
             if (savedFunctions.Remove(id))
             {
@@ -254,6 +285,102 @@ namespace ZenteRix.Client.Platform.Data.Functions
             }
 
             return statement;
+        }
+
+        private void AddOutputParameters(ICompositeSessionController compositeSession)
+        {
+            List<IFunctionDefinition> functions;
+            lock (outputParameters)
+            {
+                functions = builtFunctions.Values.ToList();
+            }
+
+            foreach (var functionDefinition in functions)
+            {
+                AddOutputParameters(compositeSession, functionDefinition);
+            }
+        }
+
+        /// <summary>
+        /// Each session of the composite session that holds the function's inputs gets the output parameters it lacks:
+        /// a virtual parameter of the function's code in a configuration merged into the session only (never stored),
+        /// with the output's conversion when the session has it, else a 1:1 conversion in the output's units and format.
+        /// </summary>
+        private void AddOutputParameters(ICompositeSessionController compositeSession, IFunctionDefinition functionDefinition)
+        {
+            var code = SessionCode(functionDefinition);
+            foreach (var session in compositeSession.SessionControllers.OfType<SessionController>().Select(s => s.Session)
+                         .Where(s => functionDefinition.InputParameterIdentifiers.All(s.ContainsParameter)))
+            {
+                foreach (var output in functionDefinition.OutputParameterDefinitions)
+                {
+                    lock (outputParameters)
+                    {
+                        if (!builtFunctions.ContainsKey(functionDefinition.InstanceIdentifier) || session.ContainsParameter(output.Identifier))
+                        {
+                            continue;
+                        }
+
+                        var definition = output as FunctionOutputParameterDefinition;
+                        var maximum = Number(output.MaximumValue);
+                        var minimum = Number(output.MinimumValue);
+                        var conversion = (output.ConversionFunctionName != null ? session.GetConversion(output.ConversionFunctionName) : null)
+                            ?? RationalConversion.CreateSimple1To1Conversion(output.Identifier, output.Units ?? string.Empty, output.FormatOverride ?? definition?.Format);
+                        var configuration = session.CreateTransientConfiguration();
+                        configuration.AddConversion(conversion);
+                        configuration.AddParameter(new VirtualParameter(output.Identifier, output.Name, output.Description, maximum, minimum,
+                            definition?.WarningMaximumValue ?? maximum, definition?.WarningMinimumValue ?? minimum, definition?.OffsetValue ?? 0, conversion.Name,
+                            definition?.DataBitMask ?? 0, definition?.ErrorBitMask ?? 0, code, LanguageType.FdlSharp, output.ApplicationName));
+                        configuration.Commit();
+                        if (!outputParameters.TryGetValue(functionDefinition.InstanceIdentifier, out var added))
+                        {
+                            added = outputParameters[functionDefinition.InstanceIdentifier] = new List<(Session session, string identifier)>();
+                        }
+
+                        added.Add((session, output.Identifier));
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Takes the function's output parameters out of the sessions they were added to.
+        /// </summary>
+        private void RemoveOutputParameters(Guid instanceIdentifier)
+        {
+            List<(Session session, string identifier)> added;
+            lock (outputParameters)
+            {
+                if (!outputParameters.Remove(instanceIdentifier, out added))
+                {
+                    return;
+                }
+            }
+
+            foreach (var (session, identifier) in added)
+            {
+                session.RemoveFilter(identifier);
+            }
+        }
+
+        /// <summary>
+        /// The function's code as a session works it out: its returned expression, with each input named without its
+        /// application group ("$name") given its whole identifier ("$name:group") from the function's inputs.
+        /// </summary>
+        private static string SessionCode(IFunctionDefinition functionDefinition)
+        {
+            var code = ReturnedExpression((functionDefinition.ImplementationDefinition as IFdlFunctionImplementationDefinition)?.FunctionCode);
+            foreach (var identifier in functionDefinition.InputParameterIdentifiers.Where(i => i.Contains(':')))
+            {
+                code = Regex.Replace(code, @"\$" + Regex.Escape(identifier.Substring(0, identifier.IndexOf(':'))) + @"(?![\w:])", m => "$" + identifier);
+            }
+
+            return code;
+        }
+
+        private static double Number(string value)
+        {
+            return double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var number) ? number : 0;
         }
 
         /// <summary>

@@ -3,7 +3,8 @@ using System;
 namespace ZenteRix.Platform.Data.Sessions
 {
     /// <summary>
-    /// The identifier of what an event is about, with the message it gives.
+    /// The identifier of what an event is about, with the message it gives (kept in this assembly under the platform's
+    /// namespace, which its users import, so that the session API's events can carry it).
     /// </summary>
     public sealed class IdentifierEventArgsWithMessage<T> : EventArgs
     {

@@ -1,0 +1,26 @@
+// Stand-in for Actipro's SyntaxEditor: the editor's view; its reader starts at the caret.
+using ActiproSoftware.Text;
+
+namespace ActiproSoftware.Windows.Controls.SyntaxEditor
+{
+    public class EditorView : IEditorView
+    {
+        public EditorView(SyntaxEditor syntaxEditor)
+        {
+            SyntaxEditor = syntaxEditor;
+            Selection = new EditorViewSelection(this);
+            Scroller = new EditorViewScroller(this);
+        }
+
+        public SyntaxEditor SyntaxEditor { get; }
+
+        public EditorViewSelection Selection { get; }
+
+        public EditorViewScroller Scroller { get; }
+
+        public ITextSnapshotReader GetReader()
+        {
+            return SyntaxEditor.Document.CurrentSnapshot.GetReader(Selection.EndOffset);
+        }
+    }
+}

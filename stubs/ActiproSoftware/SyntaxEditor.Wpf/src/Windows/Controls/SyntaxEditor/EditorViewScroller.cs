@@ -1,0 +1,18 @@
+// Stand-in for Actipro's SyntaxEditor: scrolls an editor view (the stand-in draws no text, so it brings the editor into view).
+namespace ActiproSoftware.Windows.Controls.SyntaxEditor
+{
+    public class EditorViewScroller
+    {
+        private readonly EditorView view;
+
+        public EditorViewScroller(EditorView view)
+        {
+            this.view = view;
+        }
+
+        public void ScrollToCaret()
+        {
+            view.SyntaxEditor.BringIntoView();
+        }
+    }
+}

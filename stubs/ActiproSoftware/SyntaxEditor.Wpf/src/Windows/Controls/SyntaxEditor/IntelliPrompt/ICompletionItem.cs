@@ -1,0 +1,12 @@
+// Stand-in for Actipro's SyntaxEditor IntelliPrompt: an item of a completion list.
+namespace ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt
+{
+    public interface ICompletionItem
+    {
+        string Text { get; }
+
+        string AutoCompletePreText { get; }
+
+        string AutoCompletePostText { get; }
+    }
+}

@@ -1,0 +1,129 @@
+// Stand-in for Actipro's SyntaxEditor control: a WPF control holding its document, caret and view, handing text and selection changes to the language's services and formatting through the language's formatter. It draws no text.
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using ActiproSoftware.Text;
+using ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt.Implementation;
+
+namespace ActiproSoftware.Windows.Controls.SyntaxEditor
+{
+    public class SyntaxEditor : Control
+    {
+        public static readonly RoutedEvent DocumentIsModifiedChangedEvent = EventManager.RegisterRoutedEvent(nameof(DocumentIsModifiedChanged), RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(SyntaxEditor));
+
+        public static readonly RoutedEvent DocumentParseDataChangedEvent = EventManager.RegisterRoutedEvent(nameof(DocumentParseDataChanged), RoutingStrategy.Bubble, typeof(RoutedEventHandler), typeof(SyntaxEditor));
+
+        private EditorDocument document;
+
+        public SyntaxEditor()
+        {
+            ActiveView = new EditorView(this);
+            Caret = new Caret(this);
+            IntelliPrompt = new IntelliPromptManager();
+            Document = new EditorDocument();
+            CommandBindings.Add(new CommandBinding(EditorCommands.FormatDocument, (s, e) => Format(0, Document.CurrentSnapshot.Length)));
+            CommandBindings.Add(new CommandBinding(EditorCommands.FormatSelection, (s, e) => Format(System.Math.Min(ActiveView.Selection.StartOffset, ActiveView.Selection.EndOffset), System.Math.Max(ActiveView.Selection.StartOffset, ActiveView.Selection.EndOffset))));
+        }
+
+        public event System.EventHandler<EditorSnapshotChangedEventArgs> DocumentTextChanged;
+
+        public event RoutedEventHandler DocumentIsModifiedChanged
+        {
+            add => AddHandler(DocumentIsModifiedChangedEvent, value);
+            remove => RemoveHandler(DocumentIsModifiedChangedEvent, value);
+        }
+
+        /// <summary>Raised when a parser gives the document new parse data; no language here registers a parser, so it is not raised.</summary>
+        public event RoutedEventHandler DocumentParseDataChanged
+        {
+            add => AddHandler(DocumentParseDataChangedEvent, value);
+            remove => RemoveHandler(DocumentParseDataChangedEvent, value);
+        }
+
+        public EditorDocument Document
+        {
+            get => document;
+            set
+            {
+                if (document != null)
+                {
+                    document.TextChanged -= HandleDocumentTextChanged;
+                    document.IsModifiedChanged -= HandleDocumentIsModifiedChanged;
+                }
+                document = value;
+                if (document != null)
+                {
+                    document.TextChanged += HandleDocumentTextChanged;
+                    document.IsModifiedChanged += HandleDocumentIsModifiedChanged;
+                }
+            }
+        }
+
+        public IEditorView ActiveView { get; }
+
+        public Caret Caret { get; }
+
+        public IntelliPromptManager IntelliPrompt { get; }
+
+        protected override void OnContextMenuOpening(ContextMenuEventArgs e)
+        {
+            if (ContextMenu == null)
+                ContextMenu = CreateDefaultContextMenu();
+            base.OnContextMenuOpening(e);
+        }
+
+        protected virtual ContextMenu CreateDefaultContextMenu()
+        {
+            var menu = new ContextMenu();
+            menu.Items.Add(new MenuItem { Command = ApplicationCommands.Cut, CommandTarget = this });
+            menu.Items.Add(new MenuItem { Command = ApplicationCommands.Copy, CommandTarget = this });
+            menu.Items.Add(new MenuItem { Command = ApplicationCommands.Paste, CommandTarget = this });
+            return menu;
+        }
+
+        internal void MoveCaret(int offset)
+        {
+            var selection = ActiveView.Selection;
+            int old = selection.EndOffset;
+            offset = System.Math.Max(0, System.Math.Min(offset, Document.CurrentSnapshot.Length));
+            selection.StartOffset = offset;
+            selection.EndOffset = offset;
+            if (old == offset)
+                return;
+            var args = new EditorViewSelectionEventArgs(old, offset);
+            foreach (var sink in Services<IEditorViewSelectionEventSink>())
+                sink.NotifySelectionChanged(ActiveView, args);
+        }
+
+        private void Format(int start, int end)
+        {
+            var formatter = Document.Language?.GetService<ITextFormatter>();
+            formatter?.Format(new TextSnapshotRange(Document.CurrentSnapshot, start, end));
+        }
+
+        private System.Collections.Generic.IEnumerable<T> Services<T>() where T : class
+        {
+            return Document.Language?.GetServices<T>() ?? Enumerable.Empty<T>();
+        }
+
+        private void HandleDocumentTextChanged(object sender, TextSnapshotChangedEventArgs e)
+        {
+            var args = new EditorSnapshotChangedEventArgs(e);
+            // Text typed at the caret leaves the caret after it; any other change keeps the caret within the text.
+            var range = e.ChangedSnapshotRange;
+            int caret = e.TypedText != null ? range.EndOffset : System.Math.Min(Caret.Offset, e.NewSnapshot.Length);
+            ActiveView.Selection.StartOffset = caret;
+            ActiveView.Selection.EndOffset = caret;
+            DocumentTextChanged?.Invoke(this, args);
+            // The services run last: a change they make in turn (a re-indent) is announced after this one.
+            foreach (var sink in Services<IEditorDocumentTextChangeEventSink>())
+                sink.NotifyDocumentTextChanged(this, args);
+        }
+
+        private void HandleDocumentIsModifiedChanged(object sender, System.EventArgs e)
+        {
+            RaiseEvent(new RoutedEventArgs(DocumentIsModifiedChangedEvent, this));
+        }
+    }
+}
