@@ -48,7 +48,9 @@ namespace ZenteRix.Client.Platform
             builder.RegisterType<TransientDataSourceFactory>().As<ITransientDataSourceFactory>().SingleInstance();
             builder.RegisterType<FileSessionWatcherService>().As<IFileSessionWatcherService>().As<IFileSessionService>().SingleInstance();
             builder.RegisterType<SessionSummaryService>().As<ISessionSummaryService>().SingleInstance();
+            builder.RegisterType<SetNumberProvider>().As<ISetNumberProvider>().SingleInstance();
             builder.RegisterType<SessionBrowserController>().As<ISessionBrowserController>().SingleInstance();
+            builder.RegisterType<DataConnectionController>().As<IDataConnectionController>().SingleInstance();
             builder.RegisterType<ProgressSessionProcessingStatusUpdateFactory>().As<IProgressSessionProcessingStatusUpdateFactory>().SingleInstance();
             builder.RegisterType<PdaService>().As<IPdaService>().SingleInstance();
             builder.RegisterType<SessionExportService>().As<ISessionExportService>().SingleInstance();
@@ -63,6 +65,7 @@ namespace ZenteRix.Client.Platform
             builder.RegisterType<SessionQueryService>().As<ISessionQueryService>().SingleInstance();
             builder.RegisterType<AutomationServicesRegistry>().As<IAutomationServicesRegistry>().SingleInstance();
             builder.RegisterType<PreviewFeaturesConfigurationService>().As<IPreviewFeaturesConfigurationService>().SingleInstance();
+            builder.RegisterType<DatabaseConnectionConfigurationService>().As<IDatabaseConnectionConfigurationService>().SingleInstance();
             builder.RegisterType<RecordersService>().As<IRecordersService>().SingleInstance();
             builder.RegisterType<RecordersMappingManager>().As<IRecordersMappingManager>().SingleInstance();
             builder.RegisterType<XAxisMappingsController>().As<IXAxisMappingsController>().SingleInstance();

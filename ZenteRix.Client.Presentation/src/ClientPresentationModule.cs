@@ -74,6 +74,7 @@ namespace ZenteRix.Client.Presentation
             builder.RegisterType<ParameterSetProvider>().As<IParameterSetProvider>().InstancePerDependency();
             builder.RegisterType<ParameterSetProviderFactory>().As<IParameterSetProviderFactory>().SingleInstance();
             builder.RegisterType<ParameterControllerFactory>().As<IParameterControllerFactory>().SingleInstance();
+            builder.RegisterType<StatisticsControllerFactory>().As<ZenteRix.Api.Data.IStatisticsControllerFactory>().SingleInstance();
             builder.RegisterType<ParameterSetControllerLinkCollectionFactory>().As<IParameterSetControllerLinkCollectionFactory>().SingleInstance();
             builder.RegisterType<ParameterSetProviderCacheService>().As<IParameterSetProviderCacheService>().SingleInstance();
             builder.RegisterType<WorkbookService>().As<IWorkbookService>().SingleInstance();

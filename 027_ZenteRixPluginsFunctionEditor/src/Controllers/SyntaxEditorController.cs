@@ -10,6 +10,8 @@ using ZenteRix.Plugins.FunctionEditor.Interfaces;
 
 namespace ZenteRix.Plugins.FunctionEditor.Controllers
 {
+    using SyntaxEditor = ActiproSoftware.Windows.Controls.SyntaxEditor.SyntaxEditor;
+
     /// <summary>
     /// Tracks the open syntax editors by instance identifier and relays their parse-data changes
     /// and removals as document events.

@@ -19,7 +19,7 @@ namespace ZenteRix.Plugins.FunctionEditor.Interfaces
         /// <summary>
         /// Settable so the view can hand over its editor once created.
         /// </summary>
-        SyntaxEditor Editor { get; set; }
+        ActiproSoftware.Windows.Controls.SyntaxEditor.SyntaxEditor Editor { get; set; }
         /// <summary>
         /// Called when the window is about to close; the result says whether closing may go ahead.
         /// </summary>

@@ -17,7 +17,7 @@ namespace ZenteRix.Plugins.FunctionEditor.Interfaces
         /// <summary>
         /// Dispose the returned token to unregister the editor.
         /// </summary>
-        IDisposable RegisterEditor(Guid instanceIdentifier, SyntaxEditor editor);
+        IDisposable RegisterEditor(Guid instanceIdentifier, ActiproSoftware.Windows.Controls.SyntaxEditor.SyntaxEditor editor);
         /// <summary>
         /// Finds the document by file name; an unknown name does nothing.
         /// </summary>

@@ -78,14 +78,14 @@ namespace ZenteRix.Plugins.FunctionEditor.SyntaxEditor
                 {
                     Command = EditorCommands.FormatSelection,
                     CommandTarget = this,
-                    Header = Resources.FormatSelection
+                    Header = Properties.Resources.FormatSelection
                 });
             defaultContextMenu.Items.Add(
                 new MenuItem
                 {
                     Command = EditorCommands.FormatDocument,
                     CommandTarget = this,
-                    Header = Resources.FormatDocument
+                    Header = Properties.Resources.FormatDocument
                 });
 
             return defaultContextMenu;

@@ -26,7 +26,7 @@ internal sealed class FdlFunctionDocumentViewModel : ViewModelBase, IFunctionDoc
     private readonly ILanguageFactory                   languageFactory;
     private readonly ISyntaxEditorController            syntaxEditorController;
 
-    private SyntaxEditor?       editor;
+    private ActiproSoftware.Windows.Controls.SyntaxEditor.SyntaxEditor?       editor;
     private IDisposable?        editorRegistration;
     private bool                isActive;
     private bool                isClosing;
@@ -57,7 +57,7 @@ internal sealed class FdlFunctionDocumentViewModel : ViewModelBase, IFunctionDoc
             signalBus.Subscribe<InsertFunctionEditorText>(HandleInsertFunctionEditorTextData));
     }
 
-    public SyntaxEditor? Editor
+    public ActiproSoftware.Windows.Controls.SyntaxEditor.SyntaxEditor? Editor
     {
         get =>  editor;
         set

@@ -1,5 +1,6 @@
 using ActiproSoftware.Windows;
 using ActiproSoftware.Windows.Extensions;
+using ZenteRix.Api.Extensions;
 using ZenteRix.Api;
 using ZenteRix.Api.Configuration;
 using ZenteRix.Api.Core.Diagnostics;

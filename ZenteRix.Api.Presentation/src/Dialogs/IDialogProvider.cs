@@ -71,7 +71,7 @@ namespace ZenteRix.Api.Presentation.Dialogs
         /// null when the user cancels. The folder dialog always lets the user make a new folder, so
         /// <paramref name="showNewFolderButton"/> changes nothing.
         /// </summary>
-        string ShowFolderBrowserDialog(string selectedPath, string description = null, string rootFolder = null, bool showNewFolderButton = false)
+        string ShowFolderBrowserDialog(string selectedPath = null, string description = null, string rootFolder = null, bool showNewFolderButton = false)
         {
             var dialog = new Microsoft.Win32.OpenFolderDialog
             {

@@ -17,7 +17,7 @@ namespace ZenteRix.Client.Platform.Sessions
     /// The sessions of the session files of an indexed folder (and its subfolders): the files are looked up again at
     /// each read and read through a <see cref="TransientFilesDataSource"/>.
     /// </summary>
-    public sealed class FolderDataSource : IFolderDataSource
+    public class FolderDataSource : IFolderDataSource
     {
         /// <summary>
         /// The session files that SQL Race reads (SQLite session files).
@@ -46,6 +46,8 @@ namespace ZenteRix.Client.Platform.Sessions
         public string Name => FolderPath;
 
         public string Value => FolderPath;
+
+        public virtual Type Type => typeof(IFolderDataSource);
 
         public string FriendlyName { get; }
 
@@ -96,11 +98,14 @@ namespace ZenteRix.Client.Platform.Sessions
         }
 
         /// <summary>
-        /// Connected while the folder is there, else faulted.
+        /// Connected and enabled while the folder is there, else faulted and disabled (the session browser ticks only
+        /// enabled sources).
         /// </summary>
         public Task RefreshConnectionState(CancellationToken cancellationToken)
         {
-            SetState(Directory.Exists(FolderPath) ? DataSourceConnectionState.Connected : DataSourceConnectionState.Faulted);
+            var exists = Directory.Exists(FolderPath);
+            SetState(exists ? DataSourceConnectionState.Connected : DataSourceConnectionState.Faulted);
+            IsEnabled = exists;
             return Task.CompletedTask;
         }
 
@@ -144,6 +149,14 @@ namespace ZenteRix.Client.Platform.Sessions
             return files.GetSessionSummariesAsync(expression, cancellationToken, progress);
         }
 
+        public bool FolderBelongsToThisDataSource(string folderPath)
+        {
+            var folder = Path.GetFullPath(FolderPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            var other = Path.GetFullPath(folderPath).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+            return string.Equals(folder, other, StringComparison.OrdinalIgnoreCase)
+                || other.StartsWith(folder + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase);
+        }
+
         /// <summary>
         /// The keys of the sessions of the file as last read.
         /// </summary>
@@ -152,7 +165,7 @@ namespace ZenteRix.Client.Platform.Sessions
             return files.Summaries.Where(s => string.Equals(s.FileSessionPath, filePath, StringComparison.OrdinalIgnoreCase)).Select(s => s.Key).ToList();
         }
 
-        private List<string> FindSessionFiles()
+        protected List<string> FindSessionFiles()
         {
             return Directory.Exists(FolderPath)
                 ? Directory.EnumerateFiles(FolderPath, SessionFilePattern, SearchOption.AllDirectories).OrderBy(f => f, StringComparer.OrdinalIgnoreCase).ToList()

@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using SELNEVO.Core;
 using PRIDETIX.SqlRace.Domain;
 using ZenteRix.Api.Data.Sessions;
 
@@ -24,6 +26,24 @@ namespace ZenteRix.Client.Platform.Sessions
                     manager.ImportSession(settings.ConnectionStringTo, stream, settings.SessionKey);
                 }
             }
+        }
+
+        /// <summary>
+        /// The whole session (events, errors, markers, constants) to &lt;folder&gt;/&lt;identifier&gt;.ssn2.
+        /// </summary>
+        public void Export(SessionKey sessionKey, string identifier, bool isSqlite, string connectionString, string targetFolder, Action<int> progress)
+        {
+            Export(new ExportSettings
+            {
+                ConnectionStringFrom = isSqlite ? SqlRaceConnections.ForFile(connectionString) : connectionString,
+                SessionKey = sessionKey,
+                FilePath = Path.Combine(targetFolder, identifier + ".ssn2"),
+                ExportEvents = true,
+                ExportErrors = true,
+                ExportMarkers = true,
+                ExportSessionConstants = true,
+                SessionIdentifier = identifier
+            }, progress);
         }
 
         public string GetDatabaseVersion(string connectionString)

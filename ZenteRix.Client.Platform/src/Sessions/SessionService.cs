@@ -96,6 +96,22 @@ namespace ZenteRix.Client.Platform.Sessions
         }
 
         /// <summary>
+        /// Live sessions are created by the recorders, which load them through the set's load requests: not raised here.
+        /// </summary>
+        public event EventHandler<SessionSummaryEventArgs> LiveSessionCreated;
+
+        /// <summary>
+        /// Processing a session's configuration belongs to the ATLAS session file (.ssn) loader, which is not in the tree:
+        /// not raised.
+        /// </summary>
+        public event EventHandler<IdentifierEventArgs<SessionKey>> ConfigurationProcessed;
+
+        public bool IsSessionInUse(SessionKey sessionKey)
+        {
+            return CompositeSessionContainerControllers.Any(c => c.CompositeSessions.Any(s => s.SessionControllers.Any(sc => sc.Key == sessionKey)));
+        }
+
+        /// <summary>
         /// A set of the model's number, when no set has it (the next free number when none is named).
         /// </summary>
         public ICompositeSessionContainerController TryAddCompositeSessionContainer(CompositeSessionContainerModel compositeSessionContainerModel)

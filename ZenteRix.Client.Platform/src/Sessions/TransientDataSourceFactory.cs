@@ -8,5 +8,10 @@ namespace ZenteRix.Client.Platform.Sessions
         {
             return new TransientFilesDataSource();
         }
+
+        public ITransientFolderDataSource CreateTransientFolderDataSource(string folderPath)
+        {
+            return new TransientFolderDataSource(folderPath);
+        }
     }
 }

@@ -40,6 +40,8 @@ namespace ZenteRix.Client.Platform.Sessions
         /// </summary>
         public string Value => Name;
 
+        public Type Type => typeof(ITransientFilesDataSource);
+
         /// <summary>
         /// The file's name (of one file), else the names of the files.
         /// </summary>

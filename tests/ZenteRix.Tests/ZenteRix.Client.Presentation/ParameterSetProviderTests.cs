@@ -160,7 +160,7 @@ namespace ZenteRix.Tests.ClientPresentation
             public void SetDataResult(IBatchSampleDataResult result) => Result = result;
         }
 
-        private static IContainer BuildContainer()
+        internal static IContainer BuildContainer()
         {
             var builder = new ContainerBuilder();
             builder.RegisterModule(new ClientPlatformModule());
@@ -178,7 +178,7 @@ namespace ZenteRix.Tests.ClientPresentation
         /// Writes a session file (vCar: 0, 10, ... 90 every 10 ms from 1 s) and loads it into the set through the data
         /// source, load request and session service.
         /// </summary>
-        private static ICompositeSessionContainerController LoadSessionFile(IContainer container, ICompositeSessionContainerController set)
+        internal static ICompositeSessionContainerController LoadSessionFile(IContainer container, ICompositeSessionContainerController set)
         {
             var file = Path.Combine(Directory.CreateTempSubdirectory("hostp-").FullName, "run.ssndb");
             ClientPlatform.SessionLoadingTests.WriteSession(file);

@@ -107,7 +107,7 @@ namespace ZenteRix.Plugins.FunctionEditor.Languages.FDL
             return reader.Snapshot.Lines[indentedLineIndex].IndentAmount + ((openingKeywordWasFound && firstTokenOnLineIsClosingCurlyBrace) ? tabSize : 0);
         }
 
-        protected override void OnDocumentTextChanged(SyntaxEditor editor, EditorSnapshotChangedEventArgs e)
+        protected override void OnDocumentTextChanged(ActiproSoftware.Windows.Controls.SyntaxEditor.SyntaxEditor editor, EditorSnapshotChangedEventArgs e)
         {
             // Ensure the right curly brace is always the first character (handles after delete commands and aren't replicated in GetIndentAmount)
             if (e.TypedText == "}")

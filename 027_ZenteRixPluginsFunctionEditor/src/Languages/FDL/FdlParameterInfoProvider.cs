@@ -26,11 +26,11 @@ namespace ZenteRix.Plugins.FunctionEditor.Languages.FDL
             this.processorBrowserController.SelectedGroup = processorBrowserController.Groups.FirstOrDefault();
         }
 
-        public void NotifyDocumentTextChanged(SyntaxEditor editor, EditorSnapshotChangedEventArgs e)
+        public void NotifyDocumentTextChanged(ActiproSoftware.Windows.Controls.SyntaxEditor.SyntaxEditor editor, EditorSnapshotChangedEventArgs e)
         {
             this.OnDocumentTextChanged(editor, e);
         }
-        public void NotifyDocumentTextChanging(SyntaxEditor editor, EditorSnapshotChangingEventArgs e)
+        public void NotifyDocumentTextChanging(ActiproSoftware.Windows.Controls.SyntaxEditor.SyntaxEditor editor, EditorSnapshotChangingEventArgs e)
         {
         }
         public void NotifySelectionChanged(IEditorView view, EditorViewSelectionEventArgs e)
@@ -62,7 +62,7 @@ namespace ZenteRix.Plugins.FunctionEditor.Languages.FDL
             return true;
         }
 
-        private void OnDocumentTextChanged(SyntaxEditor editor, EditorSnapshotChangedEventArgs e)
+        private void OnDocumentTextChanged(ActiproSoftware.Windows.Controls.SyntaxEditor.SyntaxEditor editor, EditorSnapshotChangedEventArgs e)
         {
             if (editor == null || e == null || e.Handled) return;
 

@@ -18,6 +18,11 @@ namespace ZenteRix.Api.Data.DataSource
         string Name { get; }
 
         /// <summary>
+        /// The kind of source (the interface of its kind: folder, database, data service, files).
+        /// </summary>
+        Type Type { get; }
+
+        /// <summary>
         /// Where the store is (connection, folder or file paths), as older settings kept it.
         /// </summary>
         string Value { get; }

@@ -9,5 +9,10 @@ namespace ZenteRix.Api.Data.DataSource
         /// Whether the associates of the folder's sessions are read (and shown under them).
         /// </summary>
         bool ProcessAssociates { get; }
+
+        /// <summary>
+        /// Whether the folder is the indexed folder or one below it.
+        /// </summary>
+        bool FolderBelongsToThisDataSource(string folderPath);
     }
 }

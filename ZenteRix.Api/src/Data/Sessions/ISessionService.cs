@@ -62,6 +62,21 @@ namespace ZenteRix.Api.Data.Sessions
         ICompositeSessionContainerController AddCompositeSessionContainer();
 
         /// <summary>
+        /// A live session was created (its summary).
+        /// </summary>
+        event EventHandler<SessionSummaryEventArgs> LiveSessionCreated;
+
+        /// <summary>
+        /// The configuration of a session (its key) was processed.
+        /// </summary>
+        event EventHandler<IdentifierEventArgs<SELNEVO.Core.SessionKey>> ConfigurationProcessed;
+
+        /// <summary>
+        /// Whether a set holds the session.
+        /// </summary>
+        bool IsSessionInUse(SELNEVO.Core.SessionKey sessionKey);
+
+        /// <summary>
         /// Adds a set with the model's number (the next free number when the model is null or names none); null when
         /// that number is taken.
         /// </summary>

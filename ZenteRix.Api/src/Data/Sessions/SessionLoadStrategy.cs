@@ -54,6 +54,36 @@ namespace ZenteRix.Api.Data.Sessions
         AddSpecifiedParameterSet = 1024,
 
         /// <summary>
+        /// The sessions replace those of the set selected in the session browser.
+        /// </summary>
+        Overwrite = Add | AddToCurrentSet | ReplaceNoExisting,
+
+        /// <summary>
+        /// The sessions are added, each as a composite session, to a new set of the number given.
+        /// </summary>
+        AppendToNew = Add | Append | AddSpecifiedParameterSet,
+
+        /// <summary>
+        /// The sessions are added, each as a composite session, to the existing set of the number given.
+        /// </summary>
+        AppendToExisting = Add | Append | AddSpecifiedParameterSet,
+
+        /// <summary>
+        /// The sessions are combined into one composite session of the set selected in the session browser.
+        /// </summary>
+        CombineAppendToCurrent = Add | Overlay | AddToCurrentSet,
+
+        /// <summary>
+        /// The sessions are combined into one composite session of a new set of the number given.
+        /// </summary>
+        CombineAppendToNew = Add | Overlay | AddSpecifiedParameterSet,
+
+        /// <summary>
+        /// The sessions are combined into one composite session of the existing set of the number given.
+        /// </summary>
+        CombineAppendToExisting = Add | Overlay | AddSpecifiedParameterSet,
+
+        /// <summary>
         /// A live session shown in place of the target set's sessions; that set becomes the active association.
         /// </summary>
         LoadLive = Add | Explicit | UnloadAll,

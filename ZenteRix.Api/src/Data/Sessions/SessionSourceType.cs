@@ -11,6 +11,11 @@ namespace ZenteRix.Api.Data.Sessions
         Ssn2,
         SqlServer,
         TrendSession,
-        MultiCoreSql
+        MultiCoreSql,
+
+        /// <summary>
+        /// A live session (its type reads "Live").
+        /// </summary>
+        Live
     }
 }

@@ -69,6 +69,26 @@ namespace ZenteRix.Api.Data.Sessions
         Invalid = 113,
 
         /// <summary>
+        /// The session is in use (being written).
+        /// </summary>
+        Active = 114,
+
+        /// <summary>
+        /// The session is left out (not loadable).
+        /// </summary>
+        Ignored = 115,
+
+        /// <summary>
+        /// The session could not be read.
+        /// </summary>
+        Faulty = 116,
+
+        /// <summary>
+        /// The session is being exported.
+        /// </summary>
+        Exporting = 117,
+
+        /// <summary>
         /// A session whose data shown are out of date and are to be read again.
         /// </summary>
         Invalidated = 111,

@@ -6,6 +6,7 @@ using PRIDETIX.SqlRace.Domain;
 using PRIDETIX.SqlRace.Enumerators;
 using SELNEVO.Core;
 using ZenteRix.Api.Data.Parameters;
+using ZenteRix.Api.Search;
 using IParameter = ZenteRix.Api.Data.Parameters.IParameter;
 
 namespace ZenteRix.Client.Platform.Data.Parameters
@@ -14,7 +15,7 @@ namespace ZenteRix.Client.Platform.Data.Parameters
     /// <see cref="IParameter"/> over a parameter of a loaded SQL Race session: its channel tells its data type,
     /// source and rate, its conversion the format (and the units where it has none); a parameter is a parameter set of itself.
     /// </summary>
-    public sealed class SqlRaceParameter : IParameter
+    public sealed class SqlRaceParameter : IParameter, IParameterSetSearch
     {
         private readonly Session session;
         private readonly Lazy<(double minimum, double maximum)> frequencies;
@@ -55,6 +56,19 @@ namespace ZenteRix.Client.Platform.Data.Parameters
         public bool ShowInBrowser => Parameter.ShowInBrowser;
 
         public IEnumerable<IParameter> Parameters => new IParameter[] { this };
+
+        IReadOnlyList<IParameter> IParameterSetSearch.Parameters => new IParameter[] { this };
+
+        /// <summary>
+        /// Its name (what quick access adds to a display by).
+        /// </summary>
+        public string SearchName => Name;
+
+        public string SearchNameLowerCase => Name.ToLower();
+
+        public int SearchNameLength => Name.Length;
+
+        public string SearchApplicationGroup => ApplicationName;
 
         public string FormatString => string.IsNullOrEmpty(Parameter.FormatOverride)
             ? (Conversion as SqlRaceConversion)?.Conversion.FormatString

@@ -4,6 +4,7 @@ using System.Linq;
 using PRIDETIX.SqlRace.Enumerators;
 using SELNEVO.Core;
 using ZenteRix.Api.Data.Parameters;
+using ZenteRix.Api.Search;
 using IParameter = ZenteRix.Api.Data.Parameters.IParameter;
 
 namespace ZenteRix.Client.Platform.Data.Parameters
@@ -12,7 +13,7 @@ namespace ZenteRix.Client.Platform.Data.Parameters
     /// A parameter of a composite session held only in memory: its samples (double values in time order, one a
     /// timestamp: a sample added at a time already held replaces it) are added and cleared by the program.
     /// </summary>
-    public sealed class TransientParameter : IParameter
+    public sealed class TransientParameter : IParameter, IParameterSetSearch
     {
         private readonly object sync = new object();
         private readonly List<long> timestamps = new List<long>();
@@ -56,6 +57,19 @@ namespace ZenteRix.Client.Platform.Data.Parameters
         public bool ShowInBrowser => true;
 
         public IEnumerable<IParameter> Parameters => new IParameter[] { this };
+
+        IReadOnlyList<IParameter> IParameterSetSearch.Parameters => new IParameter[] { this };
+
+        /// <summary>
+        /// Its name (what quick access adds to a display by).
+        /// </summary>
+        public string SearchName => Name;
+
+        public string SearchNameLowerCase => Name.ToLower();
+
+        public int SearchNameLength => Name.Length;
+
+        public string SearchApplicationGroup => ApplicationName;
 
         public string FormatString => null;
 

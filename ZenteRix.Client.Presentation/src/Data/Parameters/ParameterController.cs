@@ -575,18 +575,37 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
 
         private void RequestStatistics(IDataRange range)
         {
-            ParameterStatistics statistics;
-            lock (pdaLock)
+            var statistics = ReadStatistics(range);
+            if (statistics == null)
             {
-                if (pda == null)
-                {
-                    return;
-                }
-
-                statistics = ParameterStatistics.Read(pda, range, WeightedStatistics);
+                return;
             }
 
-            StatisticDataRequestComplete?.Invoke(this, new ParameterStatisticDataRequestCompleteEventArgs(statistics, statistics.Lap));
+            OnStatisticDataRequestComplete(statistics, statistics.Lap);
+        }
+
+        /// <summary>
+        /// The statistics of the parameter over the range; null when the parameter is not in its session.
+        /// </summary>
+        internal ParameterStatistics ReadStatistics(IDataRange range)
+        {
+            lock (pdaLock)
+            {
+                return pda == null ? null : ParameterStatistics.Read(pda, range, WeightedStatistics);
+            }
+        }
+
+        /// <summary>
+        /// Tells the statistics read for the lap (null: for another range); the statistics controller's refreshes end here.
+        /// </summary>
+        internal void OnStatisticDataRequestComplete(IParameterStatistics statistics, ILap lap)
+        {
+            StatisticDataRequestComplete?.Invoke(this, new ParameterStatisticDataRequestCompleteEventArgs(statistics, lap));
+        }
+
+        internal void OnEosStatisticRequestComplete(IEosStatistic eosStatistic)
+        {
+            EosStatisticRequestComplete?.Invoke(this, eosStatistic);
         }
 
         private void SetModelValue<T>(T currentValue, T value, EventHandler<ValueChangedEventArgs<T>> changed,

@@ -241,6 +241,55 @@ namespace ZenteRix.Plugins.FunctionEditor.Languages.FDL.Language {
         /// </summary>
         public const int MultiLineCommentLineTerminator = 46;
 
+        // The names below are those the editor's services (context, indent, formatter, IntelliPrompt) use.
+        // Where the lexer above makes the same token they name its id; operators that the lexer groups
+        // (LogicalOperator) and characters it has no pattern for (':' and '?') get ids of their own.
+        public const int Semicolon = SemiColon;
+        public const int LeftParentheses = OpenParenthesis;
+        public const int RightParentheses = CloseParenthesis;
+        public const int LeftParenthesis = OpenParenthesis;
+        public const int RightParenthesis = CloseParenthesis;
+        public const int LeftCurlyBrace = OpenCurlyBrace;
+        public const int RightCurlyBrace = CloseCurlyBrace;
+        public const int LeftBrace = OpenCurlyBrace;
+        public const int RightBrace = CloseCurlyBrace;
+        public const int LeftSquareBracket = OpenSquareBrace;
+        public const int RightSquareBracket = CloseSquareBrace;
+        public const int Assignment = AssignmentOperator;
+        public const int BitwiseAnd = BitAnd;
+        public const int BitwiseOr = BitOr;
+        public const int BitwiseNot = BitNot;
+        public const int BooleanNot = Not;
+        public const int Plus = Addition;
+        public const int Minus = Subtraction;
+        public const int Multiply = Multiplication;
+        public const int Divide = Division;
+        public const int Operator = Identifier;
+        public const int Parameter = AtlasVariable;
+        public const int Constant = AtlasConstant;
+        public const int Colon = 47;
+        public const int Membership = 48;
+        public const int LessThan = 49;
+        public const int LessThanOrEqual = 50;
+        public const int GreaterThan = 51;
+        public const int GreaterThanOrEqual = 52;
+        public const int Equality = 53;
+        public const int Inequality = 54;
+        public const int Equal = 55;
+        public const int NotEqual = 56;
+        public const int BooleanAnd = 57;
+        public const int BooleanOr = 58;
+
+        /// <summary>
+        /// The lexical states that tokens carry.
+        /// </summary>
+        public static class LexicalState {
+            /// <summary>
+            /// The state of FDL code (outside strings and comments).
+            /// </summary>
+            public const int FdlHighlighting = FdlLexicalStateId.Default;
+        }
+
         // Special attribute that adds a custom description of a token ID
         private class DescriptionAttribute : Attribute {
 

@@ -16,7 +16,5 @@ namespace ActiproSoftware.Text
         public int StartOffset { get; }
 
         public int EndOffset { get; }
-
-        public int Length => EndOffset - StartOffset;
     }
 }

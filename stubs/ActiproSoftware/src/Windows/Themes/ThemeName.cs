@@ -4,6 +4,7 @@ namespace ActiproSoftware.Windows.Themes
     public enum ThemeName
     {
         DustyOlive = 0,
+        Dark = 1,
         MetroDark = 7
     }
 }

@@ -14,6 +14,9 @@ namespace ActiproSoftware.Text.Implementation
             Key = key;
         }
 
+        /// <summary>The language of plain text: no services.</summary>
+        public static ISyntaxLanguage PlainText { get; } = new SyntaxLanguage("PlainText");
+
         public string Key { get; }
 
         public void RegisterService<T>(T service) where T : class

@@ -49,6 +49,8 @@ namespace ActiproSoftware.Windows.Controls.Docking
 
         public event EventHandler<DockingWindowEventArgs> WindowRegistered;
 
+        public event EventHandler<DockingWindowEventArgs> WindowUnregistered;
+
         public event EventHandler<DockingWindowsEventArgs> WindowsOpened;
 
         public event EventHandler<DockingWindowsEventArgs> WindowsClosing;
@@ -185,6 +187,11 @@ namespace ActiproSoftware.Windows.Controls.Docking
         protected virtual void OnWindowRegistered(DockingWindowEventArgs e)
         {
             WindowRegistered?.Invoke(this, e);
+        }
+
+        protected virtual void OnWindowUnregistered(DockingWindowEventArgs e)
+        {
+            WindowUnregistered?.Invoke(this, e);
         }
 
         protected virtual void OnWindowsOpened(DockingWindowsEventArgs e)
@@ -326,6 +333,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
             }
 
             RemoveRegistration(window);
+            OnWindowUnregistered(new DockingWindowEventArgs(window));
             foreach (var generated in new[] { generatedDocumentWindows, generatedToolWindows })
             {
                 foreach (var item in generated.Where(pair => pair.Value == window).Select(pair => pair.Key).ToList())
@@ -392,8 +400,13 @@ namespace ActiproSoftware.Windows.Controls.Docking
 
         internal void DockWindow(ToolWindow window)
         {
+            DockWindow(window, PrimaryDockHost, window.DockedSide ?? window.DefaultDockSide);
+        }
+
+        internal void DockWindow(ToolWindow window, DockHost host, Side side)
+        {
             var wasOpen = window.ParentContainer != null;
-            PlaceWindow(window, PrimaryDockHost.GetToolWindowContainer(window.DockedSide ?? window.DefaultDockSide));
+            PlaceWindow(window, host.GetToolWindowContainer(side));
             SetOpenState(window, true);
             if (!wasOpen)
             {
@@ -578,6 +591,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
         private DockingWindow GenerateWindow(object item, bool isTool)
         {
             DockingWindow window = isTool ? new ToolWindow() : new DocumentWindow();
+            window.IsContainerForItem = true;
             window.DataContext = item;
             var style = isTool ? ToolItemContainerStyle : DocumentItemContainerStyle;
             if (style != null)

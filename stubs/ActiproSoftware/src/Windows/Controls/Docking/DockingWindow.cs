@@ -103,6 +103,11 @@ namespace ActiproSoftware.Windows.Controls.Docking
         /// </summary>
         public DockSite DockSite { get; internal set; }
 
+        /// <summary>
+        /// Whether the dock site generated the window for an item of its document or tool items source.
+        /// </summary>
+        public bool IsContainerForItem { get; internal set; }
+
         public DockingWindowContainer ParentContainer => ItemsControl.ItemsControlFromItemContainer(this) as DockingWindowContainer;
 
         public DockHost DockHost => ParentContainer?.DockHost;
@@ -126,6 +131,29 @@ namespace ActiproSoftware.Windows.Controls.Docking
                 floatingWindow.Activate();
             }
             Focus();
+        }
+
+        /// <summary>
+        /// Activates the window, giving it the keyboard focus only when asked to.
+        /// </summary>
+        public void Activate(bool focus)
+        {
+            if (focus)
+            {
+                Activate();
+            }
+            else
+            {
+                Select();
+            }
+        }
+
+        /// <summary>
+        /// Opens the window where a loaded layout put it, else in its default place.
+        /// </summary>
+        public void Open()
+        {
+            DockSite.OpenWindow(this);
         }
 
         public void Attach(DockingWindow target)

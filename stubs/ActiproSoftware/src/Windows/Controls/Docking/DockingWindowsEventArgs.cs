@@ -17,5 +17,10 @@ namespace ActiproSoftware.Windows.Controls.Docking
         /// Set by a handler of a closing event to keep the windows open.
         /// </summary>
         public bool Cancel { get; set; }
+
+        /// <summary>
+        /// Set by a handler that has dealt with the event, so that others leave it.
+        /// </summary>
+        public bool Handled { get; set; }
     }
 }

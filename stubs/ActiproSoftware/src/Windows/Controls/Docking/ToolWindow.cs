@@ -32,6 +32,31 @@ namespace ActiproSoftware.Windows.Controls.Docking
         }
 
         /// <summary>
+        /// Docks the window on a side of the dock site's own host.
+        /// </summary>
+        public void Dock(DockSite dockSite, Side side)
+        {
+            dockSite.DockWindow(this, dockSite.PrimaryDockHost, side);
+        }
+
+        /// <summary>
+        /// Docks the window on a side of the host that holds the target window.
+        /// </summary>
+        public void Dock(DockingWindow target, Side side)
+        {
+            target.DockSite.DockWindow(this, target.DockHost ?? target.DockSite.PrimaryDockHost, side);
+        }
+
+        /// <summary>
+        /// Auto-hides the window on a side of the dock site. The stand-in has no auto-hide tabs: the window is docked
+        /// on that side.
+        /// </summary>
+        public void AutoHide(Side side)
+        {
+            Dock(DockSite, side);
+        }
+
+        /// <summary>
         /// A window docked in its dock site's own host moves when its default side changes.
         /// </summary>
         private static void HandleDefaultDockSideChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)

@@ -1,6 +1,8 @@
 // Stand-in for Actipro's SyntaxEditor: the selection of an editor view (its end is the caret).
 using ActiproSoftware.Text;
 
+using ActiproSoftware.Windows.Controls.SyntaxEditor.Primitives;
+
 namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 {
     public class EditorViewSelection

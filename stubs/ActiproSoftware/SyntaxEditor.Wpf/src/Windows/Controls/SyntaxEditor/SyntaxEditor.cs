@@ -6,6 +6,8 @@ using System.Windows.Input;
 using ActiproSoftware.Text;
 using ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt.Implementation;
 
+using ActiproSoftware.Windows.Controls.SyntaxEditor.Primitives;
+
 namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 {
     public class SyntaxEditor : Control

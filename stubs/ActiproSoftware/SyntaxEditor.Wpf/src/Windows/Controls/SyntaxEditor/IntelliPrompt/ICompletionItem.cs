@@ -4,9 +4,5 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt
     public interface ICompletionItem
     {
         string Text { get; }
-
-        string AutoCompletePreText { get; }
-
-        string AutoCompletePostText { get; }
     }
 }

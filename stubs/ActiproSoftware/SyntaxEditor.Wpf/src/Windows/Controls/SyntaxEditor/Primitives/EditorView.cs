@@ -1,9 +1,10 @@
-// Stand-in for Actipro's SyntaxEditor: the editor's view; its reader starts at the caret.
+// Stand-in for Actipro's SyntaxEditor: the editor's view element (the element key input comes from); its reader starts at the caret.
+using System.Windows;
 using ActiproSoftware.Text;
 
-namespace ActiproSoftware.Windows.Controls.SyntaxEditor
+namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Primitives
 {
-    public class EditorView : IEditorView
+    public class EditorView : FrameworkElement, IEditorView
     {
         public EditorView(SyntaxEditor syntaxEditor)
         {
