@@ -6,28 +6,21 @@ using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
 using SELNEVO.Core;
-using ZenteRix.Api;
 using ZenteRix.Api.Data.DataSource;
 using ZenteRix.Api.Data.Sessions;
-using ZenteRix.Api.Filter;
 
 namespace ZenteRix.Client.Platform.Sessions
 {
     /// <summary>
     /// The sessions of the session files of an indexed folder (and its subfolders): the files are looked up again at
-    /// each read and read through a <see cref="TransientFilesDataSource"/>.
+    /// each read and read as a <see cref="TransientFilesDataSource"/> reads them.
     /// </summary>
-    public class FolderDataSource : IFolderDataSource
+    public class FolderDataSource : SessionSummariesDataSource, IFolderDataSource
     {
         /// <summary>
         /// The session files that SQL Race reads (SQLite session files).
         /// </summary>
         public const string SessionFilePattern = "*.ssn2";
-
-        private readonly TransientFilesDataSource files = new TransientFilesDataSource();
-        private bool isChecked;
-        private bool isEnabled = true;
-        private DataSourceConnectionState state = DataSourceConnectionState.Unloaded;
 
         public FolderDataSource(string folderPath, string friendlyName, bool processAssociates)
         {
@@ -37,8 +30,6 @@ namespace ZenteRix.Client.Platform.Sessions
         }
 
         public string FolderPath { get; }
-
-        public Guid InstanceIdentifier { get; } = Guid.NewGuid();
 
         /// <summary>
         /// The folder's path.
@@ -52,40 +43,6 @@ namespace ZenteRix.Client.Platform.Sessions
         public string FriendlyName { get; }
 
         public bool ProcessAssociates { get; }
-
-        public bool IsChecked
-        {
-            get => isChecked;
-            set
-            {
-                if (isChecked != value)
-                {
-                    isChecked = value;
-                    IsCheckedChanged?.Invoke(this, new ValueChangedEventArgs<bool>(!value, value));
-                }
-            }
-        }
-
-        public event EventHandler<ValueChangedEventArgs<bool>> IsCheckedChanged;
-
-        public bool IsEnabled
-        {
-            get => isEnabled;
-            set
-            {
-                if (isEnabled != value)
-                {
-                    isEnabled = value;
-                    IsEnabledChanged?.Invoke(this, new ValueChangedEventArgs<bool>(!value, value));
-                }
-            }
-        }
-
-        public event EventHandler<ValueChangedEventArgs<bool>> IsEnabledChanged;
-
-        public DataSourceConnectionState State => state;
-
-        public event EventHandler StateChanged;
 
         public string GetDataSourceKey()
         {
@@ -109,44 +66,31 @@ namespace ZenteRix.Client.Platform.Sessions
             return Task.CompletedTask;
         }
 
-        public async Task<IReadOnlyCollection<ISessionSummary>> GetRootSessionSummaries(ZenteRix.Api.Search.Expression expression,
+        /// <summary>
+        /// Looks at the folder (its state), then reads its session files again and keeps their sessions; the roots are
+        /// those that are no other session's associate.
+        /// </summary>
+        public override async Task<IReadOnlyCollection<ISessionSummary>> GetRootSessionSummaries(ZenteRix.Api.Search.Expression expression,
             CancellationToken cancellationToken, IProgressSessionProcessingStatusUpdate progress)
         {
             await RefreshConnectionState(cancellationToken);
-            files.FilePaths = FindSessionFiles();
-            return await files.GetRootSessionSummaries(expression, cancellationToken, progress);
-        }
-
-        public Task<IReadOnlyCollection<FilterGroup>> GetFilterGroups(CancellationToken cancellationToken)
-        {
-            return files.GetFilterGroups(cancellationToken);
+            return KeepRoots(await GetSessionSummariesAsync(null, cancellationToken, progress), expression);
         }
 
         /// <summary>
         /// The session's associates in the folder; none when the folder's associates are not read.
         /// </summary>
-        public Task<IReadOnlyCollection<ISessionSummary>> GetChildrenOf(ISessionSummary sessionSummary, CancellationToken cancellationToken)
+        public override Task<IReadOnlyCollection<ISessionSummary>> GetChildrenOf(ISessionSummary sessionSummary, CancellationToken cancellationToken)
         {
             return ProcessAssociates
-                ? files.GetChildrenOf(sessionSummary, cancellationToken)
+                ? base.GetChildrenOf(sessionSummary, cancellationToken)
                 : Task.FromResult<IReadOnlyCollection<ISessionSummary>>(Array.Empty<ISessionSummary>());
         }
 
-        public Task<IReadOnlyCollection<ISessionSummary>> GetAlternatesOf(ISessionSummary sessionSummary, CancellationToken cancellationToken)
-        {
-            return files.GetAlternatesOf(sessionSummary, cancellationToken);
-        }
-
-        public ISessionSummary GetSessionSummary(SessionKey sessionKey)
-        {
-            return files.GetSessionSummary(sessionKey);
-        }
-
-        public Task<IReadOnlyCollection<ISessionSummary>> GetSessionSummariesAsync(Expression<Func<ISessionSummary, bool>> expression,
+        public override Task<IReadOnlyCollection<ISessionSummary>> GetSessionSummariesAsync(Expression<Func<ISessionSummary, bool>> expression,
             CancellationToken cancellationToken, IProgressSessionProcessingStatusUpdate progress)
         {
-            files.FilePaths = FindSessionFiles();
-            return files.GetSessionSummariesAsync(expression, cancellationToken, progress);
+            return TransientFilesDataSource.ReadFiles(FindSessionFiles(), expression, cancellationToken, progress);
         }
 
         public bool FolderBelongsToThisDataSource(string folderPath)
@@ -162,7 +106,7 @@ namespace ZenteRix.Client.Platform.Sessions
         /// </summary>
         internal IReadOnlyList<SessionKey> SessionKeysOf(string filePath)
         {
-            return files.Summaries.Where(s => string.Equals(s.FileSessionPath, filePath, StringComparison.OrdinalIgnoreCase)).Select(s => s.Key).ToList();
+            return Summaries.Where(s => string.Equals(s.FileSessionPath, filePath, StringComparison.OrdinalIgnoreCase)).Select(s => s.Key).ToList();
         }
 
         protected List<string> FindSessionFiles()
@@ -170,15 +114,6 @@ namespace ZenteRix.Client.Platform.Sessions
             return Directory.Exists(FolderPath)
                 ? Directory.EnumerateFiles(FolderPath, SessionFilePattern, SearchOption.AllDirectories).OrderBy(f => f, StringComparer.OrdinalIgnoreCase).ToList()
                 : new List<string>();
-        }
-
-        private void SetState(DataSourceConnectionState newState)
-        {
-            if (state != newState)
-            {
-                state = newState;
-                StateChanged?.Invoke(this, EventArgs.Empty);
-            }
         }
     }
 }

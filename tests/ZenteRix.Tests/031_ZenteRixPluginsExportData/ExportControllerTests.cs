@@ -2,25 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Autofac;
 using PRIDETIX.SqlRace.Domain;
 using PRIDETIX.SqlRace.Enumerators;
-using SELNEVO.Core;
 using Xunit;
 using ZenteRix.Api;
-using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Licensing;
-using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Core.Signals;
-using ZenteRix.Api.Data.DataSource;
 using ZenteRix.Api.Data.ParameterDataAccess;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Sessions;
-using ZenteRix.Api.Model;
-using ZenteRix.Client.Platform;
-using ZenteRix.Client.Presentation.Data.Parameters;
-using ZenteRix.Client.Presentation.Model;
 using ZenteRix.Plugins.ExportData.Components;
 using ZenteRix.Plugins.ExportData.Enums;
 using ZenteRix.Plugins.ExportData.Model;
@@ -41,39 +32,16 @@ namespace ZenteRix.Tests.P031
         private const long Start = 1_000_000_000L;
         private const long Interval = 1_000_000_000L;
 
-        private sealed class NoClipboard : IClipboardService
-        {
-            public void CopyToClipboard(string text) => throw new InvalidOperationException("Nothing is copied in this test.");
-
-            public IEnumerable<T> GetItemsOfType<T>() => Enumerable.Empty<T>();
-        }
-
         [Fact]
         public void TwoParametersAreExportedOverALapWithTheChosenSeparatorAndTimeBase()
         {
-            var builder = new ContainerBuilder();
-            builder.RegisterModule(new ClientPlatformModule());
-            builder.RegisterType<SignalBus>().As<ISignalBus>().SingleInstance();
-            builder.Register(c => new Logger(nameof(ExportControllerTests))).As<ILogger>();
-            builder.RegisterType<NoClipboard>().As<IClipboardService>();
-            builder.RegisterType<ParameterSetProvider>().As<IParameterSetProvider>().InstancePerDependency();
-            builder.RegisterType<ParameterControllerFactory>().As<IParameterControllerFactory>().SingleInstance();
-            builder.RegisterType<ModelController>().As<IModelController>().SingleInstance();
-            using var container = builder.Build();
+            using var container = ClientPresentation.ParameterSetProviderTests.BuildContainer();
 
             string folder = Directory.CreateTempSubdirectory("p031-").FullName;
             string file = Path.Combine(folder, "run.ssndb");
             WriteSession(file);
+            ClientPlatform.SessionLoadingTests.LoadSessionFile(container, file);
             var sessionService = container.Resolve<ISessionService>();
-            var set = sessionService.AddCompositeSessionContainer();
-            var loaded = new ManualResetEventSlim();
-            sessionService.CompositeSessionLoaded += (s, e) => loaded.Set();
-            var dataSource = container.Resolve<ITransientDataSourceFactory>().CreateTransientFileDataSource();
-            dataSource.FilePaths = new List<string> { file };
-            var summary = dataSource.GetSessionSummariesAsync(null, CancellationToken.None, null).Result.Single();
-            Assert.True(sessionService.QueueSessionLoadRequest(container.Resolve<ISessionLoadRequestFactory>().Create(set.InstanceIdentifier,
-                CompositeSessionIdentifier.Empty, summary, new FileSessionLoadRequestContext(summary.FileSessionPath), SessionLoadStrategy.Add), new List<string>()));
-            Assert.True(loaded.Wait(TimeSpan.FromSeconds(60)));
 
             var controller = new ExportController(sessionService, container.Resolve<IParameterSetProvider>(), container.Resolve<ISignalBus>(),
                 container.Resolve<IPdaService>(), null,
@@ -110,35 +78,27 @@ namespace ZenteRix.Tests.P031
         /// vCar (kph, one decimal) is 0, 10, 20 ... and nEngine (rpm, no decimals) 1000, 1100 ... every second from 1 s;
         /// gLat is not exported. Lap 1 runs from 6 s to 11 s.
         /// </summary>
-        private static void WriteSession(string file)
-        {
-            Core.Initialize();
-            var connection = $"DbEngine=SQLite;Data Source={file};Pooling=False";
-            var configurationName = "p031-config-" + Guid.NewGuid().ToString("N");
-            using var clientSession = SessionManager.CreateSessionManager().CreateSession(connection, SessionKey.NewKey(), "Run 31", new DateTime(2024, 5, 1), "Session");
-            var session = clientSession.Session;
-            P101.RecorderJobTests.UseLicensedWriter(session);
-            var configuration = ConfigurationSetManager.CreateConfigurationSetManager().Create(connection, configurationName, "export test");
-            configuration.AddConversion(RationalConversion.CreateSimple1To1Conversion("speedConversion", "kph", "%5.1f"));
-            configuration.AddConversion(RationalConversion.CreateSimple1To1Conversion("engineConversion", "rpm", "%5.0f"));
-            configuration.AddGroup(new ApplicationGroup("Chassis", "Chassis"));
-            for (uint channel = 1; channel <= 3; channel++)
+        private static void WriteSession(string file) => ClientPlatform.SessionLoadingTests.WriteSession(file,
+            configuration =>
             {
-                configuration.AddChannel(new Channel(channel, "c" + channel, Interval, DataType.Signed16Bit, ChannelDataSourceType.Periodic));
-            }
+                configuration.AddConversion(RationalConversion.CreateSimple1To1Conversion("engineConversion", "rpm", "%5.0f"));
+                for (uint channel = 1; channel <= 3; channel++)
+                {
+                    configuration.AddChannel(new Channel(channel, "c" + channel, Interval, DataType.Signed16Bit, ChannelDataSourceType.Periodic));
+                }
 
-            configuration.AddParameter(new Parameter("vCar:Chassis", "vCar", "car speed", 400, 0, 400, 0, 0, 0xFFFF, 0, "speedConversion", new List<string>(), 1u, "Chassis"));
-            configuration.AddParameter(new Parameter("nEngine:Chassis", "nEngine", "engine speed", 20000, 0, 20000, 0, 0, 0xFFFF, 0, "engineConversion", new List<string>(), 2u, "Chassis"));
-            configuration.AddParameter(new Parameter("gLat:Chassis", "gLat", "lateral g", 5, -5, 5, -5, 0, 0xFFFF, 0, "speedConversion", new List<string>(), 3u, "Chassis"));
-            configuration.Commit();
-            session.UseLoggingConfigurationSet(configurationName);
-            session.LapCollection.Add(new Lap(Start, 0, 0, "Out lap", false));
-            session.LapCollection.Add(new Lap(Start + 5 * Interval, 1, 0, "Lap 1", true));
-            session.LapCollection.Add(new Lap(Start + 10 * Interval, 2, 0, "In lap", false));
-            session.AddChannelData(1, Start, 20, Enumerable.Range(0, 20).SelectMany(i => BitConverter.GetBytes((short)(i * 10))).ToArray());
-            session.AddChannelData(2, Start, 20, Enumerable.Range(0, 20).SelectMany(i => BitConverter.GetBytes((short)(1000 + i * 100))).ToArray());
-            session.AddChannelData(3, Start, 20, Enumerable.Range(0, 20).SelectMany(i => BitConverter.GetBytes((short)1)).ToArray());
-            session.Flush();
-        }
+                configuration.AddParameter(new Parameter("vCar:Chassis", "vCar", "car speed", 400, 0, 400, 0, 0, 0xFFFF, 0, "speedConversion", new List<string>(), 1u, "Chassis"));
+                configuration.AddParameter(new Parameter("nEngine:Chassis", "nEngine", "engine speed", 20000, 0, 20000, 0, 0, 0xFFFF, 0, "engineConversion", new List<string>(), 2u, "Chassis"));
+                configuration.AddParameter(new Parameter("gLat:Chassis", "gLat", "lateral g", 5, -5, 5, -5, 0, 0xFFFF, 0, "speedConversion", new List<string>(), 3u, "Chassis"));
+            },
+            session =>
+            {
+                session.LapCollection.Add(new Lap(Start, 0, 0, "Out lap", false));
+                session.LapCollection.Add(new Lap(Start + 5 * Interval, 1, 0, "Lap 1", true));
+                session.LapCollection.Add(new Lap(Start + 10 * Interval, 2, 0, "In lap", false));
+                session.AddChannelData(1, Start, 20, Enumerable.Range(0, 20).SelectMany(i => BitConverter.GetBytes((short)(i * 10))).ToArray());
+                session.AddChannelData(2, Start, 20, Enumerable.Range(0, 20).SelectMany(i => BitConverter.GetBytes((short)(1000 + i * 100))).ToArray());
+                session.AddChannelData(3, Start, 20, Enumerable.Range(0, 20).SelectMany(i => BitConverter.GetBytes((short)1)).ToArray());
+            });
     }
 }

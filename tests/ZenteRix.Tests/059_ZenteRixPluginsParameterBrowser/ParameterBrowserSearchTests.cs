@@ -2,16 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Autofac;
 using Xunit;
 using ZenteRix.Api;
 using ZenteRix.Api.Configuration;
 using ZenteRix.Api.Core.Diagnostics;
-using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Core.Signals;
-using ZenteRix.Api.Data.DataSource;
-using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Presentation.Displays;
 using ZenteRix.Api.Presentation.ParameterBrowser;
 using ZenteRix.Client.Platform;
@@ -32,7 +28,7 @@ namespace ZenteRix.Tests.P059
         {
             var folder = Directory.CreateTempSubdirectory("p059-").FullName;
             using var container = BuildContainer(folder);
-            LoadSessionFile(container, Path.Combine(folder, "run.ssndb"));
+            ClientPlatform.SessionLoadingTests.LoadSessionFile(container);
             using var controller = container.Resolve<IParameterBrowserController>();
             var changes = 0;
             controller.FilteredParametersChanged += (s, e) => changes++;
@@ -75,22 +71,6 @@ namespace ZenteRix.Tests.P059
             }
 
             public IEnumerable<T> GetItemsOfType<T>() => Enumerable.Empty<T>();
-        }
-
-        private static void LoadSessionFile(IContainer container, string file)
-        {
-            ClientPlatform.SessionLoadingTests.WriteSession(file);
-            var sessionService = container.Resolve<ISessionService>();
-            var set = sessionService.AddCompositeSessionContainer();
-            var loaded = new ManualResetEventSlim();
-            sessionService.CompositeSessionLoaded += (s, e) => loaded.Set();
-            var dataSource = container.Resolve<ITransientDataSourceFactory>().CreateTransientFileDataSource();
-            dataSource.FilePaths = new List<string> { file };
-            var summary = dataSource.GetSessionSummariesAsync(null, CancellationToken.None, null).Result.Single();
-            var request = container.Resolve<ISessionLoadRequestFactory>().Create(set.InstanceIdentifier, CompositeSessionIdentifier.Empty, summary,
-                new FileSessionLoadRequestContext(summary.FileSessionPath), SessionLoadStrategy.Add);
-            Assert.True(sessionService.QueueSessionLoadRequest(request, new List<string>()));
-            Assert.True(loaded.Wait(TimeSpan.FromSeconds(60)));
         }
     }
 }

@@ -21,7 +21,7 @@ namespace ZenteRix.Tests.P094
         public void AThresholdAlarmWithANegatedSecondaryConditionBuildsThroughTheFunctionService()
         {
             var constants = new FunctionConstants();
-            var service = new FunctionService(new TestEnvironment(folder), constants);
+            var service = new FunctionService(new ClientPlatform.FunctionServiceTests.TestEnvironment(folder), constants);
             var factory = new AlarmFunctionFactory(new FunctionsFactory(constants), constants, new Lazy<IFunctionService>(() => service));
             var definition = new AlarmDefinition { Name = "Hot" };
             definition.PrimaryCondition.ConditionType = ConditionType.Parameter;
@@ -47,32 +47,6 @@ namespace ZenteRix.Tests.P094
             {
                 Directory.Delete(folder, true);
             }
-        }
-
-        private sealed class TestEnvironment : IAtlasEnvironmentInfoProvider
-        {
-            public TestEnvironment(string folder)
-            {
-                MyDocumentsAtlasRootFolder = folder;
-            }
-
-            public string DorroTorAppliedTechnologiesRootFolder => MyDocumentsAtlasRootFolder;
-
-            public string MyDocumentsAtlasRootFolder { get; }
-
-            public string WorkbooksFolderPath => Path.Combine(MyDocumentsAtlasRootFolder, "Workbooks");
-
-            public string FunctionsFolderPath => Path.Combine(MyDocumentsAtlasRootFolder, "Functions");
-
-            public string ConstantsFolderPath => Path.Combine(MyDocumentsAtlasRootFolder, "Constants");
-
-            public string CrashReportsFolderPath => Path.Combine(MyDocumentsAtlasRootFolder, "CrashReports");
-
-            public string RecordersLogFolderPath => Path.Combine(MyDocumentsAtlasRootFolder, "Logs");
-
-            public string AtlasBuildVersion => string.Empty;
-
-            public string SQLRaceBuildVersion => string.Empty;
         }
     }
 }

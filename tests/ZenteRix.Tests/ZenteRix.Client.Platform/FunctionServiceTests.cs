@@ -74,7 +74,10 @@ namespace ZenteRix.Tests.ClientPlatform
             }
         }
 
-        private sealed class TestEnvironment : IAtlasEnvironmentInfoProvider
+        /// <summary>
+        /// Keeps the program's folders (functions, constants, ...) below the folder given.
+        /// </summary>
+        internal sealed class TestEnvironment : IAtlasEnvironmentInfoProvider
         {
             public TestEnvironment(string folder)
             {

@@ -265,14 +265,23 @@ namespace ZenteRix.Tests.ClientPlatform
         }
 
         /// <summary>
-        /// Writes a session file and loads it into a new set as 085's file load does: data source, load request, session service.
+        /// Writes a session file and loads it into the set given (a new one when none is).
         /// </summary>
-        internal static ICompositeSessionContainerController LoadSessionFile(IContainer container)
+        internal static ICompositeSessionContainerController LoadSessionFile(IContainer container, ICompositeSessionContainerController set = null)
         {
             var file = Path.Combine(Directory.CreateTempSubdirectory("hostc-").FullName, "run.ssndb");
             WriteSession(file);
+            return LoadSessionFile(container, file, set);
+        }
+
+        /// <summary>
+        /// Loads a session file into the set given (a new one when none is) as 085's file load does: data source, load
+        /// request, session service.
+        /// </summary>
+        internal static ICompositeSessionContainerController LoadSessionFile(IContainer container, string file, ICompositeSessionContainerController set = null)
+        {
             var sessionService = container.Resolve<ISessionService>();
-            var set = sessionService.AddCompositeSessionContainer();
+            set ??= sessionService.AddCompositeSessionContainer();
             var loaded = new ManualResetEventSlim();
             sessionService.CompositeSessionLoaded += (s, e) => loaded.Set();
 
@@ -286,7 +295,24 @@ namespace ZenteRix.Tests.ClientPlatform
             return set;
         }
 
-        internal static void WriteSession(string file)
+        internal static void WriteSession(string file) => WriteSession(file,
+            configuration =>
+            {
+                configuration.AddChannel(new Channel(1, "vCar", Interval, DataType.Signed16Bit, ChannelDataSourceType.Periodic));
+                configuration.AddParameter(new Parameter("vCar:Chassis", "vCar", "car speed", 400, 0, 400, 0, 0, 0xFFFF, 0,
+                    "speedConversion", new List<string>(), 1u, "Chassis"));
+            },
+            session =>
+            {
+                session.LapCollection.Add(new Lap(Start, 1, 0, "Out lap", false));
+                session.AddChannelData(1, Start, 10, Enumerable.Range(0, 10).SelectMany(i => BitConverter.GetBytes((short)(i * 10))).ToArray());
+            });
+
+        /// <summary>
+        /// Writes a session file "Run 7" whose configuration has the "speedConversion" (kph) conversion and the Chassis
+        /// group; the caller adds its channels and parameters, then its laps and data.
+        /// </summary>
+        internal static void WriteSession(string file, Action<ConfigurationSet> configure, Action<Session> write)
         {
             Core.Initialize();
             var connection = $"DbEngine=SQLite;Data Source={file};Pooling=False";
@@ -297,13 +323,10 @@ namespace ZenteRix.Tests.ClientPlatform
             var configuration = ConfigurationSetManager.CreateConfigurationSetManager().Create(connection, configurationName, "host test");
             configuration.AddConversion(RationalConversion.CreateSimple1To1Conversion("speedConversion", "kph", "%5.1f"));
             configuration.AddGroup(new ApplicationGroup("Chassis", "Chassis"));
-            configuration.AddChannel(new Channel(1, "vCar", Interval, DataType.Signed16Bit, ChannelDataSourceType.Periodic));
-            configuration.AddParameter(new Parameter("vCar:Chassis", "vCar", "car speed", 400, 0, 400, 0, 0, 0xFFFF, 0,
-                "speedConversion", new List<string>(), 1u, "Chassis"));
+            configure(configuration);
             configuration.Commit();
             session.UseLoggingConfigurationSet(configurationName);
-            session.LapCollection.Add(new Lap(Start, 1, 0, "Out lap", false));
-            session.AddChannelData(1, Start, 10, Enumerable.Range(0, 10).SelectMany(i => BitConverter.GetBytes((short)(i * 10))).ToArray());
+            write(session);
             session.Flush();
         }
     }

@@ -178,21 +178,7 @@ namespace ZenteRix.Tests.ClientPresentation
         /// Writes a session file (vCar: 0, 10, ... 90 every 10 ms from 1 s) and loads it into the set through the data
         /// source, load request and session service.
         /// </summary>
-        internal static ICompositeSessionContainerController LoadSessionFile(IContainer container, ICompositeSessionContainerController set)
-        {
-            var file = Path.Combine(Directory.CreateTempSubdirectory("hostp-").FullName, "run.ssndb");
-            ClientPlatform.SessionLoadingTests.WriteSession(file);
-            var sessionService = container.Resolve<ISessionService>();
-            var loaded = new ManualResetEventSlim();
-            sessionService.CompositeSessionLoaded += (s, e) => loaded.Set();
-            var dataSource = container.Resolve<ITransientDataSourceFactory>().CreateTransientFileDataSource();
-            dataSource.FilePaths = new List<string> { file };
-            var summary = dataSource.GetSessionSummariesAsync(null, CancellationToken.None, null).Result.Single();
-            var request = container.Resolve<ISessionLoadRequestFactory>().Create(set.InstanceIdentifier, CompositeSessionIdentifier.Empty, summary,
-                new FileSessionLoadRequestContext(summary.FileSessionPath), SessionLoadStrategy.Add);
-            Assert.True(sessionService.QueueSessionLoadRequest(request, new List<string>()));
-            Assert.True(loaded.Wait(TimeSpan.FromSeconds(60)));
-            return set;
-        }
+        internal static ICompositeSessionContainerController LoadSessionFile(IContainer container, ICompositeSessionContainerController set) =>
+            ClientPlatform.SessionLoadingTests.LoadSessionFile(container, set);
     }
 }

@@ -53,31 +53,9 @@ namespace ZenteRix.Client.Platform.Data.ParameterDataAccess
                     data[i] = values.Skip(first).Take(end - first).Average();
                     status[i] = DataStatusType.Sample;
                 }
-                else if (first < times.Length && times[first] == cursor)
-                {
-                    data[i] = values[first];
-                    status[i] = DataStatusType.Sample;
-                }
-                else if (first == 0)
-                {
-                    data[i] = times.Length > 0 ? values[0] : double.NaN;
-                    status[i] = DataStatusType.BeforeStart;
-                }
-                else if (first == times.Length)
-                {
-                    data[i] = values[first - 1];
-                    status[i] = DataStatusType.AfterEnd;
-                }
-                else if (interpolate)
-                {
-                    var fraction = (double)(cursor - times[first - 1]) / (times[first] - times[first - 1]);
-                    data[i] = values[first - 1] + fraction * (values[first] - values[first - 1]);
-                    status[i] = DataStatusType.Interpolated;
-                }
                 else
                 {
-                    data[i] = values[first - 1];
-                    status[i] = DataStatusType.Default;
+                    (data[i], status[i]) = ValueAt(times, values, first, cursor, interpolate);
                 }
             }
         }
@@ -97,32 +75,7 @@ namespace ZenteRix.Client.Platform.Data.ParameterDataAccess
             {
                 var time = timestamps[i];
                 var first = LowerBound(times, time);
-                if (first < times.Length && times[first] == time)
-                {
-                    data[i] = values[first];
-                    status[i] = DataStatusType.Sample;
-                }
-                else if (first == 0)
-                {
-                    data[i] = times.Length > 0 ? values[0] : double.NaN;
-                    status[i] = DataStatusType.BeforeStart;
-                }
-                else if (first == times.Length)
-                {
-                    data[i] = values[first - 1];
-                    status[i] = DataStatusType.AfterEnd;
-                }
-                else if (interpolate)
-                {
-                    var fraction = (double)(time - times[first - 1]) / (times[first] - times[first - 1]);
-                    data[i] = values[first - 1] + fraction * (values[first] - values[first - 1]);
-                    status[i] = DataStatusType.Interpolated;
-                }
-                else
-                {
-                    data[i] = values[first - 1];
-                    status[i] = DataStatusType.Default;
-                }
+                (data[i], status[i]) = ValueAt(times, values, first, time, interpolate);
 
                 var end = i + 1 < count ? LowerBound(times, timestamps[i + 1]) : first + 1;
                 end = Math.Min(end, times.Length);
@@ -136,6 +89,36 @@ namespace ZenteRix.Client.Platform.Data.ParameterDataAccess
             result.DataMax = dataMax;
             result.SampleCount = count;
             return result;
+        }
+
+        /// <summary>
+        /// The value at the time, whose first sample at or after it is <paramref name="first"/>: that sample when it is at the
+        /// time, the first or last value outside the samples, else the held (or interpolated) value between its neighbours.
+        /// </summary>
+        private static (double Value, DataStatusType Status) ValueAt(long[] times, double[] values, int first, long time, bool interpolate)
+        {
+            if (first < times.Length && times[first] == time)
+            {
+                return (values[first], DataStatusType.Sample);
+            }
+
+            if (first == 0)
+            {
+                return (times.Length > 0 ? values[0] : double.NaN, DataStatusType.BeforeStart);
+            }
+
+            if (first == times.Length)
+            {
+                return (values[first - 1], DataStatusType.AfterEnd);
+            }
+
+            if (interpolate)
+            {
+                var fraction = (double)(time - times[first - 1]) / (times[first] - times[first - 1]);
+                return (values[first - 1] + fraction * (values[first] - values[first - 1]), DataStatusType.Interpolated);
+            }
+
+            return (values[first - 1], DataStatusType.Default);
         }
 
         public ParameterValues GetNextSamples(int numberOfSamples)
