@@ -38,13 +38,18 @@ namespace ZenteRix.Tests.P016
             }
         }
 
-        private sealed class Samples : IResultData
+        // One parameter's samples in a data result (the P049 and P092 tests read theirs through these too).
+        internal sealed class Samples : IResultData
         {
             public Samples(long[] timestamps, double[] data, DataStatusType[] status)
             {
                 Timestamp = timestamps;
                 Data = data;
                 DataStatus = status;
+            }
+
+            public Samples(long[] timestamps, double[] data) : this(timestamps, data, Array.ConvertAll(data, _ => DataStatusType.Sample))
+            {
             }
 
             public DataResultMode DataResultMode => default;
@@ -56,13 +61,13 @@ namespace ZenteRix.Tests.P016
             public DataStatusType[] DataStatus { get; }
         }
 
-        private sealed class SampleResult : IDataResultBase
+        internal sealed class SampleResult : IDataResultBase
         {
             public IResultData Result { get; init; }
             public void Unlock() { }
         }
 
-        private sealed class Batch : IBatchSampleDataResult
+        internal sealed class Batch : IBatchSampleDataResult
         {
             public int Locks;
             public IList<IParameterController> Parameters { get; } = new IParameterController[2];

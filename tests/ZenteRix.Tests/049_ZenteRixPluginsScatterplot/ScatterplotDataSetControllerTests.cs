@@ -13,6 +13,10 @@ using ZenteRix.Plugins.Scatterplot.Interfaces.Scatterplot;
 using ZenteRix.Plugins.Scatterplot.Scatterplot.Data;
 using ZenteRix.Plugins.Scatterplot.Scatterplot.Zoom;
 
+using Batch = ZenteRix.Tests.P016.DataSetControllerTests.Batch;
+using SampleResult = ZenteRix.Tests.P016.DataSetControllerTests.SampleResult;
+using Samples = ZenteRix.Tests.P016.DataSetControllerTests.Samples;
+
 namespace ZenteRix.Tests.P049
 {
     public class ScatterplotDataSetControllerTests
@@ -51,44 +55,13 @@ namespace ZenteRix.Tests.P049
             return proxy;
         }
 
-        private sealed class Samples : IResultData
-        {
-            public Samples(double[] data)
-            {
-                Data = data;
-                Timestamp = Enumerable.Range(0, data.Length).Select(i => (long)i * 1000).ToArray();
-                DataStatus = Array.ConvertAll(data, _ => DataStatusType.Sample);
-            }
-
-            public DataResultMode DataResultMode => default;
-            public int SampleCount => Data.Length;
-            public double[] Data { get; }
-            public double[] DataMin => Data;
-            public double[] DataMax => Data;
-            public long[] Timestamp { get; }
-            public DataStatusType[] DataStatus { get; }
-        }
-
-        private sealed class SampleResult : IDataResultBase
-        {
-            public IResultData Result { get; init; }
-            public void Unlock() { }
-        }
-
-        private sealed class Batch : IBatchSampleDataResult
-        {
-            public IList<IParameterController> Parameters { get; } = new IParameterController[2];
-            public IReadOnlyList<IDataResultBase> Results { get; init; }
-            public void Lock() { }
-            public void Unlock() { }
-        }
-
         [Fact]
         public void TheCurrentSamplesOfAQuadraticGiveItsCoefficients()
         {
             // y = 3x² - 2x + 1 sampled at x = -3 .. 3.
             var x = Enumerable.Range(-6, 13).Select(i => i / 2.0).ToArray();
             var y = x.Select(v => 3 * v * v - 2 * v + 1).ToArray();
+            var times = Enumerable.Range(0, x.Length).Select(i => (long)i * 1000).ToArray();
 
             var parameter = new Dictionary<string, object> { ["DisplayMinimum"] = -50.0, ["DisplayMaximum"] = 50.0, ["Name"] = "p" };
             var displaySetId = Guid.NewGuid();
@@ -101,7 +74,7 @@ namespace ZenteRix.Tests.P049
                 ["ParameterControllers"] = new[] { Make<IParameterController>(parameter), Make<IParameterController>(parameter) },
                 ["GetDataResultLocked"] = new Batch
                 {
-                    Results = new IDataResultBase[] { new SampleResult { Result = new Samples(x) }, new SampleResult { Result = new Samples(y) } }
+                    Results = new IDataResultBase[] { new SampleResult { Result = new Samples(times, x) }, new SampleResult { Result = new Samples(times, y) } }
                 },
             });
             var renderDetails = Make<IScatterplotRenderDetails>(new Dictionary<string, object> { ["DisplaySet"] = displaySet, ["Visible"] = true });

@@ -14,6 +14,10 @@ using ZenteRix.Plugins.DisplaySetHelper.Data;
 using ZenteRix.Plugins.DisplaySetHelper.DisplaySets;
 using ZenteRix.Plugins.LoadmapDisplay.Loadmap;
 
+using Batch = ZenteRix.Tests.P016.DataSetControllerTests.Batch;
+using SampleResult = ZenteRix.Tests.P016.DataSetControllerTests.SampleResult;
+using Samples = ZenteRix.Tests.P016.DataSetControllerTests.Samples;
+
 namespace ZenteRix.Tests.P092
 {
     public class LoadmapSceneTests
@@ -67,38 +71,6 @@ namespace ZenteRix.Tests.P092
             public IDisposable Schedule<TState>(TState state, DateTimeOffset dueTime, Func<IScheduler, TState, IDisposable> action) => Disposable.Empty;
         }
 
-        private sealed class Samples : IResultData
-        {
-            public Samples(double[] data, long[] timestamps)
-            {
-                Data = data;
-                Timestamp = timestamps;
-                DataStatus = Array.ConvertAll(data, _ => DataStatusType.Sample);
-            }
-
-            public DataResultMode DataResultMode => default;
-            public int SampleCount => Data.Length;
-            public double[] Data { get; }
-            public double[] DataMin => Data;
-            public double[] DataMax => Data;
-            public long[] Timestamp { get; }
-            public DataStatusType[] DataStatus { get; }
-        }
-
-        private sealed class SampleResult : IDataResultBase
-        {
-            public IResultData Result { get; init; }
-            public void Unlock() { }
-        }
-
-        private sealed class Batch : IBatchSampleDataResult
-        {
-            public IList<IParameterController> Parameters { get; } = new IParameterController[2];
-            public IReadOnlyList<IDataResultBase> Results { get; init; }
-            public void Lock() { }
-            public void Unlock() { }
-        }
-
         [Fact]
         public void EachCellHoldsThePercentageOfTheSpanSpentInItsBandPair()
         {
@@ -124,8 +96,8 @@ namespace ZenteRix.Tests.P092
             {
                 Results = new IDataResultBase[]
                 {
-                    new SampleResult { Result = new Samples(new[] { 10.0, 10, 60, 60, 60 }, seconds) },
-                    new SampleResult { Result = new Samples(new[] { 10.0, 60, 60, 60, 10 }, seconds) },
+                    new SampleResult { Result = new Samples(seconds, new[] { 10.0, 10, 60, 60, 60 }) },
+                    new SampleResult { Result = new Samples(seconds, new[] { 10.0, 60, 60, 60, 10 }) },
                 }
             });
 
