@@ -8,6 +8,7 @@ using ZenteRix.Api.Core.Presentation;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Work;
 using ZenteRix.Graphics.Api;
+using LineStyle = ZenteRix.Graphics.Api.LineStyle;
 using ZenteRix.Graphics.Api.Extensions;
 using ZenteRix.Graphics.Api.Geometry;
 using ZenteRix.Graphics.Api.Interfaces;

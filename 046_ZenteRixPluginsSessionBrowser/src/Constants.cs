@@ -8,5 +8,10 @@ namespace ZenteRix.Plugins.SessionBrowser
         /// </summary>
         public const string SessionContainerViewName = "SessionContainerView";
         public const string DataSourceToolbarName = "DataSource";
+
+        /// <summary>
+        /// The data source type whose session summaries the browser presents (with its summaries view).
+        /// </summary>
+        public const string DataConnectionDataSourceTypeId = "DataConnection";
     }
 }

@@ -13,7 +13,6 @@ using ZenteRix.Api.Presentation.Menu;
 using ZenteRix.Api.Presentation.Toolbar;
 using ZenteRix.Api.Presentation.Views;
 using System.Windows.Input;
-using ZenteRix.Platform.Presentation.Wpf.Constants.Toolbar;
 
 namespace ZenteRix.Plugins.SessionBrowser
 {
@@ -86,7 +85,7 @@ namespace ZenteRix.Plugins.SessionBrowser
             this.keyActionService.RegisterCommand<ShowSessionBrowserWindowCommand>(this.Identifier, Key.L, ModifierKeys.Control);
             // The key "SessionBrowserWindow" is a string lookup; renaming it breaks any caller
             // that resolves the window by that name.
-            this.viewRegistry.Register<ISessionBrowserWindow, SessionBrowserViewModel>("SessionBrowserWindow");
+            this.viewRegistry.RegisterView("SessionBrowserWindow", typeof(ISessionBrowserWindow), typeof(SessionBrowserViewModel));
             this.viewService.Register<RecorderEditorWindow, RecorderEditorViewModel>(LayoutSettingCategories.RecorderWindow);
             // Session summaries are presented only for sources whose type matches
             // DataConnectionDataSourceTypeId.

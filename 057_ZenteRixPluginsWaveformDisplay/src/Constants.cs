@@ -16,6 +16,11 @@ namespace ZenteRix.Plugins.WaveformDisplay
         public static readonly string LegendWindowIdentifier = "WaveformLegend";
 
         /// <summary>
+        /// Timestamps are in nanoseconds; generic x-axis values are scaled by this to share their arithmetic.
+        /// </summary>
+        public const long NanosecondsPerSecond = 1000000000L;
+
+        /// <summary>
         /// Statistic level period for warning indicators
         /// </summary>
         public static readonly StatisticLevel WarningIndicatorPeriodStatisticLevel = StatisticLevel.Zoom;

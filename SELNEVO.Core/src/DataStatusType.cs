@@ -21,5 +21,20 @@ namespace SELNEVO.Core
         /// falls at that time.
         /// </summary>
         DataOld = 0x40,
+
+        // The names the waveform display uses for the same statuses.
+        None = Missing,
+        SampleDataValid = Sample,
+        Valid = Sample,
+        Good = Sample,
+        OK = Sample,
+        IsSuspect = Sample,
+        DataAvailableFlag = Default,
+        Insufficient = AfterEnd,
+        DataFault = Incomplete,
+        DataCompleteFlag = Interpolated,
+        IsSelected = Interpolated,
+        NoTimestamps = DataOld,
+        NoData = DataOld,
     }
 }

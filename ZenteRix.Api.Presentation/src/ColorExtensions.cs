@@ -22,7 +22,7 @@ namespace ZenteRix
         /// <summary>
         /// A brush of the colour; frozen when asked (so that other threads may use it).
         /// </summary>
-        public static SolidColorBrush ToSolidColorBrush(this Color color, bool freeze)
+        public static SolidColorBrush ToSolidColorBrush(this Color color, bool freeze = false)
         {
             var brush = new SolidColorBrush(color);
             if (freeze)

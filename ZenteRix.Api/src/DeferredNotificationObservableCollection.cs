@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
+using System.Linq;
 
 namespace ZenteRix.Api
 {
@@ -41,6 +42,15 @@ namespace ZenteRix.Api
         public void ClearRange()
         {
             ClearAndAddRange(new T[0]);
+        }
+
+        /// <summary>
+        /// Removes the items at the indices, notifying once.
+        /// </summary>
+        public void ClearRange(IEnumerable<int> indices)
+        {
+            var removed = new HashSet<int>(indices);
+            ClearAndAddRange(this.Where((_, index) => !removed.Contains(index)).ToList());
         }
 
         /// <summary>

@@ -7,6 +7,8 @@ namespace ZenteRix.Api
 {
     public sealed class FileSystemProvider : IFileSystemProvider
     {
+        private static readonly char[] Separators = { '\\', '/' };
+
         public string CombinePaths(string path1, string path2) => Path.Combine(path1, path2);
 
         public bool FileExists(string filePath) => File.Exists(filePath);
@@ -142,6 +144,19 @@ namespace ZenteRix.Api
                 .Where(d => Visible(d, includeHidden, includeSystem))
                 .Select(d => new FileSystemInfoAdapter(d))
                 .ToList();
+
+        public string RemoveTrailingSlash(string path)
+        {
+            var trimmed = path.TrimEnd(Separators);
+            return trimmed.Length == 2 && trimmed[1] == ':' && path.Length > 2 ? path.Substring(0, 3) : trimmed;
+        }
+
+        public bool IsUnmappedNetworkPath(string path) =>
+            path.Length > 2 && Separators.Contains(path[0]) && Separators.Contains(path[1]);
+
+        public string[] GetPathAsStringArrayOfDirectoryNames(string path) => path.Split(Separators, StringSplitOptions.RemoveEmptyEntries);
+
+        public string GetServerElementOfNetworkPath(string path) => path.Substring(0, 2) + GetPathAsStringArrayOfDirectoryNames(path)[0];
 
         private static bool Visible(FileSystemInfo info, bool includeHidden, bool includeSystem) =>
             (includeHidden || (info.Attributes & FileAttributes.Hidden) == 0) &&

@@ -84,5 +84,25 @@ namespace ZenteRix.Api
         /// The folder's subfolders; hidden and system folders are left out unless asked for.
         /// </summary>
         IEnumerable<IFileSystemInfoAdapter> GetDirectories(string folderPath, bool includeHidden, bool includeSystem);
+
+        /// <summary>
+        /// The path without its trailing separators; a drive root keeps its one (C:\).
+        /// </summary>
+        string RemoveTrailingSlash(string path);
+
+        /// <summary>
+        /// Whether the path is a network path of its own (\\server\share\...), not one reached through a mapped drive.
+        /// </summary>
+        bool IsUnmappedNetworkPath(string path);
+
+        /// <summary>
+        /// The path's parts, from its drive or server down to its last folder.
+        /// </summary>
+        string[] GetPathAsStringArrayOfDirectoryNames(string path);
+
+        /// <summary>
+        /// The server of a network path with its leading separators (\\server).
+        /// </summary>
+        string GetServerElementOfNetworkPath(string path);
     }
 }

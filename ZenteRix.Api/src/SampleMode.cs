@@ -67,6 +67,22 @@ namespace ZenteRix.Api
         /// <summary>
         /// The sample at each time, else the previous value.
         /// </summary>
-        ActualForOrPrevious
+        ActualForOrPrevious,
+
+        /// <summary>
+        /// The waveform's reading: each parameter drawn within its distribution band, its values over each interval
+        /// read as samples.
+        /// </summary>
+        Distribution,
+
+        /// <summary>
+        /// The first level of the interval statistics (the envelope of each interval); a cursor reads its maxima.
+        /// </summary>
+        StatisticsL1,
+
+        /// <summary>
+        /// A summary of the range (no values to draw a trace from).
+        /// </summary>
+        Summary
     }
 }

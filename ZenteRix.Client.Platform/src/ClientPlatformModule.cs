@@ -50,7 +50,9 @@ namespace ZenteRix.Client.Platform
             builder.RegisterType<SessionSummaryService>().As<ISessionSummaryService>().SingleInstance();
             builder.RegisterType<SetNumberProvider>().As<ISetNumberProvider>().SingleInstance();
             builder.RegisterType<SessionBrowserController>().As<ISessionBrowserController>().SingleInstance();
+            builder.RegisterType<LiveSessionLoadManager>().As<ILiveSessionLoadManager>().SingleInstance();
             builder.RegisterType<DataConnectionController>().As<IDataConnectionController>().SingleInstance();
+            builder.RegisterType<ServiceConnectionController>().As<IServiceConnectionController>().SingleInstance();
             builder.RegisterType<ProgressSessionProcessingStatusUpdateFactory>().As<IProgressSessionProcessingStatusUpdateFactory>().SingleInstance();
             builder.RegisterType<PdaService>().As<IPdaService>().SingleInstance();
             builder.RegisterType<SessionExportService>().As<ISessionExportService>().SingleInstance();

@@ -9,9 +9,11 @@ using ZenteRix.Platform.Services;
 using ZenteRix.Platform.Presentation.Wpf.AxisMapping;
 using ZenteRix.Platform.Presentation.Wpf.CommandSignalHandlers;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces.AxisMapping;
+using ZenteRix.Platform.Presentation.Wpf.Interfaces.UserControls;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces.Navigation;
 using ZenteRix.Platform.Presentation.Wpf.Navigation;
 using ZenteRix.Platform.Presentation.Wpf.ParameterProperties;
+using ZenteRix.Platform.Presentation.Wpf.UserControls.FolderBrowser;
 using ZenteRix.Platform.Presentation.Wpf.Views;
 
 namespace ZenteRix.Platform.Presentation.Wpf
@@ -20,7 +22,7 @@ namespace ZenteRix.Platform.Presentation.Wpf
     /// Registers the platform's presentation services: the view registry, the configuration page register, the view factory, the window
     /// loader, the view service, the page navigation, the data source presenters, the parameter properties container view model,
     /// the x-axis mapping view model factory, the C-style format string converter, the queue processors, the
-    /// system process service and the print handlers;
+    /// system process service, the print handlers and the folder browser control;
     /// hands the built container to the <see cref="ServiceLocator"/>.
     /// </summary>
     public sealed class PresentationModule : Module
@@ -42,6 +44,8 @@ namespace ZenteRix.Platform.Presentation.Wpf
             builder.RegisterType<ViewModels.StatusBar.StatusBarViewModel>().As<Interfaces.StatusBar.IStatusBarViewModel>();
             builder.RegisterType<HandlePrintPreviewDisplay>().AsSelf();
             builder.RegisterType<HandleSystemPrintDisplay>().AsSelf();
+            builder.RegisterType<FolderBrowserControl>().As<IFolderBrowserControl>();
+            builder.RegisterType<FolderBrowserControlViewModel>().As<IFolderBrowserControlViewModel>();
             builder.RegisterBuildCallback(ServiceLocator.SetLifetimeScope);
         }
     }

@@ -5,6 +5,7 @@ using System.Runtime.CompilerServices;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Graphics.Api;
+using LineStyle = ZenteRix.Graphics.Api.LineStyle;
 using ZenteRix.Graphics.Api.Geometry;
 using ZenteRix.Graphics.Renderer.DirectX.Extensions;
 using SharpDX.Direct3D11;

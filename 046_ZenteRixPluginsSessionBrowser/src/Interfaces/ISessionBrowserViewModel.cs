@@ -70,7 +70,7 @@ namespace ZenteRix.Plugins.SessionBrowser.Interfaces
 
         RecordersViewModel LocalRecorders { get; }
 
-        EntityBase Model { get; }
+        ModelBase Model { get; }
 
         ICommand RefreshCommand { get; }
 
@@ -96,7 +96,7 @@ namespace ZenteRix.Plugins.SessionBrowser.Interfaces
         /// <summary>
         /// Replaces the backing model; InitialiseModel builds it from scratch instead.
         /// </summary>
-        void SetModel(EntityBase model);
+        void SetModel(ModelBase model);
 
         /// <summary>
         /// Subscribes the handler to one property only. Pair it with UnsubscribeFromPropertyChanged

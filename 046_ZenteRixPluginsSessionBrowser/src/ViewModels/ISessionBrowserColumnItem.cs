@@ -13,6 +13,11 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
         /// </summary>
         bool IsIdentifierColumn { get; set; }
 
+        /// <summary>
+        /// A locked column always stays in the grid; only unlocked ones are offered as filter columns.
+        /// </summary>
+        bool IsLocked { get; set; }
+
         bool IsOverlayModeColumn { get; set; }
 
         bool IsPrimaryColumn { get; set; }

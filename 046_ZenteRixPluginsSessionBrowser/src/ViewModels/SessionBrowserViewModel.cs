@@ -301,7 +301,8 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
                 {
                     // A path that parses as a session reference is sent as a load signal instead
                     // of being treated as a folder, and the folder tree is left unchanged.
-                    if (value != null && sessionReferenceService.TryParseSessionReference(value, null, out SessionReference sessionReference))
+                    SessionReference sessionReference = null;
+                    if (value != null && sessionReferenceService.TryParseSessionReference(value, null, ref sessionReference))
                     {
                         signalBus.Send(new SessionReferenceLoad(sessionReference));
                     }
@@ -382,6 +383,13 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
                 readWriteLock.ExitWriteLock();
             }
         }
+        /// <summary>
+        /// The browser keeps no workbook model: its state comes from the configuration, which is read again.
+        /// </summary>
+        public void InitialiseModel() => ReadAllConfigurationSettings();
+
+        void ISessionBrowserViewModel.NotifyPropertyChanged(string propertyName) => NotifyPropertyChanged(propertyName);
+
         protected override void OnDisposeManagedResources()
         {
             UnsubscribeFromEvents();
@@ -1146,13 +1154,13 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
                         int? filesToProcess = transientFolderDataSource.GetNumberOfFiles();
                         UpdateLoadingText(filesToProcess);
 
-                        await DataSourceSessionSummariesViewModel.LoadDataSources(new List<ITransientFolderDataSource>() { transientFolderDataSource }, forceRefresh: true, progress: null);
+                        await DataSourceSessionSummariesViewModel.LoadDataSources(new List<ITransientFolderDataSource>() { transientFolderDataSource }, refreshSelectedFilter: true, progress: null);
                     }
                     break;
                 case ActiveDataSourceType.Indexed:
                     // Source enumeration runs on the thread pool so the UI thread is not blocked.
                     var indexedDataSources = await Task.Run(() => DataSourceService.GetDataSources().Where(s => s.IsEnabled && s.IsChecked).ToList());
-                    await DataSourceSessionSummariesViewModel.LoadDataSources(indexedDataSources, forceRefresh: true, progress: null);
+                    await DataSourceSessionSummariesViewModel.LoadDataSources(indexedDataSources, refreshSelectedFilter: true, progress: null);
                     break;
                 default:
                     throw new NotImplementedException("Unhandled ActiveDataSourceType");

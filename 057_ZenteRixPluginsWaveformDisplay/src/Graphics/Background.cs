@@ -45,7 +45,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
             string loadErrorMessage;
             // On a failed load the image is hidden rather than drawn half-loaded, and the path and
             // error are logged and shown on the status bar.
-            if (backgroundImage.Load(imageFilePath, out loadErrorMessage) != ImageLoadErrorCode.None)
+            if (backgroundImage.Load(imageFilePath, out loadErrorMessage) != ImageLoadErrorCode.Ok)
             {
                 showBackgroundImage = false;
                 Plugins.Controls.Helpers.LogAndStatusBarHelper.LogMessageAndUpdateStatusBar(logger, signalBus, Resources.StatusBarMessageUnableToLoadBackgroundImage,

@@ -183,7 +183,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
             this.drawOrder.Clear();
             // Unselected traces go first so that selected ones are drawn over them. IsValid is
             // true only when a selected parameter exists.
-            if (this.HighlightMode != HighlightMode.Off && this.distributionHandles.IsValid)
+            if (this.HighlightMode != HighlightMode.None && this.distributionHandles.IsValid)
             {
                 foreach (Parameter parameter in this.parameters)
                 {

@@ -383,7 +383,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
 
             if (drawSmallPoint)
             {
-                graphics.Draw(SymbolType.SmallPoint, x, y, colour);
+                graphics.Draw(SymbolType.Point, x, y, colour);
             }
 
             if (drawDot)

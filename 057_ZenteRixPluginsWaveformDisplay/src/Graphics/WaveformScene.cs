@@ -67,9 +67,9 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
             // Only the post-update hook is given: redraw requests are started after each queue
             // update, once the queued signals have been processed.
             this.signalQueueService = new UpdateLoop.SignalQueueService<WaveformSceneUpdateContext>(
-                processSignal: null,
-                onPreUpdates: null,
-                onPostUpdates: this.OnPostUpdates,
+                onProcessSignal: null,
+                onPreUpdate: null,
+                onPostUpdate: this.OnPostUpdates,
                 logger: logger);
 
             // Items are created in the constructor, so the members forwarding to them, such as the

@@ -193,7 +193,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
         /// </value>
         public double CursorPercentage => lastSessionPointData.TimebaseCursorPercent;
 
-        Type[] IGraphicsInteraction.DroppableDataTypes { get; }
+        Type[] IGraphicsInteraction.DroppableDataTypes { get; } = { typeof(DraggedParameters) };
 
         /// <summary>
         ///     Gets a value indicating whether this instance is mouse over.
@@ -1657,7 +1657,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
                 return;
             }
 
-            SessionSelectTraceSignal selectTraceSignal = context.MostRecentSelectTraceSignal;
+            SelectTrace selectTraceSignal = context.MostRecentSelectTraceSignal;
             if (selectTraceSignal == null)
             {
                 return;
@@ -2203,7 +2203,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
             {
                 scene.SwingAndResizeGradientCursor(currentGradientCursorHandle, point);
             }
-            scene.InvalidateTheDisplay(updateGradientCursor: true);
+            scene.InvalidateTheDisplay(sendLegendData: true);
         }
 
         private void UpdateParameterDistribution(int mouseYPosition)

@@ -201,8 +201,8 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
             var yExtents = new GraphicsRectangle(lineStartX, VerticalExtents.Start, lineEndX, maxVerticalEnd);
             interactionItemPool.AddItemToPool(
                 yExtents,
-                isScrollable: true,
-                isZoomable: true,
+                isClickable: true,
+                isHoverable: true,
                 InteractionItemType.ItemType.YAxis,
                 ParametersGuids);
         }
@@ -458,7 +458,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
             {
                 unitsLabelY = offsets;
                 maxTickY = offsets + font.PixelHeight / 2;
-                measurement.MeasureText(unitsLabel, font, ref unitsLabelWidth, ref unitsLabelHeight);
+                measurement.MeasureText(unitsLabel, font, out unitsLabelWidth, out unitsLabelHeight);
             }
         }
 

@@ -7,6 +7,7 @@ using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api;
+using ZenteRix.Api.Extensions;
 using ZenteRix.Graphics.Api;
 using ZenteRix.Graphics.Api.Interfaces;
 using ZenteRix.Graphics.Api.Geometry;

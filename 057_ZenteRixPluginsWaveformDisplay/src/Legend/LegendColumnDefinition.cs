@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Controls;
 using ZenteRix.Api.Core.Presentation;
+using ZenteRix.Api;
 using ZenteRix.Api.Data;
 using ZenteRix.Plugins.WaveformDisplay.ViewModels;
 
@@ -36,7 +37,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Legend
 
         public int Index { get; }
 
-        public SessionViewModel Session { get; }
+        public SessionViewModel Session { get; set; }
 
         /// <summary>
         /// Tells two columns apart: level, option, property, place and session.

@@ -21,7 +21,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Services
     /// Combined and NotCalculated get no table of their own. Combined is handled by fanning out to
     /// every level in this list.
     /// </summary>
-    private static readonly IList<StatisticLevel> AllStatisticLevels = Enum.GetValues(typeof(StatisticLevel)).OfType<StatisticLevel>().Where(l => l != StatisticLevel.Combined && l != StatisticLevel.NotCalculated).ToList();
+    private static readonly IList<StatisticLevel> AllStatisticLevels = Enum.GetValues(typeof(StatisticLevel)).OfType<StatisticLevel>().Distinct().Where(l => l != StatisticLevel.Combined && l != StatisticLevel.NotCalculated).ToList();
     /// <summary>
     /// Level -&gt; owner -&gt; that owner's option flags. Keys are fixed at construction, so
     /// indexing by any level from AllStatisticLevels cannot throw.

@@ -42,6 +42,14 @@ namespace ZenteRix.Plugins.WaveformDisplay.UpdateLoop
             this.logger = logger;
         }
 
+        /// <summary>
+        /// Signals run themselves; only the post-update hook is called after each batch.
+        /// </summary>
+        public SignalQueueService(Action<TContext, TimeSpan> postUpdateAction)
+        {
+            this.onPostUpdate = postUpdateAction;
+        }
+
         public SignalQueueService(
             Action<TContext, IUpdateLoopSignal<TContext>> onProcessSignal,
             Action<TContext, TimeSpan> onPreUpdate,

@@ -30,6 +30,7 @@ using ZenteRix.Plugins.WaveformDisplay.Interfaces;
 using ZenteRix.Plugins.WaveformDisplay.Models.Cursors;
 using ZenteRix.Plugins.WaveformDisplay.Models.DisplayCache;
 using ZenteRix.Plugins.WaveformDisplay.Models.Legend;
+using ZenteRix.Plugins.WaveformDisplay.Models.ParameterProperties;
 using ZenteRix.Plugins.WaveformDisplay.Models.XAxis;
 using ZenteRix.Plugins.WaveformDisplay.Legend;
 using ZenteRix.Plugins.WaveformDisplay.Properties;
@@ -827,9 +828,9 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
       }
     }
 
-    internal void UpdateVisibleStatisticsColumns(bool showStatistics)
+    internal void UpdateVisibleStatisticsColumns(bool toggle)
     {
-      if (showStatistics)
+      if (toggle)
       {
         foreach (KeyValuePair<StatisticLevel, StatisticOption> kvp in this.statisticsSettings.GetCurrentStatisticLevelOptionSelections())
         {
@@ -899,7 +900,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
               {
                 // New parameters get the statistics currently enabled, so their values are
                 // computed before the first refresh.
-                parameter.SetValue(nameof(ParameterWellKnownKeys.StatisticsToDisplay), currentStatisticOption);
+                parameter.SetValue(WellKnownParameterPropertyNames.StatisticToDisplay, currentStatisticOption);
               }
             }
           }
@@ -1571,6 +1572,17 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
           this.UpdateActiveColumns(refColumn, StatisticLevel.Reference, true);
         }
       }
+    }
+
+    /// <summary>
+    /// Shows the parameter set rows through a view ordered by their position in the provider, so a refresh of the
+    /// view applies a reorder.
+    /// </summary>
+    private void BindToParameters()
+    {
+      ICollectionView view = System.Windows.Data.CollectionViewSource.GetDefaultView(this.parameterSetViewModels);
+      view.SortDescriptions.Add(new SortDescription(nameof(ParameterSetViewModel.Index), ListSortDirection.Ascending));
+      this.ParameterSetsView = view;
     }
 
     private void SubscribeToParameterSetProviderEvents()

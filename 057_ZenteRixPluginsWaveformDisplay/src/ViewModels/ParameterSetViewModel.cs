@@ -322,7 +322,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
                 return;
             }
 
-            var enabledCompositeSessionKeys = new HashSet<OCS.Core.CompositeSessionKey>();
+            var enabledCompositeSessionKeys = new HashSet<SELNEVO.Core.CompositeSessionKey>();
 
             foreach (var compositeSessionController in compositeSessionContainerController.CompositeSessions)
             {

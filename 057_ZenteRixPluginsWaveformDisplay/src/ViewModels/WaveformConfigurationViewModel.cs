@@ -10,6 +10,7 @@ using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Data.Events;
 using ZenteRix.Api.Data.Events.Interfaces;
 using ZenteRix.Api.Configuration;
+using ZenteRix.Api.Extensions;
 using ZenteRix.Plugins.WaveformDisplay.Models;
 using ZenteRix.Plugins.WaveformDisplay.Interfaces;
 using System.Reactive.Concurrency;
@@ -54,7 +55,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 			// The strings must match the ToString names of the enum values that LoadConfiguration
 			// reads, or the selected item will not be found in the list.
 			ContextMenuAndKeyShortcutStatisticLevels = new List<string>
-			    {StatisticLevel.ReferencedAndSelectConnected.ToString(), StatisticLevel.Selected.ToString(), StatisticLevel.Connected.ToString()};
+			    {StatisticLevel.ParameterSet.ToString(), StatisticLevel.PrimarySession.ToString(), StatisticLevel.AllSessions.ToString()};
             // Same rule as the statistic levels: entries must equal DateNotation names as produced
             // by ToString.
             DateNotations = new List<string> { DateNotation.DayNumber.ToString(), DateNotation.Date.ToString() };

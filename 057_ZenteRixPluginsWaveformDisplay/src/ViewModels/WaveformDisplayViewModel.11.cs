@@ -21,6 +21,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
     using static ZenteRix.Plugins.WaveformDisplay.Models.Interaction;
     using ZenteRix.Plugins.WaveformDisplay.Models.LapMarkers;
     using ZenteRix.Plugins.WaveformDisplay.Models.Legend;
+    using ZenteRix.Plugins.WaveformDisplay.Services;
     using ZenteRix.Plugins.WaveformDisplay.Views;
     using System;
     using System.Collections.Generic;
@@ -44,7 +45,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         /// fans out over this list rather than being a real level of its own.
         /// </summary>
         private static readonly IList<StatisticLevel> AllStatisticLevels = Enum.GetValues(typeof(StatisticLevel))
-            .OfType<StatisticLevel>()
+            .OfType<StatisticLevel>().Distinct()
             .Where(l => l != StatisticLevel.Point && l != StatisticLevel.None).ToList();
         private static readonly DataGridLengthConverter DataGridLengthConverter = new DataGridLengthConverter();
         private static readonly string DataGridLengthAuto = DataGridLengthConverter.ConvertToInvariantString(DataGridLength.Auto);
@@ -528,7 +529,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
                 statisticLevelOptions[statisticLevel] = option | StatisticOption.DisplayInLegend;
             }
 
-            SetPropertyValue(statisticLevelOptions, ref this.enabledStatistics);
+            SetPropertyValue(statisticLevelOptions, EnabledStatistics);
         }
 
         private void UpdateVisuals(ICompositeSessionContainerController compositeSessionContainerController)

@@ -22,6 +22,7 @@ using ZenteRix.Api.Presentation.Windows;
 using ZenteRix.Automation.Api;
 using ZenteRix.Graphics.Api.Interfaces;
 using ZenteRix.Platform.Presentation.Wpf;
+using ZenteRix.Plugins.WaveformDisplay.Properties;
 using ZenteRix.Plugins.Automation.Interfaces;
 using ZenteRix.Plugins.WaveformDisplay.Extensions;
 using ZenteRix.Plugins.WaveformDisplay.Graphics;
@@ -97,7 +98,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
                     }
 
                     // refresh because the UI used for editing might have just changed
-                    this.Statistics.SetStatistics(GetCurrentStatisticLevelOptionSelections(), refreshOptions: true, refreshState: true);
+                    this.Statistics.SetStatistics(GetCurrentStatisticLevelOptionSelections(), isChecked: true, suppressNotification: true);
 
                     // make sure the legend knows the right level to use
                     this.Legend.ReferenceCursorUses = referenceCursorSharedStatisticLevel;

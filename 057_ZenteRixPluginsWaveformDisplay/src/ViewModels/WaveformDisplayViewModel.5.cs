@@ -199,7 +199,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 
         bool CanDrawCircuitStripe()
         {
-            return CircuitStripeSource != CircuitStripeSource.NoStripe && timebaseValidator.Sectors.Any ();
+            return CircuitStripeSource != CircuitStripeSource.None && timebaseValidator.Sectors.Any ();
         }
 
         bool CanDrawLeftToRight()
@@ -526,7 +526,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             return currentLevelOptions.First(x => x.Key == level).Value;
         }
 
-        long GetNextCursorPoint(IEnumerable<IParameterController> parametersToCheck, long currentPoint, SampleDirection sampleDirection, bool selectedParameters)
+        long GetNextCursorPoint(IEnumerable<IParameterController> parametersToCheck, long currentPoint, SampleDirection sampleDirection, bool selectedParameters = true)
         {
             // Start at long.MaxValue so that any real candidate is closer. If no parameter
             // qualifies, long.MaxValue is returned unchanged, and callers must treat that as "no

@@ -496,7 +496,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
       {
          // Only a parameter becoming available refreshes statistics, and only for the parameter
          // set that owns this parameter.
-         if (!e.Available)
+         if (!e.IsAvailable)
          {
             return;
          }

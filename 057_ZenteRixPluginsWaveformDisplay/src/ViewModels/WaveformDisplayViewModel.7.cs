@@ -100,9 +100,9 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
                 // The mapping instance is passed only in generic x-axis mode; null means
                 // statistics work on the plain time base.
                 statisticsManager.AddParameters(base.CompositeSessionContainerController, InGenericXAxisMode ? xAxisMappingInstance : null, new List<IParameterController> { parameter });
-                // Forced invalidation redraws even if the scene considers itself current, which is
-                // needed because the new trace has no data yet.
-                scene.InvalidateTheDisplay(forceInvalidation: true);
+                // The redraw also sends the legend fresh data, which is needed because the new
+                // trace has no data yet.
+                scene.InvalidateTheDisplay(sendLegendData: true);
             }
         }
 
@@ -391,7 +391,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
                     Legend.RefreshColumns();
                     if (!IsPrimaryCompositeSessionAvailable(compositeSessionContainerController) && compositeSessionContainerController?.InCompareMode == false && IsReferenceCursorActive)
                     {
-                        UpdateReferenceCursorState(isActive: false);
+                        UpdateReferenceCursorState(enabled: false);
                     }
                 });
             }
@@ -422,7 +422,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             if (ShouldDisplayProcessingExecute(compositeSessionContainerController))
             {
                 sceneController.SendPointDataToDisplayControl(compositeSessionContainerController, InGenericXAxisMode);
-                scene.InvalidateTheDisplay(forceInvalidation: false);
+                scene.InvalidateTheDisplay(sendLegendData: false);
             }
         }
 

@@ -7,6 +7,7 @@ using ZenteRix.Api;
 using ZenteRix.Api.Data;
 using ZenteRix.Api.Data.Panning;
 using ZenteRix.Api.Data.Parameters;
+using ZenteRix.Api.Data.Request;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Presentation;
@@ -89,7 +90,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 
             // The display is redrawn with its chrome before the parameter caches for that
             // composite session are synced.
-            scene.InvalidateTheDisplay(refreshChrome: true);
+            scene.InvalidateTheDisplay(sendLegendData: true);
             foreach (var availableParameterController in parameterSetProvider.AvailableParameterControllers.Where(d => d.CompositeSessionKey == toggleRainbowMode.CompositeSessionKey))
             {
                 parameterPropertyCache.SyncParameterWithCache(availableParameterController);
@@ -127,7 +128,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             {
                 parameterPropertyCache.SyncParameterWithCache(availableParameterController);
             }
-            scene.InvalidateTheDisplay(refreshChrome: true);
+            scene.InvalidateTheDisplay(sendLegendData: true);
         }
         
         private void HandleUndoAllZoomCommand(object arg1, KeyInputInfo arg2)
@@ -430,6 +431,14 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         private void MakeDataRequestsNow(ICompositeSessionContainerController compositeSessionContainerController = null)
         {
             dataRequestsManager.MakeDataRequestsForParameterSetControllersNow(timebaseValidator.RequestData);
+        }
+
+        /// <summary>
+        /// Requests the parameter sets' sample data again, after a parameter set was added from outside the display.
+        /// </summary>
+        internal void RefreshSampleData()
+        {
+            MakeDataRequestsNow(CompositeSessionContainerController);
         }
 
         private void MoveToNextSample(object sender, KeyInputInfo keyInputInfo)

@@ -314,7 +314,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             keyHandlingService.RegisterSingleDisplayKeyInputHandler(InputCommandId.PrintPreview, (s, e) => ExecutePrintCommand(), false);
         }
 
-        private void RegisterStatisticLevelOption(Api.Data.StatisticLevel level, StatisticOption option, string owner = "ShowStatistics")
+        private void RegisterStatisticLevelOption(StatisticLevel level, StatisticOption option, string owner = "ShowStatistics")
         {
             // The x-axis mapping instance is passed only in generic-axis mode. In time mode
             // statistics are registered with a null mapping.
@@ -427,7 +427,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             refreshReferenceCursorStateRequired = true;
         }
 
-        private void ResetUnderlyingStatisticLevelSelections(Api.Data.StatisticLevel level)
+        private void ResetUnderlyingStatisticLevelSelections(StatisticLevel level)
         {
             UpdateUnderlyingStatisticLevelSelections(level, GetCurrentStatisticLevelOption(level), false);
         }
@@ -441,9 +441,9 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         private void SetDefaultReferenceCursorColumnsVisibility(bool visible)
         {
             if (visible)
-                RegisterStatisticLevelOption(Api.Data.StatisticLevel.Session, StatisticOption.Reference, "ShowStatistics");
+                RegisterStatisticLevelOption(StatisticLevel.Session, StatisticOption.Reference, "ShowStatistics");
             else
-                UnregisterStatisticLevel(Api.Data.StatisticLevel.Session, "ShowStatistics");
+                UnregisterStatisticLevel(StatisticLevel.Session, "ShowStatistics");
             Legend.SetDefaultReferenceCursorColumnsVisibility(visible);
         }
 
@@ -516,7 +516,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             // The global resolution mode is used when UseGlobalCircuitDefinition is set. Otherwise
             // the display's own CircuitDefinition is used. If resolution fails, the stripe stays
             // empty after the clears above.
-            if (circuitInformationProvider.TryGetCircuitForCompositeSession(CompositeSessionContainerController?.PrimaryCompositeSession, UseGlobalCircuitDefinition ? CircuitInformationProvider.GlobalCircuitResolutionMode : CircuitDefinition, out circuitData, out resolutionErrors))
+            if (circuitInformationProvider.TryGetCircuitForCompositeSession(CompositeSessionContainerController?.PrimaryCompositeSession, UseGlobalCircuitDefinition ? CircuitInformationProvider.GlobalCircuitResolutionMode : CircuitDefinition, out circuitData, ref resolutionErrors))
             { 
                 timebaseValidator.Sectors.Clear();
 

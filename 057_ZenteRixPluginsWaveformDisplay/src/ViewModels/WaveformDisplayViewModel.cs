@@ -133,8 +133,12 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 		private ICompositeSessionContainerController compositeSessionContainer;
 		private bool isContextMenuOpen;
 		private int compositeSessionCount;
-		private ZenteRix.Api.Data.StatisticLevel referenceCursorSharedStatisticLevel = ZenteRix.Api.Data.StatisticLevel.None;
+		private ZenteRix.Api.StatisticLevel referenceCursorSharedStatisticLevel = ZenteRix.Api.StatisticLevel.None;
 		private long referenceCursorStartPoint;
+		/// <summary>
+		/// The samples the display shows across its width (one a pixel), set from the view.
+		/// </summary>
+		private int SampleCount { get; set; }
 
 		private bool refreshReferenceCursorStateRequired;
 
@@ -245,6 +249,10 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 			$"{Title} {CompositeSessions.FirstOrDefault()?.SessionSummary?.TimeOfRecording} {((CompositeSessions.FirstOrDefault()?.SessionSummary?.Properties.ContainsKey("Circuit") ?? false) ? CompositeSessions.First().SessionSummary.Properties["Circuit"].ToString() : string.Empty)}";
 
 		private bool circuitStripeUpdateRequired;
+		/// <summary>
+		/// Circuit stripe markers waiting to be drawn; emptied when the stripe is set up again.
+		/// </summary>
+		private readonly Queue<SectorMarker> circuitStripeInformationQueue = new();
 
 
 		public event EventHandler ShowDockingAreaEvent;

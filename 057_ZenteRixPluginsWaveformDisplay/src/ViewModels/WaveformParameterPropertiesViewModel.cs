@@ -19,7 +19,6 @@ using ZenteRix.Api;
 using ZenteRix.Platform.Presentation.Wpf.ParameterProperties;
 using ZenteRix.Platform.Presentation.Wpf.UserControls.PropertyGrid;
 using ZenteRix.Plugins.WaveformDisplay.Properties;
-using ZenteRix.Graphics.Api;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces.AtlasPropertyGrid;
 
 namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
@@ -735,6 +734,56 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         this.ParameterController.WeightedStatistics = value;
 
         this.NotifyPropertyChanged(nameof(WeightedStatistics));
+      }
+    }
+
+    /// <summary>
+    /// The trend the trace shows in place of the samples (end of straight: one value a lap).
+    /// </summary>
+    [LocalizedCategory("PropertyCategoryPostProcessing", typeof(Resources))]
+    [Display(Order = 3)]
+    public TrendType TrendType
+    {
+      get
+      {
+        if (!this.ParameterController.IsAvailable)
+          return TrendType.None;
+
+        return this.ParameterController.TrendType;
+      }
+      set
+      {
+        if (!this.ParameterController.IsAvailable)
+          return;
+
+        this.ParameterController.TrendType = value;
+
+        this.NotifyPropertyChanged(nameof(TrendType));
+      }
+    }
+
+    /// <summary>
+    /// Whether the trace shows the parameter's difference from the primary session's.
+    /// </summary>
+    [LocalizedCategory("PropertyCategoryPostProcessing", typeof(Resources))]
+    [Display(Order = 4)]
+    public bool IsDifference
+    {
+      get
+      {
+        if (!this.ParameterController.IsAvailable)
+          return false;
+
+        return this.ParameterController.IsDifference;
+      }
+      set
+      {
+        if (!this.ParameterController.IsAvailable)
+          return;
+
+        this.ParameterController.IsDifference = value;
+
+        this.NotifyPropertyChanged(nameof(IsDifference));
       }
     }
     #endregion

@@ -139,6 +139,11 @@ namespace ZenteRix.Api.Presentation.Dialogs
         void ShowIndexingFolderProperties(ZenteRix.Api.Data.DataSource.IFolderDataSource folderDataSource, Windows.IWindow owner);
 
         /// <summary>
+        /// The indexed folder's properties; with no indexed folder, asks to index the folder at the path (filled in).
+        /// </summary>
+        void ShowIndexingFolderProperties(ZenteRix.Api.Data.DataSource.IFolderDataSource folderDataSource, string folderPath);
+
+        /// <summary>
         /// Shows the user's database connections, where they can be removed.
         /// </summary>
         void ShowDatabaseConnectionManagerDialog(Windows.IWindow owner);

@@ -33,6 +33,11 @@ namespace ZenteRix.Api.Presentation.Displays
 
         public IDisplayViewModel DisplayViewModel => displayViewModel;
 
+        /// <summary>
+        /// Raised when another display's view model is set for editing.
+        /// </summary>
+        public event EventHandler DisplayViewModelChanged;
+
         protected FontFamilyConverter FontFamilyConverter { get; } = new FontFamilyConverter();
 
         protected IDisplayPropertyService DisplayPropertyService { get; }
@@ -53,6 +58,8 @@ namespace ZenteRix.Api.Presentation.Displays
             {
                 SyncDefaultValues();
             }
+
+            DisplayViewModelChanged?.Invoke(this, EventArgs.Empty);
 
             // Every property is read from the new display.
             NotifyPropertyChanged(string.Empty);

@@ -11,8 +11,8 @@ namespace ZenteRix.Api.Presentation.FilterProviders
 
         void UnmaskGroups(string filterId, ISet<string> groups);
 
-        void MaskIds(string filterId, Dictionary<string, ISet<string>> groupIdsToMask);
+        void MaskIds(string filterId, IReadOnlyDictionary<string, ISet<string>> groupIdsToMask);
 
-        void UnmaskIds(string filterId, Dictionary<string, ISet<string>> groupIdsToUnmask);
+        void UnmaskIds(string filterId, IReadOnlyDictionary<string, ISet<string>> groupIdsToUnmask);
     }
 }

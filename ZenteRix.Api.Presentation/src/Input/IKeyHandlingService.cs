@@ -21,6 +21,11 @@ namespace ZenteRix.Api.Presentation.Input
         /// </summary>
         void RegisterSingleDisplayKeyInputHandler(Guid commandId, EventHandler<KeyInputInfo> handler);
 
+        /// <summary>
+        /// As above; with <paramref name="isGlobal"/> the key need not come from the main window.
+        /// </summary>
+        void RegisterSingleDisplayKeyInputHandler(Guid commandId, EventHandler<KeyInputInfo> handler, bool isGlobal);
+
 
         /// <summary>
         /// Raised before a key goes to the command handlers; a handler that sets IsSuppressed keeps the key

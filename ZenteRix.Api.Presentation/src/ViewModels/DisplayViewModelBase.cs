@@ -103,7 +103,7 @@ namespace ZenteRix.Api.Presentation.ViewModels
         /// <summary>
         /// Raised once the display has been associated with a set (or none), after <see cref="CompositeSessionContainerChanged"/>.
         /// </summary>
-        protected event EventHandler CompositeSessionContainerControllerSet;
+        public event EventHandler CompositeSessionContainerControllerSet;
 
         public event NotifyCollectionChangedEventHandler NestedDisplaysCollectionChanged
         {

@@ -1,4 +1,5 @@
 using System.Reactive.Disposables;
+using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Presentation;
 using ZenteRix.Api.Core.Signals;
@@ -38,6 +39,13 @@ namespace ZenteRix.Api.Presentation.ViewModels
         public string RecorderNameText => Recorder.Name;
 
         public RecorderState RecorderState => Recorder.RecorderState;
+
+        public AtlasColor RecorderColor => Recorder.RecorderColor;
+
+        /// <summary>
+        /// Whether the recorder's session becomes the set's primary session.
+        /// </summary>
+        public bool PromoteToPrimary => Recorder.PromoteToPrimary;
 
         /// <summary>
         /// Whether the recorder is initialised.

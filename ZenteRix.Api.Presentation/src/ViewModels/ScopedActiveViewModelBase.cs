@@ -257,7 +257,8 @@ namespace ZenteRix.Api.Presentation.ViewModels
             ScopeIdentity = new ScopeIdentity(identity)
             {
                 ParentIdentity = parentIdentity,
-                TypeName = Model?.GetType().Name ?? GetType().Name
+                TypeName = Model?.GetType().Name ?? GetType().Name,
+                ClonedIdentity = (Model as Display)?.GetValue<string>(Display.ClonedIdentityName)
             };
 
             if (Title == null)

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Reactive.Disposables;
 using ZenteRix.Api.Core.Presentation;
@@ -11,6 +13,8 @@ namespace ZenteRix.Api.Presentation.ViewModels
     /// </summary>
     public abstract class ViewModelBase : DisposableBindableBase, IViewModel
     {
+        private readonly Dictionary<(EventHandler<PropertyChangedEventArgs> Handler, string PropertyName), PropertyChangedEventHandler> propertySubscriptions =
+            new Dictionary<(EventHandler<PropertyChangedEventArgs> Handler, string PropertyName), PropertyChangedEventHandler>();
         private bool isBusy;
 
         protected ViewModelBase()
@@ -34,6 +38,11 @@ namespace ZenteRix.Api.Presentation.ViewModels
         }
 
         public ModelBase Model { get; private set; }
+
+        /// <summary>
+        /// Raised when the view model is disposed, so that what holds it can let it go.
+        /// </summary>
+        public event EventHandler Disposed;
 
         /// <summary>
         /// Subscriptions and other objects disposed with the view model.
@@ -77,8 +86,34 @@ namespace ZenteRix.Api.Presentation.ViewModels
             return !IsDisposed;
         }
 
+        /// <summary>
+        /// Calls the handler on each change of the named property, until it is unsubscribed with the same handler and name.
+        /// </summary>
+        public void SubscribeToPropertyChanged(EventHandler<PropertyChangedEventArgs> handler, string propertyName)
+        {
+            PropertyChangedEventHandler subscription = (sender, e) =>
+            {
+                if (e.PropertyName == propertyName)
+                {
+                    handler(sender, e);
+                }
+            };
+            UnsubscribeFromPropertyChanged(handler, propertyName);
+            propertySubscriptions[(handler, propertyName)] = subscription;
+            PropertyChanged += subscription;
+        }
+
+        public void UnsubscribeFromPropertyChanged(EventHandler<PropertyChangedEventArgs> handler, string propertyName)
+        {
+            if (propertySubscriptions.Remove((handler, propertyName), out var subscription))
+            {
+                PropertyChanged -= subscription;
+            }
+        }
+
         protected override void OnDisposeManagedResources()
         {
+            Disposed?.Invoke(this, EventArgs.Empty);
             Disposables.Dispose();
             base.OnDisposeManagedResources();
         }

@@ -44,5 +44,25 @@ namespace ZenteRix.Api.Presentation.ViewModels
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
+
+        /// <summary>
+        /// As the named form, with event args kept by the caller (no new args for each change).
+        /// </summary>
+        protected bool SetProperty<TValue>(ref TValue field, TValue value, PropertyChangedEventArgs propertyChangedEventArgs)
+        {
+            if (EqualityComparer<TValue>.Default.Equals(field, value))
+            {
+                return false;
+            }
+
+            field = value;
+            OnPropertyChanged(propertyChangedEventArgs);
+            return true;
+        }
+
+        protected void OnPropertyChanged(PropertyChangedEventArgs propertyChangedEventArgs)
+        {
+            PropertyChanged?.Invoke(this, propertyChangedEventArgs);
+        }
     }
 }

@@ -9,5 +9,10 @@ namespace ZenteRix.Api.AxisMapping
         /// The narrowest range (in the axis' units) a display may zoom to.
         /// </summary>
         double GetMinRangeAllowed();
+
+        /// <summary>
+        /// The axis value at the time in the set's primary composite session, less the value at the start of its lap.
+        /// </summary>
+        double GetValueIntoLapOf(long timestamp);
     }
 }

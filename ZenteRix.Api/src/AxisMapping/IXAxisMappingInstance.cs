@@ -12,6 +12,31 @@ namespace ZenteRix.Api.AxisMapping
 
         string DisplayUnits { get; }
 
+        /// <summary>
+        /// Whether the mapping reads parameters (the time axis reads none).
+        /// </summary>
+        bool HasParameterInputs { get; }
+
+        /// <summary>
+        /// Raised when the mapping was set up again (its configuration changed): values read before may differ now.
+        /// </summary>
+        event System.EventHandler MappingSetupComplete;
+
+        /// <summary>
+        /// The axis as the displays zoom over it.
+        /// </summary>
+        IGenericAxisAdapter GetAxis();
+
+        /// <summary>
+        /// The axis value at the start of the lap (by index) of the set's primary composite session.
+        /// </summary>
+        double GetLapXAxisStartValue(int lapIndex);
+
+        /// <summary>
+        /// The axis values spanned by moving on from the time by the movement (ns) in the composite session.
+        /// </summary>
+        double GetValueFromRelativeMovement(ICompositeSessionController compositeSessionController, long time, long movement);
+
         double GetAbsoluteAxisValueIntoSessionAtTimestamp(ICompositeSessionController compositeSessionController, long timestamp);
 
         /// <summary>

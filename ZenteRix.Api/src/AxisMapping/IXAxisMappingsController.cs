@@ -19,7 +19,7 @@ namespace ZenteRix.Api.AxisMapping
         /// <summary>
         /// The mappings of the workbook, the default one first.
         /// </summary>
-        IEnumerable<IXAxisMappingAdapter> XAxisMappings { get; }
+        IReadOnlyList<IXAxisMappingAdapter> XAxisMappings { get; }
 
         /// <summary>
         /// The mapping after the one given in <see cref="XAxisMappings"/>, the first after the last; the first when the one

@@ -10,5 +10,10 @@ namespace ZenteRix.Api.Core
         string ParentIdentity { get; }
 
         string TypeName { get; }
+
+        /// <summary>
+        /// The identity of the item this one was copied from; null when it is no copy.
+        /// </summary>
+        string ClonedIdentity { get; }
     }
 }

@@ -15,6 +15,7 @@ namespace ZenteRix.Api.Core
             Identity = scopeIdentity.Identity;
             TypeName = scopeIdentity.TypeName;
             ParentIdentity = parentIdentity;
+            ClonedIdentity = scopeIdentity.ClonedIdentity;
         }
 
         public string Identity { get; }
@@ -22,6 +23,8 @@ namespace ZenteRix.Api.Core
         public string ParentIdentity { get; set; }
 
         public string TypeName { get; set; }
+
+        public string ClonedIdentity { get; set; }
 
         public override string ToString() => Identity;
     }

@@ -11,10 +11,20 @@ namespace ZenteRix.Api.Data
             End = end;
         }
 
+        public DataRange(long start, long end, int sampleCount)
+            : this(start, end)
+        {
+            SampleCount = sampleCount;
+        }
+
         public long Start { get; }
 
         public long End { get; }
 
         public long Length => End - Start;
+
+        public int SampleCount { get; }
+
+        public long SampleInterval => SampleCount > 1 ? Length / (SampleCount - 1) : 0;
     }
 }

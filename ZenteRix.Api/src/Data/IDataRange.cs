@@ -13,5 +13,15 @@ namespace ZenteRix.Api.Data
         /// End - Start.
         /// </summary>
         long Length { get; }
+
+        /// <summary>
+        /// The number of values read over the range, evenly spaced from Start to End; 0 when not given.
+        /// </summary>
+        int SampleCount { get; }
+
+        /// <summary>
+        /// The step between those values: Length / (SampleCount - 1); 0 for fewer than two.
+        /// </summary>
+        long SampleInterval { get; }
     }
 }

@@ -7,6 +7,11 @@ namespace ZenteRix.Api.Data
     /// </summary>
     public interface IInvalidateThrottle<in T> : IDisposable
     {
+        /// <summary>
+        /// True while posted values are taken (not paused).
+        /// </summary>
+        bool CanDoWork { get; }
+
         void Post(T value);
 
         void UpdateInterval(TimeSpan interval);

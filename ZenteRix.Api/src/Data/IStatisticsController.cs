@@ -17,12 +17,41 @@ namespace ZenteRix.Api.Data
         /// </summary>
         bool ShouldUpdate { get; set; }
 
-        void RegisterForStatistics(IList<IParameterController> parameterControllers, StatisticLevel statisticLevel);
+        void RegisterForStatistics(IEnumerable<IParameterController> parameterControllers, StatisticLevel statisticLevel);
 
         void UnregisterFromStatistics(IParameterController parameterController, StatisticLevel statisticLevel);
 
+        void UnregisterFromStatistics(IEnumerable<IParameterController> parameterControllers, StatisticLevel statisticLevel);
+
         void RefreshDataStatistics(ICompositeSessionController compositeSessionController, IDataRange dataRange,
             IEnumerable<IParameterSetController> parameterSetControllers, bool isLive);
+
+        /// <summary>
+        /// Reads, for each statistic level registered, the statistics of the registered parameter controllers of the
+        /// sets over the level's range in the composite session (the session, the lap under the cursor, the displayed
+        /// timebase, the reference cursor's range); each controller keeps them in its Statistics and raises
+        /// StatisticValuesChanged, then <see cref="StatisticsRequestCompleted"/> is raised. The x-axis mapping is given
+        /// in generic x-axis mode (null: time). A live session, forceRecalc or a newly loaded session read again even
+        /// when nothing else changed.
+        /// </summary>
+        void RefreshDataStatistics(ICompositeSessionController compositeSessionController, IXAxisMappingInstance xAxisMappingInstance,
+            IEnumerable<IParameterSetController> parameterSetControllers, bool isLive = false, bool forceRecalc = false, bool isSessionLoaded = false);
+
+        /// <summary>
+        /// The same, for one parameter set.
+        /// </summary>
+        void RefreshDataStatistics(ICompositeSessionController compositeSessionController, IXAxisMappingInstance xAxisMappingInstance,
+            IParameterSetController parameterSetController, bool isLive);
+
+        /// <summary>
+        /// Forgets the statistics read for the sets' parameter controllers, so that the next refresh reads them again.
+        /// </summary>
+        void ClearStatisticsRanges(IEnumerable<IParameterSetController> parameterSetControllers);
+
+        /// <summary>
+        /// The primary session's displayed timebase: the range of the Display level.
+        /// </summary>
+        void UpdatePrimarySessionTimebase(IDataRange timebase);
 
         /// <summary>
         /// Reads the statistics of each lap's parameter sets; each parameter controller gets its lap's through

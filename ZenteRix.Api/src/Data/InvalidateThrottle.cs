@@ -25,6 +25,17 @@ namespace ZenteRix.Api.Data
             timer = new Timer(_ => RunPending());
         }
 
+        public bool CanDoWork
+        {
+            get
+            {
+                lock (sync)
+                {
+                    return !paused;
+                }
+            }
+        }
+
         public void Post(T value)
         {
             lock (sync)

@@ -11,6 +11,11 @@ namespace ZenteRix.Api.Data
         /// <summary>
         /// The same as <see cref="Right"/> (later in time), under the name some callers use.
         /// </summary>
-        Forwards = Right
+        Forwards = Right,
+
+        /// <summary>
+        /// The same as <see cref="Right"/>, under the name some callers use.
+        /// </summary>
+        Forward = Right
     }
 }

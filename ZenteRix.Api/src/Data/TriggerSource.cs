@@ -10,6 +10,12 @@ namespace ZenteRix.Api.Data
         Default = 2,
         Start = 3,
         End = 4,
-        Unknown = 5
+        Unknown = 5,
+
+        /// <summary>
+        /// A lap the recorded data marked by default, not a trigger at the pit straight, pit lane, start or end
+        /// (the waveform display's name).
+        /// </summary>
+        Live = Default
     }
 }

@@ -19,5 +19,20 @@ namespace ZenteRix.Api.Extensions
 
             return toRemove.Count;
         }
+
+        /// <summary>
+        /// Inserts the item at the index, or adds it at the end when the index is past the end.
+        /// </summary>
+        public static void InsertOrAdd<T>(this IList<T> list, int index, T item)
+        {
+            if (index >= 0 && index < list.Count)
+            {
+                list.Insert(index, item);
+            }
+            else
+            {
+                list.Add(item);
+            }
+        }
     }
 }

@@ -33,5 +33,13 @@ namespace ZenteRix.Api.Extensions
         {
             return compositeSession.IsPrimary ? 0 : offset;
         }
+
+        /// <summary>
+        /// <see cref="OffsetFromPrimary(ICompositeSessionController, long)"/> of the session's default offset.
+        /// </summary>
+        public static long OffsetFromPrimary(this ICompositeSessionController compositeSession)
+        {
+            return compositeSession.OffsetFromPrimary(compositeSession.DefaultOffset);
+        }
     }
 }

@@ -11,5 +11,13 @@ namespace ZenteRix.Api.Extensions
         {
             return range != null && range.Start == start && range.End == end;
         }
+
+        /// <summary>
+        /// Whether the lap shares some time with the range (a lap with no end yet runs on).
+        /// </summary>
+        public static bool Overlaps(this IDataRange range, ILap lap)
+        {
+            return lap.StartTime <= range.End && (lap.EndTime ?? long.MaxValue) >= range.Start;
+        }
     }
 }

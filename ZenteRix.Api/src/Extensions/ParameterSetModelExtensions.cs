@@ -35,5 +35,16 @@ namespace ZenteRix.Api.Extensions
                 }
             }
         }
+
+        /// <summary>
+        /// Adds the parameter sets of the parameters with the identifiers, as <see cref="AddParameters(IEnumerable{ParameterSetModel},ISessionService,ICompositeSessionContainerController,IParameterSetProvider,int)"/>.
+        /// </summary>
+        public static void AddParameters(this IEnumerable<string> parameterIdentifiers, ISessionService sessionService,
+            ICompositeSessionContainerController compositeSessionContainerController, IParameterSetProvider parameterSetProvider,
+            int position = -1)
+        {
+            parameterIdentifiers.Select(i => new ParameterSetModel { Identifier = i })
+                .AddParameters(sessionService, compositeSessionContainerController, parameterSetProvider, position);
+        }
     }
 }

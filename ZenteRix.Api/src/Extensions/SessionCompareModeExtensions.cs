@@ -22,6 +22,14 @@ namespace ZenteRix.Api.Extensions
         }
 
         /// <summary>
+        /// True for the modes that lay a session against the primary by time over the whole session, not lap by lap.
+        /// </summary>
+        public static bool IsWholeSessionMode(this SessionCompareMode mode)
+        {
+            return mode == SessionCompareMode.None || mode == SessionCompareMode.TimeBased || mode == SessionCompareMode.Global;
+        }
+
+        /// <summary>
         /// The modes a set of the timeline can be put in (whatever the mode is now).
         /// </summary>
         public static IList<SessionCompareMode> ToList(this SessionCompareMode mode)

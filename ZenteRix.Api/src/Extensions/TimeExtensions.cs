@@ -24,6 +24,14 @@ namespace ZenteRix.Api.Extensions
             return ((long)(timeOfDay.Ticks * 100)).ToTimeString(decimals);
         }
 
+        /// <summary>
+        /// The calendar date (short date of the current culture) the nanoseconds from the session's epoch fall on.
+        /// </summary>
+        public static string ToDateTimeString(this double nanoseconds, DateTime sessionEpoch)
+        {
+            return sessionEpoch.AddTicks((long)(nanoseconds / 100)).ToString("d", CultureInfo.CurrentCulture);
+        }
+
         public static string ToTimeString(this long nanoseconds, int decimals = 3)
         {
             var span = TimeSpan.FromTicks(Math.Abs(nanoseconds) / 100);

@@ -13,6 +13,11 @@ namespace ZenteRix.Api.Model
         public List<RecorderMappingModel> RecorderMappings { get; set; } = new List<RecorderMappingModel>();
 
         /// <summary>
+        /// The set's composite sessions as the workbook keeps them.
+        /// </summary>
+        public List<CompositeSessionModel> CompositeSessions { get; set; } = new List<CompositeSessionModel>();
+
+        /// <summary>
         /// The set's number (0: the next free number).
         /// </summary>
         public int SetNumber { get; set; }

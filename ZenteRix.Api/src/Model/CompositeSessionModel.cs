@@ -13,6 +13,16 @@ namespace ZenteRix.Api.Model
         public List<SessionModel> Sessions { get; } = new List<SessionModel>();
 
         /// <summary>
+        /// The composite session's identifier (as its controller gives it).
+        /// </summary>
+        public string Identifier { get; set; }
+
+        /// <summary>
+        /// The composite session's place in its set.
+        /// </summary>
+        public int Index { get; set; }
+
+        /// <summary>
         /// The compare mode the composite session was put in (kept with the workbook).
         /// </summary>
         public Data.Sessions.SessionCompareMode SessionCompareMode { get; set; }

@@ -14,6 +14,11 @@ namespace ZenteRix.Api.Model
         /// </summary>
         public Guid Guid { get; set; } = Guid.NewGuid();
 
+        /// <summary>
+        /// The name of the value that holds the identity of the display a copy was made from.
+        /// </summary>
+        public const string ClonedIdentityName = "ClonedIdentity";
+
         public string DisplayType { get; set; }
 
         public int CompositeSessionContainerSetNumber { get; set; }
@@ -21,9 +26,14 @@ namespace ZenteRix.Api.Model
         public bool IsLockedToCurrentAssociation { get; set; }
 
         /// <summary>
-        /// Whether the display is the selected (active) one.
+        /// The display is the active one (<see cref="DisplayContainer.IsSelected"/>).
         /// </summary>
-        public bool IsSelected { get; set; }
+        public bool IsActive => IsSelected;
+
+        /// <summary>
+        /// The models of the parameter sets the display shows, in order.
+        /// </summary>
+        public List<ParameterSetModel> ParameterSets { get; set; } = new List<ParameterSetModel>();
 
         /// <summary>
         /// A copy under new identities (this display's and its displays'), with the given parent.
@@ -41,6 +51,8 @@ namespace ZenteRix.Api.Model
                 IsLockedToCurrentAssociation = IsLockedToCurrentAssociation
             };
             CopyValuesTo(clone);
+            // The copy keeps the settings (event filters, ...) stored under the original's identity.
+            clone.SetValue(ClonedIdentityName, Identity);
             clone.Displays = Displays.Select(d => d.Clone(clone.Identity)).ToList();
             return clone;
         }

@@ -9,11 +9,13 @@ namespace ZenteRix.Api.Model
     {
         public string Identity { get; set; }
 
-        public string ParentIdentity { get; set; }
-
-
         public string SerializedLayout { get; set; }
 
         public List<Display> Displays { get; set; } = new List<Display>();
+
+        /// <summary>
+        /// Whether the display is the selected (active) one.
+        /// </summary>
+        public bool IsSelected { get; set; }
     }
 }

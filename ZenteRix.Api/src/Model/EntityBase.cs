@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 
 namespace ZenteRix.Api.Model
@@ -12,6 +13,11 @@ namespace ZenteRix.Api.Model
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
         /// <summary>
+        /// The identity of the item this one belongs to (a display's page, a set's display, ...).
+        /// </summary>
+        public string ParentIdentity { get; set; }
+
+        /// <summary>
         /// The named values, as the workbook serializer writes and reads them.
         /// </summary>
         public IDictionary<string, object> Values => values;
@@ -21,9 +27,19 @@ namespace ZenteRix.Api.Model
         /// </summary>
         public IEnumerable<ModelProperty> Properties => values.Select(v => new ModelProperty(v.Key, v.Value)).ToList();
 
+        /// <summary>
+        /// Raised when <see cref="SetValue{T}"/> changes a value, with the value's name.
+        /// </summary>
+        public event PropertyChangedEventHandler PropertyChanged;
+
         public void SetValue<T>(string name, T value)
         {
+            var changed = !values.TryGetValue(name, out var old) || !Equals(old, value);
             values[name] = value;
+            if (changed)
+            {
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
+            }
         }
 
         /// <summary>

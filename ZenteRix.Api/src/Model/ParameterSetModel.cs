@@ -13,9 +13,11 @@ namespace ZenteRix.Api.Model
         public string Identifier { get; set; }
 
         /// <summary>
-        /// The identity of the display the set belongs to.
+        /// The parameter's name and application group (the parts of <see cref="Identifier"/>).
         /// </summary>
-        public string ParentIdentity { get; set; }
+        public string Name { get; set; }
+
+        public string ApplicationName { get; set; }
 
         /// <summary>
         /// The models of the set's parameters (one a session of the set).

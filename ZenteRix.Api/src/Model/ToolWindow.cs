@@ -12,9 +12,6 @@ namespace ZenteRix.Api.Model
 
         public string Identity { get; set; }
 
-        public string ParentIdentity { get; set; }
-
-
         public int Width { get; set; }
 
         public Position DockPosition { get; set; }

@@ -13,9 +13,6 @@ namespace ZenteRix.Api.Model
 
         public string Identity { get; set; }
 
-        public string ParentIdentity { get; set; }
-
-
         public string Filename { get; set; }
 
         public string FilePath { get; set; }

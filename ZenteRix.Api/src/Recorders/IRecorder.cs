@@ -60,6 +60,11 @@ namespace ZenteRix.Api.Recorders
 
         string SessionIdentifierText { get; set; }
 
+        /// <summary>
+        /// The key of the session the recorder records into.
+        /// </summary>
+        SELNEVO.Core.SessionKey SessionKey { get; }
+
         bool Enabled { get; }
 
         bool IsInitialised { get; }

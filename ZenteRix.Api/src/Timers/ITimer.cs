@@ -10,5 +10,10 @@ namespace ZenteRix.Api.Timers
         event EventHandler<TimerEventArgs> Elapsed;
 
         bool Enabled { get; set; }
+
+        /// <summary>
+        /// Nanoseconds between two <see cref="Elapsed"/>; a new interval applies from now on.
+        /// </summary>
+        long Interval { get; set; }
     }
 }

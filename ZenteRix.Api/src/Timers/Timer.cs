@@ -9,7 +9,7 @@ namespace ZenteRix.Api.Timers
     /// </summary>
     internal sealed class Timer : ITimer
     {
-        private readonly TimeSpan interval;
+        private TimeSpan interval;
         private readonly System.Threading.Timer timer;
         private bool enabled;
 
@@ -29,6 +29,16 @@ namespace ZenteRix.Api.Timers
             {
                 enabled = value;
                 timer.Change(value ? interval : Timeout.InfiniteTimeSpan, value ? interval : Timeout.InfiniteTimeSpan);
+            }
+        }
+
+        public long Interval
+        {
+            get => interval.Ticks * 100;
+            set
+            {
+                interval = TimeSpan.FromTicks(value / 100);
+                Enabled = enabled;
             }
         }
 

@@ -10,7 +10,7 @@ namespace ZenteRix.Api.Work
     {
         void AddProcessor(Guid processorId, Action<IProcessorContext> handler,
             Func<IProcessorContext, ProcessorFilterResult> filter = null, Action completed = null,
-            ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive);
+            ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive, IWorkThrottler throttler = null);
 
         void AddProcessor<T>(Guid processorId, Action<IProcessorContext, T> handler,
             Func<IProcessorContext, T, ProcessorFilterResult> filter = null, Action completed = null,

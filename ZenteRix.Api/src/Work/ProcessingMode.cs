@@ -36,6 +36,12 @@ namespace ZenteRix.Api.Work
         /// <summary>
         /// Each item is handed to its processor as soon as it is queued, without waiting for the next processing.
         /// </summary>
-        Immediately
+        Immediately,
+
+        /// <summary>
+        /// In order, as <see cref="Normal"/>, but each item runs on the task pool rather than on the queue's own
+        /// scheduler.
+        /// </summary>
+        TaskPool
     }
 }

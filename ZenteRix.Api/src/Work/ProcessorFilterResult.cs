@@ -29,6 +29,10 @@ namespace ZenteRix.Api.Work
         /// The same as <see cref="Discard"/> (the filter takes the item out), under the name some callers use.
         /// </summary>
         FilterAndDiscard = Discard,
+        /// <summary>
+        /// The same as <see cref="Discard"/> (the item is not processed), under the name some callers use.
+        /// </summary>
+        Cancel = Discard,
 
         /// <summary>
         /// Keep the item in the queue and offer it again on the next processing.

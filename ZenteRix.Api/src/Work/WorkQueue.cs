@@ -32,9 +32,9 @@ namespace ZenteRix.Api.Work
 
         public void AddProcessor(Guid processorId, Action<IProcessorContext> handler,
             Func<IProcessorContext, ProcessorFilterResult> filter = null, Action completed = null,
-            ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive)
+            ProcessingMode processingMode = ProcessingMode.Normal, ConcurrencyMode mode = ConcurrencyMode.Exclusive, IWorkThrottler throttler = null)
         {
-            Add(processorId, null, null, completed, processingMode, mode,
+            Add(processorId, null, throttler, completed, processingMode, mode,
                 (c, a) => Run(filter == null ? ProcessorFilterResult.Process : filter(c), () => handler(c)));
         }
 
@@ -343,6 +343,11 @@ namespace ZenteRix.Api.Work
             ProcessingMode processingMode, ConcurrencyMode concurrencyMode, Func<IProcessorContext, object[], ProcessorFilterResult> handle,
             bool isLongRunning = false)
         {
+            if (processingMode == ProcessingMode.TaskPool)
+            {
+                scheduler = TaskPoolScheduler.Default;
+            }
+
             processors[processorId] = new Processor(scheduler, throttler, completed, processingMode, concurrencyMode, handle, isLongRunning,
                 cancellation.Token);
         }

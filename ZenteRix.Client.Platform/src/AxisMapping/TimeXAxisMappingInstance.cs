@@ -1,3 +1,4 @@
+using System;
 using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Data;
 using ZenteRix.Api.Data.Sessions;
@@ -22,6 +23,28 @@ namespace ZenteRix.Client.Platform.AxisMapping
         public string MappingName => Name;
 
         public string DisplayUnits => null;
+
+        public bool HasParameterInputs => false;
+
+        /// <summary>
+        /// Never raised: the time axis has nothing to set up.
+        /// </summary>
+        public event EventHandler MappingSetupComplete;
+
+        public IGenericAxisAdapter GetAxis()
+        {
+            return new GenericAxisAdapter(this, compositeSessionContainerController);
+        }
+
+        public double GetLapXAxisStartValue(int lapIndex)
+        {
+            return compositeSessionContainerController.PrimaryCompositeSession.Laps[lapIndex].StartTime;
+        }
+
+        public double GetValueFromRelativeMovement(ICompositeSessionController compositeSessionController, long time, long movement)
+        {
+            return movement;
+        }
 
         public double GetAbsoluteAxisValueIntoSessionAtTimestamp(ICompositeSessionController compositeSessionController, long timestamp)
         {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZenteRix.Api.AxisMapping;
@@ -25,6 +26,28 @@ namespace ZenteRix.Client.Platform.AxisMapping
             this.mapping = mapping;
             this.compositeSessionContainerController = compositeSessionContainerController;
             this.pdaService = pdaService;
+            mapping.ConfigurationChanged += (sender, e) => MappingSetupComplete?.Invoke(this, EventArgs.Empty);
+        }
+
+        public event EventHandler MappingSetupComplete;
+
+        public bool HasParameterInputs => mapping.ParameterInputs.Count > 0;
+
+        public IGenericAxisAdapter GetAxis()
+        {
+            return new GenericAxisAdapter(this, compositeSessionContainerController);
+        }
+
+        public double GetLapXAxisStartValue(int lapIndex)
+        {
+            var primary = compositeSessionContainerController.PrimaryCompositeSession;
+            return GetAbsoluteAxisValueIntoSessionAtTimestamp(primary, primary.Laps[lapIndex].StartTime);
+        }
+
+        public double GetValueFromRelativeMovement(ICompositeSessionController compositeSessionController, long time, long movement)
+        {
+            var output = Map(compositeSessionController, compositeSessionController.EndTime);
+            return output == null ? double.NaN : ValueAt(output, time + movement) - ValueAt(output, time);
         }
 
         public string MappingName { get; }

@@ -42,7 +42,7 @@ namespace ZenteRix.Client.Platform.AxisMapping
         /// <summary>
         /// The time axis first, then the workbook's mappings.
         /// </summary>
-        public IEnumerable<IXAxisMappingAdapter> XAxisMappings
+        public IReadOnlyList<IXAxisMappingAdapter> XAxisMappings
         {
             get
             {

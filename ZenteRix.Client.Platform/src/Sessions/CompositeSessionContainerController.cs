@@ -20,7 +20,9 @@ namespace ZenteRix.Client.Platform.Sessions
     {
         private readonly List<ICompositeSessionController> compositeSessions = new List<ICompositeSessionController>();
         private PanningState pannerState = PanningState.NotPanning;
+        private double pannerRate = 1;
         private string alias;
+        private AtlasColor setColor;
         private bool isOnTimeline;
 
         public CompositeSessionContainerController(int setNumber)
@@ -29,7 +31,7 @@ namespace ZenteRix.Client.Platform.Sessions
             CompositeSessionContainerModel = new ZenteRix.Api.Model.CompositeSessionContainerModel { SetNumber = setNumber };
             InstanceIdentifier = new CompositeSessionContainerIdentifier(Guid.NewGuid());
             Key = CompositeSessionContainerKey.NewKey();
-            SetColor = AtlasColors.AtlasSystemColours[(setNumber - 1) % AtlasColors.AtlasSystemColours.Length];
+            setColor = AtlasColors.AtlasSystemColours[(setNumber - 1) % AtlasColors.AtlasSystemColours.Length];
         }
 
         public event EventHandler<ValueChangedEventArgs<AtlasColor>> SetColorChanged;
@@ -119,7 +121,23 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public bool IsAssociatedToDisplays { get; set; }
 
-        public AtlasColor SetColor { get; }
+        public AtlasColor SetColor
+        {
+            get => setColor;
+            set
+            {
+                if (setColor == value)
+                {
+                    return;
+                }
+
+                var oldColor = setColor;
+                setColor = value;
+                SetColorChanged?.Invoke(this, new ValueChangedEventArgs<AtlasColor>(oldColor, value));
+            }
+        }
+
+        public string SetFlag => SetNumber.ToString(System.Globalization.CultureInfo.InvariantCulture);
 
         public IReadOnlyList<ICompositeSessionController> CompositeSessions
         {
@@ -332,6 +350,22 @@ namespace ZenteRix.Client.Platform.Sessions
             PannerStateChanged?.Invoke(this, new ZenteRix.Api.Data.Panning.PannerStateChangedEventArgs(pannerState));
         }
 
+        public void PlayPanner(ZenteRix.Api.AxisMapping.IXAxisMappingInstance xAxisMappingInstance)
+        {
+            PlayPanner();
+        }
+
+        public void PlayPanner(double rate, ZenteRix.Api.AxisMapping.IXAxisMappingInstance xAxisMappingInstance)
+        {
+            pannerRate = rate;
+            PlayPanner();
+        }
+
+        public double PannerRate()
+        {
+            return pannerRate;
+        }
+
         public void PausePanner()
         {
             pannerState = PanningState.Paused;
@@ -366,6 +400,7 @@ namespace ZenteRix.Client.Platform.Sessions
 
             compositeSession.SessionCompareMode = sessionCompareMode;
             compositeSession.CompareLapSessionKey = sessionKey;
+            compositeSession.CompareLapId = lapId;
             compositeSession.CompareLapNumber = compositeSession.GetLap(lapId, sessionKey)?.Number ?? 0;
             CompositeSessionCompareModeChanged?.Invoke(this, new SessionCompareModeArgs(compositeSession.InstanceIdentifier));
         }

@@ -19,6 +19,7 @@ using ILap = ZenteRix.Api.Data.ILap;
 using SessionState = ZenteRix.Api.Data.Sessions.SessionState;
 using ErrorData = ZenteRix.Api.Data.Errors.ErrorData;
 using ZenteRix.Api.Data.Errors.Interfaces;
+using ZenteRix.Api.Extensions;
 using ZenteRix.Api.Data.Events.Interfaces;
 using SessionCompareMode = ZenteRix.Api.Data.Sessions.SessionCompareMode;
 using CompositeSessionMode = ZenteRix.Api.Data.Sessions.CompositeSessionMode;
@@ -171,6 +172,33 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public SessionKey CompareLapSessionKey { get; internal set; }
 
+        public int CompareLapId { get; internal set; }
+
+        public long DefaultOffset
+        {
+            get
+            {
+                if (IsPrimary || !SessionCompareMode.IsLapMode())
+                {
+                    return 0;
+                }
+
+                var compareLap = GetLap(CompareLapId, CompareLapSessionKey);
+                var primaryLap = Container?.PrimaryCompositeSession?.GetLapUnderCurrentPoint();
+                return compareLap == null || primaryLap == null ? 0 : compareLap.StartTime - primaryLap.StartTime;
+            }
+        }
+
+        public bool RainbowModeEnabled { get; set; }
+
+        public bool TraceVisibility { get; set; } = true;
+
+        public IEnumerable<ILap> GetLapsForCurrentTimebase()
+        {
+            var timebase = Timebase;
+            return Laps.Where(l => l.StartTime < timebase.End && (l.EndTime ?? EndTime) > timebase.Start);
+        }
+
         public string SetAlias => Container?.Alias ?? string.Empty;
 
         public ZenteRix.Api.Data.Sessions.ISessionSummary SessionSummary => PrimarySession?.SessionSummary;
@@ -192,7 +220,12 @@ namespace ZenteRix.Client.Platform.Sessions
         {
             get
             {
-                var model = new CompositeSessionModel { SessionCompareMode = SessionCompareMode };
+                var model = new CompositeSessionModel
+                {
+                    SessionCompareMode = SessionCompareMode,
+                    Identifier = Identifier,
+                    Index = Container?.CompositeSessions.ToList().IndexOf(this) ?? 0
+                };
                 model.Sessions.AddRange(Sessions.Select(s => new SessionModel { Key = s.Key }));
                 return model;
             }

@@ -1,3 +1,4 @@
+using System;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Extensions;
@@ -7,6 +8,7 @@ namespace ZenteRix.Client.Platform.Sessions
 {
     /// <summary>
     /// Shows the progress (percent) of reading session summaries on the status bar; the status is ready again at 100.
+    /// The stages reported are passed on to <see cref="StatusUpdate"/>.
     /// </summary>
     public sealed class ProgressSessionProcessingStatusUpdate : IProgressSessionProcessingStatusUpdate
     {
@@ -15,6 +17,13 @@ namespace ZenteRix.Client.Platform.Sessions
         public ProgressSessionProcessingStatusUpdate(ISignalBus signalBus)
         {
             this.signalBus = signalBus;
+        }
+
+        public event EventHandler<ProgressSessionProcessingStatusUpdateEventArgs> StatusUpdate;
+
+        public void Report(SessionProcessingStatus status, int numberOfFilesProcessed, int numberOfFilesToProcess)
+        {
+            StatusUpdate?.Invoke(this, new ProgressSessionProcessingStatusUpdateEventArgs(status, numberOfFilesProcessed, numberOfFilesToProcess));
         }
 
         public void Report(double value)

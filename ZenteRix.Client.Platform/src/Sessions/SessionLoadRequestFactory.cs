@@ -8,9 +8,11 @@ namespace ZenteRix.Client.Platform.Sessions
     public sealed class SessionLoadRequestFactory : ISessionLoadRequestFactory
     {
         public ISessionLoadRequest Create(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier, CompositeSessionIdentifier compositeSessionIdentifier,
-            ISessionSummary sessionSummary, ISessionLoadRequestContext context, SessionLoadStrategy loadStrategy, Guid requestGroupIdentifier = default)
+            ISessionSummary sessionSummary, ISessionLoadRequestContext context, SessionLoadStrategy loadStrategy, Guid requestGroupIdentifier = default,
+            IRecorderMappingInfo recorderMappingInfo = null)
         {
-            return new SessionLoadRequest(compositeSessionContainerIdentifier, compositeSessionIdentifier, sessionSummary, context, loadStrategy, requestGroupIdentifier);
+            return new SessionLoadRequest(compositeSessionContainerIdentifier, compositeSessionIdentifier, sessionSummary, context, loadStrategy, requestGroupIdentifier,
+                recorderMappingInfo);
         }
     }
 }

@@ -45,6 +45,14 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public event EventHandler<CompositeSessionRemovedEventArgs> CompositeSessionUnloaded;
 
+        public event EventHandler<IdentifierEventArgs<ISessionUnloadRequest>> SessionRemoved;
+
+        /// <summary>
+        /// The loads here name their set by identifier and announce themselves with <see cref="SessionLoading"/>; no load
+        /// processes an append target of a set named by number: not raised.
+        /// </summary>
+        public event EventHandler<LoadSessionSummaryEventArgs> AppendTargetSessionProcessed;
+
         public event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionUnloading;
 
         public event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionColorChanged;
@@ -156,10 +164,10 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public bool QueueSessionLoadRequest(ISessionLoadRequest sessionLoadRequest, IList<string> viewTypes)
         {
-            var container = FindContainer(sessionLoadRequest.CompositeSessionContainerIdentifier);
+            var container = FindContainer(sessionLoadRequest.CompositeSessionContainerInstanceIdentifier);
             if (container == null)
             {
-                logger.Warning($"Session load refused: there is no set {sessionLoadRequest.CompositeSessionContainerIdentifier}.");
+                logger.Warning($"Session load refused: there is no set {sessionLoadRequest.CompositeSessionContainerInstanceIdentifier}.");
                 return false;
             }
 
@@ -182,6 +190,12 @@ namespace ZenteRix.Client.Platform.Sessions
             {
                 logger.Warning("Session unload refused: the set holds no such session.");
                 return false;
+            }
+
+            if (sessionUnloadRequest.SessionInstanceIdentifier != SessionIdentifier.Empty && compositeSession.SessionControllers.Count > 1)
+            {
+                Enqueue(() => RemoveSession(container, compositeSession, sessionUnloadRequest));
+                return true;
             }
 
             Enqueue(() => Unload(container, compositeSession));
@@ -315,10 +329,13 @@ namespace ZenteRix.Client.Platform.Sessions
         /// <summary>
         /// Loads the session and its associated sessions into a composite session of the set: an overlaid load joins
         /// the set's last composite session, a load for a composite session the set holds joins that one, any other
-        /// load makes a new composite session.
+        /// load makes a new composite session. <see cref="SessionLoading"/> is sent as the load begins (for a request
+        /// without a summary, once the file's first session is found), then <see cref="SessionLoaded"/>, or
+        /// <see cref="SessionLoadError"/> when it fails.
         /// </summary>
         private void Load(CompositeSessionContainerController container, ISessionLoadRequest request)
         {
+            ICompositeSessionController existing = null;
             try
             {
                 Core.Initialize();
@@ -326,17 +343,27 @@ namespace ZenteRix.Client.Platform.Sessions
                 var connectionString = request.Context is FileSessionLoadRequestContext file
                     ? SqlRaceConnections.ForFile(file.FilePath)
                     : ((DatabaseSessionLoadRequestContext)request.Context).ConnectionString;
-                var summary = request.SessionSummary ?? FirstSessionOf(connectionString);
+                if (request.SessionSummary == null)
+                {
+                    request = new SessionLoadRequest(request.CompositeSessionContainerInstanceIdentifier, request.CompositeSessionInstanceIdentifier,
+                        FirstSessionOf(connectionString), request.Context, request.LoadStrategy, request.AppendBatchIdentifier, request.RecorderMappingInfo)
+                    {
+                        ClearContainer = request.ClearContainer
+                    };
+                }
+
+                var summary = request.SessionSummary;
+                signalBus.Send(new SessionLoading(request));
                 if (request.ClearContainer)
                 {
                     UnloadSessionsOf(container);
                 }
 
-                var existing = (request.LoadStrategy & SessionLoadStrategy.Overlay) != 0
+                existing = (request.LoadStrategy & SessionLoadStrategy.Overlay) != 0
                     ? container.CompositeSessions.LastOrDefault()
-                    : container.CompositeSessions.FirstOrDefault(s => s.InstanceIdentifier == request.CompositeSessionIdentifier);
+                    : container.CompositeSessions.FirstOrDefault(s => s.InstanceIdentifier == request.CompositeSessionInstanceIdentifier);
                 var compositeSession = existing as CompositeSessionController ?? new CompositeSessionController(
-                    request.CompositeSessionIdentifier == CompositeSessionIdentifier.Empty ? new CompositeSessionIdentifier(Guid.NewGuid()) : request.CompositeSessionIdentifier,
+                    request.CompositeSessionInstanceIdentifier == CompositeSessionIdentifier.Empty ? new CompositeSessionIdentifier(Guid.NewGuid()) : request.CompositeSessionInstanceIdentifier,
                     container.InstanceIdentifier,
                     AtlasColors.AtlasSystemColours[container.CompositeSessions.Count % AtlasColors.AtlasSystemColours.Length]);
 
@@ -353,6 +380,7 @@ namespace ZenteRix.Client.Platform.Sessions
                 if (existing != null)
                 {
                     CompositeSessionParametersChanged?.Invoke(this, new CompositeSessionControllerEventArgs(container, compositeSession));
+                    signalBus.Send(new SessionLoaded(new SessionLoadedData(container, compositeSession, request)));
                     return;
                 }
 
@@ -367,11 +395,12 @@ namespace ZenteRix.Client.Platform.Sessions
                     SetPrimaryCompositeSession(container.InstanceIdentifier, compositeSession.InstanceIdentifier);
                 }
 
-                signalBus.Send(new SessionLoaded(new SessionLoadedData(container)));
+                signalBus.Send(new SessionLoaded(new SessionLoadedData(container, compositeSession, request)));
             }
             catch (Exception ex)
             {
                 logger.Error("Session load failed", ex);
+                signalBus.Send(new SessionLoadError(new SessionLoadedData(container, existing, request)));
             }
         }
 
@@ -447,7 +476,26 @@ namespace ZenteRix.Client.Platform.Sessions
             CompositeSessionUnloaded?.Invoke(this, new CompositeSessionRemovedEventArgs(container.InstanceIdentifier, compositeSession.InstanceIdentifier, compositeSession.Key));
             CompositeSessionContainerCollectionChanged?.Invoke(this,
                 new ContainerCompositeSessionCollectionChangedEventArgs(container.InstanceIdentifier, SessionCollectionChangedState.Removed));
-            signalBus.Send(new SessionUnloaded(new SessionUnloadedData(compositeSession.Key)));
+            signalBus.Send(new SessionUnloaded(new SessionUnloadedData(compositeSession.Key, container.InstanceIdentifier, compositeSession.InstanceIdentifier,
+                SessionIdentifier.Empty)));
+        }
+
+        /// <summary>
+        /// Removes the one session the request names from its composite session (<see cref="SessionRemoved"/>, then
+        /// <see cref="SessionUnloaded"/> for that session).
+        /// </summary>
+        private void RemoveSession(CompositeSessionContainerController container, ICompositeSessionController compositeSession, ISessionUnloadRequest request)
+        {
+            var session = compositeSession.SessionControllers.FirstOrDefault(s => s.InstanceIdentifier == request.SessionInstanceIdentifier.Value);
+            if (session == null || !((CompositeSessionController)compositeSession).RemoveSession(session.Key))
+            {
+                return;
+            }
+
+            SessionRemoved?.Invoke(this, new IdentifierEventArgs<ISessionUnloadRequest>(request));
+            CompositeSessionParametersChanged?.Invoke(this, new CompositeSessionControllerEventArgs(container, compositeSession));
+            signalBus.Send(new SessionUnloaded(new SessionUnloadedData(compositeSession.Key, container.InstanceIdentifier, compositeSession.InstanceIdentifier,
+                request.SessionInstanceIdentifier)));
         }
 
         public event EventHandler<LiveSessionSummaryEventArgs> LiveSessionUpdated;

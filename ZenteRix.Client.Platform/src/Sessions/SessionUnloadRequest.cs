@@ -7,8 +7,9 @@ namespace ZenteRix.Client.Platform.Sessions
     public sealed class SessionUnloadRequest : ISessionUnloadRequest
     {
         public SessionUnloadRequest(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier, CompositeSessionContainerKey compositeSessionContainerKey,
-            CompositeSessionIdentifier compositeSessionIdentifier, CompositeSessionKey compositeSessionKey)
+            CompositeSessionIdentifier compositeSessionIdentifier, CompositeSessionKey compositeSessionKey, SessionIdentifier sessionInstanceIdentifier = default)
         {
+            SessionInstanceIdentifier = sessionInstanceIdentifier;
             CompositeSessionContainerIdentifier = compositeSessionContainerIdentifier;
             CompositeSessionContainerKey = compositeSessionContainerKey;
             CompositeSessionIdentifier = compositeSessionIdentifier;
@@ -22,5 +23,7 @@ namespace ZenteRix.Client.Platform.Sessions
         public CompositeSessionIdentifier CompositeSessionIdentifier { get; }
 
         public CompositeSessionKey CompositeSessionKey { get; }
+
+        public SessionIdentifier SessionInstanceIdentifier { get; }
     }
 }

@@ -8,9 +8,10 @@ namespace ZenteRix.Client.Platform.Sessions
     public sealed class SessionUnloadRequestFactory : ISessionUnloadRequestFactory
     {
         public ISessionUnloadRequest Create(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier, CompositeSessionContainerKey compositeSessionContainerKey,
-            CompositeSessionIdentifier compositeSessionIdentifier, CompositeSessionKey compositeSessionKey)
+            CompositeSessionIdentifier compositeSessionIdentifier, CompositeSessionKey compositeSessionKey, SessionIdentifier sessionInstanceIdentifier = default)
         {
-            return new SessionUnloadRequest(compositeSessionContainerIdentifier, compositeSessionContainerKey, compositeSessionIdentifier, compositeSessionKey);
+            return new SessionUnloadRequest(compositeSessionContainerIdentifier, compositeSessionContainerKey, compositeSessionIdentifier, compositeSessionKey,
+                sessionInstanceIdentifier);
         }
     }
 }

@@ -81,6 +81,7 @@ namespace ZenteRix.Client.Platform.Sessions
                         .Select(s => new SqlRaceSessionSummary(s, connectionString, filePaths[i]))
                         .Where(s => matches == null || matches(s)));
                     progress?.Report(100.0 * (i + 1) / filePaths.Count);
+                    progress?.Report(SessionProcessingStatus.ProcessingNewSession, i + 1, filePaths.Count);
                 }
 
                 return summaries;

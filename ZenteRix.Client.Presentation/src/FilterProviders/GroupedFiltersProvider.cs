@@ -118,7 +118,7 @@ namespace ZenteRix.Client.Presentation.FilterProviders
         /// <summary>
         /// The ids are left out of their groups (a group that leaves out all of its ids already does).
         /// </summary>
-        public void MaskIds(string filterId, Dictionary<string, ISet<string>> groupIdsToMask)
+        public void MaskIds(string filterId, IReadOnlyDictionary<string, ISet<string>> groupIdsToMask)
         {
             ChangeFiltersInUse(filterId, filters =>
             {
@@ -140,7 +140,7 @@ namespace ZenteRix.Client.Presentation.FilterProviders
         /// The ids are shown again; a group that no longer leaves out any id is dropped (kept empty, it would leave out
         /// all of them).
         /// </summary>
-        public void UnmaskIds(string filterId, Dictionary<string, ISet<string>> groupIdsToUnmask)
+        public void UnmaskIds(string filterId, IReadOnlyDictionary<string, ISet<string>> groupIdsToUnmask)
         {
             ChangeFiltersInUse(filterId, filters =>
             {

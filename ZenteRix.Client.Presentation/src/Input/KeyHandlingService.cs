@@ -42,13 +42,18 @@ namespace ZenteRix.Client.Presentation.Input
 
         public void RegisterSingleDisplayKeyInputHandler(Guid commandId, EventHandler<KeyInputInfo> handler)
         {
+            RegisterSingleDisplayKeyInputHandler(commandId, handler, false);
+        }
+
+        public void RegisterSingleDisplayKeyInputHandler(Guid commandId, EventHandler<KeyInputInfo> handler, bool isGlobal)
+        {
             RegisterKeyInputHandler(commandId, (sender, keyInputInfo) =>
             {
                 if (keyInputInfo.ViewModelId == ViewModelId)
                 {
                     handler(sender, keyInputInfo);
                 }
-            });
+            }, isGlobal);
         }
 
         public void Dispose()

@@ -33,6 +33,8 @@ namespace ZenteRix.Platform.Presentation.Wpf.Properties
 
         public static string PropertyCategoryGeneral => ResourceManager.GetString("PropertyCategoryGeneral", Culture);
 
+        public static string PropertyCategoryTrace => ResourceManager.GetString("PropertyCategoryTrace", Culture);
+
         public static string PropertyCategoryLimits => ResourceManager.GetString("PropertyCategoryLimits", Culture);
 
         public static string PropertyCategoryPostProcessing => ResourceManager.GetString("PropertyCategoryPostProcessing", Culture);

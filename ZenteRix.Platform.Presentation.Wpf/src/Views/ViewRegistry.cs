@@ -3,17 +3,25 @@ using System.Collections.Concurrent;
 using System.Windows;
 using ZenteRix.Api.Presentation.Views;
 using ZenteRix.Api.Presentation.Windows;
+using ZenteRix.Platform.Presentation.Wpf.Interfaces.UserControls;
+using ZenteRix.Platform.Presentation.Wpf.Properties;
 
 namespace ZenteRix.Platform.Presentation.Wpf.Views
 {
     /// <summary>
     /// <see cref="IViewRegistry"/>: views by name (a later registration under a name replaces the earlier one)
-    /// and the host window, which owns the windows it is set on.
+    /// and the host window, which owns the windows it is set on. The platform's own folder browser control is registered from
+    /// the start.
     /// </summary>
     public sealed class ViewRegistry : IViewRegistry
     {
         private readonly ConcurrentDictionary<string, IViewRegistration> registrations = new ConcurrentDictionary<string, IViewRegistration>();
         private IWindow hostWindow;
+
+        public ViewRegistry()
+        {
+            RegisterView(PresentationResources.FolderBrowserControl, typeof(IFolderBrowserControl), typeof(IFolderBrowserControlViewModel));
+        }
 
         public void RegisterView(string name, Type viewInterface, Type viewModelInterface)
         {

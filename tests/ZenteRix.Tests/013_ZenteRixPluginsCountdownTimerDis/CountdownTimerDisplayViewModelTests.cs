@@ -17,6 +17,8 @@ namespace ZenteRix.Tests.P013
 
             public bool Enabled { get; set; }
 
+            public long Interval { get; set; }
+
             public void Tick() => Elapsed?.Invoke(this, new TimerEventArgs(DateTime.Now));
 
             public void Dispose()

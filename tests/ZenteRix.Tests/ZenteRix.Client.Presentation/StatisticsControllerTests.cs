@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Autofac;
 using Xunit;
+using ZenteRix.Api;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Data;
 using ZenteRix.Api.Data.Parameters;

@@ -21,6 +21,11 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels.FilterConfigurator
 		public IList<FilterGroupViewModel> TypedGroups =>
 			Groups.Cast<FilterGroupViewModel>().Where(g => g.Items.Any()).OrderBy(g => g.Name).ToList();
 
+		/// <summary>
+		/// True once filter values have been merged in from a data source.
+		/// </summary>
+		public bool IsLoaded => Groups.Any(g => g.Items.Any());
+
 		public override void Merge(IEnumerable<FilterGroup> groups)
 		{
 			base.Merge(groups);

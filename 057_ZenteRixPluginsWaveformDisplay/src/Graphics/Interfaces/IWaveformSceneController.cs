@@ -21,7 +21,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics.Interfaces
     /// <summary>
     /// Translates mouse, zoom and cursor interaction into x-axis values for the scene.
     /// </summary>
-    internal interface IWaveformSceneController
+    internal interface IWaveformSceneController : ZenteRix.Graphics.Api.Interfaces.IGraphicsInteraction
     {
         // events
         event EventHandler<bool> ContextMenuRequested;
@@ -73,7 +73,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics.Interfaces
         /// <summary>
         /// undoAll goes back past every zoom step rather than only the last one.
         /// </summary>
-        void UndoZoom(bool undoAll);
+        void UndoZoom(bool all);
         /// <summary>
         /// Per-frame step. It uses the scene's last frame properties and in-progress flag to avoid
         /// issuing overlapping updates.

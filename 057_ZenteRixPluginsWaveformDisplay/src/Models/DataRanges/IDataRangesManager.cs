@@ -27,7 +27,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.DataRanges
         /// <param name="inGenericXAxisMode"></param>
         /// <param name="start">the start time in nano</param>
         /// <param name="end">the end time in nano</param>
-        void GetCurrentLeftToRightTimeRange(ICompositeSessionController session, bool inGenericXAxisMode, ref long start, ref long end);
+        void GetCurrentLeftToRightTimeRange(ICompositeSessionController session, bool inGenericXAxisMode, out long start, out long end);
 
         /// <summary>
         /// Processes data range updates for the session

@@ -18,7 +18,6 @@ using ZenteRix.Api.Presentation.Configuration;
 using ZenteRix.Api.Signals;
 using ZenteRix.Api.Work;
 using ZenteRix.Graphics.Api;
-using ZenteRix.Graphics.Api.Charting;
 using ZenteRix.Plugins.Circuit.Common;
 using ZenteRix.Plugins.WaveformDisplay.Models.DisplayCache;
 using ZenteRix.Plugins.WaveformDisplay.Models.XAxis;
@@ -787,7 +786,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.DataRequests
         private bool SetupCircuitData()
         {
             IList<CircuitResolutionErrors> circuitResolutionErrors = new List<CircuitResolutionErrors>();
-            var result = this.circuitInformationProvider.TryGetCircuitForCompositeSession(this.CompositeSessionContainerController?.PrimaryCompositeSession, CircuitInformationProvider.GlobalCircuitResolutionMode, out var newCircuitData, out circuitResolutionErrors);
+            var result = this.circuitInformationProvider.TryGetCircuitForCompositeSession(this.CompositeSessionContainerController?.PrimaryCompositeSession, CircuitInformationProvider.GlobalCircuitResolutionMode, out var newCircuitData, ref circuitResolutionErrors);
             if (!result)
             {
                 return false;

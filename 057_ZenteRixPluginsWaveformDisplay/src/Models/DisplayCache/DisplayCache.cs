@@ -130,6 +130,38 @@ internal sealed class DisplayCache : IDisplayCache
         return null;
     }
 
+    public void GetTimebaseDataForDisplay(ICompositeSessionContainerController compositeSessionContainerController, ICompositeSessionController session, bool inGenericXAxisMode, bool inOverlayMode, IDisplayedAxisAndParameterData boxedDisplayData, IParameterSetProvider paramSetProvider, int compositeSessionCount, bool leftToRight, int gapPercentage)
+    {
+        lock (cacheLock)
+        {
+            timingStopwatch.Restart();
+            ClearCacheIfRequired();
+            ProcessParameterRemovalList();
+
+            isLeftToRight = leftToRight;
+            leftToRightGapPercentage = gapPercentage;
+
+            // Time deltas are worked out again when new data came in or the point they are measured
+            // from changed since the last display.
+            if (updateTDiffRequired || lastTimeDiffStart != TimeDeltaProcessor.Start || lastFromCursorTime != TimeDeltaProcessor.FromCursorPoint)
+            {
+                TimeDeltaProcessor.GenerateTimeDeltaData(compositeSessionContainerController, session);
+                updateTDiffRequired = false;
+                lastTimeDiffStart = TimeDeltaProcessor.Start;
+                lastFromCursorTime = TimeDeltaProcessor.FromCursorPoint;
+            }
+
+            // One box per column of the viewport the timebase was validated for.
+            boxedDisplayData.XAxisStartNanoValue = timebaseValidator.DisplayedStartNanoValue;
+            boxedDisplayData.XAxisEndNanoValue = timebaseValidator.DisplayedEndNanoValue;
+            boxedDisplayData.XAxisNanoInterval = timebaseValidator.DisplayedSampleIntervalNanoValue;
+
+            // One slot per parameter of each session shown.
+            ProcessParameterControllers(paramSetProvider, paramSetProvider.AvailableParameterControllers.Count, boxedDisplayData, timebaseValidator.DisplayedSampleCount);
+            eventBoxingAssistant.GetEventsMarkerBlobsForDisplay(boxedDisplayData, isLeftToRight, eventRetrievalAndVisibility.RetrieveAndDisplayEventData);
+        }
+    }
+
     public ParameterValue GetValueAtXAxisNanoValueForParameter(long cursorAxisNanoValue, Guid parameterInstanceIdentifier, SampleMode sampleMode, bool sessionIsAutoPanning)
     {
         lock (cacheLock)
@@ -277,14 +309,14 @@ internal sealed class DisplayCache : IDisplayCache
         UpdateCacheWithEosParameterData(parameterInstanceIdentifier, sessionKey, new List<IEosStatistic>() { eosStatistic }, dataRange);
     }
 
-    public void UpdateCacheWithEosParameterDataForGenericXAxisDataRange(Guid parameterInstanceIdentifier, CompositeSessionKey sessionKey, IList<IEosStatistic> eosStatistics, IDataRange dataRange, IDataRange validDataRange, long totalOffset, IXAxisMappingInstance xAxisMappingInstance, ICompositeSessionController compositeSessionController)
+    public void UpdateCacheWithEosParameterDataForGenericXAxisDataRange(Guid parameterInstanceIdentifier, CompositeSessionKey sessionKey, IList<IEosStatistic> eosStatistics, IDataRange dataRange, IDataRange validDataRange, long offset, IXAxisMappingInstance xAxisMappingInstance, ICompositeSessionController builder)
     {
-        UpdateCacheWithEosParameterData(parameterInstanceIdentifier, sessionKey, eosStatistics, dataRange, validDataRange, totalOffset, xAxisMappingInstance, compositeSessionController);
+        UpdateCacheWithEosParameterData(parameterInstanceIdentifier, sessionKey, eosStatistics, dataRange, validDataRange, offset, xAxisMappingInstance, builder);
     }
 
-    public void UpdateCacheWithEosParameterDataForTimeBasedDataRange(Guid parameterInstanceIdentifier, CompositeSessionKey sessionKey, IList<IEosStatistic> eosStatistics, IDataRange dataRange, IDataRange validDataRange, long totalOffset)
+    public void UpdateCacheWithEosParameterDataForTimeBasedDataRange(Guid parameterInstanceIdentifier, CompositeSessionKey sessionKey, IList<IEosStatistic> eosStatistics, IDataRange dataRange, IDataRange validDataRange, long offset)
     {
-        UpdateCacheWithEosParameterData(parameterInstanceIdentifier, sessionKey, eosStatistics, dataRange, validDataRange, totalOffset);
+        UpdateCacheWithEosParameterData(parameterInstanceIdentifier, sessionKey, eosStatistics, dataRange, validDataRange, offset);
     }
 
     public bool UpdateCacheWithParameterData(Guid parameterInstanceIdentifier, CompositeSessionKey sessionKey, IDataResult dataResult, IXAxisMappingInstance xAxisMapping, bool inGenericXAxisMode, GenericXAxisDataRequest dataRequestGenericXAxisData, bool isTimeDeltaParameter, bool isPrimarySessionParameter, bool isDrawLeftToRight, double cursorPercentage)
@@ -416,7 +448,7 @@ internal sealed class DisplayCache : IDisplayCache
         }
     }
 
-    private bool DataIntervalMatchesCacheInterval(IRequest request)
+    private bool DataIntervalMatchesCacheInterval(IDataRequest request)
     {
         // The intervals are doubles, so they are compared within 0.0001 instead of for exact
         // equality.
@@ -893,9 +925,16 @@ internal sealed class DisplayCache : IDisplayCache
         paramCacheItem.DataResultStartXAxisNanoValue = dataRange.Start - totalOffset; // subtract total offset  - only used for generic data range
     }
 
-    private static void SetParameterCacheItemSampleResultData(BoxedParamCache paramCacheItem, int sampleIndex, double value, long timestamp)
+    private static void SetParameterCacheItemSampleResultData(BoxedParamCache paramCacheItem, int sampleIndex, double? value, long timestamp)
     {
-        SetParameterCacheItemSampleResultData(paramCacheItem, sampleIndex, value, DataStatusType.SampleDataValid, timestamp);
+        // A lap with no end-of-straight value is missing there.
+        if (value is null)
+        {
+            SetParameterCacheItemSampleResultDataAsMissing(paramCacheItem, sampleIndex, timestamp);
+            return;
+        }
+
+        SetParameterCacheItemSampleResultData(paramCacheItem, sampleIndex, value.Value, DataStatusType.SampleDataValid, timestamp);
     }
 
     private static void SetParameterCacheItemSampleResultData(BoxedParamCache paramCacheItem, int sampleIndex, double value, DataStatusType status, long timestamp)
@@ -965,7 +1004,7 @@ internal sealed class DisplayCache : IDisplayCache
         return true; // this indicates the value replace was successful
     }
 
-    private bool UpdateCacheWithPartialRequestResult(ParameterValues dataResult, int partialSampleToAdvance, BoxedParamCache paramCacheItem)
+    private bool UpdateCacheWithPartialRequestResult(IResultData dataResult, int partialSampleToAdvance, BoxedParamCache paramCacheItem)
     {
         // Advancing updates are refused in left-to-right mode, and the caller then drops the
         // result.

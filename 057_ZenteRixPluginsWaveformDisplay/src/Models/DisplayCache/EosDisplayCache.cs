@@ -4,6 +4,7 @@ using System.Linq;
 using ZenteRix.Api.Data;
 using SELNEVO.Core;
 using ZenteRix.Api.Data.Parameters;
+using ZenteRix.Api.Extensions;
 
 namespace ZenteRix.Plugins.WaveformDisplay.Models.DisplayCache
 {

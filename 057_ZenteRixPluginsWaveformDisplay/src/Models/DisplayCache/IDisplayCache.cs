@@ -89,12 +89,12 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.DisplayCache
         /// </summary>
         void UpdateCacheWithEosParameterDataForGenericXAxisDataRange(Guid parameterInstanceIdentifier,
             CompositeSessionKey sessionKey, IList<IEosStatistic> eosStatistics, IDataRange dataRange,
-            IDataRange validDataRange, long totalOffset, IXAxisMappingInstance xAxisMappingInstance, ICompositeSessionController compositeSessionController);
+            IDataRange validDataRange, long offset, IXAxisMappingInstance xAxisMappingInstance, ICompositeSessionController builder);
 
         void UpdateCacheWithEosParameterDataForTimeBasedDataRange(Guid parameterInstanceIdentifier,
             CompositeSessionKey sessionKey,
             IList<IEosStatistic> eosStatistics, IDataRange displayDataRange, IDataRange validDataRange,
-            long totalOffset);
+            long offset);
         
         /// <summary>
         /// Returns whether the cache was changed, so callers know to redraw.

@@ -2,7 +2,6 @@ using System;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Data.Parameters;
-using ZenteRix.Graphics.Api;
 
 namespace ZenteRix.Plugins.WaveformDisplay.Models.ParameterPropertyCache
 {

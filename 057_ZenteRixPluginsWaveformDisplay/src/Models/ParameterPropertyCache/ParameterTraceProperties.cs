@@ -8,7 +8,6 @@ using ZenteRix.Api.Presentation;
 
 using System;
 using System.Linq;
-using ZenteRix.Graphics.Api;
 #endregion
 
 namespace ZenteRix.Plugins.WaveformDisplay.Models.ParameterPropertyCache

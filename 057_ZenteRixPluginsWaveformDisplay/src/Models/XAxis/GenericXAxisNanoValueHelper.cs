@@ -12,14 +12,14 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.XAxis
         /// The cast truncates toward zero, so anything below a nanosecond is lost and a round trip
         /// may not return exactly the original value.
         /// </summary>
-        internal static long ToGenericXAxisNanoValue(double genericXAxisValue)
+        internal static long ToGenericXAxisNanoValue(this double genericXAxisValue)
         {
-            return (long)(genericXAxisValue * Convert.ToDouble(ZenteRix.Api.Constants.NanosecondsPerSecond));
+            return (long)(genericXAxisValue * Convert.ToDouble(Constants.NanosecondsPerSecond));
         }
 
-        internal static double ToGenericXAxisValue(long nanoValue)
+        internal static double ToGenericXAxisValue(this long nanoValue)
         {
-            return nanoValue / Convert.ToDouble(ZenteRix.Api.Constants.NanosecondsPerSecond);
+            return nanoValue / Convert.ToDouble(Constants.NanosecondsPerSecond);
         }
     }
 }

@@ -65,7 +65,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.XAxis
          /// </summary>
          bool TimebaseIsValid { get; }
         
-         void SetTimebaseIsValid(bool valid);
+         void SetTimebaseIsValid(bool isValid);
 
          /// <summary>
          /// forceReSync makes it validate again even when nothing seems to have changed.

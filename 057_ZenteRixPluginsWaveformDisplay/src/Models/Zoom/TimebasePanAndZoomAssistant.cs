@@ -249,7 +249,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.Zoom
         /// <summary>
         /// Mirrors ZoomIn except that the zoom flag passed on is false.
         /// </summary>
-        internal void ZoomOut(ICompositeSessionContainerController compositeSessionContainerController, bool isMouseZoom)
+        internal void ZoomOut(ICompositeSessionContainerController compositeSessionContainerController, bool isMouseZoom = false, bool alwaysContinueToZoomOutWhileSingleSessionIsLive = false)
         {
             // sometimes a session can be disposed of when this method is actually called, especially with multiple views
             // so this check stops the method from running in that instance
@@ -260,7 +260,9 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.Zoom
 
             if (compositeSessionContainerController.PrimaryCompositeSession.State == SessionState.Live)
             {
-                ZoomWhilstLive(compositeSessionContainerController, isMouseZoom, panning, false);
+                // Asked to, a single live session goes on widening its live window while the panner is paused too.
+                var continueLive = alwaysContinueToZoomOutWhileSingleSessionIsLive && compositeSessionContainerController.CompositeSessions.Count == 1 && compositeSessionContainerController.PannerState() != PanningState.NoPlayback;
+                ZoomWhilstLive(compositeSessionContainerController, isMouseZoom, panning || continueLive, false);
             }
             else if (panning)
             {

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 
+using ActiproSoftware.Windows.Media;
 using Microsoft.Xaml.Behaviors;
 
 namespace ZenteRix.Plugins.WaveformDisplay.Views.Behaviours

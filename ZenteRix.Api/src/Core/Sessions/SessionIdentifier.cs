@@ -18,6 +18,10 @@ namespace ZenteRix.Api.Core.Sessions
 
         public static implicit operator SessionIdentifier(Guid value) => new SessionIdentifier(value);
 
+        public static bool operator ==(SessionIdentifier left, SessionIdentifier right) => left.Equals(right);
+
+        public static bool operator !=(SessionIdentifier left, SessionIdentifier right) => !left.Equals(right);
+
         public bool Equals(SessionIdentifier other) => Value.Equals(other.Value);
 
         public override bool Equals(object obj) => obj is SessionIdentifier other && Equals(other);

@@ -13,6 +13,11 @@ namespace ZenteRix.Api.Data.Functions
         Guid FdlUniqueId { get; }
 
         /// <summary>
+        /// The implementation type of functions given as a .NET object (<see cref="IDotNetFunction"/>).
+        /// </summary>
+        Guid DotNetUniqueId { get; }
+
+        /// <summary>
         /// The application group function output parameters go in.
         /// </summary>
         string FunctionsApplication { get; }

@@ -71,6 +71,24 @@ namespace ZenteRix.Api.Data.Panning
         /// <summary>
         /// The range shown does not line up with the laps of the sessions.
         /// </summary>
-        NotLapAligned
+        NotLapAligned,
+
+        // The names the waveform display uses for the states the panner takes.
+        AutoPanning = Panning,
+        Scanning = Panning,
+        Moving = Panning,
+        Scrolling = Panning,
+        Playback = Panning,
+        TailMode = Panning,
+        AtCurrentTimeLive = Panning,
+        Forward = Panning,
+        ForwardPlayback = Panning,
+        Backward = Playing_Backwards,
+        RewindPlayback = Playing_Backwards,
+        Idle = NotPanning,
+        NoPlayback = NotPanning,
+        Inspect = Paused,
+        ExplicitSelectionMade = Paused,
+        ZoomFinished = Zoomed
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using SELNEVO.Core;
 using ZenteRix.Api.AxisMapping;
@@ -57,7 +58,7 @@ namespace ZenteRix.Api.Data.Parameters
 
         event EventHandler<ValueChangedEventArgs<bool>> ShowWarningLimitsChanged;
 
-        SampleMode SampleMode { get; set; }
+        event EventHandler<ValueChangedEventArgs<SampleMode>> SampleModeChanged;
 
         /// <summary>
         /// Raised when new sample data was read.
@@ -213,7 +214,7 @@ namespace ZenteRix.Api.Data.Parameters
 
         event EventHandler UnderlyingDataSourceChanged;
 
-        event PropertyChangedEventHandler ModelPropertyChanged;
+        event EventHandler<PropertyChangedEventArgs> ModelPropertyChanged;
 
         event EventHandler<ValueChangedEventArgs<double>> DisplayMinimumChanged;
 
@@ -233,19 +234,66 @@ namespace ZenteRix.Api.Data.Parameters
         string FormatValue(double value);
 
         /// <summary>
+        /// A number as <see cref="FormatValue(double)"/>; any other value as its text.
+        /// </summary>
+        string FormatValue(object value);
+
+        /// <summary>
         /// The sample next to the point in the data request's range, in the direction.
         /// </summary>
         ISampleDataResult TryGetSampleInDataRequestRange(SampleDirection sampleDirection, bool isLive);
 
-        double? DistributionMinimum { get; }
+        /// <summary>
+        /// The bottom of the parameter's band on the display, in percent of its height.
+        /// </summary>
+        int DistributionMinimum { get; set; }
 
-        double? DistributionMaximum { get; }
+        /// <summary>
+        /// The top of the parameter's band on the display, in percent of its height.
+        /// </summary>
+        int DistributionMaximum { get; set; }
+
+        event EventHandler<ValueChangedEventArgs<int>> DistributionMinimumChanged;
+
+        event EventHandler<ValueChangedEventArgs<int>> DistributionMaximumChanged;
 
         double FilterFrequency { get; }
 
         FilterType FilterType { get; }
 
+        event EventHandler<ValueChangedEventArgs<FilterType>> FilterTypeChanged;
+
+        /// <summary>
+        /// The trend the trace shows in place of the samples.
+        /// </summary>
+        TrendType TrendType { get; set; }
+
+        event EventHandler<ValueChangedEventArgs<TrendType>> TrendTypeChanged;
+
+        /// <summary>
+        /// Whether the trace shows the parameter's difference from the primary session's.
+        /// </summary>
+        bool IsDifference { get; set; }
+
+        event EventHandler<ValueChangedEventArgs<bool>> IsDifferenceChanged;
+
+        /// <summary>
+        /// Whether the trace is clipped to the parameter's band.
+        /// </summary>
+        bool ClipTrace { get; set; }
+
+        event EventHandler<ValueChangedEventArgs<bool>> ClipTraceChanged;
+
+        /// <summary>
+        /// Values (comma separated) the display marks on the parameter's axis.
+        /// </summary>
+        string AdditionalMarkers { get; set; }
+
+        event EventHandler<ValueChangedEventArgs<string>> AdditionalMarkersChanged;
+
         bool InterpolateBetweenSamples { get; set; }
+
+        event EventHandler<ValueChangedEventArgs<bool>> InterpolateBetweenSamplesChanged;
 
         /// <summary>
         /// The parameter's name as the display shows it (with its set's alias when it has one).
@@ -267,6 +315,28 @@ namespace ZenteRix.Api.Data.Parameters
         /// </summary>
         double SampleValueOffset { get; set; }
 
-        ParameterYScaleMode YScaleMode { get; }
+        ParameterYScaleMode YScaleMode { get; set; }
+
+        event EventHandler<ValueChangedEventArgs<ParameterYScaleMode>> YScaleModeChanged;
+
+        /// <summary>
+        /// The name of the application the parameter belongs to.
+        /// </summary>
+        string ApplicationName { get; }
+
+        /// <summary>
+        /// The parameter's statistics at each statistic level it was registered for, as last read.
+        /// </summary>
+        IReadOnlyDictionary<StatisticLevel, IStatistics> Statistics { get; }
+
+        /// <summary>
+        /// Raised when the statistics of a level were read again.
+        /// </summary>
+        event EventHandler<StatisticLevelEventArgs> StatisticValuesChanged;
+
+        /// <summary>
+        /// The time of the parameter's next sample from its point in the direction; long.MaxValue when there is none.
+        /// </summary>
+        long TryGetNextSampleTimestamp(SampleDirection sampleDirection, bool isLive);
     }
 }

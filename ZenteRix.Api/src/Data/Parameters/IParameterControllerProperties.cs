@@ -24,5 +24,7 @@ namespace ZenteRix.Api.Data.Parameters
         string DisplayName { get; set; }
 
         string Units { get; }
+
+        SampleMode SampleMode { get; set; }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using SELNEVO.Core;
+using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Data.Request;
 using ZenteRix.Api.Model;
@@ -27,6 +28,18 @@ namespace ZenteRix.Api.Data.Parameters
         bool IsAvailable { get; }
 
         bool IsSelected { get; set; }
+
+        event EventHandler<ValueChangedEventArgs<bool>> IsSelectedChanged;
+
+        /// <summary>
+        /// Raised when one of the set's parameter controllers changed whether its statistics are weighted.
+        /// </summary>
+        event EventHandler<ParameterControllerEventArgs> WeightedStatisticsChanged;
+
+        /// <summary>
+        /// Raised when one of the set's parameter controllers changed whether it shows its difference.
+        /// </summary>
+        event EventHandler<ParameterControllerEventArgs> IsDifferenceChanged;
 
         string Name { get; }
 
@@ -66,6 +79,21 @@ namespace ZenteRix.Api.Data.Parameters
 
         long End { get; set; }
 
+        /// <summary>
+        /// The number of values the next data request reads between Start and End.
+        /// </summary>
+        int SampleCount { get; set; }
+
+        /// <summary>
+        /// The x-axis interval between the values of the data request.
+        /// </summary>
+        double AxisInterval { get; set; }
+
+        /// <summary>
+        /// The x-axis mapping the data request's values are read against.
+        /// </summary>
+        IXAxisMappingInstance AxisMappingInstance { get; set; }
+
         event EventHandler<ParameterControllerEventArgs> ParameterControllerAdded;
 
         event EventHandler<ParameterControllerEventArgs> ParameterControllerRemoved;
@@ -81,5 +109,22 @@ namespace ZenteRix.Api.Data.Parameters
         /// Reads the samples of the set's parameters between Start and End from the set's sessions.
         /// </summary>
         void RefreshSampleDataAsync(CompositeSessionContainerKey compositeSessionContainerKey, bool isLive, DataRequestFlags flags, object userState);
+
+        /// <summary>
+        /// <see cref="RefreshSampleDataAsync"/>, ending in <see cref="RefreshCompleted"/>.
+        /// </summary>
+        void RefreshAsync(CompositeSessionContainerKey compositeSessionContainerKey, bool isLive, DataRequestFlags flags, object userState);
+
+        /// <summary>
+        /// Reads only the part of the range new since the last request: the samples between start and end (the last
+        /// currentSampleCount of the sampleCount values); ends in <see cref="RefreshCompleted"/>.
+        /// </summary>
+        void RefreshPartialAsync(long start, long end, int sampleCount, int currentSampleCount,
+            CompositeSessionContainerKey compositeSessionContainerKey, bool isLive, DataRequestFlags flags, object userState);
+
+        /// <summary>
+        /// The same event as <see cref="RefreshSampleDataCompleted"/>.
+        /// </summary>
+        event AsyncCompletedEventHandler RefreshCompleted;
     }
 }

@@ -97,6 +97,12 @@ namespace ZenteRix.Api.Data.Parameters
         void RemoveSelectedParameters();
 
         /// <summary>
+        /// Moves the selected parameter sets, in their order, to the position (counted before the move); a negative
+        /// position moves them to the end.
+        /// </summary>
+        void MoveSelectedParameters(int index);
+
+        /// <summary>
         /// The x-axis mapping the provider's data requests read against.
         /// </summary>
         void SetXAxisMappingInstance(IXAxisMappingInstance xAxisMappingInstance);
@@ -129,6 +135,11 @@ namespace ZenteRix.Api.Data.Parameters
         /// </summary>
         IParameterSetController AddParameterSet(IParameterSet parameterSet);
 
+        /// <summary>
+        /// Adds the parameter set; a background set is read for the display's own use and not shown.
+        /// </summary>
+        IParameterSetController AddParameterSet(IParameterSet parameterSet, bool isBackgroundParameter);
+
         IReadOnlyList<IParameterController> GetSelectedParameters();
 
         /// <summary>
@@ -159,6 +170,16 @@ namespace ZenteRix.Api.Data.Parameters
         /// Adds the parameter sets (dropped on the display) with their saved settings.
         /// </summary>
         void AddParameterSets(IReadOnlyList<ParameterSetModel> parameterSetModels);
+
+        /// <summary>
+        /// Adds the parameter set of the model's parameter, as <see cref="AddParameterSets"/>.
+        /// </summary>
+        void AddParameterSet(ParameterSetModel parameterSetModel);
+
+        /// <summary>
+        /// Removes the parameter set controllers of the parameter with the identifier.
+        /// </summary>
+        void RemoveParameterSetController(string identifier);
 
         /// <summary>
         /// Removes the parameter controller from its parameter set; with notify, ParameterControllerRemoved is raised.

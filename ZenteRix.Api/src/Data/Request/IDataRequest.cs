@@ -1,4 +1,5 @@
 using System;
+using ZenteRix.Api.Data.Parameters;
 
 namespace ZenteRix.Api.Data.Request
 {
@@ -16,5 +17,23 @@ namespace ZenteRix.Api.Data.Request
         /// The session time range the request reads.
         /// </summary>
         IDataRange DataRange { get; }
+
+        /// <summary>
+        /// The parameter controller the request reads for.
+        /// </summary>
+        IParameterController ParameterInstance { get; }
+
+        /// <summary>
+        /// The x-axis interval between the values asked for (0: the samples as stored).
+        /// </summary>
+        double DesiredInterval { get; }
+
+        DataRequestFlags Flags { get; }
+
+        /// <summary>
+        /// With <see cref="DataRequestFlags.Advancing"/>: how many values the data already read move along before the new
+        /// values join them.
+        /// </summary>
+        int PartialSampleToAdvance { get; }
     }
 }

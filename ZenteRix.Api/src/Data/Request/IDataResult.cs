@@ -5,5 +5,9 @@ namespace ZenteRix.Api.Data.Request
     /// </summary>
     public interface IDataResult : IDataResultBase
     {
+        /// <summary>
+        /// The request the result answers; null for values read outside a request.
+        /// </summary>
+        IDataRequest Request { get; }
     }
 }

@@ -110,7 +110,15 @@ namespace ZenteRix.Api.Data.Sessions
 
         bool IsAssociatedToDisplays { get; set; }
 
-        AtlasColor SetColor { get; }
+        /// <summary>
+        /// The set's colour (a change raises <see cref="SetColorChanged"/>).
+        /// </summary>
+        AtlasColor SetColor { get; set; }
+
+        /// <summary>
+        /// The text on the set's flag: its number.
+        /// </summary>
+        string SetFlag { get; }
 
         IReadOnlyList<ICompositeSessionController> CompositeSessions { get; }
 
@@ -153,6 +161,21 @@ namespace ZenteRix.Api.Data.Sessions
         PanningState PannerState();
 
         void PlayPanner();
+
+        /// <summary>
+        /// Plays the panner for a display whose x axis follows the mapping, at the current rate.
+        /// </summary>
+        void PlayPanner(ZenteRix.Api.AxisMapping.IXAxisMappingInstance xAxisMappingInstance);
+
+        /// <summary>
+        /// Plays the panner at the rate (seconds of session a second; negative plays backwards).
+        /// </summary>
+        void PlayPanner(double rate, ZenteRix.Api.AxisMapping.IXAxisMappingInstance xAxisMappingInstance);
+
+        /// <summary>
+        /// The rate the panner plays at, as the last <see cref="PlayPanner(double, ZenteRix.Api.AxisMapping.IXAxisMappingInstance)"/> set it (1 until then).
+        /// </summary>
+        double PannerRate();
 
         /// <summary>
         /// Raised when the panner's state changed.

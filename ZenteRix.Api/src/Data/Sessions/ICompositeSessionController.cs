@@ -70,6 +70,32 @@ namespace ZenteRix.Api.Data.Sessions
         SessionKey CompareLapSessionKey { get; }
 
         /// <summary>
+        /// The id of the lap compared (of the session with <see cref="CompareLapSessionKey"/>).
+        /// </summary>
+        int CompareLapId { get; }
+
+        /// <summary>
+        /// The time the session's data move by before any manual offset: in a lap compare mode the start of its compare lap
+        /// less the start of the primary's lap under its point, so the laps line up; else 0.
+        /// </summary>
+        long DefaultOffset { get; }
+
+        /// <summary>
+        /// Whether the session's traces are drawn each in its parameter's colour instead of the session's colour.
+        /// </summary>
+        bool RainbowModeEnabled { get; set; }
+
+        /// <summary>
+        /// Whether the session's traces are shown beside the other sessions' (true until hidden).
+        /// </summary>
+        bool TraceVisibility { get; set; }
+
+        /// <summary>
+        /// The laps that overlap the timebase shown.
+        /// </summary>
+        IEnumerable<ILap> GetLapsForCurrentTimebase();
+
+        /// <summary>
         /// The alias of the set it is loaded into; empty when the set has none.
         /// </summary>
         string SetAlias { get; }

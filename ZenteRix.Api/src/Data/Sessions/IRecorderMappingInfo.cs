@@ -1,4 +1,5 @@
 using System;
+using ZenteRix.Api.Recorders;
 
 namespace ZenteRix.Api.Data.Sessions
 {
@@ -8,5 +9,12 @@ namespace ZenteRix.Api.Data.Sessions
     public interface IRecorderMappingInfo
     {
         Guid InstanceIdentifier { get; }
+
+        RecorderMode Mode { get; }
+
+        /// <summary>
+        /// Where the recorder's session is loaded from.
+        /// </summary>
+        SessionLoadSource LoadedFrom { get; }
     }
 }

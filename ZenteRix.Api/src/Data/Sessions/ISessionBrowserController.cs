@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using ZenteRix.Api.Core.Sessions;
 using SELNEVO.Core;
 using ZenteRix.Api.Model;
@@ -38,5 +40,17 @@ namespace ZenteRix.Api.Data.Sessions
         /// </summary>
         void Remove(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier, CompositeSessionContainerKey compositeSessionContainerKey,
             CompositeSessionIdentifier compositeSessionIdentifier, CompositeSessionKey compositeSessionKey);
+
+        /// <summary>
+        /// Unloads one session from its composite session.
+        /// </summary>
+        void RemoveSession(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier, CompositeSessionIdentifier compositeSessionIdentifier,
+            SessionIdentifier sessionIdentifier);
+
+        /// <summary>
+        /// Reads the session files of the indexed folders that hold the folder again, so that the sessions they keep are
+        /// those of the files as they are now.
+        /// </summary>
+        Task ReindexFolder(string folderPath, CancellationToken cancellationToken);
     }
 }

@@ -23,6 +23,16 @@ namespace ZenteRix.Api.Data.Sessions
         event EventHandler<CompositeSessionRemovedEventArgs> CompositeSessionUnloaded;
 
         /// <summary>
+        /// One session was removed from its composite session (the unload request that named it).
+        /// </summary>
+        event EventHandler<IdentifierEventArgs<ISessionUnloadRequest>> SessionRemoved;
+
+        /// <summary>
+        /// The session that a load appends to, in the set of the number given, was processed.
+        /// </summary>
+        event EventHandler<LoadSessionSummaryEventArgs> AppendTargetSessionProcessed;
+
+        /// <summary>
         /// Raised before a composite session is unloaded.
         /// </summary>
         event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionUnloading;

@@ -8,6 +8,6 @@ namespace ZenteRix.Api.Data.Sessions
     {
         ISessionUnloadRequest Create(CompositeSessionContainerIdentifier compositeSessionContainerIdentifier,
             CompositeSessionContainerKey compositeSessionContainerKey, CompositeSessionIdentifier compositeSessionIdentifier,
-            CompositeSessionKey compositeSessionKey);
+            CompositeSessionKey compositeSessionKey, SessionIdentifier sessionInstanceIdentifier = default);
     }
 }

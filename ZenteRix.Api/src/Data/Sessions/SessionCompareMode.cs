@@ -22,6 +22,11 @@ namespace ZenteRix.Api.Data.Sessions
         Single,
         Disabled,
         EventToEvent,
-        FastLap
+        FastLap,
+
+        /// <summary>
+        /// A secondary session compared on its own (the waveform display's name for <see cref="Single"/>).
+        /// </summary>
+        Secondary = Single
     }
 }

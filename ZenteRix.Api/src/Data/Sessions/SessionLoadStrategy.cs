@@ -54,6 +54,27 @@ namespace ZenteRix.Api.Data.Sessions
         AddSpecifiedParameterSet = 1024,
 
         /// <summary>
+        /// The session joins the composite session the request names (sessions dropped on a line of a set) instead of
+        /// making a composite session of its own.
+        /// </summary>
+        Full = 2048,
+
+        /// <summary>
+        /// One of the loads queued together under one batch identifier.
+        /// </summary>
+        Batch = 4096,
+
+        /// <summary>
+        /// The load that ends its batch: the batch's last load, the one that focuses its session on completion.
+        /// </summary>
+        FullOrBatch = Batch | FocusOnLoadCompletion,
+
+        /// <summary>
+        /// Sessions dropped on a set: each is added as a composite session of the set selected in the session browser.
+        /// </summary>
+        Single = Add | AddToCurrentSet,
+
+        /// <summary>
         /// The sessions replace those of the set selected in the session browser.
         /// </summary>
         Overwrite = Add | AddToCurrentSet | ReplaceNoExisting,

@@ -101,6 +101,13 @@ namespace ZenteRix.Api.Data.Sessions
         /// <summary>
         /// The same state as <see cref="RecordingLive"/>, under the name some callers use.
         /// </summary>
-        Recording = RecordingLive
+        Recording = RecordingLive,
+
+        // The names the waveform display uses: a live session is executing and read while it is open;
+        // a historical one is analysed or previewed.
+        Executing = RecordingLive,
+        OpenRead = RecordingLive,
+        AnalyzingData = Historical,
+        Preview = Historical
     }
 }

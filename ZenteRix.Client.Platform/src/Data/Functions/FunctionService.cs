@@ -130,6 +130,11 @@ namespace ZenteRix.Client.Platform.Data.Functions
 
         public IFunctionDefinition CreateFunctionDefinition(Guid implementationTypeId)
         {
+            if (implementationTypeId == functionConstants.DotNetUniqueId)
+            {
+                return new FunctionDefinition(new DotNetFunctionImplementationDefinition(implementationTypeId));
+            }
+
             if (implementationTypeId != functionConstants.FdlUniqueId)
             {
                 throw new ArgumentException($"No function builder for implementation type {implementationTypeId}", nameof(implementationTypeId));
@@ -258,6 +263,18 @@ namespace ZenteRix.Client.Platform.Data.Functions
         private IFunctionBuildResults Build(IFunctionDefinition functionDefinition)
         {
             var buildResults = new FunctionBuildResults();
+            if (functionDefinition.ImplementationDefinition is IDotNetFunctionImplementationDefinition dotNetDefinition)
+            {
+                // As SQL Race's .NET function builder: the object is the function, nothing to compile; its output
+                // parameters join the sessions with no code of their own.
+                if (dotNetDefinition.Function == null)
+                {
+                    buildResults.Errors.Add(new FunctionBuildError(".NET function is null"));
+                }
+
+                return buildResults;
+            }
+
             var code = (functionDefinition.ImplementationDefinition as IFdlFunctionImplementationDefinition)?.FunctionCode;
             try
             {

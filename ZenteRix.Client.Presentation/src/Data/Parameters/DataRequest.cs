@@ -1,5 +1,6 @@
 using System;
 using ZenteRix.Api.Data;
+using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Request;
 
 namespace ZenteRix.Client.Presentation.Data.Parameters
@@ -15,8 +16,25 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
             DataRange = dataRange;
         }
 
+        public DataRequest(Guid dataRequestId, IDataRange dataRange, IParameterController parameterInstance, double desiredInterval, DataRequestFlags flags, int partialSampleToAdvance)
+            : this(dataRequestId, dataRange)
+        {
+            ParameterInstance = parameterInstance;
+            DesiredInterval = desiredInterval;
+            Flags = flags;
+            PartialSampleToAdvance = partialSampleToAdvance;
+        }
+
         public Guid DataRequestId { get; }
 
         public IDataRange DataRange { get; }
+
+        public IParameterController ParameterInstance { get; }
+
+        public double DesiredInterval { get; }
+
+        public DataRequestFlags Flags { get; }
+
+        public int PartialSampleToAdvance { get; }
     }
 }

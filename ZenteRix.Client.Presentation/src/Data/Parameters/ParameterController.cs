@@ -36,6 +36,8 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
         private bool isSelected;
         private bool isPrimary;
         private IDataRange statisticsRequestLapRange;
+        private readonly Dictionary<StatisticLevel, IStatistics> statistics = new Dictionary<StatisticLevel, IStatistics>();
+        private SampleMode sampleMode;
 
         public ParameterController(IParameter parameter, ParameterModel model, AtlasColor color, bool isSynchronisedFromWorkbook,
             IPdaService pdaService)
@@ -90,7 +92,29 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
 
         public event EventHandler UnderlyingDataSourceChanged;
 
-        public event PropertyChangedEventHandler ModelPropertyChanged;
+        public event EventHandler<PropertyChangedEventArgs> ModelPropertyChanged;
+
+        public event EventHandler<ValueChangedEventArgs<SampleMode>> SampleModeChanged;
+
+        public event EventHandler<ValueChangedEventArgs<int>> DistributionMinimumChanged;
+
+        public event EventHandler<ValueChangedEventArgs<int>> DistributionMaximumChanged;
+
+        public event EventHandler<ValueChangedEventArgs<FilterType>> FilterTypeChanged;
+
+        public event EventHandler<ValueChangedEventArgs<TrendType>> TrendTypeChanged;
+
+        public event EventHandler<ValueChangedEventArgs<bool>> IsDifferenceChanged;
+
+        public event EventHandler<ValueChangedEventArgs<bool>> ClipTraceChanged;
+
+        public event EventHandler<ValueChangedEventArgs<string>> AdditionalMarkersChanged;
+
+        public event EventHandler<ValueChangedEventArgs<bool>> InterpolateBetweenSamplesChanged;
+
+        public event EventHandler<ValueChangedEventArgs<ParameterYScaleMode>> YScaleModeChanged;
+
+        public event EventHandler<StatisticLevelEventArgs> StatisticValuesChanged;
 
         public event EventHandler<ValueChangedEventArgs<double>> DisplayMinimumChanged;
 
@@ -143,7 +167,21 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
 
         public long Interval => Parameter.MaximumFrequency > 0 ? (long)(1e9 / Parameter.MaximumFrequency) : 0;
 
-        public SampleMode SampleMode { get; set; }
+        public SampleMode SampleMode
+        {
+            get => sampleMode;
+            set
+            {
+                var oldValue = sampleMode;
+                if (oldValue != value)
+                {
+                    sampleMode = value;
+                    SampleModeChanged?.Invoke(this, new ValueChangedEventArgs<SampleMode>(InstanceIdentifier, oldValue, value));
+                }
+            }
+        }
+
+        public string ApplicationName => Parameter.ApplicationName;
 
         public string Name => Parameter.Name;
 
@@ -281,7 +319,7 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
         public bool InterpolateBetweenSamples
         {
             get => Model.GetValue(nameof(InterpolateBetweenSamples), false);
-            set => SetModelValue(InterpolateBetweenSamples, value, null);
+            set => SetModelValue(InterpolateBetweenSamples, value, InterpolateBetweenSamplesChanged);
         }
 
         public double SampleValueOffset
@@ -290,15 +328,72 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
             set => SetModelValue(SampleValueOffset, value, null);
         }
 
-        public double? DistributionMinimum => Model.GetValue<double?>(nameof(DistributionMinimum));
+        /// <summary>
+        /// The parameter's band on the display: the whole height (0 to 100) until set.
+        /// </summary>
+        public int DistributionMinimum
+        {
+            get => Model.GetValue(nameof(DistributionMinimum), 0);
+            set => SetModelValue(DistributionMinimum, value, DistributionMinimumChanged);
+        }
 
-        public double? DistributionMaximum => Model.GetValue<double?>(nameof(DistributionMaximum));
+        public int DistributionMaximum
+        {
+            get => Model.GetValue(nameof(DistributionMaximum), 100);
+            set => SetModelValue(DistributionMaximum, value, DistributionMaximumChanged);
+        }
 
         public double FilterFrequency => Model.GetValue(nameof(FilterFrequency), 0d);
 
-        public FilterType FilterType => Model.GetValue(nameof(FilterType), FilterType.None);
+        public FilterType FilterType
+        {
+            get => Model.GetValue(nameof(FilterType), FilterType.None);
+            set => SetModelValue(FilterType, value, FilterTypeChanged);
+        }
 
-        public ParameterYScaleMode YScaleMode => Model.GetValue(nameof(YScaleMode), ParameterYScaleMode.Automatic);
+        public TrendType TrendType
+        {
+            get => Model.GetValue(nameof(TrendType), TrendType.None);
+            set => SetModelValue(TrendType, value, TrendTypeChanged);
+        }
+
+        public bool IsDifference
+        {
+            get => Model.GetValue(nameof(IsDifference), false);
+            set => SetModelValue(IsDifference, value, IsDifferenceChanged);
+        }
+
+        public bool ClipTrace
+        {
+            get => Model.GetValue(nameof(ClipTrace), false);
+            set => SetModelValue(ClipTrace, value, ClipTraceChanged);
+        }
+
+        public string AdditionalMarkers
+        {
+            get => Model.GetValue(nameof(AdditionalMarkers), string.Empty);
+            set => SetModelValue(AdditionalMarkers, value, AdditionalMarkersChanged);
+        }
+
+        public ParameterYScaleMode YScaleMode
+        {
+            get => Model.GetValue(nameof(YScaleMode), ParameterYScaleMode.Automatic);
+            set => SetModelValue(YScaleMode, value, YScaleModeChanged);
+        }
+
+        /// <summary>
+        /// A copy of the statistics last read at each level.
+        /// </summary>
+        public IReadOnlyDictionary<StatisticLevel, IStatistics> Statistics
+        {
+            get
+            {
+                lock (statistics)
+                {
+                    return new Dictionary<StatisticLevel, IStatistics>(statistics);
+                }
+            }
+        }
 
         public IXAxisMappingInstance AxisMappingInstance { get; set; }
 
@@ -333,6 +428,15 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
             var values = ReadSampleAt(sampleDirection, time);
             value = values != null ? values.Data[0] : double.NaN;
             return values != null;
+        }
+
+        /// <summary>
+        /// The time of the sample after the point (Next) or at or before it (Previous).
+        /// </summary>
+        public long TryGetNextSampleTimestamp(SampleDirection sampleDirection, bool isLive)
+        {
+            var values = ReadSampleAt(sampleDirection, sampleDirection == SampleDirection.Next ? Point + 1 : Point);
+            return values?.Timestamp[0] ?? long.MaxValue;
         }
 
         public ISampleDataResult TryGetSampleInDataRequestRange(SampleDirection sampleDirection, bool isLive)
@@ -410,15 +514,32 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
         /// </summary>
         internal void ReadSampleData(Guid requestId)
         {
+            ReadSampleData(requestId, 0, 0, DataRequestFlags.None, 0);
+        }
+
+        /// <summary>
+        /// Reads sampleCount values, one at the start of each of the equal intervals Start..End divides into (the samples
+        /// as stored when sampleCount is below 2), as the result of the request, which names the x-axis interval the values
+        /// stand for, its flags and how many values the data already read move along; then announces it.
+        /// </summary>
+        internal void ReadSampleData(Guid requestId, int sampleCount, double desiredInterval, DataRequestFlags flags, int partialSampleToAdvance)
+        {
             ParameterValues values;
-            lock (pdaLock)
+            if (sampleCount > 1)
             {
-                values = pda?.GetSamples(DerivedValueNotation.ValueNotation, Start, End);
+                values = ReadValues(Start, End - (End - Start) / sampleCount, sampleCount);
+            }
+            else
+            {
+                lock (pdaLock)
+                {
+                    values = pda?.GetSamples(DerivedValueNotation.ValueNotation, Start, End);
+                }
             }
 
             resultLock.Wait();
             sampleValues = values;
-            sampleRequest = new DataRequest(requestId, new DataRange(Start, End));
+            sampleRequest = new DataRequest(requestId, new DataRange(Start, End), this, desiredInterval, flags, partialSampleToAdvance);
             resultLock.Release();
             SampleDataResultChanged?.Invoke(this, EventArgs.Empty);
             DataResultChanged?.Invoke(this, EventArgs.Empty);
@@ -473,6 +594,13 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
             return string.IsNullOrEmpty(formatString) ? value.ToString(CultureInfo.CurrentCulture) : value.ToString(formatString, CultureInfo.CurrentCulture);
         }
 
+        public string FormatValue(object value)
+        {
+            return value is IConvertible convertible && !(value is string)
+                ? FormatValue(convertible.ToDouble(CultureInfo.InvariantCulture))
+                : Convert.ToString(value, CultureInfo.CurrentCulture);
+        }
+
         public void Dispose()
         {
             Disposed?.Invoke(this, EventArgs.Empty);
@@ -495,6 +623,12 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
         /// </summary>
         internal ParameterDataResult ReadData(long start, long end, int sampleCount)
         {
+            var values = ReadValues(start, end, sampleCount);
+            return values == null ? null : new ParameterDataResult(values, null, null);
+        }
+
+        private ParameterValues ReadValues(long start, long end, int sampleCount)
+        {
             var increment = sampleCount > 1 ? (end - start) / (sampleCount - 1) : 0;
             double[] data;
             DataStatusType[] status;
@@ -513,7 +647,7 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
             var values = new ParameterValues();
             values.AssignData(data.Length, data, data.Select((_, i) => start + i * increment).ToArray(), status);
             values.SampleCount = data.Length;
-            return new ParameterDataResult(values, null, null);
+            return values;
         }
 
         /// <summary>
@@ -601,6 +735,26 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
         internal void OnStatisticDataRequestComplete(IParameterStatistics statistics, ILap lap)
         {
             StatisticDataRequestComplete?.Invoke(this, new ParameterStatisticDataRequestCompleteEventArgs(statistics, lap));
+        }
+
+        /// <summary>
+        /// Keeps the statistics read at the level (null: forgets them) and tells StatisticValuesChanged.
+        /// </summary>
+        internal void SetStatistics(StatisticLevel statisticLevel, IStatistics levelStatistics)
+        {
+            lock (statistics)
+            {
+                if (levelStatistics == null)
+                {
+                    statistics.Remove(statisticLevel);
+                }
+                else
+                {
+                    statistics[statisticLevel] = levelStatistics;
+                }
+            }
+
+            StatisticValuesChanged?.Invoke(this, new StatisticLevelEventArgs(statisticLevel));
         }
 
         internal void OnEosStatisticRequestComplete(IEosStatistic eosStatistic)

@@ -20,8 +20,9 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
             DataResultMode = values.DataResultMode;
             SampleCount = values.SampleCount;
             Data = values.Data.Take(values.SampleCount).ToArray();
-            DataMin = values.DataMin;
-            DataMax = values.DataMax;
+            // A one-value sample is its own minimum and maximum.
+            DataMin = values.DataMin ?? Data;
+            DataMax = values.DataMax ?? Data;
             Timestamp = values.Timestamp.Take(values.SampleCount).ToArray();
             DataStatus = values.DataStatus.Take(values.SampleCount).ToArray();
         }

@@ -4,6 +4,8 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using SELNEVO.Core;
+using ZenteRix.Api;
+using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Core;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Request;
@@ -36,6 +38,18 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
         public event EventHandler<ParameterControllerEventArgs> ParameterControllerCleared;
 
         public event AsyncCompletedEventHandler RefreshSampleDataCompleted;
+
+        public event AsyncCompletedEventHandler RefreshCompleted
+        {
+            add => RefreshSampleDataCompleted += value;
+            remove => RefreshSampleDataCompleted -= value;
+        }
+
+        public event EventHandler<ValueChangedEventArgs<bool>> IsSelectedChanged;
+
+        public event EventHandler<ParameterControllerEventArgs> WeightedStatisticsChanged;
+
+        public event EventHandler<ParameterControllerEventArgs> IsDifferenceChanged;
 
         /// <summary>
         /// The parameter (set) the controllers show.
@@ -85,7 +99,13 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
             get => isSelected;
             set
             {
+                var oldValue = isSelected;
                 isSelected = value;
+                if (oldValue != value)
+                {
+                    IsSelectedChanged?.Invoke(this, new ValueChangedEventArgs<bool>(InstanceIdentifier, oldValue, value));
+                }
+
                 foreach (var parameterController in ParameterControllers)
                 {
                     parameterController.IsSelected = value;
@@ -97,14 +117,38 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
 
         public long End { get; set; }
 
+        public int SampleCount { get; set; }
+
+        public double AxisInterval { get; set; }
+
+        public IXAxisMappingInstance AxisMappingInstance { get; set; }
+
         /// <summary>
         /// Reads, on the thread pool, the samples between Start and End of each parameter controller whose parameter is
         /// in its session; then raises <see cref="RefreshSampleDataCompleted"/> (with the error, if reading failed).
         /// </summary>
         public void RefreshSampleDataAsync(CompositeSessionContainerKey compositeSessionContainerKey, bool isLive, DataRequestFlags flags, object userState)
         {
-            var start = Start;
-            var end = End;
+            ReadAsync(Start, End, SampleCount, flags, 0, userState);
+        }
+
+        public void RefreshAsync(CompositeSessionContainerKey compositeSessionContainerKey, bool isLive, DataRequestFlags flags, object userState)
+        {
+            RefreshSampleDataAsync(compositeSessionContainerKey, isLive, flags, userState);
+        }
+
+        /// <summary>
+        /// Reads the sampleCount values between start and end only (the part new since the last request): the request
+        /// advances the data already read by currentSampleCount values.
+        /// </summary>
+        public void RefreshPartialAsync(long start, long end, int sampleCount, int currentSampleCount,
+            CompositeSessionContainerKey compositeSessionContainerKey, bool isLive, DataRequestFlags flags, object userState)
+        {
+            ReadAsync(start, end, sampleCount, flags | DataRequestFlags.Advancing, currentSampleCount, userState);
+        }
+
+        private void ReadAsync(long start, long end, int sampleCount, DataRequestFlags flags, int partialSampleToAdvance, object userState)
+        {
             Task.Run(() =>
             {
                 Exception error = null;
@@ -114,7 +158,7 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
                     {
                         parameterController.Start = start;
                         parameterController.End = end;
-                        parameterController.ReadSampleData(Guid.NewGuid());
+                        parameterController.ReadSampleData(Guid.NewGuid(), sampleCount, AxisInterval, flags, partialSampleToAdvance);
                     }
                 }
                 catch (Exception e)
@@ -141,6 +185,9 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
                 parameterControllers = parameterControllers.Append(parameterController).ToList();
             }
 
+            parameterController.WeightedStatisticsChanged += HandleParameterControllerWeightedStatisticsChanged;
+            parameterController.IsDifferenceChanged += HandleParameterControllerIsDifferenceChanged;
+
             UpdatePrimary();
 
             ParameterControllerAdded?.Invoke(this, new ParameterControllerEventArgs(parameterController, this));
@@ -162,6 +209,7 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
             }
 
             UpdatePrimary();
+            Unsubscribe(parameterController);
 
             if (notify)
             {
@@ -187,11 +235,28 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
 
             foreach (var parameterController in cleared)
             {
+                Unsubscribe(parameterController);
                 ParameterControllerCleared?.Invoke(this, new ParameterControllerEventArgs(parameterController, this));
                 parameterController.Dispose();
             }
 
             return cleared;
+        }
+
+        private void Unsubscribe(IParameterController parameterController)
+        {
+            parameterController.WeightedStatisticsChanged -= HandleParameterControllerWeightedStatisticsChanged;
+            parameterController.IsDifferenceChanged -= HandleParameterControllerIsDifferenceChanged;
+        }
+
+        private void HandleParameterControllerWeightedStatisticsChanged(object sender, ValueChangedEventArgs<bool> e)
+        {
+            WeightedStatisticsChanged?.Invoke(this, new ParameterControllerEventArgs((IParameterController)sender, this));
+        }
+
+        private void HandleParameterControllerIsDifferenceChanged(object sender, ValueChangedEventArgs<bool> e)
+        {
+            IsDifferenceChanged?.Invoke(this, new ParameterControllerEventArgs((IParameterController)sender, this));
         }
 
         /// <summary>

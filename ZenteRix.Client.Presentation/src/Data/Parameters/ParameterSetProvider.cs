@@ -160,6 +160,11 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
             return Add(parameterSet, null, false);
         }
 
+        public IParameterSetController AddParameterSet(IParameterSet parameterSet, bool isBackgroundParameter)
+        {
+            return Add(parameterSet, null, isBackgroundParameter);
+        }
+
         public IParameterSetController AddParameterSet(IParameterSet parameterSet, ParameterSetModel parameterSetModel, bool isRestoring)
         {
             return Add(parameterSet, parameterSetModel, false);
@@ -173,6 +178,19 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
             parameterSetModels.AddParameters(sessionService, CompositeSessionContainerController, this);
         }
 
+        public void AddParameterSet(ParameterSetModel parameterSetModel)
+        {
+            AddParameterSets(new[] { parameterSetModel });
+        }
+
+        public void RemoveParameterSetController(string identifier)
+        {
+            foreach (var parameterSetController in AllSets.Where(s => s.Identifier == identifier).ToList())
+            {
+                RemoveParameterSetController(parameterSetController);
+            }
+        }
+
         public void RemoveParameterSetController(IParameterSetController parameterSetController)
         {
             lock (setsLock)
@@ -184,6 +202,8 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
 
                 sets = sets.Where(s => s != parameterSetController).ToList();
             }
+
+            display?.ParameterSets.Remove(parameterSetController.Model);
 
             foreach (var parameterController in parameterSetController.ParameterControllers)
             {
@@ -257,6 +277,27 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
             {
                 RemoveParameterSetController(parameterSetController);
             }
+        }
+
+        public void MoveSelectedParameters(int index)
+        {
+            List<ParameterSetController> reordered;
+            lock (setsLock)
+            {
+                var selected = sets.Where(s => s.IsSelected).ToList();
+                if (selected.Count == 0)
+                {
+                    return;
+                }
+
+                reordered = sets.Where(s => !s.IsSelected).ToList();
+                index = index < 0 ? reordered.Count : Math.Min(index - sets.Take(index).Count(s => s.IsSelected), reordered.Count);
+                reordered.InsertRange(index, selected);
+                sets = reordered;
+            }
+
+            ParameterSetControllersReordered?.Invoke(this, new ParameterSetControllersEventArgs(reordered));
+            DisplayIndexesRefreshed?.Invoke(this, new ParameterSetControllersIndexChangeEventArgs(index, reordered));
         }
 
         public IReadOnlyList<IParameterController> GetSelectedParameters()
@@ -501,6 +542,11 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
             lock (setsLock)
             {
                 sets = sets.Append(parameterSetController).ToList();
+            }
+
+            if (display != null && !display.ParameterSets.Contains(model))
+            {
+                display.ParameterSets.Add(model);
             }
 
             AddParameterControllers(parameterSetController);

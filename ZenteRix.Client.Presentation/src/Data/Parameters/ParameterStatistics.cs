@@ -10,9 +10,10 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
     /// <summary>
     /// <see cref="IParameterStatistics"/> of a parameter over a range: minimum, maximum (and their times), mean, standard
     /// deviation and lap from the data access's statistics; the first and last values, absolute and geometric means and
-    /// the least-squares line (value against seconds from the range's start) from the range's valid samples.
+    /// the least-squares line (value against seconds from the range's start) from the range's valid samples; the delta
+    /// (last less first value), and the minimum and maximum Valid when the range had samples.
     /// </summary>
-    public sealed class ParameterStatistics : IParameterStatistics
+    public sealed class ParameterStatistics : IStatistics
     {
         public double Minimum { get; private set; }
 
@@ -42,6 +43,12 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
 
         public double SlopeRSquared { get; private set; }
 
+        public double Delta => End - Start;
+
+        public DataStatusType MinimumStatus { get; private set; }
+
+        public DataStatusType MaximumStatus => MinimumStatus;
+
         /// <summary>
         /// The statistics of the parameter of the data access over the range.
         /// </summary>
@@ -70,6 +77,7 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
                 return statistics;
             }
 
+            statistics.MinimumStatus = DataStatusType.Valid;
             statistics.Start = samples[0].y;
             statistics.End = samples[samples.Count - 1].y;
             statistics.AbsoluteMean = samples.Average(s => Math.Abs(s.y));

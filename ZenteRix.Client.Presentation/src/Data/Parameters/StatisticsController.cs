@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using ZenteRix.Api;
 using ZenteRix.Api.AxisMapping;
 using ZenteRix.Api.Data;
 using ZenteRix.Api.Data.Parameters;
@@ -25,6 +26,8 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
             new Dictionary<StatisticLevel, HashSet<IParameterController>>();
         private List<(ParameterController Controller, long Start, long End, ILap Lap)> lastDataRequest;
         private List<(ParameterController Controller, ILap Lap, double Low, double High)> lastEosRequest;
+        private List<(ParameterController Controller, StatisticLevel Level, long Start, long End)> lastLevelRequest;
+        private IDataRange primarySessionTimebase;
 
         public bool ShouldUpdate { get; set; } = true;
 
@@ -32,7 +35,7 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
 
         public event EventHandler EosStatisticsRequestCompleted;
 
-        public void RegisterForStatistics(IList<IParameterController> parameterControllers, StatisticLevel statisticLevel)
+        public void RegisterForStatistics(IEnumerable<IParameterController> parameterControllers, StatisticLevel statisticLevel)
         {
             lock (registered)
             {
@@ -56,6 +59,85 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
                     controllers.Remove(parameterController);
                 }
             }
+        }
+
+        public void UnregisterFromStatistics(IEnumerable<IParameterController> parameterControllers, StatisticLevel statisticLevel)
+        {
+            foreach (var parameterController in parameterControllers)
+            {
+                UnregisterFromStatistics(parameterController, statisticLevel);
+            }
+        }
+
+        /// <summary>
+        /// Reads each registered level's statistics over the level's range (<see cref="LevelRange"/>) for the registered
+        /// controllers of the sets; each controller keeps them and raises StatisticValuesChanged.
+        /// </summary>
+        public void RefreshDataStatistics(ICompositeSessionController compositeSessionController, IXAxisMappingInstance xAxisMappingInstance,
+            IEnumerable<IParameterSetController> parameterSetControllers, bool isLive = false, bool forceRecalc = false, bool isSessionLoaded = false)
+        {
+            if (compositeSessionController == null)
+            {
+                return;
+            }
+
+            if (isLive || forceRecalc || isSessionLoaded)
+            {
+                ShouldUpdate = true;
+            }
+
+            var controllers = parameterSetControllers.SelectMany(s => s.ParameterControllers).OfType<ParameterController>().ToList();
+            List<(ParameterController Controller, StatisticLevel Level, long Start, long End)> requests;
+            lock (registered)
+            {
+                requests = registered.SelectMany(r => LevelRange(compositeSessionController, r.Key) is IDataRange range
+                        ? controllers.Where(r.Value.Contains).Select(p => (p, r.Key, range.Start, range.End))
+                        : Enumerable.Empty<(ParameterController, StatisticLevel, long, long)>())
+                    .ToList();
+            }
+
+            Task.Run(() =>
+            {
+                lock (requestLock)
+                {
+                    if (NeedsUpdate(ref lastLevelRequest, requests))
+                    {
+                        foreach (var (controller, level, start, end) in requests)
+                        {
+                            controller.SetStatistics(level, controller.ReadStatistics(new DataRange(start, end)));
+                        }
+                    }
+                }
+
+                StatisticsRequestCompleted?.Invoke(this, EventArgs.Empty);
+            });
+        }
+
+        public void RefreshDataStatistics(ICompositeSessionController compositeSessionController, IXAxisMappingInstance xAxisMappingInstance,
+            IParameterSetController parameterSetController, bool isLive)
+        {
+            RefreshDataStatistics(compositeSessionController, xAxisMappingInstance, new[] { parameterSetController }, isLive);
+        }
+
+        /// <summary>
+        /// Forgets the statistics the sets' controllers hold; the next refresh reads them again.
+        /// </summary>
+        public void ClearStatisticsRanges(IEnumerable<IParameterSetController> parameterSetControllers)
+        {
+            foreach (var controller in parameterSetControllers.SelectMany(s => s.ParameterControllers).OfType<ParameterController>())
+            {
+                foreach (var level in controller.Statistics.Keys)
+                {
+                    controller.SetStatistics(level, null);
+                }
+            }
+
+            ShouldUpdate = true;
+        }
+
+        public void UpdatePrimarySessionTimebase(IDataRange timebase)
+        {
+            primarySessionTimebase = timebase;
         }
 
         public void RefreshDataStatistics(ICompositeSessionController compositeSessionController, IDataRange dataRange,
@@ -132,6 +214,37 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
                 : xAxisMappingInstance.CalculateTimeFromValue(compositeSessionController, lap.StartTime, PanningDirection.Right, high);
             var statistics = reference.ReadStatistics(new DataRange(start, end));
             return statistics == null || double.IsNaN(statistics.Start) ? null : statistics.MaximumTime;
+        }
+
+        /// <summary>
+        /// The range of the level in the composite session: the session, the lap under the cursor, the displayed timebase
+        /// (the primary session's as last given, for the levels of the displayed sessions too), or between the reference
+        /// cursor and the cursor; null for a level with no range of its own here.
+        /// </summary>
+        private IDataRange LevelRange(ICompositeSessionController compositeSessionController, StatisticLevel level)
+        {
+            switch (level)
+            {
+                case StatisticLevel.Session:
+                case StatisticLevel.WorkSession:
+                    return new DataRange(compositeSessionController.StartTime, compositeSessionController.EndTime);
+                case StatisticLevel.Lap:
+                    var lap = compositeSessionController.GetLapUnderCurrentPoint();
+                    return lap == null ? null : new DataRange(lap.StartTime, lap.EndTime ?? compositeSessionController.EndTime);
+                case StatisticLevel.Display:
+                case StatisticLevel.Visible:
+                case StatisticLevel.Zoom:
+                case StatisticLevel.ParameterSet:
+                case StatisticLevel.PrimarySession:
+                case StatisticLevel.AllSessions:
+                    return (compositeSessionController.IsPrimary ? primarySessionTimebase : null) ?? compositeSessionController.Timebase;
+                case StatisticLevel.Reference:
+                case StatisticLevel.ReferenceCursor:
+                    return new DataRange(Math.Min(compositeSessionController.ReferencePoint, compositeSessionController.Point),
+                        Math.Max(compositeSessionController.ReferencePoint, compositeSessionController.Point));
+                default:
+                    return null;
+            }
         }
 
         /// <summary>
