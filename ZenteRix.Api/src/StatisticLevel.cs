@@ -20,21 +20,18 @@ namespace ZenteRix.Api
 
         /// <summary>
         /// The levels the waveform display's legend and statistics choose between: none, the displayed range, the
-        /// reference cursor's range and its kinds, a selection, the parameter set, the primary or every session of the
+        /// reference cursor's range, the parameter set, the primary or every session of the
         /// set, a combination of those three, and levels not (yet) calculated. The levels with a Display order are the
-        /// rows of the statistics grid, the first (Point: every level) its summary row.
+        /// rows of the statistics grid (All, Lap, Display, Session, Reference cursor), the first (Point: every level) its
+        /// summary row.
         /// </summary>
         None,
 
         [Display(Order = 2)]
         Display,
-        Reference,
-
-        [Display(Order = 5)]
-        ReferenceCursor,
 
         [Display(Order = 4)]
-        Selection,
+        ReferenceCursor,
 
         [Display(Order = 0)]
         Point,
@@ -74,6 +71,16 @@ namespace ZenteRix.Api
         /// <summary>
         /// The period the warning indicators take their extremes over: the zoomed (displayed) range.
         /// </summary>
-        Cycle = Zoom
+        Cycle = Zoom,
+
+        /// <summary>
+        /// The reference cursor's range, under the name the legend's parameter rows use (R columns).
+        /// </summary>
+        Reference = ReferenceCursor,
+
+        /// <summary>
+        /// The reference cursor's range, under the name the waveform uses while the cursor is on.
+        /// </summary>
+        Selection = ReferenceCursor
     }
 }

@@ -46,6 +46,8 @@ namespace ZenteRix.Platform.Presentation.Wpf
             builder.RegisterType<HandleSystemPrintDisplay>().AsSelf();
             builder.RegisterType<FolderBrowserControl>().As<IFolderBrowserControl>();
             builder.RegisterType<FolderBrowserControlViewModel>().As<IFolderBrowserControlViewModel>();
+            builder.RegisterType<PrintOptions.SessionDetailsPrintOptionView>().AsSelf();
+            builder.RegisterType<PrintOptions.SessionDetailsPrintOptionViewModel>().AsSelf();
             builder.RegisterBuildCallback(ServiceLocator.SetLifetimeScope);
         }
     }

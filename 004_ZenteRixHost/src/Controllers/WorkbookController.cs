@@ -12,6 +12,7 @@ using ZenteRix.Api.Presentation.Workbooks;
 using ZenteRix.Api.Signals;
 using ZenteRix.Host.Interfaces;
 using ZenteRix.Host.Properties;
+using ZenteRix.Host.Signals;
 
 namespace ZenteRix.Host.Controllers;
 
@@ -51,6 +52,7 @@ internal sealed partial class WorkbookController : IWorkbookController
 
         // The menu is rebuilt after every add so it reflects any eviction or date change.
         BuildRecentWorkbooks();
+        signalBus.Send(new RecentWorkbooksChanged());
     }
 
     public bool LoadCommandLineWorkbook()

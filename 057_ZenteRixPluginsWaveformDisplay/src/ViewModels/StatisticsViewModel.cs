@@ -124,9 +124,10 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         public override string ToString()
         {
             var sb = new StringBuilder();
-            // Delta is left out of the text form. Levels with nothing checked are omitted, so an
-            // empty string means "no statistics shown". Example: "Lap:Minimum,Maximum;Cycle:Mean".
-            foreach (var s in this.statistics.Where(s => s.StatisticLevel != StatisticLevel.Delta))
+            // The summary row (Point: every level) is left out of the text form. Levels with nothing
+            // checked are omitted, so an empty string means "no statistics shown". Example:
+            // "Lap:Min,Max;Display:Mean".
+            foreach (var s in this.statistics.Where(s => s.StatisticLevel != StatisticLevel.Point))
             {
                 // Only true counts as checked. An indeterminate (null) summary value is not
                 // written.
@@ -150,13 +151,13 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         /// <summary>
         /// Only differences between copy and this instance are applied, so unchanged values raise
         /// no notifications. Options per level are OR-ed into one flag set. Everything to enable is
-        /// applied before everything to disable.
+        /// applied before everything to disable. The summary row is not copied: it follows the other rows.
         /// </summary>
         public void UpdateStatistics(StatisticsViewModel copy)
         {
             Dictionary<StatisticLevel, StatisticOption> statisticsEnabled = new Dictionary<StatisticLevel, StatisticOption>();
             Dictionary<StatisticLevel, StatisticOption> statisticsUnenabled = new Dictionary<StatisticLevel, StatisticOption>();
-            foreach (StatisticViewModel statistic in copy.statistics.Where(s => s.StatisticLevel != StatisticLevel.Delta))
+            foreach (StatisticViewModel statistic in copy.statistics.Where(s => s.StatisticLevel != StatisticLevel.Point))
             {
                 var parent = this.statistics.FirstOrDefault(s => s.StatisticLevel == statistic.StatisticLevel);
                 foreach (var value in statistic.Values)

@@ -1,15 +1,20 @@
 using System;
+using System.ComponentModel.DataAnnotations;
 
 namespace ZenteRix.Api.Data
 {
     /// <summary>
-    /// The statistics a display shows of a parameter (flags, in the order of their columns).
+    /// The statistics a display shows of a parameter (flags, in the order of their columns). The options with a Display
+    /// order are the columns of the waveform's statistics grid (the legend's Min, Max, Mean, Delta and standard deviation).
     /// </summary>
     [Flags]
     public enum StatisticOption
     {
+        [Display(Order = 0)]
         Min = 0x0001,
+        [Display(Order = 1)]
         Max = 0x0002,
+        [Display(Order = 2)]
         Mean = 0x0004,
         Start = 0x0008,
         End = 0x0010,
@@ -22,6 +27,7 @@ namespace ZenteRix.Api.Data
         Range = 0x0080,
         AbsoluteMean = 0x0100,
         GeometricMean = 0x0200,
+        [Display(Order = 4)]
         StandardDeviation = 0x0400,
         Slope = 0x0800,
         SlopeIntercept = 0x1000,
@@ -44,6 +50,7 @@ namespace ZenteRix.Api.Data
         /// </summary>
         None = 0,
 
+        [Display(Order = 3)]
         Delta = 0x4000,
 
         /// <summary>
@@ -57,14 +64,26 @@ namespace ZenteRix.Api.Data
 
         DisplayInLegend = 0x40000,
 
-        Median = 0x80000,
+        /// <summary>
+        /// The grid's Delta column under the name the waveform's level updates use.
+        /// </summary>
+        Median = Delta,
 
-        Average = 0x100000,
+        /// <summary>
+        /// The same as <see cref="Mean"/>.
+        /// </summary>
+        Average = Mean,
 
-        Count = 0x200000,
+        /// <summary>
+        /// The grid's standard deviation column under the name its summary row uses.
+        /// </summary>
+        Count = StandardDeviation,
 
         BestFitPeriodStatistics = 0x400000,
 
-        PerCycleAnalysisFunctionValue = 0x800000
+        /// <summary>
+        /// The grid's Delta column under the name its summary row uses.
+        /// </summary>
+        PerCycleAnalysisFunctionValue = Delta
     }
 }

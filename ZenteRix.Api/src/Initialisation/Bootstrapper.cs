@@ -20,6 +20,7 @@ using ZenteRix.Api.Exceptions;
 using ZenteRix.Api.Plugins;
 using ZenteRix.Api.Recorders;
 using ZenteRix.Api.Search;
+using ZenteRix.Api.Signals;
 using ZenteRix.Api.Timers;
 using ZenteRix.Api.Work;
 
@@ -29,7 +30,7 @@ namespace ZenteRix.Api.Initialisation
     /// Starts the program: builds the container (modules, then singletons, then transient types, each
     /// step an override point), then runs start-up: the start-up progress initialisers are told that it
     /// begins, every plug-in is initialised through the plug-in manager, the initialisers run by
-    /// priority, and the progress initialisers are told that it is complete.
+    /// priority, the progress initialisers are told that it is complete, and <see cref="SystemInitialised"/> is sent.
     /// </summary>
     public abstract class Bootstrapper
     {
@@ -187,6 +188,11 @@ namespace ZenteRix.Api.Initialisation
             foreach (var progressInitialiser in progressInitialisers)
             {
                 progressInitialiser.OnStartupComplete();
+            }
+
+            if (Container.IsRegistered<ISignalBus>())
+            {
+                Container.Resolve<ISignalBus>().Send(new SystemInitialised());
             }
         }
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 using SELNEVO.Core;
 using ZenteRix.Api;
@@ -8,6 +9,7 @@ using ZenteRix.Api.Core.Sessions;
 using ZenteRix.Api.Data.Panning;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Sessions;
+using ZenteRix.Api.Timers;
 
 namespace ZenteRix.Client.Platform.Sessions
 {
@@ -18,7 +20,14 @@ namespace ZenteRix.Client.Platform.Sessions
     /// </summary>
     public sealed class CompositeSessionContainerController : ICompositeSessionContainerController
     {
+        /// <summary>
+        /// How often (in nanoseconds) a playing panner moves the time bases on.
+        /// </summary>
+        private const long PannerIntervalNanoseconds = 40_000_000;
         private readonly List<ICompositeSessionController> compositeSessions = new List<ICompositeSessionController>();
+        private readonly object pannerSync = new object();
+        private readonly Stopwatch pannerClock = new Stopwatch();
+        private readonly ITimer pannerTimer = new TimerFactory().Create(PannerIntervalNanoseconds, false);
         private PanningState pannerState = PanningState.NotPanning;
         private double pannerRate = 1;
         private string alias;
@@ -32,6 +41,7 @@ namespace ZenteRix.Client.Platform.Sessions
             InstanceIdentifier = new CompositeSessionContainerIdentifier(Guid.NewGuid());
             Key = CompositeSessionContainerKey.NewKey();
             setColor = AtlasColors.AtlasSystemColours[(setNumber - 1) % AtlasColors.AtlasSystemColours.Length];
+            pannerTimer.Elapsed += OnPannerTimerElapsed;
         }
 
         public event EventHandler<ValueChangedEventArgs<AtlasColor>> SetColorChanged;
@@ -344,9 +354,19 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public event EventHandler CompositeSessionOrderChanged;
 
+        /// <summary>
+        /// Plays at the current rate: each composite session's time base moves on by the time played times the rate
+        /// (backwards for a negative rate) until the data ends.
+        /// </summary>
         public void PlayPanner()
         {
-            pannerState = PanningState.Panning;
+            lock (pannerSync)
+            {
+                pannerState = pannerRate < 0 ? PanningState.Playing_Backwards : PanningState.Panning;
+                pannerClock.Restart();
+                pannerTimer.Enabled = true;
+            }
+
             PannerStateChanged?.Invoke(this, new ZenteRix.Api.Data.Panning.PannerStateChangedEventArgs(pannerState));
         }
 
@@ -366,10 +386,81 @@ namespace ZenteRix.Client.Platform.Sessions
             return pannerRate;
         }
 
+        /// <summary>
+        /// Stops the panner where it is (the time played since its last move is moved first).
+        /// </summary>
         public void PausePanner()
         {
-            pannerState = PanningState.Paused;
+            lock (pannerSync)
+            {
+                if (IsPannerPlaying)
+                {
+                    MovePanner(TakePannerStep());
+                }
+
+                pannerState = PanningState.Paused;
+                pannerTimer.Enabled = false;
+            }
+
             PannerStateChanged?.Invoke(this, new ZenteRix.Api.Data.Panning.PannerStateChangedEventArgs(pannerState));
+        }
+
+        private bool IsPannerPlaying => pannerState == PanningState.Panning || pannerState == PanningState.Playing_Backwards;
+
+        /// <summary>
+        /// A step of the playing panner; one step at a time (the time bases are moved under the panner's lock).
+        /// </summary>
+        private void OnPannerTimerElapsed(object sender, TimerEventArgs e)
+        {
+            bool moving;
+            lock (pannerSync)
+            {
+                if (!IsPannerPlaying)
+                {
+                    return;
+                }
+
+                moving = MovePanner(TakePannerStep());
+            }
+
+            if (!moving)
+            {
+                PausePanner();
+            }
+        }
+
+        /// <summary>
+        /// The session time (ns) the panner played since its last step: the wall time times the rate.
+        /// </summary>
+        private long TakePannerStep()
+        {
+            var step = (long)(pannerClock.Elapsed.Ticks * 100 * pannerRate);
+            pannerClock.Restart();
+            return step;
+        }
+
+        /// <summary>
+        /// Moves each composite session's time base on by the step within its data; a live session's time base keeps
+        /// its length and ends at its newest data. False when none moves any more (all at the end of their data).
+        /// </summary>
+        private bool MovePanner(long step)
+        {
+            var moving = false;
+            foreach (var compositeSession in CompositeSessions)
+            {
+                var timebase = compositeSession.Timebase;
+                var live = compositeSession.State == SessionState.RecordingLive;
+                var range = live
+                    ? compositeSession.GetValidRange(compositeSession.EndTime - timebase.Length, compositeSession.EndTime, true)
+                    : compositeSession.GetValidRange(timebase.Start + step, timebase.End + step, true);
+                moving |= live || range.Start != timebase.Start;
+                if (range.Start != timebase.Start || range.End != timebase.End)
+                {
+                    compositeSession.SetTimebase(range, true);
+                }
+            }
+
+            return moving;
         }
 
         public bool IsOnTimeline => isOnTimeline;

@@ -51,6 +51,7 @@ namespace ZenteRix.Client.Platform.Sessions
         private bool isReferenceCursorEnabled;
         private long lastEndTime;
         private AtlasColor color;
+        private CompositeSessionMode compositeSessionMode = CompositeSessionMode.Overlaid;
 
         public CompositeSessionController(CompositeSessionIdentifier instanceIdentifier, CompositeSessionContainerIdentifier compositeSessionContainerInstanceIdentifier,
             AtlasColor color)
@@ -72,6 +73,11 @@ namespace ZenteRix.Client.Platform.Sessions
         /// Raised when new data moved the end time of the composite session on.
         /// </summary>
         public event EventHandler EndTimeChanged;
+
+        /// <summary>
+        /// Raised when <see cref="CompositeSessionMode"/> was set to another mode.
+        /// </summary>
+        internal event EventHandler ModeChanged;
 
         public event EventHandler<ColorChangedEventArgs> ColorPropertyChanged;
 
@@ -150,7 +156,20 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public SessionState State => state;
 
-        public CompositeSessionMode CompositeSessionMode { get; set; } = CompositeSessionMode.Overlaid;
+        public CompositeSessionMode CompositeSessionMode
+        {
+            get => compositeSessionMode;
+            set
+            {
+                if (compositeSessionMode == value)
+                {
+                    return;
+                }
+
+                compositeSessionMode = value;
+                ModeChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
 
         public SessionCompareMode SessionCompareMode { get; internal set; } = SessionCompareMode.None;
 
@@ -326,6 +345,7 @@ namespace ZenteRix.Client.Platform.Sessions
             sessionController.Session.ParametersAdded += OnSessionParametersChanged;
             sessionController.Session.FunctionParametersRemoved += OnSessionParametersChanged;
             sessionController.SessionDetailChanged += OnSessionDetailChanged;
+            sessionController.StateChanged += OnSessionStateChanged;
             lastEndTime = EndTime;
             SessionAdded?.Invoke(this, new SessionAddedEventArgs(sessionController));
             if (first)
@@ -333,10 +353,9 @@ namespace ZenteRix.Client.Platform.Sessions
                 PrimarySessionChanged?.Invoke(this, new PrimarySessionChangedEventArgs(sessionController.Key));
                 SetTimebase(StartTime, EndTime, true);
                 SetPoint(StartTime);
-                var oldState = state;
-                state = SessionState.Loaded;
-                StateChanged?.Invoke(this, new SessionStateChangedEventArgs(oldState, state, sessionController.Key));
             }
+
+            UpdateState(sessionController.Key);
 
             ParametersChanged?.Invoke(this, EventArgs.Empty);
             LapsRebuilt?.Invoke(this, EventArgs.Empty);
@@ -367,6 +386,7 @@ namespace ZenteRix.Client.Platform.Sessions
             removed.Session.ParametersAdded -= OnSessionParametersChanged;
             removed.Session.FunctionParametersRemoved -= OnSessionParametersChanged;
             removed.SessionDetailChanged -= OnSessionDetailChanged;
+            removed.StateChanged -= OnSessionStateChanged;
             removed.Dispose();
             SessionRemoved?.Invoke(this, new SessionRemovedEventArgs(sessionKey, removed));
             var primary = PrimarySession;
@@ -375,6 +395,7 @@ namespace ZenteRix.Client.Platform.Sessions
                 PrimarySessionChanged?.Invoke(this, new PrimarySessionChangedEventArgs(primary.Key));
             }
 
+            UpdateState(sessionKey);
             ParametersChanged?.Invoke(this, EventArgs.Empty);
             LapsRebuilt?.Invoke(this, EventArgs.Empty);
             return true;
@@ -617,6 +638,25 @@ namespace ZenteRix.Client.Platform.Sessions
         private void OnSessionDetailChanged(object sender, ZenteRix.Api.Data.Sessions.SessionDetailChangedEventArgs e)
         {
             SessionDetailChanged?.Invoke(this, e);
+        }
+
+        private void OnSessionStateChanged(object sender, EventArgs e)
+        {
+            UpdateState(((SessionController)sender).Key);
+        }
+
+        /// <summary>
+        /// Live while one of its sessions is live (a recorder's session while it records), else loaded; a change is
+        /// announced with the session that caused it.
+        /// </summary>
+        private void UpdateState(SessionKey sessionKey)
+        {
+            var oldState = state;
+            state = Sessions.Any(s => s.State != SessionState.Historical) ? SessionState.RecordingLive : SessionState.Loaded;
+            if (state != oldState)
+            {
+                StateChanged?.Invoke(this, new SessionStateChangedEventArgs(oldState, state, sessionKey));
+            }
         }
 
         private void OnNewDataArrived(object sender, SessionEventArgs e)

@@ -37,6 +37,7 @@ namespace ZenteRix.Client.Platform.Sessions
             wasLive = State != SessionState.Historical;
             clientSession.Session.SessionStatusChangedEventOccurred += OnSessionStatusChanged;
             clientSession.Session.SessionDetailChangedEventOccurred += OnSessionDetailChanged;
+            clientSession.Session.SessionIdentifierChangedEventOccurred += OnSessionIdentifierChanged;
         }
 
         public Session Session => clientSession.Session;
@@ -128,6 +129,7 @@ namespace ZenteRix.Client.Platform.Sessions
         {
             clientSession.Session.SessionStatusChangedEventOccurred -= OnSessionStatusChanged;
             clientSession.Session.SessionDetailChangedEventOccurred -= OnSessionDetailChanged;
+            clientSession.Session.SessionIdentifierChangedEventOccurred -= OnSessionIdentifierChanged;
             clientSession.Dispose();
         }
 
@@ -138,6 +140,30 @@ namespace ZenteRix.Client.Platform.Sessions
         private void OnSessionDetailChanged(object sender, PRIDETIX.SqlRace.Domain.SessionDetailChangedEventArgs e)
         {
             SessionDetailChanged?.Invoke(this, new ZenteRix.Api.Data.Sessions.SessionDetailChangedEventArgs(e.SessionDetailItem.Key, e.SessionDetailItem.Value));
+        }
+
+        /// <summary>
+        /// A session loaded while live whose data were ended since (a recorder ends its session's data and then tells
+        /// its new state): its state and <see cref="LiveSessionClosed"/> are announced once.
+        /// </summary>
+        internal void AnnounceLiveEnded()
+        {
+            if (wasLive && State == SessionState.Historical)
+            {
+                wasLive = false;
+                StateChanged?.Invoke(this, EventArgs.Empty);
+                LiveSessionClosed?.Invoke(this, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// The session was renamed (the new identifier and the session's key).
+        /// </summary>
+        public event EventHandler<SessionIdentifierChangedEventArgs> IdentifierChanged;
+
+        private void OnSessionIdentifierChanged(object sender, SessionIdentifierChangedEventArgs e)
+        {
+            IdentifierChanged?.Invoke(this, e);
         }
 
         private void OnSessionStatusChanged(object sender, SessionStatusChangedEventArgs e)

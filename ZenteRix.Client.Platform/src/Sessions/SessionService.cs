@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using PRIDETIX.SqlRace.Domain;
+using PRIDETIX.SqlRace.RTA;
 using SELNEVO.Core;
 using ZenteRix.Api;
 using ZenteRix.Api.Core;
@@ -12,6 +14,7 @@ using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Data.Workflows;
 using ZenteRix.Api.Model;
+using ZenteRix.Api.Recorders;
 using ZenteRix.Api.Signals;
 using ISessionSummary = ZenteRix.Api.Data.Sessions.ISessionSummary;
 
@@ -21,7 +24,8 @@ namespace ZenteRix.Client.Platform.Sessions
     /// <see cref="ISessionService"/>: the sets of the program (each added set takes the lowest free set number)
     /// and the composite sessions loaded into them. Load and unload requests are queued and run one after
     /// another in the background: a session file or database session is loaded through SQL Race's
-    /// <see cref="SessionManager"/> (a session file is a SQLite database) with its associated sessions.
+    /// <see cref="SessionManager"/> (a session file is a SQLite database) with its associated sessions; a data service
+    /// session is mounted as a SQL Race session through the service's <see cref="RTASessionManager"/>.
     /// </summary>
     public sealed class SessionService : ISessionService
     {
@@ -32,6 +36,7 @@ namespace ZenteRix.Client.Platform.Sessions
         private readonly IClipboardService clipboardService;
         private readonly object queueSync = new object();
         private Task queue = Task.CompletedTask;
+        private readonly Dictionary<(Uri, Uri), RTASessionManager> serviceSessionManagers = new Dictionary<(Uri, Uri), RTASessionManager>();
         private Workbook workbook;
 
         public SessionService(ISignalBus signalBus, ILogger logger, IClipboardService clipboardService)
@@ -39,6 +44,7 @@ namespace ZenteRix.Client.Platform.Sessions
             this.signalBus = signalBus;
             this.logger = logger;
             this.clipboardService = clipboardService;
+            signalBus.Subscribe<RecorderStateChanged>(OnRecorderStateChanged);
         }
 
         public event EventHandler<CompositeSessionControllerEventArgs> CompositeSessionLoaded;
@@ -104,7 +110,7 @@ namespace ZenteRix.Client.Platform.Sessions
         }
 
         /// <summary>
-        /// Live sessions are created by the recorders, which load them through the set's load requests: not raised here.
+        /// A recorder made a live session: raised when a load request of a recorder's mapping loads it.
         /// </summary>
         public event EventHandler<SessionSummaryEventArgs> LiveSessionCreated;
 
@@ -171,9 +177,10 @@ namespace ZenteRix.Client.Platform.Sessions
                 return false;
             }
 
-            if (!(sessionLoadRequest.Context is FileSessionLoadRequestContext) && !(sessionLoadRequest.Context is DatabaseSessionLoadRequestContext))
+            if (!(sessionLoadRequest.Context is FileSessionLoadRequestContext) && !(sessionLoadRequest.Context is DatabaseSessionLoadRequestContext)
+                && !(sessionLoadRequest.Context is ServiceSessionLoadRequestContext))
             {
-                logger.Warning("Session load refused: only session files and database sessions are loaded through SQL Race.");
+                logger.Warning("Session load refused: only session files, database sessions and data service sessions are loaded through SQL Race.");
                 return false;
             }
 
@@ -342,7 +349,7 @@ namespace ZenteRix.Client.Platform.Sessions
                 var manager = SessionManager.CreateSessionManager();
                 var connectionString = request.Context is FileSessionLoadRequestContext file
                     ? SqlRaceConnections.ForFile(file.FilePath)
-                    : ((DatabaseSessionLoadRequestContext)request.Context).ConnectionString;
+                    : (request.Context as DatabaseSessionLoadRequestContext)?.ConnectionString;
                 if (request.SessionSummary == null)
                 {
                     request = new SessionLoadRequest(request.CompositeSessionContainerInstanceIdentifier, request.CompositeSessionInstanceIdentifier,
@@ -367,9 +374,16 @@ namespace ZenteRix.Client.Platform.Sessions
                     container.InstanceIdentifier,
                     AtlasColors.AtlasSystemColours[container.CompositeSessions.Count % AtlasColors.AtlasSystemColours.Length]);
 
-                var sessionController = Follow(new SessionController(manager.Load(summary.Key, connectionString), summary, container.InstanceIdentifier,
+                var service = request.Context as ServiceSessionLoadRequestContext;
+                var sessionController = Follow(new SessionController(service != null ? OpenServiceSession(service, summary.Key) : manager.Load(summary.Key, connectionString),
+                    summary, container.InstanceIdentifier,
                     compositeSession.InstanceIdentifier));
                 compositeSession.AddSession(sessionController);
+                if (request.RecorderMappingInfo != null)
+                {
+                    LiveSessionCreated?.Invoke(this, new SessionSummaryEventArgs(summary));
+                }
+
                 foreach (var associate in AssociatesOf(manager, request.Context, summary.Key, connectionString))
                 {
                     compositeSession.AddSession(Follow(new SessionController(manager.Load(associate.Key, associate.ConnectionString), associate, container.InstanceIdentifier,
@@ -385,6 +399,7 @@ namespace ZenteRix.Client.Platform.Sessions
                 }
 
                 compositeSession.EndTimeChanged += OnCompositeSessionEndTimeChanged;
+                compositeSession.ModeChanged += (sender, e) => signalBus.Send(new CompositeSessionModeChanged(new CompositeSessionControllerEventArgs(container, compositeSession)));
                 container.Add(compositeSession);
                 CompositeSessionContainerCollectionChanged?.Invoke(this,
                     new ContainerCompositeSessionCollectionChangedEventArgs(container.InstanceIdentifier, SessionCollectionChangedState.Added));
@@ -421,12 +436,43 @@ namespace ZenteRix.Client.Platform.Sessions
                 new DatabaseSessionLoadRequestContext(connectionString, Array.Empty<SessionKey>()), SessionLoadStrategy.Add, Guid.Empty));
         }
 
+        /// <summary>
+        /// Opens the data service's session with the child sessions the request names, mounted as one SQL Race session under
+        /// the session's key (a new key when its identity is no Guid), once its configuration is mounted. One manager is kept
+        /// for each service address: the sessions it opened read their data through it.
+        /// </summary>
+        private IClientSession OpenServiceSession(ServiceSessionLoadRequestContext service, SessionKey key)
+        {
+            if (!serviceSessionManagers.TryGetValue((service.ServiceUri, service.WebSocketUri), out var serviceManager))
+            {
+                serviceManager = RTASessionManager.Open(service.ServiceUri, service.WebSocketUri);
+                serviceSessionManagers.Add((service.ServiceUri, service.WebSocketUri), serviceManager);
+            }
+
+            var clientSession = serviceManager.OpenSessionsAsync(key == SessionKey.Empty ? SessionKey.NewKey() : key, service.SessionIdentity,
+                service.ExternalSessionIdentifiers, CancellationToken.None).GetAwaiter().GetResult();
+            clientSession.WaitForConfiguration().GetAwaiter().GetResult();
+            return clientSession;
+        }
+
         private SessionController Follow(SessionController sessionController)
         {
             sessionController.StateChanged += (sender, e) => OnLiveSessionUpdated(sessionController);
             sessionController.SessionDetailChanged += (sender, e) => OnLiveSessionUpdated(sessionController);
             sessionController.LiveSessionClosed += (sender, e) => LiveSessionClosed?.Invoke(this, new SessionSummaryEventArgs(sessionController.SessionSummary));
+            sessionController.IdentifierChanged += (sender, e) => signalBus.Send(new SessionIdentifierChanged(e.Identifier, e.SessionKey));
             return sessionController;
+        }
+
+        /// <summary>
+        /// A recorder that stops has ended its session's data first: a loaded session that is no longer live says so.
+        /// </summary>
+        private void OnRecorderStateChanged(RecorderStateChanged signal)
+        {
+            foreach (var sessionController in CompositeSessionContainerControllers.SelectMany(c => c.CompositeSessions).SelectMany(s => s.SessionControllers).OfType<SessionController>())
+            {
+                sessionController.AnnounceLiveEnded();
+            }
         }
 
         private static ISessionSummary FirstSessionOf(string connectionString)
@@ -438,10 +484,15 @@ namespace ZenteRix.Client.Platform.Sessions
 
         /// <summary>
         /// The associated sessions the request names (all sessions of the associated files, the given keys), or, where it
-        /// names none, those stored with the session.
+        /// names none, those stored with the session; none for a data service session (its children are mounted with it).
         /// </summary>
         private static IEnumerable<SqlRaceSessionSummary> AssociatesOf(SessionManager manager, ISessionLoadRequestContext context, SessionKey key, string connectionString)
         {
+            if (context is ServiceSessionLoadRequestContext)
+            {
+                return Enumerable.Empty<SqlRaceSessionSummary>();
+            }
+
             if (context is FileSessionLoadRequestContext file && file.AssociateFilePaths != null)
             {
                 return file.AssociateFilePaths.SelectMany(path =>
@@ -473,6 +524,7 @@ namespace ZenteRix.Client.Platform.Sessions
                 return;
             }
 
+            signalBus.Send(new CompositeSessionCleared(container.InstanceIdentifier, compositeSession.InstanceIdentifier));
             CompositeSessionUnloaded?.Invoke(this, new CompositeSessionRemovedEventArgs(container.InstanceIdentifier, compositeSession.InstanceIdentifier, compositeSession.Key));
             CompositeSessionContainerCollectionChanged?.Invoke(this,
                 new ContainerCompositeSessionCollectionChangedEventArgs(container.InstanceIdentifier, SessionCollectionChangedState.Removed));

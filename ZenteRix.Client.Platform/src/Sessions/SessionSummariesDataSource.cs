@@ -13,13 +13,13 @@ using ZenteRix.Api.Filter;
 namespace ZenteRix.Client.Platform.Sessions
 {
     /// <summary>
-    /// A source whose sessions are read through SQL Race as <see cref="SqlRaceSessionSummary"/>s: the summaries last
-    /// read are kept and answer the look-ups (children, alternates, filter groups).
+    /// A source whose sessions are read as <see cref="SessionSummaryBase"/>s (through SQL Race, or from a data service):
+    /// the summaries last read are kept and answer the look-ups (children, alternates, filter groups).
     /// </summary>
     public abstract class SessionSummariesDataSource
     {
         private readonly object summariesLock = new object();
-        private List<SqlRaceSessionSummary> summaries = new List<SqlRaceSessionSummary>();
+        private List<ISessionSummary> summaries = new List<ISessionSummary>();
         private bool isChecked;
         private bool isEnabled = true;
         private DataSourceConnectionState state = DataSourceConnectionState.Unloaded;
@@ -28,7 +28,7 @@ namespace ZenteRix.Client.Platform.Sessions
         {
         }
 
-        public Guid InstanceIdentifier { get; } = Guid.NewGuid();
+        public Guid InstanceIdentifier { get; protected init; } = Guid.NewGuid();
 
         public bool IsChecked
         {
@@ -114,7 +114,7 @@ namespace ZenteRix.Client.Platform.Sessions
         }
 
         /// <summary>
-        /// Reads the source's sessions (as <see cref="SqlRaceSessionSummary"/>s) that match the expression, all when it is null.
+        /// Reads the source's sessions (as <see cref="SessionSummaryBase"/>s) that match the expression, all when it is null.
         /// </summary>
         public abstract Task<IReadOnlyCollection<ISessionSummary>> GetSessionSummariesAsync(Expression<Func<ISessionSummary, bool>> expression,
             CancellationToken cancellationToken, IProgressSessionProcessingStatusUpdate progress);
@@ -122,7 +122,7 @@ namespace ZenteRix.Client.Platform.Sessions
         /// <summary>
         /// The summaries as last read.
         /// </summary>
-        internal IReadOnlyList<SqlRaceSessionSummary> Summaries => ReadSummaries();
+        internal IReadOnlyList<ISessionSummary> Summaries => ReadSummaries();
 
         /// <summary>
         /// Marks the sessions that have alternates, keeps them and gives those that are no other session's associate and
@@ -130,10 +130,10 @@ namespace ZenteRix.Client.Platform.Sessions
         /// </summary>
         protected IReadOnlyCollection<ISessionSummary> KeepRoots(IReadOnlyCollection<ISessionSummary> read, ZenteRix.Api.Search.Expression expression)
         {
-            var all = read.Cast<SqlRaceSessionSummary>().ToList();
+            var all = read.ToList();
             foreach (var summary in all)
             {
-                summary.HasAlternates = all.Any(s => s != summary && s.Identifier == summary.Identifier && s.Key != summary.Key);
+                ((SessionSummaryBase)summary).HasAlternates = all.Any(s => s != summary && s.Identifier == summary.Identifier && s.Key != summary.Key);
             }
 
             lock (summariesLock)
@@ -154,7 +154,7 @@ namespace ZenteRix.Client.Platform.Sessions
             }
         }
 
-        private List<SqlRaceSessionSummary> ReadSummaries()
+        private List<ISessionSummary> ReadSummaries()
         {
             lock (summariesLock)
             {

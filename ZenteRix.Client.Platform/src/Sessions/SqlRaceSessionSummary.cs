@@ -16,21 +16,16 @@ namespace ZenteRix.Client.Platform.Sessions
     /// <see cref="ISessionSummary"/> over a SQL Race session summary: a session of a session file ("FileSession")
     /// or of a database, with its details read from the stored session's items.
     /// </summary>
-    public sealed class SqlRaceSessionSummary : ISessionSummary
+    public sealed class SqlRaceSessionSummary : SessionSummaryBase, ISessionSummary
     {
         private readonly SqlRaceSummary summary;
-        private readonly Dictionary<string, object> properties;
-        private SessionState? state;
-        private long? liveStartTime;
-        private long? liveEndTime;
-        private IReadOnlyList<ILap> liveLaps;
 
         public SqlRaceSessionSummary(SqlRaceSummary summary, string connectionString, string fileSessionPath)
+            : base(summary.Items.GroupBy(i => i.Name).ToDictionary(g => g.Key, g => g.Last().Value))
         {
             this.summary = summary;
             ConnectionString = connectionString;
             FileSessionPath = fileSessionPath;
-            properties = summary.Items.GroupBy(i => i.Name).ToDictionary(g => g.Key, g => g.Last().Value);
         }
 
         public string SessionType => FileSessionPath != null ? "FileSession" : summary.SessionType;
@@ -48,27 +43,23 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public IEnumerable<SessionKey> AssociateKeys => summary.Associates.AsNewList();
 
-        public IReadOnlyDictionary<string, object> Properties => properties;
-
         public SessionKey Key => summary.Key;
 
-        public void AddOrUpdateProperty(string name, object value, bool save)
+        public override void AddOrUpdateProperty(string name, object value, bool save)
         {
-            properties[name] = value;
+            base.AddOrUpdateProperty(name, value, save);
             if (save)
             {
                 summary.AddOrUpdateSessionDataItem(ToItem(name, value));
             }
         }
 
-        public bool RemoveProperty(string name, bool save)
+        public override bool RemoveProperty(string name, bool save)
         {
-            if (!properties.Remove(name))
+            if (!base.RemoveProperty(name, save))
             {
                 return false;
             }
-
-            SessionSummaryItemRemoved?.Invoke(this, name);
 
             if (save)
             {
@@ -81,18 +72,10 @@ namespace ZenteRix.Client.Platform.Sessions
             return true;
         }
 
-        /// <summary>
-        /// The state the browser set, else the stored session's.
-        /// </summary>
-        public SessionState State
+        protected override SessionState StoredState
         {
             get
             {
-                if (state != null)
-                {
-                    return state.Value;
-                }
-
                 switch (summary.State)
                 {
                     case PRIDETIX.SqlRace.Domain.SessionState.Live: return SessionState.RecordingLive;
@@ -100,50 +83,27 @@ namespace ZenteRix.Client.Platform.Sessions
                     default: return SessionState.Historical;
                 }
             }
-            set => state = value;
         }
 
         /// <summary>
         /// The session's "Version" detail.
         /// </summary>
-        public string Version => properties.TryGetValue("Version", out var version) ? Convert.ToString(version) : null;
+        public string Version => Properties.TryGetValue("Version", out var version) ? Convert.ToString(version) : null;
 
         /// <summary>
         /// The session's "Group" detail.
         /// </summary>
-        public string Group => properties.TryGetValue("Group", out var group) ? Convert.ToString(group) : null;
+        public string Group => Properties.TryGetValue("Group", out var group) ? Convert.ToString(group) : null;
 
         public bool HasAssociates => summary.ExtendedAssociates.Any();
 
-        /// <summary>
-        /// Set by the data source that read the summary when it holds other sessions with the same identifier.
-        /// </summary>
-        public bool HasAlternates { get; internal set; }
+        protected override long StoredStartTime => summary.StartTime;
 
-        public long StartTime => liveStartTime ?? summary.StartTime;
-
-        public long EndTime => liveEndTime ?? summary.EndTime;
+        protected override long StoredEndTime => summary.EndTime;
 
         public DateTime TimeOfRecording => summary.TimeOfRecording;
 
-        public IReadOnlyList<ILap> Laps => liveLaps ?? SqlRaceLap.Of(summary.Laps.Select(l => (l, Key)));
-
-        public event EventHandler SessionSummaryRefreshed;
-
-        public event EventHandler<string> SessionSummaryItemRemoved;
-
-        public void AddOrUpdateTransientProperty(string name, object value)
-        {
-            AddOrUpdateProperty(name, value, false);
-        }
-
-        public void UpdateLiveSessionDetails(long startTime, long endTime, IReadOnlyList<ILap> laps)
-        {
-            liveStartTime = startTime;
-            liveEndTime = endTime;
-            liveLaps = laps;
-            SessionSummaryRefreshed?.Invoke(this, EventArgs.Empty);
-        }
+        protected override IReadOnlyList<ILap> StoredLaps => SqlRaceLap.Of(summary.Laps.Select(l => (l, Key)));
 
         private static SessionDataItem ToItem(string name, object value)
         {
@@ -157,28 +117,6 @@ namespace ZenteRix.Client.Platform.Sessions
                 case byte[] bytes: return new SessionDataItem(name, bytes);
                 default: return new SessionDataItem(name, Convert.ToString(value));
             }
-        }
-
-        /// <summary>
-        /// Raises <see cref="SessionSummaryRefreshed"/>, so that its listeners read the summary again.
-        /// </summary>
-        public void InvokeRefresh()
-        {
-            SessionSummaryRefreshed?.Invoke(this, EventArgs.Empty);
-        }
-
-        /// <summary>
-        /// The properties of the summary read again replace the ones held; <see cref="SessionSummaryRefreshed"/> is raised.
-        /// </summary>
-        public void RefreshProperties(ISessionSummary sessionSummary)
-        {
-            properties.Clear();
-            foreach (var property in sessionSummary.Properties)
-            {
-                properties[property.Key] = property.Value;
-            }
-
-            SessionSummaryRefreshed?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -4,14 +4,15 @@ using System.Windows;
 using ZenteRix.Api.Presentation.Views;
 using ZenteRix.Api.Presentation.Windows;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces.UserControls;
+using ZenteRix.Platform.Presentation.Wpf.PrintOptions;
 using ZenteRix.Platform.Presentation.Wpf.Properties;
 
 namespace ZenteRix.Platform.Presentation.Wpf.Views
 {
     /// <summary>
     /// <see cref="IViewRegistry"/>: views by name (a later registration under a name replaces the earlier one)
-    /// and the host window, which owns the windows it is set on. The platform's own folder browser control is registered from
-    /// the start.
+    /// and the host window, which owns the windows it is set on. The platform's own folder browser control and session details print option are
+    /// registered from the start.
     /// </summary>
     public sealed class ViewRegistry : IViewRegistry
     {
@@ -21,6 +22,7 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
         public ViewRegistry()
         {
             RegisterView(PresentationResources.FolderBrowserControl, typeof(IFolderBrowserControl), typeof(IFolderBrowserControlViewModel));
+            RegisterView(PresentationResources.PrintOptionSessionDetailsViewName, typeof(SessionDetailsPrintOptionView), typeof(SessionDetailsPrintOptionViewModel));
         }
 
         public void RegisterView(string name, Type viewInterface, Type viewModelInterface)

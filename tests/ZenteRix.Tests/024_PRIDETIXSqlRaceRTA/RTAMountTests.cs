@@ -34,56 +34,11 @@ namespace ZenteRix.Tests.P024
         [Fact]
         public async Task RemoteSession_IsMounted_AndAParameterIsReadBack()
         {
-            var configJson = ConfigurationJson();
-            var samples = Enumerable.Range(0, 10).SelectMany(i => BitConverter.GetBytes((short)(i * 10))).ToArray();
-            var data = new PeriodicDataList { PeriodicData = { new PeriodicData { ChannelId = 7, StartTimestamp = Start, Interval = Interval, Samples = 10, Buffer = ByteString.CopyFrom(samples) } } };
-            var chunk = ChunkData.Encode(data, new uint[] { 7 }, Compression.None);
-            var end = Start + 10 * Interval;
-
-            var listener = new HttpListener();
-            var port = FreePort();
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
-            var serving = Task.Run(async () =>
-            {
-                while (listener.IsListening)
-                {
-                    HttpListenerContext ctx;
-                    try { ctx = await listener.GetContextAsync(); } catch (Exception) { return; }
-                    var path = ctx.Request.Url.AbsolutePath;
-                    byte[] reply = null;
-                    if (path == "/rta/v2/sessions/s-1/")
-                    {
-                        ctx.Response.ContentType = "application/json";
-                        reply = Encoding.UTF8.GetBytes("{\"identity\":\"s-1\",\"state\":\"stopped\",\"timestamp\":\"2026-01-02T03:04:05+00:00\",\"identifier\":\"Run 1\"," +
-                            $"\"timeRange\":{{\"startTime\":{Start},\"endTime\":{end}}},\"configBindings\":[{{\"identifier\":\"cfg-1\",\"channelOffset\":0}}]}}");
-                    }
-                    else if (path == "/rta/v2/configs/cfg-1")
-                    {
-                        ctx.Response.ContentType = "application/vnd.mat.config+json";
-                        reply = Encoding.UTF8.GetBytes(configJson);
-                    }
-                    else if (path.StartsWith("/rta/v2/sessions/s-1/data/periodic/"))
-                    {
-                        ctx.Response.ContentType = "application/vnd.mat.protobuf+chunked";
-                        var body = new MemoryStream();
-                        WriteChunk(body, chunk, Start, 10 * Interval);
-                        reply = body.ToArray();
-                    }
-                    else
-                    {
-                        ctx.Response.StatusCode = 404;
-                    }
-                    if (reply != null)
-                        ctx.Response.OutputStream.Write(reply);
-                    ctx.Response.Close();
-                }
-            });
-
+            var listener = ServeSession("s-1", out var serving);
             try
             {
                 Core.Initialize();
-                using var manager = RTASessionManager.Open(new Uri($"http://127.0.0.1:{port}/"));
+                using var manager = RTASessionManager.Open(new Uri(listener.Prefixes.Single()));
                 using var clientSession = await manager.OpenSessionAsync(SessionKey.NewKey(), "s-1", default);
                 await clientSession.WaitForConfiguration();
                 // The service gave no lap markers: the mount starts the one lap at the session's start.
@@ -99,6 +54,60 @@ namespace ZenteRix.Tests.P024
                 listener.Stop();
                 await serving;
             }
+        }
+
+        /// <summary>
+        /// Serves on 127.0.0.1, as a data service does, the list of one stopped session "Run 1" of the identity given, the
+        /// session, its JSON configuration and its chunked periodic data (vCar:Chassis: 0, 10, ... 90 every 10 ms from 1 s);
+        /// the listener is given started, its one prefix the service's address.
+        /// </summary>
+        internal static HttpListener ServeSession(string identity, out Task serving)
+        {
+            var configJson = ConfigurationJson();
+            var samples = Enumerable.Range(0, 10).SelectMany(i => BitConverter.GetBytes((short)(i * 10))).ToArray();
+            var data = new PeriodicDataList { PeriodicData = { new PeriodicData { ChannelId = 7, StartTimestamp = Start, Interval = Interval, Samples = 10, Buffer = ByteString.CopyFrom(samples) } } };
+            var chunk = ChunkData.Encode(data, new uint[] { 7 }, Compression.None);
+            var session = $"{{\"identity\":\"{identity}\",\"state\":\"stopped\",\"timestamp\":\"2026-01-02T03:04:05+00:00\",\"identifier\":\"Run 1\"," +
+                $"\"timeRange\":{{\"startTime\":{Start},\"endTime\":{Start + 10 * Interval}}},\"configBindings\":[{{\"identifier\":\"cfg-1\",\"channelOffset\":0}}]}}";
+
+            var listener = new HttpListener();
+            listener.Prefixes.Add($"http://127.0.0.1:{FreePort()}/");
+            listener.Start();
+            serving = Task.Run(async () =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext ctx;
+                    try { ctx = await listener.GetContextAsync(); } catch (Exception) { return; }
+                    var path = ctx.Request.Url.AbsolutePath;
+                    byte[] reply = null;
+                    if (path == "/rta/v2/sessions/" || path == $"/rta/v2/sessions/{identity}/")
+                    {
+                        ctx.Response.ContentType = "application/json";
+                        reply = Encoding.UTF8.GetBytes(path == "/rta/v2/sessions/" ? $"{{\"sessions\":[{session}]}}" : session);
+                    }
+                    else if (path == "/rta/v2/configs/cfg-1")
+                    {
+                        ctx.Response.ContentType = "application/vnd.mat.config+json";
+                        reply = Encoding.UTF8.GetBytes(configJson);
+                    }
+                    else if (path.StartsWith($"/rta/v2/sessions/{identity}/data/periodic/"))
+                    {
+                        ctx.Response.ContentType = "application/vnd.mat.protobuf+chunked";
+                        var body = new MemoryStream();
+                        WriteChunk(body, chunk, Start, 10 * Interval);
+                        reply = body.ToArray();
+                    }
+                    else
+                    {
+                        ctx.Response.StatusCode = 404;
+                    }
+                    if (reply != null)
+                        ctx.Response.OutputStream.Write(reply);
+                    ctx.Response.Close();
+                }
+            });
+            return listener;
         }
 
         private static string ConfigurationJson()
@@ -133,7 +142,7 @@ namespace ZenteRix.Tests.P024
             body.Write(data.Packed.Span);
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Autofac;
-using SELNEVO.Core;
 using Xunit;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Model;
@@ -27,9 +26,12 @@ namespace ZenteRix.Tests.P046
             using var container = SessionLoadingTests.BuildContainer();
             var file = Path.Combine(Directory.CreateTempSubdirectory("p046-").FullName, "live.ssndb");
             SessionLoadingTests.WriteSession(file);
-            var recorder = DispatchProxy.Create<IRecorder, LiveRecorder>();
-            ((LiveRecorder)(object)recorder).DataSource = file;
-            ((LiveRecorder)(object)recorder).SessionKey = SqlRaceConnections.FindSessions(SqlRaceConnections.ForFile(file)).Single().Key;
+            var recorder = DispatchProxy.Create<IRecorder, DataSourceServiceTests.Recorder>();
+            var returns = ((DataSourceServiceTests.Recorder)(object)recorder).Returns;
+            returns["get_InstanceIdentifier"] = Guid.NewGuid();
+            returns["get_DbEngine"] = "SQLite";
+            returns["get_DataSource"] = file;
+            returns["get_SessionKey"] = SqlRaceConnections.FindSessions(SqlRaceConnections.ForFile(file)).Single().Key;
             var sessionService = container.Resolve<ISessionService>();
             var set = sessionService.AddCompositeSessionContainer();
             var mapping = new RecorderMappingModel { RecorderId = recorder.InstanceIdentifier, PromoteToPrimary = true };
@@ -42,28 +44,6 @@ namespace ZenteRix.Tests.P046
             Assert.True(loaded.Wait(TimeSpan.FromSeconds(60)));
             Assert.Equal(recorder.SessionKey, set.PrimaryCompositeSession.SessionControllers.Single().Key);
             Assert.Equal(SessionLoadSource.Line, mapping.LoadedFrom);
-        }
-
-        /// <summary>
-        /// A recorder of the test recording into a SQLite session file.
-        /// </summary>
-        public class LiveRecorder : DispatchProxy
-        {
-            private readonly Guid instanceIdentifier = Guid.NewGuid();
-
-            public string DataSource { get; set; }
-
-            public SessionKey SessionKey { get; set; }
-
-            protected override object Invoke(MethodInfo targetMethod, object[] args) => targetMethod.Name switch
-            {
-                "get_InstanceIdentifier" => instanceIdentifier,
-                "get_Name" => "Live",
-                "get_DbEngine" => "SQLite",
-                "get_DataSource" => DataSource,
-                "get_SessionKey" => SessionKey,
-                _ => throw new NotSupportedException(targetMethod.Name),
-            };
         }
     }
 }

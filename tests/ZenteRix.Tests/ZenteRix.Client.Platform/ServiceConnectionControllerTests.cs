@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -12,6 +11,7 @@ using ZenteRix.Api.Configuration;
 using ZenteRix.Api.Data.DataSource;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Client.Platform.Sessions;
+using ZenteRix.Tests.P024;
 
 namespace ZenteRix.Tests.ClientPlatform
 {
@@ -64,7 +64,7 @@ namespace ZenteRix.Tests.ClientPlatform
         [Fact]
         public void ConnectionListsTheSessionsOfItsService()
         {
-            var port = FreePort();
+            var port = RTAMountTests.FreePort();
             var parent = Guid.NewGuid();
             var child = Guid.NewGuid();
             var sessions = "{\"sessions\":[" +
@@ -111,15 +111,6 @@ namespace ZenteRix.Tests.ClientPlatform
 
             dataSource.RefreshConnectionState(CancellationToken.None).Wait();
             Assert.Equal(DataSourceConnectionState.Faulted, dataSource.State);
-        }
-
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
     }
 }

@@ -9,9 +9,7 @@ namespace ZenteRix.Api.Data.Panning
         Panning,
         Paused,
         Live,
-        Playing,
         FastForwarding,
-        Rewinding,
 
         /// <summary>
         /// Nothing panned yet.
@@ -59,11 +57,6 @@ namespace ZenteRix.Api.Data.Panning
         Stopped,
 
         /// <summary>
-        /// The panner plays forwards in time.
-        /// </summary>
-        Playing_Forwards,
-
-        /// <summary>
         /// The panner plays backwards in time.
         /// </summary>
         Playing_Backwards,
@@ -73,7 +66,10 @@ namespace ZenteRix.Api.Data.Panning
         /// </summary>
         NotLapAligned,
 
-        // The names the waveform display uses for the states the panner takes.
+        // Other names the plug-ins use for the states the panner takes.
+        Playing = Panning,
+        Playing_Forwards = Panning,
+        Rewinding = Playing_Backwards,
         AutoPanning = Panning,
         Scanning = Panning,
         Moving = Panning,

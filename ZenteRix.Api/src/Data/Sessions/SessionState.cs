@@ -39,9 +39,9 @@ namespace ZenteRix.Api.Data.Sessions
         Started = 106,
 
         /// <summary>
-        /// A session not yet confirmed complete.
+        /// A session not yet confirmed complete: a live one, whose data still grow (the same state as <see cref="RecordingLive"/>).
         /// </summary>
-        Prelim = 107,
+        Prelim = RecordingLive,
 
         /// <summary>
         /// A session whose data can be read.

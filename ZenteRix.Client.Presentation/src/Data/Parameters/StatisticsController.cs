@@ -238,7 +238,6 @@ namespace ZenteRix.Client.Presentation.Data.Parameters
                 case StatisticLevel.PrimarySession:
                 case StatisticLevel.AllSessions:
                     return (compositeSessionController.IsPrimary ? primarySessionTimebase : null) ?? compositeSessionController.Timebase;
-                case StatisticLevel.Reference:
                 case StatisticLevel.ReferenceCursor:
                     return new DataRange(Math.Min(compositeSessionController.ReferencePoint, compositeSessionController.Point),
                         Math.Max(compositeSessionController.ReferencePoint, compositeSessionController.Point));
