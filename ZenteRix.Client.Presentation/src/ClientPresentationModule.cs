@@ -85,6 +85,7 @@ namespace ZenteRix.Client.Presentation
             builder.RegisterType<ParameterPropertyService>().As<IParameterPropertyService>().SingleInstance();
             builder.RegisterType<KeyHandlingManager>().As<IKeyHandlingServiceFactory, IInputCommandService>().AsSelf().SingleInstance();
             builder.RegisterType<KeyActionService>().As<IKeyActionService>().SingleInstance();
+            builder.RegisterType<DisplayPropertiesKeyInputCommandInfo>().As<IKeyInputCommandInfo>();
             builder.RegisterType<TimelineManager>().As<ITimelineManager>().SingleInstance();
             builder.RegisterType<ClipboardService>().As<IClipboardService>().SingleInstance();
             builder.RegisterType<AppearenceConfigurationService>().As<IAppearenceConfigurationService>().SingleInstance();

@@ -1,10 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using Autofac;
+using ZenteRix.Api.Configuration;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Recorders;
+using ZenteRix.Api.Signals;
+using ZenteRix.Platform.Properties;
 
 namespace ZenteRix.Client.Platform.Recorders
 {
@@ -12,6 +17,9 @@ namespace ZenteRix.Client.Platform.Recorders
     /// <see cref="IRecordersService"/>: the recorder types the plug-ins register (one controller each, a type
     /// registered once) and their recorders, which join the controller of their type when a
     /// <see cref="RecorderAdded"/> signal announces them and leave it on <see cref="RecorderRemoved"/>.
+    /// While a recorder records, the free space of the disk its session store (a file data source) lies on is checked
+    /// every polling period (seconds); below the threshold (MB) the recorder sends <see cref="RecorderLowDiskSpace"/> once,
+    /// offering to stop its recording, and again only after the space was back or the recording restarted.
     /// </summary>
     public sealed class RecordersService : IRecordersService, IDisposable
     {
@@ -20,13 +28,22 @@ namespace ZenteRix.Client.Platform.Recorders
         private readonly ILifetimeScope lifetimeScope;
         private readonly IDisposable addedSubscription;
         private readonly IDisposable removedSubscription;
+        private readonly IDisposable stateSubscription;
+        private readonly ISignalBus signalBus;
+        private readonly IConfigurationService configurationService;
+        private readonly Dictionary<Guid, IRecorder> recordingRecorders = new Dictionary<Guid, IRecorder>();
+        private readonly HashSet<Guid> lowDiskSpaceRecorders = new HashSet<Guid>();
+        private Timer diskSpaceTimer;
 
-        public RecordersService(ISignalBus signalBus, ILogger logger, ILifetimeScope lifetimeScope)
+        public RecordersService(ISignalBus signalBus, ILogger logger, ILifetimeScope lifetimeScope, IConfigurationService configurationService)
         {
             this.logger = logger;
             this.lifetimeScope = lifetimeScope;
+            this.signalBus = signalBus;
+            this.configurationService = configurationService;
             addedSubscription = signalBus.Subscribe<RecorderAdded>(OnRecorderAdded);
             removedSubscription = signalBus.Subscribe<RecorderRemoved>(OnRecorderRemoved);
+            stateSubscription = signalBus.Subscribe<RecorderStateChanged>(OnRecorderStateChanged);
         }
 
         public IEnumerable<IRecorderTypeController> RecorderTypeControllers
@@ -77,6 +94,12 @@ namespace ZenteRix.Client.Platform.Recorders
         {
             addedSubscription.Dispose();
             removedSubscription.Dispose();
+            stateSubscription.Dispose();
+            lock (recordingRecorders)
+            {
+                diskSpaceTimer?.Dispose();
+                diskSpaceTimer = null;
+            }
         }
 
         private void OnRecorderAdded(RecorderAdded signal)
@@ -98,6 +121,93 @@ namespace ZenteRix.Client.Platform.Recorders
             {
                 typeController.Remove(signal.Recorder);
             }
+        }
+
+        /// <summary>
+        /// Polls the disk space (at once, then every polling period) while any recorder records.
+        /// </summary>
+        private void OnRecorderStateChanged(RecorderStateChanged signal)
+        {
+            var recorderId = signal.Recorder.InstanceIdentifier;
+            lock (recordingRecorders)
+            {
+                if (signal.RecorderState.GetRecorderDataSourceState() == DataSourceState.Recording)
+                {
+                    recordingRecorders[recorderId] = signal.Recorder;
+                }
+                else
+                {
+                    recordingRecorders.Remove(recorderId);
+                    lowDiskSpaceRecorders.Remove(recorderId);
+                }
+
+                if (recordingRecorders.Count == 0)
+                {
+                    diskSpaceTimer?.Dispose();
+                    diskSpaceTimer = null;
+                }
+                else if (diskSpaceTimer == null)
+                {
+                    var pollingSeconds = ReadRecordingSetting(PlatformResources.RecorderConfigLowDiskSpacePollingFrequencySettingName, 60);
+                    diskSpaceTimer = new Timer(_ => CheckDiskSpace(), null, TimeSpan.Zero, TimeSpan.FromSeconds(Math.Max(1, pollingSeconds)));
+                }
+            }
+        }
+
+        private void CheckDiskSpace()
+        {
+            var thresholdInMb = ReadRecordingSetting(PlatformResources.RecorderConfigLowDiskSpaceThresholdSettingName, 1024);
+            IRecorder[] recorders;
+            lock (recordingRecorders)
+            {
+                recorders = recordingRecorders.Values.ToArray();
+            }
+
+            foreach (var recorder in recorders)
+            {
+                // A file store's disk only; a database server's data source names no disk of this machine.
+                if (!Path.IsPathRooted(recorder.DataSource))
+                {
+                    continue;
+                }
+
+                long freeMb;
+                try
+                {
+                    freeMb = new DriveInfo(Path.GetDirectoryName(recorder.DataSource)).AvailableFreeSpace / (1024 * 1024);
+                }
+                catch (Exception e) when (e is IOException || e is ArgumentException || e is UnauthorizedAccessException)
+                {
+                    logger.Warning($"Free disk space of recorder {recorder.Name}'s store {recorder.DataSource} not read.", e);
+                    continue;
+                }
+
+                lock (recordingRecorders)
+                {
+                    if (freeMb >= thresholdInMb)
+                    {
+                        lowDiskSpaceRecorders.Remove(recorder.InstanceIdentifier);
+                        continue;
+                    }
+
+                    if (!recordingRecorders.ContainsKey(recorder.InstanceIdentifier) || !lowDiskSpaceRecorders.Add(recorder.InstanceIdentifier))
+                    {
+                        continue;
+                    }
+                }
+
+                signalBus.Send(new RecorderLowDiskSpace(new RecorderLowDiskSpaceData(recorder.Name, thresholdInMb, recorder.StopRecording)));
+            }
+        }
+
+        /// <summary>
+        /// A Recorders / Recording setting (052 registers its default), the default given when none is registered.
+        /// </summary>
+        private int ReadRecordingSetting(string name, int defaultValue)
+        {
+            return configurationService.TryGetInt32Value(PlatformResources.SettingsCategoryRecorders, PlatformResources.SettingsSubCategoryRecording, name, out var value)
+                ? value
+                : defaultValue;
         }
     }
 }

@@ -26,10 +26,10 @@ namespace ZenteRix.Client.Presentation.Input
         /// <summary>
         /// The commands of the parameter browser key and of the display properties; fixed, so that key table entries
         /// (<see cref="IKeyInputCommandInfo"/>) keep matching them. No part names a key for the display properties: they
-        /// run by the keys that an entry of the key table gives this command.
+        /// run by the keys that an entry of the key table (<see cref="DisplayPropertiesKeyInputCommandInfo"/>) gives this command.
         /// </summary>
         private static readonly Guid ParameterBrowserCommandId = new Guid("2D0C6E0B-5C57-4F0E-9B0B-7C1C5A0E64B1");
-        private static readonly Guid DisplayPropertiesCommandId = new Guid("9B5D3E61-0F0A-4B5C-8E4B-3F7A2E9C1D20");
+        internal static readonly Guid DisplayPropertiesCommandId = new Guid("9B5D3E61-0F0A-4B5C-8E4B-3F7A2E9C1D20");
 
         private readonly IActiveDisplayManager activeDisplayManager;
         private readonly IAtlasPluginManager atlasPluginManager;

@@ -17,7 +17,7 @@ namespace ZenteRix.Client.Presentation.Input
     /// focused element as sender), innermost first, and one that suppresses it hands it on to the control. Otherwise
     /// every handler registered for the key's commands runs (each checks the key's view model itself where it acts only
     /// for its own); a non-global handler only for keys pressed in the main window or a window it owns, a global one for
-    /// keys pressed in any window. A key that ran a handler goes no further.
+    /// keys pressed in any window. A key that ran a global handler or one of the view model it is for goes no further.
     /// </summary>
     public sealed class KeyHandlingManager : IKeyHandlingServiceFactory, IInputCommandService
     {
@@ -82,7 +82,7 @@ namespace ZenteRix.Client.Presentation.Input
 
         /// <summary>
         /// Hands the key pressed on the element to the preview handlers and then to the handlers of its commands, as
-        /// the class describes; true when a command handler ran.
+        /// the class describes; true when the key goes no further.
         /// </summary>
         private bool HandleKey(object source, Key key, ModifierKeys modifiers, bool isFromMainWindow)
         {

@@ -12,8 +12,8 @@ namespace ZenteRix.Client.Presentation.Input
     internal sealed class KeyHandlingService : IKeyHandlingService
     {
         private readonly object sync = new object();
-        private readonly List<(Guid CommandId, EventHandler<KeyInputInfo> Handler, bool IsGlobal)> handlers =
-            new List<(Guid, EventHandler<KeyInputInfo>, bool)>();
+        private readonly List<(Guid CommandId, EventHandler<KeyInputInfo> Handler, bool IsGlobal, bool IsSingleDisplay)> handlers =
+            new List<(Guid, EventHandler<KeyInputInfo>, bool, bool)>();
         private readonly Action<KeyHandlingService> remove;
         private bool isDisposed;
 
@@ -36,7 +36,7 @@ namespace ZenteRix.Client.Presentation.Input
         {
             lock (sync)
             {
-                handlers.Add((commandId, handler, isGlobal));
+                handlers.Add((commandId, handler, isGlobal, false));
             }
         }
 
@@ -47,13 +47,10 @@ namespace ZenteRix.Client.Presentation.Input
 
         public void RegisterSingleDisplayKeyInputHandler(Guid commandId, EventHandler<KeyInputInfo> handler, bool isGlobal)
         {
-            RegisterKeyInputHandler(commandId, (sender, keyInputInfo) =>
+            lock (sync)
             {
-                if (keyInputInfo.ViewModelId == ViewModelId)
-                {
-                    handler(sender, keyInputInfo);
-                }
-            }, isGlobal);
+                handlers.Add((commandId, handler, isGlobal, true));
+            }
         }
 
         public void Dispose()
@@ -79,22 +76,25 @@ namespace ZenteRix.Client.Presentation.Input
         }
 
         /// <summary>
-        /// Runs the handlers of the command (the non-global ones only for a key from the main window); true when one ran.
+        /// Runs the handlers of the command (the non-global ones only for a key from the main window, a single display's
+        /// only for a key pressed in that display); true when a global one ran or the key was pressed in this service's
+        /// view model, so that a key that other view models' handlers only look at still reaches the focused element.
         /// </summary>
         internal bool RunCommand(Guid commandId, KeyInputInfo keyInputInfo, bool isFromMainWindow)
         {
-            List<EventHandler<KeyInputInfo>> matching;
+            List<(Guid CommandId, EventHandler<KeyInputInfo> Handler, bool IsGlobal, bool IsSingleDisplay)> matching;
             lock (sync)
             {
-                matching = handlers.Where(h => h.CommandId == commandId && (h.IsGlobal || isFromMainWindow)).Select(h => h.Handler).ToList();
+                matching = handlers.Where(h => h.CommandId == commandId && (h.IsGlobal || isFromMainWindow) && (!h.IsSingleDisplay || keyInputInfo.ViewModelId == ViewModelId))
+                    .ToList();
             }
 
-            foreach (var handler in matching)
+            foreach (var match in matching)
             {
-                handler(this, keyInputInfo);
+                match.Handler(this, keyInputInfo);
             }
 
-            return matching.Count > 0;
+            return matching.Any(h => h.IsGlobal || keyInputInfo.ViewModelId == ViewModelId);
         }
     }
 }

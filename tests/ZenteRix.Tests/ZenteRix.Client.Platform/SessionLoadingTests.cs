@@ -261,6 +261,8 @@ namespace ZenteRix.Tests.ClientPlatform
             builder.RegisterType<ValueMapping>();
             builder.RegisterType<TextClipboard>().AsSelf().As<IClipboardService>().SingleInstance();
             builder.Register(c => new Logger("SessionLoadingTests")).As<ILogger>();
+            builder.Register(c => new ZenteRix.Api.Configuration.ConfigurationService(Path.Combine(Directory.CreateTempSubdirectory("hostc-").FullName, "user.config")))
+                .As<ZenteRix.Api.Configuration.IConfigurationService>().SingleInstance();
             return builder.Build();
         }
 

@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Input;
+using ZenteRix.Api.Presentation.Input;
+using ZenteRix.Host.Input;
+
+namespace ZenteRix.Host.Commands
+{
+    /// <summary>
+    /// Key table entry of the command that moves to the previous gear shift.
+    /// </summary>
+    internal sealed class MoveToPreviousGearShiftKeyInputCommandInfo : IKeyInputCommandInfo
+    {
+        public Guid CommandId => InputCommandId.MoveToPreviousGearShift;
+
+        public IEnumerable<(Key Key, ModifierKeys Modifiers)> KeyBindings { get; } = new[] { (Key.Left, ModifierKeys.Alt) };
+    }
+}

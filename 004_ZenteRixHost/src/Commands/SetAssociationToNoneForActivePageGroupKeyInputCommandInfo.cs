@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Input;
+using ZenteRix.Api.Presentation.Input;
+using ZenteRix.Host.Input;
+
+namespace ZenteRix.Host.Commands
+{
+    /// <summary>
+    /// Key table entry of the command that clears the page group's set association.
+    /// </summary>
+    internal sealed class SetAssociationToNoneForActivePageGroupKeyInputCommandInfo : IKeyInputCommandInfo
+    {
+        public Guid CommandId => InputCommandId.SetAssociationToNoneForActivePageGroup;
+
+        public IEnumerable<(Key Key, ModifierKeys Modifiers)> KeyBindings { get; } = new[] { (Key.D0, ModifierKeys.Alt) };
+    }
+}

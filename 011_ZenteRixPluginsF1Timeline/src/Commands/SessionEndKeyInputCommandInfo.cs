@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Input;
+using ZenteRix.Api.Presentation.Input;
+using ZenteRix.Plugins.F1Timeline.KeyHandling;
+
+namespace ZenteRix.Plugins.F1Timeline.Commands
+{
+    /// <summary>
+    /// Key table entry of the command that moves the timeline to the end of the session.
+    /// </summary>
+    internal sealed class SessionEndKeyInputCommandInfo : IKeyInputCommandInfo
+    {
+        public Guid CommandId => InputCommandId.SessionEnd;
+
+        public IEnumerable<(Key Key, ModifierKeys Modifiers)> KeyBindings { get; } = new[] { (Key.End, ModifierKeys.Control | ModifierKeys.Shift) };
+    }
+}

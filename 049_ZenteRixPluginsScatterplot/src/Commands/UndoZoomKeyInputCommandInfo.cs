@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Input;
+using ZenteRix.Api.Presentation.Input;
+using ZenteRix.Plugins.Scatterplot.Input;
+
+namespace ZenteRix.Plugins.Scatterplot.Commands
+{
+    /// <summary>
+    /// Key table entry of the command that undoes the last scatterplot zoom.
+    /// </summary>
+    internal sealed class UndoZoomKeyInputCommandInfo : IKeyInputCommandInfo
+    {
+        public Guid CommandId => InputCommandId.UndoZoom;
+
+        public IEnumerable<(Key Key, ModifierKeys Modifiers)> KeyBindings { get; } = new[] { (Key.Z, ModifierKeys.Control) };
+    }
+}
