@@ -16,5 +16,10 @@ namespace ZenteRix.Api.Model
         /// The instance identifier of the session as loaded.
         /// </summary>
         public Guid InstanceIdentifier { get; set; }
+
+        /// <summary>
+        /// The SQL Race connection string of the store the session is loaded from (a session file's or a database's).
+        /// </summary>
+        public string ConnectionString { get; set; }
     }
 }

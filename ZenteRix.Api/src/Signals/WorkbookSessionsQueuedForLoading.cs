@@ -5,7 +5,7 @@ using ZenteRix.Api.Core.Signals;
 namespace ZenteRix.Api.Signals
 {
     /// <summary>
-    /// A workbook queued its sessions for loading (the instance identities of their composite sessions).
+    /// A workbook queued its sessions for loading (the instance identifiers of those sessions, as their SessionModel gives them).
     /// </summary>
     public sealed class WorkbookSessionsQueuedForLoading : SignalBase
     {

@@ -245,7 +245,7 @@ namespace ZenteRix.Client.Platform.Sessions
                     Identifier = Identifier,
                     Index = Container?.CompositeSessions.ToList().IndexOf(this) ?? 0
                 };
-                model.Sessions.AddRange(Sessions.Select(s => new SessionModel { Key = s.Key }));
+                model.Sessions.AddRange(Sessions.Select(s => s.SessionModel));
                 return model;
             }
         }

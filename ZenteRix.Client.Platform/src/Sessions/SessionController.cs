@@ -28,9 +28,11 @@ namespace ZenteRix.Client.Platform.Sessions
         private bool wasLive;
 
         public SessionController(IClientSession clientSession, ISessionSummary sessionSummary,
-            CompositeSessionContainerIdentifier compositeSessionContainerInstanceIdentifier, CompositeSessionIdentifier compositeSessionInstanceIdentifier)
+            CompositeSessionContainerIdentifier compositeSessionContainerInstanceIdentifier, CompositeSessionIdentifier compositeSessionInstanceIdentifier,
+            Guid instanceIdentifier = default)
         {
             this.clientSession = clientSession;
+            InstanceIdentifier = instanceIdentifier == Guid.Empty ? Guid.NewGuid() : instanceIdentifier;
             SessionSummary = sessionSummary;
             CompositeSessionContainerInstanceIdentifier = compositeSessionContainerInstanceIdentifier;
             CompositeSessionInstanceIdentifier = compositeSessionInstanceIdentifier;
@@ -42,7 +44,10 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public Session Session => clientSession.Session;
 
-        public Guid InstanceIdentifier { get; } = Guid.NewGuid();
+        /// <summary>
+        /// New for each load; a session a workbook loads again keeps the one saved with the workbook.
+        /// </summary>
+        public Guid InstanceIdentifier { get; }
 
         public CompositeSessionContainerIdentifier CompositeSessionContainerInstanceIdentifier { get; }
 
@@ -93,7 +98,7 @@ namespace ZenteRix.Client.Platform.Sessions
             }
         }
 
-        public SessionModel SessionModel => new SessionModel { Key = Key, InstanceIdentifier = InstanceIdentifier };
+        public SessionModel SessionModel => new SessionModel { Key = Key, InstanceIdentifier = InstanceIdentifier, ConnectionString = SessionSummary?.ConnectionString };
 
         /// <summary>
         /// The session's parameter; its composite session key is left for the caller to set.

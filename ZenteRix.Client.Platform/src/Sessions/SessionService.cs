@@ -284,9 +284,11 @@ namespace ZenteRix.Client.Platform.Sessions
         }
 
         /// <summary>
-        /// In the background, after the loads queued before it: the program holds a set for each set of the workbook, then
-        /// <see cref="WorkbookSessionsLoaded"/> is sent. Sessions are loaded with all their parameters, so the visible
-        /// parameters need nothing more.
+        /// In the background, after the loads queued before it: the program holds a set for each set of the workbook, and
+        /// the sessions saved with each set that it does not hold yet are queued for loading into it (by key and connection,
+        /// each composite session's sessions into one composite session, each under its saved instance identifier), which
+        /// <see cref="WorkbookSessionsQueuedForLoading"/> announces; once they are loaded <see cref="WorkbookSessionsLoaded"/>
+        /// is sent. Sessions are loaded with all their parameters, so the visible parameters need nothing more.
         /// </summary>
         public void ScheduleBackgroundWorkbookProcessing(Workbook workbook, IList<string> visibleParameters)
         {
@@ -300,7 +302,28 @@ namespace ZenteRix.Client.Platform.Sessions
                         AddCompositeSessionContainer();
                     }
 
-                    signalBus.Send(new WorkbookSessionsLoaded());
+                    var queued = new List<Guid>();
+                    var sets = CompositeSessionContainerControllers.OrderBy(c => c.SetNumber).ToList();
+                    for (var i = 0; i < workbook.CompositeSessionContainerModels.Count; i++)
+                    {
+                        var model = workbook.CompositeSessionContainerModels[i];
+                        var container = (CompositeSessionContainerController)(model.SetNumber > 0
+                            ? sets.FirstOrDefault(c => c.SetNumber == model.SetNumber) ?? TryAddCompositeSessionContainer(model)
+                            : sets[i]);
+                        foreach (var compositeSession in model.CompositeSessions.OrderBy(c => c.Index))
+                        {
+                            var compositeSessionIdentifier = new CompositeSessionIdentifier(Guid.NewGuid());
+                            foreach (var session in compositeSession.Sessions.Where(s => !IsSessionInUse(new SessionKey(s.Key))))
+                            {
+                                queued.Add(session.InstanceIdentifier);
+                                Enqueue(() => LoadReferencedSession(container, compositeSessionIdentifier, new SessionKey(session.Key), session.ConnectionString,
+                                    session.InstanceIdentifier));
+                            }
+                        }
+                    }
+
+                    signalBus.Send(new WorkbookSessionsQueuedForLoading(queued));
+                    Enqueue(() => signalBus.Send(new WorkbookSessionsLoaded()));
                 }
                 catch (Exception ex)
                 {
@@ -340,7 +363,7 @@ namespace ZenteRix.Client.Platform.Sessions
         /// without a summary, once the file's first session is found), then <see cref="SessionLoaded"/>, or
         /// <see cref="SessionLoadError"/> when it fails.
         /// </summary>
-        private void Load(CompositeSessionContainerController container, ISessionLoadRequest request)
+        private void Load(CompositeSessionContainerController container, ISessionLoadRequest request, Guid sessionInstanceIdentifier = default)
         {
             ICompositeSessionController existing = null;
             try
@@ -377,7 +400,7 @@ namespace ZenteRix.Client.Platform.Sessions
                 var service = request.Context as ServiceSessionLoadRequestContext;
                 var sessionController = Follow(new SessionController(service != null ? OpenServiceSession(service, summary.Key) : manager.Load(summary.Key, connectionString),
                     summary, container.InstanceIdentifier,
-                    compositeSession.InstanceIdentifier));
+                    compositeSession.InstanceIdentifier, sessionInstanceIdentifier));
                 compositeSession.AddSession(sessionController);
                 if (request.RecorderMappingInfo != null)
                 {
@@ -422,7 +445,8 @@ namespace ZenteRix.Client.Platform.Sessions
         /// <summary>
         /// Loads a session of a reference alone (without its stored associates: the reference names each session it loads).
         /// </summary>
-        private void LoadReferencedSession(CompositeSessionContainerController container, CompositeSessionIdentifier compositeSessionIdentifier, SessionKey key, string connectionString)
+        private void LoadReferencedSession(CompositeSessionContainerController container, CompositeSessionIdentifier compositeSessionIdentifier, SessionKey key, string connectionString,
+            Guid sessionInstanceIdentifier = default)
         {
             Core.Initialize();
             var summary = SessionManager.CreateSessionManager().FindSummaryBy(key, connectionString);
@@ -433,7 +457,7 @@ namespace ZenteRix.Client.Platform.Sessions
             }
 
             Load(container, new SessionLoadRequest(container.InstanceIdentifier, compositeSessionIdentifier, new SqlRaceSessionSummary(summary, connectionString, null),
-                new DatabaseSessionLoadRequestContext(connectionString, Array.Empty<SessionKey>()), SessionLoadStrategy.Add, Guid.Empty));
+                new DatabaseSessionLoadRequestContext(connectionString, Array.Empty<SessionKey>()), SessionLoadStrategy.Add, Guid.Empty), sessionInstanceIdentifier);
         }
 
         /// <summary>

@@ -406,10 +406,17 @@ namespace ZenteRix.Client.Presentation.Workbooks
         }
 
         /// <summary>
-        /// Writes the workbook to the file, which it is then known by, and announces it as saved and clean.
+        /// Writes the workbook to the file, which it is then known by, and announces it as saved and clean. The workbook
+        /// holds the program's sets as they are, each with the composite sessions loaded in it (their sessions' keys,
+        /// connections and instance identifiers), which open again with it.
         /// </summary>
         private void Save(Workbook workbook, string fileName)
         {
+            workbook.CompositeSessionContainerModels = sessionService.CompositeSessionContainerControllers.OrderBy(c => c.SetNumber).Select(c =>
+            {
+                c.CompositeSessionContainerModel.CompositeSessions = c.CompositeSessions.Select(s => s.CompositeSessionModel).ToList();
+                return c.CompositeSessionContainerModel;
+            }).ToList();
             SetFile(workbook, fileName);
             workbook.State = WorkbookState.Loaded;
             Write(fileName, workbook);

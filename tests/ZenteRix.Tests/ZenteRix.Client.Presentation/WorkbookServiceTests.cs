@@ -11,6 +11,7 @@ using ZenteRix.Api.Model;
 using ZenteRix.Api.Presentation.Signals;
 using ZenteRix.Api.Signals;
 using ZenteRix.Client.Presentation.Displays;
+using ZenteRix.Client.Platform.Sessions;
 using ZenteRix.Client.Presentation.Workbooks;
 using ZenteRix.Platform.Serialization;
 
@@ -24,8 +25,9 @@ namespace ZenteRix.Tests.ClientPresentation
 
         public WorkbookServiceTests()
         {
-            // No session, dialog, environment or recorder service is reached on these paths.
-            service = new WorkbookService(signalBus, null, new JsonFileSerializer(), null, null, new ImmediateSchedulerProvider(), null,
+            // No dialog, environment or recorder service is reached on these paths; a save reads the (here empty) sets.
+            service = new WorkbookService(signalBus, new SessionService(signalBus, new Logger(nameof(WorkbookServiceTests)), null), new JsonFileSerializer(), null, null,
+                new ImmediateSchedulerProvider(), null,
                 new ParameterSetProviderCacheService(), new Logger(nameof(WorkbookServiceTests)));
         }
 
@@ -121,7 +123,7 @@ namespace ZenteRix.Tests.ClientPresentation
             Assert.Single(messages);
         }
 
-        private sealed class ImmediateSchedulerProvider : ISchedulerProvider
+        internal sealed class ImmediateSchedulerProvider : ISchedulerProvider
         {
             public IScheduler Dispatcher => ImmediateScheduler.Instance;
 
