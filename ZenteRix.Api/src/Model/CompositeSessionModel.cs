@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace ZenteRix.Api.Model
@@ -26,5 +27,15 @@ namespace ZenteRix.Api.Model
         /// The compare mode the composite session was put in (kept with the workbook).
         /// </summary>
         public Data.Sessions.SessionCompareMode SessionCompareMode { get; set; }
+
+        /// <summary>
+        /// The composite session's instance identifier (the set's recorder mappings name it), under which it opens again.
+        /// </summary>
+        public Guid InstanceIdentifier { get; set; }
+
+        /// <summary>
+        /// Whether the composite session was enabled (shown) in its set.
+        /// </summary>
+        public bool Enabled { get; set; } = true;
     }
 }

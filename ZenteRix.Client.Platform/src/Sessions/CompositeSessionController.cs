@@ -242,6 +242,8 @@ namespace ZenteRix.Client.Platform.Sessions
                 var model = new CompositeSessionModel
                 {
                     SessionCompareMode = SessionCompareMode,
+                    InstanceIdentifier = InstanceIdentifier,
+                    Enabled = Enabled,
                     Identifier = Identifier,
                     Index = Container?.CompositeSessions.ToList().IndexOf(this) ?? 0
                 };

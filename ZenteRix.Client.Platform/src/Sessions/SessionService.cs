@@ -310,15 +310,19 @@ namespace ZenteRix.Client.Platform.Sessions
                         var container = (CompositeSessionContainerController)(model.SetNumber > 0
                             ? sets.FirstOrDefault(c => c.SetNumber == model.SetNumber) ?? TryAddCompositeSessionContainer(model)
                             : sets[i]);
+                        container.CompositeSessionContainerModel.RecorderMappings.AddRange(model.RecorderMappings
+                            .Where(m => container.CompositeSessionContainerModel.RecorderMappings.All(r => r.InstanceIdentifier != m.InstanceIdentifier)).ToList());
                         foreach (var compositeSession in model.CompositeSessions.OrderBy(c => c.Index))
                         {
-                            var compositeSessionIdentifier = new CompositeSessionIdentifier(Guid.NewGuid());
+                            var compositeSessionIdentifier = new CompositeSessionIdentifier(compositeSession.InstanceIdentifier == Guid.Empty ? Guid.NewGuid() : compositeSession.InstanceIdentifier);
                             foreach (var session in compositeSession.Sessions.Where(s => !IsSessionInUse(new SessionKey(s.Key))))
                             {
                                 queued.Add(session.InstanceIdentifier);
                                 Enqueue(() => LoadReferencedSession(container, compositeSessionIdentifier, new SessionKey(session.Key), session.ConnectionString,
                                     session.InstanceIdentifier));
                             }
+
+                            Enqueue(() => RestoreCompositeSessionState(container, compositeSessionIdentifier, compositeSession));
                         }
                     }
 
@@ -330,6 +334,24 @@ namespace ZenteRix.Client.Platform.Sessions
                     logger.Error("Workbook processing failed", ex);
                 }
             });
+        }
+
+        /// <summary>
+        /// The composite session reloaded from the workbook takes its saved enabled state and compare mode again.
+        /// </summary>
+        private static void RestoreCompositeSessionState(CompositeSessionContainerController container, CompositeSessionIdentifier identifier, CompositeSessionModel model)
+        {
+            var compositeSession = container.CompositeSessions.FirstOrDefault(s => s.InstanceIdentifier == identifier);
+            if (compositeSession == null)
+            {
+                return;
+            }
+
+            container.SetEnabled(compositeSession.Key, model.Enabled);
+            if (compositeSession.SessionCompareMode != model.SessionCompareMode)
+            {
+                container.SetSessionCompareMode(compositeSession.Key, model.SessionCompareMode, default, 0);
+            }
         }
 
         private void UnloadSessionsOf(CompositeSessionContainerController container)
