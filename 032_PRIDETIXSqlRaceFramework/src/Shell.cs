@@ -145,6 +145,7 @@ namespace PRIDETIX.SqlRace.Framework
             Core.LicenceProgramName = "SQLRace";
             Core.Initialize(configurationContainer);
             ContainerProvider.RegisterType<Domain.Interfaces.IConnectionManager, ConnectionManager>();
+            ContainerProvider.RegisterType<Common.Services.IFileSystemService, Common.Services.FileSystemService>();
 
             List<Assembly> coreAssemblies = new List<Assembly>
                                             {

@@ -200,9 +200,12 @@ namespace PRIDETIX.SqlRace.Domain
 
             RegisterCommonServices(builder);
             builder.RegisterType<EventAggregator>().As<IEventAggregator>().SingleInstance().PreserveExistingDefaults();
+            builder.Register(_ => SessionManager.CreateSessionManager()).As<ISessionManager>().SingleInstance().PreserveExistingDefaults();
             if (configurationContainer != null)
             {
                 builder.Register(_ => new SettingsStore(new XmlSettingsRepository(configurationContainer))).As<ISettingsStore>().SingleInstance().PreserveExistingDefaults();
+                builder.RegisterInstance(configurationContainer).As<IConfigurationContainer>().PreserveExistingDefaults();
+                builder.RegisterType<Common.Services.LoggingConfigurationService>().As<Common.Services.ILoggingConfigurationService>().SingleInstance().PreserveExistingDefaults();
             }
 
             return builder.Build();

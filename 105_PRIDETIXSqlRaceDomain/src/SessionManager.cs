@@ -591,36 +591,13 @@ namespace PRIDETIX.SqlRace.Domain
         }
 
         /// <summary>
-        /// Sessions still marked live that no one in this process has open were left by a process
-        /// that ended without closing them: they are deleted (they can be undeleted), so they are
-        /// not loaded as if still recording.
+        /// Sessions still marked live that no one in this process has open, in every database
+        /// connection, are deleted by the live session cleanup.
         /// </summary>
         public override int CleanupZombieLiveSessions()
         {
-            var count = 0;
-            var connectionManager = ServiceLocator.GetInstance<IConnectionManager>();
-            foreach (var connection in connectionManager.GetDatabaseConnections())
-            {
-                var connectionInformation = connection.GetConnectionInformation();
-                try
-                {
-                    var repository = Repository(connectionInformation);
-                    foreach (var summary in repository.FindByState(SessionState.Live, false, SearchOptions.None))
-                    {
-                        if (ActiveSessions.GetSession(summary.Key) == null)
-                        {
-                            repository.Delete(summary.Key);
-                            count++;
-                        }
-                    }
-                }
-                catch (Exception ex)
-                {
-                    Log.Warn("Live sessions of {0} not checked: {1}", connectionInformation, ex.Message);
-                }
-            }
-
-            return count;
+            var connections = ServiceLocator.GetInstance<IConnectionManager>().GetDatabaseConnections().Select(x => x.GetConnectionInformation());
+            return ServiceLocator.GetInstance<ILiveSessionCleanupService>().CleanupZombieLiveSessions(this, connections);
         }
 
         #endregion

@@ -2,6 +2,7 @@ namespace PRIDETIX.SqlRace.Common.Services
 {
 using ConfigurationStore;
 
+    using System.ComponentModel.Composition;
     using System.IO;
 
     /// <summary>
@@ -13,7 +14,8 @@ using ConfigurationStore;
         private readonly IConfigurationContainer configurationContainer;
         private readonly ISettingsStore settingsStore;
 
-        public LoggingConfigurationService(IConfigurationContainer configurationContainer, ISettingsStore settingsStore)
+        [ImportingConstructor]
+        public LoggingConfigurationService([Import("ConfigurationContainer")] IConfigurationContainer configurationContainer, ISettingsStore settingsStore)
         {
             this.configurationContainer = configurationContainer;
             this.settingsStore = settingsStore;

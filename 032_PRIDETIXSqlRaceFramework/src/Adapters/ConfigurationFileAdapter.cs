@@ -14,6 +14,7 @@ namespace PRIDETIX.SqlRace.Framework.Adapters
         /// <summary>
         /// Imported by name, so it needs the named export rather than the type export.
         /// </summary>
+        [ImportingConstructor]
         public ConfigurationFileAdapter([Import("ConfigurationContainer")] IConfigurationContainer configurationContainer)
         {
             this.configurationContainer = configurationContainer;
