@@ -67,16 +67,16 @@ namespace ZenteRix.Plugins.SurfaceMapDisplay.Helpers
 						double.TryParse(rowItems[i], NumberStyles.Any, CultureInfo.InvariantCulture, out var number);
 						if (i > 0)
 						{
+							row.Add(number);
+
+							// The header row's values are the X axis, not data, so they stay out of
+							// the Y range. Because of the else branch, a value that lowers the minimum
+							// is never tested against the maximum; both start at zero, so this holds.
 							if (columns == 0)
 							{
 								XAxisValues.Add(number);
 							}
-
-							row.Add(number);
-
-							// Because of the else branch, a value that lowers the minimum is never
-							// tested against the maximum; both start at zero, so this holds.
-							if (number < YMin)
+							else if (number < YMin)
 							{
 								YMin = number;
 							}
