@@ -570,7 +570,7 @@ namespace ZenteRix.Host.ViewModels
         private void SetCanToPcuDash()
         {
             const string PCU_DASH = "PCU Dash";
-            const string PCU_DASH_DISPLAY_TYPE = "PCUDashDisplay";
+            const string PCU_DASH_DISPLAY_TYPE = "PCUDash";
             var oldPcuDisplays = Page.Displays.Where(IsOldPcuDisplayType);
             var refreshedDisplays = Page.Displays.Where(IsDashType).ToArray();
             
