@@ -1,5 +1,4 @@
 using System.Windows.Data;
-using ZenteRix.Plugins.BitDisplay.Properties;
 
 namespace ZenteRix.Plugins.BitDisplay.ViewModels
 {
@@ -9,8 +8,6 @@ namespace ZenteRix.Plugins.BitDisplay.ViewModels
     /// </summary>
     internal sealed partial class BitDisplayViewModel
     {
-        public override string DisplayPropertiesViewName => Resources.DisplayProperties;
-
         /// <summary>
         /// The plug-in name that the display, its menu, toolbar and properties are registered under.
         /// </summary>
