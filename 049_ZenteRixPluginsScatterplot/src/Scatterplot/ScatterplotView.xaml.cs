@@ -11,8 +11,8 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
     {
 
         /// <summary>
-        /// Code-behind for the scatterplot display; the presenter markup is empty, so any content
-        /// comes from the presenter at run time.
+        /// Code-behind for the scatterplot display; the markup hosts the scene's renderer,
+        /// interaction and cursor in a graphics control.
         /// </summary>
         public ScatterplotView()
         {
