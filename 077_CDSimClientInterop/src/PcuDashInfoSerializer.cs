@@ -7,8 +7,8 @@ namespace CDSimClient.Interop;
 
 /// <summary>
 /// Reads the PCU dashes from PcuDashInfos.xml beside this assembly. A missing, unreadable or
-/// malformed file, or one whose dashes lack a name or an extension or repeat a name, gives the
-/// defaults instead.
+/// malformed file, or one whose dashes lack a name or an extension or repeat a name, gives no
+/// dashes.
 /// </summary>
 public sealed class PcuDashInfoSerializer : IPcuDashInfoSerializer
 {
@@ -62,25 +62,11 @@ public sealed class PcuDashInfoSerializer : IPcuDashInfoSerializer
     }
 
     /// <summary>
-    /// One dash with no simulator paths: until a file names them, creating its simulator fails
-    /// and the display reports its setting file as invalid.
+    /// No dashes: the tree embeds no dash definitions, so until a file names them there is no dash
+    /// to simulate.
     /// </summary>
     private static PcuDashInfos CreateDefaults()
     {
-        return new PcuDashInfos
-        {
-            PcuDashInfosList =
-            {
-                new PcuDashInfo
-                {
-                    DisplayName = "PCU",
-                    Order = 0,
-                    RawFileExtension = ".raw",
-                    SimulatorHostPath = String.Empty,
-                    PCUSimulatorFirmwarePath = String.Empty,
-                    DrawShiftLights = true
-                }
-            }
-        };
+        return new PcuDashInfos();
     }
 }

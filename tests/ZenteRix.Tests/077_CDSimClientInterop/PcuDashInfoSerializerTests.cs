@@ -34,18 +34,17 @@ namespace ZenteRix.Tests.P077
         }
 
         // A file that is not XML, or whose dashes share a name (the callers key them by name),
-        // gives the one default dash.
+        // gives no dashes.
         [Theory]
         [InlineData("not xml")]
         [InlineData("<PcuDashInfos><PcuDashInfosList><PcuDashInfo><DisplayName>X</DisplayName><RawFileExtension>.r</RawFileExtension></PcuDashInfo><PcuDashInfo><DisplayName>X</DisplayName><RawFileExtension>.s</RawFileExtension></PcuDashInfo></PcuDashInfosList></PcuDashInfos>")]
-        public void LoadPcuDashInfos_FallsBackToDefaultsForABadFile(string contents)
+        public void LoadPcuDashInfos_GivesNoDashesForABadFile(string contents)
         {
             File.WriteAllText(path, contents);
 
             var read = new PcuDashInfoSerializer(path).LoadPcuDashInfos().PcuDashInfosList;
 
-            var dash = Assert.Single(read);
-            Assert.Equal(("PCU", ".raw"), (dash.DisplayName, dash.RawFileExtension));
+            Assert.Empty(read);
         }
     }
 }
