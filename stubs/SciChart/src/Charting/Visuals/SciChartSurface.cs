@@ -2,11 +2,13 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
+using System.Windows;
 using System.Windows.Controls;
 using SciChart.Charting.ChartModifiers;
 using SciChart.Charting.Visuals.Annotations;
 using SciChart.Charting.Visuals.Axes;
 using SciChart.Charting.Visuals.RenderableSeries;
+using SciChart.Charting.ViewportManagers;
 
 namespace SciChart.Charting.Visuals
 {
@@ -16,22 +18,13 @@ namespace SciChart.Charting.Visuals
         private ChartModifierBase chartModifier;
         private int suspendCount;
 
+        public static readonly DependencyProperty ViewportManagerProperty = DependencyProperty.Register(nameof(ViewportManager), typeof(IViewportManager), typeof(SciChartSurface));
+
+        private ObservableCollection<IRenderableSeries> renderableSeries;
+
         public SciChartSurface()
         {
-            // A series shown on the surface knows the surface through its data series.
-            RenderableSeries.CollectionChanged += (_, e) =>
-            {
-                if (e.Action == NotifyCollectionChangedAction.Add)
-                {
-                    foreach (IRenderableSeries series in e.NewItems)
-                    {
-                        if (series.DataSeries != null)
-                        {
-                            series.DataSeries.ParentSurface = this;
-                        }
-                    }
-                }
-            };
+            RenderableSeries = new ObservableCollection<IRenderableSeries>();
         }
 
         /// <summary>
@@ -42,7 +35,30 @@ namespace SciChart.Charting.Visuals
             runtimeLicenseKey = key;
         }
 
-        public ObservableCollection<IRenderableSeries> RenderableSeries { get; } = new ObservableCollection<IRenderableSeries>();
+        /// <summary>
+        /// The series shown; a series added knows the surface through its data series. XAML may hand in the
+        /// collection that <see cref="SeriesBinding"/> keeps in step with a view model's series.
+        /// </summary>
+        public ObservableCollection<IRenderableSeries> RenderableSeries
+        {
+            get => renderableSeries;
+            set
+            {
+                if (renderableSeries != null)
+                {
+                    renderableSeries.CollectionChanged -= HandleRenderableSeriesChanged;
+                }
+
+                renderableSeries = value;
+                renderableSeries.CollectionChanged += HandleRenderableSeriesChanged;
+            }
+        }
+
+        public IViewportManager ViewportManager
+        {
+            get => (IViewportManager)GetValue(ViewportManagerProperty);
+            set => SetValue(ViewportManagerProperty, value);
+        }
 
         public IAxis XAxis { get; set; }
 
@@ -75,6 +91,20 @@ namespace SciChart.Charting.Visuals
         {
             suspendCount++;
             return new UpdateSuspender(this);
+        }
+
+        private void HandleRenderableSeriesChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (e.Action == NotifyCollectionChangedAction.Add)
+            {
+                foreach (IRenderableSeries series in e.NewItems)
+                {
+                    if (series.DataSeries != null)
+                    {
+                        series.DataSeries.ParentSurface = this;
+                    }
+                }
+            }
         }
 
         private sealed class UpdateSuspender : IDisposable

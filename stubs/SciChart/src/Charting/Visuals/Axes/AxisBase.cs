@@ -1,8 +1,9 @@
-// Stand-in for SciChart.Charting.Visuals.Axes.AxisBase (SciChart WPF charts): an axis control: its range, look and label provider (a renderer: nothing is drawn here).
+// Stand-in for SciChart.Charting.Visuals.Axes.AxisBase (SciChart WPF charts): an axis control: its range, title, look, label and tick providers (a renderer: nothing is drawn here).
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using SciChart.Charting.Numerics.CoordinateCalculators;
+using SciChart.Charting.Numerics.TickProviders;
 using SciChart.Charting.Visuals.Axes.LabelProviders;
 using SciChart.Data.Model;
 
@@ -12,11 +13,27 @@ namespace SciChart.Charting.Visuals.Axes
     {
         public string Id { get; set; }
 
-        public IRange VisibleRange { get; set; }
+        public static readonly DependencyProperty VisibleRangeProperty = DependencyProperty.Register(nameof(VisibleRange), typeof(IRange), typeof(AxisBase));
+
+        public static readonly DependencyProperty AxisTitleProperty = DependencyProperty.Register(nameof(AxisTitle), typeof(object), typeof(AxisBase));
+
+        public static readonly DependencyProperty LabelProviderProperty = DependencyProperty.Register(nameof(LabelProvider), typeof(ILabelProvider), typeof(AxisBase));
+
+        public static readonly DependencyProperty TickProviderProperty = DependencyProperty.Register(nameof(TickProvider), typeof(NumericTickProvider), typeof(AxisBase));
+
+        public IRange VisibleRange
+        {
+            get => (IRange)GetValue(VisibleRangeProperty);
+            set => SetValue(VisibleRangeProperty, value);
+        }
 
         public AxisAlignment AxisAlignment { get; set; }
 
-        public object AxisTitle { get; set; }
+        public object AxisTitle
+        {
+            get => GetValue(AxisTitleProperty);
+            set => SetValue(AxisTitleProperty, value);
+        }
 
         public bool DrawMinorGridLines { get; set; }
 
@@ -30,7 +47,17 @@ namespace SciChart.Charting.Visuals.Axes
 
         public Style TickLabelStyle { get; set; }
 
-        public ILabelProvider LabelProvider { get; set; }
+        public ILabelProvider LabelProvider
+        {
+            get => (ILabelProvider)GetValue(LabelProviderProperty);
+            set => SetValue(LabelProviderProperty, value);
+        }
+
+        public NumericTickProvider TickProvider
+        {
+            get => (NumericTickProvider)GetValue(TickProviderProperty);
+            set => SetValue(TickProviderProperty, value);
+        }
 
         private bool IsVertical => AxisAlignment == AxisAlignment.Left || AxisAlignment == AxisAlignment.Right;
 

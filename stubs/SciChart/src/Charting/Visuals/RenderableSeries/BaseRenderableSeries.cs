@@ -7,7 +7,13 @@ namespace SciChart.Charting.Visuals.RenderableSeries
 {
     public abstract class BaseRenderableSeries : Control, IRenderableSeries
     {
-        public IDataSeries DataSeries { get; set; }
+        public static readonly DependencyProperty DataSeriesProperty = DependencyProperty.Register(nameof(DataSeries), typeof(IDataSeries), typeof(BaseRenderableSeries));
+
+        public IDataSeries DataSeries
+        {
+            get => (IDataSeries)GetValue(DataSeriesProperty);
+            set => SetValue(DataSeriesProperty, value);
+        }
 
         public IHitTestProvider HitTestProvider => new HitTestProvider();
 
