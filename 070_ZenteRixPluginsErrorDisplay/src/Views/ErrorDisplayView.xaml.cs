@@ -11,7 +11,7 @@ namespace ZenteRix.Plugins.ErrorDisplay.Views
     {
         public ErrorDisplayView()
         {
-            // Loads the XAML, which holds only the empty named user control.
+            // Loads the XAML: the search box and the unmasked and masked error lists.
             this.InitializeComponent();
         }
         
