@@ -12,7 +12,7 @@ namespace ZenteRix.Plugins.BitDisplay.Views
         /// </summary>
         public BitDisplayConfigurationView()
         {
-            // Loads the XAML markup, which has no content of its own.
+            // Loads the XAML markup: the configuration file path and its browse button.
             this.InitializeComponent();
         }
     }
