@@ -5,9 +5,11 @@ using System.Linq;
 using Autofac;
 using Xunit;
 using ZenteRix.Api;
+using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Functions;
 using ZenteRix.Api.Data.ParameterDataAccess;
 using ZenteRix.Api.Data.Sessions;
+using ZenteRix.Api.Signals;
 using ZenteRix.Client.Platform.Data.Functions;
 
 namespace ZenteRix.Tests.ClientPlatform
@@ -64,6 +66,28 @@ namespace ZenteRix.Tests.ClientPlatform
 
             service.RemoveFunction(function);
             Assert.DoesNotContain("Twice:Chassis", compositeSession.GetParameterIdentifiers());
+        }
+
+        [Fact]
+        public void BuildAllFunctionsBuildsTheSavedFunctionsIntoTheLoadedSession()
+        {
+            using var container = SessionLoadingTests.BuildContainer();
+            var compositeSession = SessionLoadingTests.LoadSessionFile(container).PrimaryCompositeSession;
+            var constants = new FunctionConstants();
+            var signalBus = container.Resolve<ISignalBus>();
+            var service = new FunctionService(new TestEnvironment(folder), constants, container.Resolve<ISessionService>(), signalBus);
+            var function = service.CreateFunctionDefinition(constants.FdlUniqueId);
+            function.Name = "Twice";
+            ((IFdlFunctionImplementationDefinition)function.ImplementationDefinition).FunctionCode = "return $vCar * 2;";
+            function.AddInputParameterIdentifiers(new[] { "vCar:Chassis" });
+            function.AddOutputParameterDefinition(new FunctionsFactory(constants).CreateFunctionOutputParameterDefinition("Twice", "Chassis", "twice the speed",
+                null, null, null, null, null, null, "%5.1f", "1000", "0", null, true, "kph"));
+            service.Save(function);
+            Assert.DoesNotContain("Twice:Chassis", compositeSession.GetParameterIdentifiers());
+
+            signalBus.Send(new BuildAllFunctions());
+
+            Assert.Contains("Twice:Chassis", compositeSession.GetParameterIdentifiers());
         }
 
         public void Dispose()

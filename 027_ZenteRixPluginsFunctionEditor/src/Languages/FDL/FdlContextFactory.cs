@@ -34,21 +34,12 @@ namespace ZenteRix.Plugins.FunctionEditor.Languages.FDL
             switch (tokenId)
             {
                 case FdlTokenId.Semicolon:
-                case FdlTokenId.Colon:
                 case FdlTokenId.Assignment:
-                case FdlTokenId.Membership:
                 case FdlTokenId.LeftCurlyBrace:
                 case FdlTokenId.RightCurlyBrace:
                 case FdlTokenId.LeftSquareBracket:
                 case FdlTokenId.RightSquareBracket:
-                case FdlTokenId.LessThan:
-                case FdlTokenId.LessThanOrEqual:
-                case FdlTokenId.GreaterThan:
-                case FdlTokenId.GreaterThanOrEqual:
-                case FdlTokenId.Equality:
-                case FdlTokenId.Inequality:
-                case FdlTokenId.BooleanAnd:
-                case FdlTokenId.BooleanOr:
+                case FdlTokenId.LogicalOperator:
                 case FdlTokenId.BitwiseAnd:
                 case FdlTokenId.BitwiseOr:
                 case FdlTokenId.BooleanNot:
@@ -66,10 +57,7 @@ namespace ZenteRix.Plugins.FunctionEditor.Languages.FDL
             IToken token = reader.ReadToken();
             // When the caret sits on a comparison or logical operator, no call is searched for and
             // the context stays empty.
-            if (token?.Id != FdlTokenId.Equality
-                && token?.Id != FdlTokenId.Inequality
-                && token?.Id != FdlTokenId.BooleanAnd
-                && token?.Id != FdlTokenId.BooleanOr
+            if (token?.Id != FdlTokenId.LogicalOperator
                 && token?.Id != FdlTokenId.BitwiseAnd
                 && token?.Id != FdlTokenId.BitwiseOr
                 && token?.Id != FdlTokenId.BooleanNot)

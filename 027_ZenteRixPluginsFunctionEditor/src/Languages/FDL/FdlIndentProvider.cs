@@ -8,7 +8,7 @@ using ZenteRix.Plugins.FunctionEditor.Languages.FDL.Language;
 namespace ZenteRix.Plugins.FunctionEditor.Languages.FDL
 {
     /// <summary>
-    /// Indents by curly-brace nesting, with extra handling for keywords, '?' and ')' on earlier
+    /// Indents by curly-brace nesting, with extra handling for keywords and ')' on earlier
     /// lines.
     /// </summary>
     internal sealed class FdlIndentProvider : DelimiterIndentProvider, IFdlIndentProvider
@@ -76,10 +76,9 @@ namespace ZenteRix.Plugins.FunctionEditor.Languages.FDL
                         reader.GoToPreviousMatchingTokenById(FdlTokenId.RightCurlyBrace, FdlTokenId.LeftCurlyBrace);
                         return reader.SnapshotLine.IndentAmount;
 
-                    // Found a ? or parentheses: set the found flags and update the line index if necessary
-                    case FdlTokenId.Membership:
+                    // Found a parentheses: set the found flags and update the line index if necessary
                     case FdlTokenId.RightParentheses:
-                        // Only the nearest '?' or ')' counts. It sets the reference line only when
+                        // Only the nearest ')' counts. It sets the reference line only when
                         // no keyword was found closer to the caret.
                         if (!invertibleOperationWasFound)
                         {
@@ -92,7 +91,7 @@ namespace ZenteRix.Plugins.FunctionEditor.Languages.FDL
 
                         // Found a keyword: set the openingKeywordWasFound flag and update the line index if necessary
                     default:
-                        // Only the first keyword before the offset counts, and only when no '?' or
+                        // Only the first keyword before the offset counts, and only when no
                         // ')' came earlier in the scan.
                         if (!openingKeywordWasFound && !invertibleOperationWasFound && reader.Offset < snapshotOffset.Offset && FdlTokenId.IsKeywordClassificationType(reader.Token.Id))
                         {

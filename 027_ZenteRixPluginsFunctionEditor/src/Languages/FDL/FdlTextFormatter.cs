@@ -166,12 +166,7 @@ namespace ZenteRix.Plugins.FunctionEditor.Languages.FDL
                         case FdlTokenId.Divide:
                         case FdlTokenId.Modulus:
                         case FdlTokenId.Assignment:
-                        case FdlTokenId.Equal:
-                        case FdlTokenId.NotEqual:
-                        case FdlTokenId.LessThan:
-                        case FdlTokenId.LessThanOrEqual:
-                        case FdlTokenId.GreaterThan:
-                        case FdlTokenId.GreaterThanOrEqual:
+                        case FdlTokenId.LogicalOperator:
                             fmt = " ";
                             break;
 
@@ -234,7 +229,6 @@ namespace ZenteRix.Plugins.FunctionEditor.Languages.FDL
                                     }
                                     break;
                                 case FdlTokenId.RightParenthesis:
-                                case FdlTokenId.Colon:
                                 case FdlTokenId.Else:
                                     if (FdlTokenId.IsKeywordClassificationType(reader.Token.Id) ||
                                         FdlTokenId.IsIdentifierClassificationType(reader.Token.Id) ||
@@ -250,7 +244,7 @@ namespace ZenteRix.Plugins.FunctionEditor.Languages.FDL
                                     // No space is added before punctuation or postfix ++ and --
                                     // that follow a value.
                                     if (reader.Token.Id == FdlTokenId.Semicolon || reader.Token.Id == FdlTokenId.RightParenthesis || 
-                                        reader.Token.Id == FdlTokenId.LeftParenthesis || reader.Token.Id == FdlTokenId.Colon || 
+                                        reader.Token.Id == FdlTokenId.LeftParenthesis || 
                                         reader.Token.Id == FdlTokenId.Comma || reader.Token.Id == FdlTokenId.Decrement || 
                                         reader.Token.Id == FdlTokenId.Increment)
                                         break;

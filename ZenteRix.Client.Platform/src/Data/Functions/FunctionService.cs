@@ -10,8 +10,10 @@ using PRIDETIX.SqlRace.Domain.Functions;
 using PRIDETIX.SqlRace.Domain.Properties;
 using PRIDETIX.SqlRace.Domain.VirtualParameters;
 using ZenteRix.Api;
+using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Functions;
 using ZenteRix.Api.Data.Sessions;
+using ZenteRix.Api.Signals;
 using ZenteRix.Client.Platform.Sessions;
 using ConstantDefinition = PRIDETIX.SqlRace.Domain.Functions.ConstantDefinition;
 using ConstantType = ZenteRix.Api.Data.Functions.ConstantType;
@@ -35,6 +37,7 @@ namespace ZenteRix.Client.Platform.Data.Functions
     /// by SQL Race's constants store; the processors functions call are those of its register of built-in processors.
     /// A built function's output parameters join every loaded session that holds its inputs (and each session loaded
     /// later) as SQL Race virtual parameters held in memory, whose values SQL Race works out through the function.
+    /// The saved functions are built when the service starts, and every function again on the BuildAllFunctions signal.
     /// </summary>
     public sealed class FunctionService : IFunctionService
     {
@@ -55,7 +58,9 @@ namespace ZenteRix.Client.Platform.Data.Functions
         private readonly ISessionService sessionService;
 
         /// <param name="sessionService">The loaded sessions that built functions join; with none, functions are built only.</param>
-        public FunctionService(IAtlasEnvironmentInfoProvider environmentInfoProvider, IFunctionConstants functionConstants, ISessionService sessionService = null)
+        /// <param name="signalBus">The bus whose BuildAllFunctions signal builds every function.</param>
+        public FunctionService(IAtlasEnvironmentInfoProvider environmentInfoProvider, IFunctionConstants functionConstants, ISessionService sessionService = null,
+            ISignalBus signalBus = null)
         {
             this.functionConstants = functionConstants;
             this.sessionService = sessionService;
@@ -81,6 +86,9 @@ namespace ZenteRix.Client.Platform.Data.Functions
                 savedFunctions[functionDefinition.InstanceIdentifier] = functionDefinition;
                 savedNames[functionDefinition.InstanceIdentifier] = functionDefinition.Name;
             }
+
+            BuildAllFunctions();
+            signalBus?.Subscribe<BuildAllFunctions>(s => BuildAllFunctions());
         }
 
         public event EventHandler<ConstantEventArgs> ConstantAdded;
@@ -302,6 +310,23 @@ namespace ZenteRix.Client.Platform.Data.Functions
             }
 
             return statement;
+        }
+
+        /// <summary>
+        /// Builds every function: the saved ones and those built but not saved.
+        /// </summary>
+        private void BuildAllFunctions()
+        {
+            List<IFunctionDefinition> functions;
+            lock (outputParameters)
+            {
+                functions = savedFunctions.Values.Concat(builtFunctions.Values.Where(f => !savedFunctions.ContainsKey(f.InstanceIdentifier))).ToList();
+            }
+
+            foreach (var functionDefinition in functions)
+            {
+                BuildFunction(functionDefinition);
+            }
         }
 
         private void AddOutputParameters(ICompositeSessionController compositeSession)

@@ -242,8 +242,7 @@ namespace ZenteRix.Plugins.FunctionEditor.Languages.FDL.Language {
         public const int MultiLineCommentLineTerminator = 46;
 
         // The names below are those the editor's services (context, indent, formatter, IntelliPrompt) use.
-        // Where the lexer above makes the same token they name its id; operators that the lexer groups
-        // (LogicalOperator) and characters it has no pattern for (':' and '?') get ids of their own.
+        // Each names the id of the token the lexer above makes.
         public const int Semicolon = SemiColon;
         public const int LeftParentheses = OpenParenthesis;
         public const int RightParentheses = CloseParenthesis;
@@ -267,18 +266,6 @@ namespace ZenteRix.Plugins.FunctionEditor.Languages.FDL.Language {
         public const int Operator = Identifier;
         public const int Parameter = AtlasVariable;
         public const int Constant = AtlasConstant;
-        public const int Colon = 47;
-        public const int Membership = 48;
-        public const int LessThan = 49;
-        public const int LessThanOrEqual = 50;
-        public const int GreaterThan = 51;
-        public const int GreaterThanOrEqual = 52;
-        public const int Equality = 53;
-        public const int Inequality = 54;
-        public const int Equal = 55;
-        public const int NotEqual = 56;
-        public const int BooleanAnd = 57;
-        public const int BooleanOr = 58;
 
         /// <summary>
         /// The lexical states that tokens carry.
