@@ -51,6 +51,8 @@ namespace ZenteRix.Plugins.SessionBrowser
 
         private readonly IFileSessionWatcherService fileSessionWatcherService;
 
+        private readonly ILicenceService licenceService;
+
         private readonly ILogger logger;
 
         private readonly object saveLocker = new object();
@@ -83,7 +85,7 @@ namespace ZenteRix.Plugins.SessionBrowser
 
         #endregion
 
-        public DataSourceService(ILogger logger, ISignalBus signalBus, IShortcutHelper shortcutHelper, ISessionService sessionService, IDispatcherSchedulerProvider schedulerProvider, ISessionBrowserConfigurationService configurationService, IDataConnectionController dataConnectionController, IServiceConnectionController serviceConnectionController, IRecordersService recordersService, IFileSessionWatcherService fileSessionWatcherService, IRecorderConfigurationService recorderConfigurationService)
+        public DataSourceService(ILogger logger, ISignalBus signalBus, IShortcutHelper shortcutHelper, ISessionService sessionService, IDispatcherSchedulerProvider schedulerProvider, ISessionBrowserConfigurationService configurationService, IDataConnectionController dataConnectionController, IServiceConnectionController serviceConnectionController, IRecordersService recordersService, IFileSessionWatcherService fileSessionWatcherService, IRecorderConfigurationService recorderConfigurationService, ILicenceService licenceService)
         {
             this.logger = logger;
             this.signalBus = signalBus;
@@ -95,6 +97,7 @@ namespace ZenteRix.Plugins.SessionBrowser
             this.schedulerProvider = schedulerProvider;
             this.fileSessionWatcherService = fileSessionWatcherService;
             this.recorderConfigurationService = recorderConfigurationService;
+            this.licenceService = licenceService;
 
             dataSources = new ObservableCollection<IDataSource>();
             selectedDataSources = new ConcurrentDictionary<string, IDataSource>();
@@ -348,7 +351,9 @@ namespace ZenteRix.Plugins.SessionBrowser
                     // folders.
                     IList<IDataSource> sources = new List<IDataSource>();
                     sources.AddRange(dataConnectionController.DataConnections);
-                    sources.AddRange(serviceConnectionController.ServiceConnections);
+                    // Service connections are listed only while their licence option validates.
+                    if (licenceService.ValidateLicenceOption("RTA Data Service Connections"))
+                        sources.AddRange(serviceConnectionController.ServiceConnections);
                     sources.AddRange(fileSessionWatcherService.FolderConnections);
 
                     await UpdateDataConnections(sources);

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Xunit;
 using ZenteRix.Api.Configuration;
+using ZenteRix.Api.Licensing;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.DataSource;
@@ -45,18 +46,10 @@ namespace ZenteRix.Tests.P046
                 var browserSettings = Stub<ISessionBrowserConfigurationService>();
                 var saved = (Recorder)(object)browserSettings;
                 saved.Returns["GetSelectedDataSourcesForSetting"] = new[] { folderA, gone };
-                var schedulers = Stub<IDispatcherSchedulerProvider>();
-                ((Recorder)(object)schedulers).Returns["get_Dispatcher"] = ImmediateScheduler.Instance;
-                ((Recorder)(object)schedulers).Returns["get_NewThread"] = ImmediateScheduler.Instance;
-                var signalBus = Stub<ISignalBus>();
-                ((Recorder)(object)signalBus).Returns["Subscribe"] = Disposable.Empty;
-                var dataConnections = Stub<IDataConnectionController>();
-                ((Recorder)(object)dataConnections).Returns["get_DataConnections"] = Array.Empty<IDataSource>();
                 var serviceConnections = Stub<IServiceConnectionController>();
                 ((Recorder)(object)serviceConnections).Returns["get_ServiceConnections"] = Array.Empty<IServiceDataSource>();
 
-                using var service = new DataSourceService(Stub<ILogger>(), signalBus, Stub<IShortcutHelper>(), Stub<ISessionService>(), schedulers,
-                    browserSettings, dataConnections, serviceConnections, Stub<IRecordersService>(), watcher, new RecorderConfigurationService());
+                using var service = CreateService(browserSettings, serviceConnections, watcher, root);
                 await service.InitialiseDataSources();
 
                 var sources = service.GetDataSources();
@@ -73,6 +66,49 @@ namespace ZenteRix.Tests.P046
             {
                 Directory.Delete(root, true);
             }
+        }
+
+        [Fact]
+        public async Task ServiceConnectionsAreNotListedWithoutTheLicenceOption()
+        {
+            var root = Directory.CreateTempSubdirectory("p046-").FullName;
+            try
+            {
+                var settings = new ConfigurationService(Path.Combine(root, "settings.xml"));
+                settings.WriteInstanceValue("SessionBrowser", "ServiceConnections", "ServiceConnection", Guid.NewGuid().ToString(), "Uri", "http://127.0.0.1:9/api/");
+                var browserSettings = Stub<ISessionBrowserConfigurationService>();
+                ((Recorder)(object)browserSettings).Returns["GetSelectedDataSourcesForSetting"] = Array.Empty<string>();
+                var serviceConnections = new ServiceConnectionController(settings);
+
+                using var service = CreateService(browserSettings, serviceConnections, new FileSessionWatcherService(settings), root);
+                await service.InitialiseDataSources();
+
+                Assert.Single(serviceConnections.ServiceConnections);
+                Assert.Empty(service.GetDataSources());
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        /// <summary>
+        /// The data source service over the settings and sources given, with the licence service reading a licence file
+        /// that is not there.
+        /// </summary>
+        private static DataSourceService CreateService(ISessionBrowserConfigurationService browserSettings, IServiceConnectionController serviceConnections,
+            IFileSessionWatcherService watcher, string root)
+        {
+            var schedulers = Stub<IDispatcherSchedulerProvider>();
+            ((Recorder)(object)schedulers).Returns["get_Dispatcher"] = ImmediateScheduler.Instance;
+            ((Recorder)(object)schedulers).Returns["get_NewThread"] = ImmediateScheduler.Instance;
+            var signalBus = Stub<ISignalBus>();
+            ((Recorder)(object)signalBus).Returns["Subscribe"] = Disposable.Empty;
+            var dataConnections = Stub<IDataConnectionController>();
+            ((Recorder)(object)dataConnections).Returns["get_DataConnections"] = Array.Empty<IDataSource>();
+            return new DataSourceService(Stub<ILogger>(), signalBus, Stub<IShortcutHelper>(), Stub<ISessionService>(), schedulers,
+                browserSettings, dataConnections, serviceConnections, Stub<IRecordersService>(), watcher, new RecorderConfigurationService(),
+                new LicenceService(Path.Combine(root, "no-licence.lic")));
         }
 
         private static T Stub<T>()
