@@ -19,6 +19,8 @@ namespace ZenteRix.Api.Configuration
 
         void UpdateConnection(IDatabaseConnection connection, IDatabaseConnection existingConnection);
 
+        void RemoveConnection(IDatabaseConnection connection);
+
         void Save();
     }
 }

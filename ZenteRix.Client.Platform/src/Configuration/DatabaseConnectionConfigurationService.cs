@@ -86,6 +86,14 @@ namespace ZenteRix.Client.Platform.Configuration
             }
         }
 
+        public void RemoveConnection(IDatabaseConnection connection)
+        {
+            lock (sync)
+            {
+                Connections.Remove(connection);
+            }
+        }
+
         /// <summary>
         /// The recorders' databases are left out of the file: SQL Race adds them again on each read.
         /// </summary>

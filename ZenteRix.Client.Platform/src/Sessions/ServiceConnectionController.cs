@@ -66,6 +66,26 @@ namespace ZenteRix.Client.Platform.Sessions
             Refresh();
         }
 
+        /// <summary>
+        /// Written to the settings and saved; the connections are then read again (and the change announced).
+        /// </summary>
+        public void SaveConnection(Guid identifier, string name, Uri uri, Uri webSocketUri)
+        {
+            var instanceName = identifier.ToString();
+            configurationService.WriteInstanceValue(Category, SubCategory, MultiInstanceName, instanceName, NameKey, name ?? string.Empty);
+            configurationService.WriteInstanceValue(Category, SubCategory, MultiInstanceName, instanceName, UriKey, uri.ToString());
+            configurationService.WriteInstanceValue(Category, SubCategory, MultiInstanceName, instanceName, WebSocketUriKey, webSocketUri?.ToString() ?? string.Empty);
+            configurationService.SaveChanges();
+            Refresh();
+        }
+
+        public void RemoveConnection(Guid identifier)
+        {
+            configurationService.RemoveInstance(Category, SubCategory, MultiInstanceName, identifier.ToString());
+            configurationService.SaveChanges();
+            Refresh();
+        }
+
         private void HandleConfigurationChanged(object sender, EventArgs e)
         {
             Refresh();

@@ -12,6 +12,13 @@ namespace ZenteRix.Api.Data.DataSource
         void Initialise();
 
         /// <summary>
+        /// Keeps the connection of that identifier (a new one when none has it) with its name and addresses.
+        /// </summary>
+        void SaveConnection(System.Guid identifier, string name, System.Uri uri, System.Uri webSocketUri);
+
+        void RemoveConnection(System.Guid identifier);
+
+        /// <summary>
         /// A connection was added, removed or changed (its identifier).
         /// </summary>
         event System.EventHandler<System.Guid> ConnectionAdded;
