@@ -60,7 +60,6 @@ namespace ZenteRix.Plugins.ExportData
             // label, at position 290 under the Tools menu.
             menuRegistry.Register<ShowDataExportManagerCommand>(Identifier, "Ctrl + E", 290,
                                                                 Resources.MenuItemTools, Resources.MenuItemExportData);
-            menuRegistry.Register<ShowDataExportCommand>(Identifier, 291, Resources.MenuItemTools, Resources.ExportDataWindow);
 
             // The key handler service is created per plugin GUID, so this GUID must stay fixed for
             // the OpenExportManager binding to keep its scope.

@@ -241,6 +241,9 @@ namespace ZenteRix.Host.ViewModels
 
             SubscribeToEvents();
 
+            // The timeline plug-in hands its view to the timeline manager, which makes it the master timeline.
+            atlasPluginManager.GetEnabledPluginsOfType<IAtlasTimelinePlugin>().FirstOrDefault()?.Show();
+
             ScopeIdentity = new ScopeIdentity(WorkbookToolbarName) {TypeName = nameof(MainWindowViewModel)};
 
             // Signal handlers are attached only after the scope identity is set, since several of

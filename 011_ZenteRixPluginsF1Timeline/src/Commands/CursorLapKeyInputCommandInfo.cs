@@ -13,6 +13,6 @@ namespace ZenteRix.Plugins.F1Timeline.Commands
     {
         public Guid CommandId => InputCommandId.CursorLap;
 
-        public IEnumerable<(Key Key, ModifierKeys Modifiers)> KeyBindings { get; } = new[] { (Key.L, ModifierKeys.Control | ModifierKeys.Shift) };
+        public IEnumerable<(Key Key, ModifierKeys Modifiers)> KeyBindings { get; } = new[] { (Key.Space, ModifierKeys.Control | ModifierKeys.Shift) };
     }
 }

@@ -13,6 +13,6 @@ namespace ZenteRix.Plugins.F1Timeline.Commands
     {
         public Guid CommandId => InputCommandId.FastestLap;
 
-        public IEnumerable<(Key Key, ModifierKeys Modifiers)> KeyBindings { get; } = new[] { (Key.F, ModifierKeys.Control | ModifierKeys.Shift) };
+        public IEnumerable<(Key Key, ModifierKeys Modifiers)> KeyBindings { get; } = new[] { (Key.F, ModifierKeys.Control) };
     }
 }

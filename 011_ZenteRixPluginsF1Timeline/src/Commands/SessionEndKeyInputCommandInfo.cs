@@ -13,6 +13,6 @@ namespace ZenteRix.Plugins.F1Timeline.Commands
     {
         public Guid CommandId => InputCommandId.SessionEnd;
 
-        public IEnumerable<(Key Key, ModifierKeys Modifiers)> KeyBindings { get; } = new[] { (Key.End, ModifierKeys.Control | ModifierKeys.Shift) };
+        public IEnumerable<(Key Key, ModifierKeys Modifiers)> KeyBindings { get; } = new[] { (Key.End, ModifierKeys.None) };
     }
 }

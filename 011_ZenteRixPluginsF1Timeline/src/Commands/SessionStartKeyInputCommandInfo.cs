@@ -13,6 +13,6 @@ namespace ZenteRix.Plugins.F1Timeline.Commands
     {
         public Guid CommandId => InputCommandId.SessionStart;
 
-        public IEnumerable<(Key Key, ModifierKeys Modifiers)> KeyBindings { get; } = new[] { (Key.Home, ModifierKeys.Control | ModifierKeys.Shift) };
+        public IEnumerable<(Key Key, ModifierKeys Modifiers)> KeyBindings { get; } = new[] { (Key.Home, ModifierKeys.None) };
     }
 }

@@ -13,6 +13,6 @@ namespace ZenteRix.Plugins.F1Timeline.Commands
     {
         public Guid CommandId => InputCommandId.ZoomOut;
 
-        public IEnumerable<(Key Key, ModifierKeys Modifiers)> KeyBindings { get; } = new[] { (Key.Subtract, ModifierKeys.Control | ModifierKeys.Shift), (Key.OemMinus, ModifierKeys.Control | ModifierKeys.Shift) };
+        public IEnumerable<(Key Key, ModifierKeys Modifiers)> KeyBindings { get; } = new[] { (Key.Subtract, ModifierKeys.None), (Key.OemMinus, ModifierKeys.None) };
     }
 }
