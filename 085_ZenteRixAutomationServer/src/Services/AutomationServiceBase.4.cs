@@ -439,7 +439,9 @@ namespace ZenteRix.Automation.Server.Services
             ILap lap;
             Double singleMean, singleStdDev, positiveMean, positiveStdDev, negativeMean, negativeStdDev, lowMean, lowStdDev;
             GetPda(sessionId, parameterIdentifier).GetDataStatistics(startTime, duration, (ZenteRix.Api.Data.ParameterDataAccess.StatisticOption)statisticOptions, weightedStatistics, out min, out max, out mean, out rms, out stdDev, out minTime, out maxTime, out minStatus, out maxStatus, out numerator, out denominator, out validDataCount, out lap, out singleMean, out singleStdDev, out positiveMean, out positiveStdDev, out negativeMean, out negativeStdDev, out lowMean, out lowStdDev);
-            return new StatisticsData(min, max, mean, rms, stdDev, minTime, maxTime, minStatus.ToDto(), maxStatus.ToDto(), numerator, denominator, validDataCount, singleMean, singleStdDev, positiveMean, positiveStdDev, negativeMean, negativeStdDev, lowMean, lowStdDev);
+            // In the constructor's order; the sum of squares is the RMS squared over the (weighted) count. The data access
+            // gives no delta, absolute, start, end, geometric mean or regression values: those stay 0 as when unset.
+            return new StatisticsData(0, max, min, mean, stdDev, maxTime, minTime, maxStatus.ToDto(), minStatus.ToDto(), numerator, rms * rms * denominator, validDataCount, 0, 0, 0, 0, 0, 0, 0, 0);
         }
 
         private ICompositePdaAdapter GetPda(SessionId sessionId, String parameterIdentifier)

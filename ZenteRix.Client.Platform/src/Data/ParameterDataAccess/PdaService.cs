@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Globalization;
 using System.Linq;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Formatting;
@@ -12,17 +13,38 @@ namespace ZenteRix.Client.Platform.Data.ParameterDataAccess
 {
     /// <summary>
     /// <see cref="IPdaService"/> over the composite sessions loaded into the program's sets (and their parameters held in memory).
+    /// One data access is kept for each composite session and parameter (its position stays between calls) until that
+    /// composite session is unloaded.
     /// </summary>
     public sealed class PdaService : IPdaService
     {
         private readonly ISessionService sessionService;
+        private readonly ConcurrentDictionary<(CompositeSessionKey, string), ICompositePdaAdapter> adapters = new ConcurrentDictionary<(CompositeSessionKey, string), ICompositePdaAdapter>();
 
         public PdaService(ISessionService sessionService)
         {
             this.sessionService = sessionService;
+            sessionService.CompositeSessionUnloaded += (s, e) =>
+            {
+                foreach (var entry in adapters.Keys.Where(k => k.Item1 == e.CompositeSessionKey))
+                {
+                    adapters.TryRemove(entry, out _);
+                }
+            };
         }
 
         public ICompositePdaAdapter GetCompositePda(CompositeSessionKey key, string parameterIdentifier)
+        {
+            if (adapters.TryGetValue((key, parameterIdentifier), out var adapter))
+            {
+                return adapter;
+            }
+
+            adapter = CreateCompositePda(key, parameterIdentifier);
+            return adapter == null ? null : adapters.GetOrAdd((key, parameterIdentifier), adapter);
+        }
+
+        private ICompositePdaAdapter CreateCompositePda(CompositeSessionKey key, string parameterIdentifier)
         {
             var compositeSession = sessionService.CompositeSessionContainerControllers.SelectMany(c => c.CompositeSessions)
                 .OfType<CompositeSessionController>().FirstOrDefault(s => s.Key == key);
