@@ -11,6 +11,11 @@ public enum OtherProcessState
     Frozen,
     Stopping,
     Exited,
-    Terminated,
-    Faulted
+    Faulted,
+
+    /// <summary>
+    /// The same state as <see cref="Exited"/>: the watchdog host reports a process that ended (killed or closed) as
+    /// Exited, and its window handles it under this name.
+    /// </summary>
+    Terminated = Exited
 }

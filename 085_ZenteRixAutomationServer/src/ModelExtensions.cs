@@ -344,7 +344,7 @@ namespace ZenteRix.Automation.Server
                 session.StartTime = compositeSessionController.StartTime;
 
                 session.IsPrimarySession = compositeSessionController.IsPrimary;
-                session.State = (Enums.SessionState)compositeSessionController.State;
+                session.State = ToSessionState(compositeSessionController.State);
                 // The compare mode is built from the same controller, so it is never null here.
                 session.CompareMode = compositeSessionController.ToDtoCompareMode();
 
@@ -417,7 +417,7 @@ namespace ZenteRix.Automation.Server
                 session.EndTime = sessionController.EndTime;
                 session.StartTime = sessionController.StartTime;
 
-                session.State = (Enums.SessionState)sessionController.State;
+                session.State = ToSessionState(sessionController.State);
                 SetSessionSummaryProperties(sessionController, session);
             }
 
@@ -463,6 +463,7 @@ namespace ZenteRix.Automation.Server
 
             if (iLap != null)
             {
+                lap.LapId = iLap.LapId;
                 lap.Name = iLap.Name;
                 lap.Number = iLap.Number;
                 lap.StartTime = iLap.StartTime;
@@ -893,6 +894,37 @@ namespace ZenteRix.Automation.Server
                 session.SessionMinorVersion = parsedVersion.Minor;
                 session.SessionBuildNumber = parsedVersion.Build;
             }
+        }
+
+        /// <summary>
+        /// The program's session states as the automation API numbers them: live ones (recording, paused, started, in
+        /// use) as Live, loaded and readable ones as Historical, those being opened as Created, those that cannot be read
+        /// as Failed.
+        /// </summary>
+        private static Enums.SessionState ToSessionState(SessionState state)
+        {
+            switch (state)
+            {
+                case SessionState.RecordingLive:
+                case SessionState.Paused:
+                case SessionState.Started:
+                case SessionState.Active:
+                    return Enums.SessionState.Live;
+                case SessionState.LiveViewNoConnection: return Enums.SessionState.LiveNotInServer;
+                case SessionState.Undefined:
+                case SessionState.Loading:
+                case SessionState.Opening:
+                    return Enums.SessionState.Created;
+                case SessionState.Exporting: return Enums.SessionState.Exporting;
+                case SessionState.Abandoned:
+                case SessionState.Deleted:
+                case SessionState.Invalid:
+                case SessionState.Ignored:
+                case SessionState.Faulty:
+                    return Enums.SessionState.Failed;
+            }
+            // Historical, Loaded, Open, Available, Empty, Synced and Invalidated: a session whose data are stored.
+            return Enums.SessionState.Historical;
         }
 
         private static Enums.UpdateableState ToUpdateableState(ZenteRix.Api.UpdateableState state)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PRIDETIX.SqlRace.Domain;
+using PRIDETIX.SqlRace.Domain.Collections;
 using SELNEVO.Core;
 using ZenteRix.Api.Data.Sessions;
 using SqlRaceSummary = PRIDETIX.SqlRace.Domain.SessionSummary;
@@ -50,7 +51,8 @@ namespace ZenteRix.Client.Platform.Sessions
             base.AddOrUpdateProperty(name, value, save);
             if (save)
             {
-                summary.AddOrUpdateSessionDataItem(ToItem(name, value));
+                var item = ToItem(name, value);
+                StoredItems.Overwrite(item, i => i.Name == item.Name);
             }
         }
 
@@ -63,14 +65,23 @@ namespace ZenteRix.Client.Platform.Sessions
 
             if (save)
             {
-                foreach (var item in summary.Items.Where(i => i.Name == name).ToList())
+                var items = StoredItems;
+                foreach (var item in items.Where(i => i.Name == name).ToList())
                 {
-                    summary.Items.Remove(item);
+                    items.Remove(item);
                 }
             }
 
             return true;
         }
+
+        /// <summary>
+        /// The details where the session keeps them: the open session's, stored with it, while it is loaded; else the
+        /// summary's (a summary read from a session file or a SQLite database holds its items in memory only).
+        /// </summary>
+        private IPersistableCollection<SessionDataItem> StoredItems =>
+            (IPersistableCollection<SessionDataItem>)SessionManager.CreateSessionManager().GetActiveSessions(s => s.Key == Key).Values.FirstOrDefault()?.Items
+            ?? summary.Items;
 
         protected override SessionState StoredState
         {

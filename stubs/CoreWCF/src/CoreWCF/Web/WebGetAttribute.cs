@@ -6,7 +6,22 @@ namespace CoreWCF.Web
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class WebGetAttribute : Attribute
     {
-        public WebMessageBodyStyle BodyStyle { get; set; }
+        private WebMessageBodyStyle bodyStyle;
+
+        /// <summary>
+        /// Set on the attribute, even to Bare, the operation's body style wins over the endpoint's default.
+        /// </summary>
+        public WebMessageBodyStyle BodyStyle
+        {
+            get => bodyStyle;
+            set
+            {
+                bodyStyle = value;
+                IsBodyStyleSetExplicitly = true;
+            }
+        }
+
+        internal bool IsBodyStyleSetExplicitly { get; private set; }
 
         public WebMessageFormat RequestFormat { get; set; }
 

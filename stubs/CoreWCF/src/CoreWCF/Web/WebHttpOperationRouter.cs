@@ -27,8 +27,9 @@ namespace CoreWCF.Web
                 var webGet = method.GetCustomAttribute<WebGetAttribute>();
                 var webInvoke = method.GetCustomAttribute<WebInvokeAttribute>();
                 var httpMethod = webGet != null ? "GET" : (webInvoke?.Method ?? "POST");
-                var attributeStyle = webGet?.BodyStyle ?? webInvoke?.BodyStyle ?? WebMessageBodyStyle.Bare;
-                var bodyStyle = attributeStyle != WebMessageBodyStyle.Bare ? attributeStyle : endpoint.WebHttpBehavior.DefaultBodyStyle;
+                var explicitStyle = webGet?.IsBodyStyleSetExplicitly == true ? webGet.BodyStyle
+                    : webInvoke?.IsBodyStyleSetExplicitly == true ? webInvoke.BodyStyle : (WebMessageBodyStyle?)null;
+                var bodyStyle = explicitStyle ?? endpoint.WebHttpBehavior.DefaultBodyStyle;
                 var operationName = GetOperationName(method);
                 var route = basePath + "/" + operationName;
 
@@ -155,6 +156,11 @@ namespace CoreWCF.Web
 
             using (var document = JsonDocument.Parse(body))
             {
+                if (document.RootElement.ValueKind != JsonValueKind.Object)
+                {
+                    throw new FormatException("A wrapped request body is a JSON object with one member a parameter.");
+                }
+
                 return parameters.Select(p =>
                     document.RootElement.TryGetProperty(p.Name, out var element)
                         ? Deserialize(p.ParameterType, element.GetRawText())
