@@ -85,8 +85,39 @@ namespace ZenteRix.Tests.P009
             }
         }
 
+        [Fact]
+        public void Killed_TheExitedProcessOffersSaveReport()
+        {
+            var viewModel = new MainWindowViewModel();
+            var process = new FakeOtherProcess { State = OtherProcessState.Running };
+            process.StateChanged = viewModel.OnOtherProcessStateChanged;
+            viewModel.OnOtherProcessStateChanged(process);
+            Assert.True(viewModel.CanKill);
+
+            viewModel.OnKillOtherProcess();
+
+            Assert.False(viewModel.CanKill);
+            Assert.True(viewModel.CanSaveReport);
+            Assert.Equal(string.Format(ZenteRix.WatchdogHost.Properties.Resources.ExitedMessage, "Host"), viewModel.ErrorMessage);
+            var path = Path.Combine(Path.GetTempPath(), "P009_" + Guid.NewGuid().ToString("N") + ".zip");
+            try
+            {
+                Assert.True(viewModel.OnSaveReport(path, includeCrashDump: false, forceOverwrite: true));
+                Assert.True(File.Exists(path));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
         private sealed class FakeOtherProcess : IOtherProcess
         {
+            /// <summary>
+            /// The watchdog host's report of a state change (to the window's view model).
+            /// </summary>
+            public Action<IOtherProcess> StateChanged { get; set; }
+
             public bool Restarted { get; private set; }
 
             public string CrashDumpPath { get; set; }
@@ -119,7 +150,12 @@ namespace ZenteRix.Tests.P009
 
             public string GenerateReport() => "report of the faulted process";
 
-            public void KillOtherProcess() => throw new InvalidOperationException();
+            // As the watched process's monitoring ends when it is killed: it reports the process exited.
+            public void KillOtherProcess()
+            {
+                State = OtherProcessState.Exited;
+                StateChanged?.Invoke(this);
+            }
 
             public void RestartOtherProcess() => Restarted = true;
 
