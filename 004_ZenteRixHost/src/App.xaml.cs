@@ -135,9 +135,9 @@ namespace ZenteRix.Host
                 host = CreateHostBuilder(e.Args, container, logger, configurationService, licenceService)
                     .Build();
 
-                // RunAsync completes only when cts is cancelled in OnExit or the host stops.
-                // Command-line requests are handled after this await returns.
-                await host.RunAsync(cts.Token);
+                // StartAsync completes once the automation endpoints are serving; the host is
+                // disposed in OnExit. Command-line requests are handled after this await returns.
+                await host.StartAsync(cts.Token);
 
                 var commandLineInterface = container.Resolve<ICommandLineInterface>();
                 var requiresDisplayUpload = commandLineInterface.SetArgs(e.Args);
