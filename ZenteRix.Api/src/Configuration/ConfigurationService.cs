@@ -8,8 +8,10 @@ using System.Xml.Linq;
 namespace ZenteRix.Api.Configuration
 {
     /// <summary>
-    /// <see cref="IConfigurationService"/> kept in an XML file in the user's application data. Values are
-    /// stored as invariant text with the short name of their type; defaults are held in memory only.
+    /// <see cref="IConfigurationService"/> kept in the user's roaming configuration file, which the automation API's settings
+    /// read too (configuration / applicationConfiguration / categories / category / subCategories / subCategory / settings /
+    /// setting, by name, with its value). Values are stored as invariant text with the short name of their type; defaults are
+    /// held in memory only.
     /// </summary>
     public sealed class ConfigurationService : IConfigurationService
     {
@@ -22,7 +24,8 @@ namespace ZenteRix.Api.Configuration
             new Dictionary<(string, string, string), Dictionary<string, Dictionary<string, string>>>();
 
         public ConfigurationService()
-            : this(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ZenteRix", "Configuration.xml"))
+            : this(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "DorroTor Applied Technologies", "ATLAS 10",
+                "Configuration", "roaming.user.config"))
         {
         }
 
@@ -221,19 +224,16 @@ namespace ZenteRix.Api.Configuration
             {
                 var unchanged = !dirty && File.Exists(file);
                 dirty = false;
-                document = unchanged ? null : new XElement("Configuration",
-                    values.Select(v => new XElement("Setting",
-                        new XAttribute("Category", v.Key.Item1),
-                        new XAttribute("SubCategory", v.Key.Item2),
-                        new XAttribute("Name", v.Value.Name),
-                        new XAttribute("Value", v.Value.Value ?? string.Empty),
-                        new XAttribute("Type", v.Value.Type))),
-                    instances.SelectMany(i => i.Value.Select(n => new XElement("Instance",
-                        new XAttribute("Category", i.Key.Item1),
-                        new XAttribute("SubCategory", i.Key.Item2),
-                        new XAttribute("MultiInstance", i.Key.Item3),
-                        new XAttribute("Name", n.Key),
-                        n.Value.Select(d => new XElement("Detail", new XAttribute("Key", d.Key), new XAttribute("Value", d.Value ?? string.Empty)))))));
+                var keys = values.Keys.Select(k => (k.Item1, k.Item2)).Concat(instances.Keys.Select(k => (k.Item1, k.Item2))).Distinct().ToList();
+                XElement SubCategory((string, string) key) => new XElement("subCategory", new XAttribute("name", key.Item2),
+                    new XElement("settings", values.Where(v => (v.Key.Item1, v.Key.Item2) == key).Select(v => new XElement("setting",
+                        new XAttribute("name", v.Value.Name), new XAttribute("value", v.Value.Value ?? string.Empty), new XAttribute("type", v.Value.Type)))),
+                    new XElement("multiInstanceSettings", instances.Where(i => (i.Key.Item1, i.Key.Item2) == key).Select(i => new XElement("multiInstanceSetting",
+                        new XAttribute("name", i.Key.Item3), i.Value.Select(n => new XElement("instance", new XAttribute("name", n.Key),
+                            n.Value.Select(d => new XElement("setting", new XAttribute("name", d.Key), new XAttribute("value", d.Value ?? string.Empty)))))))));
+                document = unchanged ? null : new XElement("configuration", new XElement("applicationConfiguration", new XElement("categories",
+                    keys.GroupBy(k => k.Item1).Select(category => new XElement("category", new XAttribute("name", category.Key),
+                        new XElement("subCategories", category.Select(SubCategory)))))));
             }
 
             if (document != null)
@@ -289,19 +289,24 @@ namespace ZenteRix.Api.Configuration
             }
 
             var root = XElement.Load(file);
-            foreach (var setting in root.Elements("Setting"))
+            foreach (var subCategory in root.Elements("applicationConfiguration").Elements("categories").Elements("category")
+                         .Elements("subCategories").Elements("subCategory"))
             {
-                values[((string)setting.Attribute("Category"), (string)setting.Attribute("SubCategory"), (string)setting.Attribute("Name"))] =
-                    new Setting((string)setting.Attribute("Name"), (string)setting.Attribute("Value"), (string)setting.Attribute("Type"));
-            }
-
-            foreach (var instance in root.Elements("Instance"))
-            {
-                foreach (var detail in instance.Elements("Detail"))
+                var category = (string)subCategory.Parent.Parent.Attribute("name");
+                var subCategoryName = (string)subCategory.Attribute("name");
+                foreach (var setting in subCategory.Elements("settings").Elements("setting"))
                 {
-                    WriteInstanceValue((string)instance.Attribute("Category"), (string)instance.Attribute("SubCategory"),
-                        (string)instance.Attribute("MultiInstance"), (string)instance.Attribute("Name"),
-                        (string)detail.Attribute("Key"), (string)detail.Attribute("Value"));
+                    values[(category, subCategoryName, (string)setting.Attribute("name"))] =
+                        new Setting((string)setting.Attribute("name"), (string)setting.Attribute("value"), (string)setting.Attribute("type") ?? "string");
+                }
+
+                foreach (var instance in subCategory.Elements("multiInstanceSettings").Elements("multiInstanceSetting").Elements("instance"))
+                {
+                    foreach (var detail in instance.Elements("setting"))
+                    {
+                        WriteInstanceValue(category, subCategoryName, (string)instance.Parent.Attribute("name"), (string)instance.Attribute("name"),
+                            (string)detail.Attribute("name"), (string)detail.Attribute("value"));
+                    }
                 }
             }
 

@@ -1,8 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.Loader;
 using Xunit;
 using ZenteRix.Api.Configuration;
+using ZenteRix.Automation.Api;
+using ZenteRix.Platform.Properties;
 
 namespace ZenteRix.Tests.ZenteRixApi
 {
@@ -39,6 +42,38 @@ namespace ZenteRix.Tests.ZenteRixApi
             finally
             {
                 Directory.Delete(Path.GetDirectoryName(file), true);
+            }
+        }
+
+        /// <summary>
+        /// A port written through the program's configuration service is the one the automation clients' settings read
+        /// (one roaming configuration file). Runs with 050's test: it points XDG_CONFIG_HOME (ApplicationData on Linux)
+        /// at a temp folder for a moment.
+        /// </summary>
+        [Collection(nameof(P050.AutomationClientCollection))]
+        public class AutomationPortTests
+        {
+            [Fact]
+            public void PortSavedByTheProgramIsTheAutomationClientsPort()
+            {
+                var configHome = Directory.CreateTempSubdirectory("zenterix-api-").FullName;
+                var saved = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+                try
+                {
+                    Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
+                    var configuration = new ConfigurationService();
+                    configuration.WriteValue(PlatformResources.ConfigurationGeneral, PlatformResources.ConfigurationSubCategoryAutomationService,
+                        PlatformResources.ConfigurationTcpPortNumber, 9123, true);
+
+                    // AutomationSettings reads the file once per process, so its assembly is loaded afresh.
+                    var api = new AssemblyLoadContext("zenterix-api", true).LoadFromAssemblyPath(typeof(AutomationSettings).Assembly.Location);
+                    Assert.Equal(9123, api.GetType(typeof(AutomationSettings).FullName).GetProperty(nameof(AutomationSettings.NetTcpPort)).GetValue(null));
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", saved);
+                    Directory.Delete(configHome, true);
+                }
             }
         }
     }
