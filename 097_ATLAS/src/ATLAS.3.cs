@@ -4,7 +4,6 @@ namespace ATLAS
 {
     using System;
     using System.Runtime.InteropServices;
-    using System.Runtime.InteropServices.CustomMarshalers;
     using System.Collections;
     
     

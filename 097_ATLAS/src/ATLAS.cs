@@ -82,7 +82,7 @@ namespace ATLAS
         {
             // Cleanup runs first. If it throws, the suppression below is skipped and the finalizer
             // can still retry the release.
-            Finalize();
+            Cleanup();
             // Cleanup already ran, so the finalizer must not repeat it.
             GC.SuppressFinalize(this);
         }

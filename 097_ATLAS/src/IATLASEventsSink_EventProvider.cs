@@ -959,7 +959,7 @@ namespace ATLAS {
         /// from running it a second time.
         /// </summary>
         public void Dispose() {
-            this.Finalize();
+            this.Cleanup();
             GC.SuppressFinalize(this);
         }
     }

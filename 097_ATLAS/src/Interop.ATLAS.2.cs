@@ -303,7 +303,7 @@ namespace ATLAS
 
 		public void Dispose()
 		{
-			Finalize();
+			Cleanup();
 			// The cleanup has already run on the line above, so the collector is told not to
 			// finalize this object a second time.
 			System.GC.SuppressFinalize(this);

@@ -17,6 +17,24 @@ namespace ATLAS
     [ComImport()]
     public class ApplicationClass : IATLAS8, Application, IATLASEventsSink_Event, IATLAS, IATLAS2, IATLAS3, IATLAS4, IATLAS5, IATLAS6, IATLAS7
     {
+        public virtual extern event IATLASEventsSink_OnSessionLoadedEventHandler OnSessionLoaded;
+        public virtual extern event IATLASEventsSink_OnSessionClosedEventHandler OnSessionClosed;
+        public virtual extern event IATLASEventsSink_OnTelemetryStartedEventHandler OnTelemetryStarted;
+        public virtual extern event IATLASEventsSink_OnTelemetryStoppedEventHandler OnTelemetryStopped;
+        public virtual extern event IATLASEventsSink_OnNewLapEventHandler OnNewLap;
+        public virtual extern event IATLASEventsSink_OnNewBurstEventHandler OnNewBurst;
+        public virtual extern event IATLASEventsSink_OnUploadCompletedEventHandler OnUploadCompleted;
+        public virtual extern event IATLASEventsSink_OnExportCompletedEventHandler OnExportCompleted;
+        public virtual extern event IATLASEventsSink_OnStartOfBurstEventHandler OnStartOfBurst;
+        public virtual extern event IATLASEventsSink_OnNewParameterListEventHandler OnNewParameterList;
+        public virtual extern event IATLASEventsSink_OnExitEventHandler OnExit;
+        public virtual extern event IATLASEventsSink_OnUploadStartedEventHandler OnUploadStarted;
+        public virtual extern event IATLASEventsSink_OnFastestLapUploadCompletedEventHandler OnFastestLapUploadCompleted;
+        public virtual extern event IATLASEventsSink_OnNewCoverageCursorEventHandler OnNewCoverageCursor;
+        public virtual extern event IATLASEventsSink_OnWorkbookOpenedEventHandler OnWorkbookOpened;
+        public virtual extern event IATLASEventsSink_OnSessionEventEventHandler OnSessionEvent;
+        public virtual extern event IATLASEventsSink_OnSessionEventExEventHandler OnSessionEventEx;
+
         /// <summary>
         /// This ComImport class has no managed bodies: the runtime forwards every InternalCall
         /// member to the COM object created from the class Guid, so extern and InternalCall must

@@ -72,5 +72,11 @@ namespace ATLAS
             [return: MarshalAs(UnmanagedType.BStr)]
             get;
         }
+
+        extern int ISessionEvent3.Id
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
     }
 }

@@ -13,6 +13,11 @@ namespace ATLAS
     [ComImport, Guid("3C250CCD-6CC9-11D2-9457-00004B48467E"), ClassInterface(ClassInterfaceType.None), ComSourceInterfaces("ATLAS.ITimeBaseEventsSink\0\0")]
     public class TimeBaseClass : ITimeBase2, TimeBase, ITimeBaseEventsSink_Event, ITimeBase
     {
+        public virtual extern event ITimeBaseEventsSink_OnNewCoverageCursorEventHandler OnNewCoverageCursor;
+        public virtual extern event ITimeBaseEventsSink_OnNewCursorEventHandler OnNewCursor;
+        public virtual extern event ITimeBaseEventsSink_OnNewTimeBaseEventHandler OnNewTimeBase;
+        public virtual extern event ITimeBaseEventsSink_OnScrollEventHandler OnScroll;
+
         /// <summary>
         /// Calls made through an ITimeBase reference go to the explicit members further down, not
         /// to these. A signature change must be made in both places.
