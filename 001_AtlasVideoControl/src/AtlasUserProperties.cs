@@ -11,7 +11,7 @@ namespace AtlasVideoControl
             var property = default(T);
             if (ContainsProperty(userProperties, propertyName))
             {
-                var uProperty = (ATLAS.UserProperty) userProperties[propertyName];
+                var uProperty = userProperties.Cast<ATLAS.UserProperty>().First(userProperty => userProperty.Name == propertyName);
                 // A stored value of another type leaves the default(T) result instead of throwing
                 // on the cast.
                 if (uProperty.Value is T)

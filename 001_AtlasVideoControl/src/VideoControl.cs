@@ -236,6 +236,81 @@ namespace AtlasVideoControl
             }
         }
 
+        /// <summary>
+        /// Attaches to the ATLAS application hosting this control and to the workbook's display named
+        /// by the host window: the application's and the time base's events reach the handlers below
+        /// from then on, the session of the display's active layer is connected and the timer starts.
+        /// Without that display nothing is kept, and the next resize tries again.
+        /// </summary>
+        private void ConnectDisplay()
+        {
+            if (displayConnected)
+            {
+                return;
+            }
+
+            var displayName = GetDisplayName();
+            atlas = new ATLAS.Application();
+            workbook = (ATLAS.Workbook)atlas.Workbook;
+            var displays = (ATLAS.Displays)workbook.Displays;
+            if (!DoesDisplayExist(displayName, displays))
+            {
+                Marshal.FinalReleaseComObject(displays);
+                Marshal.FinalReleaseComObject(workbook);
+                Marshal.FinalReleaseComObject(atlas);
+                workbook = null;
+                atlas = null;
+                return;
+            }
+
+            display = (ATLAS.Display)displays[displayName];
+            Marshal.FinalReleaseComObject(displays);
+            timebase = (ATLAS.TimeBase)display.TimeBase;
+
+            atlas.OnExit += Atlas_OnExit;
+            atlas.OnSessionLoaded += Atlas_OnSessionLoaded;
+            atlas.OnSessionClosed += Atlas_OnSessionClosed;
+            timebase.OnNewCursor += Timebase_OnNewCursor;
+
+            displayConnected = true;
+            ConnectSession();
+            timerDefault.Start();
+        }
+
+        /// <summary>
+        /// Connects the session loaded in the display's active layer and loads this display's video
+        /// settings for it; with no session loaded it stays unconnected, and the timer tries again.
+        /// </summary>
+        private void ConnectSession()
+        {
+            var layer = display.ActiveLayer;
+            if (layer.IsSessionLoaded)
+            {
+                session = (ATLAS.Session)layer.Session;
+                sessionConnected = true;
+                LoadLatestProperties();
+            }
+
+            Marshal.FinalReleaseComObject(layer);
+        }
+
+        /// <summary>
+        /// Lets the closed session go. Its clips go with it, and the video source is forgotten so that
+        /// the next session's clips are read when it connects.
+        /// </summary>
+        private void DisconnectSession()
+        {
+            sessionConnected = false;
+            streams.Clear();
+            videoSource = 0;
+
+            if (session != null)
+            {
+                Marshal.FinalReleaseComObject(session);
+                session = null;
+            }
+        }
+
         private void LoadLatestProperties()
         {
             var displayName = GetDisplayName();
@@ -293,7 +368,7 @@ namespace AtlasVideoControl
             // iterate over tags
             for (var i = 0; i < events.Count; ++i)
             {
-                startEvt = events[i];
+                startEvt = (ATLAS.SessionEvent)events[i];
 
                 if (startEvt.Id != startTag)
                 {
@@ -314,7 +389,7 @@ namespace AtlasVideoControl
                 // tag. The break below stops after that one stop.
                 for (var j = i; j < events.Count; ++j)
                 {
-                    stopEvt = events[j];
+                    stopEvt = (ATLAS.SessionEvent)events[j];
 
                     if (stopEvt.Id != stopTag)
                     {
