@@ -15,7 +15,8 @@ namespace ZenteRix.Tests.P099
     /// <summary>
     /// A live session on the server's link (098) passes a session's messages to the clients; a
     /// client's decoder (099) takes them into its own live session, which writes the session into
-    /// its database. A message shorter than the layout's head is refused by the decoder.
+    /// its database; channel data is refused without a licence. A message shorter than the
+    /// layout's head is refused by the decoder.
     /// </summary>
     public class LiveDataFeedTests
     {
@@ -40,8 +41,13 @@ namespace ZenteRix.Tests.P099
                 new IChannel[] { new Channel(1, "vCar", 10_000_000L, DataType.Signed16Bit, ChannelDataSourceType.Periodic) },
                 new ParameterBase[] { new Parameter("vCar:Chassis", "vCar", "car speed", 400, 0, 400, 0, 0, 0xFFFF, 0, "speedConversion", new List<string>(), 1u, "Chassis") },
                 Array.Empty<EventDefinition>()));
+            var refused = new List<Exception>();
+            server.RemoteSessionExceptionEvent += (sender, e) => refused.Add(e.Exception);
+            server.ProcessData(LiveSessionMessage.ChannelData(key, 1, 1_000_000_000L, 1, new byte[2]));
             server.StopRecording();
 
+            // No licence here: 105 refuses the channel data, and the live session goes on.
+            Assert.IsType<System.Security.Authentication.AuthenticationException>(Assert.Single(refused));
             Assert.Equal(2, serverLink.PrioritySends);
             Assert.Equal(new[] { key.ToString() }, clientLink.ConfigCompleted);
             Assert.Equal(1, clientLink.RecordingsComplete);
