@@ -717,6 +717,19 @@ namespace ZenteRix.Api.Presentation.ViewModels
         }
 
         /// <summary>
+        /// Two texts are (value, name) when the second names a property of the display, else (current value, value) of
+        /// the calling property: the generic (value, name) overload would take both forms.
+        /// </summary>
+        [OverloadResolutionPriority(1)]
+        protected bool SetPropertyValue(string first, string second, [CallerMemberName] string name = null)
+        {
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            return GetType().GetProperties(flags).Any(p => p.Name == second)
+                ? SetPropertyValue<string>(first, second)
+                : SetPropertyValue<string>(first, second, name);
+        }
+
+        /// <summary>
         /// A colour property kept in the model as text, else the default.
         /// </summary>
         protected Color GetPropertyColorValue(Color defaultValue, [CallerMemberName] string name = null)

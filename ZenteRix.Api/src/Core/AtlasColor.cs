@@ -6,7 +6,7 @@ namespace ZenteRix.Api.Core
     /// <summary>
     /// A colour with alpha, independent of the UI toolkit; as text it is "#AARRGGBB". A value type:
     /// callers keep an absent colour as AtlasColor? and the "no colour set" value as
-    /// <see cref="Default"/> (all zero, transparent).
+    /// <see cref="Default"/> (all zero, transparent). The channels are set again when a saved workbook is read.
     /// </summary>
     public readonly struct AtlasColor : IEquatable<AtlasColor>
     {
@@ -55,13 +55,13 @@ namespace ZenteRix.Api.Core
             B = (byte)argb;
         }
 
-        public byte A { get; }
+        public byte A { get; init; }
 
-        public byte R { get; }
+        public byte R { get; init; }
 
-        public byte G { get; }
+        public byte G { get; init; }
 
-        public byte B { get; }
+        public byte B { get; init; }
 
         /// <summary>
         /// The colour packed into 32 bits as 0xAARRGGBB.

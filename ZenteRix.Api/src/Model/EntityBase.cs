@@ -69,7 +69,30 @@ namespace ZenteRix.Api.Model
                 return default;
             }
 
-            return value is T typed ? typed : (T)Convert.ChangeType(value, typeof(T), System.Globalization.CultureInfo.InvariantCulture);
+            return value is T typed ? typed : (T)ConvertValue(value, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T));
+        }
+
+        /// <summary>
+        /// A value as a saved workbook gives it back (an enum as its number, a colour or struct as text or as
+        /// another type) in the type its property asks for.
+        /// </summary>
+        private static object ConvertValue(object value, Type type)
+        {
+            var culture = System.Globalization.CultureInfo.InvariantCulture;
+            if (type.IsEnum)
+            {
+                return value is string text ? Enum.Parse(type, text) : Enum.ToObject(type, value);
+            }
+
+            if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(type))
+            {
+                return Convert.ChangeType(value, type, culture);
+            }
+
+            var converter = TypeDescriptor.GetConverter(type);
+            return converter.CanConvertFrom(value.GetType())
+                ? converter.ConvertFrom(null, culture, value)
+                : TypeDescriptor.GetConverter(value).ConvertTo(null, culture, value, type);
         }
 
         /// <summary>
@@ -81,13 +104,14 @@ namespace ZenteRix.Api.Model
         }
 
         /// <summary>
-        /// The value stored under the name, when there is one of type <typeparamref name="T"/>.
+        /// The value stored under the name, when there is one of type <typeparamref name="T"/> (or a number or text read back as it).
         /// </summary>
         public bool TryGetValue<T>(string name, out T value)
         {
-            if (values.TryGetValue(name, out var stored) && stored is T typed)
+            if (values.TryGetValue(name, out var stored) && (stored is T || stored is IConvertible))
             {
-                value = typed;
+                // A number or text as a saved workbook gives it back, in the type asked for.
+                value = GetValue<T>(name);
                 return true;
             }
 

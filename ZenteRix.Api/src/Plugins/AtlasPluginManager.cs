@@ -21,12 +21,14 @@ namespace ZenteRix.Api.Plugins
         private const string DisplayPluginServiceName = "IAtlasDisplayPlugin";
         private readonly ILifetimeScope lifetimeScope;
         private readonly ILogger logger;
+        private readonly ILicenceService licenceService;
         private readonly List<AtlasPluginGroup> groups = new List<AtlasPluginGroup>();
 
-        public AtlasPluginManager(ILifetimeScope lifetimeScope, ILogger logger)
+        public AtlasPluginManager(ILifetimeScope lifetimeScope, ILogger logger, ILicenceService licenceService)
         {
             this.lifetimeScope = lifetimeScope;
             this.logger = logger;
+            this.licenceService = licenceService;
         }
 
         public void InitialisePlugins()
@@ -34,7 +36,7 @@ namespace ZenteRix.Api.Plugins
             groups.Clear();
 
             var pluginServices = lifetimeScope.ComponentRegistry.Registrations
-                .SelectMany(r => r.Services.OfType<TypedService>().Select(s => new { Registration = r, s.ServiceType }))
+                .SelectMany(r => r.Services.OfType<TypedService>().Select(s => new { Registration = r, Service = s, s.ServiceType }))
                 .Where(x => typeof(IAtlasPlugin).IsAssignableFrom(x.ServiceType))
                 .GroupBy(x => x.Registration.Id)
                 .Select(g => g.First());
@@ -45,11 +47,22 @@ namespace ZenteRix.Api.Plugins
                 IAtlasPlugin plugin;
                 try
                 {
-                    plugin = (IAtlasPlugin)lifetimeScope.Resolve(pluginService.ServiceType);
+                    // Each registration itself: resolving the interface would give its last registration only.
+                    var serviceRegistration = lifetimeScope.ComponentRegistry.ServiceRegistrationsFor(pluginService.Service)
+                                                           .First(s => s.Registration == pluginService.Registration);
+                    plugin = (IAtlasPlugin)lifetimeScope.ResolveComponent(
+                        new ResolveRequest(pluginService.Service, serviceRegistration, Enumerable.Empty<Parameter>()));
                 }
                 catch (DependencyResolutionException ex)
                 {
                     logger.Error($"Unable to create plugin {pluginService.ServiceType.Name}", ex);
+                    continue;
+                }
+
+                // The licence option holds whether or not the plug-in's Initialise calls the base.
+                if (plugin is AtlasLicencedPluginBase licenced && !licenceService.ValidateLicenceOption(licenced.LicenceOption))
+                {
+                    logger.Error($"Plugin {plugin.GetType().FullName} is not licensed (option '{licenced.LicenceOption}')");
                     continue;
                 }
 

@@ -46,6 +46,59 @@ namespace ZenteRix.Tests.ZenteRixApi
         }
     }
 
+    /// <summary>
+    /// Two plug-ins of one interface, each counting its initialisations.
+    /// </summary>
+    public sealed class FirstCountingProbePlugin : AtlasAssemblyPluginBase, IProbePlugin
+    {
+        public FirstCountingProbePlugin(IPluginVersion pluginVersion, IAssemblyInfoProvider assemblyInfoProvider)
+            : base(pluginVersion, assemblyInfoProvider)
+        {
+        }
+
+        public int Initialisations { get; private set; }
+
+        public override void Initialise()
+        {
+            base.Initialise();
+            Initialisations++;
+        }
+    }
+
+    public sealed class SecondCountingProbePlugin : AtlasAssemblyPluginBase, IProbePlugin
+    {
+        public SecondCountingProbePlugin(IPluginVersion pluginVersion, IAssemblyInfoProvider assemblyInfoProvider)
+            : base(pluginVersion, assemblyInfoProvider)
+        {
+        }
+
+        public int Initialisations { get; private set; }
+
+        public override void Initialise()
+        {
+            base.Initialise();
+            Initialisations++;
+        }
+    }
+
+    /// <summary>
+    /// A licensed plug-in whose Initialise does not call the base, as 037's does.
+    /// </summary>
+    public sealed class BaseSkippingGatedProbePlugin : AtlasLicencedPluginBase, IProbePlugin
+    {
+        public BaseSkippingGatedProbePlugin(IPluginVersion pluginVersion, IAssemblyInfoProvider assemblyInfoProvider, ILicenceService licenceService)
+            : base(pluginVersion, assemblyInfoProvider, licenceService, "Probe")
+        {
+        }
+
+        public bool Registered { get; private set; }
+
+        public override void Initialise()
+        {
+            Registered = true;
+        }
+    }
+
     [Export(typeof(IModule))]
     public sealed class ProbePluginModule : Module
     {
@@ -128,6 +181,47 @@ namespace ZenteRix.Tests.ZenteRixApi
                 var initialised = bootstrapper.Container.Resolve<IAtlasPluginManager>().GetAllPluginsOfType<IAtlasPlugin>().ToList();
                 Assert.Contains(initialised, p => p is ProbePlugin);
                 Assert.DoesNotContain(initialised, p => p is GatedProbePlugin);
+            }
+            finally
+            {
+                Directory.Delete(empty, true);
+            }
+        }
+
+        [Fact]
+        public void Run_InitialisesEachPluginOfOneInterfaceOnce()
+        {
+            var empty = NewFolder();
+            try
+            {
+                var bootstrapper = new TestBootstrapper(empty, b =>
+                {
+                    b.RegisterType<FirstCountingProbePlugin>().As<IProbePlugin>().AsSelf().SingleInstance();
+                    b.RegisterType<SecondCountingProbePlugin>().As<IProbePlugin>().AsSelf().SingleInstance();
+                });
+                bootstrapper.Run(true);
+
+                Assert.Equal(1, bootstrapper.Container.Resolve<FirstCountingProbePlugin>().Initialisations);
+                Assert.Equal(1, bootstrapper.Container.Resolve<SecondCountingProbePlugin>().Initialisations);
+                Assert.Equal(2, bootstrapper.Container.Resolve<IAtlasPluginManager>().GetAllPluginsOfType<IProbePlugin>().Count());
+            }
+            finally
+            {
+                Directory.Delete(empty, true);
+            }
+        }
+
+        [Fact]
+        public void Run_LeavesOutALicensedPluginWhoseInitialiseSkipsTheBaseWithoutALicence()
+        {
+            var empty = NewFolder();
+            try
+            {
+                var bootstrapper = new TestBootstrapper(empty, b => b.RegisterType<BaseSkippingGatedProbePlugin>().As<IProbePlugin>().AsSelf().SingleInstance());
+                bootstrapper.Run(true);
+
+                Assert.False(bootstrapper.Container.Resolve<BaseSkippingGatedProbePlugin>().Registered);
+                Assert.Empty(bootstrapper.Container.Resolve<IAtlasPluginManager>().GetAllPluginsOfType<BaseSkippingGatedProbePlugin>());
             }
             finally
             {

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reactive.Concurrency;
 using Xunit;
 using ZenteRix.Api;
+using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Model;
@@ -14,6 +15,7 @@ using ZenteRix.Client.Presentation.Displays;
 using ZenteRix.Client.Platform.Sessions;
 using ZenteRix.Client.Presentation.Workbooks;
 using ZenteRix.Platform.Serialization;
+using ZenteRix.Plugins.Controls.CommonDisplayProperties;
 
 namespace ZenteRix.Tests.ClientPresentation
 {
@@ -121,6 +123,33 @@ namespace ZenteRix.Tests.ClientPresentation
             Assert.Same(workbook, service.CurrentWorkbook);
             Assert.True(service.CanChangeWorkbook());
             Assert.Single(messages);
+        }
+
+        /// <summary>
+        /// Display settings of an enum, a struct and a colour type come back from the saved workbook as their properties' types.
+        /// </summary>
+        [Fact]
+        public void EnumStructAndColourSettingsReloadFromTheSavedWorkbook()
+        {
+            var workbook = service.CreateDefaultWorkbook();
+            var page = new Page { Identity = "page1", ParentIdentity = workbook.Identity, Title = "Page 1" };
+            var display = new Display { Identity = "display1", ParentIdentity = "page1", DisplayType = "CountdownTimerDisplay" };
+            display.SetValue("TimerMode", PluginDisplayPropertyOptions.CountdownTimerMode.timerOfDay);
+            display.SetValue("Interval", TimeSpan.FromMinutes(90));
+            display.SetValue("BackgroundColor", new AtlasColor(255, 10, 20, 30));
+            page.Displays.Add(display);
+            workbook.Pages.Add(page);
+            service.SetCurrentWorkbook(workbook);
+            var file = Path.Combine(folder, "settings.sqlaravi");
+            signalBus.Send(new SaveWorkbook(new SaveWorkbookPayload(workbook, false, file)));
+
+            Workbook loaded = null;
+            service.LoadAsync(file, w => loaded = w);
+
+            var reloaded = loaded.Pages.Single().Displays.Single();
+            Assert.Equal(PluginDisplayPropertyOptions.CountdownTimerMode.timerOfDay, reloaded.GetValue("TimerMode", PluginDisplayPropertyOptions.CountdownTimerMode.countdown));
+            Assert.Equal(TimeSpan.FromMinutes(90), reloaded.GetValue<TimeSpan>("Interval"));
+            Assert.Equal(new AtlasColor(255, 10, 20, 30), reloaded.GetValue<AtlasColor>("BackgroundColor"));
         }
 
         internal sealed class ImmediateSchedulerProvider : ISchedulerProvider
