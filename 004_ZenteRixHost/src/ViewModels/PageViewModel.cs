@@ -800,6 +800,8 @@ namespace ZenteRix.Host.ViewModels
                     displayModel.ParentIdentity = scopeIdentity.Identity;
 
                     displayViewModel.SetModel(displayModel);
+                    // The display builds its state from its new or loaded model before it initialises.
+                    (displayViewModel as DisplayViewModelBase)?.InitialiseModel();
                     displayViewModel.Initialise();
 
                     // A brand-new display puts its container on the timeline the first time any

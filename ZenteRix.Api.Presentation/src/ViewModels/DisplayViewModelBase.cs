@@ -273,10 +273,11 @@ namespace ZenteRix.Api.Presentation.ViewModels
 
         /// <summary>
         /// Sets the display's properties to their first values in a new model: the base stores the background colour.
+        /// Runs for a loaded model too, which it leaves unchanged: the workbook is not marked changed.
         /// </summary>
         public virtual void InitialiseModel()
         {
-            SetPropertyValue(BackgroundColor, nameof(BackgroundColor));
+            Model?.SetValueWithoutNotify(nameof(BackgroundColor), BackgroundColor);
         }
 
         /// <summary>
