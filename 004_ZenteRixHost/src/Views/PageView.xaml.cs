@@ -21,6 +21,8 @@ internal partial class PageView : IPageView
     public PageView()
     {
         InitializeComponent();
+        // Once the page shows, its displays that no saved layout opened are opened.
+        Loaded += (sender, args) => (DataContext as ViewModels.PageViewModel)?.PageInitializedCommand.Execute(null);
     }
 
     public string Title
