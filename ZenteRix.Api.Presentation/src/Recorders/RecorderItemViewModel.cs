@@ -16,7 +16,8 @@ namespace ZenteRix.Api.Presentation.Recorders
     /// </summary>
     public sealed class RecorderItemViewModel : DisposableWrapperViewModel<IRecorder>
     {
-        private const string RecorderWindowName = "RecorderWindow";
+        // The name under which the session browser (046) registers the recorder editor window.
+        private const string RecorderWindowName = "RecorderEditor";
         private readonly IRecordersMappingManager recordersMappingManager;
         private readonly ISessionService sessionService;
         private readonly IDialogProvider dialogProvider;

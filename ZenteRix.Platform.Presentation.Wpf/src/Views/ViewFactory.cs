@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using Autofac;
 using Autofac.Core;
@@ -49,18 +50,38 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
                 return null;
             }
 
-            var view = lifetimeScope.Resolve(registration.ViewInterface);
-            if (view is IView atlasView && registration.ViewModelInterface != null)
+            var view = Resolve(registration.ViewInterface, new Parameter[0]);
+            if (registration.ViewModelInterface != null && (view is IView || view is FrameworkElement))
             {
-                atlasView.DataContext = lifetimeScope.Resolve(registration.ViewModelInterface, viewModelParameters);
+                var viewModel = Resolve(registration.ViewModelInterface, viewModelParameters);
+                if (view is IView atlasView)
+                {
+                    atlasView.DataContext = viewModel;
+                }
+                else
+                {
+                    ((FrameworkElement)view).DataContext = viewModel;
+                }
             }
 
-            if (owner != null && view is IWindow window)
+            if (owner != null && view is Window window)
             {
                 window.Owner = owner as Window;
             }
 
             return view as TView;
+        }
+
+        /// <summary>
+        /// The registered type from the container; a concrete view or view model that a plug-in registered with the
+        /// view service only (not with the container) is built from the container's services.
+        /// </summary>
+        private object Resolve(Type type, Parameter[] parameters)
+        {
+            var scope = lifetimeScope.IsRegistered(type) || type.IsAbstract
+                ? lifetimeScope
+                : lifetimeScope.BeginLifetimeScope(builder => builder.RegisterType(type));
+            return scope.Resolve(type, parameters);
         }
     }
 }

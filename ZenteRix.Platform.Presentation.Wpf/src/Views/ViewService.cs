@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows;
 using Autofac.Core;
 using ZenteRix.Api.Presentation.Views;
 using ZenteRix.Api.Presentation.Windows;
@@ -15,7 +16,7 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
     {
         private readonly IViewFactory viewFactory;
         private readonly IViewRegistry viewRegistry;
-        private readonly Dictionary<string, IWindow> openWindows = new Dictionary<string, IWindow>();
+        private readonly Dictionary<string, Window> openWindows = new Dictionary<string, Window>();
 
         public ViewService(IViewRegistry viewRegistry, IViewFactory viewFactory)
         {
@@ -47,7 +48,7 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
         public System.Windows.Window OpenOrActivateWindow(string name, params Parameter[] viewModelParameters)
         {
             OpenWindow(name, viewModelParameters);
-            return openWindows.TryGetValue(name, out var window) ? window as System.Windows.Window : null;
+            return openWindows.TryGetValue(name, out var window) ? window : null;
         }
 
         public IEnumerable<TViewModel> GetOpenViewModels<TViewModel>()
@@ -69,13 +70,12 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
                 return;
             }
 
-            var window = viewFactory.CreateViewWithViewModelParameters<IWindow>(name, viewModelParameters);
+            var window = CreateWindow(name, viewModelParameters);
             if (window == null)
             {
                 return;
             }
 
-            viewRegistry.SetHostWindowOn(window);
             window.Closed += (sender, e) => openWindows.Remove(name);
             openWindows[name] = window;
             window.Show();
@@ -83,13 +83,12 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
 
         public void OpenDialogWindow(string name, params Parameter[] viewModelParameters)
         {
-            var window = viewFactory.CreateViewWithViewModelParameters<IWindow>(name, viewModelParameters);
+            var window = CreateWindow(name, viewModelParameters);
             if (window == null)
             {
                 return;
             }
 
-            viewRegistry.SetHostWindowOn(window);
             openWindows[name] = window;
             try
             {
@@ -99,6 +98,23 @@ namespace ZenteRix.Platform.Presentation.Wpf.Views
             {
                 openWindows.Remove(name);
             }
+        }
+
+        /// <summary>
+        /// The window registered under the name (an <see cref="IWindow"/>, owned by the host window, or a plain
+        /// window), or a plain window showing a registered view that is no window, with the view's data context.
+        /// </summary>
+        private Window CreateWindow(string name, Parameter[] viewModelParameters)
+        {
+            var view = viewFactory.CreateViewWithViewModelParameters<object>(name, viewModelParameters);
+            if (view is IWindow atlasWindow)
+            {
+                viewRegistry.SetHostWindowOn(atlasWindow);
+            }
+
+            return view as Window ?? (view is FrameworkElement element
+                ? new Window { Title = name, Content = element, DataContext = element.DataContext, SizeToContent = SizeToContent.WidthAndHeight }
+                : null);
         }
     }
 }
