@@ -78,6 +78,8 @@ namespace ZenteRix.Host.ViewModels
         private const string WorkbookToolbarName = "Workbook";
         private const string CalculatedParametersToolbarName = "CalculatedParameters";
         private const string ResetParameterModelsToolbarName = "ResetParameterModels";
+        private const string OptionsWindowName = "OptionsWindow";
+        private const string OptionsMenuItemName = "Options...";
         private static readonly string DisplayPropertiesViewName = typeof(IDisplayPropertiesView).Name;
         private static readonly string ParameterPropertiesViewName = typeof(ISelectedParameterPropertiesContainerView).Name;
         private static readonly object GeneratePageTitleLock = new object();
@@ -362,6 +364,13 @@ namespace ZenteRix.Host.ViewModels
             IResetParameterModelWindow resetParameterModelWindow = viewFactory.CreateView<IResetParameterModelWindow>(Resources.ResetParameterModelWindowName);
             viewRegistry.SetHostWindowOn(resetParameterModelWindow);
             resetParameterModelWindow.ShowDialogAndActivate();
+        }
+
+        private void ShowOptionsWindow()
+        {
+            IWindow optionsWindow = viewFactory.CreateView<IWindow>(OptionsWindowName);
+            viewRegistry.SetHostWindowOn(optionsWindow);
+            optionsWindow.ShowDialog();
         }
 
         public void SessionReferenceCopy()
@@ -2111,6 +2120,14 @@ namespace ZenteRix.Host.ViewModels
                                    Resources.MenuTools,
                                    Resources.RefreshCalculatedParametersTitle,
                                    Resources.ForEntireWorkbookTitle);
+
+            // The plug-ins' configuration pages, in one options window.
+            viewRegistry.RegisterView(OptionsWindowName, typeof(Views.OptionsWindow), typeof(OptionsWindowViewModel));
+            menuRegistry.Register(InstanceIdentifier,
+                                   new DelegateCommand(ShowOptionsWindow),
+                                   refreshOrder + 1,
+                                   Resources.MenuTools,
+                                   OptionsMenuItemName);
 
             #endregion
         }

@@ -11,5 +11,10 @@ namespace ZenteRix.Api.Presentation.Views
         /// A page under the category and sub-category of the configuration dialog.
         /// </summary>
         void Register<TView, TViewModel>(string category, string subCategory);
+
+        /// <summary>
+        /// The registered pages by category, in the order registered within a category.
+        /// </summary>
+        System.Collections.Generic.IReadOnlyList<ConfigurationPage> GetPages();
     }
 }

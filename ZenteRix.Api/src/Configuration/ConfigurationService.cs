@@ -16,6 +16,7 @@ namespace ZenteRix.Api.Configuration
         private readonly object gate = new object();
         private readonly string file;
         private bool dirty;
+        private bool notifyingSaved;
         private readonly Dictionary<(string, string, string), Setting> values = new Dictionary<(string, string, string), Setting>();
         private readonly Dictionary<(string, string, string), Setting> defaults = new Dictionary<(string, string, string), Setting>();
         private readonly Dictionary<(string, string, string), Dictionary<string, Dictionary<string, string>>> instances =
@@ -212,7 +213,7 @@ namespace ZenteRix.Api.Configuration
 
         /// <summary>
         /// Writes the settings when they changed since they were read or last written (or when there is no file
-        /// yet), then tells <see cref="ConfigurationSaved"/>.
+        /// yet), then tells <see cref="ConfigurationSaved"/> (once: a save made while it is told is not told again).
         /// </summary>
         public void SaveChanges()
         {
@@ -242,7 +243,21 @@ namespace ZenteRix.Api.Configuration
                 document.Save(file);
             }
 
-            ConfigurationSaved?.Invoke(this, EventArgs.Empty);
+            // A page that writes its settings when told of a save saves again: that save is not told again.
+            if (notifyingSaved)
+            {
+                return;
+            }
+
+            notifyingSaved = true;
+            try
+            {
+                ConfigurationSaved?.Invoke(this, EventArgs.Empty);
+            }
+            finally
+            {
+                notifyingSaved = false;
+            }
         }
 
         public event EventHandler ConfigurationSaved;
