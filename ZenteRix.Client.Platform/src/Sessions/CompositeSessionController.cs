@@ -312,7 +312,14 @@ namespace ZenteRix.Client.Platform.Sessions
             Sessions.SelectMany(s => s.Session.ErrorDefinitions).GroupBy(d => d.ErrorDefinitionName)
                 .Select(g => (IErrorDefinition)new SqlRaceErrorDefinition(g.First())).ToList();
 
-        public IImmutableList<ErrorData> Errors { get; } = ImmutableList<ErrorData>.Empty;
+        /// <summary>
+        /// The errors that the loaded sessions hold, each with the time of its latest change.
+        /// </summary>
+        public IImmutableList<ErrorData> Errors =>
+            Sessions.SelectMany(s => (IEnumerable<PRIDETIX.SqlRace.Domain.ErrorData>)s.Session.Errors ?? Array.Empty<PRIDETIX.SqlRace.Domain.ErrorData>())
+                .Select(e => new ErrorData(e.Name, e.Description, e.Group, e.TimestampAndStatusSeries.Keys.DefaultIfEmpty().Max(),
+                    e.TimestampAndStatusSeries.ToDictionary(p => p.Key, p => (ErrorStatus)(int)p.Value)))
+                .ToImmutableList();
 
         public bool ErrorsSynchronizing => false;
 
@@ -348,6 +355,7 @@ namespace ZenteRix.Client.Platform.Sessions
             sessionController.Session.FunctionParametersRemoved += OnSessionParametersChanged;
             sessionController.SessionDetailChanged += OnSessionDetailChanged;
             sessionController.StateChanged += OnSessionStateChanged;
+            sessionController.Session.ErrorDataAdded += OnSessionErrorDataAdded;
             lastEndTime = EndTime;
             SessionAdded?.Invoke(this, new SessionAddedEventArgs(sessionController));
             if (first)
@@ -361,6 +369,7 @@ namespace ZenteRix.Client.Platform.Sessions
 
             ParametersChanged?.Invoke(this, EventArgs.Empty);
             LapsRebuilt?.Invoke(this, EventArgs.Empty);
+            ErrorsSynchronized?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -389,6 +398,7 @@ namespace ZenteRix.Client.Platform.Sessions
             removed.Session.FunctionParametersRemoved -= OnSessionParametersChanged;
             removed.SessionDetailChanged -= OnSessionDetailChanged;
             removed.StateChanged -= OnSessionStateChanged;
+            removed.Session.ErrorDataAdded -= OnSessionErrorDataAdded;
             removed.Dispose();
             SessionRemoved?.Invoke(this, new SessionRemovedEventArgs(sessionKey, removed));
             var primary = PrimarySession;
@@ -400,7 +410,13 @@ namespace ZenteRix.Client.Platform.Sessions
             UpdateState(sessionKey);
             ParametersChanged?.Invoke(this, EventArgs.Empty);
             LapsRebuilt?.Invoke(this, EventArgs.Empty);
+            ErrorsSynchronized?.Invoke(this, EventArgs.Empty);
             return true;
+        }
+
+        private void OnSessionErrorDataAdded(object sender, ItemErrorArgs e)
+        {
+            ErrorsSynchronized?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>
