@@ -273,10 +273,11 @@ namespace ZenteRix.Api.Presentation.ViewModels
 
         /// <summary>
         /// Sets the display's properties to their first values in a new model: the base stores the background colour.
+        /// Runs for a loaded model too, which it leaves unchanged: the workbook is not marked changed.
         /// </summary>
         public virtual void InitialiseModel()
         {
-            SetPropertyValue(BackgroundColor, nameof(BackgroundColor));
+            Model?.SetValueWithoutNotify(nameof(BackgroundColor), BackgroundColor);
         }
 
         /// <summary>
@@ -714,6 +715,19 @@ namespace ZenteRix.Api.Presentation.ViewModels
 
             SetPropertyValue(value, name);
             return true;
+        }
+
+        /// <summary>
+        /// Two texts are (value, name) when the second names a property of the display, else (current value, value) of
+        /// the calling property: the generic (value, name) overload would take both forms.
+        /// </summary>
+        [OverloadResolutionPriority(1)]
+        protected bool SetPropertyValue(string first, string second, [CallerMemberName] string name = null)
+        {
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            return GetType().GetProperties(flags).Any(p => p.Name == second)
+                ? SetPropertyValue<string>(first, second)
+                : SetPropertyValue<string>(first, second, name);
         }
 
         /// <summary>
