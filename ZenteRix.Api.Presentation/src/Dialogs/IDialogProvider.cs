@@ -144,12 +144,12 @@ namespace ZenteRix.Api.Presentation.Dialogs
         void ShowIndexingFolderProperties(ZenteRix.Api.Data.DataSource.IFolderDataSource folderDataSource, string folderPath);
 
         /// <summary>
-        /// Shows the user's database connections, where they can be removed.
+        /// Shows the user's database connections, where they can be added, edited and removed.
         /// </summary>
         void ShowDatabaseConnectionManagerDialog(Windows.IWindow owner);
 
         /// <summary>
-        /// Shows the program's data service connections.
+        /// Shows the program's data service connections, where they can be added, edited and removed.
         /// </summary>
         void ShowServiceConnectionManagerDialog(Windows.IWindow owner);
     }
