@@ -60,6 +60,9 @@ namespace ZenteRix.Plugins.SessionBrowser
             builder.RegisterSingleInstance<FilterConfiguratorViewModel>();
             builder.RegisterSingleInstance<FolderFavouritesViewModel>();
             builder.RegisterSingleInstance<FolderTreeNodeViewModelFactory, IFolderTreeNodeViewModelFactory>();
+            // The recorder editor window that Plugin registers with the view service, opened for one recorder.
+            builder.RegisterType<RecorderEditorWindow>();
+            builder.RegisterType<RecorderEditorViewModel>();
         }
     }
 }

@@ -66,9 +66,10 @@ namespace ZenteRix.Api.Presentation.ViewModels
         }
 
         /// <summary>
-        /// Whether the recorder's session may be loaded as a session of the program.
+        /// Whether the recorder's session may be loaded as a session of the program (recording or not: a recording
+        /// recorder's session loads live); a recorder that makes no single session says no.
         /// </summary>
-        public virtual bool CanRecorderBeLoadedAsSession => !Recorder.IsRecording;
+        public virtual bool CanRecorderBeLoadedAsSession => true;
 
         /// <summary>
         /// Whether the user may start the recorder by hand now: it records by hand and is idle, and the view model is not

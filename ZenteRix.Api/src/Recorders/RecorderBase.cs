@@ -35,9 +35,15 @@ namespace ZenteRix.Api.Recorders
         /// </summary>
         public event EventHandler<ValueChangedEventArgs<DataSourceState>> RecorderStatusChanged;
 
-        public Guid InstanceIdentifier { get; }
+        /// <summary>
+        /// The recorder's identity; the recorders service gives a restored recorder its saved identity before it initialises.
+        /// </summary>
+        public Guid InstanceIdentifier { get; set; }
 
-        public string RegistrationId { get; protected set; }
+        /// <summary>
+        /// The identifier of the recorder type the recorder was created as (set by the recorders service).
+        /// </summary>
+        public string RegistrationId { get; set; }
 
         public string Name { get; set; }
 
@@ -94,7 +100,7 @@ namespace ZenteRix.Api.Recorders
 
         /// <summary>
         /// Takes the common settings that are present (Name, DataSource, DbEngine, AutoExportSessionsEnabled,
-        /// PromoteToPrimary); an override takes its own after the base.
+        /// ExportFolder, PromoteToPrimary, RecorderColor); an override takes its own after the base.
         /// </summary>
         public virtual void SetSettings(IDictionary<string, string> recorderSettings)
         {
@@ -127,6 +133,11 @@ namespace ZenteRix.Api.Recorders
             {
                 PromoteToPrimary = promoteToPrimary;
             }
+
+            if (recorderSettings.TryGetValue(nameof(RecorderColor), out var recorderColor))
+            {
+                RecorderColor = new AtlasColor(recorderColor);
+            }
         }
 
         /// <summary>
@@ -141,13 +152,18 @@ namespace ZenteRix.Api.Recorders
         }
 
         /// <summary>
-        /// Ends the recording's live session for the program; an override stops its data source after the base.
+        /// Ends the recording's live session for the program; an override stops its data source after the base. A
+        /// recorder that records automatically only (with no stop of its own) is forced to stop.
         /// </summary>
         public virtual void StopRecording()
         {
             liveSessionSubscription?.Dispose();
             liveSessionSubscription = null;
             logger.Trace($"Recorder '{Name}': stop recording");
+            if (IsRecording && !ManualRecordAvailable)
+            {
+                ForceStopRecorder();
+            }
         }
 
         /// <summary>

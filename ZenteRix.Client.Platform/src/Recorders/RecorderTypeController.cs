@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Recorders;
 
 namespace ZenteRix.Client.Platform.Recorders
@@ -12,9 +13,11 @@ namespace ZenteRix.Client.Platform.Recorders
     {
         private readonly List<IRecorder> recorders = new List<IRecorder>();
         private readonly Type recorderType;
+        private readonly ISignalBus signalBus;
 
-        public RecorderTypeController(Guid id, string name, Type recorderType)
+        public RecorderTypeController(Guid id, string name, Type recorderType, ISignalBus signalBus)
         {
+            this.signalBus = signalBus;
             Id = id;
             Name = name;
             this.recorderType = recorderType;
@@ -48,15 +51,23 @@ namespace ZenteRix.Client.Platform.Recorders
             return string.Equals(recorder.RegistrationId, Id.ToString(), StringComparison.OrdinalIgnoreCase) || recorderType.IsInstanceOfType(recorder);
         }
 
+        /// <summary>
+        /// Holds the recorder and announces it with <see cref="RecorderAdded"/> (once: a recorder held already is not
+        /// added again).
+        /// </summary>
         public void Add(IRecorder recorder)
         {
             lock (recorders)
             {
-                if (!recorders.Contains(recorder))
+                if (recorders.Contains(recorder))
                 {
-                    recorders.Add(recorder);
+                    return;
                 }
+
+                recorders.Add(recorder);
             }
+
+            signalBus.Send(new RecorderAdded(this, recorder));
         }
 
         public bool Remove(IRecorder recorder)

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using Autofac;
 using ZenteRix.Api.Configuration;
+using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Recorders;
@@ -20,6 +21,9 @@ namespace ZenteRix.Client.Platform.Recorders
     /// While a recorder records, the free space of the disk its session store (a file data source) lies on is checked
     /// every polling period (seconds); below the threshold (MB) the recorder sends <see cref="RecorderLowDiskSpace"/> once,
     /// offering to stop its recording, and again only after the space was back or the recording restarted.
+    /// The recorders kept at the service's persistence level are saved in the settings when the program shuts down
+    /// (Recorders / LocalRecorders, one Recorder instance each, named by its identity, holding its type's identifier
+    /// and its settings) and made again, initialised and set, once the program has started.
     /// </summary>
     public sealed class RecordersService : IRecordersService, IDisposable
     {
@@ -28,15 +32,24 @@ namespace ZenteRix.Client.Platform.Recorders
         private readonly ILifetimeScope lifetimeScope;
         private readonly IDisposable addedSubscription;
         private readonly IDisposable removedSubscription;
+        private const string LocalRecordersSubCategory = "LocalRecorders";
+        private const string RecorderInstanceName = "Recorder";
         private readonly IDisposable stateSubscription;
+        private readonly IDisposable initialisedSubscription;
+        private readonly IDisposable shutdownSubscription;
         private readonly ISignalBus signalBus;
         private readonly IConfigurationService configurationService;
+        private readonly Lazy<IRecordersMappingManager> recordersMappingManager;
+        private readonly Lazy<ILiveSessionLoadManager> liveSessionLoadManager;
         private readonly Dictionary<Guid, IRecorder> recordingRecorders = new Dictionary<Guid, IRecorder>();
         private readonly HashSet<Guid> lowDiskSpaceRecorders = new HashSet<Guid>();
         private Timer diskSpaceTimer;
 
-        public RecordersService(ISignalBus signalBus, ILogger logger, ILifetimeScope lifetimeScope, IConfigurationService configurationService)
+        public RecordersService(ISignalBus signalBus, ILogger logger, ILifetimeScope lifetimeScope, IConfigurationService configurationService,
+            Lazy<IRecordersMappingManager> recordersMappingManager, Lazy<ILiveSessionLoadManager> liveSessionLoadManager)
         {
+            this.recordersMappingManager = recordersMappingManager;
+            this.liveSessionLoadManager = liveSessionLoadManager;
             this.logger = logger;
             this.lifetimeScope = lifetimeScope;
             this.signalBus = signalBus;
@@ -44,6 +57,8 @@ namespace ZenteRix.Client.Platform.Recorders
             addedSubscription = signalBus.Subscribe<RecorderAdded>(OnRecorderAdded);
             removedSubscription = signalBus.Subscribe<RecorderRemoved>(OnRecorderRemoved);
             stateSubscription = signalBus.Subscribe<RecorderStateChanged>(OnRecorderStateChanged);
+            initialisedSubscription = signalBus.Subscribe<SystemInitialised>(_ => RestoreRecorders());
+            shutdownSubscription = signalBus.Subscribe<SystemShutdown>(_ => SaveRecorders());
         }
 
         public IEnumerable<IRecorderTypeController> RecorderTypeControllers
@@ -66,7 +81,7 @@ namespace ZenteRix.Client.Platform.Recorders
                     throw new InvalidOperationException($"A recorder type is already registered under {uniqueId}.");
                 }
 
-                typeControllers.Add(new RecorderTypeController(uniqueId, name, typeof(TRecorder)));
+                typeControllers.Add(new RecorderTypeController(uniqueId, name, typeof(TRecorder), signalBus));
             }
         }
 
@@ -76,7 +91,8 @@ namespace ZenteRix.Client.Platform.Recorders
         public PersistenceLevel PersistenceLevel { get; } = PersistenceLevel.Local;
 
         /// <summary>
-        /// Builds a recorder of the type's class, its constructor's services taken from the container.
+        /// Builds a recorder of the type's class, its constructor's services taken from the container; it carries the
+        /// type's identifier as its registration id.
         /// </summary>
         public IRecorder CreateRecorder(Guid recorderTypeId)
         {
@@ -87,7 +103,13 @@ namespace ZenteRix.Client.Platform.Recorders
             }
 
             var recorderScope = lifetimeScope.BeginLifetimeScope(builder => builder.RegisterType(typeController.RecorderType).ExternallyOwned());
-            return (IRecorder)recorderScope.Resolve(typeController.RecorderType);
+            var recorder = (IRecorder)recorderScope.Resolve(typeController.RecorderType);
+            if (recorder is RecorderBase recorderBase)
+            {
+                recorderBase.RegistrationId = typeController.Id.ToString();
+            }
+
+            return recorder;
         }
 
         public void Dispose()
@@ -95,10 +117,89 @@ namespace ZenteRix.Client.Platform.Recorders
             addedSubscription.Dispose();
             removedSubscription.Dispose();
             stateSubscription.Dispose();
+            initialisedSubscription.Dispose();
+            shutdownSubscription.Dispose();
             lock (recordingRecorders)
             {
                 diskSpaceTimer?.Dispose();
                 diskSpaceTimer = null;
+            }
+        }
+
+        /// <summary>
+        /// Writes the settings of the recorders kept at the service's level in place of those saved before.
+        /// </summary>
+        private void SaveRecorders()
+        {
+            var category = PlatformResources.SettingsCategoryRecorders;
+            if (configurationService.TryGetMultiInstanceSettings(category, LocalRecordersSubCategory, RecorderInstanceName, out var savedRecorders))
+            {
+                foreach (var savedRecorder in savedRecorders)
+                {
+                    configurationService.RemoveInstance(category, LocalRecordersSubCategory, RecorderInstanceName, savedRecorder);
+                }
+            }
+
+            foreach (var typeController in RecorderTypeControllers)
+            {
+                foreach (var recorder in typeController.Recorders.OfType<RecorderBase>().Where(r => r.HasPersistenceLevel(PersistenceLevel)))
+                {
+                    var settings = new Dictionary<string, string>
+                    {
+                        [nameof(IRecorder.RegistrationId)] = typeController.Id.ToString(),
+                        [nameof(RecorderBase.Name)] = recorder.Name,
+                        [nameof(RecorderBase.DataSource)] = recorder.DataSource,
+                        [nameof(RecorderBase.DbEngine)] = recorder.DbEngine,
+                        [nameof(RecorderBase.ExportFolder)] = recorder.ExportFolder,
+                        [nameof(RecorderBase.AutoExportSessionsEnabled)] = recorder.AutoExportSessionsEnabled.ToString(),
+                        [nameof(RecorderBase.PromoteToPrimary)] = recorder.PromoteToPrimary.ToString(),
+                        [nameof(RecorderBase.RecorderColor)] = recorder.RecorderColor.ToString(),
+                    };
+                    foreach (var setting in recorder.GetSettings())
+                    {
+                        settings[setting.Key] = setting.Value;
+                    }
+
+                    foreach (var setting in settings.Where(s => s.Value != null))
+                    {
+                        configurationService.WriteInstanceValue(category, LocalRecordersSubCategory, RecorderInstanceName, recorder.InstanceIdentifier.ToString(), setting.Key, setting.Value);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Makes the saved recorders again, as the user's new recorders are made: of their registered type, kept at the
+        /// service's level, initialised, then given their saved identity and settings, and held by their type.
+        /// </summary>
+        private void RestoreRecorders()
+        {
+            var category = PlatformResources.SettingsCategoryRecorders;
+            if (!configurationService.TryGetMultiInstanceSettings(category, LocalRecordersSubCategory, RecorderInstanceName, out var savedRecorders))
+            {
+                return;
+            }
+
+            foreach (var savedRecorder in savedRecorders)
+            {
+                if (!configurationService.TryGetInstanceSettings(category, LocalRecordersSubCategory, RecorderInstanceName, savedRecorder, out var settings) ||
+                    !settings.TryGetValue(nameof(IRecorder.RegistrationId), out var registrationId) ||
+                    !Guid.TryParse(registrationId, out var recorderTypeId) ||
+                    !(CreateRecorder(recorderTypeId) is RecorderBase recorder))
+                {
+                    logger.Warning($"Saved recorder {savedRecorder} is of no registered recorder type.");
+                    continue;
+                }
+
+                if (Guid.TryParse(savedRecorder, out var instanceIdentifier))
+                {
+                    recorder.InstanceIdentifier = instanceIdentifier;
+                }
+
+                recorder.AddPersistenceLevel(PersistenceLevel);
+                recorder.Initialise();
+                recorder.SetSettings(settings);
+                RecorderTypeControllers.First(c => c.Id == recorderTypeId).Add(recorder);
             }
         }
 
@@ -124,11 +225,27 @@ namespace ZenteRix.Client.Platform.Recorders
         }
 
         /// <summary>
-        /// Polls the disk space (at once, then every polling period) while any recorder records.
+        /// Polls the disk space (at once, then every polling period) while any recorder records. A recorder that starts
+        /// recording has its live session loaded into each composite session it is mapped to (from the line for the first
+        /// mapping of a set, as a recorder dropped on a set is).
         /// </summary>
         private void OnRecorderStateChanged(RecorderStateChanged signal)
         {
             var recorderId = signal.Recorder.InstanceIdentifier;
+            if (signal.RecorderState.GetRecorderDataSourceState() == DataSourceState.Recording &&
+                signal.PreviousRecorderState.GetRecorderDataSourceState() != DataSourceState.Recording)
+            {
+                foreach (var setMappings in recordersMappingManager.Value.GetMappings(recorderId).OfType<RecorderMappingItem>().GroupBy(m => m.CompositeSessionContainerId))
+                {
+                    var isLineMonitoring = true;
+                    foreach (var mapping in setMappings)
+                    {
+                        liveSessionLoadManager.Value.LoadLiveSession(mapping.Model, signal.Recorder, isLineMonitoring);
+                        isLineMonitoring = false;
+                    }
+                }
+            }
+
             lock (recordingRecorders)
             {
                 if (signal.RecorderState.GetRecorderDataSourceState() == DataSourceState.Recording)

@@ -30,6 +30,7 @@ namespace ZenteRix.Client.Platform.Sessions
     public sealed class SessionService : ISessionService
     {
         private readonly object sync = new object();
+        private readonly HashSet<SessionKey> telemetryStartedSessions = new HashSet<SessionKey>();
         private readonly List<CompositeSessionContainerController> containers = new List<CompositeSessionContainerController>();
         private readonly ISignalBus signalBus;
         private readonly ILogger logger;
@@ -551,9 +552,27 @@ namespace ZenteRix.Client.Platform.Sessions
                 .Select(s => new SqlRaceSessionSummary(s, connectionString, (context as FileSessionLoadRequestContext)?.FilePath)).ToList();
         }
 
+        /// <summary>
+        /// New data: the first data of each live session tells that its telemetry started (<see cref="TelemetryStarted"/>, once a session).
+        /// </summary>
         private void OnCompositeSessionEndTimeChanged(object sender, EventArgs e)
         {
-            CompositeSessionNewDataArrived?.Invoke(this, new CompositeSessionNewDataArrivedEventArgs((ICompositeSessionController)sender));
+            var compositeSession = (ICompositeSessionController)sender;
+            foreach (var sessionController in compositeSession.SessionControllers.Where(s => s.State == ZenteRix.Api.Data.Sessions.SessionState.RecordingLive))
+            {
+                bool started;
+                lock (telemetryStartedSessions)
+                {
+                    started = telemetryStartedSessions.Add(sessionController.Key);
+                }
+
+                if (started)
+                {
+                    signalBus.Send(new TelemetryStarted(sessionController.Key));
+                }
+            }
+
+            CompositeSessionNewDataArrived?.Invoke(this, new CompositeSessionNewDataArrivedEventArgs(compositeSession));
         }
 
         private void Unload(CompositeSessionContainerController container, ICompositeSessionController compositeSession)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using Autofac;
+using Autofac.Core;
 using ZenteRix.Api.Presentation.Recorders;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Recorders;
@@ -30,13 +31,22 @@ namespace ZenteRix.Client.Presentation.Recorders
         public RecorderViewModelBase CreateViewModel(IRecorder recorder)
         {
             return TryGetEditor(recorder, out var editor)
-                ? (RecorderViewModelBase)lifetimeScope.ResolveOptional(editor.ViewModel, new TypedParameter(typeof(IRecorder), recorder))
+                ? (RecorderViewModelBase)Resolve(editor.ViewModel, new TypedParameter(typeof(IRecorder), recorder))
                 : null;
         }
 
         public object CreateView(IRecorder recorder)
         {
-            return TryGetEditor(recorder, out var editor) ? lifetimeScope.ResolveOptional(editor.View) : null;
+            return TryGetEditor(recorder, out var editor) ? Resolve(editor.View) : null;
+        }
+
+        /// <summary>
+        /// Builds an editor type as registered (no module registers them), its constructor's services taken from the container.
+        /// </summary>
+        private object Resolve(Type type, params Parameter[] parameters)
+        {
+            var editorScope = lifetimeScope.BeginLifetimeScope(builder => builder.RegisterType(type).ExternallyOwned());
+            return editorScope.Resolve(type, parameters);
         }
 
         private bool TryGetEditor(IRecorder recorder, out (Type View, Type ViewModel, string Name) editor)

@@ -171,7 +171,7 @@ namespace ZenteRix.Tests.P056
             Send(stream, 152, lap.ToArray());
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
