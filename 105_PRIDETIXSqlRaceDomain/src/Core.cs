@@ -200,10 +200,7 @@ namespace PRIDETIX.SqlRace.Domain
 
             RegisterCommonServices(builder);
             builder.RegisterType<EventAggregator>().As<IEventAggregator>().SingleInstance().PreserveExistingDefaults();
-            if (configurationContainer != null)
-            {
-                builder.Register(_ => new SettingsStore(new XmlSettingsRepository(configurationContainer))).As<ISettingsStore>().SingleInstance().PreserveExistingDefaults();
-            }
+            builder.Register(_ => new SettingsStore(new XmlSettingsRepository(configurationContainer ?? new ConfigurationContainer()))).As<ISettingsStore>().SingleInstance().PreserveExistingDefaults();
 
             return builder.Build();
         }

@@ -17,7 +17,7 @@ namespace PRIDETIX.SqlRace.Domain
         public override void ExportSession(string connectionString, SessionKey sessionKey, string filePath)
         {
             using var stream = File.Create(filePath);
-            Export(connectionString, sessionKey, stream, null);
+            Export(connectionString, sessionKey, stream, null, SessionExportSelection.WholeSession);
         }
 
         /// <summary>
@@ -26,7 +26,7 @@ namespace PRIDETIX.SqlRace.Domain
         public FragmentedMemoryStream ExportSession(SessionKey sessionKey, string connectionString)
         {
             var stream = new FragmentedMemoryStream();
-            Export(connectionString, sessionKey, stream, null);
+            Export(connectionString, sessionKey, stream, null, SessionExportSelection.WholeSession);
             stream.Position = 0;
             return stream;
         }
@@ -44,23 +44,17 @@ namespace PRIDETIX.SqlRace.Domain
         }
 
         /// <summary>
-        /// Exports the whole session. A selection (parameters, laps, time range, entity kinds,
-        /// another identifier) is refused: the serializers write whole sessions only.
+        /// Exports what is selected of the session: the parameters named (all when none are), the
+        /// laps numbered (all when none are) within the custom time range, the entity kinds asked
+        /// for, under the identifier given (the session's when none is).
         /// </summary>
         public override FragmentedMemoryStream ExportSessionWithCustomTime(string connectionString, SessionKey sessionKey, string filePath, IReadOnlyList<string> parametersToExport, IReadOnlyList<int> lapsToExport,
             long? customStartTime, long? customEndTime, bool exportEvents, bool exportErrors, bool exportMarkers, bool exportSessionConstants, uint consortiumId, string sessionIdentifier, Action<int> progress)
         {
-            bool wholeSession = (parametersToExport == null || parametersToExport.Count == 0)
-                                && (lapsToExport == null || lapsToExport.Count == 0)
-                                && !customStartTime.HasValue && !customEndTime.HasValue
-                                && exportEvents && exportErrors && exportMarkers && exportSessionConstants;
-            if (!wholeSession)
-            {
-                throw new NotSupportedException("Only whole sessions can be exported: no parameter, lap, time or entity selection.");
-            }
-
+            var selection = new SessionExportSelection(parametersToExport, lapsToExport, customStartTime, customEndTime,
+                exportEvents, exportErrors, exportMarkers, exportSessionConstants, sessionIdentifier);
             var stream = new FragmentedMemoryStream();
-            Export(connectionString, sessionKey, stream, progress);
+            Export(connectionString, sessionKey, stream, progress, selection);
             if (!string.IsNullOrEmpty(filePath))
             {
                 stream.Position = 0;
@@ -77,13 +71,13 @@ namespace PRIDETIX.SqlRace.Domain
             ExportSession(connectionString, sessionKey, filePath);
         }
 
-        private void Export(string connectionString, SessionKey sessionKey, Stream stream, Action<int> progress)
+        private void Export(string connectionString, SessionKey sessionKey, Stream stream, Action<int> progress, SessionExportSelection selection)
         {
             var version = ImportExportSerializerFactory.GetLatestSerializationVersion();
             using var clientSession = Load(sessionKey, connectionString);
             clientSession.Session.Flush();
             new FileHeader(FileType.Session, version).Write(stream);
-            ImportExportSerializerFactory.GetInstance<ISessionImportExportSerializer>(version).Serialize(clientSession, stream, progress);
+            ((BinaryImportExportSerializer)ImportExportSerializerFactory.GetInstance<ISessionImportExportSerializer>(version)).Serialize(clientSession, stream, progress, selection);
         }
 
         public override SessionKey ImportSession(string connectionString, string filePath)

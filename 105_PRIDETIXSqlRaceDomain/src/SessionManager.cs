@@ -172,6 +172,7 @@ namespace PRIDETIX.SqlRace.Domain
             var connectionContext = GetConnectionContext(TransientConnectionInformation.Create());
             var session = new Session((Guid)key, mountedSession.Identifier, mountedSession.Timestamp.UtcDateTime, mountedSession.OwnerId ?? GenerateTeamId(), connectionContext, mountedSession.Provider)
             {
+                State = MountedState(mountedSession),
                 MinimumVersionToRead = connectionContext.DatabaseVersion
             };
 
@@ -182,6 +183,11 @@ namespace PRIDETIX.SqlRace.Domain
             session.InitialiseErrors();
             session.InitialiseCanData();
             session.BuildMountedChannelDataStore(mountedSession);
+
+            // The session is live while its provider holds it open, and historical once closed.
+            EventHandler stateChanged = (_, _) => session.State = MountedState(mountedSession);
+            mountedSession.StateChanged += stateChanged;
+            session.OnDisposed += (_, _) => mountedSession.StateChanged -= stateChanged;
 
             // Configurations bound later (the provider fetches them) are merged as they are bound.
             EventHandler<MountedSessions.MountedSessionEvents.ConfigurationBound> configurationBound = (_, e) => session.UseMountedConfiguration(e.Configuration);
@@ -198,6 +204,11 @@ namespace PRIDETIX.SqlRace.Domain
             var clientSession = Open(session, connectionContext);
             SessionEventOccurred?.Invoke(this, new SessionEventArgs(SessionEventType.SessionLoaded, key));
             return clientSession;
+        }
+
+        private static SessionState MountedState(MountedSessions.MountedSession mountedSession)
+        {
+            return mountedSession.State == MountedSessions.MountedSessionState.Open ? SessionState.Live : SessionState.Historical;
         }
 
         private IClientSession Open(Session session, ConnectionContextBase connectionContext)

@@ -2,18 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Xml;
-using System.Xml.Linq;
 using RENVINIX.LicenceRoutines.Enumerators;
 
 namespace RENVINIX.LicenceRoutines.Licence
 {
     /// <summary>
     /// The licence of one machine: the programs it names, with their teams, consortiums and apps,
-    /// and the options it enables. The file is XML:
-    /// &lt;Licence HardwareId=".."&gt;&lt;Program Name UniqueId Enabled Type Expiry DaysRemaining&gt;
-    /// &lt;Team Name Id&gt;&lt;App Name Id Access/&gt;&lt;/Team&gt;&lt;Consortium Name Id&gt;&lt;Member Name Id/&gt;&lt;/Consortium&gt;
-    /// &lt;/Program&gt;&lt;Option Name Enabled/&gt;&lt;/Licence&gt;.
+    /// and the options it enables. The licence file is encrypted (ILicense) and its cipher is not
+    /// here, so a licence file is neither read nor written: licences are held in memory only.
     /// A licence whose HardwareId is not this machine's id (Hardware.GetId) is refused.
     /// </summary>
     internal class License : ILicense
@@ -22,11 +18,6 @@ namespace RENVINIX.LicenceRoutines.Licence
         /// The settings key under HKCU\SOFTWARE that holds the Licencing values.
         /// </summary>
         public const string RegistryLocation = "DorroTor Electronic Systems";
-
-        /// <summary>
-        /// App ids as App.AppId gives them, at the index the file holds.
-        /// </summary>
-        private static readonly uint[] AppIds = { 1u, 2u, 4u, 32768u };
 
         private readonly List<Program> programs = new List<Program>();
         private readonly Dictionary<string, bool> options = new Dictionary<string, bool>();
@@ -39,67 +30,24 @@ namespace RENVINIX.LicenceRoutines.Licence
         }
 
         /// <summary>
-        /// Reads a licence file. A missing file throws FileNotFoundException; a file that is not a
-        /// licence, or a licence for another machine, throws InvalidDataException.
+        /// Reads a licence file. A missing file throws FileNotFoundException; any other is refused as its data is.
         /// </summary>
         public License(string file)
+            : this(File.ReadAllBytes(file))
         {
-            XElement root;
-            try
-            {
-                root = XDocument.Load(file).Root;
-            }
-            catch (XmlException ex)
-            {
-                throw new InvalidDataException(string.Format("{0} is not a readable licence file: {1}", file, ex.Message), ex);
-            }
-            if (root.Name != "Licence")
-            {
-                throw new InvalidDataException(string.Format("{0} holds no licence.", file));
-            }
-            HardwareId = (string)root.Attribute("HardwareId");
-            if (!IsForThisMachine())
-            {
-                throw new InvalidDataException(string.Format("{0} is a licence for another machine.", file));
-            }
-
-            foreach (var p in root.Elements("Program"))
-            {
-                AddProgram((string)p.Attribute("Name"));
-                var program = GetCurrentProgram();
-                program.UniqueId = (string)p.Attribute("UniqueId");
-                program.Enabled = (bool)p.Attribute("Enabled");
-                program.Type = (LicenceTypes)Enum.Parse(typeof(LicenceTypes), (string)p.Attribute("Type"));
-                program.Expiry = (DateTime?)p.Attribute("Expiry") ?? DateTime.MinValue;
-                foreach (var t in p.Elements("Team"))
-                {
-                    program.AddTeam((string)t.Attribute("Name"));
-                    var team = program.GetCurrentTeam();
-                    team.Id = (uint)t.Attribute("Id");
-                    foreach (var a in t.Elements("App"))
-                    {
-                        team.AddApp((string)a.Attribute("Name"));
-                        team.GetCurrentApp().AppId = (uint)a.Attribute("Id");
-                        team.GetCurrentApp().SetAccess((string)a.Attribute("Access"));
-                    }
-                }
-                foreach (var c in p.Elements("Consortium"))
-                {
-                    program.AddConsortium((string)c.Attribute("Name"), (uint)c.Attribute("Id"));
-                    foreach (var m in c.Elements("Member"))
-                    {
-                        program.GetCurrentConsortium().AddMember((string)m.Attribute("Name"), (uint)m.Attribute("Id"));
-                    }
-                }
-            }
-            foreach (var o in root.Elements("Option"))
-            {
-                options[(string)o.Attribute("Name")] = (bool)o.Attribute("Enabled");
-            }
         }
 
         /// <summary>
-        /// The licence file that WriteLicenceFile writes: Licence.lic in the user's application data, under RegistryLocation.
+        /// Reads licence data (the licence file's bytes). The data is encrypted and its cipher is not
+        /// here, so it is refused with InvalidDataException.
+        /// </summary>
+        internal License(byte[] data)
+        {
+            throw new InvalidDataException("The licence is encrypted and its cipher is not available: it cannot be read.");
+        }
+
+        /// <summary>
+        /// Where the licence manager keeps the licence file: Licence.lic in the user's application data, under RegistryLocation.
         /// </summary>
         public static string LicenceFile
         {
@@ -226,39 +174,11 @@ namespace RENVINIX.LicenceRoutines.Licence
         }
 
         /// <summary>
-        /// Writes the licence to LicenceFile, stamped with this machine's id and each program's days remaining.
+        /// The licence file is encrypted and its cipher is not here: no licence file is written.
         /// </summary>
         public void WriteLicenceFile()
         {
-            HardwareId = new Hardware().GetId();
-            var document = new XDocument(
-                new XElement("Licence",
-                    new XAttribute("HardwareId", HardwareId),
-                    programs.Select(p => new XElement("Program",
-                        new XAttribute("Name", p.ProgramName),
-                        new XAttribute("UniqueId", p.UniqueId ?? string.Empty),
-                        new XAttribute("Enabled", p.Enabled),
-                        new XAttribute("Type", p.Type),
-                        new XAttribute("Expiry", p.Expiry),
-                        new XAttribute("DaysRemaining", p.Type == LicenceTypes.Unlimited ? 0 : Math.Max(0, (p.Expiry.Date - DateTime.Today).Days)),
-                        p.GetTeams().Select(t => new XElement("Team",
-                            new XAttribute("Name", t.Name),
-                            new XAttribute("Id", t.Id),
-                            t.GetApps().Select(a => new XElement("App",
-                                new XAttribute("Name", a.Name),
-                                new XAttribute("Id", Array.IndexOf(AppIds, a.AppId)),
-                                new XAttribute("Access", a.Access == LicenseAccess.Always ? "True" : a.Access == LicenseAccess.Blocked ? "Blocked" : "False"))))),
-                        p.GetConsortiums().Select(c => new XElement("Consortium",
-                            new XAttribute("Name", c.Name),
-                            new XAttribute("Id", c.Id),
-                            c.GetMembers().Select(m => new XElement("Member",
-                                new XAttribute("Name", m.Name),
-                                new XAttribute("Id", m.Id))))))),
-                    options.Select(o => new XElement("Option",
-                        new XAttribute("Name", o.Key),
-                        new XAttribute("Enabled", o.Value)))));
-            Directory.CreateDirectory(Path.GetDirectoryName(LicenceFile));
-            document.Save(LicenceFile);
+            throw new NotSupportedException(string.Format("{0} cannot be written: the licence file is encrypted and its cipher is not available.", LicenceFile));
         }
 
         private Program FindProgram(string name)

@@ -34,6 +34,11 @@ namespace PRIDETIX.SqlRace.Domain.MountedSessions
 
         public event EventHandler<MountedSessionEvents.ConfigurationBound> ConfigurationBound;
 
+        /// <summary>
+        /// Raised when the provider reports another state.
+        /// </summary>
+        public event EventHandler StateChanged;
+
         public string Identifier { get; private set; }
 
         public DateTimeOffset Timestamp { get; }
@@ -128,7 +133,13 @@ namespace PRIDETIX.SqlRace.Domain.MountedSessions
 
         protected void UpdateState(MountedSessionState state)
         {
+            if (State == state)
+            {
+                return;
+            }
+
             State = state;
+            StateChanged?.Invoke(this, EventArgs.Empty);
         }
 
         protected void UpdateDetails(ImmutableDictionary<string, object> details)

@@ -22,7 +22,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
     /// <summary>
     /// An IRemoteConnectionManager that is compatible with the connection manager used by R_Display
     /// </summary>
-    internal class RemoteConnectionManager : IRemoteConnectionManager
+    internal class RemoteConnectionManager : IRemoteConnectionManager, IConnectionManager
     {
         /// <summary>
         /// Buffer size in bytes (10 KiB) used when a caller gives none.

@@ -6,6 +6,7 @@ using SELNEVO.Core;
 using PRIDETIX.SqlRace.Domain.Extensions;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders;
 using PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl;
+using PRIDETIX.SqlRace.Domain.Infrastructure.MemoryManager;
 using PRIDETIX.SqlRace.Domain.Repositories.Filestream;
 using PRIDETIX.SqlRace.Domain.Repositories.Sessions;
 using Log = PRIDETIX.SqlRace.Common.Log;
@@ -33,6 +34,11 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
 
         private readonly Version fileSerialisationVersion;
 
+        /// <summary>
+        /// What the export being written holds of its session.
+        /// </summary>
+        private SessionExportSelection selection = SessionExportSelection.WholeSession;
+
         public BinaryImportExportSerializer(Version version)
         {
             fileSerialisationVersion = version;
@@ -40,13 +46,26 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
 
         public void Serialize(IClientSession clientSession, Stream stream, Action<int> progress)
         {
+            Serialize(clientSession, stream, progress, SessionExportSelection.WholeSession);
+        }
+
+        /// <summary>
+        /// Writes what the selection holds of the session: its parameters (with the channels they
+        /// read), laps, markers, constants, and the stored data and events within its time range.
+        /// </summary>
+        public void Serialize(IClientSession clientSession, Stream stream, Action<int> progress, SessionExportSelection exportSelection)
+        {
             var session = clientSession.Session;
+            selection = exportSelection.ForSession(session);
             Log.Info($"Session Export: {session.Key} with serialization version {fileSerialisationVersion}");
 
-            GetSerializer<IStreamSerializer2<BasicSessionInformation>>().Serialize(new BasicSessionInformation(session), stream);
+            var information = new BasicSessionInformation((Guid)session.Key, selection.SessionIdentifier ?? session.Identifier, session.StartTime, session.EndTime,
+                session.TimeOfRecording, session.TeamId, session.SessionType, session.VersionUsedToRecord, session.MinimumVersionToRead);
+            GetSerializer<IStreamSerializer2<BasicSessionInformation>>().Serialize(information, stream);
             ReportProgress(progress, 1);
 
-            SerializeItems(new[] { CreateConfigurationBlock(session) }, GetSerializer<IStreamSerializer2<UnlockListConfigurationBlock>>(), stream);
+            var configurationBlock = CreateConfigurationBlock(session, selection);
+            SerializeItems(new[] { configurationBlock }, GetSerializer<IStreamSerializer2<UnlockListConfigurationBlock>>(), stream);
             ReportProgress(progress, 2);
 
             SerializeSessionEntities(session, stream);
@@ -72,7 +91,8 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
 
             ReportProgress(progress, 7);
 
-            SerializeFilestreams(session, stream);
+            var channelIds = selection.SelectsParameters ? new HashSet<uint>(configurationBlock.Channels.Select(x => x.Id)) : null;
+            SerializeFilestreams(session, stream, entry => selection.IncludesEntry(entry, channelIds));
             ReportProgress(progress, 8);
             Log.Info("Session Export: Completed");
         }
@@ -194,12 +214,12 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
                 .ToList();
 
             var entitiesBuffer = new List<byte>();
-            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeLaps(session.LapCollection));
-            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeMarkers(session.Markers));
-            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeConstants(session.Constants));
-            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeLapConstants(session.LapCollection.Constants));
+            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeLaps(ExportedLaps(session)));
+            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeMarkers(ExportedMarkers(session)));
+            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeConstants(ExportedConstants(session)));
+            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeLapConstants(ExportedLapConstants(session)));
             entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeSessionItems(items));
-            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeLapItems(lapItems));
+            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeLapItems(lapItems.Where(x => IsOfExportedLap(session, x.LapNumber))));
             entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeLinearMaps(session.Maps));
             entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeBilinearMaps(session.Maps));
             entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeLapLinearMaps(session.LapCollection.Maps));
@@ -241,6 +261,38 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             }
         }
 
+        /// <summary>
+        /// The laps the export holds.
+        /// </summary>
+        protected IEnumerable<Lap> ExportedLaps(Session session)
+        {
+            return session.LapCollection.Where(selection.IncludesLap).ToList();
+        }
+
+        protected IEnumerable<Marker> ExportedMarkers(Session session)
+        {
+            return selection.ExportMarkers ? session.Markers.Where(x => selection.IncludesTime(x.StartTimestamp)).ToList() : new List<Marker>();
+        }
+
+        protected IEnumerable<Constant> ExportedConstants(Session session)
+        {
+            return selection.ExportSessionConstants ? session.Constants : new List<Constant>();
+        }
+
+        protected IEnumerable<LapConstant> ExportedLapConstants(Session session)
+        {
+            return selection.ExportSessionConstants ? session.LapCollection.Constants.Where(x => IsOfExportedLap(session, x.LapNumber)).ToList() : new List<LapConstant>();
+        }
+
+        /// <summary>
+        /// Whether lap constants and items of the lap number go into the export: all when no laps
+        /// or time are selected, else those of the exported laps.
+        /// </summary>
+        protected bool IsOfExportedLap(Session session, short lapNumber)
+        {
+            return !selection.SelectsTime || ExportedLaps(session).Any(x => x.Number == lapNumber);
+        }
+
         private T GetSerializer<T>()
         {
             return ImportExportSerializerFactory.GetInstance<T>(fileSerialisationVersion);
@@ -255,8 +307,12 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         /// The session's whole configuration as one block, identified by the session key so that an
         /// import into a store that already holds it reuses it.
         /// </summary>
-        private static UnlockListConfigurationBlock CreateConfigurationBlock(Session session)
+        private static UnlockListConfigurationBlock CreateConfigurationBlock(Session session, SessionExportSelection selection)
         {
+            var parameters = session.Parameters.Where(selection.IncludesParameter).ToList();
+            var channels = selection.SelectsParameters
+                ? session.UniqueChannels.Values.Where(c => parameters.OfType<ChannelBasedParameter>().Any(p => p.ChannelIds.Contains(c.Id))).ToList()
+                : session.UniqueChannels.Values.ToList();
             var parameterGroups = new List<ParameterGroup>();
             foreach (var applicationGroup in session.ApplicationGroups)
             {
@@ -267,15 +323,15 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
                 Environment.UserName,
                 session.ConnectionString,
                 session.Key,
-                session.Parameters,
+                parameters,
                 session.ApplicationGroups,
                 parameterGroups,
                 session.Conversions,
-                session.UniqueChannels.Values,
-                session.EventDefinitions,
-                session.ErrorDefinitions,
+                channels,
+                selection.ExportEvents ? session.EventDefinitions : new List<EventDefinition>(),
+                selection.ExportErrors ? session.ErrorDefinitions : new List<ErrorDefinition>(),
                 0u,
-                session.Key.ToString(),
+                selection.SelectsParameters ? Guid.NewGuid().ToString() : session.Key.ToString(),
                 true,
                 0u,
                 string.Empty);
@@ -335,7 +391,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         /// Writes the count of filestreams, then each one's details followed by its data, index and
         /// deltas index.
         /// </summary>
-        private void SerializeFilestreams(Session session, Stream stream)
+        private void SerializeFilestreams(Session session, Stream stream, Func<FileStreamIndexEntry, bool> include)
         {
             var repository = GetChannelDataStreamRepository(session.SessionContext);
             var serializer = GetSerializer<IStreamSerializer2<FilestreamDetails>>();
@@ -343,9 +399,37 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             stream.WriteInt32(filestreams.Count);
             foreach (var filestream in filestreams)
             {
-                serializer.Serialize(filestream, stream);
-                repository.CopyToStream(stream, filestream);
+                using var copy = new MemoryStream();
+                repository.CopyToStream(copy, filestream);
+                var bytes = copy.ToArray();
+                var dataLength = (int)filestream.DataLength;
+                var dataIndex = FilterEntries(bytes, dataLength, (int)filestream.DataIndexLength, include);
+                var deltasIndex = FilterEntries(bytes, dataLength + (int)filestream.DataIndexLength, (int)filestream.DeltasIndexLength, include);
+                serializer.Serialize(new FilestreamDetails(filestream.FileStreamInfo, filestream.DataType, dataLength, dataIndex.Length, deltasIndex.Length), stream);
+                stream.Write(bytes, 0, dataLength);
+                stream.Write(dataIndex, 0, dataIndex.Length);
+                stream.Write(deltasIndex, 0, deltasIndex.Length);
             }
+        }
+
+        /// <summary>
+        /// The index entries, in the given part of a filestream copy, that the export includes.
+        /// </summary>
+        private static byte[] FilterEntries(byte[] bytes, int offset, int length, Func<FileStreamIndexEntry, bool> include)
+        {
+            var entrySerializer = new FileStreamIndexEntrySerializer();
+            using var index = new MemoryStream(bytes, offset, length);
+            using var kept = new MemoryStream();
+            while (index.Position < index.Length)
+            {
+                var entry = entrySerializer.Deserialize(index);
+                if (include(entry))
+                {
+                    entrySerializer.Serialize(entry, kept);
+                }
+            }
+
+            return kept.ToArray();
         }
 
         private static void WriteAssociates(IList<ExtendedAssociate> associates, Stream stream)

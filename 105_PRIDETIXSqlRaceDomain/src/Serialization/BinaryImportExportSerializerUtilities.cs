@@ -108,19 +108,21 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
 
         /// <summary>
         /// Each filestream's details are followed by its data, index and deltas index; the bytes
-        /// are copied into the session's store as they are read.
+        /// are copied into the session's store as they are read, through the session's channel
+        /// data writer, which refuses channel data without a licence.
         /// </summary>
         public IEnumerable<FilestreamDetails> DeserializFilestreamDetails(Version version, Stream stream, ISessionContext sessionContext)
         {
             var serializer = ImportExportSerializerFactory.GetInstance<IStreamSerializer2<FilestreamDetails>>(version);
             var repository = ServiceLocator.GetInstance<IChannelDataStreamRepository>(sessionContext);
+            var session = ServiceLocator.GetInstance<IActiveSessionManager>().GetSession(new SessionKeyContext(sessionContext.SessionKey, sessionContext.ConnectionContext));
+            var channelDataWriter = (ChannelDataWriter)((Session)session).ChannelDataWriter;
             var filestreams = new List<FilestreamDetails>();
             var count = stream.ReadInt32();
             for (var index = 0; index < count; index++)
             {
                 var details = serializer.Deserialize(stream);
-                repository.CopyFromStream(details.FilestreamDatabaseVersion, stream, details.DataType, details.DataLength,
-                    details.DataIndexLength, details.DeltasIndexLength);
+                channelDataWriter.CopyFromStream(repository, stream, details);
                 filestreams.Add(details);
             }
 

@@ -189,10 +189,10 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             }
 
             var entitiesBuffer = new List<byte>();
-            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeLaps(session.LapCollection));
-            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeMarkers(session.Markers));
-            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeConstants(session.Constants));
-            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeLapConstants(session.LapCollection.Constants));
+            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeLaps(ExportedLaps(session)));
+            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeMarkers(ExportedMarkers(session)));
+            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeConstants(ExportedConstants(session)));
+            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeLapConstants(ExportedLapConstants(session)));
 
             // Byte-array items are rebuilt with their data from GetBinaryData so the bytes are
             // exported along with the name.
@@ -210,7 +210,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
                 .ToList();
 
             entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeSessionItems(items));
-            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeLapItems(lapItems));
+            entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeLapItems(lapItems.Where(x => IsOfExportedLap(session, x.LapNumber))));
             entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeLinearMaps(session.Maps));
             entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeBilinearMaps(session.Maps));
             entitiesBuffer.AddRange(sessionEntitiesSerializer.SerializeLapLinearMaps(session.LapCollection.Maps));

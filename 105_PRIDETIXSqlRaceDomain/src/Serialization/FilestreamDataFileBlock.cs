@@ -1,4 +1,5 @@
 using System.IO;
+using PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders;
 using PRIDETIX.SqlRace.Domain.Repositories.ChannelData;
 using PRIDETIX.SqlRace.Domain.Repositories.Filestream;
 
@@ -35,8 +36,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         public static void ProcessBlock(Stream stream, Session session, IChannelDataStreamRepository repository)
         {
             var details = new FilestreamDetailsSerializerV2().Deserialize(stream);
-            repository.CopyFromStream(details.FilestreamDatabaseVersion, stream, details.DataType, details.DataLength,
-                details.DataIndexLength, details.DeltasIndexLength);
+            ((ChannelDataWriter)session.ChannelDataWriter).CopyFromStream(repository, stream, details);
         }
     }
 }

@@ -40,14 +40,18 @@ namespace ZenteRix.Tests.P065
             Assert.False(licence.ValidateProgram("ZenteRix"));
         }
 
+        // The licence file is encrypted and its cipher is not here: a file written by hand in any
+        // readable form, naming this machine and every option, is refused, and so is the licence service's option.
         [Fact]
-        public void UnreadableFile_IsRefused()
+        public void LicenceFileWrittenByHand_IsRefused()
         {
             var file = Path.Combine(Path.GetTempPath(), "p065-" + Guid.NewGuid().ToString("N") + ".lic");
-            File.WriteAllText(file, "not a licence");
+            File.WriteAllText(file, "<Licence HardwareId=\"0000\"><Program Name=\"ZenteRix\" UniqueId=\"1\" Enabled=\"True\" Type=\"Unlimited\" />"
+                                    + "<Option Name=\"RTA Data Service Connections\" Enabled=\"True\" /></Licence>");
             try
             {
                 Assert.Throws<InvalidDataException>(() => new License(file));
+                Assert.False(new ZenteRix.Api.Licensing.LicenceService(file).ValidateLicenceOption("RTA Data Service Connections"));
             }
             finally
             {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Security.Authentication;
 using PRIDETIX.SqlRace.Domain;
 using PRIDETIX.SqlRace.Enumerators;
 using SELNEVO.Core;
@@ -11,12 +12,16 @@ namespace ZenteRix.Tests.P105
 {
     public class SessionImportExportTests : IDisposable
     {
+        private const long Start = 1_000_000_000L;
+        private const long Interval = 10_000_000L; // 100 Hz in nanoseconds
         private readonly string folder = Path.Combine(Path.GetTempPath(), "p105-export-" + Guid.NewGuid().ToString("N"));
+        private readonly SessionManager manager;
 
         public SessionImportExportTests()
         {
             Directory.CreateDirectory(folder);
             Core.Initialize();
+            manager = SessionManager.CreateSessionManager();
         }
 
         public void Dispose()
@@ -32,27 +37,7 @@ namespace ZenteRix.Tests.P105
             var source = ConnectionString("source.ssndb");
             var target = ConnectionString("target.ssndb");
             var file = Path.Combine(folder, "session.ssn2x");
-            var manager = SessionManager.CreateSessionManager();
-            var key = SessionKey.NewKey();
-            const long start = 1_000_000_000L;
-            const long interval = 10_000_000L; // 100 Hz in nanoseconds
-
-            using (var clientSession = manager.CreateSession(source, key, "Export run", new DateTime(2024, 5, 1), "Session"))
-            {
-                var session = clientSession.Session;
-                var configuration = ConfigurationSetManager.CreateConfigurationSetManager().Create(source, "export-config", "export test");
-                configuration.AddConversion(RationalConversion.CreateSimple1To1Conversion("speedConversion", "kph", "%5.1f"));
-                configuration.AddGroup(new ApplicationGroup("Chassis", "Chassis"));
-                configuration.AddChannel(new Channel(1, "vCar", interval, DataType.Signed16Bit, ChannelDataSourceType.Periodic));
-                configuration.AddParameter(new Parameter("vCar:Chassis", "vCar", "car speed", 400, 0, 400, 0, 0, 0xFFFF, 0,
-                    "speedConversion", new List<string>(), 1u, "Chassis"));
-                configuration.Commit();
-                session.UseLoggingConfigurationSet("export-config");
-
-                // Channel data is not written: without a licence the session refuses it.
-                session.LapCollection.Add(new Lap(start, 1, 0, "Out lap", false));
-                session.Flush();
-            }
+            var key = Record(source, withData: false);
 
             manager.ExportSession(source, key, file);
             var importedKey = manager.ImportSession(target, file);
@@ -62,6 +47,102 @@ namespace ZenteRix.Tests.P105
             Assert.Equal("Export run", imported.Session.Identifier);
             Assert.Equal("Out lap", Assert.Single(imported.Session.LapCollection).Name);
             Assert.Contains(imported.Session.Parameters, x => x.Identifier == "vCar:Chassis");
+        }
+
+        [Fact]
+        public void AnExportedSessionImportsWithItsEventsAndItsParameterDataReadsBack()
+        {
+            var target = ConnectionString("target.ssndb");
+            var key = Record(ConnectionString("source.ssndb"), withData: true);
+            using var export = manager.ExportSession(key, ConnectionString("source.ssndb"));
+
+            // The import writes channel data past the licence only through a licensed writer.
+            EventHandler<SessionEventArgs> licensed = (_, e) =>
+            {
+                if (e.EventType == SessionEventType.Added && e.SessionKey == key) SessionJobTests.UseLicensedWriter((Session)e.EventDetails["Session"]);
+            };
+            manager.SessionEventOccurred += licensed;
+            try
+            {
+                manager.ImportSession(target, export, key);
+            }
+            finally
+            {
+                manager.SessionEventOccurred -= licensed;
+            }
+
+            using var imported = manager.Load(key, target);
+            using var pda = imported.Session.CreateParameterDataAccess("vCar:Chassis");
+            pda.GoTo(Start);
+            var values = pda.GetNextSamples(10);
+            Assert.Equal(Enumerable.Range(0, 10).Select(i => i * 10.0), values.Data.Take(values.SampleCount));
+            Assert.Single(imported.Session.Events.GetEventData(0, long.MaxValue));
+        }
+
+        [Fact]
+        public void ImportedChannelDataIsRefusedWithoutALicence()
+        {
+            var key = Record(ConnectionString("source.ssndb"), withData: true);
+            using var export = manager.ExportSession(key, ConnectionString("source.ssndb"));
+
+            Assert.Throws<AuthenticationException>(() => manager.ImportSession(ConnectionString("target.ssndb"), export, key));
+        }
+
+        [Fact]
+        public void AnExportWithAParameterSelectionHoldsThoseParameters()
+        {
+            var source = ConnectionString("source.ssndb");
+            var target = ConnectionString("target.ssndb");
+            var file = Path.Combine(folder, "selection.ssn2x");
+            var key = Record(source, withData: false);
+
+            using (manager.ExportSession(source, key, file, new[] { "vTwice:Chassis" }, new[] { 1 }, true, true, true, true, false, "Selected run")) { }
+            manager.ImportSession(target, file);
+
+            using var imported = manager.Load(key, target);
+            Assert.Equal("Selected run", imported.Session.Identifier);
+            Assert.Equal("vTwice:Chassis", Assert.Single(imported.Session.Parameters).Identifier);
+            Assert.Equal("Out lap", Assert.Single(imported.Session.LapCollection).Name);
+        }
+
+        /// <summary>
+        /// A session with vCar (and the virtual vTwice), an event and one lap; with data, vCar's samples
+        /// 0, 10, ... 90 are written behind the licence gate.
+        /// </summary>
+        private SessionKey Record(string connection, bool withData)
+        {
+            var key = SessionKey.NewKey();
+            var configurationName = "export-config-" + Guid.NewGuid().ToString("N");
+            using (var clientSession = manager.CreateSession(connection, key, "Export run", new DateTime(2024, 5, 1), "Session"))
+            {
+                var session = clientSession.Session;
+                if (withData)
+                {
+                    SessionJobTests.UseLicensedWriter(session);
+                }
+
+                var configuration = ConfigurationSetManager.CreateConfigurationSetManager().Create(connection, configurationName, "export test");
+                configuration.AddConversion(RationalConversion.CreateSimple1To1Conversion("speedConversion", "kph", "%5.1f"));
+                configuration.AddGroup(new ApplicationGroup("Chassis", "Chassis"));
+                configuration.AddChannel(new Channel(1, "vCar", Interval, DataType.Signed16Bit, ChannelDataSourceType.Periodic));
+                configuration.AddParameter(new Parameter("vCar:Chassis", "vCar", "car speed", 400, 0, 400, 0, 0, 0xFFFF, 0,
+                    "speedConversion", new List<string>(), 1u, "Chassis"));
+                configuration.AddParameter(new VirtualParameter("vTwice:Chassis", "vTwice", "twice the speed plus one", 1000, 0, 1000, 0, 0,
+                    "speedConversion", 0xFFFF, 0, "$vCar * 2 + 1", LanguageType.Sfdl, "Chassis"));
+                configuration.AddEventDefinition(new EventDefinition(5, "Pit limiter", EventPriorityType.High, new List<string>(), "Chassis"));
+                configuration.Commit();
+                session.UseLoggingConfigurationSet(configurationName);
+                session.LapCollection.Add(new Lap(Start, 1, 0, "Out lap", false));
+                session.Events.AddEventData(5, "Chassis", Start + 5 * Interval, new List<double>());
+                if (withData)
+                {
+                    session.AddChannelData(1, Start, 10, Enumerable.Range(0, 10).SelectMany(i => BitConverter.GetBytes((short)(i * 10))).ToArray());
+                }
+
+                session.Flush();
+            }
+
+            return key;
         }
     }
 }

@@ -98,7 +98,7 @@ namespace ZenteRix.Tests.P105
             }
         }
 
-        private static void UseLicensedWriter(Session session)
+        internal static void UseLicensedWriter(Session session)
         {
             const BindingFlags all = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
             var assembly = typeof(Session).Assembly;

@@ -176,6 +176,15 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders
         }
 
         /// <summary>
+        /// Copies a filestream of an imported session (its data, index and deltas index, as the
+        /// details give them) into the session's store.
+        /// </summary>
+        public virtual void CopyFromStream(Repositories.ChannelData.IChannelDataStreamRepository repository, System.IO.Stream stream, Repositories.Filestream.FilestreamDetails details)
+        {
+            repository.CopyFromStream(details.FilestreamDatabaseVersion, stream, details.DataType, details.DataLength, details.DataIndexLength, details.DeltasIndexLength);
+        }
+
+        /// <summary>
         /// Push parameter data.
         /// </summary>
         /// <param name="channelId">The parameter ID to process.</param>

@@ -1,8 +1,15 @@
 using PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces;
 using PRIDETIX.SqlRace.Domain.Infrastructure.SubSampledData;
 using PRIDETIX.SqlRace.Domain.Repositories.Sessions;
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Security.Authentication;
+using PRIDETIX.SqlRace.Domain.Repositories.ChannelData;
+using PRIDETIX.SqlRace.Domain.Repositories.Filestream;
+using PRIDETIX.SqlRace.Domain.Serialization;
+using PRIDETIX.SqlRace.Enumerators;
 
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders
 {
@@ -136,6 +143,32 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders
         {
             // Every synchro write is refused.
             throw new AuthenticationException(Message);
+        }
+
+        /// <summary>
+        /// Copy an imported filestream to the store
+        /// </summary>
+        /// <param name="repository">The session's channel data stream repository</param>
+        /// <param name="stream">The import, at the filestream's data</param>
+        /// <param name="details">The filestream's details</param>
+        public override void CopyFromStream(IChannelDataStreamRepository repository, Stream stream, FilestreamDetails details)
+        {
+            // Events may be imported; a filestream whose index names any channel data is refused.
+            var block = new byte[details.DataLength + details.DataIndexLength + details.DeltasIndexLength];
+            stream.ReadExactly(block, 0, block.Length);
+            var serializer = new FileStreamIndexEntrySerializer();
+            using (var index = new MemoryStream(block, (int)details.DataLength, (int)details.DataIndexLength))
+            {
+                while (index.Position < index.Length)
+                {
+                    if ((int)serializer.Deserialize(index).ChannelType != (int)ChannelDataSourceType.EventData)
+                    {
+                        throw new AuthenticationException(Message);
+                    }
+                }
+            }
+
+            base.CopyFromStream(repository, new MemoryStream(block), details);
         }
     }
 }

@@ -106,7 +106,8 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
         }
 
         /// <summary>
-        /// Appends the gathered bytes to the stored blob, creating the row when missing.
+        /// Appends the gathered bytes to the stored blob, creating the row when missing; the
+        /// concatenation is cast back to a blob, so that the stored length counts its bytes.
         /// </summary>
         public override void Flush()
         {
@@ -116,7 +117,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
             }
 
             var data = pending.ToArray();
-            using (var command = new SQLiteCommand(@"UPDATE [DataBlobs] SET [Data] = [Data] || @pData WHERE [DataBlobGUID] = @pGuid;
+            using (var command = new SQLiteCommand(@"UPDATE [DataBlobs] SET [Data] = CAST([Data] || @pData AS BLOB) WHERE [DataBlobGUID] = @pGuid;
                 INSERT INTO [DataBlobs] ([DataBlobGUID], [Data]) SELECT @pGuid, @pData WHERE changes() = 0;", connection))
             {
                 command.Parameters.Add("pGuid", DbType.Guid).Value = fileStreamGuid;

@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PRIDETIX.SqlRace.Domain.Infrastructure.MemoryManager;
+
+namespace PRIDETIX.SqlRace.Domain.Serialization
+{
+    /// <summary>
+    /// What of a session an export holds: the parameters named (all when none are), the laps
+    /// numbered (all when none are) within the custom time range, and which entities.
+    /// </summary>
+    internal class SessionExportSelection
+    {
+        public static readonly SessionExportSelection WholeSession = new SessionExportSelection(null, null, null, null, true, true, true, true, null);
+
+        private readonly HashSet<string> parameters;
+        private readonly HashSet<int> laps;
+
+        public SessionExportSelection(IEnumerable<string> parameters, IEnumerable<int> laps, long? startTime, long? endTime,
+            bool exportEvents, bool exportErrors, bool exportMarkers, bool exportSessionConstants, string sessionIdentifier)
+        {
+            this.parameters = parameters == null || !parameters.Any() ? null : new HashSet<string>(parameters);
+            this.laps = laps == null || !laps.Any() ? null : new HashSet<int>(laps);
+            StartTime = startTime;
+            EndTime = endTime;
+            ExportEvents = exportEvents;
+            ExportErrors = exportErrors;
+            ExportMarkers = exportMarkers;
+            ExportSessionConstants = exportSessionConstants;
+            SessionIdentifier = string.IsNullOrEmpty(sessionIdentifier) ? null : sessionIdentifier;
+        }
+
+        public long? StartTime { get; }
+
+        public long? EndTime { get; }
+
+        public bool ExportEvents { get; }
+
+        public bool ExportErrors { get; }
+
+        public bool ExportMarkers { get; }
+
+        public bool ExportSessionConstants { get; }
+
+        /// <summary>
+        /// The identifier the exported session takes; null to keep the session's.
+        /// </summary>
+        public string SessionIdentifier { get; }
+
+        public bool SelectsParameters => parameters != null;
+
+        public bool SelectsTime => laps != null || StartTime.HasValue || EndTime.HasValue;
+
+        public bool IncludesParameter(ParameterBase parameter)
+        {
+            return parameters == null || parameters.Contains(parameter.Identifier);
+        }
+
+        public bool IncludesLap(Lap lap)
+        {
+            return (laps == null || laps.Contains(lap.Number)) && Overlaps(lap.StartTime, lap.StartTime);
+        }
+
+        public bool IncludesTime(long? time)
+        {
+            return !time.HasValue || Overlaps(time.Value, time.Value);
+        }
+
+        /// <summary>
+        /// Whether a stored slot of data or events goes into the export: events when they are
+        /// exported, channel data of the channels given (all when null); each within the time range.
+        /// </summary>
+        public bool IncludesEntry(FileStreamIndexEntry entry, ISet<uint> channelIds)
+        {
+            var wanted = (int)entry.ChannelType == (int)PRIDETIX.SqlRace.Enumerators.ChannelDataSourceType.EventData ? ExportEvents : channelIds == null || channelIds.Contains(entry.Id);
+            return wanted && Overlaps(entry.StartTimestamp, entry.EndTimestamp);
+        }
+
+        /// <summary>
+        /// Narrows the time range to the selected laps: from the first one's start to the last
+        /// one's end (the next lap's start, or the session's end).
+        /// </summary>
+        public SessionExportSelection ForSession(Session session)
+        {
+            var ordered = session.LapCollection.OrderBy(x => x.StartTime).ToList();
+            var selected = ordered.Select((lap, i) => new { lap, end = Math.Max(lap.StartTime, i + 1 < ordered.Count ? ordered[i + 1].StartTime : session.EndTime) })
+                .Where(x => laps != null && laps.Contains(x.lap.Number)).ToList();
+            if (selected.Count == 0)
+            {
+                return this;
+            }
+
+            var start = selected.Min(x => x.lap.StartTime);
+            var end = selected.Max(x => x.end);
+            return new SessionExportSelection(parameters, laps, StartTime > start ? StartTime : start, EndTime < end ? EndTime : end,
+                ExportEvents, ExportErrors, ExportMarkers, ExportSessionConstants, SessionIdentifier);
+        }
+
+        private bool Overlaps(long start, long end)
+        {
+            return (!EndTime.HasValue || start <= EndTime.Value) && (!StartTime.HasValue || end >= StartTime.Value);
+        }
+    }
+}
