@@ -201,9 +201,9 @@ namespace PRIDETIX.SqlRace.Domain
             RegisterCommonServices(builder);
             builder.RegisterType<EventAggregator>().As<IEventAggregator>().SingleInstance().PreserveExistingDefaults();
             builder.Register(_ => SessionManager.CreateSessionManager()).As<ISessionManager>().SingleInstance().PreserveExistingDefaults();
+            builder.Register(_ => new SettingsStore(new XmlSettingsRepository(configurationContainer ?? new ConfigurationContainer()))).As<ISettingsStore>().SingleInstance().PreserveExistingDefaults();
             if (configurationContainer != null)
             {
-                builder.Register(_ => new SettingsStore(new XmlSettingsRepository(configurationContainer))).As<ISettingsStore>().SingleInstance().PreserveExistingDefaults();
                 builder.RegisterInstance(configurationContainer).As<IConfigurationContainer>().PreserveExistingDefaults();
                 builder.RegisterType<Common.Services.LoggingConfigurationService>().As<Common.Services.ILoggingConfigurationService>().SingleInstance().PreserveExistingDefaults();
             }
