@@ -196,10 +196,17 @@ namespace ZenteRix.Client.Platform.Recorders
                     recorder.InstanceIdentifier = instanceIdentifier;
                 }
 
-                recorder.AddPersistenceLevel(PersistenceLevel);
-                recorder.Initialise();
-                recorder.SetSettings(settings);
-                RecorderTypeControllers.First(c => c.Id == recorderTypeId).Add(recorder);
+                try
+                {
+                    recorder.AddPersistenceLevel(PersistenceLevel);
+                    recorder.Initialise();
+                    recorder.SetSettings(settings);
+                    RecorderTypeControllers.First(c => c.Id == recorderTypeId).Add(recorder);
+                }
+                catch (Exception e) when (e is FormatException || e is ArgumentException || e is InvalidOperationException)
+                {
+                    logger.Error($"Saved recorder {savedRecorder} not restored.", e);
+                }
             }
         }
 
