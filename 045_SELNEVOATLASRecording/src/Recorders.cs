@@ -65,6 +65,9 @@ namespace SELNEVO.ATLAS.Recording
                 {
                     PRIDETIX.SqlRace.Domain.Core.Initialize(new ConfigurationContainer());
                     PRIDETIX.SqlRace.Domain.Core.ConfigureServer(true, new IPEndPoint(address, port));
+                    var serverListener = PRIDETIX.SqlRace.Domain.SessionManager.CreateSessionManager().ServerListener;
+                    serverListener.Initialize();
+                    serverListener.Start();
                 }
                 catch (Exception ex)
                 {
@@ -120,6 +123,7 @@ namespace SELNEVO.ATLAS.Recording
                 }
 
                 CreatedRecorders.Clear();
+                PRIDETIX.SqlRace.Domain.SessionManager.CreateSessionManager().ServerListener.Stop();
                 Log("Shut down.");
                 CloseLogs();
                 IsInitialised = false;

@@ -323,7 +323,8 @@ namespace PRIDETIX.SqlRace.Domain
             }
 
             var repository = ServiceLocator.GetInstance<ISessionManagerRepository>(connectionContext);
-            session = repository.FindBy(key, childItemsToLoad);
+            // A remote repository loads the session with its child items in one request.
+            session = connectionContext.IsRemote ? repository.FindBy(key) : repository.FindBy(key, childItemsToLoad);
             if (session == null)
             {
                 throw new SessionException(key, $"Session {key} was not found on {connectionInformation}");
@@ -339,7 +340,15 @@ namespace PRIDETIX.SqlRace.Domain
             session.InitialiseErrors();
             session.InitialiseCanData();
             session.LoadConfiguration();
-            session.RebuildChannelDataStore();
+            // A remote session's data is read from its server, which keeps the store.
+            if (connectionContext.IsRemote)
+            {
+                session.BuildChannelDataStore(connectionContext);
+            }
+            else
+            {
+                session.RebuildChannelDataStore();
+            }
 
             var clientSession = Open(session, connectionContext);
             SessionEventOccurred?.Invoke(this, new SessionEventArgs(SessionEventType.SessionLoaded, key));

@@ -29,6 +29,15 @@ namespace PRIDETIX.SqlRace.Domain.Functions
             this.constantsFolderPath = constantsFolderPath;
         }
 
+        /// <summary>
+        /// The constants of the environment's default constants folder, for the repositories the
+        /// containers make.
+        /// </summary>
+        public ConstantsRepository(PRIDETIX.SqlRace.Common.ISqlRaceEnvironmentInfoProvider environmentInfoProvider)
+            : this(environmentInfoProvider.DefaultConstantsFolder)
+        {
+        }
+
         public IConstantDefinitions ConstantDefinitions => constantDefinitions;
 
         private string FilePath => Path.Combine(constantsFolderPath, FileName);

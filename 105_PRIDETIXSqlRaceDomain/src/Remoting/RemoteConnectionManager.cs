@@ -66,6 +66,8 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
             if (channel == null)
                 return false;
 
+            // A channel that could not connect is unavailable.
+            var available = channel.Available;
             try
             {
                 CloseClientChannel(channel);
@@ -76,7 +78,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
                 return false;
             }
 
-            return true;
+            return available;
         }
 
         public IClientChannel GetClientChannel(ConnectionContextBase connectionContext, int messageBufferSize,

@@ -38,9 +38,9 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Messages
 
         /// <summary>
         /// Associates with their extra details, filled by the serializers whose format carries
-        /// them.
+        /// them; empty otherwise.
         /// </summary>
-        public IList<ExtendedAssociate> ExtendedAssociates { get; set; }
+        public IList<ExtendedAssociate> ExtendedAssociates { get; set; } = new List<ExtendedAssociate>();
 
         public IList<SessionDataItem> SessionItems { get; }
 
