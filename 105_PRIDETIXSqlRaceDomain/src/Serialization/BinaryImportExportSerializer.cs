@@ -105,57 +105,66 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             Log.Info($"Session Import: {information.Key} with serialization version {fileSerialisationVersion}");
             var clientSession = sessionManager.CreateSessionWithTeamId(connectionContext.ConnectionString, (SessionKey)information.Key,
                 information.Identifier, information.TimeOfRecording, information.TeamId, information.SessionType);
-            var session = clientSession.Session;
-            ReportProgress(progress, 1);
-
-            foreach (var configurationBlock in utilities.DeserializeSessionConfiguration(fileSerialisationVersion, stream))
+            // A refused or failed import closes the session it created, so that it is not left open.
+            try
             {
-                AddConfiguration(session, configurationBlock);
-            }
+                var session = clientSession.Session;
+                ReportProgress(progress, 1);
 
-            ReportProgress(progress, 2);
-
-            DeserializeEntities(stream, session);
-            ReportProgress(progress, 3);
-
-            if (fileSerialisationVersion >= RdaSectionVersion)
-            {
-                DeserializeSessionRda(stream, session);
-            }
-
-            ReportProgress(progress, 4);
-
-            var timeRange = utilities.DeserializeSessionTimeRange(fileSerialisationVersion, stream);
-            session.ChannelDataWriter.UpdateSessionTimestamps(timeRange.StartTime, timeRange.EndTime);
-            foreach (var channelTimeRange in timeRange.ChannelTimeRanges)
-            {
-                session.ChannelDataWriter.UpdateChannelTimestamps(channelTimeRange.Key, channelTimeRange.Value.StartTime, channelTimeRange.Value.EndTime);
-            }
-
-            ReportProgress(progress, 5);
-
-            foreach (var rowStoreInformation in utilities.DeserializeRowDefinitions(fileSerialisationVersion, stream))
-            {
-                session.DistributionProvider.AddRowDefinition(rowStoreInformation);
-            }
-
-            ReportProgress(progress, 6);
-
-            if (fileSerialisationVersion >= ScalarDataDefinitionsVersion)
-            {
-                foreach (var scalarStoreInformation in utilities.DeserializeScalarDataDefinitions(fileSerialisationVersion, stream))
+                foreach (var configurationBlock in utilities.DeserializeSessionConfiguration(fileSerialisationVersion, stream))
                 {
-                    session.DistributionProvider.AddScalarDefinition(scalarStoreInformation);
+                    AddConfiguration(session, configurationBlock);
                 }
+
+                ReportProgress(progress, 2);
+
+                DeserializeEntities(stream, session);
+                ReportProgress(progress, 3);
+
+                if (fileSerialisationVersion >= RdaSectionVersion)
+                {
+                    DeserializeSessionRda(stream, session);
+                }
+
+                ReportProgress(progress, 4);
+
+                var timeRange = utilities.DeserializeSessionTimeRange(fileSerialisationVersion, stream);
+                session.ChannelDataWriter.UpdateSessionTimestamps(timeRange.StartTime, timeRange.EndTime);
+                foreach (var channelTimeRange in timeRange.ChannelTimeRanges)
+                {
+                    session.ChannelDataWriter.UpdateChannelTimestamps(channelTimeRange.Key, channelTimeRange.Value.StartTime, channelTimeRange.Value.EndTime);
+                }
+
+                ReportProgress(progress, 5);
+
+                foreach (var rowStoreInformation in utilities.DeserializeRowDefinitions(fileSerialisationVersion, stream))
+                {
+                    session.DistributionProvider.AddRowDefinition(rowStoreInformation);
+                }
+
+                ReportProgress(progress, 6);
+
+                if (fileSerialisationVersion >= ScalarDataDefinitionsVersion)
+                {
+                    foreach (var scalarStoreInformation in utilities.DeserializeScalarDataDefinitions(fileSerialisationVersion, stream))
+                    {
+                        session.DistributionProvider.AddScalarDefinition(scalarStoreInformation);
+                    }
+                }
+
+                ReportProgress(progress, 7);
+
+                var filestreams = utilities.DeserializFilestreamDetails(fileSerialisationVersion, stream, session.SessionContext).ToList();
+                Log.Info($"Session Import: {filestreams.Count} filestreams copied");
+                ReportProgress(progress, 8);
+
+                return clientSession;
             }
-
-            ReportProgress(progress, 7);
-
-            var filestreams = utilities.DeserializFilestreamDetails(fileSerialisationVersion, stream, session.SessionContext).ToList();
-            Log.Info($"Session Import: {filestreams.Count} filestreams copied");
-            ReportProgress(progress, 8);
-
-            return clientSession;
+            catch
+            {
+                clientSession.Dispose();
+                throw;
+            }
         }
 
         /// <summary>
