@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using PRIDETIX.SqlRace.Domain;
+using PRIDETIX.SqlRace.Enumerators;
 using SELNEVO.Core;
 using Xunit;
 
@@ -11,7 +14,8 @@ namespace ZenteRix.Tests.P105
     public class ServerListenerTests
     {
         // The listener serves the sessions of the recorders' databases on 127.0.0.1: a remote
-        // connection string naming it finds a session there and loads it.
+        // connection string naming it finds a session there, loads it and reads a parameter's
+        // values (written behind the licence gate) as the local session holds them.
         [Fact]
         public void ARemoteConnectionStringFindsAndLoadsASessionTheListenerServes()
         {
@@ -20,7 +24,21 @@ namespace ZenteRix.Tests.P105
             Core.Initialize();
             var manager = SessionManager.CreateSessionManager();
             var key = SessionKey.NewKey();
-            using (manager.CreateSession(local, key, "Served run", new DateTime(2024, 5, 1), "Session")) { }
+            using (var created = manager.CreateSession(local, key, "Served run", new DateTime(2024, 5, 1), "Session"))
+            {
+                SessionJobTests.UseLicensedWriter(created.Session);
+                var configurationName = "served-config-" + Guid.NewGuid().ToString("N");
+                var configuration = ConfigurationSetManager.CreateConfigurationSetManager().Create(local, configurationName, "served");
+                configuration.AddConversion(RationalConversion.CreateSimple1To1Conversion("speedConversion", "kph", "%5.1f"));
+                configuration.AddGroup(new ApplicationGroup("Chassis", "Chassis"));
+                configuration.AddChannel(new Channel(1, "vCar", 10_000_000L, DataType.Signed16Bit, ChannelDataSourceType.Periodic));
+                configuration.AddParameter(new Parameter("vCar:Chassis", "vCar", "car speed", 400, 0, 400, 0, 0, 0xFFFF, 0,
+                    "speedConversion", new List<string>(), 1u, "Chassis"));
+                configuration.Commit();
+                created.Session.UseLoggingConfigurationSet(configurationName);
+                created.Session.AddChannelData(1, Start, 10, Enumerable.Range(0, 10).SelectMany(i => BitConverter.GetBytes((short)(i * 10))).ToArray());
+                created.Session.Flush();
+            }
 
             var port = FreePort();
             var recorder = Guid.NewGuid();
@@ -34,12 +52,26 @@ namespace ZenteRix.Tests.P105
                 Assert.Contains(manager.Find(remote, null, null, null), x => x.Key == key);
                 using var loaded = manager.Load(key, remote);
                 Assert.Equal("Served run", loaded.Session.Identifier);
+                using var localLoaded = manager.Load(key, local);
+                var held = Read(localLoaded.Session);
+                Assert.Equal(Enumerable.Range(0, 10).Select(i => i * 10.0), held);
+                Assert.Equal(held, Read(loaded.Session));
             }
             finally
             {
                 manager.ServerListener.Stop();
                 RecordersConfiguration.GetRecordersConfiguration().RemoveConfiguration(recorder);
             }
+        }
+
+        private const long Start = 1_000_000_000L;
+
+        private static double[] Read(Session session)
+        {
+            using var pda = session.CreateParameterDataAccess("vCar:Chassis");
+            pda.GoTo(Start);
+            var values = pda.GetNextSamples(10);
+            return values.Data.Take(values.SampleCount).ToArray();
         }
 
         private static int FreePort()

@@ -14,7 +14,8 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Server
     /// <summary>
     /// Serves this process's sessions to remote clients over a server channel on the port that
     /// Core.ConfigureServer names: the sessions of the databases the recorders write to are found,
-    /// and a session of a named database is loaded and kept open for the client until it closes it.
+    /// and a session of a named database is loaded and kept open for the client until it closes it;
+    /// the client's parameter data requests are answered from that session.
     /// </summary>
     internal class ServerListener : IServerListener, IMessageProcessor
     {
@@ -23,7 +24,10 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Server
         private static readonly MessageEntityType[] TwoWayMessages =
         {
             MessageEntityType.SupportedMessagesRequest, MessageEntityType.FindSessions, MessageEntityType.LoadSession, MessageEntityType.ClientSubscription,
-            MessageEntityType.CloseSession, MessageEntityType.ChannelClosingMessage
+            MessageEntityType.CloseSession, MessageEntityType.ChannelClosingMessage, MessageEntityType.PdaSampleRequestMessage, MessageEntityType.PdaRequestMessage,
+            MessageEntityType.PdaTimerangeRequestMessage, MessageEntityType.PdaSamplesCountRequest, MessageEntityType.PdaStatisticsRequestMessage,
+            MessageEntityType.PdaMinimumSampleIntervalRequest, MessageEntityType.PdaMaximumSampleIntervalRequest, MessageEntityType.PdaMinimumFrequencyRequest,
+            MessageEntityType.PdaMaximumFrequencyRequest, MessageEntityType.MappedValuesRequestMessage
         };
 
         private readonly object locker = new object();
@@ -163,6 +167,38 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Server
                         return new AcknowledgementMessage(string.Empty);
                     case ChannelClosingMessage _:
                         return new AcknowledgementMessage(string.Empty);
+                    case PdaSampleRequestMessage request:
+                        return Read(request.MessageKey, request.ParameterIdentifier, request.ChannelIds, pda => Samples(request, pda));
+                    case PdaRequestMessage request:
+                        return Read(request.MessageKey, request.ParameterIdentifier, request.ChannelIds, pda => Data(request, pda));
+                    case PdaTimerangeRequestMessage request:
+                        return Read(request.MessageKey, request.ParameterIdentifier, request.ChannelIds,
+                            pda => new TimerangeRequestMessageResponse((SessionKey)request.MessageKey, pda.GetTimeRange() ?? default));
+                    case PdaSamplesCountRequest request:
+                        return Read(request.MessageKey, request.ParameterIdentifier, request.ChannelIds,
+                            pda => new PdaSamplesCountResponse((SessionKey)request.MessageKey, pda.GetSamplesCount(request.StartTime, request.EndTime)));
+                    case PdaStatisticsRequestMessage request:
+                        return Read(request.MessageKey, request.ParameterIdentifier, request.ChannelIds, pda => Statistics(request, pda));
+                    case PdaMinimumSampleIntervalRequest request:
+                        return Read(request.MessageKey, request.ParameterIdentifier, request.ChannelIds,
+                            pda => new PdaMinimumSampleIntervalResponse(request.MessageKey, pda.GetMinimumSampleInterval(request.SampleTime, request.UseSubSampledChannels)));
+                    case PdaMaximumSampleIntervalRequest request:
+                        return Read(request.MessageKey, request.ParameterIdentifier, request.ChannelIds,
+                            pda => new PdaMaximumSampleIntervalResponse(request.MessageKey, pda.GetMaximumSampleInterval(request.SampleTime, request.UseSubSampledChannels)));
+                    case PdaMinimumFrequencyRequest request:
+                        return Read(request.MessageKey, request.ParameterIdentifier, request.ChannelIds, pda =>
+                        {
+                            pda.UseSubSampledChannels = request.UseSubSampledChannels;
+                            return new PdaMinimumFrequencyResponse(request.MessageKey, pda.GetMinimumFrequency());
+                        });
+                    case PdaMaximumFrequencyRequest request:
+                        return Read(request.MessageKey, request.ParameterIdentifier, request.ChannelIds, pda =>
+                        {
+                            pda.UseSubSampledChannels = request.UseSubSampledChannels;
+                            return new PdaMaximumFrequencyResponse(request.MessageKey, pda.GetMaximumFrequency());
+                        });
+                    case MappedValuesRequestMessage request:
+                        return MappedValues(request);
                     default:
                         return new ErrorMessage($"Message {messageBase.MessageType} is not served", MessagingErrorType.MessageTypeNotSupported);
                 }
@@ -227,6 +263,87 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Server
             return new LoadSessionMessageResponse(session, new List<Guid>(), session.Items.ToList(), session.Markers.ToList(), session.Constants.ToList(),
                 session.LapCollection.ToList(), session.LapCollection.LapItems.ToList(), session.LapCollection.Constants.ToList(),
                 session.Maps.ToList(), session.LapCollection.Maps.ToList(), session.ErrorDefinitions.ToList());
+        }
+
+        /// <summary>
+        /// Answers a client's data request through a parameter data access over the session this
+        /// listener loaded for it, on the channels asked for, or all of the parameter's when none.
+        /// </summary>
+        private MessageBase Read(Guid sessionKey, string parameterIdentifier, IEnumerable<uint> channelIds, Func<ParameterDataAccessBase, MessageBase> read)
+        {
+            var session = LoadedSession(sessionKey);
+            var channels = channelIds?.ToList() ?? new List<uint>();
+            using var pda = channels.Count > 0 ? session.CreateParameterDataAccess(parameterIdentifier, channels) : session.CreateParameterDataAccess(parameterIdentifier);
+            return read(pda);
+        }
+
+        private Session LoadedSession(Guid sessionKey)
+        {
+            lock (locker)
+            {
+                return openSessions.FirstOrDefault(x => x.Key.Item2 == (SessionKey)sessionKey).Value?.Session
+                       ?? throw new InvalidOperationException($"Session {sessionKey} is not loaded for a client");
+            }
+        }
+
+        /// <summary>
+        /// Maps times to values, or values to times, through the loaded session's mapper of that
+        /// name; the request names no parameter.
+        /// </summary>
+        private MessageBase MappedValues(MappedValuesRequestMessage request)
+        {
+            var reader = LoadedSession(request.MessageKey).SessionChannelContext.PrimaryChannelDataReader;
+            return request.RequestType == MappingRequestType.Values
+                ? new MappedValuesResponseMessage((SessionKey)request.MessageKey, reader.GetMappedValues(request.MapperName, null, request.Times), null)
+                : new MappedValuesResponseMessage((SessionKey)request.MessageKey, null, reader.GetMappedTimestamps(request.MapperName, null, request.Values));
+        }
+
+        /// <summary>
+        /// Samples from the start time in the direction asked for, up to the end time when one is given.
+        /// </summary>
+        private static MessageBase Samples(PdaSampleRequestMessage request, ParameterDataAccessBase pda)
+        {
+            ParameterValues values;
+            if (request.EndTimestamp == null)
+            {
+                values = pda.GetSamples(request.MaximumNumberOfSamples, request.StartTimestamp, request.StepDirection);
+            }
+            else
+            {
+                pda.GoTo(request.StartTimestamp);
+                values = pda.GetSamplesUntil(request.EndTimestamp.Value, request.MaximumNumberOfSamples);
+            }
+
+            return new PdaSampleRequestMessageResponse((SessionKey)request.MessageKey, values.SampleCount, values.Data, values.DataStatus, values.Timestamp);
+        }
+
+        /// <summary>
+        /// Values at the timestamps asked for, or stepping the sample interval from the start time.
+        /// </summary>
+        private static MessageBase Data(PdaRequestMessage request, ParameterDataAccessBase pda)
+        {
+            ParameterValues values;
+            if (request.SampleTimestamps != null)
+            {
+                values = pda.GetData(request.SampleTimestamps, request.SampleMode, request.Interpolate);
+            }
+            else
+            {
+                pda.GoTo(request.StartTime);
+                pda.SampleTime = request.SampleInterval;
+                values = pda.GetNextData(request.NumberOfSamples, request.SampleMode, request.Interpolate);
+            }
+
+            return new PdaRequestMessageResponse((SessionKey)request.MessageKey, values.SampleCount, values.Data, values.DataStatus, values.Timestamp);
+        }
+
+        private static MessageBase Statistics(PdaStatisticsRequestMessage request, ParameterDataAccessBase pda)
+        {
+            var s = pda.GetDataStatistics(request.StartTimestamp, request.Duration, request.Weighted, request.StatisticOption);
+            return new PdaStatisticsMessageResponse((SessionKey)request.MessageKey, s.DeltaValue, s.MaximumValue, s.MaximumTime, s.MaximumStatus, s.MinimumValue,
+                s.MinimumTime, s.MinimumStatus, s.MeanValue, s.StandardDeviation, s.SumOfSampleValues, s.SumOfSquaredSampleValues, s.NumberOfSamples,
+                s.AbsoluteMeanValue, s.SumOfAbsoluteSampleValues, s.StartValue, s.EndValue, s.GeometricMeanValue, s.RegressionInterceptValue,
+                s.RegressionSlopeValue, s.RegressionRSquaredValue, s.NumberOfNansSkipped, s.WeightedCount);
         }
     }
 }
