@@ -10,14 +10,15 @@ using ZenteRix.Api.Presentation.Windows;
 namespace ZenteRix.Client.Presentation.Windows
 {
     /// <summary>
-    /// Keeps window layouts in the configuration service: category "Windows", the window's settings name as
-    /// sub-category, and the values Height, Left, Top, Width and WindowState. The layout of
+    /// Keeps window layouts in the configuration service: the window's settings name as category, sub-category
+    /// "Layout" (where the plug-ins register their windows' default sizes), and the values Height, Left, Top, Width
+    /// and WindowState. The layout of
     /// every registered window still alive is written when the program shuts down (or when
     /// <see cref="SaveLayout"/> / <see cref="SaveAll"/> is called).
     /// </summary>
     public sealed class WindowLayoutSerializer : IWindowLayoutSerializer
     {
-        private const string Category = "Windows";
+        private const string SubCategory = "Layout";
 
         private readonly IConfigurationService configurationService;
         private readonly ConditionalWeakTable<IWindowLayout, string> names = new();
@@ -78,7 +79,7 @@ namespace ZenteRix.Client.Presentation.Windows
                 }
             }
 
-            if (configurationService.TryGetStringValue(Category, name, nameof(IWindowLayout.WindowState), out var state) &&
+            if (configurationService.TryGetStringValue(name, SubCategory, nameof(IWindowLayout.WindowState), out var state) &&
                 Enum.TryParse<WindowState>(state, out var windowState) && windowState != WindowState.Minimized)
             {
                 window.WindowState = windowState;
@@ -93,11 +94,11 @@ namespace ZenteRix.Client.Presentation.Windows
             }
 
             var state = window.WindowState == WindowState.Minimized ? WindowState.Normal : window.WindowState;
-            configurationService.WriteValue(Category, name, nameof(IWindowLayout.Left), window.Left);
-            configurationService.WriteValue(Category, name, nameof(IWindowLayout.Top), window.Top);
-            configurationService.WriteValue(Category, name, nameof(IWindowLayout.Width), window.Width);
-            configurationService.WriteValue(Category, name, nameof(IWindowLayout.Height), window.Height);
-            configurationService.WriteValue(Category, name, nameof(IWindowLayout.WindowState), state.ToString(), saveChanges);
+            configurationService.WriteValue(name, SubCategory, nameof(IWindowLayout.Left), window.Left);
+            configurationService.WriteValue(name, SubCategory, nameof(IWindowLayout.Top), window.Top);
+            configurationService.WriteValue(name, SubCategory, nameof(IWindowLayout.Width), window.Width);
+            configurationService.WriteValue(name, SubCategory, nameof(IWindowLayout.Height), window.Height);
+            configurationService.WriteValue(name, SubCategory, nameof(IWindowLayout.WindowState), state.ToString(), saveChanges);
         }
 
         /// <summary>
@@ -146,12 +147,12 @@ namespace ZenteRix.Client.Presentation.Windows
 
         private double? Read(string name, string value)
         {
-            if (configurationService.TryGetDoubleValue(Category, name, value, out var number))
+            if (configurationService.TryGetDoubleValue(name, SubCategory, value, out var number))
             {
                 return number;
             }
 
-            return configurationService.TryGetStringValue(Category, name, value, out var text) &&
+            return configurationService.TryGetStringValue(name, SubCategory, value, out var text) &&
                    double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number)
                 ? number
                 : null;
