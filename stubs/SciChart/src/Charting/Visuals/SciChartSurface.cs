@@ -65,7 +65,7 @@ namespace SciChart.Charting.Visuals
         public IAxis YAxis { get; set; }
 
         /// <summary>
-        /// The modifier is attached to the surface when it is set.
+        /// The modifier is attached to the surface when it is set, as its logical child (it takes the surface's data context).
         /// </summary>
         public ChartModifierBase ChartModifier
         {
@@ -73,6 +73,7 @@ namespace SciChart.Charting.Visuals
             set
             {
                 chartModifier = value;
+                AddLogicalChild(value);
                 chartModifier?.AttachTo(this);
             }
         }
