@@ -1173,6 +1173,10 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
             var autoscaleMenuItem = contextMenuManager.CreateMenuItem(ScatterplotResources.MenuItemAutoscale, false,
                         AutoscaleCommand, null, null);
             menuItems.Add(autoscaleMenuItem);
+            var resetAutoscaleMenuItem = contextMenuManager.CreateMenuItem(ScatterplotResources.MenuItemResetAutoscale, false,
+                        ResetAutoscaleCommand, null, null);
+            resetAutoscaleMenuItem.IsEnabled = HasAutoScaledParameters;
+            menuItems.Add(resetAutoscaleMenuItem);
 
             menuItems.Add(contextMenuManager.CreateMenuSeparator());
 
