@@ -30,11 +30,17 @@ namespace ZenteRix.Plugins.WaveformDisplay.Views.LegendLayout
             }
         }
 
+        /// <summary>
+        /// The time of a time-based statistic, where the cursor stops for it; 0 for other values.
+        /// </summary>
+        public long Time => property?.GetValue(owner) is TimeBasedParameterStatistic statistic ? statistic.Time : 0;
+
         private void HandleOwnerPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (string.IsNullOrEmpty(e.PropertyName) || e.PropertyName == property?.Name)
             {
                 PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Value)));
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Time)));
             }
         }
     }
