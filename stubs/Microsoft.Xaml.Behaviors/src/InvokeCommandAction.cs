@@ -12,6 +12,9 @@ namespace Microsoft.Xaml.Behaviors
         public static readonly DependencyProperty CommandParameterProperty =
             DependencyProperty.Register(nameof(CommandParameter), typeof(object), typeof(InvokeCommandAction), null);
 
+        public static readonly DependencyProperty PassEventArgsToCommandProperty =
+            DependencyProperty.Register(nameof(PassEventArgsToCommand), typeof(bool), typeof(InvokeCommandAction), null);
+
         public ICommand Command
         {
             get => (ICommand)GetValue(CommandProperty);
@@ -24,10 +27,16 @@ namespace Microsoft.Xaml.Behaviors
             set => SetValue(CommandParameterProperty, value);
         }
 
+        public bool PassEventArgsToCommand
+        {
+            get => (bool)GetValue(PassEventArgsToCommandProperty);
+            set => SetValue(PassEventArgsToCommandProperty, value);
+        }
+
         protected override void Invoke(object parameter)
         {
             var command = Command;
-            var commandParameter = CommandParameter;
+            var commandParameter = PassEventArgsToCommand ? parameter : CommandParameter;
             if (AssociatedObject != null && command != null && command.CanExecute(commandParameter))
             {
                 command.Execute(commandParameter);
