@@ -1,4 +1,4 @@
-// Stand-in for Microsoft.Xaml.Behaviors.Wpf: an action that executes Command with CommandParameter when the command can execute.
+// Stand-in for Microsoft.Xaml.Behaviors.Wpf: an action that executes Command with CommandParameter (or, with none and PassEventArgsToCommand, the event's arguments) when the command can execute.
 using System.Windows;
 using System.Windows.Input;
 
@@ -13,7 +13,7 @@ namespace Microsoft.Xaml.Behaviors
             DependencyProperty.Register(nameof(CommandParameter), typeof(object), typeof(InvokeCommandAction), null);
 
         public static readonly DependencyProperty PassEventArgsToCommandProperty =
-            DependencyProperty.Register(nameof(PassEventArgsToCommand), typeof(bool), typeof(InvokeCommandAction), null);
+            DependencyProperty.Register(nameof(PassEventArgsToCommand), typeof(bool), typeof(InvokeCommandAction), new PropertyMetadata(false));
 
         public ICommand Command
         {
@@ -36,7 +36,7 @@ namespace Microsoft.Xaml.Behaviors
         protected override void Invoke(object parameter)
         {
             var command = Command;
-            var commandParameter = PassEventArgsToCommand ? parameter : CommandParameter;
+            var commandParameter = CommandParameter ?? (PassEventArgsToCommand ? parameter : null);
             if (AssociatedObject != null && command != null && command.CanExecute(commandParameter))
             {
                 command.Execute(commandParameter);
