@@ -60,7 +60,7 @@ namespace ZenteRix.Host.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to About Sqlaravi.
+        ///   Looks up a localized string similar to AboutWindow.
         /// </summary>
         public static string AboutWindow {
             get {
