@@ -669,7 +669,7 @@ namespace ZenteRix.Plugins.SurfaceMapDisplay.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Map Surface Definition.
+        ///   Looks up a localized string similar to .3d.
         /// </summary>
         public static string MapDefinitionFileExtension {
             get {
