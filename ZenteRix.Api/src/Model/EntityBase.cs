@@ -96,10 +96,16 @@ namespace ZenteRix.Api.Model
         }
 
         /// <summary>
-        /// The value stored under the name, or <paramref name="defaultValue"/> when there is none.
+        /// The value stored under the name, or <paramref name="defaultValue"/> when there is none; when the default is an
+        /// enum, the stored value (a number or text from a saved workbook) comes back as that enum.
         /// </summary>
         public T GetValue<T>(string name, T defaultValue)
         {
+            if (defaultValue is Enum && values.TryGetValue(name, out var stored) && stored != null)
+            {
+                return (T)ConvertValue(stored, defaultValue.GetType());
+            }
+
             return values.ContainsKey(name) ? GetValue<T>(name) : defaultValue;
         }
 
