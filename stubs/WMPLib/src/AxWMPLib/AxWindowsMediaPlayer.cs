@@ -58,6 +58,12 @@ namespace AxWMPLib
             {
                 url = value ?? string.Empty;
                 position = 0;
+                if (url.Length != 0 && ((IWMPSettings)this).autoStart)
+                {
+                    // The player moves through transitioning to play the new media, so its play is raised again.
+                    SetPlayState(WMPPlayState.wmppsTransitioning);
+                }
+
                 SetPlayState(url.Length == 0 ? WMPPlayState.wmppsStopped
                     : ((IWMPSettings)this).autoStart ? WMPPlayState.wmppsPlaying : WMPPlayState.wmppsStopped);
             }
@@ -115,8 +121,16 @@ namespace AxWMPLib
             ResumeLayout();
         }
 
+        /// <summary>
+        /// A play state is raised only when it changes, as the player does.
+        /// </summary>
         private void SetPlayState(WMPPlayState state)
         {
+            if (playState == state)
+            {
+                return;
+            }
+
             playState = state;
             PlayStateChange?.Invoke(this, new _WMPOCXEvents_PlayStateChangeEvent((int)state));
         }

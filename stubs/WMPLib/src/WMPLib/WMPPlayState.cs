@@ -10,6 +10,7 @@ namespace WMPLib
         wmppsStopped = 1,
         wmppsPaused = 2,
         wmppsPlaying = 3,
-        wmppsScanForward = 4
+        wmppsScanForward = 4,
+        wmppsTransitioning = 9
     }
 }
