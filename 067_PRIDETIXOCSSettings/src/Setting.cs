@@ -104,7 +104,7 @@ namespace PRIDETIX.OCS.Settings
 
         /// <summary>
         /// Returns true only when the parsed value differs from the current one. Text that fails to
-        /// parse, or an int outside the limits, throws ValidateSettingException.
+        /// parse, or an int or float outside the limits, throws ValidateSettingException.
         /// </summary>
         internal bool Update(string value)
         {
@@ -132,6 +132,26 @@ namespace PRIDETIX.OCS.Settings
                 else
                 {
                     throw new ValidateSettingException("The value is an invalid integer");
+                }
+            }
+            else if (Value.GetType() == typeof(float))
+            {
+                // As for int, with the limits created as float.
+                if (float.TryParse(value, out float floatValue))
+                {
+                    if (minimumValue != null && maximumValue != null)
+                    {
+                        if (floatValue < (float)minimumValue || floatValue > (float)maximumValue)
+                        {
+                            throw new ValidateSettingException(String.Format("The value of {0} must be between {1} and {2}", Identifier, minimumValue.ToString(), maximumValue.ToString()));
+                        }
+                    }
+                    changed = !Equal(Value, floatValue);
+                    Value = floatValue;
+                }
+                else
+                {
+                    throw new ValidateSettingException("The value is an invalid number");
                 }
             }
             else if (Value.GetType() == typeof(bool))

@@ -30,7 +30,8 @@ class TempFolderManager : Manager
     {
         folder = args[0];
         Manager.SettingsUpdated += (sender, e) => { };
-        Console.WriteLine(new TempFolderManager().GetValue<int>(args[1]).Value);
+        var manager = new TempFolderManager();
+        Console.WriteLine(args.Length > 2 ? (object)manager.GetValue<float>(args[1]).Value : manager.GetValue<int>(args[1]).Value);
     }
 }";
 
@@ -62,6 +63,19 @@ class TempFolderManager : Manager
             Assert.Equal("900", Run(program, folder));
         }
 
+        /// <summary>
+        /// A float setting (created as float by the manager) takes the value its settings file holds.
+        /// </summary>
+        [Fact]
+        public void FloatSetting_IsUpdatedFromItsXmlFileAndReadBack()
+        {
+            var folder = Directory.CreateTempSubdirectory("p067").FullName;
+            var program = Compile(folder);
+            File.WriteAllText(Path.Combine(folder, "Local.settings"), "<Settings><Setting Name=\"Coverage minimum percentage\" Value=\"75.5\" /></Settings>");
+
+            Assert.Equal("75.5", Run(program, folder, "\"Coverage minimum percentage\" float"));
+        }
+
         private static string Net48Output()
         {
             var dir = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/'));
@@ -83,9 +97,9 @@ class TempFolderManager : Manager
             return exe;
         }
 
-        private static string Run(string program, string folder)
+        private static string Run(string program, string folder, string setting = "\"" + MinimumDiskSpace + "\"")
         {
-            return Exec("mono", $"{program} {folder} \"{MinimumDiskSpace}\"").Trim();
+            return Exec("mono", $"{program} {folder} {setting}").Trim();
         }
 
         private static string Exec(string fileName, string arguments)
