@@ -60,7 +60,7 @@ namespace ZenteRix.Host.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to AboutWindow.
+        ///   Looks up a localized string similar to About Sqlaravi.
         /// </summary>
         public static string AboutWindow {
             get {
