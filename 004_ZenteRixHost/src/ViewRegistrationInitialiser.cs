@@ -7,7 +7,7 @@ using ZenteRix.Host.Interfaces.Presentation;
 namespace ZenteRix.Host
 {
     /// <summary>
-    /// Registers the about box so the view factory can create "AboutWindow" with its view model.
+    /// Registers the about box so the view factory can create it, under its resource name, with its view model.
     /// High priority lets it run before views that may be requested early.
     /// </summary>
     internal sealed class ViewRegistrationInitialiser : IViewRegistrationInitialiser, IInitialise
@@ -34,7 +34,7 @@ namespace ZenteRix.Host
         public InitialisationResult Initialise()
         {
             // The name is the lookup key; it must match the name callers pass to the view factory.
-            viewRegistry.RegisterView("AboutWindow", typeof(IAboutWindow), typeof(IAboutWindowViewModel));
+            viewRegistry.RegisterView(Properties.Resources.AboutWindow, typeof(IAboutWindow), typeof(IAboutWindowViewModel));
 
             return InitialisationResult.Success;
         }

@@ -2088,6 +2088,12 @@ namespace ZenteRix.Host.ViewModels
                                    Resources.MenuHelp,
                                    Resources.MenuSeparator);
 
+            menuRegistry.Register(InstanceIdentifier,
+                                   new DelegateCommand(() => signalBus.Send(new ShowAboutWindow())),
+                                   3,
+                                   Resources.MenuHelp,
+                                   Resources.AboutWindow);
+
 
             #endregion
 
@@ -2497,6 +2503,7 @@ namespace ZenteRix.Host.ViewModels
             signalBus.Subscribe<CreateNewWorkbook>(HandleCreateNewWorkbook);
             signalBus.Subscribe<DuplicatePage>(HandleDuplicatePage);
             signalBus.Subscribe<ImportPage>(HandleImportPage);
+            signalBus.Subscribe<ImportDisplay>(_ => ImportDisplay());
             signalBus.Subscribe<OpenWorkbook>(HandleOpenWorkbook);
             signalBus.Subscribe<PageRemoved>(HandleRemovePage);
             signalBus.Subscribe<RecentWorkbooksChanged>(HandleRecentWorkbooksChanged);

@@ -25,6 +25,7 @@ using ZenteRix.Api.Presentation.Menu;
 using ZenteRix.Api.Presentation.ParameterProperties;
 using ZenteRix.Api.Presentation.Signals;
 using ZenteRix.Api.Presentation.Workbooks;
+using ZenteRix.Api.Signals;
 
 namespace ZenteRix.Api.Presentation.ViewModels
 {
@@ -81,6 +82,7 @@ namespace ZenteRix.Api.Presentation.ViewModels
             }
 
             Subscribe<WorkbookDisplayPropertyChanged>(HandleWorkbookDisplayPropertyChanged);
+            Subscribe<RefreshCalculatedParametersOnDisplay>(HandleRefreshCalculatedParametersOnDisplay);
         }
 
         /// <summary>
@@ -129,6 +131,17 @@ namespace ZenteRix.Api.Presentation.ViewModels
         public void ForceRefreshCalculatedParameters()
         {
             RefreshData();
+        }
+
+        /// <summary>
+        /// Tools / Refresh calculated parameters: every display for the entire workbook, else the active display only.
+        /// </summary>
+        private void HandleRefreshCalculatedParametersOnDisplay(RefreshCalculatedParametersOnDisplay signal)
+        {
+            if (signal.Data == RefreshCalculatedParametersMode.EntireWorkbook || ActiveDisplayManager?.GetActiveDisplay() == this)
+            {
+                ForceRefreshCalculatedParameters();
+            }
         }
 
         public override bool SelectedIsDescendant(string identity)

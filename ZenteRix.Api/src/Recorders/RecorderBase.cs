@@ -20,6 +20,7 @@ namespace ZenteRix.Api.Recorders
         private readonly ILogger logger;
         private DataSourceState dataSourceState = DataSourceState.NotInitialised;
         private IDisposable liveSessionSubscription;
+        private bool isInitialised;
 
         protected RecorderBase(ILogger logger, IRecorderBaseDependencies recorderBaseDependencies)
         {
@@ -59,7 +60,22 @@ namespace ZenteRix.Api.Recorders
 
         public RecorderState RecorderState { get; protected set; }
 
-        public bool IsInitialised { get; protected set; }
+        /// <summary>
+        /// Whether the recorder finished its initialisation; <see cref="RecorderInitialised"/> announces it when it does.
+        /// </summary>
+        public bool IsInitialised
+        {
+            get => isInitialised;
+            protected set
+            {
+                var initialised = value && !isInitialised;
+                isInitialised = value;
+                if (initialised)
+                {
+                    SignalBus?.Send(new RecorderInitialised(this));
+                }
+            }
+        }
 
         public bool AutoExportSessionsEnabled { get; set; }
 

@@ -17,7 +17,8 @@ namespace ZenteRix.Client.Platform.Recorders
     /// <summary>
     /// <see cref="IRecordersService"/>: the recorder types the plug-ins register (one controller each, a type
     /// registered once) and their recorders, which join the controller of their type when a
-    /// <see cref="RecorderAdded"/> signal announces them and leave it on <see cref="RecorderRemoved"/>.
+    /// <see cref="RecorderAdded"/> signal announces them and leave it on <see cref="RecorderRemoved"/>, which a recorder
+    /// list's <see cref="RemoveRecorder"/> is announced as.
     /// While a recorder records, the free space of the disk its session store (a file data source) lies on is checked
     /// every polling period (seconds); below the threshold (MB) the recorder sends <see cref="RecorderLowDiskSpace"/> once,
     /// offering to stop its recording, and again only after the space was back or the recording restarted.
@@ -32,6 +33,7 @@ namespace ZenteRix.Client.Platform.Recorders
         private readonly ILifetimeScope lifetimeScope;
         private readonly IDisposable addedSubscription;
         private readonly IDisposable removedSubscription;
+        private readonly IDisposable removeSubscription;
         private const string LocalRecordersSubCategory = "LocalRecorders";
         private const string RecorderInstanceName = "Recorder";
         private readonly IDisposable stateSubscription;
@@ -56,6 +58,7 @@ namespace ZenteRix.Client.Platform.Recorders
             this.configurationService = configurationService;
             addedSubscription = signalBus.Subscribe<RecorderAdded>(OnRecorderAdded);
             removedSubscription = signalBus.Subscribe<RecorderRemoved>(OnRecorderRemoved);
+            removeSubscription = signalBus.Subscribe<RemoveRecorder>(s => signalBus.Send(new RecorderRemoved(s.Data)));
             stateSubscription = signalBus.Subscribe<RecorderStateChanged>(OnRecorderStateChanged);
             initialisedSubscription = signalBus.Subscribe<SystemInitialised>(_ => RestoreRecorders());
             shutdownSubscription = signalBus.Subscribe<SystemShutdown>(_ => SaveRecorders());
@@ -116,6 +119,7 @@ namespace ZenteRix.Client.Platform.Recorders
         {
             addedSubscription.Dispose();
             removedSubscription.Dispose();
+            removeSubscription.Dispose();
             stateSubscription.Dispose();
             initialisedSubscription.Dispose();
             shutdownSubscription.Dispose();

@@ -28,6 +28,7 @@ namespace ZenteRix.Client.Presentation.Workbooks
     /// <see cref="ExportPage"/>, marks the workbook dirty on <see cref="WorkbookDirty"/> and announces each state change
     /// with <see cref="WorkbookStateChanged"/>; a workbook loaded by <see cref="LoadAsync"/> is announced with
     /// <see cref="WorkbookLoaded"/>. Before a file is overwritten, its former content is kept in the backup folder beside it.
+    /// A recorder is kept with the workbook on <see cref="AddRecorderToWorkbook"/> and dropped on <see cref="RemoveRecorderFromWorkbook"/>.
     /// </summary>
     public sealed class WorkbookService : IWorkbookService
     {
@@ -68,6 +69,8 @@ namespace ZenteRix.Client.Presentation.Workbooks
             signalBus.Subscribe<ExportPage>(s => Write(s.Data.Path, s.Data.Page));
             signalBus.Subscribe<WorkbookDirty>(_ => SetWorkbookDirty());
             signalBus.Subscribe<WorkbookClosed>(_ => IsCurrentWorkbookClosing = false);
+            signalBus.Subscribe<AddRecorderToWorkbook>(s => s.Data.AddPersistenceLevel(PersistenceLevel.Workbook));
+            signalBus.Subscribe<RemoveRecorderFromWorkbook>(s => RemoveRecorder(s.Data));
         }
 
         public Workbook CurrentWorkbook
@@ -350,6 +353,19 @@ namespace ZenteRix.Client.Presentation.Workbooks
         {
             workbook.FilePath = fileName;
             workbook.Filename = Path.GetFileName(fileName);
+        }
+
+        /// <summary>
+        /// The recorder is no longer kept with the workbook, and its mappings leave the sets that the workbook saves.
+        /// </summary>
+        private void RemoveRecorder(Guid recorderId)
+        {
+            foreach (var controller in sessionService.CompositeSessionContainerControllers)
+            {
+                controller.CompositeSessionContainerModel.RecorderMappings.RemoveAll(m => m.RecorderId == recorderId);
+            }
+
+            Recorders.FirstOrDefault(r => r.InstanceIdentifier == recorderId)?.RemovePersistenceLevel(PersistenceLevel.Workbook);
         }
 
         private bool Cancel(bool allowCancel)
