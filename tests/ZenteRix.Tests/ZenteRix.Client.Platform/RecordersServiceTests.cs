@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -8,13 +9,16 @@ using ZenteRix.Api;
 using ZenteRix.Api.Configuration;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Model;
 using ZenteRix.Api.Presentation;
 using ZenteRix.Api.Presentation.Recorders;
 using ZenteRix.Api.Presentation.ViewModels;
 using ZenteRix.Api.Recorders;
 using ZenteRix.Api.Signals;
 using ZenteRix.Client.Platform;
+using ZenteRix.Client.Platform.Sessions;
 using ZenteRix.Client.Presentation.Recorders;
+using ZenteRix.Client.Presentation.Workbooks;
 using ZenteRix.Plugins.TCPListenerRecorder.Recorder;
 using ZenteRix.Tests.P027;
 using ZenteRix.Tests.P056;
@@ -75,6 +79,35 @@ namespace ZenteRix.Tests.ClientPlatform
                     (restored.InstanceIdentifier, restored.RegistrationId, restored.Name, restored.DataSource, restored.IPAddress, restored.Port));
                 Assert.True(restored.HasPersistenceLevel(PersistenceLevel.Local));
             }
+        }
+
+        /// <summary>
+        /// Removing a recorder from the session browser's recorder list takes it from the recorders service and its mapping
+        /// from the set that the workbook saves. The list's item (046) asks through a dialog provider whose interface names WPF
+        /// types, so the test sends what the item sends once the user agreed: RemoveRecorder, then RemoveRecorderFromWorkbook.
+        /// </summary>
+        [Fact]
+        public void ARecorderRemovedFromTheListLeavesTheRecordersServiceAndTheWorkbooksSet()
+        {
+            using var container = BuildContainer(Path.Combine(Directory.CreateTempSubdirectory("recs-").FullName, "user.config"));
+            var recordersService = container.Resolve<IRecordersService>();
+            var signalBus = container.Resolve<ISignalBus>();
+            var logger = new Logger(nameof(RecordersServiceTests));
+            recordersService.Register<TCPListenerRecorder>(TCPListenerRecorder.UniqueId, "TCP");
+            var typeController = recordersService.RecorderTypeControllers.Single();
+            var recorder = recordersService.CreateRecorder(TCPListenerRecorder.UniqueId);
+            typeController.Add(recorder);
+            var sessionService = new SessionService(signalBus, logger, null);
+            var set = sessionService.AddCompositeSessionContainer();
+            var mapping = new RecorderMappingModel { RecorderId = recorder.InstanceIdentifier };
+            set.CompositeSessionContainerModel.RecorderMappings.Add(mapping);
+            _ = new WorkbookService(signalBus, sessionService, null, null, null, null, new Lazy<IRecordersService>(() => recordersService), null, logger);
+
+            signalBus.Send(new RemoveRecorder(recorder));
+            signalBus.Send(new RemoveRecorderFromWorkbook(recorder.InstanceIdentifier));
+
+            Assert.Empty(recordersService.RecorderTypeControllers.Single().Recorders);
+            Assert.Empty(set.CompositeSessionContainerModel.RecorderMappings);
         }
 
         /// <summary>
