@@ -25,6 +25,7 @@ namespace SELNEVO.ATLAS.Recording
         private TcpClient feed;
         private Task feedTask;
         private volatile RecorderState status = RecorderState.Idle;
+        private Guid configurationId;
 
         internal OOPDataFeedRecorder()
         {
@@ -48,7 +49,8 @@ namespace SELNEVO.ATLAS.Recording
         }
 
         /// <summary>
-        /// Sets where the recorded sessions go; true when SQL Race can open the connection.
+        /// Sets where the recorded sessions go, where the server listener finds them until the
+        /// recorder is disposed; true when SQL Race can open the connection.
         /// </summary>
         public bool SetSQLRaceConnection(Guid recorderId, string dbEngine, string dataSource, string connectionIdentifier, string connectionString, ImportPlaybackMode importPlaybackMode)
         {
@@ -63,7 +65,10 @@ namespace SELNEVO.ATLAS.Recording
             {
                 this.connectionString = connectionString;
                 playbackMode = importPlaybackMode;
+                configurationId = recorderId;
             }
+
+            RecordersConfiguration.GetRecordersConfiguration().AddConfiguration(recorderId, dbEngine, dataSource, connectionIdentifier, connectionString, false);
 
             return true;
         }
@@ -138,6 +143,7 @@ namespace SELNEVO.ATLAS.Recording
         {
             StopRecording();
             feedTask?.Wait(TimeSpan.FromSeconds(10));
+            RecordersConfiguration.GetRecordersConfiguration().RemoveConfiguration(configurationId);
         }
 
         private void Record(TcpListener feedListener, string target, ImportPlaybackMode mode)

@@ -25,6 +25,7 @@ namespace SELNEVO.ATLAS.Recording
         private IClientSession recording;
         private DateTime recordingStarted;
         private RecorderState status = RecorderState.Idle;
+        private Guid configurationId;
 
         protected RecorderModule(string recorderName)
         {
@@ -101,7 +102,8 @@ namespace SELNEVO.ATLAS.Recording
         }
 
         /// <summary>
-        /// True when SQL Race can open the connection; the sessions recorded then go there.
+        /// True when SQL Race can open the connection; the sessions recorded then go there, and the
+        /// server listener finds them there until the recorder is destroyed.
         /// </summary>
         public bool SetSQLRaceConnection(Guid recorderId, string dbEngine, string dataSource, string connectionIdentifier, string connection, bool deleteOnClose)
         {
@@ -114,6 +116,8 @@ namespace SELNEVO.ATLAS.Recording
 
             connectionString = connection;
             deleteSessionOnClose = deleteOnClose;
+            configurationId = recorderId;
+            RecordersConfiguration.GetRecordersConfiguration().AddConfiguration(recorderId, dbEngine, dataSource, connectionIdentifier, connection, deleteOnClose);
             return true;
         }
 
@@ -219,7 +223,7 @@ namespace SELNEVO.ATLAS.Recording
         }
 
         /// <summary>
-        /// Ends any recording; the recorder then records no more.
+        /// Ends any recording and removes the recorder's configuration; the recorder then records no more.
         /// </summary>
         public void DestroyDataRecorder()
         {
@@ -227,6 +231,7 @@ namespace SELNEVO.ATLAS.Recording
             lock (syncRoot)
             {
                 autoRecordEnabled = false;
+                RecordersConfiguration.GetRecordersConfiguration().RemoveConfiguration(configurationId);
                 SetStatus(RecorderState.Stopped);
             }
         }

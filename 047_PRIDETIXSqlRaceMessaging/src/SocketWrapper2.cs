@@ -509,6 +509,12 @@ namespace PRIDETIX.SqlRace.Messaging
                 {
                     connectCallBack();
                 }
+                else
+                {
+                    // A failed connection closes the socket, so its channel is not available, and ends the wait for it.
+                    Close("SocketWrapper2.OnConnectionCompleted: connection failed", new SocketException((int)socketAsyncEventArgs.SocketError));
+                    connectCallBack();
+                }
 
                 EventHandler<SocketAsyncEventArgs> tempHandler = (o, args) =>
                 {

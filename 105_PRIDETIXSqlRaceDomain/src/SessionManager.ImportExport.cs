@@ -45,8 +45,8 @@ namespace PRIDETIX.SqlRace.Domain
 
         /// <summary>
         /// Exports what is selected of the session: the parameters named (all when none are), the
-        /// laps numbered (all when none are) within the custom time range, the entity kinds asked
-        /// for, under the identifier given (the session's when none is).
+        /// laps at the positions given in start time order (all when none are) within the custom
+        /// time range, the entity kinds asked for, under the identifier given (the session's when none is).
         /// </summary>
         public override FragmentedMemoryStream ExportSessionWithCustomTime(string connectionString, SessionKey sessionKey, string filePath, IReadOnlyList<string> parametersToExport, IReadOnlyList<int> lapsToExport,
             long? customStartTime, long? customEndTime, bool exportEvents, bool exportErrors, bool exportMarkers, bool exportSessionConstants, uint consortiumId, string sessionIdentifier, Action<int> progress)

@@ -590,13 +590,15 @@ namespace PRIDETIX.SqlRace.Domain
         }
 
         /// <summary>
-        /// True when a context for the connection can be opened.
+        /// True when a context for the connection can be opened and, for a remote connection, its
+        /// server listener answers.
         /// </summary>
         public override bool IsAvailable(ConnectionInformationBase connectionInformation)
         {
             try
             {
-                return GetConnectionContext(connectionInformation) != null;
+                var context = GetConnectionContext(connectionInformation);
+                return context != null && (!context.IsRemote || ServiceLocator.GetInstance<Remoting.IRemoteConnectionManager>().IsAvailable(context));
             }
             catch (Exception ex)
             {

@@ -275,7 +275,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         /// </summary>
         protected IEnumerable<Lap> ExportedLaps(Session session)
         {
-            return session.LapCollection.Where(selection.IncludesLap).ToList();
+            return session.LapCollection.OrderBy(x => x.StartTime).Where(selection.IncludesLap).ToList();
         }
 
         protected IEnumerable<Marker> ExportedMarkers(Session session)
@@ -412,19 +412,22 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
                 repository.CopyToStream(copy, filestream);
                 var bytes = copy.ToArray();
                 var dataLength = (int)filestream.DataLength;
-                var dataIndex = FilterEntries(bytes, dataLength, (int)filestream.DataIndexLength, include);
-                var deltasIndex = FilterEntries(bytes, dataLength + (int)filestream.DataIndexLength, (int)filestream.DeltasIndexLength, include);
-                serializer.Serialize(new FilestreamDetails(filestream.FileStreamInfo, filestream.DataType, dataLength, dataIndex.Length, deltasIndex.Length), stream);
-                stream.Write(bytes, 0, dataLength);
+                using var data = new MemoryStream();
+                data.Write(bytes, 0, dataLength);
+                var dataIndex = FilterEntries(bytes, dataLength, (int)filestream.DataIndexLength, include, x => SelectEvents(x, bytes, data, filestream.FilestreamDatabaseVersion));
+                var deltasIndex = FilterEntries(bytes, dataLength + (int)filestream.DataIndexLength, (int)filestream.DeltasIndexLength, include, x => x);
+                serializer.Serialize(new FilestreamDetails(filestream.FileStreamInfo, filestream.DataType, data.Length, dataIndex.Length, deltasIndex.Length), stream);
+                data.WriteTo(stream);
                 stream.Write(dataIndex, 0, dataIndex.Length);
                 stream.Write(deltasIndex, 0, deltasIndex.Length);
             }
         }
 
         /// <summary>
-        /// The index entries, in the given part of a filestream copy, that the export includes.
+        /// The index entries, in the given part of a filestream copy, that the export includes, as
+        /// the select gives them.
         /// </summary>
-        private static byte[] FilterEntries(byte[] bytes, int offset, int length, Func<FileStreamIndexEntry, bool> include)
+        private static byte[] FilterEntries(byte[] bytes, int offset, int length, Func<FileStreamIndexEntry, bool> include, Func<FileStreamIndexEntry, FileStreamIndexEntry> select)
         {
             var entrySerializer = new FileStreamIndexEntrySerializer();
             using var index = new MemoryStream(bytes, offset, length);
@@ -434,11 +437,31 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
                 var entry = entrySerializer.Deserialize(index);
                 if (include(entry))
                 {
-                    entrySerializer.Serialize(entry, kept);
+                    entrySerializer.Serialize(select(entry), kept);
                 }
             }
 
             return kept.ToArray();
+        }
+
+        /// <summary>
+        /// A slot of events, when a time is selected, keeps only the events within it: they are
+        /// written as a new slot after the filestream's data, and the entry points at that.
+        /// </summary>
+        private FileStreamIndexEntry SelectEvents(FileStreamIndexEntry entry, byte[] bytes, MemoryStream data, Version version)
+        {
+            if ((int)entry.ChannelType != (int)PRIDETIX.SqlRace.Enumerators.ChannelDataSourceType.EventData || !selection.SelectsTime)
+            {
+                return entry;
+            }
+
+            var eventSerializer = DatabaseSerializerFactory.GetInstance<ISerializer<Event>>(version);
+            using var slot = new MemoryStream(bytes, (int)entry.OffsetInFileStream, entry.CompressedDataLength);
+            var events = slot.DeserializeItems(eventSerializer).Where(x => selection.IncludesTime(x.TimeStamp)).ToList();
+            var offset = data.Length;
+            events.SerializeToStream(eventSerializer, data);
+            entry.SetFilestreamDetails(offset, (int)(data.Length - offset), (int)(data.Length - offset));
+            return entry;
         }
 
         private static void WriteAssociates(IList<ExtendedAssociate> associates, Stream stream)

@@ -6,8 +6,9 @@ using PRIDETIX.SqlRace.Domain.Infrastructure.MemoryManager;
 namespace PRIDETIX.SqlRace.Domain.Serialization
 {
     /// <summary>
-    /// What of a session an export holds: the parameters named (all when none are), the laps
-    /// numbered (all when none are) within the custom time range, and which entities.
+    /// What of a session an export holds: the parameters named (all when none are), the laps at
+    /// the positions given in the session's laps ordered by start time (all when none are) within
+    /// the custom time range, and which entities.
     /// </summary>
     internal class SessionExportSelection
     {
@@ -56,9 +57,12 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             return parameters == null || parameters.Contains(parameter.Identifier);
         }
 
-        public bool IncludesLap(Lap lap)
+        /// <summary>
+        /// Whether the lap at that position in the session's laps ordered by start time goes into the export.
+        /// </summary>
+        public bool IncludesLap(Lap lap, int position)
         {
-            return (laps == null || laps.Contains(lap.Number)) && Overlaps(lap.StartTime, lap.StartTime);
+            return (laps == null || laps.Contains(position)) && Overlaps(lap.StartTime, lap.StartTime);
         }
 
         public bool IncludesTime(long? time)
@@ -68,7 +72,8 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
 
         /// <summary>
         /// Whether a stored slot of data or events goes into the export: events when they are
-        /// exported, channel data of the channels given (all when null); each within the time range.
+        /// exported, channel data of the channels given (all when null); each within the time range
+        /// (of a slot of events, only the events within it are kept).
         /// </summary>
         public bool IncludesEntry(FileStreamIndexEntry entry, ISet<uint> channelIds)
         {
@@ -83,8 +88,8 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         public SessionExportSelection ForSession(Session session)
         {
             var ordered = session.LapCollection.OrderBy(x => x.StartTime).ToList();
-            var selected = ordered.Select((lap, i) => new { lap, end = Math.Max(lap.StartTime, i + 1 < ordered.Count ? ordered[i + 1].StartTime : session.EndTime) })
-                .Where(x => laps != null && laps.Contains(x.lap.Number)).ToList();
+            var selected = ordered.Select((lap, i) => new { lap, i, end = Math.Max(lap.StartTime, i + 1 < ordered.Count ? ordered[i + 1].StartTime : session.EndTime) })
+                .Where(x => laps != null && laps.Contains(x.i)).ToList();
             if (selected.Count == 0)
             {
                 return this;

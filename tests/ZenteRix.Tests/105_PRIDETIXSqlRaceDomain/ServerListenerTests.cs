@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using PRIDETIX.SqlRace.Domain;
 using PRIDETIX.SqlRace.Enumerators;
+using SELNEVO.ATLAS.Recording;
 using SELNEVO.Core;
 using Xunit;
 
@@ -61,6 +62,30 @@ namespace ZenteRix.Tests.P105
             {
                 manager.ServerListener.Stop();
                 RecordersConfiguration.GetRecordersConfiguration().RemoveConfiguration(recorder);
+            }
+        }
+
+        // 045's listener serves its recorder's database once the recorder's connection is set: a remote
+        // find lists a session there, and the remote session's events read back.
+        [Fact]
+        public void TheRecordingEnginesListenerFindsARecordersSessionAndServesItsEvents()
+        {
+            var folder = Directory.CreateTempSubdirectory("p105-recorder-").FullName;
+            var local = $"DbEngine=SQLite;Data Source={Path.Combine(folder, "recorded.ssndb")};Pooling=False";
+            var port = FreePort();
+            Assert.True(Recorders.Initialise("127.0.0.1", port, folder, "recorder.log", "config.log"));
+            try
+            {
+                Assert.True(Recorders.CreateDataServerTelemetryRecorder().SetSQLRaceConnection(Guid.NewGuid(), "SQLite", local, local, local, false));
+                var key = SessionImportExportTests.Record(local, withData: false);
+                var remote = ConnectionStringParser.BuildRemoteConnectionString("127.0.0.1", port, local);
+                Assert.Contains(SessionManager.CreateSessionManager().Find(remote, null, null, null), x => x.Key == key);
+                using var loaded = SessionManager.CreateSessionManager().Load(key, remote);
+                Assert.Equal(Start + 50_000_000L, Assert.Single(loaded.Session.Events.GetEventData(0, long.MaxValue)).TimeStamp);
+            }
+            finally
+            {
+                Recorders.Shutdown();
             }
         }
 

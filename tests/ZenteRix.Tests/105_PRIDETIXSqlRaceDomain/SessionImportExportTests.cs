@@ -14,6 +14,7 @@ namespace ZenteRix.Tests.P105
     {
         private const long Start = 1_000_000_000L;
         private const long Interval = 10_000_000L; // 100 Hz in nanoseconds
+        private const long LapTime = 10_000_000_000L;
         private readonly string folder = Path.Combine(Path.GetTempPath(), "p105-export-" + Guid.NewGuid().ToString("N"));
         private readonly SessionManager manager;
 
@@ -96,7 +97,7 @@ namespace ZenteRix.Tests.P105
             var file = Path.Combine(folder, "selection.ssn2x");
             var key = Record(source, withData: false);
 
-            using (manager.ExportSession(source, key, file, new[] { "vTwice:Chassis" }, new[] { 1 }, true, true, true, true, false, "Selected run")) { }
+            using (manager.ExportSession(source, key, file, new[] { "vTwice:Chassis" }, new[] { 0 }, true, true, true, true, false, "Selected run")) { }
             manager.ImportSession(target, file);
 
             using var imported = manager.Load(key, target);
@@ -105,15 +106,29 @@ namespace ZenteRix.Tests.P105
             Assert.Equal("Out lap", Assert.Single(imported.Session.LapCollection).Name);
         }
 
+        // 031 selects laps by their 0-based positions: the second lap alone, and its event alone, come back.
+        [Fact]
+        public void AnExportOfTheLapAtASelectedPositionHoldsThatLapAndItsEventsOnly()
+        {
+            var source = ConnectionString("source.ssndb");
+            var key = Record(source, withData: false, laps: 3);
+            using var export = manager.ExportSession(source, key, null, null, new[] { 1 }, true, true, true, true, false, null);
+            manager.ImportSession(ConnectionString("target.ssndb"), export, key);
+
+            using var imported = manager.Load(key, ConnectionString("target.ssndb"));
+            Assert.Equal(Start + LapTime, Assert.Single(imported.Session.LapCollection).StartTime);
+            Assert.Equal(Start + LapTime + 5 * Interval, Assert.Single(imported.Session.Events.GetEventData(0, long.MaxValue)).TimeStamp);
+        }
+
         /// <summary>
-        /// A session with vCar (and the virtual vTwice), an event and one lap; with data, vCar's samples
-        /// 0, 10, ... 90 are written behind the licence gate.
+        /// A session with vCar (and the virtual vTwice) and laps 10 s apart, each with an event 50 ms after
+        /// its start; with data, vCar's samples 0, 10, ... 90 are written behind the licence gate.
         /// </summary>
-        private SessionKey Record(string connection, bool withData)
+        internal static SessionKey Record(string connection, bool withData, int laps = 1)
         {
             var key = SessionKey.NewKey();
             var configurationName = "export-config-" + Guid.NewGuid().ToString("N");
-            using (var clientSession = manager.CreateSession(connection, key, "Export run", new DateTime(2024, 5, 1), "Session"))
+            using (var clientSession = SessionManager.CreateSessionManager().CreateSession(connection, key, "Export run", new DateTime(2024, 5, 1), "Session"))
             {
                 var session = clientSession.Session;
                 if (withData)
@@ -132,8 +147,12 @@ namespace ZenteRix.Tests.P105
                 configuration.AddEventDefinition(new EventDefinition(5, "Pit limiter", EventPriorityType.High, new List<string>(), "Chassis"));
                 configuration.Commit();
                 session.UseLoggingConfigurationSet(configurationName);
-                session.LapCollection.Add(new Lap(Start, 1, 0, "Out lap", false));
-                session.Events.AddEventData(5, "Chassis", Start + 5 * Interval, new List<double>());
+                for (var i = 0; i < laps; i++)
+                {
+                    session.LapCollection.Add(new Lap(Start + i * LapTime, (short)(i + 1), 0, i == 0 ? "Out lap" : "Lap", false));
+                    session.Events.AddEventData(5, "Chassis", Start + i * LapTime + 5 * Interval, new List<double>());
+                }
+
                 if (withData)
                 {
                     session.AddChannelData(1, Start, 10, Enumerable.Range(0, 10).SelectMany(i => BitConverter.GetBytes((short)(i * 10))).ToArray());

@@ -15,7 +15,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Server
     /// Serves this process's sessions to remote clients over a server channel on the port that
     /// Core.ConfigureServer names: the sessions of the databases the recorders write to are found,
     /// and a session of a named database is loaded and kept open for the client until it closes it;
-    /// the client's parameter data requests are answered from that session.
+    /// the client's parameter data and event requests are answered from that session.
     /// </summary>
     internal class ServerListener : IServerListener, IMessageProcessor
     {
@@ -27,7 +27,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Server
             MessageEntityType.CloseSession, MessageEntityType.ChannelClosingMessage, MessageEntityType.PdaSampleRequestMessage, MessageEntityType.PdaRequestMessage,
             MessageEntityType.PdaTimerangeRequestMessage, MessageEntityType.PdaSamplesCountRequest, MessageEntityType.PdaStatisticsRequestMessage,
             MessageEntityType.PdaMinimumSampleIntervalRequest, MessageEntityType.PdaMaximumSampleIntervalRequest, MessageEntityType.PdaMinimumFrequencyRequest,
-            MessageEntityType.PdaMaximumFrequencyRequest, MessageEntityType.MappedValuesRequestMessage
+            MessageEntityType.PdaMaximumFrequencyRequest, MessageEntityType.MappedValuesRequestMessage, MessageEntityType.GetEventData
         };
 
         private readonly object locker = new object();
@@ -199,6 +199,8 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Server
                         });
                     case MappedValuesRequestMessage request:
                         return MappedValues(request);
+                    case GetEventDataMessage request:
+                        return new GetEventDataMessageResponse((SessionKey)request.MessageKey, LoadedSession(request.MessageKey).Events.GetEventData(request.StartTime, request.EndTime).ToList());
                     default:
                         return new ErrorMessage($"Message {messageBase.MessageType} is not served", MessagingErrorType.MessageTypeNotSupported);
                 }
