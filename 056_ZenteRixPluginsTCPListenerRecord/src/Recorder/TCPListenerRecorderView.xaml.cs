@@ -6,7 +6,6 @@ namespace ZenteRix.Plugins.TCPListenerRecorder.Recorder
     {
         public TCPListenerRecorderView()
         {
-            // The view has no content of its own; nothing is bound here.
             InitializeComponent();
         }
     }

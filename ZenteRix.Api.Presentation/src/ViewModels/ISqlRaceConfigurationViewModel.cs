@@ -14,6 +14,11 @@ namespace ZenteRix.Api.Presentation.ViewModels
         string DataSource { get; }
 
         /// <summary>
+        /// The database engine chosen (its name, as a recorder's DbEngine setting holds it).
+        /// </summary>
+        string DbEngine { get; }
+
+        /// <summary>
         /// Set when the settings are shown for a data export rather than for a recorder.
         /// </summary>
         bool IsCalledFromExportData { get; set; }

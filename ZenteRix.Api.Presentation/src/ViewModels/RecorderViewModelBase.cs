@@ -3,6 +3,7 @@ using ZenteRix.Api.Core;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Api.Core.Presentation;
 using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Presentation.Commands;
 using ZenteRix.Api.Recorders;
 
 namespace ZenteRix.Api.Presentation.ViewModels
@@ -24,6 +25,13 @@ namespace ZenteRix.Api.Presentation.ViewModels
             Recorder = recorder;
             SqlRaceConfigurationViewModel = sqlRaceConfigurationViewModel;
             DispatcherSchedulerProvider = dispatcherSchedulerProvider;
+            // The editor's SQL Race settings start on the recorder's own; what the user chooses there goes to the recorder.
+            sqlRaceConfigurationViewModel.Init(recorder.DbEngine, recorder.DataSource, false, false, null);
+            sqlRaceConfigurationViewModel.PropertyChanged += (sender, e) => SaveSqlRaceConfig();
+            StartRecordingCommand = new DelegateCommand(Recorder.StartRecording, () => ManualStartRecordEnabled);
+            StopRecordingCommand = new DelegateCommand(Recorder.StopRecording, () => ManualStopRecordEnabled);
+            UpdateManualStartRecordEnabled();
+            UpdateManualStopRecordEnabled();
             Disposables.Add(signalBus.Subscribe<RecorderStateChanged>(signal =>
             {
                 if (signal.Recorder == Recorder)
@@ -31,6 +39,15 @@ namespace ZenteRix.Api.Presentation.ViewModels
                     RefreshRecorderDetails();
                 }
             }));
+            // Starting and stopping by hand follow the recorder's state; the commands are told on the UI thread.
+            Disposables.Add(signalBus.Subscribe<RecorderStateChanged>(signal =>
+            {
+                if (signal.Recorder == Recorder)
+                {
+                    UpdateManualStartRecordEnabled();
+                    UpdateManualStopRecordEnabled();
+                }
+            }, dispatcherSchedulerProvider.Dispatcher));
             SubscribeToRecorderEvents();
         }
 
@@ -83,6 +100,16 @@ namespace ZenteRix.Api.Presentation.ViewModels
         public bool ManualStopRecordEnabled { get; private set; }
 
         /// <summary>
+        /// Starts the recorder by hand (enabled by <see cref="ManualStartRecordEnabled"/>).
+        /// </summary>
+        public DelegateCommand StartRecordingCommand { get; }
+
+        /// <summary>
+        /// Stops the recorder by hand (enabled by <see cref="ManualStopRecordEnabled"/>).
+        /// </summary>
+        public DelegateCommand StopRecordingCommand { get; }
+
+        /// <summary>
         /// True while the view model rebuilds its lists.
         /// </summary>
         public bool Refreshing
@@ -118,17 +145,27 @@ namespace ZenteRix.Api.Presentation.ViewModels
 
         protected ILogger Logger { get; }
 
-        protected ISqlRaceConfigurationViewModel SqlRaceConfigurationViewModel { get; }
+        /// <summary>
+        /// The recorder's SQL Race settings (database engine and data source) shown in its editor.
+        /// </summary>
+        public ISqlRaceConfigurationViewModel SqlRaceConfigurationViewModel { get; }
 
         protected IDispatcherSchedulerProvider DispatcherSchedulerProvider { get; }
 
         protected CompositeDisposable Disposables { get; } = new CompositeDisposable();
 
         /// <summary>
-        /// Gives the recorder its SQL Race connection as it is now, before a change that starts or stops what it records.
+        /// Gives the recorder the engine and data source of its SQL Race settings and its SQL Race connection as it is
+        /// now, before a change that starts or stops what it records.
         /// </summary>
         protected void SaveSqlRaceConfig()
         {
+            if (Recorder is RecorderBase recorder)
+            {
+                recorder.DbEngine = SqlRaceConfigurationViewModel.DbEngine;
+                recorder.DataSource = SqlRaceConfigurationViewModel.DataSource;
+            }
+
             Recorder.SetSQLRaceConnectionString();
         }
 
@@ -149,6 +186,7 @@ namespace ZenteRix.Api.Presentation.ViewModels
         {
             ManualStartRecordEnabled = Recorder.ManualRecordAvailable && Recorder.IsIdle && !Refreshing;
             OnPropertyChanged(nameof(ManualStartRecordEnabled));
+            StartRecordingCommand.RaiseCanExecuteChanged();
         }
 
         /// <summary>
@@ -158,6 +196,7 @@ namespace ZenteRix.Api.Presentation.ViewModels
         {
             ManualStopRecordEnabled = Recorder.ManualRecordAvailable && Recorder.IsRecording;
             OnPropertyChanged(nameof(ManualStopRecordEnabled));
+            StopRecordingCommand.RaiseCanExecuteChanged();
         }
 
         protected abstract void RefreshRecorderDetails();

@@ -1,8 +1,19 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reactive.Concurrency;
+using System.Threading;
 using Autofac;
+using MA.Streaming.Abstraction;
+using MA.Streaming.Core.Configs;
+using MA.Streaming.Core.InProcess;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace;
+using MELRONIX.DataPlatforms.DataRecorder.SqlRace.Abstractions;
+using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader;
+using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Abstractions;
+using PRIDETIX.SqlRace.Domain;
+using SELNEVO.Core;
 using Xunit;
 using ZenteRix.Api;
 using ZenteRix.Api.Configuration;
@@ -15,7 +26,14 @@ using ZenteRix.Api.Recorders;
 using ZenteRix.Api.Signals;
 using ZenteRix.Client.Platform;
 using ZenteRix.Client.Presentation.Recorders;
+using ZenteRix.Plugins.Recorders.Common.Helpers;
+using ZenteRix.Plugins.StreamApiRecorder.Configuration.StreamApi;
+using ZenteRix.Plugins.StreamApiRecorder.Configuration.StreamApi.Options;
+using ZenteRix.Plugins.StreamApiRecorder.Configuration.StreamApi.Options.Abstractions;
+using ZenteRix.Plugins.StreamApiRecorder.Helpers;
+using ZenteRix.Plugins.StreamApiRecorder.Recorder;
 using ZenteRix.Plugins.TCPListenerRecorder.Recorder;
+using StreamApiResources = ZenteRix.Plugins.StreamApiRecorder.Properties.Resources;
 using ZenteRix.Tests.P027;
 using ZenteRix.Tests.P056;
 
@@ -23,7 +41,8 @@ namespace ZenteRix.Tests.ClientPlatform
 {
     /// <summary>
     /// The recorders service makes the user's recorders: a new recorder carries the identifier of its type, by which
-    /// its editor is found, and the recorders kept on this machine are saved at shutdown and made again at start.
+    /// its editor is found, and the recorders kept on this machine are saved at shutdown and made again at start. A
+    /// recorder records into the database its editor's SQL Race settings name when started by hand.
     /// </summary>
     public class RecordersServiceTests
     {
@@ -77,13 +96,68 @@ namespace ZenteRix.Tests.ClientPlatform
             }
         }
 
+        [Fact]
+        public void ARecorderStartedByHandRecordsIntoTheDatabaseChosenInItsEditor()
+        {
+            Core.Initialize();
+            var folder = Directory.CreateTempSubdirectory("recs-").FullName;
+            var database = Path.Combine(folder, "stream.ssndb");
+            var broker = "127.0.0.1:" + P056.TcpListenerRecordingTests.FreePort();
+            // What 074's plug-in module registers for its recorder (the module itself names the plug-in's WPF views).
+            using var container = BuildContainer(Path.Combine(folder, "user.config"), builder =>
+            {
+                builder.RegisterType<SecuILoggerToAtlasILogger>().As<MELRONIX.DataPlatforms.Abstractions.Logging.ILogger, ISecuLoggerToAtlasLogger>();
+                builder.RegisterType<SupportLibLoggerToAtlasLogger>().As<ISupportLibLogger>();
+                builder.RegisterType<SqlRaceRecorderFactory>().As<ISqlRaceRecorderFactory>();
+                builder.RegisterType<ReaderModuleFactory>().As<IReaderModuleFactory>();
+                builder.RegisterType<StreamApiConfigurationRepository>().As<IStreamApiConfigurationRepository>().SingleInstance();
+                builder.RegisterType<StreamApiConfigurationPersistenceService>().As<IStreamApiConfigurationPersistenceService>().SingleInstance();
+                builder.RegisterType<StreamApiConfigurationStore>().As<IStreamApiConfigurationStore>().SingleInstance();
+                builder.RegisterType<FileSystemProvider>().As<IFileSystemProvider>();
+            });
+            container.Resolve<IConfigurationService>().WriteValue(StreamApiResources.ConfigCategory, StreamApiResources.RecorderName,
+                StreamApiResources.StreamApiConfigurationFolderSetting, folder);
+            container.Resolve<IStreamApiConfigurationRepository>().Save(Path.Combine(folder, "StreamApiConfigurations.json"), new List<IStreamApiConfiguration>
+            {
+                new StreamApiConfiguration("Track", Guid.NewGuid(), new StreamingApiConfiguration(StreamCreationStrategy.TopicBased, broker,
+                    Array.Empty<PartitionMapping>(), 13579, true, true, false, "", false, 3, 1, null)),
+            });
+            var recordersService = container.Resolve<IRecordersService>();
+            var editors = container.Resolve<IRecorderEditorService>();
+            recordersService.Register<StreamApiRecorder>(StreamApiRecorder.UniqueId, "Stream");
+            editors.Register<object, StreamApiRecorderViewModel>(StreamApiRecorder.UniqueId, "Stream");
+            var recorder = recordersService.CreateRecorder(StreamApiRecorder.UniqueId);
+            recorder.Initialise();
+            Assert.True(SpinWait.SpinUntil(() => recorder.IsInitialised, 10_000));
+
+            var editor = Assert.IsType<StreamApiRecorderViewModel>(editors.CreateViewModel(recorder));
+            editor.StreamingApiConfiguration = "Track";
+            var settings = Assert.IsType<SqlRaceConfigurationViewModel>(editor.SqlRaceConfigurationViewModel);
+            settings.DbEngine = "SQLite";
+            settings.DataSource = database;
+            Assert.True(editor.StartRecordingCommand.CanExecute(null));
+            editor.StartRecordingCommand.Execute(null);
+
+            var source = InProcessStreamBroker.For(broker);
+            source.StartSession(editor.StreamApiDataSource, "stream-1", "Run", "Session");
+            Assert.True(SpinWait.SpinUntil(() => recorder.SessionKey != SessionKey.Empty, 10_000));
+            var sessionKey = recorder.SessionKey;
+            Assert.True(editor.StopRecordingCommand.CanExecute(null));
+            editor.StopRecordingCommand.Execute(null);
+            Assert.True(SpinWait.SpinUntil(() => recorder.IsIdle && recorder.SessionKey == SessionKey.Empty, 15_000));
+
+            using var loaded = SessionManager.CreateSessionManager().Load(sessionKey, $"DbEngine=SQLite;Data Source={database};Pooling=False");
+            Assert.Equal(new[] { "Out Lap" }, loaded.Session.LapCollection.Select(x => x.Name));
+        }
+
         /// <summary>
         /// The recorders service and the recorder editor service over the settings file given, with what the recorders of
-        /// 056 and their editors take from the container.
+        /// 056 and their editors take from the container (and what the caller registers).
         /// </summary>
-        internal static IContainer BuildContainer(string configurationFile)
+        internal static IContainer BuildContainer(string configurationFile, Action<ContainerBuilder> register = null)
         {
             var builder = new ContainerBuilder();
+            register?.Invoke(builder);
             builder.RegisterModule(new ClientPlatformModule());
             builder.RegisterType<SignalBus>().As<ISignalBus>().SingleInstance();
             builder.Register(c => new Logger("RecordersServiceTests")).As<ILogger>();
