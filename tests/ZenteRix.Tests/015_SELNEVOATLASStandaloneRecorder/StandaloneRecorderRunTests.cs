@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using PRIDETIX.SqlRace.Domain;
@@ -40,9 +39,9 @@ namespace ZenteRix.Tests.P015
             }
 
             var exported = manager.ExportSession(key, source).ToArray();
-            int feedPort = FreePort();
+            int feedPort = P056.TcpListenerRecordingTests.FreePort();
 
-            using var process = Start(target, "127.0.0.1", FreePort().ToString(), "127.0.0.1:" + feedPort);
+            using var process = Start(target, "127.0.0.1", P056.TcpListenerRecordingTests.FreePort().ToString(), "127.0.0.1:" + feedPort);
             using (var feed = Connect(feedPort))
             {
                 feed.GetStream().Write(exported);
@@ -96,15 +95,6 @@ namespace ZenteRix.Tests.P015
                     Thread.Sleep(100);
                 }
             }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 }

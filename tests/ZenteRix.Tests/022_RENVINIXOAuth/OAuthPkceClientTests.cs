@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
@@ -36,8 +35,8 @@ namespace ZenteRix.Tests.P022
             var oldPath = Environment.GetEnvironmentVariable("PATH");
             Environment.SetEnvironmentVariable("PATH", bin + ":" + oldPath);
 
-            var redirectUri = new Uri($"http://127.0.0.1:{FreePort()}/callback/");
-            var tokenUri = new Uri($"http://127.0.0.1:{FreePort()}/token/");
+            var redirectUri = new Uri($"http://127.0.0.1:{P056.TcpListenerRecordingTests.FreePort()}/callback/");
+            var tokenUri = new Uri($"http://127.0.0.1:{P056.TcpListenerRecordingTests.FreePort()}/token/");
             string challenge = null;
             using var tokenEndpoint = new HttpListener();
             tokenEndpoint.Prefixes.Add(tokenUri.ToString());
@@ -99,7 +98,7 @@ namespace ZenteRix.Tests.P022
         [Fact]
         public async Task Refresh_RejectedWithInvalidGrant_ThrowsRefreshTokenException()
         {
-            var tokenUri = new Uri($"http://127.0.0.1:{FreePort()}/token/");
+            var tokenUri = new Uri($"http://127.0.0.1:{P056.TcpListenerRecordingTests.FreePort()}/token/");
             using var tokenEndpoint = new HttpListener();
             tokenEndpoint.Prefixes.Add(tokenUri.ToString());
             tokenEndpoint.Start();
@@ -111,7 +110,7 @@ namespace ZenteRix.Tests.P022
                 context.Response.Close();
             });
 
-            using var client = new OAuthPkceClient(new Uri($"http://127.0.0.1:{FreePort()}/callback/"));
+            using var client = new OAuthPkceClient(new Uri($"http://127.0.0.1:{P056.TcpListenerRecordingTests.FreePort()}/callback/"));
             var expired = new OAuthAccessToken { ClientId = "client-1", TokenUri = tokenUri, RefreshToken = "refresh-1" };
 
             await Assert.ThrowsAsync<AuthorizationRefreshTokenException>(() => client.RefreshAccessTokenAsync(expired, CancellationToken.None));
@@ -122,15 +121,6 @@ namespace ZenteRix.Tests.P022
         {
             var hash = SHA256.HashData(Encoding.ASCII.GetBytes(verifier ?? ""));
             return Convert.ToBase64String(hash).TrimEnd('=').Replace('+', '-').Replace('/', '_');
-        }
-
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
     }
 }

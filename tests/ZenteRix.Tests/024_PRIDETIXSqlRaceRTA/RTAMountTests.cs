@@ -3,7 +3,6 @@ using System.Buffers.Binary;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Google.Protobuf;
@@ -71,7 +70,7 @@ namespace ZenteRix.Tests.P024
                 $"\"timeRange\":{{\"startTime\":{Start},\"endTime\":{Start + 10 * Interval}}},\"configBindings\":[{{\"identifier\":\"cfg-1\",\"channelOffset\":0}}]}}";
 
             var listener = new HttpListener();
-            listener.Prefixes.Add($"http://127.0.0.1:{FreePort()}/");
+            listener.Prefixes.Add($"http://127.0.0.1:{P056.TcpListenerRecordingTests.FreePort()}/");
             listener.Start();
             serving = Task.Run(async () =>
             {
@@ -140,15 +139,6 @@ namespace ZenteRix.Tests.P024
             body.Write(prefix);
             body.Write(headerBytes);
             body.Write(data.Packed.Span);
-        }
-
-        internal static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            var port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
     }
 }

@@ -3,8 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using PRIDETIX.SqlRace.Messaging;
 using PRIDETIX.SqlRace.Messaging.Interface;
@@ -20,7 +18,7 @@ namespace ZenteRix.Tests.P047
         public void ClientAndServerExchangeBatchAndRequestOver127001()
         {
             var processor = new Processor(MessageEntityType.HeartBeatMessage, MessageEntityType.SessionStatusRequest);
-            using var controller = new MessageChannelController(FreePort(), GetSerializer, MessageVersion.Version29);
+            using var controller = new MessageChannelController(P056.TcpListenerRecordingTests.FreePort(), GetSerializer, MessageVersion.Version29);
             var server = controller.StartServer(processor, BufferSize);
             var pushed = new BlockingCollection<MessageBase>();
             var client = controller.StartClient("127.0.0.1", pushed.Add, BufferSize, BufferSize);
@@ -59,7 +57,7 @@ namespace ZenteRix.Tests.P047
         public void ClientRefusesTypeTheServerDoesNotSupportAndServerSeesClose()
         {
             var processor = new Processor(MessageEntityType.HeartBeatMessage);
-            using var controller = new MessageChannelController(FreePort(), GetSerializer, MessageVersion.Version29);
+            using var controller = new MessageChannelController(P056.TcpListenerRecordingTests.FreePort(), GetSerializer, MessageVersion.Version29);
             var server = controller.StartServer(processor, BufferSize);
             var closed = new ManualResetEventSlim();
             server.ConnectionClosed += (s, e) => closed.Set();
@@ -72,14 +70,6 @@ namespace ZenteRix.Tests.P047
             Assert.Empty(server.GetConnectedClients());
         }
 
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
 
         private static IMessageSerializer GetSerializer(MessageEntityType type, MessageVersion version)
         {

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Loader;
 using Xunit;
@@ -20,7 +18,7 @@ namespace ZenteRix.Tests.P050
         [Fact]
         public void ServiceCall_WithNoHostListening_ThrowsConnectionFailed()
         {
-            var port = FreePort();
+            var port = P056.TcpListenerRecordingTests.FreePort();
             var configHome = Directory.CreateTempSubdirectory("p050-").FullName;
             try
             {
@@ -62,14 +60,6 @@ namespace ZenteRix.Tests.P050
             }
         }
 
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
 
         private sealed class ClientLoadContext : AssemblyLoadContext
         {

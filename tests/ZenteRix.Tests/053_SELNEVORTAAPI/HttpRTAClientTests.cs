@@ -2,7 +2,6 @@ using System;
 using System.Buffers.Binary;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -29,7 +28,7 @@ namespace ZenteRix.Tests.P053
             WriteChunk(body, ChunkData.Encode(first, new uint[] { 3 }, Compression.Brotli), 1000, 500, 1);
             WriteChunk(body, ChunkData.Encode(second, new uint[] { 3 }, Compression.None), 1000, -100, -1);
 
-            var port = FreePort();
+            var port = P056.TcpListenerRecordingTests.FreePort();
             using var listener = new HttpListener();
             listener.Prefixes.Add($"http://127.0.0.1:{port}/");
             listener.Start();
@@ -113,15 +112,6 @@ namespace ZenteRix.Tests.P053
             body.Write(prefix);
             body.Write(headerBytes);
             body.Write(data.Packed.Span);
-        }
-
-        private static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            var port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
         }
     }
 }

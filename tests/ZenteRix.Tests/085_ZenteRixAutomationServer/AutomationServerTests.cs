@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Reactive.Concurrency;
 using System.Text;
@@ -135,15 +134,6 @@ namespace ZenteRix.Tests.P085
             }
         }
 
-        private static int FreePort()
-        {
-            using (var listener = new TcpListener(IPAddress.Loopback, 0))
-            {
-                listener.Start();
-                return ((IPEndPoint)listener.LocalEndpoint).Port;
-            }
-        }
-
         [Fact]
         public void PortsAreTheProgramDefaultsWhenNoneIsConfigured()
         {
@@ -162,7 +152,7 @@ namespace ZenteRix.Tests.P085
             bootstrapper.Run(true);
             var resolver = bootstrapper.Container.Resolve<IComponentResolver>();
             var configurationService = resolver.Resolve<IConfigurationService>();
-            var port = FreePort();
+            var port = P056.TcpListenerRecordingTests.FreePort();
             configurationService.WriteValue(PlatformResources.ConfigurationGeneral, PlatformResources.ConfigurationSubCategoryAutomationService, PlatformResources.ConfigurationHttpPortNumber, port);
 
             var webBuilder = WebApplication.CreateBuilder();

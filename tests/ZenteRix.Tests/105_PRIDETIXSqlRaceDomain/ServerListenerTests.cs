@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using PRIDETIX.SqlRace.Domain;
 using PRIDETIX.SqlRace.Enumerators;
 using SELNEVO.ATLAS.Recording;
@@ -41,7 +40,7 @@ namespace ZenteRix.Tests.P105
                 created.Session.Flush();
             }
 
-            var port = FreePort();
+            var port = P056.TcpListenerRecordingTests.FreePort();
             var recorder = Guid.NewGuid();
             RecordersConfiguration.GetRecordersConfiguration().AddConfiguration(recorder, "SQLite", "served", "served", local, false);
             Core.ConfigureServer(true, new IPEndPoint(IPAddress.Loopback, port));
@@ -72,7 +71,7 @@ namespace ZenteRix.Tests.P105
         {
             var folder = Directory.CreateTempSubdirectory("p105-recorder-").FullName;
             var local = $"DbEngine=SQLite;Data Source={Path.Combine(folder, "recorded.ssndb")};Pooling=False";
-            var port = FreePort();
+            var port = P056.TcpListenerRecordingTests.FreePort();
             Assert.True(Recorders.Initialise("127.0.0.1", port, folder, "recorder.log", "config.log"));
             try
             {
@@ -97,15 +96,6 @@ namespace ZenteRix.Tests.P105
             pda.GoTo(Start);
             var values = pda.GetNextSamples(10);
             return values.Data.Take(values.SampleCount).ToArray();
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 }

@@ -64,7 +64,7 @@ namespace ZenteRix.Tests.ClientPlatform
         [Fact]
         public void ConnectionListsTheSessionsOfItsService()
         {
-            var port = RTAMountTests.FreePort();
+            var port = P056.TcpListenerRecordingTests.FreePort();
             var parent = Guid.NewGuid();
             var child = Guid.NewGuid();
             var sessions = "{\"sessions\":[" +
