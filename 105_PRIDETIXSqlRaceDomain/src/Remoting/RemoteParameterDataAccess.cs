@@ -230,7 +230,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
         public override TimeRange? GetTimeRange()
         {
             var response = (TimerangeRequestMessageResponse)SendAndReceive(new PdaTimerangeRequestMessage(Session.Key, ConnectionString, ParameterIdentifier, ChannelIds));
-            TimeRange? timeRange = response.TimeRange;
+            TimeRange? timeRange = response.TimeRange == default ? null : response.TimeRange;
             if (lastTimeRange.HasValue && !lastTimeRange.Equals(timeRange))
             {
                 dataChangedCounter++;

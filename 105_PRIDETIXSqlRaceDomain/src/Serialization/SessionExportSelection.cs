@@ -16,6 +16,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
 
         private readonly HashSet<string> parameters;
         private readonly HashSet<int> laps;
+        private List<TimeRange> lapRanges;
 
         public SessionExportSelection(IEnumerable<string> parameters, IEnumerable<int> laps, long? startTime, long? endTime,
             bool exportEvents, bool exportErrors, bool exportMarkers, bool exportSessionConstants, string sessionIdentifier)
@@ -82,28 +83,27 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
         }
 
         /// <summary>
-        /// Narrows the time range to the selected laps: from the first one's start to the last
-        /// one's end (the next lap's start, or the session's end).
+        /// Narrows the time range to the selected laps, one range each: from its start to the next
+        /// lap's start, the last lap open at its end.
         /// </summary>
         public SessionExportSelection ForSession(Session session)
         {
             var ordered = session.LapCollection.OrderBy(x => x.StartTime).ToList();
-            var selected = ordered.Select((lap, i) => new { lap, i, end = Math.Max(lap.StartTime, i + 1 < ordered.Count ? ordered[i + 1].StartTime : session.EndTime) })
-                .Where(x => laps != null && laps.Contains(x.i)).ToList();
-            if (selected.Count == 0)
+            var ranges = ordered.Select((lap, i) => new TimeRange(lap.StartTime, i + 1 < ordered.Count ? ordered[i + 1].StartTime : long.MaxValue))
+                .Where((x, i) => laps != null && laps.Contains(i)).ToList();
+            if (ranges.Count == 0)
             {
                 return this;
             }
 
-            var start = selected.Min(x => x.lap.StartTime);
-            var end = selected.Max(x => x.end);
-            return new SessionExportSelection(parameters, laps, StartTime > start ? StartTime : start, EndTime < end ? EndTime : end,
-                ExportEvents, ExportErrors, ExportMarkers, ExportSessionConstants, SessionIdentifier);
+            return new SessionExportSelection(parameters, laps, StartTime, EndTime,
+                ExportEvents, ExportErrors, ExportMarkers, ExportSessionConstants, SessionIdentifier) { lapRanges = ranges };
         }
 
         private bool Overlaps(long start, long end)
         {
-            return (!EndTime.HasValue || start <= EndTime.Value) && (!StartTime.HasValue || end >= StartTime.Value);
+            return (!EndTime.HasValue || start <= EndTime.Value) && (!StartTime.HasValue || end >= StartTime.Value)
+                && (lapRanges == null || lapRanges.Any(x => x.Overlaps(new TimeRange(start, end))));
         }
     }
 }

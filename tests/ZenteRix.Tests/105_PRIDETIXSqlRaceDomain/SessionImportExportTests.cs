@@ -120,9 +120,23 @@ namespace ZenteRix.Tests.P105
             Assert.Equal(Start + LapTime + 5 * Interval, Assert.Single(imported.Session.Events.GetEventData(0, long.MaxValue)).TimeStamp);
         }
 
+        // 031's Selected Laps mode with laps 1 and 3 ticked: lap 2's event and the marker between them stay out, lap 3 keeps its event.
+        [Fact]
+        public void AnExportOfLapsApartHoldsEachLapsOwnEventsOnly()
+        {
+            var key = Record(ConnectionString("source.ssndb"), withData: false, laps: 3);
+            using var export = manager.ExportSession(ConnectionString("source.ssndb"), key, null, null, new[] { 0, 2 }, true, true, true, true, false, null);
+            manager.ImportSession(ConnectionString("target.ssndb"), export, key);
+
+            using var imported = manager.Load(key, ConnectionString("target.ssndb"));
+            Assert.Equal(new short[] { 1, 3 }, imported.Session.LapCollection.Select(x => x.Number));
+            Assert.Equal(new[] { Start + 5 * Interval, Start + 2 * LapTime + 5 * Interval }, imported.Session.Events.GetEventData(0, long.MaxValue).Select(x => x.TimeStamp));
+            Assert.Empty(imported.Session.Markers);
+        }
+
         /// <summary>
         /// A session with vCar (and the virtual vTwice) and laps 10 s apart, each with an event 50 ms after
-        /// its start; with data, vCar's samples 0, 10, ... 90 are written behind the licence gate.
+        /// its start, and a marker half-way through the second lap; with data, vCar's samples 0, 10, ... 90 are written behind the licence gate.
         /// </summary>
         internal static SessionKey Record(string connection, bool withData, int laps = 1)
         {
@@ -153,6 +167,7 @@ namespace ZenteRix.Tests.P105
                     session.Events.AddEventData(5, "Chassis", Start + i * LapTime + 5 * Interval, new List<double>());
                 }
 
+                session.Markers.Add(new Marker(Start + LapTime * 3 / 2, "Mid lap"));
                 if (withData)
                 {
                     session.AddChannelData(1, Start, 10, Enumerable.Range(0, 10).SelectMany(i => BitConverter.GetBytes((short)(i * 10))).ToArray());
