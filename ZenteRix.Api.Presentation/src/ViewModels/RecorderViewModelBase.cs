@@ -39,8 +39,16 @@ namespace ZenteRix.Api.Presentation.ViewModels
                     RefreshRecorderDetails();
                 }
             }));
-            // Starting and stopping by hand follow the recorder's state; the commands are told on the UI thread.
+            // Starting and stopping by hand follow the recorder's state and its initialisation; the commands are told on the UI thread.
             Disposables.Add(signalBus.Subscribe<RecorderStateChanged>(signal =>
+            {
+                if (signal.Recorder == Recorder)
+                {
+                    UpdateManualStartRecordEnabled();
+                    UpdateManualStopRecordEnabled();
+                }
+            }, dispatcherSchedulerProvider.Dispatcher));
+            Disposables.Add(signalBus.Subscribe<RecorderInitialised>(signal =>
             {
                 if (signal.Recorder == Recorder)
                 {

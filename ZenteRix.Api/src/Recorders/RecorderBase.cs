@@ -169,14 +169,15 @@ namespace ZenteRix.Api.Recorders
 
         /// <summary>
         /// Ends the recording's live session for the program; an override stops its data source after the base. A
-        /// recorder that records automatically only (with no stop of its own) is forced to stop.
+        /// recorder that records automatically only (with no stop of its own) is forced to stop while busy (recording, or
+        /// waiting for a source).
         /// </summary>
         public virtual void StopRecording()
         {
             liveSessionSubscription?.Dispose();
             liveSessionSubscription = null;
             logger.Trace($"Recorder '{Name}': stop recording");
-            if (IsRecording && !ManualRecordAvailable)
+            if (IsBusy() && !ManualRecordAvailable)
             {
                 ForceStopRecorder();
             }

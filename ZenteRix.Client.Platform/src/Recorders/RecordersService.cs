@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net.NetworkInformation;
 using System.Threading;
 using Autofac;
 using ZenteRix.Api.Configuration;
@@ -18,13 +19,14 @@ namespace ZenteRix.Client.Platform.Recorders
     /// <see cref="IRecordersService"/>: the recorder types the plug-ins register (one controller each, a type
     /// registered once) and their recorders, which join the controller of their type when a
     /// <see cref="RecorderAdded"/> signal announces them and leave it on <see cref="RecorderRemoved"/>, which a recorder
-    /// list's <see cref="RemoveRecorder"/> is announced as.
+    /// list's <see cref="RemoveRecorder"/> is announced as; a removed recorder is disposed, which stops it.
     /// While a recorder records, the free space of the disk its session store (a file data source) lies on is checked
     /// every polling period (seconds); below the threshold (MB) the recorder sends <see cref="RecorderLowDiskSpace"/> once,
     /// offering to stop its recording, and again only after the space was back or the recording restarted.
     /// The recorders kept at the service's persistence level are saved in the settings when the program shuts down
     /// (Recorders / LocalRecorders, one Recorder instance each, named by its identity, holding its type's identifier
     /// and its settings) and made again, initialised and set, once the program has started.
+    /// While the service lives, a change of the machine's network availability is sent as <see cref="NetworkAvailabilityChanged"/>.
     /// </summary>
     public sealed class RecordersService : IRecordersService, IDisposable
     {
@@ -62,6 +64,7 @@ namespace ZenteRix.Client.Platform.Recorders
             stateSubscription = signalBus.Subscribe<RecorderStateChanged>(OnRecorderStateChanged);
             initialisedSubscription = signalBus.Subscribe<SystemInitialised>(_ => RestoreRecorders());
             shutdownSubscription = signalBus.Subscribe<SystemShutdown>(_ => SaveRecorders());
+            NetworkChange.NetworkAvailabilityChanged += OnNetworkAvailabilityChanged;
         }
 
         public IEnumerable<IRecorderTypeController> RecorderTypeControllers
@@ -117,6 +120,7 @@ namespace ZenteRix.Client.Platform.Recorders
 
         public void Dispose()
         {
+            NetworkChange.NetworkAvailabilityChanged -= OnNetworkAvailabilityChanged;
             addedSubscription.Dispose();
             removedSubscription.Dispose();
             removeSubscription.Dispose();
@@ -233,6 +237,13 @@ namespace ZenteRix.Client.Platform.Recorders
             {
                 typeController.Remove(signal.Recorder);
             }
+
+            (signal.Recorder as IDisposable)?.Dispose();
+        }
+
+        private void OnNetworkAvailabilityChanged(object sender, NetworkAvailabilityEventArgs e)
+        {
+            signalBus.Send(new NetworkAvailabilityChanged(e.IsAvailable));
         }
 
         /// <summary>

@@ -183,6 +183,32 @@ namespace ZenteRix.Tests.ClientPlatform
         }
 
         /// <summary>
+        /// A listening TCP listener recorder removed from the list (the two signals 046's item sends) stops at once: its port
+        /// no longer accepts a source.
+        /// </summary>
+        [Fact]
+        public void ARemovedListeningRecorderIsDisposedAtOnceAndStopsListening()
+        {
+            using var container = BuildContainer(Path.Combine(Directory.CreateTempSubdirectory("recs-").FullName, "user.config"));
+            var recordersService = container.Resolve<IRecordersService>();
+            var signalBus = container.Resolve<ISignalBus>();
+            recordersService.Register<TCPListenerRecorder>(TCPListenerRecorder.UniqueId, "TCP");
+            var recorder = (TCPListenerRecorder)recordersService.CreateRecorder(TCPListenerRecorder.UniqueId);
+            var port = P056.TcpListenerRecordingTests.FreePort();
+            recorder.SetSettings(new Dictionary<string, string> { ["IPAddress"] = "127.0.0.1", ["Port"] = port.ToString(), ["AutoRecordEnabled"] = "true" });
+            recordersService.RecorderTypeControllers.Single().Add(recorder);
+            Assert.Equal(RecorderState.Idle, recorder.RecorderState);
+
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            signalBus.Send(new RemoveRecorder(recorder));
+            signalBus.Send(new RemoveRecorderFromWorkbook(recorder.InstanceIdentifier));
+
+            Assert.True(recorder.IsDisposed && clock.Elapsed < TimeSpan.FromSeconds(10));
+            using var source = new System.Net.Sockets.TcpClient();
+            Assert.ThrowsAny<System.Net.Sockets.SocketException>(() => source.Connect(System.Net.IPAddress.Loopback, port));
+        }
+
+        /// <summary>
         /// The recorders service and the recorder editor service over the settings file given, with what the recorders of
         /// 056 and their editors take from the container (and what the caller registers).
         /// </summary>
