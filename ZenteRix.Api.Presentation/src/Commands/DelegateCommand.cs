@@ -5,6 +5,7 @@ namespace ZenteRix.Api.Presentation.Commands
 {
     /// <summary>
     /// A command that runs an action; it can execute when no condition is given or the condition holds.
+    /// CanExecuteChanged follows WPF's requery as well as <see cref="RaiseCanExecuteChanged"/>.
     /// </summary>
     public class DelegateCommand : ICommand
     {
@@ -17,7 +18,13 @@ namespace ZenteRix.Api.Presentation.Commands
             this.canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        private EventHandler canExecuteChanged;
+
+        public event EventHandler CanExecuteChanged
+        {
+            add { canExecuteChanged += value; CommandManager.RequerySuggested += value; }
+            remove { canExecuteChanged -= value; CommandManager.RequerySuggested -= value; }
+        }
 
         public bool CanExecute(object parameter)
         {
@@ -31,7 +38,7 @@ namespace ZenteRix.Api.Presentation.Commands
 
         public void RaiseCanExecuteChanged()
         {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            canExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -6,6 +6,7 @@ namespace ZenteRix.Api.Presentation.Commands
     /// <summary>
     /// A command that runs an action on its parameter (a parameter of another type is passed as the default
     /// of <typeparamref name="T"/>); it can execute when no condition is given or the condition holds.
+    /// CanExecuteChanged follows WPF's requery as well as <see cref="RaiseCanExecuteChanged"/>.
     /// </summary>
     public class DelegateCommand<T> : IDelegateCommand<T>
     {
@@ -18,7 +19,13 @@ namespace ZenteRix.Api.Presentation.Commands
             this.canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged;
+        private EventHandler canExecuteChanged;
+
+        public event EventHandler CanExecuteChanged
+        {
+            add { canExecuteChanged += value; CommandManager.RequerySuggested += value; }
+            remove { canExecuteChanged -= value; CommandManager.RequerySuggested -= value; }
+        }
 
         public bool CanExecute(object parameter)
         {
@@ -32,7 +39,7 @@ namespace ZenteRix.Api.Presentation.Commands
 
         public void RaiseCanExecuteChanged()
         {
-            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            canExecuteChanged?.Invoke(this, EventArgs.Empty);
         }
 
         private static T Cast(object parameter)

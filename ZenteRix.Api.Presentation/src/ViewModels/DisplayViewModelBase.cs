@@ -144,6 +144,18 @@ namespace ZenteRix.Api.Presentation.ViewModels
             }
         }
 
+        /// <summary>
+        /// A display that becomes active (its window was activated) is the active display.
+        /// </summary>
+        protected override void OnIsActiveChanged()
+        {
+            base.OnIsActiveChanged();
+            if (IsActive)
+            {
+                ActiveDisplayManager?.SetActiveDisplay(this);
+            }
+        }
+
         public override bool SelectedIsDescendant(string identity)
         {
             return nestedDisplays.Any(d => d.ScopeIdentity?.Identity == identity || d.SelectedIsDescendant(identity));

@@ -7,14 +7,19 @@ namespace Microsoft.Xaml.Behaviors
 {
     public abstract class TriggerBase : Animatable, IAttachedObject
     {
+        // A dependency property, so that the actions take the trigger as their inheritance context and their bindings
+        // (the element's DataContext, ElementName) resolve.
+        private static readonly DependencyPropertyKey ActionsPropertyKey =
+            DependencyProperty.RegisterReadOnly(nameof(Actions), typeof(TriggerActionCollection), typeof(TriggerBase), null);
+
         private DependencyObject associatedObject;
 
         protected TriggerBase()
         {
-            Actions = new TriggerActionCollection();
+            SetValue(ActionsPropertyKey, new TriggerActionCollection());
         }
 
-        public TriggerActionCollection Actions { get; }
+        public TriggerActionCollection Actions => (TriggerActionCollection)GetValue(ActionsPropertyKey.DependencyProperty);
 
         DependencyObject IAttachedObject.AssociatedObject => associatedObject;
 

@@ -28,8 +28,11 @@ namespace ZenteRix.Plugins.WaveformDisplay.Views.Converters
                 return new LegendCell(parameterSet, name);
             }
 
+            // The parameter's property is named by the header (StdDev spelt in full), as the legend's copy reads it.
+            var property = column.Header == Resources.LegendValueColumnHeader ? nameof(ParameterViewModel.StringValue)
+                : column.Header.Replace("StdDev", "StandardDeviation");
             return column.Index < parameterSet.Parameters.Count
-                ? new LegendCell(parameterSet.Parameters[column.Index], column.PropertyChangedEventArgs.PropertyName)
+                ? new LegendCell(parameterSet.Parameters[column.Index], property)
                 : null;
         }
     }

@@ -1,5 +1,6 @@
 // Stand-in for ActiproSoftware.Windows.Controls.Docking.DockingWindow (Actipro WPF controls): a window of a dock site, shown as a tab of a container, which can be floated, attached, closed and reopened.
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -18,6 +19,7 @@ namespace ActiproSoftware.Windows.Controls.Docking
         public static readonly DependencyProperty DescriptionProperty = DependencyProperty.Register(nameof(Description), typeof(string), typeof(DockingWindow), new PropertyMetadata(null));
         public static readonly DependencyProperty SerializationIdProperty = DependencyProperty.Register(nameof(SerializationId), typeof(string), typeof(DockingWindow), new PropertyMetadata(null));
         public static readonly DependencyProperty IsOpenProperty = DependencyProperty.Register(nameof(IsOpen), typeof(bool), typeof(DockingWindow), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, HandleIsOpenChanged));
+        public static readonly DependencyProperty IsActiveProperty = DependencyProperty.Register(nameof(IsActive), typeof(bool), typeof(DockingWindow), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, HandleIsActiveChanged));
         public static readonly DependencyProperty CanAttachProperty = DependencyProperty.Register(nameof(CanAttach), typeof(bool), typeof(DockingWindow), new PropertyMetadata(true));
         public static readonly DependencyProperty CanCloseProperty = DependencyProperty.Register(nameof(CanClose), typeof(bool), typeof(DockingWindow), new PropertyMetadata(true));
         public static readonly DependencyProperty CanFloatProperty = DependencyProperty.Register(nameof(CanFloat), typeof(bool), typeof(DockingWindow), new PropertyMetadata(true));
@@ -58,6 +60,16 @@ namespace ActiproSoftware.Windows.Controls.Docking
         {
             get { return (bool)GetValue(IsOpenProperty); }
             set { SetValue(IsOpenProperty, value); }
+        }
+
+        /// <summary>
+        /// True for the window of its dock site that was activated last; activating another window of the site
+        /// (or setting its IsActive) clears it.
+        /// </summary>
+        public bool IsActive
+        {
+            get { return (bool)GetValue(IsActiveProperty); }
+            set { SetValue(IsActiveProperty, value); }
         }
 
         public bool CanAttach
@@ -275,6 +287,22 @@ namespace ActiproSoftware.Windows.Controls.Docking
             }
         }
 
+        private static void HandleIsActiveChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
+        {
+            if ((bool)e.NewValue)
+            {
+                ((DockingWindow)sender).DeactivateOtherWindows();
+            }
+        }
+
+        private void DeactivateOtherWindows()
+        {
+            foreach (var window in DockSite?.ToolWindows.Concat<DockingWindow>(DockSite.DocumentWindows).Where(w => w != this) ?? Enumerable.Empty<DockingWindow>())
+            {
+                window.SetCurrentValue(IsActiveProperty, false);
+            }
+        }
+
         /// <summary>
         /// Opens the window if needed and makes it the selected and last active one, leaving the
         /// keyboard focus where it is.
@@ -293,6 +321,8 @@ namespace ActiproSoftware.Windows.Controls.Docking
         private void MarkActive()
         {
             LastActiveDateTime = DateTime.Now;
+            DeactivateOtherWindows();
+            SetCurrentValue(IsActiveProperty, true);
             if (this is DocumentWindow && IsOpen)
             {
                 DockSite?.SetPrimaryDocument(this);

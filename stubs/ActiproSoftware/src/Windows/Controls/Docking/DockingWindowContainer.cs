@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace ActiproSoftware.Windows.Controls.Docking
 {
@@ -38,6 +39,15 @@ namespace ActiproSoftware.Windows.Controls.Docking
         /// Whether a window of this kind may be put in this container.
         /// </summary>
         internal abstract bool CanHold(DockingWindow window);
+
+        /// <summary>
+        /// A click on a tab, or in the selected window's content, activates that window.
+        /// </summary>
+        protected override void OnPreviewMouseDown(MouseButtonEventArgs e)
+        {
+            base.OnPreviewMouseDown(e);
+            (ContainerFromElement((DependencyObject)e.OriginalSource) as DockingWindow ?? SelectedWindow)?.Select();
+        }
 
         protected override void OnDragOver(DragEventArgs e)
         {
