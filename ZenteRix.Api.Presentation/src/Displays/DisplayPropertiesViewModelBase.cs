@@ -18,7 +18,7 @@ namespace ZenteRix.Api.Presentation.Displays
     /// Base of the display properties view models: the edited display, and changes handed to it only while
     /// it is the selected display.
     /// </summary>
-    public abstract class DisplayPropertiesViewModelBase : DisposableBindableBase, IDisplayPropertiesViewModel
+    public abstract class DisplayPropertiesViewModelBase : DisposableBindableBase, IDisplayPropertiesViewModel, IDynamicPropertyStateProvider
     {
         private IDisplayViewModel displayViewModel;
         private AtlasColor defaultBackgroundColor;
@@ -117,6 +117,22 @@ namespace ZenteRix.Api.Presentation.Displays
             }
 
             return propertyType == typeof(bool) ? new[] { false, true } : null;
+        }
+
+        /// <summary>
+        /// Whether the property shows in the grid: by default each browsable property.
+        /// </summary>
+        public virtual bool GetPropertyVisible(string propertyName)
+        {
+            return System.ComponentModel.TypeDescriptor.GetProperties(this)[propertyName]?.IsBrowsable == true;
+        }
+
+        /// <summary>
+        /// The text conversions of the properties' values: a display's own properties have none.
+        /// </summary>
+        public virtual IEnumerable GetPropertyTextConversions()
+        {
+            return new object[0];
         }
 
         protected virtual void Reset()

@@ -1,4 +1,4 @@
-// Stand-in for Actipro's SyntaxEditor: scrolls an editor view (the stand-in draws no text, so it brings the editor into view).
+// Stand-in for Actipro's SyntaxEditor: scrolls an editor view (it brings the editor into view).
 using ActiproSoftware.Windows.Controls.SyntaxEditor.Primitives;
 
 namespace ActiproSoftware.Windows.Controls.SyntaxEditor

@@ -1,7 +1,8 @@
-// Stand-in for Actipro's SyntaxEditor control: a WPF control holding its document, caret and view, handing text and selection changes to the language's services and formatting through the language's formatter. It draws no text.
+// Stand-in for Actipro's SyntaxEditor control: a WPF control holding its document, caret and view, handing text and selection changes to the language's services and formatting through the language's formatter. Its template is a plain text box showing the document's text (no colouring); typing into it changes the document.
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using ActiproSoftware.Text;
 using ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt.Implementation;
@@ -18,12 +19,23 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
         private EditorDocument document;
 
+        private TextBox textBox;
+
+        private bool syncingTextBox;
+
         public SyntaxEditor()
         {
             ActiveView = new EditorView(this);
             Caret = new Caret(this);
             IntelliPrompt = new IntelliPromptManager();
             Document = new EditorDocument();
+            var text = new FrameworkElementFactory(typeof(TextBox), "PART_TextBox");
+            text.SetValue(TextBoxBase.AcceptsReturnProperty, true);
+            text.SetValue(TextBoxBase.AcceptsTabProperty, true);
+            text.SetValue(TextBoxBase.HorizontalScrollBarVisibilityProperty, ScrollBarVisibility.Auto);
+            text.SetValue(TextBoxBase.VerticalScrollBarVisibilityProperty, ScrollBarVisibility.Auto);
+            text.SetValue(Control.FontFamilyProperty, new System.Windows.Media.FontFamily("Consolas"));
+            Template = new ControlTemplate(typeof(SyntaxEditor)) { VisualTree = text };
             CommandBindings.Add(new CommandBinding(EditorCommands.FormatDocument, (s, e) => Format(0, Document.CurrentSnapshot.Length)));
             CommandBindings.Add(new CommandBinding(EditorCommands.FormatSelection, (s, e) => Format(System.Math.Min(ActiveView.Selection.StartOffset, ActiveView.Selection.EndOffset), System.Math.Max(ActiveView.Selection.StartOffset, ActiveView.Selection.EndOffset))));
         }
@@ -68,6 +80,24 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
         public IntelliPromptManager IntelliPrompt { get; }
 
+        public override void OnApplyTemplate()
+        {
+            base.OnApplyTemplate();
+            if (textBox != null)
+            {
+                textBox.TextChanged -= HandleTextBoxTextChanged;
+                textBox.SelectionChanged -= HandleTextBoxSelectionChanged;
+            }
+            textBox = GetTemplateChild("PART_TextBox") as TextBox;
+            if (textBox == null)
+                return;
+            textBox.Text = Document.CurrentSnapshot.Text;
+            // The box, which takes the right click, shows the editor's menu, its clipboard items acting on the box.
+            textBox.ContextMenu = ContextMenu ?? CreateDefaultContextMenu();
+            textBox.TextChanged += HandleTextBoxTextChanged;
+            textBox.SelectionChanged += HandleTextBoxSelectionChanged;
+        }
+
         protected override void OnContextMenuOpening(ContextMenuEventArgs e)
         {
             if (ContextMenu == null)
@@ -78,9 +108,9 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
         protected virtual ContextMenu CreateDefaultContextMenu()
         {
             var menu = new ContextMenu();
-            menu.Items.Add(new MenuItem { Command = ApplicationCommands.Cut, CommandTarget = this });
-            menu.Items.Add(new MenuItem { Command = ApplicationCommands.Copy, CommandTarget = this });
-            menu.Items.Add(new MenuItem { Command = ApplicationCommands.Paste, CommandTarget = this });
+            menu.Items.Add(new MenuItem { Command = ApplicationCommands.Cut, CommandTarget = (IInputElement)textBox ?? this });
+            menu.Items.Add(new MenuItem { Command = ApplicationCommands.Copy, CommandTarget = (IInputElement)textBox ?? this });
+            menu.Items.Add(new MenuItem { Command = ApplicationCommands.Paste, CommandTarget = (IInputElement)textBox ?? this });
             return menu;
         }
 
@@ -91,6 +121,8 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
             offset = System.Math.Max(0, System.Math.Min(offset, Document.CurrentSnapshot.Length));
             selection.StartOffset = offset;
             selection.EndOffset = offset;
+            if (textBox != null && !syncingTextBox)
+                textBox.CaretIndex = offset;
             if (old == offset)
                 return;
             var args = new EditorViewSelectionEventArgs(old, offset);
@@ -112,15 +144,43 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
         private void HandleDocumentTextChanged(object sender, TextSnapshotChangedEventArgs e)
         {
             var args = new EditorSnapshotChangedEventArgs(e);
-            // Text typed at the caret leaves the caret after it; any other change keeps the caret within the text.
+            // Text typed into the text box leaves the caret where the box has it; text typed at the caret leaves the caret after it; any other change keeps the caret within the text.
             var range = e.ChangedSnapshotRange;
-            int caret = e.TypedText != null ? range.EndOffset : System.Math.Min(Caret.Offset, e.NewSnapshot.Length);
+            int caret = textBox != null && textBox.Text == e.NewSnapshot.Text ? textBox.CaretIndex : e.TypedText != null ? range.EndOffset : System.Math.Min(Caret.Offset, e.NewSnapshot.Length);
             ActiveView.Selection.StartOffset = caret;
             ActiveView.Selection.EndOffset = caret;
+            if (textBox != null && textBox.Text != e.NewSnapshot.Text)
+            {
+                syncingTextBox = true;
+                textBox.Text = e.NewSnapshot.Text;
+                textBox.CaretIndex = caret;
+                syncingTextBox = false;
+            }
             DocumentTextChanged?.Invoke(this, args);
             // The services run last: a change they make in turn (a re-indent) is announced after this one.
             foreach (var sink in Services<IEditorDocumentTextChangeEventSink>())
                 sink.NotifyDocumentTextChanged(this, args);
+        }
+
+        /// <summary>One insertion into the box is typing (the language's services see the typed text); any other edit (a deletion, a replaced selection) is a plain edit.</summary>
+        private void HandleTextBoxTextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (textBox.Text == Document.CurrentSnapshot.Text)
+                return;
+            var change = e.Changes.Count == 1 ? e.Changes.First() : null;
+            string typed = change != null && change.RemovedLength == 0 && change.AddedLength > 0 ? textBox.Text.Substring(change.Offset, change.AddedLength) : null;
+            Document.ApplyText(textBox.Text, typed != null ? TextChangeTypes.Typing : null, typed);
+        }
+
+        /// <summary>The box's selection is the view's selection; its end is the caret.</summary>
+        private void HandleTextBoxSelectionChanged(object sender, RoutedEventArgs e)
+        {
+            if (syncingTextBox || textBox.Text != Document.CurrentSnapshot.Text)
+                return;
+            syncingTextBox = true;
+            MoveCaret(textBox.SelectionStart + textBox.SelectionLength);
+            ActiveView.Selection.StartOffset = textBox.SelectionStart;
+            syncingTextBox = false;
         }
 
         private void HandleDocumentIsModifiedChanged(object sender, System.EventArgs e)
