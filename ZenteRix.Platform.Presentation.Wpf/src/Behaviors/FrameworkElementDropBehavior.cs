@@ -13,10 +13,22 @@ namespace ZenteRix.Platform.Presentation.Wpf.Behaviors
     /// </summary>
     public abstract class FrameworkElementDropBehavior : Behavior<FrameworkElement>
     {
+        public static readonly DependencyProperty DataTypesProperty =
+            DependencyProperty.Register(nameof(DataTypes), typeof(IList<Type>), typeof(FrameworkElementDropBehavior), new PropertyMetadata(null));
+
+        protected FrameworkElementDropBehavior()
+        {
+            DataTypes = new List<Type>();
+        }
+
         /// <summary>
-        /// The data types the element takes.
+        /// The data types the element takes (bound to the drop target's DataTypes, or listed in XAML).
         /// </summary>
-        public List<Type> DataTypes { get; set; } = new List<Type>();
+        public IList<Type> DataTypes
+        {
+            get => (IList<Type>)GetValue(DataTypesProperty);
+            set => SetValue(DataTypesProperty, value);
+        }
 
         protected override void OnAttached()
         {

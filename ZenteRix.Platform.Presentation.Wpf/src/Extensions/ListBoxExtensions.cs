@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Media;
 
 namespace ZenteRix.Platform.Presentation.Wpf.Extensions
 {
@@ -10,22 +9,13 @@ namespace ZenteRix.Platform.Presentation.Wpf.Extensions
     public static class ListBoxExtensions
     {
         /// <summary>
-        /// The item under the position (relative to the list box); null when the position is on no item.
+        /// The list box's own item under the position (relative to the list box), also over a list nested in it; null when
+        /// the position is on no item.
         /// </summary>
         public static ListBoxItem ListBoxItemAtPoint(this ListBox listBox, Point point)
         {
             var hit = listBox.InputHitTest(point) as DependencyObject;
-            while (hit != null && hit != listBox)
-            {
-                if (hit is ListBoxItem item)
-                {
-                    return item;
-                }
-
-                hit = hit is Visual || hit is System.Windows.Media.Media3D.Visual3D ? VisualTreeHelper.GetParent(hit) : LogicalTreeHelper.GetParent(hit);
-            }
-
-            return null;
+            return hit == null ? null : ItemsControl.ContainerFromElement(listBox, hit) as ListBoxItem;
         }
 
         /// <summary>
