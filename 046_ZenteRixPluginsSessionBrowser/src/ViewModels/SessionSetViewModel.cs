@@ -41,7 +41,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
     /// View model for one session set. It mirrors the container controller's composite sessions and
     /// recorder lines as Children, and keeps them current from load, unload and recorder signals.
     /// </summary>
-    internal sealed class SessionSetViewModel : DisposableBindableBase, ISessionSetViewModel
+    internal sealed class SessionSetViewModel : DisposableBindableBase, ISessionSetViewModel, ISetDroppable
     {
         private readonly IDialogProvider dialogProvider;
         private readonly IDispatcherSchedulerProvider dispatcherSchedulerProvider;

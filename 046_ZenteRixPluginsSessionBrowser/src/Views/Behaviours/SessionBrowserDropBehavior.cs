@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows;
+using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using ActiproSoftware.Windows.Controls.Grids;
@@ -19,6 +20,8 @@ namespace ZenteRix.Plugins.SessionBrowser.Views.Behaviours;
 [ExcludeFromCodeCoverage]
 internal sealed class SessionBrowserDropBehavior : FrameworkElementDropBehavior
 {
+    private SessionBrowserAdorner? insertionPoint;
+
     protected override void OnAssociatedObjectDragEnter(object sender, DragEventArgs e)
     {
         //intentionally set to nothing to allow base to set effects to none
@@ -27,6 +30,7 @@ internal sealed class SessionBrowserDropBehavior : FrameworkElementDropBehavior
     protected override void OnAssociatedObjectDragLeave(object sender, DragEventArgs e)
     {
         base.OnAssociatedObjectDragLeave(sender, e);
+        ShowInsertionPoint(null);
         e.Handled = true;
     }
 
@@ -45,6 +49,23 @@ internal sealed class SessionBrowserDropBehavior : FrameworkElementDropBehavior
 
             e.Effects = appropriateDragType ? DragDropEffects.All : DragDropEffects.None;
         }
+
+        ShowInsertionPoint(e.Effects == DragDropEffects.None || e.OriginalSource is not Visual source ? null : FindVisualParent<TreeListViewItem>(source));
+    }
+
+    /// <summary>
+    /// Marks the row the drop goes to (each row keeps its own adorner, hidden while the drag is elsewhere).
+    /// </summary>
+    private void ShowInsertionPoint(TreeListViewItem? row)
+    {
+        if (!ReferenceEquals(insertionPoint?.AdornedElement, row))
+        {
+            insertionPoint?.Remove();
+            var layer = row is null ? null : AdornerLayer.GetAdornerLayer(row);
+            insertionPoint = layer is null ? null : layer.GetAdorners(row)?.OfType<SessionBrowserAdorner>().FirstOrDefault() ?? new SessionBrowserAdorner(row!);
+        }
+
+        insertionPoint?.Update();
     }
 
     private static T? FindVisualParent<T>(DependencyObject child) where T : DependencyObject
@@ -72,6 +93,7 @@ internal sealed class SessionBrowserDropBehavior : FrameworkElementDropBehavior
 
     protected override void OnAssociatedObjectPreviewDrop(object sender, DragEventArgs e)
     {
+        ShowInsertionPoint(null);
         // The effect must be set before the base drop runs, which may read it.
         e.Effects = (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control
         ? DragDropEffects.Copy
