@@ -48,8 +48,9 @@ namespace ZenteRix.Plugins.TCPListenerRecorder.Recorder
             SubscribeToSignals();
 
             // WaitForConnection is async void, so the task completes at its first await and the
-            // Wait during disposal does not wait for the loop to end.
-            listenerTask = Task.Run(WaitForConnection, cts.Token);
+            // Wait during disposal does not wait for the loop to end. The loop alone watches the token, so a
+            // server disposed before the task starts is not a cancelled task that the Wait throws on.
+            listenerTask = Task.Run(WaitForConnection);
         }
 
         public event EventHandler ClientDisconnected;
