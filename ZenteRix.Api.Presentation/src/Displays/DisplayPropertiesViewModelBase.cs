@@ -87,7 +87,7 @@ namespace ZenteRix.Api.Presentation.Displays
         /// </summary>
         public virtual bool GetPropertyCanMakeGlobal(string propertyName)
         {
-            return GetType().GetProperty(propertyName)?.CanWrite == true;
+            return DynamicPropertyStates.CanMakeGlobal(this, propertyName);
         }
 
         /// <summary>
@@ -96,8 +96,7 @@ namespace ZenteRix.Api.Presentation.Displays
         /// </summary>
         public virtual bool GetPropertyHasStandardValues(string propertyName)
         {
-            var propertyType = GetType().GetProperty(propertyName)?.PropertyType;
-            return propertyType != null && (propertyType.IsEnum || propertyType == typeof(bool));
+            return DynamicPropertyStates.HasStandardValues(this, propertyName);
         }
 
         /// <summary>
@@ -105,18 +104,7 @@ namespace ZenteRix.Api.Presentation.Displays
         /// </summary>
         public virtual IEnumerable GetPropertyStandardValues(string propertyName)
         {
-            var propertyType = GetType().GetProperty(propertyName)?.PropertyType;
-            if (propertyType == null)
-            {
-                return null;
-            }
-
-            if (propertyType.IsEnum)
-            {
-                return Enum.GetValues(propertyType);
-            }
-
-            return propertyType == typeof(bool) ? new[] { false, true } : null;
+            return DynamicPropertyStates.StandardValues(this, propertyName);
         }
 
         /// <summary>
@@ -124,7 +112,7 @@ namespace ZenteRix.Api.Presentation.Displays
         /// </summary>
         public virtual bool GetPropertyVisible(string propertyName)
         {
-            return System.ComponentModel.TypeDescriptor.GetProperties(this)[propertyName]?.IsBrowsable == true;
+            return DynamicPropertyStates.Visible(this, propertyName);
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.ComponentModel;
 using ZenteRix.Api;
 using ZenteRix.Api.Core.Presentation;
@@ -13,7 +14,7 @@ namespace ZenteRix.Platform.Presentation.Wpf.ParameterProperties
     /// Base of the parameter properties view models: the parameter whose properties are edited, and the
     /// updates that a function parameter's changes make to its function's definition.
     /// </summary>
-    public abstract class SelectedParameterPropertiesViewModel : DisposableBindableBase, ISelectedParameterPropertiesViewModel
+    public abstract class SelectedParameterPropertiesViewModel : DisposableBindableBase, ISelectedParameterPropertiesViewModel, IDynamicPropertyStateProvider
     {
         private readonly IFunctionService functionService;
 
@@ -33,6 +34,19 @@ namespace ZenteRix.Platform.Presentation.Wpf.ParameterProperties
         {
             return !ParameterController.IsAvailable;
         }
+
+        public virtual bool GetPropertyCanMakeGlobal(string propertyName) => DynamicPropertyStates.CanMakeGlobal(this, propertyName);
+
+        public virtual bool GetPropertyHasStandardValues(string propertyName) => DynamicPropertyStates.HasStandardValues(this, propertyName);
+
+        public virtual IEnumerable GetPropertyStandardValues(string propertyName) => DynamicPropertyStates.StandardValues(this, propertyName);
+
+        public virtual bool GetPropertyVisible(string propertyName) => DynamicPropertyStates.Visible(this, propertyName);
+
+        /// <summary>
+        /// The text conversions of the properties' values: a parameter's properties have none of their own.
+        /// </summary>
+        public virtual IEnumerable GetPropertyTextConversions() => new object[0];
 
         /// <summary>
         /// Puts the properties back to the values they had when the view model was made; the base tells bindings to read
