@@ -1,8 +1,7 @@
-// Stand-in for Actipro's SyntaxEditor control: a WPF control holding its document, caret and view, handing text and selection changes to the language's services and formatting through the language's formatter. Its template is a plain text box showing the document's text (no colouring); typing into it changes the document.
+// Stand-in for Actipro's SyntaxEditor control: a WPF control holding its document, caret and view, handing text and selection changes to the language's services and formatting through the language's formatter. Its template holds its view (EditorView), a plain text box showing the document's text (no colouring); typing into it changes the document.
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using ActiproSoftware.Text;
 using ActiproSoftware.Windows.Controls.SyntaxEditor.IntelliPrompt.Implementation;
@@ -25,17 +24,11 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
 
         public SyntaxEditor()
         {
-            ActiveView = new EditorView(this);
+            ActiveView = new EditorView(this) { AcceptsReturn = true, AcceptsTab = true, HorizontalScrollBarVisibility = ScrollBarVisibility.Auto, VerticalScrollBarVisibility = ScrollBarVisibility.Auto, FontFamily = new System.Windows.Media.FontFamily("Consolas") };
             Caret = new Caret(this);
             IntelliPrompt = new IntelliPromptManager();
             Document = new EditorDocument();
-            var text = new FrameworkElementFactory(typeof(TextBox), "PART_TextBox");
-            text.SetValue(TextBoxBase.AcceptsReturnProperty, true);
-            text.SetValue(TextBoxBase.AcceptsTabProperty, true);
-            text.SetValue(TextBoxBase.HorizontalScrollBarVisibilityProperty, ScrollBarVisibility.Auto);
-            text.SetValue(TextBoxBase.VerticalScrollBarVisibilityProperty, ScrollBarVisibility.Auto);
-            text.SetValue(Control.FontFamilyProperty, new System.Windows.Media.FontFamily("Consolas"));
-            Template = new ControlTemplate(typeof(SyntaxEditor)) { VisualTree = text };
+            Template = new ControlTemplate(typeof(SyntaxEditor)) { VisualTree = new FrameworkElementFactory(typeof(Border), "PART_View") };
             CommandBindings.Add(new CommandBinding(EditorCommands.FormatDocument, (s, e) => Format(0, Document.CurrentSnapshot.Length)));
             CommandBindings.Add(new CommandBinding(EditorCommands.FormatSelection, (s, e) => Format(System.Math.Min(ActiveView.Selection.StartOffset, ActiveView.Selection.EndOffset), System.Math.Max(ActiveView.Selection.StartOffset, ActiveView.Selection.EndOffset))));
         }
@@ -87,10 +80,14 @@ namespace ActiproSoftware.Windows.Controls.SyntaxEditor
             {
                 textBox.TextChanged -= HandleTextBoxTextChanged;
                 textBox.SelectionChanged -= HandleTextBoxSelectionChanged;
+                ((Border)textBox.Parent).Child = null;
             }
-            textBox = GetTemplateChild("PART_TextBox") as TextBox;
+            // The view, the box that shows and takes the text, is put in the template: keys typed come from it.
+            var view = GetTemplateChild("PART_View") as Border;
+            textBox = view != null ? (EditorView)ActiveView : null;
             if (textBox == null)
                 return;
+            view.Child = textBox;
             textBox.Text = Document.CurrentSnapshot.Text;
             // The box, which takes the right click, shows the editor's menu, its clipboard items acting on the box.
             textBox.ContextMenu = ContextMenu ?? CreateDefaultContextMenu();

@@ -1,10 +1,10 @@
-// Stand-in for Actipro's SyntaxEditor: the editor's view element (the element key input comes from); its reader starts at the caret.
-using System.Windows;
+// Stand-in for Actipro's SyntaxEditor: the editor's view, the text box in the editor's template that shows and takes the text (key input comes from it); its reader starts at the caret.
+using System.Windows.Controls;
 using ActiproSoftware.Text;
 
 namespace ActiproSoftware.Windows.Controls.SyntaxEditor.Primitives
 {
-    public class EditorView : FrameworkElement, IEditorView
+    public class EditorView : TextBox, IEditorView
     {
         public EditorView(SyntaxEditor syntaxEditor)
         {
