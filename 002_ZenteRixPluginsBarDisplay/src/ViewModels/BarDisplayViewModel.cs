@@ -26,7 +26,7 @@ using ZenteRix.Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions;
 
 namespace ZenteRix.Plugins.BarDisplay.ViewModels
 {
-    internal sealed class BarDisplayViewModel: UpdateAwareDisplayViewModelBase, IBarDisplayViewModel
+    internal sealed class BarDisplayViewModel: UpdateAwareDisplayViewModelBase, IBarDisplayViewModel, IDroppable
     {
         private const int PreviousSampleForwardTimeOffset = 1;
         private const int MaximumNumberOfParameters = 16;

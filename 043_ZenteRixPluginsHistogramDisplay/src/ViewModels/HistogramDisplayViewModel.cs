@@ -50,7 +50,7 @@ namespace ZenteRix.Plugins.HistogramDisplay.ViewModels
     /// <summary>
     ///     Histogram display view model.
     /// </summary>
-    internal sealed class HistogramDisplayViewModel : DisplayViewModelBase, IHistogramDisplayViewModel, IUpdateable
+    internal sealed class HistogramDisplayViewModel : DisplayViewModelBase, IHistogramDisplayViewModel, IUpdateable, IDroppable
     {
         private static readonly Type[] SupportedDragDropTypes = new[] { typeof(DraggedParameters) };
 

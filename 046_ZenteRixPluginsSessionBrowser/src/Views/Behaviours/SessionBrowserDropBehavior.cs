@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
@@ -111,6 +112,12 @@ internal sealed class SessionBrowserDropBehavior : FrameworkElementDropBehavior
             if (treeListViewItem is not null)
             {
                 targetSessionViewModel = treeListViewItem.DataContext as ICompositeSessionViewModel;
+            }
+
+            // The set dropped on becomes the selected set, which its drop loads into.
+            if (FindVisualParent<ListBoxItem>(AssociatedObject) is { } setItem)
+            {
+                setItem.IsSelected = true;
             }
 
             // The DataContext must implement ISetDroppable or the cast throws.
