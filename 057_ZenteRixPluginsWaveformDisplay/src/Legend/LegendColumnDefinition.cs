@@ -28,7 +28,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Legend
             PropertyChangedEventArgs = defaultPropertyChangedEventArgs = new PropertyChangedEventArgs(propertyName);
             Index = index;
             Session = session;
-            Identifier = $"{level}|{option}|{propertyName}|{index}|{session?.Model.Key}";
+            Identifier = $"{level}|{option}|{header}|{propertyName}|{index}|{session?.Model.Key}";
         }
 
         public StatisticLevel Level { get; }
@@ -40,7 +40,8 @@ namespace ZenteRix.Plugins.WaveformDisplay.Legend
         public SessionViewModel Session { get; set; }
 
         /// <summary>
-        /// Tells two columns apart: level, option, property, place and session.
+        /// Tells two columns apart: level, option, header (a level column showing reference statistics
+        /// is built with the reference header), property, place and session.
         /// </summary>
         public string Identifier { get; }
 
