@@ -206,10 +206,10 @@ namespace ZenteRix.Plugins.USBLoggerRecorder.Recorder
         private void BrowseFileSystem()
         {
 
-            // A null result means the dialog was cancelled, so the current folders stay as they
-            // were.
+            // A null or empty result means the dialog was cancelled, so the current folders stay
+            // as they were.
             var usbLoggerBinFolderPaths =dialogProvider.ShowFolderBrowserDialog(null, null, null, true);
-            if (usbLoggerBinFolderPaths == null)
+            if (string.IsNullOrEmpty(usbLoggerBinFolderPaths))
                 return;
             UsbLoggerBinFolderPaths = usbLoggerBinFolderPaths;
             RefreshUsbLogBinFilesList();

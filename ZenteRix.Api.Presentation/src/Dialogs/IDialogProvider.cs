@@ -68,7 +68,7 @@ namespace ZenteRix.Api.Presentation.Dialogs
 
         /// <summary>
         /// The folder chosen, starting in <paramref name="selectedPath"/> (under <paramref name="rootFolder"/> when given), or
-        /// null when the user cancels. The folder dialog always lets the user make a new folder, so
+        /// an empty string when the user cancels. The folder dialog always lets the user make a new folder, so
         /// <paramref name="showNewFolderButton"/> changes nothing.
         /// </summary>
         string ShowFolderBrowserDialog(string selectedPath = null, string description = null, string rootFolder = null, bool showNewFolderButton = false)
@@ -79,7 +79,7 @@ namespace ZenteRix.Api.Presentation.Dialogs
                 RootDirectory = rootFolder ?? string.Empty,
                 Title = description ?? string.Empty
             };
-            return dialog.ShowDialog(System.Windows.Application.Current?.MainWindow) == true ? dialog.FolderName : null;
+            return dialog.ShowDialog(System.Windows.Application.Current?.MainWindow) == true ? dialog.FolderName : string.Empty;
         }
 
         /// <summary>

@@ -416,7 +416,8 @@ namespace ActiproSoftware.Windows.Controls.Docking
 
         /// <summary>
         /// Puts the window in the container as its selected tab. A window moved into a host of a
-        /// linked dock site is registered with that dock site from then on.
+        /// linked dock site is registered with that dock site from then on, before it is selected,
+        /// so it becomes the active window of that dock site.
         /// </summary>
         internal void PlaceWindow(DockingWindow window, DockingWindowContainer container)
         {
@@ -427,8 +428,6 @@ namespace ActiproSoftware.Windows.Controls.Docking
             }
 
             oldContainer?.Items.Remove(window);
-            container.Items.Add(window);
-            container.SelectedWindow = window;
 
             var targetSite = container.DockHost.DockSite;
             if (window.DockSite != targetSite)
@@ -436,6 +435,9 @@ namespace ActiproSoftware.Windows.Controls.Docking
                 window.DockSite?.RemoveRegistration(window);
                 targetSite.AddRegistration(window);
             }
+
+            container.Items.Add(window);
+            container.SelectedWindow = window;
 
             if (window is ToolWindow toolWindow && container is ToolWindowContainer toolWindowContainer && !container.DockHost.IsFloating)
             {
