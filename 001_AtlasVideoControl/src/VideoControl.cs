@@ -545,9 +545,12 @@ namespace AtlasVideoControl
             {
                 case 1:
                     videoDrivingAtlas = false;
-                    // State 1 is stopped, and clearing the URL unloads the media. States 3 and 4
+                    // State 1 is stopped, and in clip mode clearing the URL unloads the media. States 3 and 4
                     // are playing and scan-forward.
-                    MediaPlayer.URL = null;
+                    if (videoSource != 0)
+                    {
+                        MediaPlayer.URL = null;
+                    }
                     break;
                 case 2:
                     videoDrivingAtlas = false;
