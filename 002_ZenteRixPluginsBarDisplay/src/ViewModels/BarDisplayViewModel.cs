@@ -244,9 +244,9 @@ namespace ZenteRix.Plugins.BarDisplay.ViewModels
         protected override void OnUpdate()
         {
             // While the task id is non-empty, further update ticks are skipped, so only one
-            // background value fetch runs at a time. The id is reset to Guid.Empty only by
-            // UpdateUi and SynchroniseDisplayParameterCollection; the finally block below writes
-            // the task's id back rather than clearing it.
+            // background value fetch runs at a time. The id is reset to Guid.Empty by UpdateUi,
+            // SynchroniseDisplayParameterCollection and the finally block below, which clears it
+            // when its own fetch ends.
             if (currentUpdateParameterSampleValuesTaskId != Guid.Empty)
                 return;
 
@@ -269,11 +269,12 @@ namespace ZenteRix.Plugins.BarDisplay.ViewModels
                 }
                 finally
                 {
-                    // The id write is marshalled through Update, so it lands after the fetch
+                    // The id clear is marshalled through Update, so it lands after the fetch
                     // regardless of success or failure.
                     Update(() =>
                         {
-                            currentUpdateParameterSampleValuesTaskId = taskId;
+                            if (currentUpdateParameterSampleValuesTaskId == taskId)
+                                currentUpdateParameterSampleValuesTaskId = Guid.Empty;
                         });
                 }
             });
