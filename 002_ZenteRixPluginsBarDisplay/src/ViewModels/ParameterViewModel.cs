@@ -205,12 +205,12 @@ namespace ZenteRix.Plugins.BarDisplay.ViewModels
 
         /// <summary>
         /// Detaches every handler added in the constructor so the controller no longer holds this
-        /// view model. The first removal goes through INotifyPropertyChanged.PropertyChanged rather
-        /// than ModelPropertyChanged.
+        /// view model. The first removal goes through ModelPropertyChanged, matching the
+        /// constructor.
         /// </summary>
         protected override void OnDisposeManagedResources()
         {
-            ((INotifyPropertyChanged)base.Model).PropertyChanged -= this.HandleParameterPropertyChanged;
+            base.Model.ModelPropertyChanged -= this.HandleParameterPropertyChanged;
 
             base.Model.IsAvailableChanged -= this.HandleParameterIsAvailableChanged;
             base.Model.FormatStringChanged -= this.HandleParameterFormatStringChanged;
@@ -283,18 +283,22 @@ namespace ZenteRix.Plugins.BarDisplay.ViewModels
                     break;
                 case nameof(IParameterControllerProperties.CriticalMaximum):
                     base.OnPropertyChanged(nameof(CriticalMaximum));
+                    base.OnPropertyChanged(nameof(ParameterColor));
                     base.OnPropertyChanged(nameof(StatisticIndicatorMaximumColor));
                     break;
                 case nameof(IParameterControllerProperties.CriticalMinimum):
                     base.OnPropertyChanged(nameof(CriticalMinimum));
+                    base.OnPropertyChanged(nameof(ParameterColor));
                     base.OnPropertyChanged(nameof(StatisticIndicatorMinimumColor));
                     break;
                 case nameof(IParameterControllerProperties.WarningMaximum):
                     base.OnPropertyChanged(nameof(WarningMaximum));
+                    base.OnPropertyChanged(nameof(ParameterColor));
                     base.OnPropertyChanged(nameof(StatisticIndicatorMaximumColor));
                     break;
                 case nameof(IParameterControllerProperties.WarningMinimum):
                     base.OnPropertyChanged(nameof(WarningMinimum));
+                    base.OnPropertyChanged(nameof(ParameterColor));
                     base.OnPropertyChanged(nameof(StatisticIndicatorMinimumColor));
                     break;
                 case nameof(IParameterControllerProperties.DisplayName):
