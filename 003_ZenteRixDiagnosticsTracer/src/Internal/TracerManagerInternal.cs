@@ -653,6 +653,11 @@ internal sealed class TracerManagerInternal : ITracerManagerInternal
 
         lock (apiPadLock)
         {
+            if (tracerTask == null)
+            {
+                return;
+            }
+
             pendingMessages.Add(pendingMessage);
         }
     }
@@ -847,7 +852,7 @@ internal sealed class TracerManagerInternal : ITracerManagerInternal
                             message.HasFlag(MessageFlags.LogCombineAllThreads)));
                         break;
                     case MessageType.LogResourceUsage:
-                        OnLogResourceUsage(activeResourceMonitor);
+                        WriteMessage(file, GenerateResourceUsageReport(activeResourceMonitor));
                         break;
                 }
             }

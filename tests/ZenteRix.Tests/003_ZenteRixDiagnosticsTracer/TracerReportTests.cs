@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using ZenteRix.Diagnostics.Tracer;
 using ZenteRix.Diagnostics.Tracer.Internal;
 using Xunit;
@@ -29,6 +30,27 @@ namespace ZenteRix.Tests.P003
                 Assert.Contains("Events" + nl + "======" + nl + "Time (ts),Category,Name,Description" + nl, text);
                 Assert.Contains("Operations" + nl + "==========" + nl +
                     "Category,Name,Description,Iterations (n),Total Execution Time (ms),Last Execution Time (ms),Mean Execution Time (ms),Peak Execution Time (ms),Result" + nl, text);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void Shutdown_WithResourceMonitoring_AlsoWritesTheResourceUsageReport()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "p003-" + Guid.NewGuid().ToString("N") + ".log");
+            try
+            {
+                ITracerManager manager = new TracerManagerInternal(typeof(TracerReportTests));
+                manager.TracingPath = path;
+                manager.IsTracingEnabled = true;
+                manager.EnableResourceUsageMonitoring(10, 60000);
+                Assert.True(SpinWait.SpinUntil(() => manager.GetResourceUsageReport().Length > 0, 10_000));
+                manager.Shutdown();
+
+                Assert.Contains("Mean Usage", File.ReadAllText(path));
             }
             finally
             {
