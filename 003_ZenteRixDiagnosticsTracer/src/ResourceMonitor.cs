@@ -212,7 +212,7 @@ namespace ZenteRix.Diagnostics.Tracer
                     this.CurrentUsage = new ResourceUsage
                                         {
                                             Timestamp = now,
-                                            BytesInAllHeaps = GetValue<float>(() => bytesInAllHeaps?.Counter.NextValue() ?? 0, GC.GetTotalMemory(false)),
+                                            BytesInAllHeaps = GetValue<float>(() => bytesInAllHeaps?.Counter.NextValue() ?? GC.GetTotalMemory(false), GC.GetTotalMemory(false)),
                                             CpuUsage = GetValue(() => cpuUsage?.Counter.NextValue() ?? 0) / Environment.ProcessorCount,
                                             GdiObjectsCount = GetValue(() => NativeMethods.GetGuiResourcesGDICount(this.process)),
                                             HandlesCount = GetValue(() => this.process.HandleCount),
