@@ -9,9 +9,8 @@ namespace ZenteRix.Diagnostics.Tracer
     public struct TracerOperation : IDisposable
     {
         private readonly string name;
-        private ITracerResult resultOnSuccess;
+        private readonly State state;
         private readonly Func<string, ITracerResult> resultFunc;
-        private bool? success;
 
         internal TracerOperation(ITracer tracer, string name, string description, ITracerResult result, Func<string, ITracerResult> resultFunc)
         {
@@ -21,9 +20,7 @@ namespace ZenteRix.Diagnostics.Tracer
 
             this.resultFunc = resultFunc;
 
-            this.resultOnSuccess = null;
-
-            this.success = null;
+            this.state = new State();
 
             this.Tracer.StartOperation(this.name, description, result);
         }
@@ -32,16 +29,16 @@ namespace ZenteRix.Diagnostics.Tracer
 
         public void Dispose()
         {
-            var successValue = this.success ?? true;
+            var successValue = this.state.Success ?? true;
 
             // The result function runs only on success when Success supplied no result; failed
             // operations end with a null result.
-            if (successValue && this.resultOnSuccess == null)
+            if (successValue && this.state.ResultOnSuccess == null)
             {
-                this.resultOnSuccess = this.resultFunc?.Invoke(this.name);
+                this.state.ResultOnSuccess = this.resultFunc?.Invoke(this.name);
             }
 
-            this.Tracer.EndOperation(this.name, this.resultOnSuccess, successValue);
+            this.Tracer.EndOperation(this.name, this.state.ResultOnSuccess, successValue);
         }
 
         /// <summary>
@@ -49,7 +46,7 @@ namespace ZenteRix.Diagnostics.Tracer
         /// </summary>
         public void Failed()
         {
-            this.success = false;
+            this.state.Success = false;
         }
 
         /// <summary>
@@ -57,8 +54,14 @@ namespace ZenteRix.Diagnostics.Tracer
         /// </summary>
         public void Success(ITracerResult result = null)
         {
-            this.resultOnSuccess = result;
-            this.success = true;
+            this.state.ResultOnSuccess = result;
+            this.state.Success = true;
+        }
+
+        private sealed class State
+        {
+            public bool? Success;
+            public ITracerResult ResultOnSuccess;
         }
     }
 }
