@@ -52,9 +52,9 @@ namespace ZenteRix.Host
             var pages = new List<IPageViewModel>();
             var dockSite = atlasDockSiteManager.GetMainDockSite();
             var documentWindows = dockSite.DocumentWindows;
-            // A document window whose DataContext is not an IPageViewModel adds null to the list.
-            // GetDisplaysOfActiveWorkbook would then fail when it reads Displays from that entry.
-            pages.AddRange(documentWindows.Select(dw => dw.DataContext as IPageViewModel));
+            // A document window whose DataContext is not an IPageViewModel is skipped.
+            // GetDisplaysOfActiveWorkbook can then read Displays from every entry.
+            pages.AddRange(documentWindows.Select(dw => dw.DataContext).OfType<IPageViewModel>());
             return pages;
         }
     }
