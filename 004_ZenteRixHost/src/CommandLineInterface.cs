@@ -141,9 +141,21 @@ namespace ZenteRix.Host
             }
 
             CommandLine = string.Join(" ", args);
-            // ToDictionary throws on duplicate keys, so repeating a switch such as -W twice fails
-            // here instead of being reported as a message.
-            Arguments = InterpretArgs(args).ToDictionary(x => x.Item1, x => x.Item2);
+            // A repeated switch such as -W is reported as a message and its first value is kept.
+            var parsed = new Dictionary<string, string>();
+            foreach (var (key, value) in InterpretArgs(args))
+            {
+                if (parsed.ContainsKey(key))
+                {
+                    LogError("duplicate argument: '" + key + "'", ProgramExitCode.BadArgument);
+                }
+                else
+                {
+                    parsed.Add(key, value);
+                }
+            }
+
+            Arguments = parsed;
             // Must run after Arguments is assigned, because the validation reads EnforcedConfig
             // from it.
             ValidateArgs();
@@ -183,7 +195,7 @@ namespace ZenteRix.Host
 
         /// <summary>
         /// Lazy iterator whose side effects (LogError, WorkbookToLoad) happen only while
-        /// ToDictionary enumerates it.
+        /// SetArgs enumerates it.
         /// </summary>
         private IEnumerable<(string, string)> InterpretArgs(IEnumerable<string> startUpArgs)
         {

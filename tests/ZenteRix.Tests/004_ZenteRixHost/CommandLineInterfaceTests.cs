@@ -74,6 +74,16 @@ namespace ZenteRix.Tests.P004
         }
 
         [Fact]
+        public void RepeatedSwitchIsAnErrorAndKeepsTheFirstValue()
+        {
+            var cli = Parse("-W:a.awb", "-w:b.awb");
+
+            Assert.Equal("a.awb", cli.Arguments["-W"]);
+            Assert.Equal("duplicate argument: '-W'", cli.Messages.Single());
+            Assert.Equal(ProgramExitCode.BadArgument, cli.ExitCode);
+        }
+
+        [Fact]
         public void ArgumentsCannotBeSetTwice()
         {
             var cli = Parse("-HELP");
