@@ -69,7 +69,7 @@ internal sealed class RecentWorkbookController : IRecentWorkbookController
         // At or above the cap, one entry is evicted before the new one is written, keeping the
         // count at the cap. For example, with a cap of 15 and 15 entries, the oldest is removed
         // and the new one makes 15 again.
-        if (recentWorkbookItems.Count >= recentWorkbookMaxCount)
+        if (recentWorkbookItems.Count > 0 && recentWorkbookItems.Count >= recentWorkbookMaxCount)
         {
             // remove the most stale one.
             IList<RecentWorkbookItem> recentWorkbooks = new List<RecentWorkbookItem>();
@@ -205,8 +205,8 @@ internal sealed class RecentWorkbookController : IRecentWorkbookController
             {
                 if (i > recentWorkbookMaxCount)
                 {
-                    configurationService.RemoveInstance(Resources.SettingsCategoryGeneral, Resources.SettingsSubCategoryWorkbook, Resources.SettingRecentWorkbooks, recentWorkbooks[i].FileName);
-                    recentWorkbooks.Remove(recentWorkbooks[i]);
+                    configurationService.RemoveInstance(Resources.SettingsCategoryGeneral, Resources.SettingsSubCategoryWorkbook, Resources.SettingRecentWorkbooks, recentWorkbooks[0].FileName);
+                    recentWorkbooks.Remove(recentWorkbooks[0]);
                 }
             }
         }
