@@ -92,7 +92,7 @@ namespace ZenteRix.Host.Docking
         public bool FindHostDevice(Guid uniqueId)
         {
             CoreDockSite coreDockSite = GetMainDockSite();
-            return coreDockSite.DocumentWindows.Any(dw => dw?.DockHost.UniqueId == uniqueId);
+            return coreDockSite.DocumentWindows.Any(dw => dw?.DockHost?.UniqueId == uniqueId);
         }
 
         /// <inheritdoc />
@@ -100,8 +100,8 @@ namespace ZenteRix.Host.Docking
         {
             CoreDockSite coreDockSite = GetMainDockSite();
             IEnumerable<DocumentWindow> dockWindows = coreDockSite.DocumentWindows.Where(dw => dw.DockHost?.UniqueId == uniqueId);
-            // Windows whose DataContext is not a page view model show up as null entries.
-            return dockWindows.Select(dw => dw.DataContext as IPageViewModel);
+            // Windows whose DataContext is not a page view model are skipped.
+            return dockWindows.Select(dw => dw.DataContext).OfType<IPageViewModel>();
         }
 
         /// <inheritdoc />
@@ -113,9 +113,9 @@ namespace ZenteRix.Host.Docking
         /// <inheritdoc />
         public IEnumerable<IPageViewModel> GetNonFloatingPageViewModels()
         {
-            // Cast throws when a non-floating document window holds something other than an
-            // IPageViewModel.
-            return GetNonFloatingWindows().Select(x => x.DataContext).Cast<IPageViewModel>();
+            // A non-floating document window holding something other than an IPageViewModel is
+            // skipped.
+            return GetNonFloatingWindows().Select(x => x.DataContext).OfType<IPageViewModel>();
         }
 
         /// <inheritdoc />
@@ -130,7 +130,7 @@ namespace ZenteRix.Host.Docking
         public void SetFloatingWindowTitle(Guid uniqueId, string title)
         {
             CoreDockSite coreDockSite = GetMainDockSite();
-            DocumentWindow documentWindow = coreDockSite.DocumentWindows.FirstOrDefault(dw => dw?.DockHost.UniqueId == uniqueId);
+            DocumentWindow documentWindow = coreDockSite.DocumentWindows.FirstOrDefault(dw => dw?.DockHost?.UniqueId == uniqueId);
             if (documentWindow == null)
             {
                 logger.Error("Docking: Unable to find document window as unique Id [{0}] not found.", uniqueId);
@@ -576,10 +576,10 @@ namespace ZenteRix.Host.Docking
             }
 
             // link back also, in case a new page dock site is created after displays are created
-            var existingDockSites = AtlasDockSites.OfType<IDisplayDockSite>();
+            var existingDockSites = AtlasDockSites.OfType<IPageDockSite>();
             foreach (var dockSite in existingDockSites)
             {
-                dockSite.LinkDockSite(displayDockSite);
+                displayDockSite.LinkDockSite(dockSite);
             }
         }
 
