@@ -561,11 +561,16 @@ namespace ZenteRix.Host.ViewModels
                     validPropertiesToolWindowModels.Add(toolWindowModel);
                     parameterPropertiesViewFound = true;
                 }
+
+                if (toolWindowModel.Identity != DisplayPropertiesViewName &&
+                    toolWindowModel.Identity != ParameterPropertiesViewName)
+                {
+                    validPropertiesToolWindowModels.Add(toolWindowModel);
+                }
             }
 
-            // When neither properties window is present, the list is left untouched. Otherwise
-            // every other tool window is dropped from the model, and only these properties windows
-            // are kept.
+            // When there are no tool windows, the list is left untouched. Otherwise duplicate
+            // properties windows are dropped from the model, and all other tool windows are kept.
             if (validPropertiesToolWindowModels.Count > 0)
             {
                 Model.ToolWindows = validPropertiesToolWindowModels;
@@ -1563,9 +1568,11 @@ namespace ZenteRix.Host.ViewModels
             {
                 return;
             }
-            // Here the result of closing is ignored, so the import goes ahead even if the user
-            // cancelled saving.
-            CloseWorkbook(skipPromptToSave: false);
+            // A cancelled close stops the import before anything is loaded.
+            if (!CloseWorkbook(skipPromptToSave: false))
+            {
+                return;
+            }
             if (!workbookController.LoadWorkbook(fileName, OpenWorkbookComplete))
             {
                 return;
@@ -1773,9 +1780,8 @@ namespace ZenteRix.Host.ViewModels
                 //If we are loading a reset workbook then we need to shove in the distance map setting.
                 XAxisMapping newDistanceModeMapping = CreateXAxisDistanceModeMapping();
                 loadedMappings = new List<XAxisMapping>{ newDistanceModeMapping };
-                // Identity is passed here, not the ParameterIdentifier value set on the new
-                // mapping.
-                parameterIdentifier = newDistanceModeMapping.Identity;
+                // The ParameterIdentifier value set on the new mapping is passed here.
+                parameterIdentifier = newDistanceModeMapping.GetValue<string>("ParameterIdentifier");
             }
 
             xAxisMappingsController.LoadMappingsFromModel(loadedMappings);
