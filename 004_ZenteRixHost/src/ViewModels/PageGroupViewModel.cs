@@ -172,7 +172,12 @@ namespace ZenteRix.Host.ViewModels
 
 		private void UnsubscribeFromMenuChange()
 		{
-			// Throws if no menu item was ever subscribed, because menuItemViewModel is still null.
+			// Nothing to remove if no menu item was ever subscribed, because menuItemViewModel is still null.
+			if (this.menuItemViewModel == null)
+			{
+				return;
+			}
+
 			this.menuItemViewModel.PropertyChanged -= this.PageGroupMenuItemViewModelPropertyChanged;
 		}
 
