@@ -962,7 +962,7 @@ namespace ZenteRix.Host.ViewModels
 
             var clonedPage = Page.Clone(workbookService.CurrentWorkbook.Identity);
             clonedPage.SerializedLayout = serialisedLayoutProvider.DuplicateSerialisedLayout(Page, clonedPage);
-            var exportData = new ExportPageData(path, Page);
+            var exportData = new ExportPageData(path, clonedPage);
 
             signalBus.Send(new ExportPage(exportData));
         }
