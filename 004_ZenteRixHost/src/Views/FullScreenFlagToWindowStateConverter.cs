@@ -26,7 +26,7 @@ public sealed class FullScreenFlagToWindowStateConverter : MarkupExtension, IMul
         }
 
         // A null or unset state falls back to WindowState.Normal, the default of the enum.
-        return ((WindowState?) value[1]).GetValueOrDefault();
+        return (value[1] as WindowState?).GetValueOrDefault();
     }
 
     /// <summary>
