@@ -195,17 +195,16 @@ internal sealed partial class MainWindow : Window, IMainWindow
 
     private void HandleSystemInitialisedSignal(SystemInitialised signal)
     {
-        // The handle is read before any dispatch; before the window is shown it is zero.
+        if (!Dispatcher.CheckAccess())
+        {
+            Dispatcher.Invoke(() => HandleSystemInitialisedSignal(signal));
+            return;
+        }
+
+        // The handle is read on the dispatcher thread; before the window is shown it is zero.
         nint hwnd = new WindowInteropHelper(this).Handle;
 
-        if (Dispatcher.CheckAccess())
-        {
-            HighlightedTaskbarEntry.FlashNotification(hwnd);
-        }
-        else
-        {
-            Dispatcher.Invoke(() => HighlightedTaskbarEntry.FlashNotification(hwnd));
-        }
+        HighlightedTaskbarEntry.FlashNotification(hwnd);
     }
 
     private void HandleToolBarPreviewGotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
