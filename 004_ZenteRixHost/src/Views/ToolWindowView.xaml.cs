@@ -38,8 +38,8 @@ namespace ZenteRix.Host.Views
 
         public string Title
         {
-            // ToString on a null value throws, so reading Title before it is set fails.
-            get => GetValue(TitleProperty).ToString();
+            // Returns null when no title has been set.
+            get => (string)GetValue(TitleProperty);
             set => SetValue(TitleProperty, value);
         }
 
