@@ -316,9 +316,22 @@ namespace ZenteRix.Plugins.USBLoggerRecorder.Recorder
             if (!isDisposing)
                 return;
 
-            recordingTask?.Dispose();
+            pluginCancellationTokenSource.Cancel();
+            if (recordingTask != null && recordingTask.IsCompleted)
+            {
+                recordingTask.Dispose();
+            }
+            var moduleCancellationTokenProvider = recordingModuleCancellationTokenProvider;
+            var disposeProviderOnTermination = recorderModuleStarted && serviceHost != null;
+            if (disposeProviderOnTermination)
+            {
+                serviceHost.TerminationComplete += (sender, e) => moduleCancellationTokenProvider?.Dispose();
+            }
             StopRecorderModule();
-            recordingModuleCancellationTokenProvider?.Dispose();
+            if (!disposeProviderOnTermination)
+            {
+                moduleCancellationTokenProvider?.Dispose();
+            }
             pluginCancellationTokenSource.Dispose();
         }
 
@@ -416,6 +429,16 @@ namespace ZenteRix.Plugins.USBLoggerRecorder.Recorder
         /// </summary>
         private void RecordAllFiles(IEnumerable<UsbLogBinFileInfo> files, CancellationToken cancellationToken)
         {
+            // A module from an earlier run may still be terminating; wait for it before replacing it.
+            while (recorderModuleStarted)
+            {
+                if (cancellationToken.IsCancellationRequested)
+                {
+                    return;
+                }
+                Task.Delay(1000, cancellationToken).Wait(cancellationToken);
+            }
+
             CreateRecorderModule();
             StartRecorderModule();
 
