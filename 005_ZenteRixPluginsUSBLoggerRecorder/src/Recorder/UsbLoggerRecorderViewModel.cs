@@ -199,8 +199,10 @@ namespace ZenteRix.Plugins.USBLoggerRecorder.Recorder
 
         private void SessionDetailsViewModel_SessionDetailDeleted(object? sender, SessionDetail e)
         {
-            // If no detail has that name, FindIndex returns -1 and RemoveAt throws.
-            UsbLoggerRecorder.SessionDetails.RemoveAt(UsbLoggerRecorder.SessionDetails.FindIndex(x => x.SessionDetailName == e.SessionDetailName));
+            // If no detail has that name, FindIndex returns -1 and nothing is removed.
+            var index = UsbLoggerRecorder.SessionDetails.FindIndex(x => x.SessionDetailName == e.SessionDetailName);
+            if (index >= 0)
+                UsbLoggerRecorder.SessionDetails.RemoveAt(index);
         }
 
         private void BrowseFileSystem()
