@@ -678,12 +678,13 @@ internal partial class Module1 {
         return 0;
     }
     internal static unsafe int IntAdd(int* result, int left, int right) {
-        // Only overflow past int.MaxValue is detected. A negative right operand is accepted
-        // without any check.
-        if (int.MaxValue - left < right) {
+        // The sum is taken in 64 bits so that overflow past either end of int is detected. On
+        // failure the output is left as it was.
+        long sum = (long)left + right;
+        if (sum > int.MaxValue || sum < int.MinValue) {
             return -2147024362;
         }
-        *result = left + right;
+        *result = (int)sum;
         return 0;
     }
     internal static unsafe void ReleaseStringData(ATL.hc* self) {
