@@ -110,7 +110,7 @@ namespace ZenteRix.Plugins.EventFilterDisplay.ViewModel
                                             {
                                                 // Throws if an Events element has no FilterItemName
                                                 // attribute.
-                                                filterNodeEventsHashSet.Add(eventsNode.Attributes[EventId].InnerXml);
+                                                filterNodeEventsHashSet.Add(eventsNode.Attributes[EventId].Value);
                                             }
                                         }
                                         if (filterNode.Attributes is not null)
@@ -118,7 +118,7 @@ namespace ZenteRix.Plugins.EventFilterDisplay.ViewModel
                                             // Add throws if the same EventGroup appears twice
                                             // across Filter elements, including across several
                                             // Display elements.
-                                            eventFilters.Add(filterNode.Attributes[EventGroup].InnerXml, filterNodeEventsHashSet);
+                                            eventFilters.Add(filterNode.Attributes[EventGroup].Value, filterNodeEventsHashSet);
                                         }
                                     }
                                 }

@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using Xunit;
+using ZenteRix.Api.Core.Signals;
 using ZenteRix.Plugins.EventFilterDisplay.EVMHelper;
+using ZenteRix.Plugins.EventFilterDisplay.ViewModel;
 
 namespace ZenteRix.Tests.P007
 {
@@ -50,6 +52,22 @@ namespace ZenteRix.Tests.P007
                 Assert.Equal(new[] { "1A", "2B0" }, evm.ApplicationIdsToMaskedEventIds[0x10]);
                 Assert.Single(evm.ApplicationIdsToMaskedEventIds);
                 Assert.Equal(unknownEventsMasked, evm.UnknownEventsMasked);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void ExportedFilterNamesComeBackUnchangedOnImport()
+        {
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            try
+            {
+                EventFilterFileHelper.ExportEventFilter(path, new Dictionary<string, ISet<string>> { ["Brakes & <Tyres>"] = new HashSet<string> { "Lock & slide" } }, new SignalBus(), "Display");
+
+                Assert.Equal(new[] { "Lock & slide" }, EventFilterFileHelper.ImportFile(path)["Brakes & <Tyres>"]);
             }
             finally
             {
