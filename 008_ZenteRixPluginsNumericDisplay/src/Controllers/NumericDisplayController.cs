@@ -170,14 +170,16 @@ internal sealed class NumericDisplayController : DisposableBase, INumericDisplay
     }
 
     /// <summary>
-    /// Only the state-changed handler is removed here. The PrimaryCompositeSessionChanged and
-    /// CompositeSessionRemoved subscriptions stay attached to the last controller after dispose.
+    /// The state-changed, PrimaryCompositeSessionChanged and CompositeSessionRemoved handlers are
+    /// all removed here, so no subscription stays attached to the last controller after dispose.
     /// </summary>
     protected override void OnDisposeManagedResources()
     {
         if (compositeSessionContainerController != null)
         {
             compositeSessionContainerController.PrimaryCompositeSessionStateChanged -= HandleCompositeSessionContainerControllerPrimaryCompositeSessionStateChanged;
+            compositeSessionContainerController.PrimaryCompositeSessionChanged -= HandleCompositeSessionContainerControllerPrimaryCompositeSessionChanged;
+            compositeSessionContainerController.CompositeSessionRemoved -= HandleCompositeSessionContainerControllerCompositeSessionRemoved;
         }
     }
 
