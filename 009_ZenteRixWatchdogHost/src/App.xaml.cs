@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using CoreWCF.Configuration;
 using CommandLine;
@@ -135,9 +136,13 @@ namespace ZenteRix.WatchdogHost
             watchdogServiceHost = new WatchdogServiceHost(mainWindowViewModel, frozenUiDetectionTimeInMs, resourceMonitoringSampleRateInMs, resourceMonitoringIntervalInMs, watchdogTcpPort);
 
             var host = CreateHostBuilder(e.Args, watchdogServiceHost).Build();
-            // The host task is not awaited, so the UI thread continues. It stops only through cts
-            // in OnExit.
-            host.RunAsync(cts.Token);
+            // The host task is not awaited, so the UI thread continues. It stops through cts
+            // in OnExit; if it faults, the error is logged and the application shuts down.
+            host.RunAsync(cts.Token).ContinueWith(t =>
+            {
+                Watchdog.Logger.Log(LogLevel.Error, $"Service host failed: {t.Exception}");
+                Dispatcher.BeginInvoke(new Action(() => Current.Shutdown(-1)));
+            }, TaskContinuationOptions.OnlyOnFaulted);
 
             base.OnStartup(e);
         }
