@@ -60,6 +60,7 @@ namespace ZenteRix.WatchdogHost
 				.ToArray();
 			contextMenu.Items.Clear();
 			contextMenu.Items.AddRange(items);
+			if (e is System.ComponentModel.CancelEventArgs cancelArgs) cancelArgs.Cancel = items.Length == 0;
 		}
 
 		/// <summary>
