@@ -221,7 +221,7 @@ namespace ZenteRix.WatchdogHost.Services
         private void OnKillWatchdogProcess(int exitCode)
         {
             Diagnostics.Watchdog.Logger.Log(LogLevel.Info, $"{nameof(OnKillWatchdogProcess)}: {nameof(exitCode)}={exitCode}");
-            Application.Current.Shutdown(exitCode);
+            Application.Current.Dispatcher.BeginInvoke((Action)(() => { Application.Current.Shutdown(exitCode); }));
         }
 
         private void OnOtherProcessStateChanged(IOtherProcess processInfo)
