@@ -36,13 +36,12 @@ namespace SELNEVO.FFC.ConfigSerializer.Ser
                 var conversions = configuration.GetConversions();
                 int count = conversions.Count;
 
-                // The index handed to each group is its position after sorting keys with the
-                // default comparer. The final ordinal sort can reorder the groups, so list
-                // position and ApplicationGroupIndex may differ for some names.
+                // The index handed to each group is its position after sorting keys ordinally,
+                // so it matches the group's position in the final ordinal sort.
                 ApplicationGroups =
                     conversions
                     .GroupBy(c => c.ApplicationName)
-                    .OrderBy(g => g.Key)
+                    .OrderBy(g => g.Key, StringComparer.Ordinal)
                     .Select((g, index) => MakeApplicationGroup(index, g.Key, count, g))
                     .OrderBy(g => g.ApplicationName, StringComparer.Ordinal)
                     .ToList()

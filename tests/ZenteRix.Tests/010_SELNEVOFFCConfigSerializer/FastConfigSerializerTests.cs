@@ -49,6 +49,24 @@ namespace ZenteRix.Tests.P010
         }
 
         [Fact]
+        public void Conversions_keep_their_application_when_culture_and_ordinal_order_differ()
+        {
+            var builder = new ConfigurationBuilder();
+            foreach (var name in new[] { "a", "B" })
+            {
+                var app = new ApplicationBuilder(name);
+                app.Conversions.Add(new RationalConversionBuilder("Lin:" + name, "kph", "%5.1f", 0, 1, 0, 0, 0, 1));
+                builder.Applications.Add(app);
+            }
+            var stream = new MemoryStream();
+            FastConfigSerializer.Serialize(builder.BuildConfiguration(), "Test", "0.1").ToStream(stream);
+
+            var config = Read(new FastConfigDataReader(new MemoryStream(stream.ToArray()), new FastConfigNullCache()));
+            Assert.Equal("a", config.FindConversionByName("Lin:a").ApplicationName);
+            Assert.Equal("B", config.FindConversionByName("Lin:B").ApplicationName);
+        }
+
+        [Fact]
         public void Encrypted_configuration_refuses_a_wrong_key()
         {
             var bytes = Write(s => s.WithEncryption("k1", Key));
