@@ -1353,10 +1353,10 @@ namespace ZenteRix.Plugins.F1Timeline.CanvasManagerAndItems
 
         private void SetSessionOffset(string newOffset)
         {
-            // NumberStyles.Any with the invariant culture accepts a leading sign, group separators
-            // and exponents, e.g. "+1,234.5" parses to 1234.5. Text that fails to parse leaves the
+            // NumberStyles.Any with the current culture accepts a leading sign, group separators
+            // and exponents, matching the culture-formatted text the box shows. Text that fails to parse leaves the
             // offset unchanged and reports a failure status.
-            if (!double.TryParse(newOffset, NumberStyles.Any, CultureInfo.InvariantCulture, out var forced))
+            if (!double.TryParse(newOffset, NumberStyles.Any, CultureInfo.CurrentCulture, out var forced))
             {
                 signalBus.SendStatusMessage("F1 Timeline: Could not parse offset text : " + newOffset, StatusMessageState.Failure);
                 return;
@@ -1623,6 +1623,12 @@ namespace ZenteRix.Plugins.F1Timeline.CanvasManagerAndItems
                     }
                 }
 
+                if (timebaseStartTime < compositeSession.StartTime)
+                    timebaseStartTime = compositeSession.StartTime;
+
+                if (timebaseEndTime < compositeSession.StartTime)
+                    timebaseEndTime = compositeSession.EndTime;
+
                 Scheduler.Schedule(schedulerProvider.TaskPool,
                                    () =>
                                    {
@@ -1858,8 +1864,9 @@ namespace ZenteRix.Plugins.F1Timeline.CanvasManagerAndItems
                 return;
             }
 
-            // The dialog caps how many keys can be selected at the service's maximum.
-            int maxNoOfProps = configurationService.MaxSelectedProperties;
+            // The dialog caps how many keys can be selected at the service's maximum; without a
+            // service it takes the service's own fallback of 5.
+            int maxNoOfProps = configurationService?.MaxSelectedProperties ?? 5;
             var sDetailsDlg = new SessionDetailsDlg
             {
                 Owner = Application.Current.MainWindow,
