@@ -23,9 +23,10 @@ namespace ZenteRix.Plugins.F1Timeline.Helpers
             ICompositeSessionController compositeSession,
             double percentualIntoSession)
         {
-            var timeFromPercentualIntoSession = 0L;
-
             var sessionRange = GetSessionRange(compositeSession);
+
+            // With no laps, or before the first lap's start, the time runs on from the session start.
+            var timeFromPercentualIntoSession = compositeSession.StartTime + (long) (percentualIntoSession * sessionRange);
 
             // Copies the laps once, so the loop doesn't enumerate Laps again on each pass.
             var laps = compositeSession.Laps.ToList();
@@ -49,7 +50,6 @@ namespace ZenteRix.Plugins.F1Timeline.Helpers
                 }
             }
 
-            // Returns 0 when there are no laps or the position is not past the first lap's start.
             return timeFromPercentualIntoSession;
         }
 
@@ -61,7 +61,7 @@ namespace ZenteRix.Plugins.F1Timeline.Helpers
         public static long GetSessionRange(ICompositeSessionController compositeSession)
         {
             var sessionRange = 0L;
-            var previousLapEndTime = 0L;
+            var previousLapEndTime = compositeSession.StartTime;
 
             // first get the durations of the laps, then add the time after the last lap, if any
             for (var i = 0; i < compositeSession.Laps.Count; ++i)
@@ -72,8 +72,8 @@ namespace ZenteRix.Plugins.F1Timeline.Helpers
                 sessionRange += previousLapEndTime - lap.StartTime;
             }
 
-            // Adds the tail after the last lap. With no laps previousLapEndTime stays 0, so the
-            // range is EndTime itself, not EndTime minus StartTime.
+            // Adds the tail after the last lap. With no laps previousLapEndTime stays StartTime, so the
+            // range is EndTime minus StartTime.
             sessionRange += compositeSession.EndTime - previousLapEndTime;
 
             return sessionRange;

@@ -27,6 +27,15 @@ namespace ZenteRix.Tests.P011
             Assert.Equal(70, CompositeSessionHelper.GetTimeFromPercentualIntoSession(session, position));
         }
 
+        [Fact]
+        public void ASessionWithoutLapsTakesItsDurationAsTheTimeline()
+        {
+            var session = Session.Create(1000, 1100);
+
+            Assert.Equal(100, CompositeSessionHelper.GetSessionRange(session));
+            Assert.Equal(1050, CompositeSessionHelper.GetTimeFromPercentualIntoSession(session, 0.5));
+        }
+
         private sealed class Lap : ILap
         {
             public Lap(long startTime, long endTime)
