@@ -45,7 +45,7 @@ namespace ZenteRix.Plugins.F1Timeline.Helpers
                         }
 
                         // Finally set new range selector mode
-                        compositeSessionContainer.SetSessionCompareMode(compositeSession.Key, compareMode, sessionKey, lapId);
+                        compositeSessionContainer.SetSessionCompareMode(compositeSession.Key, newMode, sessionKey, lapId);
                     }
                 }
             }
