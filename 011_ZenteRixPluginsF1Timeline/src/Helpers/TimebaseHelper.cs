@@ -124,7 +124,7 @@ namespace ZenteRix.Plugins.F1Timeline.Helpers
             {
                 // it is possible that we are viewing the last lap
                 ILap lastLap = session.Laps.Last();
-                if (timebaseStartTime >= lastLap.StartTime && (lastLap.EndTime != null && timebaseStartTime < lastLap.EndTime))
+                if (timebaseStartTime >= lastLap.StartTime && (lastLap.EndTime == null || timebaseStartTime < lastLap.EndTime))
                 {
                     // We are viewing the last Lap
                     offsetFromStart = timebaseStartTime - lastLap.StartTime;
@@ -134,6 +134,10 @@ namespace ZenteRix.Plugins.F1Timeline.Helpers
 
             if (moveToPrevious)
             {
+                if (curLapIndex < 1)
+                {
+                    return;
+                }
                 // to {1} front position
                 long newStartTime = session.Laps[curLapIndex - 1].StartTime + offsetFromStart;
                 // The view keeps its width, so the end is the new start plus the old duration.
