@@ -64,11 +64,14 @@ namespace ZenteRix.Plugins.F1Timeline.View
             }
 
             var selectedIndex = this.viewModel.SessionDetails.FindIndex(x => x.IsSelected == true);
-            // With nothing ticked, the first item is highlighted; an empty non-null list would
-            // make the index lookup throw.
+            // With nothing ticked, the first item is highlighted; an empty non-null list leaves
+            // no item selected.
             selectedIndex = selectedIndex > -1 ? selectedIndex : 0;
-            this.sessionDetailKeysListBox.SelectedItem = this.sessionDetailKeysListBox.Items[selectedIndex];
-            this.sessionDetailKeysListBox.SelectedIndex = selectedIndex;
+            if (this.viewModel.SessionDetails.Count > 0)
+            {
+                this.sessionDetailKeysListBox.SelectedItem = this.sessionDetailKeysListBox.Items[selectedIndex];
+                this.sessionDetailKeysListBox.SelectedIndex = selectedIndex;
+            }
 
             // Seeds the tracked selection with the defaults, so the limit counts them from the
             // start.
