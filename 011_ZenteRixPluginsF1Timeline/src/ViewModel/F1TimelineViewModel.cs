@@ -58,7 +58,8 @@ namespace ZenteRix.Plugins.F1Timeline.ViewModel
 
         private Canvas canvasMain;
 
-        private IDisposable offsetChangedSubscription;
+        private readonly ConcurrentDictionary<CompositeSessionKey, IDisposable> offsetChangedSubscriptions =
+            new ConcurrentDictionary<CompositeSessionKey, IDisposable>();
         private TimeSpan targetElapsedTime;
         private TimeSpan timeSinceLastUpdate;
 
@@ -501,6 +502,46 @@ namespace ZenteRix.Plugins.F1Timeline.ViewModel
             sessionService.CompositeSessionContainerRemoving -= HandleSessionServiceCompositeSessionContainerRemoving;
 
             compareSetManager.CompareSetsCollapsed -= HandleCompareSetManagerCompareSetsCollapsed;
+
+            if (sessionService.CompositeSessionContainerControllers != null)
+            {
+                foreach (var container in sessionService.CompositeSessionContainerControllers)
+                {
+                    container.SetNumberChanged -= HandleCompositeSessionContainerSetNumberChanged;
+                    container.SetColorChanged -= HandleCompositeSessionContainerSetColorChanged;
+                    container.IsOnTimelineChanged -= HandleCompositeSessionContainerIsOnTimelineChanged;
+                    container.PrimaryCompositeSessionChanged -= HandlePrimaryCompositeSessionChanged;
+                    container.CompositeSessionEnabledChanged -= HandleCompositeSessionEnabledChanged;
+                    container.CompositeSessionLoaded -= HandleCompositeSessionLoaded;
+                    container.CompositeSessionUnloading -= HandleCompositeSessionUnloading;
+                    container.CompositeSessionCompareModeChanged -= HandleCompositeSessionCompareModeChanged;
+
+                    if (container.CompositeSessions != null)
+                    {
+                        foreach (var compositeSession in container.CompositeSessions)
+                        {
+                            compositeSession.ColorPropertyChanged -= HandleCompositeSessionControllerColorPropertyChanged;
+                            compositeSession.EndTimeChanged -= HandleCompositeSessionControllerEndTimeChanged;
+                            compositeSession.PointChanged -= HandleCompositeSessionControllerPointChanged;
+                            compositeSession.SessionRemoved -= HandleCompositeSessionControllerSessionRemoved;
+                            compositeSession.SessionAdded -= HandleCompositeSessionControllerSessionAdded;
+                            compositeSession.TimebaseChanged -= HandleCompositeSessionControllerTimebaseChanged;
+                            compositeSession.PrimarySessionChanged -= HandleCompositeSessionControllerPrimarySessionChanged;
+                            compositeSession.StateChanged -= HandleCompositeSessionControllerStateChanged;
+                            compositeSession.LapsRebuilt -= HandleCompSessionControllerLapsRebuilt;
+                            compositeSession.NewFastestLap -= HandleCompSessionControllerNewFastestLap;
+                            compositeSession.MarkerAdded -= HandleCompSessionControllerMarkerAdded;
+                        }
+                    }
+                }
+            }
+
+            foreach (var subscription in offsetChangedSubscriptions.Values)
+            {
+                subscription.Dispose();
+            }
+
+            offsetChangedSubscriptions.Clear();
         }
 
         /// <summary>
@@ -720,15 +761,16 @@ namespace ZenteRix.Plugins.F1Timeline.ViewModel
                 mostRecentTimelineUpdateSignal.TryRemove(compositeSessionController.Key, out _);
             }
 
-            // Only one offset subscription is held, the one for the most recently subscribed
-            // session; it is disposed whatever session unloads.
-            if (offsetChangedSubscription == null)
+            // Each session holds its own offset subscription, which is disposed when that
+            // session unloads.
+            if (compositeSessionController == null ||
+                !offsetChangedSubscriptions.TryRemove(compositeSessionController.Key, out var subscription))
             {
                 logger.Error("View Model has not been fully initialised: offsetChangedSubscription is empty");
             }
             else
             {
-                offsetChangedSubscription.Dispose();
+                subscription.Dispose();
             }
 
             Scheduler.Schedule(dispatcherSchedulerProvider.Dispatcher, () =>
@@ -802,12 +844,19 @@ namespace ZenteRix.Plugins.F1Timeline.ViewModel
 
             // Offset events are sampled every OffsetChangedThrottling ms (50 ms), so a drag yields
             // at most about 20 redraws a second, handled on the dispatcher.
-            offsetChangedSubscription = Observable.FromEventPattern<OffsetChangedEventArgs>(
+            var offsetChangedSubscription = Observable.FromEventPattern<OffsetChangedEventArgs>(
                     h => compSessionController.OffsetChanged += h,
                     h => compSessionController.OffsetChanged -= h)
                 .Select(x => x.EventArgs)
                 .Sample(TimeSpan.FromMilliseconds(OffsetChangedThrottling)).ObserveOn(dispatcherSchedulerProvider.Dispatcher)
                 .Subscribe(HandleCompositeSessionControllerOffsetChanged);
+
+            if (offsetChangedSubscriptions.TryRemove(compSessionController.Key, out var previousSubscription))
+            {
+                previousSubscription.Dispose();
+            }
+
+            offsetChangedSubscriptions[compSessionController.Key] = offsetChangedSubscription;
         }
 
         private void HandleCompSessionControllerLapsRebuilt(object sender, EventArgs e)
