@@ -93,12 +93,9 @@ namespace ZenteRix.Plugins.Automation.Providers
 
         public int[] GetRuntimeId()
         {
-            // The runtime id is built from every item Id in order, so it changes whenever items
-            // are added, removed or reordered.
-            var ids = new List<int>();
-            for (var x = 0; x < listControl.Count; x++)
-                ids.Add(listControl.GetItemAt(x).Id);
-            return ids.ToArray();
+            // The runtime id is built from the list's window handle, so it stays the same
+            // whenever items are added, removed or reordered.
+            return new[] { unchecked((int)listControl.hWnd.ToInt64()) };
         }
 
         public IRawElementProviderFragment Navigate(NavigateDirection direction)
@@ -167,8 +164,9 @@ namespace ZenteRix.Plugins.Automation.Providers
         #region ISelectionProvider Members
         public virtual IRawElementProviderSimple[] GetSelection()
         {
-            // Holds exactly one entry, which is null when nothing is selected.
-            return new[] { GetFocus() };
+            // Holds exactly one entry, or none when nothing is selected.
+            var focus = GetFocus();
+            return focus == null ? new IRawElementProviderSimple[0] : new IRawElementProviderSimple[] { focus };
         }
         #endregion
         #region Provider Methods
