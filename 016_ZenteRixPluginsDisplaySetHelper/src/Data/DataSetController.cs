@@ -108,9 +108,9 @@ namespace ZenteRix.Plugins.DisplaySetHelper.Data
             try
             {
                 newDataSetHandle = newDataSet.AddRef();
-                // An empty result leaves the previous data set in place, but DataSetUpdated is
-                // still raised.
-                if (!newDataSet.IsEmpty)
+                // An empty result replaces the previous data set unless that one is already empty.
+                // DataSetUpdated is raised either way.
+                if (!newDataSet.IsEmpty || !GetDataSet(instanceIdentifier).IsEmpty)
                 {
                     lock (dataSetsLock)
                     {
