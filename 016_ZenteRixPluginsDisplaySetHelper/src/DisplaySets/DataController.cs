@@ -229,9 +229,9 @@ namespace ZenteRix.Plugins.DisplaySetHelper.DisplaySets
                     sampleCount = 2;
                 }
 
-                // e.g. a 1E9 length with 201 samples gives a 5E6 span. A span of zero, when the
-                // range is shorter than sampleCount - 1, makes the next lines divide by zero.
-                long single2KhzSpan = timebase.Length / (sampleCount - 1);
+                // e.g. a 1E9 length with 201 samples gives a 5E6 span. When the range is shorter
+                // than sampleCount - 1, the span is raised to one so the next lines can divide.
+                long single2KhzSpan = Math.Max(1L, timebase.Length / (sampleCount - 1));
                 // Snaps start and end down to multiples of the span, so successive refreshes land
                 // on the same grid while the range scrolls.
                 long dataRefreshStart = (timebase.Start / single2KhzSpan) * single2KhzSpan;
@@ -404,7 +404,7 @@ namespace ZenteRix.Plugins.DisplaySetHelper.DisplaySets
 
         private void SetUpdateFrequencyHertz(double value)
         {
-            if (this.UpdateFrequencyHertz.Is(value))
+            if (this.UpdateFrequencyHertz.Is(value) || value <= 0)
             {
                 return;
             }
@@ -412,7 +412,7 @@ namespace ZenteRix.Plugins.DisplaySetHelper.DisplaySets
             this.updateFrequencyHertz = value;
 
             // One tick is 100 ns, so 1E9 / 100 is ticks per second; 5 Hz gives 2,000,000 ticks,
-            // i.e. 200 ms. Zero hertz yields a divide-by-zero infinity cast to long.
+            // i.e. 200 ms. Zero or negative hertz is ignored above.
             this.targetElapsedTime = TimeSpan.FromTicks((long) (1E9 / 100 / this.UpdateFrequencyHertz));
             // Restarts the interval so the new rate takes effect from this point.
             this.timeSinceLastUpdate = TimeSpan.Zero;
