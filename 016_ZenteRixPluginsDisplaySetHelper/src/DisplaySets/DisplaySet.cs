@@ -194,11 +194,10 @@ namespace ZenteRix.Plugins.DisplaySetHelper.DisplaySets
         {
             get
             {
-                // Assumes both slots are filled once the array is full length; an empty slot here
-                // would throw a null reference.
+                // An empty slot contributes an empty display name.
                 if(this.ParameterControllers.Length < 2 ) { return string.Empty; }
 
-                return this.ParameterControllers[0]!.DisplayName + ", " + this.ParameterControllers[1]!.DisplayName;
+                return this.ParameterControllers[0]?.DisplayName + ", " + this.ParameterControllers[1]?.DisplayName;
             }
         }
 
