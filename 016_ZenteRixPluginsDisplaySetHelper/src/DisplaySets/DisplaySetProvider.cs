@@ -254,7 +254,10 @@ internal sealed class DisplaySetProvider : DisposableBase, IDisplaySetProvider
 
         if (displaySetViewModel != null)
         {
-            DisplaySetViewModels.Remove(displaySetViewModel);
+            lock (displaySetViewModelsLock)
+            {
+                DisplaySetViewModels.Remove(displaySetViewModel);
+            }
         }
 
         var arg = new IdentifierEventArgs<Guid>(displaySet.InstanceIdentifier);
@@ -340,7 +343,10 @@ internal sealed class DisplaySetProvider : DisposableBase, IDisplaySetProvider
             UpdateUsedDisplaySetColours();
         }
 
-        DisplaySetViewModels.Add(displaySetViewModelFactory.Create(displaySet, this));
+        lock (displaySetViewModelsLock)
+        {
+            DisplaySetViewModels.Add(displaySetViewModelFactory.Create(displaySet, this));
+        }
 
         var arg = new IdentifierEventArgs<Guid>(displaySet.InstanceIdentifier);
 
