@@ -162,7 +162,7 @@ namespace ZenteRix.Plugins.DisplaySetHelper.DisplaySets
 
             // Null slots are removed first, so the link refresh only sees real controllers.
             var filteredParameterControllers = DisplaySet.ParameterControllers.Where(pc => pc != null);
-            parameterSetProvider.RefreshLinkParameters(DisplaySet.InstanceIdentifier, filteredParameterControllers);
+            parameterSetProvider?.RefreshLinkParameters(DisplaySet.InstanceIdentifier, filteredParameterControllers);
         }
         protected override void OnDisposeManagedResources()
         {
@@ -282,11 +282,15 @@ namespace ZenteRix.Plugins.DisplaySetHelper.DisplaySets
                 return;
             }
             
+            var parameterSetProvider = GetParameterSetProvider();
+            if (parameterSetProvider is null)
+            {
+                return;
+            }
+
             DisplaySet.SwapParameters(sourceIndex, targetIndex);
             // After the swap, the new order is pushed to the cached provider for the active scope.
-            var scopeIdentity = activeDisplayManager.GetActiveDisplayScopeIdentity();
-            parameterSetProviderCacheService.GetCachedParameterSetProvider(scopeIdentity)
-                                            .ReorderParameters(DisplaySet.InstanceIdentifier, DisplaySet.ParameterControllers);
+            parameterSetProvider.ReorderParameters(DisplaySet.InstanceIdentifier, DisplaySet.ParameterControllers);
         }
 
         private void SubscribeToEvents()
