@@ -126,6 +126,7 @@ namespace ZenteRix.Plugins.Dashboard.Viewer.Communication
 
 		protected override void OnDisposeManagedResources()
 		{
+			this.Stop();
 		}
 	}
 }
