@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
@@ -64,9 +65,12 @@ internal sealed class DataGridSortColumnBehavior : Behavior<DynamicDataGrid>
 		SortColumn = dynamicColumn.Column;
 
 		// A column without a direction keeps the previous SortDirection rather than resetting it.
-		if (dynamicColumn.SortDirection.HasValue)
+		Dispatcher.BeginInvoke(new Action(() =>
 		{
-			SortDirection = (SortDirection)dynamicColumn.SortDirection.Value;
-		}
+			if (dynamicColumn.SortDirection.HasValue)
+			{
+				SortDirection = (SortDirection)dynamicColumn.SortDirection.Value;
+			}
+		}));
 	} // OnSorting
 } // DataGridSortColumnBehavior
