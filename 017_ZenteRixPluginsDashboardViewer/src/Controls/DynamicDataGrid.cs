@@ -71,20 +71,20 @@ internal sealed class DynamicDataGrid : ThemedDataGrid
 			return;
 		}
 
-		dataGrid.BindableColumns.CollectionChanged += OnBindableColumnsCollectionChanged;
+		dataGrid.BindableColumns.CollectionChanged += (_, args) => OnBindableColumnsCollectionChanged(dataGrid, args);
 
 		UpdateDataGridColumns(dataGrid, dataGrid.BindableColumns, null);
 	} // OnBindableColumnsChanged
 
 	/// <summary>
-	/// The collection raises this event with itself as sender, so the type check only passes when
-	/// the sender is a grid.
+	/// Invoked with the owning grid as sender, so the type check passes for the grid that
+	/// subscribed to the collection.
 	/// </summary>
 	private static void OnBindableColumnsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 	{
 		if (sender is DynamicDataGrid dataGrid)
 		{
-			UpdateDataGridColumns(dataGrid, e.NewItems, e.OldItems);
+			UpdateDataGridColumns(dataGrid, e.NewItems, e.OldItems ?? new object[0]);
 		}
 	} // OnBindableColumnsCollectionChanged
 
