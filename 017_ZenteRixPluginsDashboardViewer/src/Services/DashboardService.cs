@@ -368,6 +368,15 @@ namespace ZenteRix.Plugins.Dashboard.Viewer.Services
 
         private void ConfigureServers()
         {
+            // Existing connections are stopped before they are unsubscribed and dropped, so none
+            // keeps running unreferenced once a new configuration replaces it or fails to load.
+            if (serverConnectionsByName.Any())
+            {
+                CloseAndStopServerConnections();
+
+                ClearServerConnections();
+            }
+
             if (Configuration == null)
             {
                 logger.Information("Dashboard Configuration: no configuration loaded.");
@@ -381,15 +390,6 @@ namespace ZenteRix.Plugins.Dashboard.Viewer.Services
             }
 
             var servers = Configuration.Servers.ToList();
-
-            // Existing connections are stopped before they are unsubscribed and dropped, so none
-            // keeps running unreferenced once a new configuration replaces it.
-            if (serverConnectionsByName.Any())
-            {
-                CloseAndStopServerConnections();
-
-                ClearServerConnections();
-            }
 
             foreach (var server in servers)
             {
@@ -435,7 +435,7 @@ namespace ZenteRix.Plugins.Dashboard.Viewer.Services
         {
             // Matches on the exact address string, so the same server written in another form
             // resolves to an empty name.
-            var server = Configuration.Servers.FirstOrDefault(x => x.IPAddress == ipAddress);
+            var server = Configuration?.Servers?.FirstOrDefault(x => x.IPAddress == ipAddress);
             if (server != null)
             {
                 return server.Name;
