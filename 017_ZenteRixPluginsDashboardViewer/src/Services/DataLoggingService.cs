@@ -49,6 +49,7 @@ namespace ZenteRix.Plugins.Dashboard.Viewer.Services
         private readonly IInvalidateThrottle<string[]> writeDataThrottle;
         private readonly BlockingCollection<string> writeQueue;
         private readonly ITimer writeTimer;
+        private readonly object processLock = new object();
 
         private string driverParameterName;
         private bool isProcessing;
@@ -146,10 +147,13 @@ namespace ZenteRix.Plugins.Dashboard.Viewer.Services
             writeTimer.Enabled = false;
             // IsRunning is cleared first so that no new rows are queued while the remaining ones
             // are flushed before the writer is closed.
-            ProcessQueue();
-            if (textWriter != null)
+            lock (processLock)
             {
-                textWriter.Close();
+                ProcessQueue();
+                if (textWriter != null)
+                {
+                    textWriter.Close();
+                }
             }
             columnNames.Clear();
             isProcessing = false;
@@ -271,24 +275,27 @@ namespace ZenteRix.Plugins.Dashboard.Viewer.Services
         {
             // Stops a timer tick and Stop from draining the queue at the same time into one
             // writer.
-            if (isProcessing)
+            lock (processLock)
             {
-                return;
-            }
-
-            try
-            {
-                isProcessing = true;
-                // The short timeout ends the loop soon after the queue runs dry, instead of
-                // blocking the timer thread.
-                while (writeQueue.TryTake(out string record, millisecondsTimeout: 2))
+                if (isProcessing)
                 {
-                    Write(record);
+                    return;
                 }
-            }
-            finally
-            {
-                isProcessing = false;
+
+                try
+                {
+                    isProcessing = true;
+                    // The short timeout ends the loop soon after the queue runs dry, instead of
+                    // blocking the timer thread.
+                    while (writeQueue.TryTake(out string record, millisecondsTimeout: 2))
+                    {
+                        Write(record);
+                    }
+                }
+                finally
+                {
+                    isProcessing = false;
+                }
             }
         }
 
