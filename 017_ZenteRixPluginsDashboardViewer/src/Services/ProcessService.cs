@@ -33,15 +33,16 @@ namespace ZenteRix.Plugins.Dashboard.Viewer.Services
             {
                 return false;
             }
+            process.BeginOutputReadLine();
             // The return value is ignored, so a process that is still running is only detected
             // when reading ExitCode fails below.
             process.WaitForExit((int)TimeSpan.FromSeconds(ProcessExitTimeoutSeconds).TotalMilliseconds);
             try
             {
                 var processExitCode = process.ExitCode;
-                // Only positive codes count as failure; zero and negative exit codes are reported
+                // Any non-zero exit code counts as failure; only zero is reported
                 // as success.
-                if (processExitCode > 0)
+                if (processExitCode != 0)
                 {
                     logger.Error("Process ({0})) returned an error ({1})", executablePath, processExitCode);
                     return false;
