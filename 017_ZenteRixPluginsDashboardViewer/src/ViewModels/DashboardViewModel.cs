@@ -274,8 +274,11 @@ namespace ZenteRix.Plugins.Dashboard.Viewer.ViewModels
             {
                 var pageViewModel = pageViewModelFactory.Create(page);
 
-                pageViewModel.FontFamily = configuration.Display.FontName;
-                pageViewModel.FontSize = configuration.Display.FontSize;
+                if (configuration.Display != null)
+                {
+                    pageViewModel.FontFamily = configuration.Display.FontName;
+                    pageViewModel.FontSize = configuration.Display.FontSize;
+                }
                 // When cars are locked to the grid, column sorting is turned off so cars keep
                 // their grid order.
                 pageViewModel.CanUserSortColumns = !LockCarsToGrid;
