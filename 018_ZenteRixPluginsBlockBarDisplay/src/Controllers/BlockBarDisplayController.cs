@@ -184,9 +184,9 @@ namespace ZenteRix.Plugins.BlockBarDisplay.Controllers
         private void ProcessNotifyShouldRetrieveDataChangedWork(bool shouldRetrieveData)
         {
             this.shouldRetrieveData = shouldRetrieveData;
-            // The value read is requested straight away, so turning retrieval on fills the bar
-            // without waiting for another change.
-            workQueue.Enqueue(RequestDisplayUpdateWorkId);
+            // A full refresh is requested straight away, so turning retrieval on applies colour
+            // and limits and fills the bar without waiting for another change.
+            workQueue.Enqueue(RefreshDisplayDataWorkId);
         }
 
         private void ProcessRefreshDisplayDataWork()
