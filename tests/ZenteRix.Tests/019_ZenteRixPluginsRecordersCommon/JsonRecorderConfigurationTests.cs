@@ -74,6 +74,19 @@ namespace ZenteRix.Tests.P019
         }
 
         [Fact]
+        public void AGroupAfterASiblingWithNestedGroupsHasOnlyItsOwnPath()
+        {
+            var (connection, manager) = CreateStore();
+            var name = "p019-" + Guid.NewGuid().ToString("N");
+            new ConfigurationProcess(connection, name, new List<ChannelDataInfo>(), new List<string>()).AddConfigurationIntoDatabase(
+                Parse(Json.Replace(@"""SubGroups"": {", @"""SubGroups"": { ""Hubs"": { ""SubGroups"": { ""Inner"": {} } },")), Array.Empty<ChannelDefinition>());
+
+            using var clientSession = manager.CreateSession(connection, SessionKey.NewKey(), "Run", new DateTime(2024, 5, 1), "Session");
+            clientSession.Session.UseLoggingConfigurationSet(name);
+            Assert.Equal(new List<string> { "Wheels:Chassis" }, clientSession.Session.GetParameter("nGear:Chassis").GroupIdentifiers);
+        }
+
+        [Fact]
         public void AConversionOfAnotherTypeIsRefused()
         {
             var (connection, _) = CreateStore();

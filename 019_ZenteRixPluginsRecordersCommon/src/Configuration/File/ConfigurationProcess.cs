@@ -85,12 +85,11 @@ namespace ZenteRix.Plugins.Recorders.Common.Configuration.File
 
                 parameterSubGroupIds.Add(identifier);
                 this.AddConfigurationObject(subGroup.Value.Parameters, parameterSubGroupIds, conversions, appGroupName);
-                // The recursion receives the same list instance, so its additions are visible
+                // The recursion receives a copy of the list, so its additions are not visible
                 // here.
-                this.AddAppGroups(appGroupName, subGroup.Value.SubGroups, parameterSubGroupIds, atlasParameter, conversions);
+                this.AddAppGroups(appGroupName, subGroup.Value.SubGroups, new List<string>(parameterSubGroupIds), atlasParameter, conversions);
                 List<string> parameterGroupList = new List<string>();
-                // Drops the last entry, giving a new list for the next sibling. The caller's list
-                // still keeps this group's id.
+                // Drops the last entry, giving a new list for the next sibling.
                 for (int i = 0; i < parameterSubGroupIds.Count - 1; i++)
                 {
                     parameterGroupList.Add(parameterSubGroupIds[i]);
