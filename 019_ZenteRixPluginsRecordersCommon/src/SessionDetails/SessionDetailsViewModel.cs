@@ -125,9 +125,10 @@ namespace ZenteRix.Plugins.Recorders.Common.SessionDetails
 
         public void UpdateSessionDetails(IList<SessionDetail> sessionDetails)
         {
-            // Replaces the collection instead of copying items into it. Setting SessionDetails
-            // raises no change notification.
+            // Replaces the collection instead of copying items into it. The SessionDetails setter
+            // raises no change notification, so it is raised here.
             this.SessionDetails = new DeferredNotificationObservableCollection<SessionDetail>(sessionDetails);
+            NotifyPropertyChanged(nameof(SessionDetails));
         }
 
         private void HandleDeleteSessionDetail()
