@@ -20,8 +20,8 @@ namespace ZenteRixSessionApi
     /// </summary>
     private readonly List<Lap> laps = new List<Lap>();
     /// <summary>
-    /// Channels are keyed by Channel.Id. AddChannel throws when an id is added a second time, even
-    /// if the new channel is equal to the stored one.
+    /// Channels are keyed by Channel.Id. AddChannel throws when an id is added a second time with
+    /// a channel that differs from the stored one; an equal channel is accepted.
     /// </summary>
     private readonly IDictionary<uint, Channel> channels = new Dictionary<uint, Channel>();
     /// <summary>
@@ -268,13 +268,16 @@ namespace ZenteRixSessionApi
     protected void AddChannel(Channel channel)
     {
       if (channel == null) throw new ArgumentNullException("channel", "Channel can not be null.");
-      // An unequal duplicate id gets a descriptive message here. An equal duplicate still reaches
-      // Add below and throws there.
+      // An unequal duplicate id gets a descriptive message here. An equal duplicate keeps the
+      // stored channel.
       if (channels.ContainsKey(channel.Id) && !channels[channel.Id].Equals(channel))
       {
         throw new ArgumentException("Channel.id = " + channel.Id + " is already added with different properties");
       }
-      channels.Add(channel.Id, channel);
+      if (!channels.ContainsKey(channel.Id))
+      {
+        channels.Add(channel.Id, channel);
+      }
     }
 
     /// <summary>
