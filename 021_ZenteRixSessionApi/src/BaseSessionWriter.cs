@@ -148,9 +148,8 @@ namespace ZenteRixSessionApi
       {
         throw new ArgumentException("Channel.id = " + channel.Id + " is already added with different properties");
       }
-      // An equal duplicate passes the check above but still throws here, because Dictionary.Add
-      // rejects existing keys.
-      channels.Add(channel.Id, channel);
+      // An equal duplicate passes the check above and simply replaces the stored equal channel.
+      channels[channel.Id] = channel;
     }
 
     /// <summary>
