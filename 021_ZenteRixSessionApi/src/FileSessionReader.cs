@@ -390,7 +390,7 @@ namespace ZenteRixSessionApi
             if (identifier == null)
                 return false;
 
-            if (startTime < StartTime && EndTime > endTime)
+            if (startTime > endTime || endTime < StartTime)
                 return false;
 
             return true;
