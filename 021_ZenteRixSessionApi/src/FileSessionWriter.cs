@@ -133,11 +133,15 @@ namespace ZenteRixSessionApi
                         }
                     }
                     IReadOnlyList<string> child = null;
-                    // paramSubGroups depends only on parameter.Group, so the first subgroup is
-                    // recorded under every group identifier. child ends up as the last subgroup,
-                    // or as the last group's identifier when there are no subgroups.
+                    // Only the parameter's own group is used. Its first subgroup is recorded under
+                    // the group identifier. child ends up as the last subgroup, or as the group's
+                    // identifier when there are no subgroups.
                     foreach (Group group in Groups)
                     {
+                        if (group.Identifier != parameter.Group)
+                        {
+                            continue;
+                        }
                         List<string> paramSubGroups;
                         groupNodeDictionary.TryGetValue(parameter.Group, out paramSubGroups);
                         if (paramSubGroups != null && paramSubGroups.Count > 0)
@@ -160,24 +164,31 @@ namespace ZenteRixSessionApi
                         else
                         {
                             child = new List<string> {group.Identifier};
+                            if (!groupIdParameterIds.ContainsKey(group.Identifier))
+                            {
+                                groupIdParameterIds[group.Identifier] = new List<string>();
+                            }
                         }
                     }
-                    // Only the first channel in enumeration order sets the data type and links the
-                    // parameter to a channel.
+                    // Only the first channel in enumeration order sets the data type. Every channel
+                    // of the parameter is linked to it below.
                     var channelsEnumerator = parameter.Channels.Values.GetEnumerator();
                     channelsEnumerator.MoveNext();
                     var dataTypeEnum = Convert.ToInt32(channelsEnumerator.Current.DataType);
                     atlasSessionApiIntrop.AddParameter(parameter.Identifier, parameter.Conversion.Identifier, parameter.Name, parameter.Description, parameter.Format, child, dataTypeEnum,
                         parameter.PhysicalRange.Lower, parameter.PhysicalRange.Upper, parameter.WarningRange.Lower, parameter.WarningRange.Upper, parameter.Operations.DataMask, parameter.Operations.ErrorMask);
 
-                    List<string> parametersId;
-                    if (!channelIdParameters.TryGetValue(channelsEnumerator.Current.Id, out parametersId))
+                    foreach (var paramChannel in parameter.Channels.Values)
                     {
-                        channelIdParameters[channelsEnumerator.Current.Id] = new List<string> {parameter.Identifier};
-                    }
-                    else
-                    {
-                        parametersId.Add(parameter.Identifier);
+                        List<string> parametersId;
+                        if (!channelIdParameters.TryGetValue(paramChannel.Id, out parametersId))
+                        {
+                            channelIdParameters[paramChannel.Id] = new List<string> {parameter.Identifier};
+                        }
+                        else
+                        {
+                            parametersId.Add(parameter.Identifier);
+                        }
                     }
                 }
             }
@@ -199,9 +210,13 @@ namespace ZenteRixSessionApi
                 }
                 var dataTypeEnum = Convert.ToInt32((MappedDataType) Enum.Parse(typeof(MappedDataType), channelIdPair.Value.DataType.ToString()));
                 var dataSourceEnum = Convert.ToInt32(MappedDataSource.Periodic);
-                // The indexer throws KeyNotFoundException for a channel that no committed
-                // parameter uses as its first channel.
-                foreach (string parameterId in channelIdParameters[channelIdPair.Value.Id])
+                // A channel that no committed parameter uses is not added.
+                List<string> channelParameterIds;
+                if (!channelIdParameters.TryGetValue(channelIdPair.Value.Id, out channelParameterIds))
+                {
+                    continue;
+                }
+                foreach (string parameterId in channelParameterIds)
                 {
                     channelInfo.channelId = channelIdPair.Value.Id;
                     channelInfo.dataType = dataTypeEnum;
@@ -257,6 +272,7 @@ namespace ZenteRixSessionApi
             if (!isDisposed)
             {
                 atlasSessionApiIntrop.CloseSession(extension);
+                isDisposed = true;
             }
             Dispose();
         }
@@ -266,7 +282,11 @@ namespace ZenteRixSessionApi
         /// </summary>
         public override void Dispose()
         {
-            // Dispose only sets the flag. The native file is closed only through CloseSession.
+            // Dispose closes the native file with the default extension unless CloseSession already closed it.
+            if (!isDisposed)
+            {
+                atlasSessionApiIntrop.CloseSession("ssn");
+            }
             isDisposed = true;
         }
     }
