@@ -125,7 +125,7 @@ namespace RENVINIX.OAuth {
             if (!token.HasRefreshToken) {
                 throw new InvalidOperationException("No " + token.RefreshToken);
             }
-            var parameters = "grant_type=refresh_token&refresh_token=" + token.RefreshToken + "&client_id=" + token.ClientId;
+            var parameters = "grant_type=refresh_token&refresh_token=" + Uri.EscapeDataString(token.RefreshToken) + "&client_id=" + token.ClientId;
             try {
                 var newToken = await TokenRequestAsync(token.TokenUri, token.ClientId, parameters, cancellationToken);
                 if (newToken.RefreshToken == null) {
@@ -178,7 +178,7 @@ namespace RENVINIX.OAuth {
             var parameters =
                 "grant_type=authorization_code&" +
                 $"redirect_uri={Uri.EscapeDataString(redirectUri.ToString())}&" +
-                $"code={code}&code_verifier={codeVerifier}&client_id={clientId}";
+                $"code={Uri.EscapeDataString(code)}&code_verifier={codeVerifier}&client_id={clientId}";
             return await TokenRequestAsync(tokenUri, clientId, parameters, cancellationToken);
         }
 
@@ -256,6 +256,7 @@ namespace RENVINIX.OAuth {
                 if (error != null) {
                     var errorMarkup = ErrorLookup.LookupAuthorizationError(error);
                     prompt.Markup = TemplateResources.GenericErrorMarkup.Replace("{{error_description}}", errorMarkup ?? error);
+                    await RenderPostLoginPage(context.Response, prompt.Status, TemplateResources.GenericErrorTitle, prompt.Markup);
                     throw error == "access_denied" ?
                         new AuthorizationDeniedException("Failed to get authorization code") as AuthorizationException :
                         new AuthorizationException("Failed to get authorization code", error);

@@ -117,6 +117,30 @@ namespace ZenteRix.Tests.P022
             await served;
         }
 
+        [Fact]
+        public async Task Refresh_OfATokenWithPlusAndSlash_SendsTheTokenUnchanged()
+        {
+            var tokenUri = new Uri($"http://127.0.0.1:{P056.TcpListenerRecordingTests.FreePort()}/token/");
+            using var tokenEndpoint = new HttpListener();
+            tokenEndpoint.Prefixes.Add(tokenUri.ToString());
+            tokenEndpoint.Start();
+            var served = Task.Run(async () =>
+            {
+                var context = await tokenEndpoint.GetContextAsync();
+                var form = HttpUtility.ParseQueryString(await new StreamReader(context.Request.InputStream).ReadToEndAsync());
+                var verified = form["refresh_token"] == "r+1/2=";
+                context.Response.StatusCode = verified ? 200 : 400;
+                await context.Response.OutputStream.WriteAsync(Encoding.UTF8.GetBytes(verified ? "{\"access_token\":\"access-2\"}" : "{\"error\":\"invalid_grant\"}"));
+                context.Response.Close();
+            });
+
+            using var client = new OAuthPkceClient(new Uri($"http://127.0.0.1:{P056.TcpListenerRecordingTests.FreePort()}/callback/"));
+            var expired = new OAuthAccessToken { ClientId = "client-1", TokenUri = tokenUri, RefreshToken = "r+1/2=" };
+
+            Assert.Equal("access-2", (await client.RefreshAccessTokenAsync(expired, CancellationToken.None)).Token);
+            await served;
+        }
+
         private static string S256(string verifier)
         {
             var hash = SHA256.HashData(Encoding.ASCII.GetBytes(verifier ?? ""));
