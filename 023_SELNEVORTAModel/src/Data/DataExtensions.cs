@@ -140,9 +140,9 @@ namespace SELNEVO.RTA.Model.Data
 		/// <returns>The greatest common divisor of the specified numbers.</returns>
 		private static long Gcd(long a, long b)
 		{
-			// The loop stops on b <= 0, so a negative delta stops the reduction and the value
-			// reached so far is returned as the result.
-			while (b > 0)
+			// The loop runs until b is zero, so deltas of either sign are reduced; the result may
+			// be negative, which still divides every delta exactly.
+			while (b != 0)
 			{
 				var t = b;
 				b = a%b;
