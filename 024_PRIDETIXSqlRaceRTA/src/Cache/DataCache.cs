@@ -154,8 +154,8 @@ namespace PRIDETIX.SqlRace.RTA.Cache
                 var lastPage = pages[pagesCount - 1];
 
                 // Fast path for data that starts after the last page's start: it merges into the
-                // last page and skips the search. The end time is taken as the new cache end as
-                // given, without comparing it with the previous end.
+                // last page and skips the search. The cache end only moves forward when the end
+                // time is later than the previous end.
                 if (lastPage.StartTime < startTime)
                 {
                     var newLastPages =  merge.Invoke(lastPage);
@@ -167,7 +167,7 @@ namespace PRIDETIX.SqlRace.RTA.Cache
                     if (newLastPages.Count > 1)
                         pages.AddRange(newLastPages.Skip(1));
 
-                    cacheEndTime = endTime;
+                    cacheEndTime = Math.Max(cacheEndTime, endTime);
 
                     return;
                 }
