@@ -94,13 +94,13 @@ namespace PRIDETIX.SqlRace.RTA.Cache
 
             var data = Cursor.Buffer;
 
-            // When the caller's buffer is exactly one sample long, the whole row buffer is copied
-            // from index 0, ignoring bufferOffset.
+            // When the caller's buffer is exactly one sample long, this channel's bytes are copied
+            // in one block starting at bufferOffset in the row.
             if (sampleSize == buffer.Length)
             {
-                data.CopyTo(buffer, 0);
+                data.Span.Slice(bufferOffset, sampleSize).CopyTo(buffer);
 
-                return data.Length;
+                return sampleSize;
             }
 
             // Otherwise sampleSize bytes are copied starting at bufferOffset in the row.
