@@ -50,7 +50,7 @@ namespace PRIDETIX.SqlRace.RTA.Planner
         /// <summary>
         /// Returns a snapshot, so callers can enumerate it while sessions are added or removed.
         /// </summary>
-        public ISet<string> Sessions => new HashSet<string>(this.sessions);
+        public ISet<string> Sessions { get { lock (this.lockObj) { return new HashSet<string>(this.sessions); } } }
 
         /// <summary>
         /// Gives every session a block of channel ids above all blocks handed out before, so
