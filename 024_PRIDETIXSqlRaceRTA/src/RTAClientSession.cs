@@ -19,22 +19,30 @@ internal sealed class RTAClientSession : IRTAClientSession
     }
 
     /// <summary>
-    /// Finalizer backstop that releases both owned sessions when a caller forgets to dispose; it
-    /// calls the same idempotent Dispose.
+    /// Finalizer backstop for when a caller forgets to dispose; it calls the same idempotent
+    /// Dispose but leaves the owned sessions to their own finalization.
     /// </summary>
     ~RTAClientSession()
     {
-        Dispose();
+        Dispose(false);
     }
 
     private bool disposed;
     public void Dispose()
+    {
+        Dispose(true);
+    }
+
+    private void Dispose(bool disposing)
     {
         // Dispose can run from Close, Dispose and the finalizer; the flag makes repeated calls
         // no-ops so each owned session is disposed at most once.
         if (disposed)
             return;
         disposed = true;
+
+        if (!disposing)
+            return;
 
         rtaSession.Dispose();
         clientSession.Dispose();
