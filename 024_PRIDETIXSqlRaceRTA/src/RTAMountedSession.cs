@@ -567,6 +567,7 @@ namespace PRIDETIX.SqlRace.RTA
                 var sampleSize = SampleSize(localChannelId);
 
                 definition[localChannelId] = (currentSampleOffset, sampleSize);
+                currentSampleOffset += sampleSize;
             }
 
             return definition;

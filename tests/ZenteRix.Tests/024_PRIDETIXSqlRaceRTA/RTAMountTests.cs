@@ -1,5 +1,6 @@
 using System;
 using System.Buffers.Binary;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -8,6 +9,7 @@ using System.Threading.Tasks;
 using Google.Protobuf;
 using Newtonsoft.Json;
 using PRIDETIX.SqlRace.Domain;
+using PRIDETIX.SqlRace.Domain.MountedSessions;
 using PRIDETIX.SqlRace.RTA;
 using SELNEVO.Configuration;
 using SELNEVO.Configuration.Builder;
@@ -53,6 +55,27 @@ namespace ZenteRix.Tests.P024
                 listener.Stop();
                 await serving;
             }
+        }
+
+        [Fact]
+        public void RowOfTwoChannels_IsReadBackPerChannel()
+        {
+            var app = new ApplicationBuilder("Chassis");
+            app.Channels.Add(new ChannelBuilder(7, 0, DataType.Signed16Bit, ChannelDataSource.RowData));
+            app.Channels.Add(new ChannelBuilder(8, 0, DataType.Signed16Bit, ChannelDataSource.RowData));
+            var mount = new RTAMountedSession(new SELNEVO.RTA.Model.Session("s-1", SELNEVO.RTA.Model.SessionState.STOPPED, DateTimeOffset.UnixEpoch, "Run 1"));
+            IRTAMountedSessionAccess access = mount;
+            access.AddConfiguration(MountedConfiguration.FromConfiguration("cfg-1", "json", null, app.BuildConfiguration()));
+            access.BindConfiguration(new[] { KeyValuePair.Create("cfg-1", 0u) });
+
+            // One row holds channel 7 (value 1) then channel 8 (value 2).
+            access.AddRowData(new RowData { ChannelIds = { 7, 8 }, Timestamp = Start, Buffer = ByteString.CopyFrom(1, 0, 2, 0) }, 0);
+
+            var reader = mount.ReadPagedData(8, ReadDirection.Forward, null, null).Single().Read(ReadDirection.Forward);
+            Assert.True(reader.Next());
+            var sample = new byte[2];
+            Assert.Equal(2, reader.CopyRawSamples(sample, 0, 1));
+            Assert.Equal(new byte[] { 2, 0 }, sample);
         }
 
         /// <summary>
