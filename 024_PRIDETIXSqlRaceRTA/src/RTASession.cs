@@ -401,7 +401,7 @@ namespace PRIDETIX.SqlRace.RTA
             else if (streamSession != null)
             {
                 Log.Info("RTA stream session '{0}' is available without corresponding service session", identity);
-                return (streamSession, stream: null);
+                return (streamSession, stream);
             }
             else if (serviceSession != null)
             {
