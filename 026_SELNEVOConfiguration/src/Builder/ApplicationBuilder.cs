@@ -70,9 +70,8 @@ namespace SELNEVO.Configuration.Builder
             get => description;
             set
             {
-                // This checks the current description rather than the incoming value, so a null
-                // value is stored without an exception.
-                if (description == null)
+                // A null value is rejected, so the description is never null.
+                if (value == null)
                 {
                     throw new ArgumentNullException(nameof(Description));
                 }
