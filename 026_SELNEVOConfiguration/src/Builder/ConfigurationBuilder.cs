@@ -61,14 +61,14 @@ namespace SELNEVO.Configuration.Builder
                     // Logging configuration applications are exempt from the ":appName" suffix
                     // rule on identifiers and names.
                     bool expectQualifier = !LoggingConfigurationApplications.IsLoggingConfigurationApplication(a.Name);
-                    // This Select is lazy; the ToList below forces it before the
-                    // default-conversion check's result is used, but the ContainsKey check above
-                    // still runs first, so a user-defined "1to1:appName" is seen only if defined
-                    // by an earlier application.
+                    // ToList forces this Select now, so conversions the application defines
+                    // itself, including "1to1:appName", are registered before the
+                    // default-conversion check below.
                     IEnumerable<Conversion> enumerable =
                         a
                         .Conversions
-                        .Select(c => ConvertConversion(c, a.Name, expectQualifier, context));
+                        .Select(c => ConvertConversion(c, a.Name, expectQualifier, context))
+                        .ToList();
                     // If not defined, and there is a default conversion, define it here.
                     string defaultConversionName = "1to1:" + a.Name;
                     // The default "1to1:appName" is added only when something in the application
