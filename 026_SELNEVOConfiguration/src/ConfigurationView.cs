@@ -214,10 +214,10 @@ namespace SELNEVO.Configuration
 
         private IReadOnlyCollection<Channel> ConcatChannels(IEnumerable<Channel> prev, Configuration config)
         {
-            // Channels are appended without removing duplicates, so a channel defined in both an
-            // earlier child and the new child appears twice. MergeChannels would remove it through
+            // Channels are appended in child order, and a channel defined in both an earlier child
+            // and the new child is kept once, as MergeChannels does through
             // EqualityComparers.Channel.
-            return prev.ToImmutableList().AddRange(config.GetChannels());
+            return prev.Concat(config.GetChannels()).Distinct(EqualityComparers.Channel).ToList().AsReadOnly();
         }
 
         private IReadOnlyCollection<Conversion> ConcatConversions(IEnumerable<Conversion> prev, Configuration config)
@@ -631,9 +631,8 @@ namespace SELNEVO.Configuration
             // The incoming identifiers may be an enumerator, so we need to convert it
             // to a list and enumerate it many times.
             List<uint> idsList = ids.ToList();
-            // ToDictionary throws when two children both return the same id. Unlike the other
-            // batch lookups, there is no de-duplication step here.
-            return new ReadOnlyDictionary<uint, Channel>(this.childConfigurations.SelectMany(c => c.FindChannelsByIds(idsList)).ToDictionary(kv => kv.Key, kv => kv.Value));
+            // When two children both return the same id, the earlier child's channel is kept.
+            return new ReadOnlyDictionary<uint, Channel>(this.childConfigurations.SelectMany(c => c.FindChannelsByIds(idsList)).GroupBy(kv => kv.Key).ToDictionary(g => g.Key, g => g.First().Value));
         }
 
         public override bool HasConversions => this.lazyHasConversions.Value;
