@@ -48,7 +48,7 @@ namespace SELNEVO.Configuration
 		/// ASCII letters, digits and underscore.
 		/// </summary>
 		static readonly Regex IdCodePattern2 =
-			new Regex(@"^([\w-]+)\s+\[[\w-]+\]\s+[\w-]+", RegexOptions.Compiled | RegexOptions.ECMAScript);
+			new Regex(@"^([\w-]+(?:\s+[\w-]+)*)\s+\[[\w-]+\]\s+[\w-]+", RegexOptions.Compiled | RegexOptions.ECMAScript);
 
 		string TryExtractIdCode(string input)
 		{
