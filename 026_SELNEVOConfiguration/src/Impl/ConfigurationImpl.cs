@@ -64,10 +64,10 @@ namespace SELNEVO.Configuration.Impl
             }
             else
             {
-                // Derived only when no groups are supplied. LazyThreadSafetyMode.None does no
-                // locking, so the first reads from several threads at once are not coordinated.
+                // Derived only when no groups are supplied. The default thread-safety mode locks,
+                // so the first reads from several threads at once are coordinated.
                 this.lazyParameterGroups = new Lazy<IReadOnlyCollection<IParameterTreeGroup>>(() => 
-                    this.GetApplications().TraverseParameterGroups().ToList().AsReadOnly(), LazyThreadSafetyMode.None);
+                    this.GetApplications().TraverseParameterGroups().ToList().AsReadOnly());
             }
 
             if (parameters != null)
@@ -82,8 +82,7 @@ namespace SELNEVO.Configuration.Impl
                 // EqualityComparers.Parameter. Without this, the identifier index at 127 would
                 // meet repeated keys and throw.
                 this.lazyParameters = new Lazy<IReadOnlyCollection<Parameter>>(() => this.GetApplications()
-                    .SelectMany(a => a.GetParameters()).Distinct(EqualityComparers.Parameter).ToList().AsReadOnly(),
-                    LazyThreadSafetyMode.None);
+                    .SelectMany(a => a.GetParameters()).Distinct(EqualityComparers.Parameter).ToList().AsReadOnly());
             }
 
             if (channels != null) 
@@ -94,7 +93,7 @@ namespace SELNEVO.Configuration.Impl
             }
             else 
             {
-                // Uses the default thread-safety mode, unlike the parameter and group factories.
+                // Uses the default thread-safety mode, like the parameter and group factories.
                 // Channels are deduplicated with EqualityComparers.Channel before the id index at
                 // 133 is built.
                 this.lazyChannels = new Lazy<IReadOnlyCollection<Channel>>(() => 
@@ -109,10 +108,11 @@ namespace SELNEVO.Configuration.Impl
             }
             else 
             {
-                // Conversions gathered from the applications are not deduplicated. A name that
-                // appears in two applications makes the index at 134 throw on first use.
+                // Conversions gathered from the applications are deduplicated with default
+                // equality. Two different conversions with one name still make the index at 134
+                // throw on first use.
                 this.lazyConversions = new Lazy<IReadOnlyCollection<Conversion>>(() =>
-                    this.GetApplications().SelectMany(a => a.GetConversions()).ToList().AsReadOnly());
+                    this.GetApplications().SelectMany(a => a.GetConversions()).Distinct().ToList().AsReadOnly());
             }
 
             if (errorDefinitions != null)
