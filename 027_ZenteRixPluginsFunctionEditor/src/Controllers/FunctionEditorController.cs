@@ -191,7 +191,7 @@ namespace ZenteRix.Plugins.FunctionEditor.Controllers
                     // Passes SelectedFunctionDefinition, not selectedFunctionDef, so the reported
                     // controller is the one re-selected after the refresh when it is still found
                     // by identifier.
-                    OnFunctionBuildFinished(SelectedFunctionDefinition, buildResults);
+                    OnFunctionBuildFinished(SelectedFunctionDefinition ?? selectedFunctionDef, buildResults);
                 });
             });
         }
@@ -200,7 +200,7 @@ namespace ZenteRix.Plugins.FunctionEditor.Controllers
         public IFunctionDefinitionController CreateNewFunction()
         {
             // Returns null when the service cannot create an FDL definition;
-            // CreateNewFunctionExample does not handle that null.
+            // CreateNewFunctionExample passes that null on.
             var newFunctionDefinition = functionService.CreateFunctionDefinition(functionConstants.FdlUniqueId);
             if (newFunctionDefinition == null)
             {
@@ -266,7 +266,7 @@ namespace ZenteRix.Plugins.FunctionEditor.Controllers
         public IFunctionDefinitionController CreateNewFunctionExample()
         {
             var newFunctionDefinitionController = CreateNewFunction();
-            if (newFunctionDefinitionController.FunctionDefinition.ImplementationDefinition is IFdlFunctionImplementationDefinition fdlFunctionImplementationDefinition)
+            if (newFunctionDefinitionController?.FunctionDefinition.ImplementationDefinition is IFdlFunctionImplementationDefinition fdlFunctionImplementationDefinition)
             {
                 // Overwrites the starter code that CreateNewFunction just set.
                 fdlFunctionImplementationDefinition.FunctionCode = Resources.FDLFunctionExample;

@@ -43,6 +43,29 @@ namespace ZenteRix.Tests.P027
             Assert.NotEmpty(Build(controller, "return $vCar:Chassis +* ;", ref buildResults).Errors);
         }
 
+        [Fact]
+        public void FunctionDeletedWhileItBuildsStillReportsTheBuild()
+        {
+            var constants = new FunctionConstants();
+            var taskPool = new HistoricalScheduler();
+            var schedulers = Fake<IDispatcherSchedulerProvider>.Create(("Dispatcher", ImmediateScheduler.Instance), ("TaskPool", taskPool));
+            using var controller = new FunctionEditorController(new FunctionService(Fake<IAtlasEnvironmentInfoProvider>.Create(("ConstantsFolderPath", folder)), constants),
+                Fake<IViewFactory>.Create(), new SignalBus(), Fake<ILogger>.Create(), new FunctionDefinitionControllerFactory(), new FunctionValidatorFactory(),
+                new NameGenerator(), schedulers, null, constants, new FunctionsFactory(constants));
+            object built = null;
+            controller.FunctionBuildFinished += (s, e) => built = e.FunctionDefinition;
+            var function = controller.CreateNewFunction();
+            controller.SelectedFunctionDefinition = function;
+
+            controller.BuildSelectedFunction();
+            // As deleting it does: the list drops it and the selection is cleared.
+            controller.FunctionDefinitions.Remove(function);
+            controller.SelectedFunctionDefinition = null;
+            taskPool.Start();
+
+            Assert.Same(function, built);
+        }
+
         private static IFunctionBuildResults Build(FunctionEditorController controller, string code, ref IFunctionBuildResults buildResults)
         {
             buildResults = null;
