@@ -221,7 +221,7 @@ namespace ZenteRix.Plugins.FunctionEditor.Docking
             {
                 throw new ArgumentNullException("obj");
             }
-            return (bool)obj.GetValue(DockSiteManagerProperty);
+            return obj.GetValue(DockSiteManagerProperty) != null;
         }
         internal static bool GetIsManaged(FunctionDockSite obj)
         {
