@@ -95,9 +95,9 @@ namespace ZenteRix.Plugins.FunctionEditor.Docking
             {
                 if (window.DataContext is not IFunctionDocumentViewModel context)
                 {
-                    // A window without a function document view model ends the loop, so windows
-                    // after it are neither asked nor reported.
-                    return;
+                    // A window without a function document view model is skipped; windows after it
+                    // are still asked.
+                    continue;
                 }
 
                 if (!context.WindowClosing())
@@ -107,10 +107,15 @@ namespace ZenteRix.Plugins.FunctionEditor.Docking
                     e.Handled = true;
                     return;
                 }
+            }
 
-                // Raised per document as soon as it agrees, so documents earlier in the batch are
-                // reported even if a later one cancels.
-                FunctionDocumentClosed?.Invoke(this, new FunctionDocumentClosedEventArgs(context.InstanceIdentifier));
+            // Raised only once every document in the batch has agreed to close.
+            foreach (var window in e.Windows)
+            {
+                if (window.DataContext is IFunctionDocumentViewModel context)
+                {
+                    FunctionDocumentClosed?.Invoke(this, new FunctionDocumentClosedEventArgs(context.InstanceIdentifier));
+                }
             }
         }
 
