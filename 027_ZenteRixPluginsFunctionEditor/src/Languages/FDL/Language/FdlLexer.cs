@@ -226,6 +226,7 @@ namespace ZenteRix.Plugins.FunctionEditor.Languages.FDL.Language
 			lexicalPatternGroup.TokenId = 28;
 			lexicalPatternGroup.Patterns.Add(new DynamicLexicalPattern(@"(_ | {Alpha})({Word})*"));
 			lexicalState.LexicalPatternGroups.Add(lexicalPatternGroup);
+			var identifierPatternGroup = lexicalPatternGroup;
 
 			// Configure pattern group - Subtraction (29)
 			lexicalPatternGroup = new DynamicLexicalPatternGroup(DynamicLexicalPatternType.Explicit, "Subtraction", classificationTypeProvider.Operator);
@@ -280,9 +281,10 @@ namespace ZenteRix.Plugins.FunctionEditor.Languages.FDL.Language
 			// Configure pattern group - Boolean (36)
 			lexicalPatternGroup = new DynamicLexicalPatternGroup(DynamicLexicalPatternType.Explicit, "Boolean", classificationTypeProvider.Keyword);
 			lexicalPatternGroup.TokenId = 36;
+			lexicalPatternGroup.LookAheadPattern = @"{NonWord}|\z";
 			lexicalPatternGroup.Patterns.Add(new DynamicLexicalPattern(@"true"));
 			lexicalPatternGroup.Patterns.Add(new DynamicLexicalPattern(@"false"));
-			lexicalState.LexicalPatternGroups.Add(lexicalPatternGroup);
+			lexicalState.LexicalPatternGroups.Insert(lexicalState.LexicalPatternGroups.IndexOf(identifierPatternGroup), lexicalPatternGroup);
 			
 			// Configure state - PrimaryString (2)
 			lexicalState = lexicalStates["PrimaryString"];
