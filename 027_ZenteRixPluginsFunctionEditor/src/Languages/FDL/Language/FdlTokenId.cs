@@ -380,8 +380,8 @@ namespace ZenteRix.Plugins.FunctionEditor.Languages.FDL.Language {
         /// <returns><see langword="true"/> if the identifier represents a comment token; otherwise, <see langword="false"/>.</returns>
         public static bool IsCommentClassificationType(int id) {
             return ((id == SingleLineCommentText) || 
-                ((id >= SingleLineCommentEndDelimiter) && (id <= MultiLineCommentText)) || 
-                ((id >= MultiLineCommentEndDelimiter) && (id <= MultiLineCommentLineTerminator)));
+                ((id >= SingleLineCommentStartDelimiter) && (id <= MultiLineCommentText)) || 
+                ((id >= MultiLineCommentStartDelimiter) && (id <= MultiLineCommentLineTerminator)));
         }
 
         /// <summary>
