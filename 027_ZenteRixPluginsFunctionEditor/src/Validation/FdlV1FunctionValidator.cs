@@ -90,9 +90,9 @@ namespace ZenteRix.Plugins.FunctionEditor.Validation
                 return 0;
             }
 
-            // In hex formats the limits are parsed as hex ints, e.g. "FF" gives 255; otherwise
+            // In hex formats the limits are parsed as unsigned hex ints, e.g. "FF" gives 255; otherwise
             // they are parsed as invariant-culture doubles, e.g. "1.5".
-            return this.IsHexFormat(format) ? int.Parse(limit, NumberStyles.HexNumber) : double.Parse(limit, CultureInfo.InvariantCulture);
+            return this.IsHexFormat(format) ? uint.Parse(limit, NumberStyles.HexNumber) : double.Parse(limit, CultureInfo.InvariantCulture);
         }
         bool IsHexFormat(string format)
         {
