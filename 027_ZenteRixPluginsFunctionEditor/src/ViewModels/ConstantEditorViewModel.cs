@@ -399,6 +399,7 @@ namespace ZenteRix.Plugins.FunctionEditor.ViewModels
             // The update goes through AddConstantDefinition with the name and value currently
             // entered, using Default as the type.
             var cd = functionsFactory.CreateConstantDefinition(ConstantName, ConstantType.Default, ConstantValue, valueType);
+            functionService.RemoveConstantDefinition(SelectedConstant.Name);
             functionService.AddConstantDefinition(cd);
             RefreshConstantDefinitions();
         }
