@@ -36,6 +36,7 @@ namespace ZenteRix.Plugins.FunctionEditor.ViewModels
         private readonly ISignalBus signalBus;
         private IFunctionDefinitionController functionDefinitionController;
         private IFunctionOutputParameterDefinition outputParameterDefinition;
+        private IFunctionDefinitionController outputParameterOwner;
 
         #endregion
 
@@ -293,10 +294,9 @@ namespace ZenteRix.Plugins.FunctionEditor.ViewModels
                     return;
                 }
                 outputParameterDefinition.Description = value;
-                // This marks the selected function as changed. It dereferences
-                // FunctionDefinitionController without a null check, so an output parameter edit
-                // relies on a function being selected.
-                FunctionDefinitionController.IsDirty = true;
+                // This marks the function that was selected when the output parameter was opened
+                // as changed.
+                MarkOutputParameterOwnerDirty();
                 NotifyPropertyChanged("OutputParameterDescription");
             }
         }
@@ -322,7 +322,7 @@ namespace ZenteRix.Plugins.FunctionEditor.ViewModels
                     return;
                 }
                 outputParameterDefinition.FormatOverride = value;
-                FunctionDefinitionController.IsDirty = true;
+                MarkOutputParameterOwnerDirty();
                 NotifyPropertyChanged("OutputParameterFormat");
             }
         }
@@ -362,7 +362,7 @@ namespace ZenteRix.Plugins.FunctionEditor.ViewModels
                     return;
                 }
                 outputParameterDefinition.MaximumValue = value;
-                FunctionDefinitionController.IsDirty = true;
+                MarkOutputParameterOwnerDirty();
                 NotifyPropertyChanged("OutputParameterMaximumValue");
             }
         }
@@ -387,7 +387,7 @@ namespace ZenteRix.Plugins.FunctionEditor.ViewModels
                     return;
                 }
                 outputParameterDefinition.MinimumValue = value;
-                FunctionDefinitionController.IsDirty = true;
+                MarkOutputParameterOwnerDirty();
                 NotifyPropertyChanged("OutputParameterMinimumValue");
             }
         }
@@ -412,7 +412,7 @@ namespace ZenteRix.Plugins.FunctionEditor.ViewModels
                     return;
                 }
                 this.outputParameterDefinition.Name = value;
-                FunctionDefinitionController.IsDirty = true;
+                MarkOutputParameterOwnerDirty();
                 NotifyPropertyChanged("OutputParameterName");
                 // Identifier is re-raised together with Name because the displayed identifier can
                 // change when the name changes.
@@ -440,7 +440,7 @@ namespace ZenteRix.Plugins.FunctionEditor.ViewModels
                     return;
                 }
                 outputParameterDefinition.Units = value;
-                FunctionDefinitionController.IsDirty = true;
+                MarkOutputParameterOwnerDirty();
                 NotifyPropertyChanged("OutputParameterUnits");
             }
         }
@@ -663,7 +663,19 @@ namespace ZenteRix.Plugins.FunctionEditor.ViewModels
             // The payload object is kept by reference, so edits made through the setters change it
             // directly.
             outputParameterDefinition = payload.Data;
+            outputParameterOwner = FunctionDefinitionController;
             RefreshOutputParameterParameters();
+        }
+
+        /// <summary>
+        /// Marks the function that owns the open output parameter as changed.
+        /// </summary>
+        private void MarkOutputParameterOwnerDirty()
+        {
+            if (outputParameterOwner != null)
+            {
+                outputParameterOwner.IsDirty = true;
+            }
         }
 
         /// <summary>
