@@ -11,8 +11,8 @@ namespace ZenteRix.Plugins.FunctionEditor.Views
         private IFunctionDocumentViewModel model;
 
         /// <summary>
-        /// The visibility handler is attached before InitializeComponent and reads IsActive, which
-        /// needs the model set by DataContextChanged.
+        /// The visibility handler is attached before InitializeComponent and sets IsActive only
+        /// once DataContextChanged has set the model.
         /// </summary>
         public FunctionDocumentView()
         {
@@ -33,9 +33,8 @@ namespace ZenteRix.Plugins.FunctionEditor.Views
                 if (this.model != null)
                 {
                     this.model.Editor = this.SyntaxEditor;
-                    // The getter reads the model it is assigning to, so this only re-sets the
-                    // model's own value.
-                    this.model.IsActive = this.IsActive;
+                    // The new model takes the view's current visibility as its active state.
+                    this.model.IsActive = this.IsVisible;
                 }
             };
         }
@@ -50,7 +49,10 @@ namespace ZenteRix.Plugins.FunctionEditor.Views
         private void HandleIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             // The document counts as active exactly while it is visible.
-            this.IsActive = this.IsVisible;
+            if (this.model != null)
+            {
+                this.IsActive = this.IsVisible;
+            }
         }
     }
 }
