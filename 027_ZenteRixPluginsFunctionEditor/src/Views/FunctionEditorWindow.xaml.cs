@@ -48,9 +48,13 @@ namespace ZenteRix.Plugins.FunctionEditor.Views
             // Apply highlighting for the theme in effect at load, since the theme handler fires
             // only on later changes.
             SyntaxEditorHelper.UpdateHighlightingStyleRegistryForThemeChange();
-            // Installs a threaded parse dispatcher for all editors; LoadedAction is never called
-            // here.
+            // Installs a threaded parse dispatcher for all editors; LoadedAction is called
+            // afterwards.
             AmbientParseRequestDispatcherProvider.Dispatcher = new ThreadedParseRequestDispatcher();
+            if (this.LoadedAction != null)
+            {
+                this.LoadedAction();
+            }
         }
     }
 }
