@@ -213,6 +213,7 @@ namespace PRIDETIX.SqlRace.Common.ConfigurationStore
             var maximumSlotSize = DefaultMaximumSlotSize;
             var partExpiryInMilliSeconds = DefaultPartExpiryInMilliSeconds;
             var maximumTimeInMemoryBeforeFlushingInSeconds = DefaultMaximumTimeInMemoryBeforeFlushingInSeconds;
+            var maximumTimeInMemoryBeforeFreeingInSeconds = DefaultMaximumTimeInMemoryBeforeFreeingInSeconds;
 
             // A null list is not an error; it leaves every value at its default.
             if (settings != null)
@@ -241,13 +242,14 @@ namespace PRIDETIX.SqlRace.Common.ConfigurationStore
                             break;
                         case MaximumTimeInMemoryBeforeFlushingInSecondsSetting: maximumTimeInMemoryBeforeFlushingInSeconds = (int)setting.Value;
                             break;
+                        case MaximumTimeInMemoryBeforeFreeingInSecondsSetting: maximumTimeInMemoryBeforeFreeingInSeconds = (int)setting.Value;
+                            break;
                         default:
                             break;
                     }
                 }
             }
-            // MaximumTimeInMemoryBeforeFreeingInSeconds is never read from the list, so it keeps
-            // the value set by the parameterless constructor this one chains to.
+            MaximumTimeInMemoryBeforeFreeingInSeconds = maximumTimeInMemoryBeforeFreeingInSeconds;
             CacheSize = cacheSize;
             SampleCacheSize = sampleCacheSize;
             // SampleCacheActive is always set to false here, whatever value the list held for it.

@@ -34,5 +34,12 @@ namespace ZenteRix.Tests.P030
                 }
             }
         }
+
+        [Fact]
+        public void CacheSettingsReadBackTheirSavedFreeingTimeout()
+        {
+            var reloaded = new CacheSettings(new CacheSettings(2048, 300, 60).GetSettings());
+            Assert.Equal(60, reloaded.MaximumTimeInMemoryBeforeFreeingInSeconds);
+        }
     }
 }
