@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using PRIDETIX.SqlRace.Common.Encryption;
@@ -60,8 +61,8 @@ namespace PRIDETIX.SqlRace.Common.ConfigurationStore
         }
 
         /// <summary>
-        /// Returns false when the group is empty or holds no setting of that name. The cast throws
-        /// InvalidCastException if T does not match the stored type, e.g. asking for long when an
+        /// Returns false when the group is empty or holds no setting of that name. Also returns
+        /// false if T does not match the stored type, e.g. asking for long when an
         /// int was stored.
         /// </summary>
         public bool TryGetSetting<T>(string configurationName, string encryptionKey, string settingName, out T value)
@@ -76,7 +77,14 @@ namespace PRIDETIX.SqlRace.Common.ConfigurationStore
             Setting setting = settings.FirstOrDefault(x => x.Name == settingName);
             if (setting != null)
             {
-                value = (T)setting.Value;
+                try
+                {
+                    value = (T)setting.Value;
+                }
+                catch (InvalidCastException)
+                {
+                    return false;
+                }
                 return true;
             }
 
