@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -67,13 +68,22 @@ namespace PRIDETIX.SqlRace.Common.ConfigurationStore
 
         #region Private Instance Methods
 
+        private void WaitForFileMutex()
+        {
+            // If the lock is not taken within 10 seconds, the work is not done and a
+            // TimeoutException is thrown. Callers wait before their try, so the mutex is released
+            // only when it was taken.
+            if (!fileMutex.WaitOne(FileMutexTimeout))
+            {
+                throw new TimeoutException("Timed out waiting for the settings file mutex.");
+            }
+        }
+
         private void CheckConfigDirectoryExists()
         {
+            WaitForFileMutex();
             try
             {
-                // The result of WaitOne is ignored. After 10 seconds the work goes ahead without
-                // the lock, and ReleaseMutex then throws because the lock was never taken.
-                fileMutex.WaitOne(FileMutexTimeout);
                 // The folder is created only when neither the file nor the folder exists.
                 if (!File.Exists(fileName) && !Directory.Exists(folderPath))
                 {
@@ -88,9 +98,9 @@ namespace PRIDETIX.SqlRace.Common.ConfigurationStore
 
         private void SaveConfig(XElement root)
         {
+            WaitForFileMutex();
             try
             {
-                fileMutex.WaitOne(FileMutexTimeout);
                 root.Save(fileName);
             }
             finally
@@ -101,9 +111,9 @@ namespace PRIDETIX.SqlRace.Common.ConfigurationStore
 
         private XElement GetRoot()
         {
+            WaitForFileMutex();
             try
             {
-                fileMutex.WaitOne(FileMutexTimeout);
                 // A missing file yields an empty "Server" root, so the first store builds the
                 // document from scratch.
                 return File.Exists(fileName) ? XElement.Load(fileName) : new XElement("Server");
@@ -134,13 +144,12 @@ namespace PRIDETIX.SqlRace.Common.ConfigurationStore
 
         public void StoreConfiguration(string configurationIdentifier, List<Setting> settings)
         {
+            // The outer wait makes the read, modify and save one step under the lock. The nested
+            // waits in GetRoot and SaveConfig re-enter the same mutex on this thread, and each is
+            // matched by its own release.
+            WaitForFileMutex();
             try
             {
-                // The outer wait makes the read, modify and save one step under the lock. The
-                // nested waits in GetRoot and SaveConfig re-enter the same mutex on this thread,
-                // and each is matched by its own release.
-                fileMutex.WaitOne(FileMutexTimeout);
-
                 // SettingsStore is parent of each "store"
                 XElement root = GetRoot();
                 XElement rootEl = root.Descendants("SettingsStore").Select(el => el).FirstOrDefault();
@@ -187,10 +196,9 @@ namespace PRIDETIX.SqlRace.Common.ConfigurationStore
 
         public List<Setting> GetConfiguration(string configurationIdentifier)
         {
+            WaitForFileMutex();
             try
             {
-                fileMutex.WaitOne(FileMutexTimeout);
-
                 var settingList = new List<Setting>();
 
                 XElement root = GetRoot();
@@ -225,13 +233,12 @@ namespace PRIDETIX.SqlRace.Common.ConfigurationStore
                                     settingList.Add(new Setting(settingName, settingDesc, byte.Parse(value), isReadOnly));
                                     break;
                                 case SettingsType.DateTime:
-                                    // DateTime and double are parsed with the current culture, so
-                                    // a file written under one culture may not parse under
-                                    // another.
-                                    settingList.Add(new Setting(settingName, settingDesc, DateTime.Parse(value), isReadOnly));
+                                    // DateTime and double are parsed with the invariant culture,
+                                    // so the file reads the same under any culture.
+                                    settingList.Add(new Setting(settingName, settingDesc, DateTime.Parse(value, CultureInfo.InvariantCulture), isReadOnly));
                                     break;
                                 case SettingsType.Double:
-                                    settingList.Add(new Setting(settingName, settingDesc, double.Parse(value), isReadOnly));
+                                    settingList.Add(new Setting(settingName, settingDesc, double.Parse(value, CultureInfo.InvariantCulture), isReadOnly));
                                     break;
                                 case SettingsType.Int:
                                     settingList.Add(new Setting(settingName, settingDesc, int.Parse(value), isReadOnly));

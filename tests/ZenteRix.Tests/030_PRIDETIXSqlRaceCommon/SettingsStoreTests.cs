@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using PRIDETIX.SqlRace.Common.ConfigurationStore;
 using Xunit;
@@ -32,6 +34,25 @@ namespace ZenteRix.Tests.P030
                 {
                     Directory.Delete(folder, true);
                 }
+            }
+        }
+
+        [Fact]
+        public void StoredDoubleIsReadBackUnderACommaDecimalCulture()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "p030-" + Guid.NewGuid().ToString("N"));
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                using var repository = new XmlSettingsRepository(folder, "store.xml");
+                repository.StoreConfiguration("Display", new List<Setting> { new Setting("Ratio", "Ratio", 1.5, false) });
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Assert.Equal(1.5, repository.GetConfiguration("Display")[0].Value);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+                Directory.Delete(folder, true);
             }
         }
 
