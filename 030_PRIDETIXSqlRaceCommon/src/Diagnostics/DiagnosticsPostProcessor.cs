@@ -60,7 +60,7 @@ namespace PRIDETIX.SqlRace.Common.Diagnostics
                 .Select(d => new { dataItem = d, item = d.dataItem })
                 .Select(
                     d =>
-                    columnHeaders.Distinct().Select(column => d.item.Value.FirstOrDefault(x => GetElementData(x, IdxColumnMethodName).Contains(column)))
+                    columnHeaders.Distinct().Select(column => d.item.Value.FirstOrDefault(x => (GetElementData(x, IdxColumnMethodName).Contains(".") ? GetElementData(GetElementData(x, IdxColumnMethodName).Split(new[] { '.' }, StringSplitOptions.RemoveEmptyEntries), 2) : GetElementData(x, IdxColumnMethodName)) == column))
                                  .Aggregate(
                                      d.item.Key,
                                      (current, data) =>
