@@ -100,7 +100,18 @@ namespace PRIDETIX.SqlRace.Common.Diagnostics
             bool fileAlreadyExist = System.IO.File.Exists(this.logFilename);
             // Opened in append mode so restarts add to the same file; the header is written only
             // when the file is new, so it appears once.
-            this.logFile = new System.IO.StreamWriter(this.logFilename, true);
+            try
+            {
+                this.logFile = new System.IO.StreamWriter(this.logFilename, true);
+            }
+            catch (System.IO.IOException)
+            {
+                // Another process on this host holds the shared file, so this one writes to its own.
+                this.logFilename = System.IO.Path.Combine(this.logFilePath, string.Format("{0}_{1}_{2}_{3}.csv", this.baseFileName, this.machineName, this.processName, System.Diagnostics.Process.GetCurrentProcess().Id.ToString(CultureInfo.InvariantCulture)));
+                fileAlreadyExist = System.IO.File.Exists(this.logFilename);
+                this.logFile = new System.IO.StreamWriter(this.logFilename, true);
+            }
+
             if (!fileAlreadyExist)
             {
                 this.logFile.WriteLine(@"Timestamp,MethodName,Average,Max,Min,Count,SamplesRequested");
