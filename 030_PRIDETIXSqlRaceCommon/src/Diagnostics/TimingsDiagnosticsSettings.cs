@@ -39,9 +39,13 @@ namespace PRIDETIX.SqlRace.Common.Diagnostics
             }
             catch (Exception ex)
             {
-                // Any failure here is only logged, leaving the settings field possibly null, so
-                // the property getters would then throw.
+                // Any failure here is only logged; an empty settings list is used so the
+                // property getters fall back to their defaults.
                 Log.Error(ex);
+                if (this.settings == null)
+                {
+                    this.settings = new List<Setting>();
+                }
             }
         }
 
