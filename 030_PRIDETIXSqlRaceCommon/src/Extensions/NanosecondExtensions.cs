@@ -20,7 +20,7 @@ namespace PRIDETIX.SqlRace.Common.Extensions
 
         public static long ElapsedNanoseconds(this Stopwatch stopwatch)
         {
-            return stopwatch.ElapsedTicks * NanosecondsPerTick;
+            return stopwatch.Elapsed.Ticks * NanosecondsPerTick;
         }
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace PRIDETIX.SqlRace.Common.Extensions
 
                     // <summary>
                     // S+ 
-                    var rem = (int) (nanoseconds - hours * 3600000000000 - mins * 60000000000 - secs * NanosecondsPerSecond - n * NanosecondsPerMillisecond);
+                    var rem = (int) (nanoseconds % NanosecondsPerMillisecond);
 
                     // S1
                     tmp = n * 41 >> 12;
