@@ -36,8 +36,8 @@ namespace PRIDETIX.SqlRace.Common.Performance
             QueryPerformanceCounter(out referenceTimeInTicks);
             nanoSecondsSinceEpoch = SELNEVO.Core.Extensions.DateTimeExtensions.GetNanoSecondsFromEpochToThisMidnight(true, tz);
             // Converts nanoseconds to counter ticks: ticks = ns * frequency / 1e9. The product is
-            // computed in long before the divide, so it can overflow for large values.
-            ticksSinceEpoch = (long)((nanoSecondsSinceEpoch * frequency) / (double) TickMultiplier);
+            // computed in double before the divide, so it does not overflow for large values.
+            ticksSinceEpoch = (long)((nanoSecondsSinceEpoch * (double)frequency) / (double) TickMultiplier);
             referenceCurrentTime = GetDateTimeInNanoSeconds(DateTime.Now);
             configured = true;
         }
@@ -70,7 +70,7 @@ namespace PRIDETIX.SqlRace.Common.Performance
 
             long now;
             QueryPerformanceCounter(out now);
-            var refRedaction = (now - ticksSinceEpoch) * (double)TickMultiplier / frequency;
+            var refRedaction = (now - referenceTimeInTicks) * (double)TickMultiplier / frequency;
             return referenceCurrentTime + (long)refRedaction;
         }
 
