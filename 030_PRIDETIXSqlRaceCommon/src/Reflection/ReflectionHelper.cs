@@ -104,6 +104,8 @@ namespace PRIDETIX.SqlRace.Common.Reflection
                     return null;
 
                 var val = info2.GetValue(obj, null);
+                if (val == null)
+                    return null;
                 if (val.GetType().IsArray) //array
                 {
                     var objArray = (Array)val;
@@ -130,7 +132,7 @@ namespace PRIDETIX.SqlRace.Common.Reflection
 
             // The path is resolved once; the returned delegate re-reads the final property on the
             // same parent object on every call.
-            return () => Convert.ToString(property.Value.GetValue(property.Key, null).ToString());
+            return () => Convert.ToString(property.Value.GetValue(property.Key, null));
         }
 
         public static KeyValuePair<object, PropertyInfo> GetProperty(object parent, List<string> childPath)
