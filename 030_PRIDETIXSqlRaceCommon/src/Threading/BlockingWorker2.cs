@@ -15,6 +15,7 @@ namespace PRIDETIX.SqlRace.Common.Threading
         private bool disposed;
         private TaskState state;
         private ActionResult result;
+        private readonly object stateLock = new object();
 
         public BlockingWorker2(TK contextKey)
         {
@@ -47,7 +48,17 @@ namespace PRIDETIX.SqlRace.Common.Threading
 
         public ActionResult PerformAction(Func<TK, ActionResult> action, int timeout)
         {
-            switch (state)
+            TaskState current;
+            lock (stateLock)
+            {
+                current = state;
+                if (current == TaskState.NotStarted)
+                {
+                    state = TaskState.Started;
+                }
+            }
+
+            switch (current)
             {
                 case TaskState.Finished:
                     return result;
