@@ -61,8 +61,9 @@ namespace PRIDETIX.SqlRace.Common.Threading
                 {
                     // Stamped before the fetch, so the lifespan counts from the start of the
                     // fetch.
-                    concurrentLastFetchDateTime = DateTime.UtcNow;
+                    DateTime fetchStartDateTime = DateTime.UtcNow;
                     concurrentCachedValue = fetchFunction();
+                    concurrentLastFetchDateTime = fetchStartDateTime;
                 }
 
                 localCachedValue.Value = concurrentCachedValue;
