@@ -52,7 +52,9 @@ namespace PRIDETIX.SqlRace.Common.Threading
                     .Subscribe(observer)
             );
 
-            subscription.Add(parallelPipeline.Subscribe(group => SubscribeToProcessingGroup(group, observer)));
+            subscription.Add(parallelPipeline.Subscribe(group => SubscribeToProcessingGroup(group, observer, subscription)));
+            // Disposing the subject also ends the subscription, its groups and their threads.
+            disposer.Add(subscription);
 
             return subscription;
         }
@@ -72,20 +74,19 @@ namespace PRIDETIX.SqlRace.Common.Threading
             pipeline.OnNext(value);
         }
 
-        private void SubscribeToProcessingGroup(IObservable<T> group, IObserver<T> observer)
+        private void SubscribeToProcessingGroup(IObservable<T> group, IObserver<T> observer, CompositeDisposable owner)
         {
-            // One event-loop thread per group keeps that group's items in order.
+            // One event-loop thread per group keeps that group's items in order. The given owner
+            // ends the group subscription and its thread.
             var scheduler = new EventLoopScheduler();
 
-            // The subject owns these, not the subscription returned from Subscribe, so they end
-            // only when the subject is disposed.
-            disposer.Add(scheduler);
-
-            disposer.Add(
+            owner.Add(
                 group
                     .ObserveOn(scheduler)
                     .Subscribe(observer)
             );
+
+            owner.Add(scheduler);
         }
 
         private int ThreadAffinity(T value)
