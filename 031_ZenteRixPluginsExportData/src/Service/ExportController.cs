@@ -737,7 +737,7 @@ namespace ZenteRix.Plugins.ExportData.Service
             configuration.CustomEndTime = ExportSetting.CustomEndTime;
             // The consortium is stored only for Ssn2 and SqlRaceDb exports; every other format
             // stores 0.
-            configuration.ConsortiumId = FileFormat == ExportFormatType.SqlRaceDb || FileFormat == ExportFormatType.Ssn2 ? ExportSetting.Consortium.Id : 0;
+            configuration.ConsortiumId = FileFormat == ExportFormatType.SqlRaceDb || FileFormat == ExportFormatType.Ssn2 ? ExportSetting.Consortium?.Id ?? 0 : 0;
 
             if (ExportSetting.LapMode == LapMode.Selected)
             {
@@ -1010,12 +1010,12 @@ namespace ZenteRix.Plugins.ExportData.Service
                 {
                     var currentType = "";
 
-                    if (path.EndsWith(".ssn", false, CultureInfo.InvariantCulture))
+                    if (path.EndsWith(".ssn", true, CultureInfo.InvariantCulture))
                     {
                         currentType = "SSN";
                         result = false;
                     }
-                    else if (path.EndsWith(".mat", false, CultureInfo.InvariantCulture))
+                    else if (path.EndsWith(".mat", true, CultureInfo.InvariantCulture))
                     {
                         currentType = "MAT";
                         result = false;

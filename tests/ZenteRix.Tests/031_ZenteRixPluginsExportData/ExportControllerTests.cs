@@ -14,6 +14,7 @@ using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Plugins.ExportData.Components;
 using ZenteRix.Plugins.ExportData.Enums;
+using ZenteRix.Plugins.ExportData.Interfaces;
 using ZenteRix.Plugins.ExportData.Model;
 using ZenteRix.Plugins.ExportData.Service;
 using ExecutionContext = ZenteRix.Plugins.ExportData.Model.ExecutionContext;
@@ -72,6 +73,21 @@ namespace ZenteRix.Tests.P031
             var expected = new List<string> { "TimeIntoExport;nEngine;vCar", ";rpm;kph" };
             expected.AddRange(Enumerable.Range(0, 6).Select(i => $"00:00:0{i}.000;{1500 + i * 100};{50 + i * 10}.0"));
             Assert.Equal(expected, File.ReadAllLines(written));
+        }
+
+        [Fact]
+        public void AnSsn2SetupWithNoConsortiumChosenIsSavedAsUnchanged()
+        {
+            using var container = ClientPresentation.ParameterSetProviderTests.BuildContainer();
+            var controller = new ExportController(container.Resolve<ISessionService>(), container.Resolve<IParameterSetProvider>(), container.Resolve<ISignalBus>(),
+                container.Resolve<IPdaService>(), null, new LicenceService(Path.Combine(Path.GetTempPath(), "no-licence.lic")),
+                container.Resolve<ISessionExportService>(), container.Resolve<ISessionSourceTypeProvider>());
+            controller.FileFormat = ExportFormatType.Ssn2;
+            IExportConfiguration configuration = new ExportConfiguration { ConsortiumId = 7 };
+
+            controller.SaveConfiguration(ref configuration);
+
+            Assert.Equal(0u, configuration.ConsortiumId);
         }
 
         /// <summary>
