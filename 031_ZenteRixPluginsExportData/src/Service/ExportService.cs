@@ -107,7 +107,7 @@ namespace ZenteRix.Plugins.ExportData.Service
                     ExportErrors = setting.ExportEventsAndErrors,
                     ExportMarkers = true,
                     ExportSessionConstants = true,
-                    ConsortiumId = setting.Consortium.Id,
+                    ConsortiumId = setting.Consortium?.Id ?? 0,
                     SessionIdentifier = session.Identifier
                 };
                 // Progress runs 0 to 100: 1 at start, 5 or 10 before the main work, 100 at the
@@ -252,8 +252,8 @@ namespace ZenteRix.Plugins.ExportData.Service
             if (compositeSessionController == null)
                 return new List<Lap>();
 
-            // The index is captured by the lambda and the query is lazy, so each enumeration keeps
-            // counting from where the previous one stopped instead of restarting at zero.
+            // The index is captured by the lambda; the query is materialised once so indices
+            // always start at zero.
             var index = 0;
             return compositeSessionController.Laps.Select(l => new Lap
             {
@@ -267,7 +267,7 @@ namespace ZenteRix.Plugins.ExportData.Service
                     Start = AtlasToSystemTime(l.StartTime),
                     End = AtlasToSystemTime(l.EndTime.GetValueOrDefault())
                 }
-            });
+            }).ToList();
         }
 
         public Session[] LoadedSessions(ISessionService sessionService)
