@@ -391,6 +391,8 @@ namespace ZenteRix.Plugins.ExportData.ViewModels
             get => Controller.Session;
             set
             {
+                // Any pick but a trend session (refused below) makes export possible again.
+                this.SupportsExport = true;
                 if (Controller.Session == value)
                 {
                     return;
@@ -407,7 +409,7 @@ namespace ZenteRix.Plugins.ExportData.ViewModels
                 this.ParameterBrowserViewModel.SetSelectedSession(value?.Source);
                 var oldConsortium = SelectedConsortium;
                 LicencedConsortiums = Controller.GetLicencedConsortiums();
-                if (oldConsortium.Id == 0)
+                if ((oldConsortium?.Id ?? 0) == 0)
                 {
                     SelectedConsortium = LicencedConsortiums.FirstOrDefault(option => option.Id == 0);
                 }
