@@ -101,9 +101,11 @@ namespace ZenteRix.Plugins.ExportData.ViewModels
                 if (value?.Source.SessionSummary.SessionType.ToLower() == SessionSourceType.MultiCoreSql.ToString().ToLower())
                 {
                     SupportsExport = false;
+                    exportController.Session = null;
                 }
                 else
                 {
+                    SupportsExport = true;
                     exportController.Session = value;
                 }
 
