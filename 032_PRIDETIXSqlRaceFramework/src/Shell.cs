@@ -50,8 +50,8 @@ namespace PRIDETIX.SqlRace.Framework
         /// </summary>
         public static void Initialize()
         {
-            // Only this overload checks the flag before logging. The other overloads reach
-            // ConfigureCatalog, which returns early on a repeat call.
+            // Only this overload checks the flag before logging; the four-argument one checks it
+            // after logging, and the catalog ones reach ConfigureCatalog, which returns early.
             if (isInitialized)
             {
                 Log.Info("Shell.Initialize - already initialised");
@@ -107,6 +107,12 @@ namespace PRIDETIX.SqlRace.Framework
             Log.Info(" - settings file: " + configurationContainer.SettingsFileFullName);
             Log.Info(" - config file: " + configurationContainer.ConfigurationFileFullName);
 
+            if (isInitialized)
+            {
+                Log.Info("Shell.Initialize - already initialised");
+                return;
+            }
+
             AggregateCatalog catalog = new AggregateCatalog();
 
             // Order matters here. The locator needs the finished catalog, and cleanup and data
@@ -115,8 +121,7 @@ namespace PRIDETIX.SqlRace.Framework
 
             ConfigureServiceLocator(catalog);
 
-            // This always runs after ConfigureServiceLocator, even on a repeat call where
-            // ConfigureCatalog returned early and the new catalog is empty.
+            // This always runs after ConfigureServiceLocator.
             CleanupMetricsSessions();
 
             InitialiseDataServices();
