@@ -427,6 +427,11 @@ namespace ZenteRix.Plugins.MarkersEditor.ViewModels
 
             IsRange = isRange;
 
+            if (!isRange)
+            {
+                previousMarkerDataRange = compositeSessionController.Timebase;
+            }
+
             if (IsGenericXAxisMode)
             {
                 StartDistance = xAxisMappingInstance.GetAbsoluteAxisValueIntoSessionAtTimestamp(compositeSessionController, StartTime);
@@ -457,6 +462,12 @@ namespace ZenteRix.Plugins.MarkersEditor.ViewModels
             currentTimebase = compositeSessionController.Timebase;
             MinAllowedTime = compositeSessionController.StartTime;
             MaxAllowedTime = compositeSessionController.EndTime;
+
+            if (IsGenericXAxisMode)
+            {
+                MinAllowedDistance = xAxisMappingInstance.GetAbsoluteAxisValueIntoSessionAtTimestamp(compositeSessionController, MinAllowedTime);
+                MaxAllowedDistance = xAxisMappingInstance.GetAbsoluteAxisValueIntoSessionAtTimestamp(compositeSessionController, MaxAllowedTime);
+            }
         }
 
         private void SubscribeToCompositeSessionControllerEvents()
