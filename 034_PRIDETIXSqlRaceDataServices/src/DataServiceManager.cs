@@ -135,10 +135,10 @@ namespace PRIDETIX.SqlRace.DataServices
                 double[] modelArgs;
                 var sourceParameterIdentifier = DataServiceIdentifierBuilder.DeconstructModelParameterIdentifier(identifier, out modelName, out modelArgs);
 
-                // modelName may not be registered, giving null metadata; the overload then throws
-                // a NullReferenceException on model.ModelArguments.
+                // modelName may not be registered, giving null metadata; null is then returned
+                // so the default PDA is used.
                 IModelMetadata model = FindModelMetadata(modelName);
-                return CreatePda(session, sourceParameterIdentifier, identifier, model, modelArgs);
+                return model == null ? null : CreatePda(session, sourceParameterIdentifier, identifier, model, modelArgs);
             }
             if (DataServiceIdentifierBuilder.IsTransform(identifier))
             {
@@ -147,7 +147,7 @@ namespace PRIDETIX.SqlRace.DataServices
                 var outputIdentifier = DataServiceIdentifierBuilder.DeconstructTransformParameterIdentifier(identifier, out transformName, out transformArgs);
 
                 var transform = FindTransformMetadata(transformName);
-                return CreatePda(session, identifier, outputIdentifier, transform, transformArgs);
+                return transform == null ? null : CreatePda(session, identifier, outputIdentifier, transform, transformArgs);
             }
 
             //Not a registered identifier, the default PDA will be used
@@ -371,8 +371,9 @@ namespace PRIDETIX.SqlRace.DataServices
 
         /// <summary>
         /// Each service starts on its own task, so start-up failures surface inside the task and
-        /// are not caught by this try block. The session handler is attached without waiting for
-        /// the tasks, so a model may run before its service has finished Initialize.
+        /// are logged by its continuation, not caught by this try block. The session handler is
+        /// attached without waiting for the tasks, so a model may run before its service has
+        /// finished Initialize.
         /// </summary>
         internal void InitializeRegisteredDataServices()
         {
@@ -382,7 +383,7 @@ namespace PRIDETIX.SqlRace.DataServices
                 var service = serviceKvp;
                 try
                 {
-                    Task.Factory.StartNew(() => { StartDataService(service.Value); });
+                    Task.Factory.StartNew(() => { StartDataService(service.Value); }).ContinueWith(t => Log.Error("Error Starting DataService [{0}]; {1}", service.Key, t.Exception.GetBaseException().Message), TaskContinuationOptions.OnlyOnFaulted);
                 }
                 catch (Exception ex)
                 {
