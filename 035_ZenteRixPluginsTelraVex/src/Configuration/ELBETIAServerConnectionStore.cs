@@ -69,8 +69,8 @@ namespace ZenteRix.Plugins.TelraVex.Configuration
             // unsaved.
             if (File.Exists(FilePath))
             {
-                // Load may return null, as the repository shows, and this method passes that on.
-                connections = repository.Load(FilePath);
+                // Load may return null, as the repository shows, and an empty list is used in its place.
+                connections = repository.Load(FilePath) ?? new List<INASCARServerConnection>();
             }
             else
             {
