@@ -23,6 +23,8 @@ namespace ZenteRix.Plugins.TelraVex.Recorder
         #region Data members
 
         private static readonly object NewParametersLock = new object();
+
+        private readonly object processingLock = new object();
         
         private readonly ILogger logger;
 
@@ -183,7 +185,11 @@ namespace ZenteRix.Plugins.TelraVex.Recorder
 
             // Set before draining so that the processing thread leaves its loop and only this call
             // dequeues the remaining messages.
-            this.isSessionClosing = true;
+            lock (this.processingLock)
+            {
+                this.isSessionClosing = true;
+            }
+
             this.sessionIdentifier = string.Empty;
 
             // complete rest of queue
@@ -273,15 +279,23 @@ namespace ZenteRix.Plugins.TelraVex.Recorder
                 while (this.IsRecording && !this.isSessionClosing)
                 {
                     // process data
-                    while (this.RecorderQueue.Queue?.IsEmpty == false)
+                    while (!this.isSessionClosing && this.RecorderQueue.Queue?.IsEmpty == false)
                     {
                         IMessageBase message;
-                        if (this.RecorderQueue.Queue.TryDequeue(out message) && message != null)
+                        lock (this.processingLock)
                         {
-                            this.ProcessData(message);
-                            // The timeout clock starts with the first dequeued message; before
-                            // that timeoutCheck is MinValue and no timeout can fire.
-                            this.timeoutCheck = DateTime.Now;
+                            if (this.isSessionClosing)
+                            {
+                                break;
+                            }
+
+                            if (this.RecorderQueue.Queue.TryDequeue(out message) && message != null)
+                            {
+                                this.ProcessData(message);
+                                // The timeout clock starts with the first dequeued message; before
+                                // that timeoutCheck is MinValue and no timeout can fire.
+                                this.timeoutCheck = DateTime.Now;
+                            }
                         }
                     }
                     
