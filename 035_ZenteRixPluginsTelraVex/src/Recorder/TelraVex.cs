@@ -39,6 +39,7 @@ namespace ZenteRix.Plugins.TelraVex.Recorder
         private bool autoRecordAvailable;
         private bool autoRecordEnabled;
         private bool isHistoricSession;
+        private RecorderState lastNotifiedState;
 
         public TelraVex(
             ILogger logger,
@@ -58,6 +59,7 @@ namespace ZenteRix.Plugins.TelraVex.Recorder
             schedulerProvider = recorderBaseDependencies.SchedulerProvider;
             recorderConfigurationService = recorderBaseDependencies.RecorderConfigurationService;
             Session = new ElbetiaSession(this.logger, schedulerProvider, configurationService);
+            lastNotifiedState = RecorderState;
         }
 
         public override bool AutoRecordAvailable => false;
@@ -370,8 +372,9 @@ namespace ZenteRix.Plugins.TelraVex.Recorder
 
         private void OnRecorderStateChanged(RecorderState state)
         {
-            var previousState = RecorderState;
+            var previousState = lastNotifiedState;
             RecorderState = state;
+            lastNotifiedState = state;
 
             logger.Trace("ELBETIA Telemetry Recorder '{0}' state changed:{1}", Name, state);
 

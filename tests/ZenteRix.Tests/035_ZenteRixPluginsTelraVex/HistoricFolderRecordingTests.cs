@@ -1,13 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using PRIDETIX.SqlRace.Domain;
 using SELNEVO.Core;
+using ZenteRix.Api;
 using ZenteRix.Api.Configuration;
+using ZenteRix.Api.Core.Signals;
+using ZenteRix.Api.Recorders;
 using ZenteRix.Api.Core.Diagnostics;
 using ZenteRix.Plugins.TelraVex;
+using ZenteRix.Plugins.TelraVex.Configuration;
 using ZenteRix.Plugins.TelraVex.Properties;
 using ZenteRix.Plugins.TelraVex.Recorder;
 using ZenteRix.Plugins.TelraVex.Server;
@@ -92,6 +97,24 @@ namespace ZenteRix.Tests.P035
             speed.GoTo(36000L * 1_000_000_000);
             var samples = speed.GetNextSamples(2);
             Assert.Equal(new[] { 150.5, 160 }, samples.Data.Take(samples.SampleCount));
+        }
+
+        [Fact]
+        public void AutoRecordStateChangesCarryTheStateTheyLeave()
+        {
+            var folder = Directory.CreateTempSubdirectory("p035-").FullName;
+            var bus = new SignalBus();
+            var changes = new List<(RecorderState, RecorderState)>();
+            bus.Subscribe<RecorderStateChanged>(s => changes.Add((s.PreviousRecorderState, s.RecorderState)));
+            var store = new ELBETIAServerConnectionStore(null, P027.FunctionEditorControllerTests.Fake<IAtlasEnvironmentInfoProvider>.Create(("MyDocumentsAtlasRootFolder", folder)));
+            var recorder = new TelraVex(new Logger(nameof(HistoricFolderRecordingTests)), new ELBETIAConnectionPersistenceService(store),
+                new RecorderBaseDependencies(new P056.TcpListenerRecordingTests.Schedulers(), null, bus), new ConfigurationService(Path.Combine(folder, "settings.xml")));
+
+            recorder.Server = "Track";
+            recorder.AutoRecordEnabled = true;
+            recorder.AutoRecordEnabled = false;
+
+            Assert.Equal(new[] { (RecorderState.NotInitialised, RecorderState.RecordingDisconnected), (RecorderState.RecordingDisconnected, RecorderState.Idle) }, changes);
         }
     }
 }
