@@ -392,6 +392,7 @@ namespace ZenteRix.Graphics.Renderer.Bitmap
             }
             else
             {
+                this.FlushGraphics();
                 translatedTarget.CopyGraphicsFrom(this.displayBitmapStartAddress);
             }
         }
