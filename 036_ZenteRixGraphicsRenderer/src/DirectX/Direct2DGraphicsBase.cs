@@ -91,7 +91,7 @@ namespace ZenteRix.Graphics.Renderer.DirectX
                 // segment's start, wrapped to one scaled pattern length. With offset 2, length 8
                 // and a segment starting 13 to the right, the phase is (2 + 13) % 8 = 7. If length
                 // is zero the integer modulo throws.
-                var deltaOffset = (offset + deltaX) % length;
+                var deltaOffset = CalculateDashOffset((offset + deltaX) % length, lineWidth);
 
                 // Each distinct phase creates and caches its own stroke style, so many different
                 // segment X positions mean many cached styles.
