@@ -218,9 +218,11 @@ namespace ZenteRix.Plugins.VideoDisplay.MediaPlayer
 
         public void PrevFrame()
         {
-            // Steps back by the frame rate taken as milliseconds, so at 25 fps the time moves 25
+            // Steps back by one frame duration, so at 25 fps the time moves 40
             // ms back. Values below zero go to LibVLC unclamped.
-            PositionTime = this.mediaPlayerImplementation.Time - (long)this.mediaPlayerImplementation.Fps;
+            var fps = this.mediaPlayerImplementation.Fps;
+            var frameDuration = fps > 0 ? (long)Math.Round(1000.0 / fps) : 0;
+            PositionTime = this.mediaPlayerImplementation.Time - frameDuration;
         }
 
         public void SetDialogHandlers(Action<float> updateProgressAction,
