@@ -85,7 +85,7 @@ namespace ZenteRix.Plugins.VideoDisplay.UI
             if (DataContext is IVideoDisplayViewModel vm)
             {
                 OnOrientationValueChanged(this,
-                    new DependencyPropertyChangedEventArgs(GridOrientationProperty, vm.StackOrientation, GetGridOrientation(this)));
+                    new DependencyPropertyChangedEventArgs(GridOrientationProperty, GetGridOrientation(this), vm.StackOrientation));
             }
         }
 
