@@ -61,13 +61,16 @@ namespace ZenteRix.Plugins.VideoDisplay.UI
         }
 
         /// <summary>
-        /// Any DataContext that is not an IVideoPlayerViewModel becomes null here and the next line
-        /// throws, so the host's DataContext must be that type.
+        /// Any DataContext that is not an IVideoPlayerViewModel becomes null here and no player
+        /// is handed over.
         /// </summary>
         private void VideoPlayerViewDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             videoPlayerViewModel = AssociatedObject.DataContext as IVideoPlayerViewModel;
-            videoPlayerViewModel.VideoPlayer = vlcVideoPanel.VlcMediaPlayer;
+            if (videoPlayerViewModel != null)
+            {
+                videoPlayerViewModel.VideoPlayer = vlcVideoPanel.VlcMediaPlayer;
+            }
         }
 
         #endregion Event handling
