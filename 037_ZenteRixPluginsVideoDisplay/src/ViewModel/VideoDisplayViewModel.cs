@@ -111,7 +111,7 @@ namespace ZenteRix.Plugins.VideoDisplay.ViewModel
             }
             set
             {
-                SetPropertyValue(BackgroundColor, value);
+                SetPropertyValue(GetPropertyValue(AtlasColors.Black), value);
             }
         }
 
