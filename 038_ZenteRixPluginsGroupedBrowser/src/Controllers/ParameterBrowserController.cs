@@ -403,9 +403,9 @@ namespace ZenteRix.Plugins.GroupedBrowser.Controllers
                     continue;
                 }
 
-                this.RemoveEmptyGroups(currentGroup.Groups);
+                this.RemoveEmptyGroups(currentGroup.Groups ?? new List<IBrowserGroup>());
 
-                if (currentGroup.Groups.Any() == false)
+                if (currentGroup.Groups?.Any() != true)
                 {
                     groups.RemoveAt(i);
                     i--;
