@@ -293,7 +293,8 @@ namespace ZenteRix.Plugins.GroupedBrowser.ViewModels
                 // unchanged.
                 schedulerProvider.Dispatcher.Schedule(() =>
                 {
-                    if (existingFlattentedGroup.TryGetValue(controller.SelectedGroup.Identifier, out var group))
+                    var controllerGroup = controller.SelectedGroup;
+                    if (controllerGroup != null && existingFlattentedGroup.TryGetValue(controllerGroup.Identifier, out var group))
                     {
                         SelectedGroup = group;
                     }
@@ -364,14 +365,17 @@ namespace ZenteRix.Plugins.GroupedBrowser.ViewModels
 
             schedulerProvider.Dispatcher.Schedule(() =>
             {
+                // This flag is cleared on the dispatcher before Filtered is read, so a request
+                // that arrives while the copy runs schedules another refresh.
+                lock (itemRefreshLock)
+                {
+                    areItemsRefreshing = false;
+                }
+
                 Items.ClearAndAddRange(groupedBrowserAggregatorController.Filtered);
                 // Every refresh resets the item selection to the first item, or to null if the
                 // list is empty.
                 SelectedBrowserGroupItem = Items.FirstOrDefault();
-
-                // This flag is cleared on the dispatcher without the lock; a request that arrives
-                // between reading Filtered and this line is dropped.
-                areItemsRefreshing = false;
             });
         }
 
