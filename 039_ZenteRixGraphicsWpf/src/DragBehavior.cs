@@ -50,7 +50,7 @@ namespace ZenteRix.Graphics.Wpf
                 return;
             }
 
-            var position = e.GetPosition(null);
+            var position = e.GetPosition(this.AssociatedObject);
             // Uses the system drag thresholds so small jitter during a click does not start a
             // drag; crossing either axis is enough.
             var movedEnough = Math.Abs(position.X - this.dragStartPoint.X) >= SystemParameters.MinimumHorizontalDragDistance ||
