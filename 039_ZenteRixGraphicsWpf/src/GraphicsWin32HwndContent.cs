@@ -157,6 +157,7 @@ namespace ZenteRix.Graphics.Wpf
         }
         protected override void Dispose(bool disposing)
         {
+            base.Dispose(disposing);
         }
         /// <summary>
         /// The native window is repositioned before base layout handling runs, so it follows every
