@@ -127,6 +127,7 @@ namespace ZenteRix.Graphics.Wpf
                     System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.GetProperty)?.GetValue(this, null) as IDisposable;
                 childControl?.Dispose();
             }
+            base.Dispose(disposing);
         }
         /// <summary>
         /// These callbacks run only when a value changes. A property left at its default is never
