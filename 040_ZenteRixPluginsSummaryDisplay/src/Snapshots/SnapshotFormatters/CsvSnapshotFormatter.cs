@@ -127,9 +127,9 @@ namespace ZenteRix.Plugins.SummaryDisplay.Snapshots.SnapshotFormatters
             {
                 var firstParameter = parameter.First();
 
-                // This counts only statistic columns. The EOS column written for the second header
-                // row gets no title in this row.
-                var columns = FormatterHelper.CountNumberOfStatistics(firstParameter.StatisticOption);
+                // This counts the statistic columns plus the EOS column written for the second
+                // header row, so each gets the parameter title in this row.
+                var columns = FormatterHelper.CountNumberOfStatistics(firstParameter.StatisticOption) + (firstParameter.EosValue.HasValue ? 1 : 0);
                 while (columns-- > 0)
                     csv.WriteField(firstParameter.ParameterTitle);
             }
