@@ -233,6 +233,8 @@ namespace ZenteRix.Plugins.SummaryDisplay.Snapshots
 
 		public void Initialise()
 		{
+			UnsubscribeFromCompositeSessionContainerEvents();
+
 			// Attempt to find a composite session container with the configured display index
 			CompositeSessionContainerController = sessionService.CompositeSessionContainerControllers
 				.FirstOrDefault(
@@ -334,7 +336,7 @@ namespace ZenteRix.Plugins.SummaryDisplay.Snapshots
 		public void RefreshParameterSetProvider()
 		{
 			ParameterSetProvider.CompositeSessionControllerContainerInstanceIdentifier =
-				CompositeSessionContainerController.InstanceIdentifier;
+				CompositeSessionContainerController?.InstanceIdentifier ?? default;
 			ParameterSetProvider.CompositeSessionContainerController = CompositeSessionContainerController;
 
 			if (shouldRetrieveData && IsPrimaryCompositeSessionAvailable())
@@ -624,10 +626,9 @@ namespace ZenteRix.Plugins.SummaryDisplay.Snapshots
 			{
 				bool found = false;
 
-				// found ends true when the loop finishes without breaking at some controller. A
-				// break on the first controller, whose cached statistic already matches, leaves
-				// found false and skips the set. A break on a later controller still keeps found
-				// true from the earlier ones.
+				// found ends true when any controller has no cache entry or a stale one.
+				// Controllers whose cached statistic already matches are passed over, and the
+				// set is skipped only when every controller matches.
 				foreach (IParameterController parameter in parameterSetController.AvailableParameterControllers)
 				{
 					ParameterStatisticsValues cacheEntry = Cache.GetLapDataForParameter(
@@ -640,7 +641,7 @@ namespace ZenteRix.Plugins.SummaryDisplay.Snapshots
 
 						if (cacheEntry.StatisticOption == statistic)
 						{
-							break;
+							continue;
 						}
 					}
 
@@ -1054,7 +1055,6 @@ namespace ZenteRix.Plugins.SummaryDisplay.Snapshots
 			AutomaticSnapshots = (bool)GetDisplayPropertyValue(
 				"AutomaticSnapshots", GetDisplayPropertyValue("SnapshotOnNewLap", false)
 			);
-			SnapshotFilename = GetSnapshotFileName();
 
 			// Not bothering with the deprecated properties of this enum (they were null, so this enum is stored
 			// as a byte directly in the display properties)
@@ -1067,6 +1067,8 @@ namespace ZenteRix.Plugins.SummaryDisplay.Snapshots
 			SnapshotFileFormat =
 				(PluginDisplayPropertyOptions.SnapshotFileFormat)
 				Enum.ToObject(typeof(PluginDisplayPropertyOptions.SnapshotFileFormat), rawValue);
+
+			SnapshotFilename = GetSnapshotFileName();
 
 			object snapshotExportType = GetDisplayPropertyValue(
 				"SnapshotExportType", PluginDisplayPropertyOptions.SnapshotExportType.Absolute
