@@ -25,6 +25,7 @@ namespace ZenteRix.Plugins.HistogramDisplay.ViewModels
         private double y1;
         private IComparable yValue;
         private double yPercent;
+        private double binValue;
         private Color textColorInsideBin;
         private Color textColorOutsideBin;
 
@@ -99,9 +100,10 @@ namespace ZenteRix.Plugins.HistogramDisplay.ViewModels
             LabelFormat labelFormat, Color textColorInsideBin, Color textColorOutsideBin)
         {
             Y1 = y1;
-            // YValue keeps whichever figure the Y axis currently shows, so UpdateLabel can rebuild
-            // the text later without the caller passing it again.
+            // YValue keeps whichever figure the Y axis currently shows; the bin value is kept apart
+            // so UpdateLabel can rebuild the text later without the caller passing it again.
             YValue = showYAxisAsPercentage ? yPercent : yValue;
+            binValue = yValue;
             this.yPercent = yPercent;
             this.isDistanceMode = isDistanceMode;
             this.showYAxisAsPercentage = showYAxisAsPercentage;
@@ -142,7 +144,7 @@ namespace ZenteRix.Plugins.HistogramDisplay.ViewModels
         /// </summary>
         public void UpdateLabel(LabelFormat labelFormat)
         {
-            Update(Y1, YValue.ToDouble(), yPercent, isDistanceMode, showYAxisAsPercentage, labelFormat, TextColorInsideBin, TextColorOutsideBin);
+            Update(Y1, binValue, yPercent, isDistanceMode, showYAxisAsPercentage, labelFormat, TextColorInsideBin, TextColorOutsideBin);
         }
 
         /// <summary>
