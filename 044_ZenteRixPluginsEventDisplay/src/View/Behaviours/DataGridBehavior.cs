@@ -281,7 +281,7 @@ namespace ZenteRix.Plugins.EventDisplay.View.Behaviours
         private void ScrollToLogicalLatest()
         {
             // Only find the scroll viewer once, as we need to preserve the internal state across the list.
-            if (this.scrollViewer == null)
+            if (this.scrollViewer == null && VisualTreeHelper.GetChildrenCount(this.AssociatedObject) > 0)
             {
                 // Assumes the grid's template has a Decorator as its first visual child, holding
                 // the ScrollViewer; with another template no scroll viewer is found and scrolling
