@@ -43,7 +43,7 @@ namespace ZenteRix.Plugins.EventDisplay.View.Behaviours
             "Id",
             typeof(Guid),
             typeof(DataGridColumnBindingBehavior),
-            new PropertyMetadata(null));
+            new PropertyMetadata(Guid.Empty));
 
         /// <summary>
         /// Gets or sets the <see cref="ParameterColumnViewModel"/> of the column.
@@ -102,7 +102,7 @@ namespace ZenteRix.Plugins.EventDisplay.View.Behaviours
             doubleAdditionConverter = new DoubleAdditionConverter();
 
             // Setup columns if some are already there.
-            if (ColumnItemViewModels.Count > 0)
+            if (ColumnItemViewModels != null && ColumnItemViewModels.Count > 0)
             {
                 foreach (var viewModel in ColumnItemViewModels.Values)
                 {
@@ -254,9 +254,22 @@ namespace ZenteRix.Plugins.EventDisplay.View.Behaviours
         {
             if (e.Action == NotifyCollectionChangedAction.Reset)
             {
-                // A reset clears every column in the grid, including the static ones, and then
+                if (!this.Dispatcher.CheckAccess())
+                {
+                    this.Dispatcher.Invoke(
+                        new NotifyCollectionChangedEventHandler(this.HandleViewModelColumnItemsViewModelsChanged),
+                        sender,
+                        e);
+                    return;
+                }
+
+                // A reset removes every parameter column from the grid, keeping the static ones, and then
                 // rebuilds only the parameter columns.
-                this.AssociatedObject.Columns.Clear();
+                foreach (var column in this.AssociatedObject.Columns.Where(c => GetViewModel(c) != null).ToList())
+                {
+                    this.AssociatedObject.Columns.Remove(column);
+                }
+
                 foreach (var x in this.ColumnItemViewModels.Values)
                 {
                     this.AddViewFor(x);
