@@ -23,6 +23,7 @@ namespace ZenteRix.Plugins.EventDisplay.ViewModel
         private Dictionary<Guid, ParameterDataController> parameterDataControllers;
         private readonly EventDisplayParameterColumnController columnController;
         private readonly SessionEventItem sessionEventItem;
+        private readonly object resetLock = new object();
 
         /// <summary>
         /// Leaves every field null, so the parameter methods here cannot be used on an instance
@@ -158,7 +159,10 @@ namespace ZenteRix.Plugins.EventDisplay.ViewModel
         {
             // A new dictionary instance is assigned each time, so bindings see a changed reference
             // and refresh.
-            ParameterDataControllers = parameterDataControllersConcurrentDictionary.ToDictionary(x => x.Key, x => x.Value);
+            lock (resetLock)
+            {
+                ParameterDataControllers = parameterDataControllersConcurrentDictionary.ToDictionary(x => x.Key, x => x.Value);
+            }
         }
         
         public void ClearParameterData()
