@@ -10,8 +10,8 @@ namespace ZenteRix.Plugins.EventDisplay.ViewModel
     public class ParameterDataController : ViewModelBase
     {
         /// <summary>
-        /// Added to the event time so the Next-sample lookup begins just past the event timestamp,
-        /// e.g. an event at 1000 ns searches from 1001 ns.
+        /// Added to the event time so the Previous-sample lookup also includes a sample at the event
+        /// timestamp, e.g. an event at 1000 ns searches back from 1001 ns.
         /// </summary>
         public const int PreviousSampleForwardTimeOffset = 1;
 
@@ -65,7 +65,7 @@ namespace ZenteRix.Plugins.EventDisplay.ViewModel
                     return;
                 }
 
-                if (parameterController.TryGetSampleDataValue(SampleDirection.Next,
+                if (parameterController.TryGetSampleDataValue(SampleDirection.Previous,
                                                               updatedTime,
                                                               false,
                                                               out double sampleDataValue))
