@@ -495,9 +495,8 @@ namespace ZenteRix.Plugins.SessionBrowser
                         dataConnection.IsEnabled = dataSources[indexOfExistingDataSource].IsEnabled;
                     }
 
-                    // Removed by Name, while entries are added by key; the old entry stays when
-                    // the two differ.
-                    selectedDataSources.TryRemove(dataSources[indexOfExistingDataSource].Name, out _);
+                    // Removed by key, matching how entries are added.
+                    selectedDataSources.TryRemove(dataSources[indexOfExistingDataSource].GetDataSourceKey(), out _);
                     
                     // Raised before the slot is overwritten, so handlers still see the old object
                     // in the list.
