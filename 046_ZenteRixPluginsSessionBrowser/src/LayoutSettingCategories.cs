@@ -22,12 +22,11 @@ namespace ZenteRix.Plugins.SessionBrowser
         #endregion
 
         /// <summary>
-        /// Reads public instance properties, but the members here are static fields, so this
-        /// returns an empty list.
+        /// Reads the names of the public static fields declared here.
         /// </summary>
         public static List<string> GetNames()
         {
-            return typeof(LayoutSettingCategories).GetProperties(BindingFlags.Instance | BindingFlags.Public).Select(p => p.Name).ToList();
+            return typeof(LayoutSettingCategories).GetFields(BindingFlags.Static | BindingFlags.Public).Select(p => p.Name).ToList();
         }
     }
 }
