@@ -30,7 +30,7 @@ namespace ZenteRix.Plugins.SessionBrowser.Services
     private readonly JsonSerializer serializer = new JsonSerializer();
     /// <summary>
     /// Gates the re-announcement of settings in the refresh and save handlers. It starts false and
-    /// both handlers clear it once they have raised their events.
+    /// is set once construction has registered the defaults.
     /// </summary>
     private bool isDirty;
 
@@ -57,13 +57,13 @@ namespace ZenteRix.Plugins.SessionBrowser.Services
     {
       this.configurationService = configurationService;
       this.performanceSettingsProvider = performanceSettingsProvider;
-      // The handlers are attached before the defaults are registered, and isDirty is reset
+      // The handlers are attached before the defaults are registered, and isDirty is set only
       // afterwards. This way any refresh raised during registration does not re-raise change
       // events.
       this.configurationService.ConfigurationRefreshed += OnConfigurationRefreshed;
       this.configurationService.ConfigurationSaved += OnConfigurationSaved;
       RegisterDefaultSettings();
-      isDirty = false;
+      isDirty = true;
     }
 
     /// <summary>
@@ -540,13 +540,11 @@ namespace ZenteRix.Plugins.SessionBrowser.Services
       {
         OnAutoRefreshIntervalChanged(GetAutoRefreshInterval());
         OnFilterLimitChanged(GetFilterLimit());
-        isDirty = false;
       }
     }
 
     /// <summary>
-    /// On save, all three values are re-announced from the saved configuration, and then the flag
-    /// is cleared so a later save does not repeat them.
+    /// On save, all three values are re-announced from the saved configuration.
     /// </summary>
     private void OnConfigurationSaved(object? sender, EventArgs e)
     {
@@ -555,7 +553,6 @@ namespace ZenteRix.Plugins.SessionBrowser.Services
         OnAutoRefreshIntervalChanged(GetAutoRefreshInterval());
         OnShouldAutoRefreshChanged(GetShouldAutoRefresh());
         OnFilterLimitChanged(GetFilterLimit());
-        isDirty = false;
       }
     }
 
