@@ -88,6 +88,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
 
             group.GroupChanged -= HandleGroupChanged;
             Children.Remove(group);
+            UpdateVersionString();
         }
 
         internal void AddAssociate(IDataSourceSessionSummaryViewModel dataSourceSessionSummaryViewModel, bool loadAssociates)
