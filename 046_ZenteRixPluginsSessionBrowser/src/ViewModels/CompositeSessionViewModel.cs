@@ -44,7 +44,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
     private readonly ISignalBus signalBus;
     private readonly IViewModelsFactory viewModelFactory;
 
-    private static readonly Type[] SupportedDropTypes = { typeof(Guid) };
+    private static readonly Type[] SupportedDropTypes = { typeof(RecorderMappingModel) };
 
     /// <summary>
     /// Used for a recorder mapping with no composite session yet. Level 0 places it at the top of
