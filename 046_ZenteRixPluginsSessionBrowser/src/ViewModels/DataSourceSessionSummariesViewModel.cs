@@ -1027,15 +1027,15 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
                         else
                         {
                             this.logger.Information($"Didn't export selected session {sessionSummaryViewModel.Identifier}, as it isn't from an {nameof(IDatabaseDataSource)}, or an ssn2 from an {nameof(IFolderDataSource)}.");
-                            // This return, like the one in the default branch, ends the whole
-                            // loop, so sessions later in the selection are not exported either.
-                            return;
+                            // This continue, like the one in the default branch, skips only this
+                            // session, so sessions later in the selection are still exported.
+                            continue;
                         }
 
                         break;
                     default:
                         this.logger.Information($"Didn't export selected session {sessionSummaryViewModel.Identifier}, as it isn't from an {nameof(IDatabaseDataSource)}, or an ssn2 from an {nameof(IFolderDataSource)}.");
-                        return;
+                        continue;
                 }
 
                 // Children are loaded before the background work starts, so that the checked
