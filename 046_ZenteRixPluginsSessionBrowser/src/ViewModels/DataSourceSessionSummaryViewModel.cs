@@ -26,6 +26,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
         private readonly List<IExtendedAssociateDetail> associates = new List<IExtendedAssociateDetail>();
         private readonly ILogger logger;
         private readonly object loadChildrenLock = new object();
+        private bool loadingChildren;
         private readonly ISignalBus signalBus;
         private readonly IClipboardService clipboardService;
         private bool associateLoadingEnabled;
@@ -302,7 +303,8 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
                 // While the associate children are not loaded yet, the version is built from the
                 // summary's associate details. For example, group A with versions 3 and 7 and
                 // group B with version 12 gives "A:007 B:012". Once associates are loaded, the
-                // associate container's VersionString is used instead, which can be null.
+                // associate container's VersionString is used instead, falling back to the
+                // session's own version.
                 if (HasChildren && !loadedChildTypes.HasFlag(ChildSessionType.Associate))
                 {
                     if (SessionSummary.ExtendedAssociates.Any())
@@ -314,7 +316,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
                     return $"{GroupName ?? "(Ungrouped)"}:{SessionSummary.Version ?? NoVersionString}";
                 }
 
-                return FindAssociateGroupContainer()?.VersionString;
+                return FindAssociateGroupContainer()?.VersionString ?? base.VersionString ?? NoVersionString;
             }
             set
             {
@@ -331,12 +333,15 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
         public async Task LoadChildrenIfNotAlreadyLoaded(ChildSessionType childSessionTypesToLoad = ChildSessionType.All)
         {
             // Non-blocking guard: if a load is already running, this call returns straight away
-            // instead of waiting, so only one load at a time fills the child groups. The await
-            // inside runs while the monitor is held, so the exit in finally must run on the same
-            // thread that entered.
-            if (!Monitor.TryEnter(loadChildrenLock))
+            // instead of waiting, so only one load at a time fills the child groups. The loading
+            // flag is held across the awaits and cleared in finally.
+            lock (loadChildrenLock)
             {
-                return;
+                if (loadingChildren)
+                {
+                    return;
+                }
+                loadingChildren = true;
             }
 
             try
@@ -350,7 +355,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
 
                 IsLoading = true;
 
-                if (childSessionTypesToLoad.HasFlag(ChildSessionType.Associate) && SessionSummary.HasAssociates)
+                if (childSessionTypesToLoad.HasFlag(ChildSessionType.Associate) && SessionSummary.HasAssociates && !loadedChildTypes.HasFlag(ChildSessionType.Associate))
                 {
                     // The flag is set before the await, so a load that fails after this point
                     // still counts as loaded. It is cleared again only when an update changes the
@@ -363,7 +368,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
                     }
                 }
 
-                if (childSessionTypesToLoad.HasFlag(ChildSessionType.Alternate) && SessionSummary.HasAlternates)
+                if (childSessionTypesToLoad.HasFlag(ChildSessionType.Alternate) && SessionSummary.HasAlternates && !loadedChildTypes.HasFlag(ChildSessionType.Alternate))
                 {
                     loadedChildTypes |= ChildSessionType.Alternate;
                     var alternateSessionSummaries = await GetAlternateSessionSummaryViewModels();
@@ -379,7 +384,10 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
             }
             finally
             {
-                Monitor.Exit(loadChildrenLock);
+                lock (loadChildrenLock)
+                {
+                    loadingChildren = false;
+                }
             }
         }
 
@@ -693,6 +701,11 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
 
         private void UpdateModelWithSessionSummary(ISessionSummary sessionSummary)
         {
+            if (!ReferenceEquals(SessionSummary, sessionSummary))
+            {
+                SessionSummary.SessionSummaryRefreshed -= HandleSessionSummaryRefreshed;
+                sessionSummary.SessionSummaryRefreshed += HandleSessionSummaryRefreshed;
+            }
             SessionSummary = sessionSummary;
             // Reads the key from the SessionSummary assigned just above, not from the argument
             // passed in.
