@@ -64,12 +64,19 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
             }
             set
             {
+                IDataSourceSessionSummaryViewModel oldItem;
                 lock (itemsLock)
                 {
-                    // The setter replaces the item but leaves both key sets unchanged, so the old
-                    // item's key stays indexed.
+                    // The setter replaces the item and moves the indexed key from the old item to
+                    // the new one.
+                    oldItem = sessions[index];
                     sessions[index] = value;
+                    this.sessionKeys.Remove(oldItem.SessionKey);
+                    this.sessionAndAssociateKeys.Remove(oldItem.SessionKey);
+                    this.AddSessionKeys(value);
                 }
+
+                this.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, (object)value, (object)oldItem, index));
             }
         }
 
@@ -159,8 +166,8 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
 
             // Notify.
             this.RaisePropertyChanged("Count");
-            // Clear reports a Remove of all former items rather than a Reset.
-            this.RaiseCollectionChanged(NotifyCollectionChangedAction.Remove, removedSessions);
+            // Clear reports a Reset.
+            this.RaiseCollectionChanged(NotifyCollectionChangedAction.Reset, removedSessions);
         }
 
         /// <summary>
@@ -402,11 +409,14 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
 
             lock (itemsLock)
             {
-                // Insert updates the keys but raises no events, unlike Add.
+                // Insert updates the keys and, like Add, raises events after the lock.
                 this.sessions.Insert(index, item);
 
                 AddSessionKeys(item);
             }
+
+            this.RaisePropertyChanged("Count");
+            this.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, (object)item, index));
         }
 
         // <summary>
@@ -415,11 +425,18 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
         // <param name="index">The index to remove.</param>
         public void RemoveAt(int index)
         {
+            IDataSourceSessionSummaryViewModel removedItem;
             lock (itemsLock)
             {
-                // RemoveAt leaves both key sets untouched and raises no events.
+                // RemoveAt drops the item's key from both key sets and raises events after the lock.
+                removedItem = this.sessions[index];
                 this.sessions.RemoveAt(index);
+                this.sessionKeys.Remove(removedItem.SessionKey);
+                this.sessionAndAssociateKeys.Remove(removedItem.SessionKey);
             }
+
+            this.RaisePropertyChanged("Count");
+            this.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, (object)removedItem, index));
         }
 
         /// <summary>
@@ -467,7 +484,21 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
             // see a null invoke on another thread.
             if (this.CollectionChanged != null)
             {
-                this.CollectionChanged(this, new NotifyCollectionChangedEventArgs(action, affectedItems));
+                this.CollectionChanged(this, action == NotifyCollectionChangedAction.Reset || affectedItems.Count != 1
+                    ? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset)
+                    : new NotifyCollectionChangedEventArgs(action, (object)affectedItems[0]));
+            }
+        }
+
+        /// <summary>
+        /// Raises the collection changed event with the given arguments.
+        /// </summary>
+        /// <param name="args">Event arguments.</param>
+        private void RaiseCollectionChanged(NotifyCollectionChangedEventArgs args)
+        {
+            if (this.CollectionChanged != null)
+            {
+                this.CollectionChanged(this, args);
             }
         }
 
@@ -493,15 +524,12 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
             // lock is allowed.
             lock (itemsLock)
             {
-                // Check if session exists.
-                if (!this.sessionAndAssociateKeys.Contains(item.SessionKey))
+                // Remove session.
+                if (!this.sessions.Remove(item))
                 {
                     // Item wasn't in the collection.
                     return false;
                 }
-
-                // Remove session.
-                this.sessions.Remove(item);
 
                 // Remove session key.
                 this.sessionKeys.Remove(item.SessionKey);
@@ -510,7 +538,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
                 this.sessionAndAssociateKeys.Remove(item.SessionKey);
             }
 
-            // Returns true when the key was indexed, even if the item itself was not in sessions.
+            // Returns true only when the item was removed from sessions.
             return true;
         }
 
