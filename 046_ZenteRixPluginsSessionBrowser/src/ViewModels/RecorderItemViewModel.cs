@@ -73,7 +73,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
 
     public bool AutoRecordEnabled
     {
-      get => RecorderViewModelBase.AutoRecordEnabled;
+      get => RecorderViewModelBase?.AutoRecordEnabled ?? false;
       set
       {
         // Equal values are ignored so no change notification or error is raised.
@@ -82,14 +82,14 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
           return;
         }
 
-        RecorderViewModelBase.AutoRecordEnabled = value;
+        RecorderViewModelBase?.AutoRecordEnabled = value;
 
         // A read back that differs from the value just written means the recorder rejected the
         // change; the user is told, and the notification below still refreshes the binding to the
         // real value.
         if (AutoRecordEnabled != value)
         {
-          string errorMessage = string.Format(Resources.RecorderConfigurationInvalidErrorMessage, RecorderViewModelBase.RecorderNameText);
+          string errorMessage = string.Format(Resources.RecorderConfigurationInvalidErrorMessage, Model.Name);
           logger.Error(errorMessage);
           signalBus.SendErrorMessage(errorMessage);
         }
@@ -117,7 +117,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
 
     private void RemoveRecorder()
     {
-      var instanceId = RecorderViewModelBase.Recorder.InstanceIdentifier;
+      var instanceId = Model.InstanceIdentifier;
       var mappings = recordersMappingManager.GetMappings(instanceId);
       // One entry per composite session container that maps this recorder, e.g. "Race" (3) for
       // three mappings in one container.
@@ -130,8 +130,8 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
 
       string message = string.Format(
         Resources.StopCurrentRecording,
-        RecorderViewModelBase.RecorderNameText,
-        RecorderViewModelBase.RecorderState,
+        Model.Name,
+        Model.RecorderState,
         compositeSessionItemsString);
 
       // Nothing is removed unless the user answers Yes.
@@ -174,7 +174,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
     {
       // RecorderUpdated is published for every recorder, so only updates for this instance refresh
       // AutoRecordEnabled.
-      if (RecorderViewModelBase.Recorder.InstanceIdentifier == payload.Recorder.InstanceIdentifier)
+      if (Model.InstanceIdentifier == payload.Recorder.InstanceIdentifier)
       {
         OnPropertyChanged(nameof(AutoRecordEnabled));
       }

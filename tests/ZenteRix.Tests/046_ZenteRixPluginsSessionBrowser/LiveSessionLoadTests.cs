@@ -1,14 +1,19 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Autofac;
 using Xunit;
+using ZenteRix.Api.Core.Diagnostics;
+using ZenteRix.Api.Core.Signals;
 using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Model;
+using ZenteRix.Api.Presentation.Recorders;
 using ZenteRix.Api.Recorders;
 using ZenteRix.Client.Platform.Sessions;
+using RecorderItemViewModel = ZenteRix.Plugins.SessionBrowser.ViewModels.RecorderItemViewModel;
 using ZenteRix.Tests.ClientPlatform;
 
 namespace ZenteRix.Tests.P046
@@ -44,6 +49,23 @@ namespace ZenteRix.Tests.P046
             Assert.True(loaded.Wait(TimeSpan.FromSeconds(60)));
             Assert.Equal(recorder.SessionKey, set.PrimaryCompositeSession.SessionControllers.Single().Key);
             Assert.Equal(SessionLoadSource.Line, mapping.LoadedFrom);
+        }
+
+        [Fact]
+        public void RecorderListedWithoutAnEditorTakesItsUpdates()
+        {
+            var recorder = DispatchProxy.Create<IRecorder, DataSourceServiceTests.Recorder>();
+            ((DataSourceServiceTests.Recorder)(object)recorder).Returns["get_InstanceIdentifier"] = Guid.NewGuid();
+            var signalBus = new SignalBus();
+            using var item = new RecorderItemViewModel(DispatchProxy.Create<IRecorderEditorService, DataSourceServiceTests.Recorder>(), null, null, recorder,
+                null, null, null, DispatchProxy.Create<ILogger, DataSourceServiceTests.Recorder>(), signalBus);
+            var changed = new List<string>();
+            item.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+            signalBus.Send(new RecorderUpdated(recorder, "AutoRecord"));
+
+            Assert.Equal(new[] { nameof(item.AutoRecordEnabled) }, changed);
+            Assert.False(item.AutoRecordEnabled);
         }
     }
 }
