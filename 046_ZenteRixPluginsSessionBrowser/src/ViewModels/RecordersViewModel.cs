@@ -123,27 +123,34 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
         signalBus.Send(new AddRecorderToWorkbook(payload.Recorder));
       }
 
-      // Duplicate adds are ignored; the list must not hold two items for one instance.
-      var existingRecorder = Recorders.SingleOrDefault(r => r.Model.InstanceIdentifier == payload.Recorder.InstanceIdentifier);
-      if (existingRecorder != null)
+      lock (recordersUpdateLock)
       {
-        // already added
-        return;
-      }
+        // Duplicate adds are ignored; the list must not hold two items for one instance.
+        var existingRecorder = Recorders.SingleOrDefault(r => r.Model.InstanceIdentifier == payload.Recorder.InstanceIdentifier);
+        if (existingRecorder != null)
+        {
+          // already added
+          return;
+        }
 
-      var newRecorderViewModel = CreateRecorder(payload.RecorderTypeController, payload.Recorder);
-      // Index is clamped to the list size, e.g. Index 7 with 4 items inserts at 4.
-      int insertIndex = payload.Recorder.Index > Recorders.Count ? Recorders.Count : payload.Recorder.Index;
-      Recorders.Insert(insertIndex, newRecorderViewModel);
+        var newRecorderViewModel = CreateRecorder(payload.RecorderTypeController, payload.Recorder);
+        // Index is clamped to the list size, e.g. Index 7 with 4 items inserts at 4.
+        int insertIndex = payload.Recorder.Index > Recorders.Count ? Recorders.Count : payload.Recorder.Index;
+        Recorders.Insert(insertIndex, newRecorderViewModel);
+      }
       // The section expands so the new recorder is visible.
       IsExpanded = true;
     }
 
     private void HandleRecorderRemoved(RecorderRemoved payload)
     {
-      var recorder = Recorders.FirstOrDefault(vm => vm.Model.InstanceIdentifier == payload.Recorder.InstanceIdentifier);
-      // Removing the item also disposes its view model, which disposes its editor view model.
-      Recorders.Remove(recorder);
+      RecorderItemViewModel recorder;
+      lock (recordersUpdateLock)
+      {
+        recorder = Recorders.FirstOrDefault(vm => vm.Model.InstanceIdentifier == payload.Recorder.InstanceIdentifier);
+        // Removing the item also disposes its view model, which disposes its editor view model.
+        Recorders.Remove(recorder);
+      }
       recorder.TryDispose();
     }
   }
