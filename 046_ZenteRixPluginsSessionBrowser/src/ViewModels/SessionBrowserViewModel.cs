@@ -230,6 +230,8 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
                 if (dataSourceSessionSummariesViewModel != null)
                 {
                     dataSourceSessionSummariesViewModel.Parent = null;
+                    dataSourceSessionSummariesViewModel.PropertyChanged -= HandleDataSourceSessionSummariesPropertyChanged;
+                    value.PropertyChanged += HandleDataSourceSessionSummariesPropertyChanged;
                 }
                 dataSourceSessionSummariesViewModel = value;
                 // The value must not be null: Parent is set on it and the setter then reloads
@@ -1021,14 +1023,14 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
                 return;
             }
 
+            // check lock state, return if already LOADING
+            if (SessionListIsLoading)
+            {
+                return;
+            }
+
             try
             {
-                // check lock state, return if already LOADING
-                if (SessionListIsLoading)
-                {
-                    return;
-                }
-
                 LoadingText = Resources.ProcessingTextReindexing;
 
                 SessionListIsLoading = true;
@@ -1113,7 +1115,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
             autoRefreshTimer.Elapsed += HandleAutoRefreshTimerElapsed;
 
             // Uses the view model from InitialiseDataSourceView; one set later by a workbook load
-            // is not subscribed here.
+            // is subscribed by the DataSourceSessionSummariesViewModel setter.
             dataSourceSessionSummariesViewModel.PropertyChanged += HandleDataSourceSessionSummariesPropertyChanged;
         }
         private void SubscribeToSignals()
