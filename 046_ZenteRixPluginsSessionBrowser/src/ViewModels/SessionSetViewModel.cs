@@ -1401,7 +1401,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
                     .OfType<ICompositeSessionViewModel>()
                     .FirstOrDefault(x => x.CompositeSessionController?.InstanceIdentifier == compositeSessionIdentifier);
             }
-            compositeSessionViewModel.RemoveChildren();
+            compositeSessionViewModel?.RemoveChildren();
         }
 
         /// <summary>
