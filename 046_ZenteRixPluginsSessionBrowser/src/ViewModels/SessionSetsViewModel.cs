@@ -136,7 +136,10 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
             if (this.Sets.All(x => x.CompositeSessionContainerController.InstanceIdentifier != payload.Data.CompositeSessionContainer.InstanceIdentifier))
             {
                 var setViewModel = this.viewModelsFactory.CreateSessionContainerViewModel(payload.Data.CompositeSessionContainer);
-                this.Sets.Add(setViewModel);
+                lock (this.setUpdateLock)
+                {
+                    this.Sets.Add(setViewModel);
+                }
                 this.SelectedSet = setViewModel;
             }
         }
@@ -147,7 +150,10 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
             // processed.
             foreach (var toRemove in this.Sets.Where(s => s.CompositeSessionContainerController.InstanceIdentifier == payload.Data.InstanceIdentifier).ToList())
             {
-                this.Sets.Remove(toRemove);
+                lock (this.setUpdateLock)
+                {
+                    this.Sets.Remove(toRemove);
+                }
                 // Each view model is disposed once it leaves Sets.
                 toRemove.Dispose();
             }
@@ -166,7 +172,11 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
                 set.Dispose();
             }
 
-            this.Sets.Clear();
+            lock (this.setUpdateLock)
+            {
+                this.Sets.Clear();
+            }
+            this.SelectedSet = null;
         }
 
         private async Task LoadAppendSessions(
