@@ -46,7 +46,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
                 switch (propertyName)
                 {
                     case nameof(SessionType):
-                        return SessionSummary.SessionType;
+                        return SessionSummary?.SessionType;
                     case "State":
                         // State comes live from the controller, not the summary.
                         return SessionController?.State.ToString();
