@@ -129,9 +129,9 @@ internal sealed class SessionBrowserDropBehavior : FrameworkElementDropBehavior
                 break;
             }
 
-            if (draggedObject is IDraggable draggable)
+            if (draggedObject is IDraggable draggable && e.Effects != DragDropEffects.Copy)
             {
-                // Removes the dragged item from its source after an accepted drop, even when the
+                // Removes the dragged item from its source after an accepted drop, unless the
                 // effect was Copy.
                 draggable.Remove(draggedObject);
             }
