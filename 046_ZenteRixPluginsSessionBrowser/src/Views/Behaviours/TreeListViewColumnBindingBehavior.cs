@@ -139,8 +139,8 @@ namespace ZenteRix.Plugins.SessionBrowser.Views.Behaviours
             // we need to react to view model property changes
             columnItemViewModel.PropertyChanged += HandleColumnItemViewModelPropertyChanged;
 
-            // The PropertyChanged subscription is removed in RemoveViewOf, but not when the whole
-            // collection is replaced or reset.
+            // The PropertyChanged subscription is removed in RemoveViewOf, but not when the
+            // collection is reset.
             AssociatedObject.Columns.Add(columnItemView);
         }
 
@@ -164,8 +164,8 @@ namespace ZenteRix.Plugins.SessionBrowser.Views.Behaviours
 
         /// <summary>
         /// On a new collection, builds a column for every existing item before subscribing, so
-        /// items are not added twice. The old collection is unsubscribed but its columns are left
-        /// in place.
+        /// items are not added twice. The old collection is unsubscribed and its columns are
+        /// removed.
         /// </summary>
         private static void ColumnItemViewModelsPropertyChanged(DependencyObject dependencyObject, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
@@ -178,7 +178,12 @@ namespace ZenteRix.Plugins.SessionBrowser.Views.Behaviours
             var newObservableCollection = dependencyPropertyChangedEventArgs.NewValue as DeferredNotificationObservableCollection<ISessionBrowserColumnItem>;
 
             if (oldObservableCollection != null)
+            {
                 oldObservableCollection.CollectionChanged -= owner.HandleViewModelColumnItemsViewModelsChanged;
+
+                foreach (var columnItemViewModel in oldObservableCollection.ToList())
+                    owner.RemoveViewOf(columnItemViewModel);
+            }
 
             if (newObservableCollection != null)
             {
