@@ -59,7 +59,7 @@ namespace ZenteRix.Plugins.SessionBrowser.Views.Behaviours
             FilterFavouriteItem item = (sender as FrameworkElement).DataContext as FilterFavouriteItem;
 
             // Only update if we're actually toggling (case 1 and 2)
-            if (previousState == item.IsSelected)
+            if (previousState == item.IsSelected && (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control)
             {
                 item.IsSelected = !item.IsSelected;
             }
