@@ -375,7 +375,7 @@ internal class SocketWrapper
 		{
 			try
 			{
-				return socket.LocalEndPoint.ToString();
+				return socket.LocalEndPoint?.ToString() ?? "Not connected (local endpoint is null)";
 			}
 			catch (Exception ex)
 			{
