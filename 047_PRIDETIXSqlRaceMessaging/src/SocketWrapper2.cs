@@ -195,7 +195,10 @@ namespace PRIDETIX.SqlRace.Messaging
                 var args = new SocketAsyncEventArgs();
                 args.Completed += (sender, eventArgs) => { OnConnectionCompleted(eventArgs, connectCallBack); };
                 args.RemoteEndPoint = remoteEndPoint;
-                socket.ConnectAsync(args);
+                if (!socket.ConnectAsync(args))
+                {
+                    OnConnectionCompleted(args, connectCallBack);
+                }
             }
             catch (Exception ex)
             {
@@ -310,7 +313,10 @@ namespace PRIDETIX.SqlRace.Messaging
                     args = new SocketAsyncEventArgs();
                     args.Completed += HandleSendCompleted;
                     args.SetBuffer(data, 0, data.Length);
-                    socket.SendAsync(args);
+                    if (!socket.SendAsync(args))
+                    {
+                        HandleSendCompleted(socket, args);
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -479,6 +485,8 @@ namespace PRIDETIX.SqlRace.Messaging
 
             if (disposing)
             {
+                Close();
+
                 if (asyncAcceptArgs != null)
                 {
                     asyncAcceptArgs.Completed -= HandleConnectionAccepted;
