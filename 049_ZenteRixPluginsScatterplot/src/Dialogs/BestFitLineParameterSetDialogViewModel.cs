@@ -492,10 +492,10 @@ namespace ZenteRix.Plugins.Scatterplot.Dialogs
             double rangeX = xMax - xMin;
             double rangeY = yMax - yMin;
             // The slope is measured in relative (0..1) plot units and scaled by rangeY / rangeX
-            // into axis units; a near-zero vertical difference yields a flat line, which also
-            // avoids dividing by zero when both points share an x. Example: points (0.2, 0.2) and
+            // into axis units; a near-zero vertical or horizontal difference yields a flat line,
+            // which avoids dividing by zero when both points share an x. Example: points (0.2, 0.2) and
             // (0.8, 0.8) on x 0..10 and y 0..100 give slope 1 × (100 / 10) = 10.
-            double gradient = (Math.Abs(y1Rel - y2Rel) < 0.0001 ? 0 : (y1Rel - y2Rel) / (x1Rel - x2Rel)) * (rangeY / rangeX);
+            double gradient = (Math.Abs(y1Rel - y2Rel) < 0.0001 || Math.Abs(x1Rel - x2Rel) < 0.0001 ? 0 : (y1Rel - y2Rel) / (x1Rel - x2Rel)) * (rangeY / rangeX);
             this.Coefficient1stDegree = Math.Round(gradient, 2);
 
             // Relative positions map linearly onto the displayed axis range, so 0 is the display
