@@ -129,10 +129,9 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Axis
                 value = long.MinValue;
                 return false;
             }
-            // The percentage is taken from zero, not from ActualLeft, so the border is assumed to
-            // start at zero. Example: coord 50 of width 200 with Minimum 10 and Maximum 30 gives
-            // 25 percent and a value of 15.
-            var where = coord / border.ActualWidth * 100.0;
+            // The percentage is measured from ActualLeft. Example: coord 50 with ActualLeft 0 and
+            // width 200 with Minimum 10 and Maximum 30 gives 25 percent and a value of 15.
+            var where = (coord - border.ActualLeft) / border.ActualWidth * 100.0;
             value = ((Maximum - Minimum) * where / 100) + Minimum;
             return true;
         }
