@@ -277,7 +277,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Axis
                         x.Location == AxisLocation.Left &&
                         x.Minimum.Equals(yAxisDisplayMin) &&
                         x.Maximum.Equals(yAxisDisplayMax) &&
-                        x.Units == targetScatterplot.XAxis.Units);
+                        x.Units == yAxisParameter.Units);
 
             if (yAxisMatch != null)
             {
@@ -689,7 +689,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Axis
             }
 
             if (axis.Step <= 0)
-                return currentInstancePosition;
+                return 0f;
 
             var trueMin = axis.Minimum;
             var trueMax = axis.Maximum;
@@ -924,12 +924,11 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Axis
                 if (axis.Location == AxisLocation.Left)
                 {
                     var column = axis.Columns - 1 - (index % axis.Columns);
-                    var extraBlanks = 0;
+                    var extraBlanks = row == axis.Rows - 1 ? axis.Rows * axis.Columns - parameterCount : 0;
                     // Only the last cell of the last row triggers the resize. The labels in that
                     // row that come after it in index order then use the wider cell.
                     if (row == axis.Rows - 1 && column == axis.Columns - 1)//decide if there is any blank slots and readapt the sizes
                     {
-                        extraBlanks = axis.Rows * axis.Columns - parameterCount;
                         if (extraBlanks > 0)
                         {
                             var filledColumns = axis.Columns - extraBlanks;
