@@ -148,6 +148,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.BestFitLines
             // Registers this item for the bottom margin strip that holds the formulas, starting at
             // zero height.
             border.RegisterMarginGraphicsItem(this, 2, Position.Bottom, 0);
+            border.Updated -= HandleBorderUpdated;
             border.Updated += HandleBorderUpdated;
         }
 
