@@ -198,21 +198,21 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Border
                 }
             }
 
-            // get it so even though this is enumerable object, we can remove distinct values and in order of position.
-            renderables = renderables.DistinctBy(x => x.RowIndex).OrderByDescending(x => x.RowIndex).ToList();
+            // get it so even though this is enumerable object, we can group by row and in order of position.
+            List<IGrouping<int, IMarginGraphicsItem>> rows = renderables.GroupBy(x => x.RowIndex).OrderBy(x => x.Key).ToList();
 
             // user has ordered positions by Top -> Bottom if from outside in or Left to Right if on sides inside out.
             int currentScreenOffsetInPixels = 0;
-            foreach (IMarginGraphicsItem item in renderables)
+            foreach (IGrouping<int, IMarginGraphicsItem> row in rows)
             {
                 // The reference item's own size is included, so the result marks its far edge and
                 // not its near edge. Example: rows of size 20 and 15 give an offset of 35 when the
                 // reference is in the second row.
-                currentScreenOffsetInPixels += item.Size;
+                currentScreenOffsetInPixels += row.Max(x => x.Size);
 
-                if (item == marginGraphicsItem)
+                if (row.Contains(marginGraphicsItem))
                 {
-                    // this is the reference item, we'll stop counting here, once we have our total in screenspace.
+                    // this row holds the reference item, we'll stop counting here, once we have our total in screenspace.
                     break;
                 }
             }
