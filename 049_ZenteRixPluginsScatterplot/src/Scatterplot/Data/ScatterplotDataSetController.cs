@@ -38,7 +38,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Data
 		{
 			get
 			{
-				lock (scatterplotDataSets)
+				lock (scatterplotDataSetsLock)
 				{
 					return bestFitLineResultSets.ToList();
 				}
@@ -63,6 +63,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Data
 		{
 			// The build refills currentDataPoints with the raw, unscaled values of this display
 			// set, which the fit below reads.
+			currentDataPoints.Clear();
 			BuildParameterDisplaySetScatterplotDataSet(displaySetIdentifier);
 
 			// With no usable samples the result is an empty array rather than a fit over zero
@@ -128,7 +129,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Data
 		{
 			UnsubscribeFromEventsOnParameterDisplaySet(instanceIdentifier);
 
-			lock (scatterplotDataSets)
+			lock (scatterplotDataSetsLock)
 			{
 				RemoveDisplaySetBestFitLineResultSets(instanceIdentifier);
 
@@ -157,7 +158,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Data
 
 		public void RemoveDisplaySetBestFitLineResultSets(Guid displaySetIdentifier)
 		{
-			lock (scatterplotDataSets)
+			lock (scatterplotDataSetsLock)
 			{
 				for (var index = bestFitLineResultSets.Count - 1; index >= 0; index--)
 				{
@@ -679,7 +680,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Data
 
 		private void DeleteReferenceLineResultSet(Guid parameterSetIdentifier)
 		{
-			lock (scatterplotDataSets)
+			lock (scatterplotDataSetsLock)
 			{
 				for (var index = bestFitLineResultSets.Count - 1; index >= 0; index--)
 				{
@@ -824,8 +825,8 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Data
 		private readonly Dictionary<Guid, IManagedScatterplotDataSet> scatterplotDataSets =
 			new Dictionary<Guid, IManagedScatterplotDataSet>();
 		/// <summary>
-		/// Guards the dictionaries and the fit result list; some members lock scatterplotDataSets
-		/// itself, which is a different lock object.
+		/// Guards the dictionaries and the fit result list; every member that touches them takes
+		/// this same lock object.
 		/// </summary>
 		private readonly object scatterplotDataSetsLock = new object();
 		private readonly IZoomController zoomController;
