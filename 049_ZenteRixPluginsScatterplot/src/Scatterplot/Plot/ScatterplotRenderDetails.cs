@@ -308,10 +308,11 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Plot
                     lineToRenderCount += this.maxDataPointCount - this.inCursorRangeDataLinesEnd;
                 }
 
-                // In line mode with crosses and no symbol rendering, the count is doubled.
+                // In line mode with crosses and no symbol rendering, each stored cross symbol adds
+                // two lines.
                 if (!this.drawWithSymbols && this.drawStyleDetailsToDraw.DrawCross)
                 {
-                    lineToRenderCount *= 2;
+                    lineToRenderCount += (this.symbolCount + this.maxDataPointCount - this.inCursorRangeDataSymbolsEnd) * 2;
                 }
             }
             else if (!this.drawWithSymbols)
