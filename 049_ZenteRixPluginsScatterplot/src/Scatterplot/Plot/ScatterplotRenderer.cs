@@ -262,6 +262,8 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Plot
         {
             dataSetController.ScatterplotDataSetUpdated -= HandleScatterplotDataSetUpdated;
             border.Updated -= OnBorderUpdated;
+            timelineViewProvider.RangeChanged -= HandleRangeChanged;
+            timelineViewProvider.PointChanged -= HandlePointChanged;
         }
 
         protected override void OnDrawGraphics(IGraphics graphics)
