@@ -269,9 +269,9 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
                 }
 
                 // For example, 1,000,000,000 ns and 5 samples gives a 250,000,000 ns period. If
-                // Length is smaller than numSamples - 1, the period is 0 and the divisions below
-                // fail.
-                long periodNanos = timebase.Length / (numSamples - 1);
+                // Length is smaller than numSamples - 1, the period is held at 1 ns so the
+                // divisions below stay valid.
+                long periodNanos = Math.Max(1L, timebase.Length / (numSamples - 1));
 
                 // Snaps start and end down to multiples of the period, so repeated refreshes land
                 // on the same sample grid; for example, start 1,100 with period 250 becomes 1,000.

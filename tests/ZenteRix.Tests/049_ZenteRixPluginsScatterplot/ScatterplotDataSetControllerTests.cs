@@ -5,11 +5,14 @@ using System.Reflection;
 using SELNEVO.Core;
 using Xunit;
 using ZenteRix.Api.Core.Diagnostics;
+using ZenteRix.Api.Data;
+using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Api.Data.BestFit;
 using ZenteRix.Api.Data.Parameters;
 using ZenteRix.Api.Data.Request;
 using ZenteRix.Plugins.Scatterplot.Interfaces;
 using ZenteRix.Plugins.Scatterplot.Interfaces.Scatterplot;
+using ZenteRix.Plugins.Scatterplot.Scatterplot;
 using ZenteRix.Plugins.Scatterplot.Scatterplot.Data;
 using ZenteRix.Plugins.Scatterplot.Scatterplot.Zoom;
 
@@ -95,6 +98,24 @@ namespace ZenteRix.Tests.P049
             Assert.Equal(-2, coefficients[1], 6);
             Assert.Equal(3, coefficients[2], 6);
             Assert.All(coefficients.Skip(3), c => Assert.Equal(0, c, 6));
+        }
+
+        [Fact]
+        public void AFixedSampleCountAboveTheRangeLengthInNanosecondsStillRequestsData()
+        {
+            var provider = Make<IParameterSetProvider>(new Dictionary<string, object> { ["RefreshLinkedParameterDataAsync"] = null });
+            var displaySets = Make<IScatterplotDisplaySetProvider>(new Dictionary<string, object> { ["DisplaySets"] = Array.Empty<IScatterplotDisplaySet>() });
+            var controller = new ScatterplotDataController(displaySets, provider, null)
+            {
+                IsShutdown = false,
+                CompositeSessionContainer = Make<ICompositeSessionContainerController>(new Dictionary<string, object> { ["Key"] = default(CompositeSessionContainerKey) }),
+                DataPointMode = ScatterplotDataPointMode.FixedSampleCount,
+                FixedSampleCount = 100,
+            };
+
+            // 100 samples over a 10 ns range.
+            controller.RequestDataRefresh(new DataRange(0, 10));
+            controller.Update(TimeSpan.Zero);
         }
     }
 }
