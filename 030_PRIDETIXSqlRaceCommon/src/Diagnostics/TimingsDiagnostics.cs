@@ -74,7 +74,18 @@ namespace PRIDETIX.SqlRace.Common.Diagnostics
             this.logFilename = System.IO.Path.Combine(this.logFilePath, string.Format("{0}_{1}_{2}.csv", this.baseFileName, this.machineName, this.processName));
             bool fileAlreadyExist = System.IO.File.Exists(this.logFilename);
             // Append mode; the header is written only when the file did not exist before.
-            this.logFile = new System.IO.StreamWriter(this.logFilename, true);
+            try
+            {
+                this.logFile = new System.IO.StreamWriter(this.logFilename, true);
+            }
+            catch (System.IO.IOException)
+            {
+                // Another process on this host holds the shared file, so this one writes to its own.
+                this.logFilename = System.IO.Path.Combine(this.logFilePath, string.Format("{0}_{1}_{2}_{3}.csv", this.baseFileName, this.machineName, this.processName, System.Diagnostics.Process.GetCurrentProcess().Id.ToString(CultureInfo.InvariantCulture)));
+                fileAlreadyExist = System.IO.File.Exists(this.logFilename);
+                this.logFile = new System.IO.StreamWriter(this.logFilename, true);
+            }
+
             if (!fileAlreadyExist)
             {
                 this.logFile.WriteLine(@"Timestamp,MethodName,Average,Max,Min,Count");
