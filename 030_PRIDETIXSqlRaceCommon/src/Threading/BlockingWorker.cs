@@ -18,6 +18,7 @@ namespace PRIDETIX.SqlRace.Common.Threading
         private bool disposed;
         private T result;
         private TaskState state;
+        private readonly object stateLock = new object();
 
         private BlockingWorker(TK contextKey, T stateObject, TaskState state)
         {
@@ -57,8 +58,17 @@ namespace PRIDETIX.SqlRace.Common.Threading
         
         public T GetObject(int timeout, Func<TK, T> getObjectFunc)
         {
-            
-            switch(state)
+            TaskState current;
+            lock (stateLock)
+            {
+                current = state;
+                if (current == TaskState.NotStarted)
+                {
+                    state = TaskState.Started;
+                }
+            }
+
+            switch(current)
             {
                 // Returns the cached result without waiting.
                 case TaskState.Finished:
