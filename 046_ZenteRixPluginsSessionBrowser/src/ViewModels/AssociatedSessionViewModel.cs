@@ -41,7 +41,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
                     case "SessionType":
                         return associatedDetail.AssociatedGroup;
                     case "State":
-                        return SessionSummary.State.ToString();
+                        return SessionSummary?.State.ToString();
                     default:
                         return base[propertyName];
                 }
