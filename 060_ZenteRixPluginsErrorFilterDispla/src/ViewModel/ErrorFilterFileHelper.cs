@@ -130,7 +130,7 @@ namespace ZenteRix.Plugins.ErrorFilterDisplay.ViewModel
                                             {
                                                 // An Errors element without an ErrorId attribute
                                                 // makes the indexer return null and throws here.
-                                                errors.Add(error.Attributes[ErrorId].InnerXml);
+                                                errors.Add(error.Attributes[ErrorId].Value);
                                             }
                                         }
 
@@ -139,7 +139,7 @@ namespace ZenteRix.Plugins.ErrorFilterDisplay.ViewModel
                                             // Add throws when the same ErrorGroup appears twice,
                                             // including across Display elements, or when the
                                             // attribute is missing.
-                                            errorFilters.Add(errorFilter.Attributes[ErrorGroup].InnerXml, errors);
+                                            errorFilters.Add(errorFilter.Attributes[ErrorGroup].Value, errors);
                                         }
                                     }
                                 }
