@@ -204,7 +204,9 @@ namespace ZenteRix.Plugins.StreamApiRecorder.Recorder
         /// </summary>
         private void HandleSessionDetailDelete(object sender, SessionDetail e)
         {
-            StreamApiRecorder.SessionDetails.RemoveAt(StreamApiRecorder.SessionDetails.FindIndex(x => x.SessionDetailName == e.SessionDetailName));
+            var index = StreamApiRecorder.SessionDetails.FindIndex(x => x.SessionDetailName == e.SessionDetailName);
+            if (index >= 0)
+                StreamApiRecorder.SessionDetails.RemoveAt(index);
         }
 
         private void HandleSessionDetailSourceChange(object sender, SessionDetailsSource e)
