@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace ZenteRix.Plugins.CircuitDisplay
 {
@@ -29,12 +30,11 @@ namespace ZenteRix.Plugins.CircuitDisplay
         public const string ShowOtherLayersCheckBox = "CircuitEditor.ShowOtherLayers";
 
         /// <summary>
-        /// Builds the list from reflected members of this type, so it reflects whatever members
-        /// exist when it runs.
+        /// Reads the names of the public static fields declared here.
         /// </summary>
         public static List<string> GetNames()
         {
-            return typeof (LayoutSettingCategories).GetProperties().Select(p => p.Name).ToList();
+            return typeof (LayoutSettingCategories).GetFields(BindingFlags.Static | BindingFlags.Public).Select(p => p.Name).ToList();
         }
     }
 }
