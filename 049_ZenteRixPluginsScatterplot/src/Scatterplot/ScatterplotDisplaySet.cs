@@ -203,7 +203,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
                 // name.
                 if (parameters.Length < 2)
                     return string.Empty;
-                return parameters[0].DisplayName + ", " + parameters[1].DisplayName;
+                return parameters[0]?.DisplayName + ", " + parameters[1]?.DisplayName;
             }
         }
 
