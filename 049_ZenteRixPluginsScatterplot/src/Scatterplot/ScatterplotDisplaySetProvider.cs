@@ -510,6 +510,12 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
                 return availableSessionsCount * previousCachedPosition;
             }
 
+            // A zero previous count cannot be divided back, so it maps to 0 as in the decreased case.
+            if (previousSessionsCount == 0)
+            {
+                return 0;
+            }
+
             // Sessions have been added to composite and have moved index. Need to divide BACK FIRST!
             return previousCachedPosition / previousSessionsCount * availableSessionsCount;
         }
