@@ -167,8 +167,8 @@ internal sealed class ScatterplotDisplaySetViewModel : DisposableBase, IScatterp
         // Empty slots are null and are left out of the link refresh.
         var parameterControllers = DisplaySet.ParameterControllers.Where(pc => pc != null);
 
-        // Unlike the other lookups here, this call does not check for a null provider.
-        parameterSetProvider.RefreshLinkParameters(DisplaySet.InstanceIdentifier, parameterControllers);
+        // As with the other lookups here, the refresh is skipped when no provider is found.
+        parameterSetProvider?.RefreshLinkParameters(DisplaySet.InstanceIdentifier, parameterControllers);
     }
 
     /// <summary>
@@ -281,14 +281,16 @@ internal sealed class ScatterplotDisplaySetViewModel : DisposableBase, IScatterp
         if (targetIndex == sourceIndex || sourceIndex == -1)
             return;
 
-        DisplaySet.SwapParameters(sourceIndex, targetIndex);
+        var parameterSetProvider = GetParameterSetProvider();
 
-        var scopeIdentity = activeDisplayManager.GetActiveDisplayScopeIdentity();
+        if (parameterSetProvider == null)
+            return;
+
+        DisplaySet.SwapParameters(sourceIndex, targetIndex);
 
         // The shared provider is given the new order, and then the order of the parameter sets is
         // reconciled to match it.
-        parameterSetProviderCacheService.GetCachedParameterSetProvider(scopeIdentity)
-                                        .ReorderParameters(DisplaySet.InstanceIdentifier, DisplaySet.ParameterControllers);
+        parameterSetProvider.ReorderParameters(DisplaySet.InstanceIdentifier, DisplaySet.ParameterControllers);
 
         scatterplotDisplaySetProvider.ReconcileParameterSetOrder();
     }
