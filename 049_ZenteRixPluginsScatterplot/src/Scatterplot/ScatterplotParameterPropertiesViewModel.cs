@@ -546,8 +546,8 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
         /// The base reset runs first, then each field is restored from the values captured in
         /// SyncDefaultValues. Every restore goes through the public setter, so the setters' guards
         /// and function propagation still apply. That includes the rule that keeps the display
-        /// minimum at or below the maximum. Because the maximum is restored before the minimum, it
-        /// is checked against the current minimum rather than the default one.
+        /// minimum at or below the maximum. The maximum is restored again after the minimum, so it
+        /// reaches its default even when the current minimum was above that default.
         /// </summary>
         public override void Reset()
         {
@@ -556,6 +556,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
             ResetCriticalMinimum();
             ResetDisplayMaximum();
             ResetDisplayMinimum();
+            ResetDisplayMaximum();
             ResetInterpolateBetweenSamples();
             ResetIsHidden();
             ResetFormatString();
