@@ -627,8 +627,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
       if (zoomBoxState == ZoomBoxState.Inactive && InteractionMode == InteractionMode.ZoomBox) {
         InteractionMode = InteractionMode.None;
       } else if (zoomBoxState == ZoomBoxState.Started && InteractionMode == InteractionMode.ZoomingWithZoomBox) {
-        // EndZoomPosition is only read here, so the box is closed at whatever end position that
-        // property currently holds.
+        // EndZoomPosition holds the box's last pointer position, so the box is closed there.
         UpdateZoomBoxPosition(EndZoomPosition);
         EndZoomBox(false);
       }
@@ -1199,7 +1198,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
         StartZoomBox(delayZoomDragDataPosition, delayZoomDragMouseButton);
         // After StartZoomBox the mode is ZoomingWithZoomBox, so further moves go to
         // UpdateZoomBoxPosition instead of back here.
-        ZoomBoxController.UpdateZoomBoxPosition(dataPosition);
+        UpdateZoomBoxPosition(dataPosition);
       }
     }
 
@@ -1386,6 +1385,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
     /// </summary>
     private void StartZoomBox(PointF dataPosition, GraphicsMouseButton triggeringMouseButton) {
       compositeSessionContainerController?.PausePanner();
+      EndZoomPosition = dataPosition;
       ZoomBoxController.StartZoomBox(dataPosition);
       InteractionMode = InteractionMode.ZoomingWithZoomBox;
       zoomBoxTriggeringMouseButton = triggeringMouseButton;
@@ -1418,6 +1418,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
     }
 
     private void UpdateZoomBoxPosition(PointF dataPosition) {
+      EndZoomPosition = dataPosition;
       ZoomBoxController.UpdateZoomBoxPosition(dataPosition);
     }
   }
