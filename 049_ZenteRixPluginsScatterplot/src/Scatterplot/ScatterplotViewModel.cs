@@ -2535,9 +2535,8 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
 
         private void InitialiseColorBar(IScatterplotDisplaySet displaySet, IColorBarViewModel viewModel = null)
         {
-            // Only incomplete sets are skipped here. A null display set passes this test and then
-            // fails on the next line.
-            if (displaySet?.IsComplete == false)
+            // Null and incomplete sets are skipped here.
+            if (displaySet == null || !displaySet.IsComplete)
             {
                 return;
             }
