@@ -54,8 +54,9 @@ namespace ZenteRix.Automation.Client.Services
         #region Methods (2)
 
         public void Call(Action<TAutomationService> operation, Action onSuccess = null, Action<Exception> onException = null) {
-            ICommunicationObject communicationObject = (ICommunicationObject) AutomationService;
+            ICommunicationObject communicationObject = null;
             try {
+                communicationObject = (ICommunicationObject) AutomationService;
                 if(communicationObject == null) {
                     throw new ConnectionFailedException();
                 }
@@ -81,8 +82,9 @@ namespace ZenteRix.Automation.Client.Services
         }
 
         public TResult Call<TResult>(Func<TAutomationService, TResult> operation, Action<TResult> onSuccess = null, Action<Exception> onException = null) {
-            ICommunicationObject communicationObject = (ICommunicationObject) AutomationService;
+            ICommunicationObject communicationObject = null;
             try {
+                communicationObject = (ICommunicationObject) AutomationService;
                 if(communicationObject == null) {
                     throw new ConnectionFailedException();
                 }
