@@ -34,10 +34,12 @@ namespace SELNEVO.Atlas.Indexing.Util
 
             watcher = new FileSystemWatcher();
             watcher.Path = dir;
-            // Only last-write changes are watched; the scheduler replaces the file by delete and
-            // move, which may surface as a write in this folder.
-            watcher.NotifyFilter = NotifyFilters.LastWrite;
+            // Last-write and file-name changes are watched; the scheduler replaces the file by delete and
+            // move, which surfaces as a create or rename in this folder.
+            watcher.NotifyFilter = NotifyFilters.LastWrite | NotifyFilters.FileName;
             watcher.Changed += OnIndexChanged;
+            watcher.Created += OnIndexChanged;
+            watcher.Renamed += OnIndexChanged;
             watcher.EnableRaisingEvents = true;
 
             // Queues an initial read so an index already on disk is loaded without waiting for a
@@ -87,6 +89,8 @@ namespace SELNEVO.Atlas.Indexing.Util
         {
             // Unhooking before disposal keeps a late event from reaching a disposed base handler.
             watcher.Changed -= OnIndexChanged;
+            watcher.Created -= OnIndexChanged;
+            watcher.Renamed -= OnIndexChanged;
             watcher.Dispose();
             base.Dispose();
         }
