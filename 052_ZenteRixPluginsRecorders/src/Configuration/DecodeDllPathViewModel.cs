@@ -73,11 +73,12 @@ namespace ZenteRix.Plugins.Recorders.Configuration
 
         public void Save()
         {
-            // Writes only when the path differs from what Load read, so a browse back to the same
-            // file saves nothing.
+            // Writes only when the path differs from the last loaded or saved value, so a browse
+            // back to the same file saves nothing.
             if (this.Path != this.originalPath)
             {
                 this.decodeDllPathsConfigurationService.SavePath(this.streamNumber, this.Path);
+                this.originalPath = this.Path;
             }
         }
 
