@@ -101,6 +101,7 @@ namespace ZenteRix.Plugins.Recorders.Configuration
             if (DebugDecodeDll != originalDebugDecodeDll)
             {
                 this.decodeDllPathsConfigurationService.SaveDebugDecodeDll(DebugDecodeDll);
+                originalDebugDecodeDll = DebugDecodeDll;
             }
 
             foreach (var decodeDllPathViewModel in DecodeDllPaths)
