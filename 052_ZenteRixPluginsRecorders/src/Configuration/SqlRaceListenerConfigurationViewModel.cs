@@ -66,9 +66,9 @@ namespace ZenteRix.Plugins.Recorders.Configuration
                 ConfigurationService.WriteValue(ZenteRix.Api.Properties.Resources.RecordersConfigurationCategory,
                         ZenteRix.Api.Properties.Resources.RecordersConfigurationSubCategorySQLRace,
                         Resources.RecordersConfigurationServerListenerPort, value);
-                // Any port value, including zero or negative, is reported as valid; only the
+                // Any port value, including zero or negative, is accepted; only the
                 // address is ever checked.
-                IsValidChanged?.Invoke(this, new ValueChangedEventArgs<bool>(true));
+                IsIpAddressValid();
                 NotifyPropertyChanged(nameof(ServerListenerPort));
             }
         }
