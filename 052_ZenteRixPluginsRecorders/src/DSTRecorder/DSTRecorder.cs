@@ -156,12 +156,21 @@ namespace ZenteRix.Plugins.Recorders.DSTRecorder
                 ServersRefreshing = true;
                 Action action = () =>
                 {
-                    this.Recorder.RefreshServerList();
+                    try
+                    {
+                        this.Recorder.RefreshServerList();
 
-                    ServersRefreshed?.Invoke(this, EventArgs.Empty);
-                    // If the native refresh throws, this line is never reached and
-                    // ServersRefreshing stays true, blocking all later refreshes.
-                    ServersRefreshing = false;
+                        ServersRefreshed?.Invoke(this, EventArgs.Empty);
+                    }
+                    catch (Exception e)
+                    {
+                        this.dstRecorderLogger.Error("Error occurred RefreshServerList.", e);
+                    }
+                    finally
+                    {
+                        // Cleared even when the native refresh throws, so later refreshes still run.
+                        ServersRefreshing = false;
+                    }
                 };
 
                 if (onInitialise)
