@@ -266,11 +266,14 @@ namespace ZenteRix.Plugins.Recorders.DSTRecorder
             var servers = DSTRecorder.ServerList;
 
             SelectedDataServer = null;
-            ServerList.Clear();
-
-            foreach (var server in servers)
+            lock (this.serverListLock)
             {
-                ServerList.Add(new DSTServer(server));
+                ServerList.Clear();
+
+                foreach (var server in servers)
+                {
+                    ServerList.Add(new DSTServer(server));
+                }
             }
 
             if (selectedServer != null)
@@ -288,7 +291,10 @@ namespace ZenteRix.Plugins.Recorders.DSTRecorder
                     selectedServer.IsOffline = true;
                     // The old instance is re-added so the user still sees the choice; being
                     // offline also makes ValidateConfiguration fail.
-                    ServerList.Add(selectedServer);
+                    lock (this.serverListLock)
+                    {
+                        ServerList.Add(selectedServer);
+                    }
                     SelectedDataServer = selectedServer;
                 }
             }
@@ -296,9 +302,10 @@ namespace ZenteRix.Plugins.Recorders.DSTRecorder
             {
                 // The default is chosen only if a server of that name is present now; a missing
                 // default is not added as offline.
-                if (ServerList.FirstOrDefault(a => a.ServerName == DSTRecorder.DefaultDataServer.ServerName) != null)
+                var defaultServer = ServerList.FirstOrDefault(a => a.ServerName == DSTRecorder.DefaultDataServer.ServerName);
+                if (defaultServer != null)
                 {
-                    SelectedDataServer = DSTRecorder.DefaultDataServer;
+                    SelectedDataServer = defaultServer;
                 }
             }
 
