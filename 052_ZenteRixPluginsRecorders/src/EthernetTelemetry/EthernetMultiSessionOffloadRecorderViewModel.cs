@@ -33,8 +33,8 @@ namespace ZenteRix.Plugins.Recorders.EthernetTelemetry
         private IEthernetMultiSessionOffloadRecorder msoRecorder;
         private bool offloadedSessionsHidden;
         /// <summary>
-        /// Cancelled when recording stops or events are dropped; QueryProgress replaces it after
-        /// its loop ends so a later recording can poll again.
+        /// Cancelled when recording stops or events are dropped; each start of recording polls on
+        /// a fresh one.
         /// </summary>
         private CancellationTokenSource progressCancellationToken;
         private bool recordingStarted;
@@ -169,8 +169,11 @@ namespace ZenteRix.Plugins.Recorders.EthernetTelemetry
             if (e.NewValue == DataSourceState.Recording)
             {
                 recordingStarted = true;
-                // Each start of recording launches its own polling loop on the current token.
-                Task.Factory.StartNew(QueryProgress, progressCancellationToken.Token);
+                // Each start of recording launches its own polling loop on a fresh token.
+                progressCancellationToken.Cancel();
+                var cts = new CancellationTokenSource();
+                progressCancellationToken = cts;
+                Task.Factory.StartNew(() => PollProgress(cts), cts.Token);
             }
             else if(recordingStarted){
                 // Cancels only when a recording was started, so other state changes don't cancel a
@@ -229,7 +232,12 @@ namespace ZenteRix.Plugins.Recorders.EthernetTelemetry
         /// </summary>
         private void QueryProgress()
         {
-            while (!progressCancellationToken.IsCancellationRequested)
+            PollProgress(progressCancellationToken);
+        }
+
+        private void PollProgress(CancellationTokenSource cts)
+        {
+            while (!cts.IsCancellationRequested)
             {
                 foreach (var session in Sessions)
                 {
@@ -245,7 +253,7 @@ namespace ZenteRix.Plugins.Recorders.EthernetTelemetry
                 Thread.Sleep(1000);
             }
             // Once the loop is cancelled recreate the token source so it can listen for a new recording session
-            progressCancellationToken = new CancellationTokenSource();
+            Interlocked.CompareExchange(ref progressCancellationToken, new CancellationTokenSource(), cts);
         }
 
         private void QuerySessions()
