@@ -242,8 +242,14 @@ internal class EthernetRecorderViewModelBase : RecorderViewModelBase
         // always empty for cars.
         if (EthernetRecorder.CarList.Count == 0)
         {
-            CarList.AddRange(EthernetRecorder.CarList);
-            UnitList.AddRange(EthernetRecorder.UnitList);
+            lock (carListLock)
+            {
+                CarList.AddRange(EthernetRecorder.CarList);
+            }
+            lock (unitListLock)
+            {
+                UnitList.AddRange(EthernetRecorder.UnitList);
+            }
         }
     }
 
@@ -272,8 +278,11 @@ internal class EthernetRecorderViewModelBase : RecorderViewModelBase
 
     private void RefreshUnitList()
     {
-        UnitList.Clear();
-        UnitList.AddRange(EthernetRecorder.UnitList);
+        lock (unitListLock)
+        {
+            UnitList.Clear();
+            UnitList.AddRange(EthernetRecorder.UnitList);
+        }
         // "All Units" is preferred when present; with an empty list SelectedUnit becomes null.
         SelectedUnit = UnitList.FirstOrDefault(u => u == "All Units") ?? UnitList.FirstOrDefault();
         // Raised again because the setter skips notification when the value is unchanged.
@@ -291,10 +300,13 @@ internal class EthernetRecorderViewModelBase : RecorderViewModelBase
         // recorder's car and the unit list are set again.
         SelectedCar = null;
         var cars = EthernetRecorder.CarList;
-        CarList.Clear();
-        foreach (var car in cars)
+        lock (carListLock)
         {
-            CarList.Add(car);
+            CarList.Clear();
+            foreach (var car in cars)
+            {
+                CarList.Add(car);
+            }
         }
         // A previous car that no longer exists leaves the selection null rather than falling back
         // to the first car; only a null or empty previous car picks the first entry.
