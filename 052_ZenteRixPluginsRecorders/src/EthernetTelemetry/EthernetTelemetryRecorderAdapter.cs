@@ -31,9 +31,9 @@ internal sealed class EthernetTelemetryRecorderAdapter : A9RecorderAdapterBase, 
         ethernetTelemetryRecorder.GetDataVersionsAvailable();
 
     /// <summary>
-    /// This reads AutoRecordAvailable, not GetEventsAvailable as the method below does.
+    /// This reads GetEventsAvailable, as the method below does.
     /// </summary>
-    public bool EventsAvailable => ethernetTelemetryRecorder.AutoRecordAvailable;
+    public bool EventsAvailable => ethernetTelemetryRecorder.GetEventsAvailable();
 
     public bool ExportConfigAsTextAvailable => ethernetTelemetryRecorder.GetExportConfigAsTextAvailable();
 
