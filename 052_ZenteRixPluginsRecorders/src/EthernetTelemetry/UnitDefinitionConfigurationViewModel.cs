@@ -154,7 +154,10 @@ namespace ZenteRix.Plugins.Recorders.EthernetTelemetry
                     var systemTypes = SelectedSystemType.Split('/');
                     // Cars are matched by name, so this relies on car names being unique in the
                     // list.
-                    var carDefinition = cars.FirstOrDefault(c => c.CarName == SelectedCar.CarName);
+                    var carDefinition = SelectedCar == null
+                        ? null
+                        : cars.FirstOrDefault(c => c.CarName == SelectedCar.CarName);
+                    if (carDefinition == null) return;
                     carDefinition.SystemType = value;
                     var units = new List<UnitDefinition>();
                     foreach (var systemType in systemTypes)
@@ -258,6 +261,7 @@ namespace ZenteRix.Plugins.Recorders.EthernetTelemetry
         /// </summary>
         private void HandleRemoveCar()
         {
+            if (SelectedCar == null) return;
             var carDefinition = Cars.FirstOrDefault(c => c.CarName == SelectedCar.CarName);
             if (carDefinition == null) return;
             var index = Cars.IndexOf(carDefinition);
