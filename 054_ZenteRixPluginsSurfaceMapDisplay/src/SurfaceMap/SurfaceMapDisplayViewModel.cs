@@ -89,6 +89,11 @@ namespace ZenteRix.Plugins.SurfaceMapDisplay.SurfaceMap
 		private IDisplaySet primaryDisplaySet;
 
 		/// <summary>
+		/// Defines the session whose LapsRebuilt event this display handles
+		/// </summary>
+		private ICompositeSessionController subscribedCompositeSession;
+
+		/// <summary>
 		/// Defines the validMapDefinition
 		/// </summary>
 		private bool validMapDefinition;
@@ -789,6 +794,10 @@ namespace ZenteRix.Plugins.SurfaceMapDisplay.SurfaceMap
 		{
 			updateLoop.Unregister(dataController);
 			updateLoop.Unregister(Scene);
+			if (subscribedCompositeSession != null)
+			{
+				UnSubscribeFromCompositeEvents(subscribedCompositeSession);
+			}
 			UnsubscribeFromEvents();
 			UnsubscribeFromDisplaySetManagerEvents();
 			// The display-set provider is deregistered from the manager under this display's
@@ -1285,8 +1294,13 @@ namespace ZenteRix.Plugins.SurfaceMapDisplay.SurfaceMap
 				return;
 			}
 
-			// Each reset adds another LapsRebuilt handler for the primary session, and the only
-			// removal happens when a session is being removed.
+			// The LapsRebuilt handler moves from the session it was attached to, so each reset
+			// leaves exactly one attached.
+			if (subscribedCompositeSession != null)
+			{
+				UnSubscribeFromCompositeEvents(subscribedCompositeSession);
+			}
+			subscribedCompositeSession = primaryCompositeSession;
 			SubscribeToCompositeEvents(primaryCompositeSession);
 			Scene.SetCurrentSession(primaryCompositeSession);
 			ClearDisplaySets();
