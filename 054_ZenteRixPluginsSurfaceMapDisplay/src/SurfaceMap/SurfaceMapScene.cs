@@ -894,10 +894,12 @@ namespace ZenteRix.Plugins.SurfaceMapDisplay.SurfaceMap
                     // so the chart picks up both in one pass.
                     DataPointSeries = xyzData;
                     CursorPoint = currentPoint;
-                    // This indexes element 0 of currentPoint, so it assumes the cursor series
-                    // holds a point. UpdatePoint can leave it empty when interpolation fails, and
-                    // this line then runs once a map is loaded.
-                    CurrentValueLabelText = $"{parameterNamesForLabelText}({Math.Round(currentPoint.XValues[0], 2)}{parameter1UnitsForLabelText}, {Math.Round(currentPoint.ZValues[0], 2)}{parameter2UnitsForLabelText}) = {Math.Round(currentPoint.YValues[0], 2)}";
+                    // This indexes element 0 of currentPoint, so it runs only when the cursor series
+                    // holds a point. UpdatePoint can leave it empty when interpolation fails.
+                    if (currentPoint.XValues.Count > 0)
+                    {
+                        CurrentValueLabelText = $"{parameterNamesForLabelText}({Math.Round(currentPoint.XValues[0], 2)}{parameter1UnitsForLabelText}, {Math.Round(currentPoint.ZValues[0], 2)}{parameter2UnitsForLabelText}) = {Math.Round(currentPoint.YValues[0], 2)}";
+                    }
                     OnPropertyChanged(nameof(CurrentValueLabelText));
                 }
             });
