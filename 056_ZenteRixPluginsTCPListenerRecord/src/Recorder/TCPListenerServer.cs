@@ -127,12 +127,21 @@ namespace ZenteRix.Plugins.TCPListenerRecorder.Recorder
                         // Flagged before the event is raised, so the accept loop goes back to
                         // backing off instead of accepting again.
                         ClientConnected = true;
-                        NewClientConnected?.Invoke(this, EventArgs.Empty);
+                        try
+                        {
+                            NewClientConnected?.Invoke(this, EventArgs.Empty);
 
-                        // The connection is created after the recorder has opened its session, so
-                        // early messages find the session ready.
-                        clientConnection = new ClientConnection(protocol, messageHandler, client, logger);
-                        clientConnection.ClientDisconnected += HandleClientDisconnected;
+                            // The connection is created after the recorder has opened its session, so
+                            // early messages find the session ready.
+                            clientConnection = new ClientConnection(protocol, messageHandler, client, logger);
+                            clientConnection.ClientDisconnected += HandleClientDisconnected;
+                        }
+                        catch
+                        {
+                            ClientConnected = false;
+                            client.Close();
+                            throw;
+                        }
                     }
                     catch (Exception ex)
                     {
