@@ -48,23 +48,23 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
             }
 
             // The banner is offset 330 DIPs from the left, and a further 470 while the reference
-            // cursor is shown, so it sits clear of the grid label and the cursor readout. The
-            // pixel conversion happens after both offsets are added.
-            var traceAreaLeft = Context.Border.TraceArea.Left + 330;
+            // cursor is shown, so it sits clear of the grid label and the cursor readout. Both
+            // offsets are converted to pixels before the pixel trace area left edge is added.
+            var traceAreaLeft = 330;
             if (Context.IsReferenceCursorActive)
             {
                 traceAreaLeft += 470;
             }
-            traceAreaLeft = graphics.DipToPixels(traceAreaLeft);
+            traceAreaLeft = Context.Border.TraceArea.Left + graphics.DipToPixels(traceAreaLeft);
 
             if (!timebaseIsAutoPanning)
             {
-                graphics.Draw(GraphicsConstants.SessionStatusLivePausedText, traceAreaLeft, graphics.DipToPixels(livePausedTextY),
+                graphics.Draw(GraphicsConstants.SessionStatusLivePausedText, traceAreaLeft, livePausedTextY,
                         Context.FontBold, AtlasColors.Red);
             }
             else
             {
-                graphics.Draw(GraphicsConstants.SessionStatusLiveText, traceAreaLeft, graphics.DipToPixels(livePausedTextY),
+                graphics.Draw(GraphicsConstants.SessionStatusLiveText, traceAreaLeft, livePausedTextY,
                         Context.FontBold, AtlasColors.LimeGreen);
             }
         }
