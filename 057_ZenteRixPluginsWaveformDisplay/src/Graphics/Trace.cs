@@ -304,15 +304,18 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
 
         private void AddLine(int startX, int startY, int endX, int endY, GraphicsInterval clipInterval)
         {
-            // A segment is dropped only when both ends lie outside the band; otherwise its ends
-            // are clamped to the band's edges.
-            if (!clipInterval.Contains(startY) && !clipInterval.Contains(endY))
+            // A segment is dropped only when both ends lie outside the band on the same side;
+            // otherwise its ends are clamped to the band's edges.
+            int clampedStartY = clipInterval.Clamp(startY);
+            int clampedEndY = clipInterval.Clamp(endY);
+            if (!clipInterval.Contains(startY) && !clipInterval.Contains(endY) &&
+                (startY < clampedStartY) == (endY < clampedEndY))
             {
                 return;
             }
 
-            startY = clipInterval.Clamp(startY);
-            endY = clipInterval.Clamp(endY);
+            startY = clampedStartY;
+            endY = clampedEndY;
 
             lines.Add(startX, startY, endX, endY);
         }
