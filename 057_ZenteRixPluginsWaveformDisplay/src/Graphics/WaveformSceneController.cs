@@ -999,10 +999,10 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
 
                 if (showDayNumber)
                 {
-                    // Days of month are subtracted, so the value is only right while start and
-                    // cursor fall in the same month.
-                    pointDayNumber = cursorLocationForLive.ToDateTime(compositeSession.SessionEpochDate).Day -
-                                        sessionStartDateTime.Day;
+                    // Calendar dates are subtracted, so the value holds across month and year
+                    // boundaries.
+                    pointDayNumber = (cursorLocationForLive.ToDateTime(compositeSession.SessionEpochDate).Date -
+                                        sessionStartDateTime.Date).Days;
                 }
             }
 
