@@ -271,7 +271,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
                     {
                         // The check is made without allowing further swaps, so one placement never
                         // sets off a chain of swaps.
-                        int swapPosition = GetYScalePosition(yScaleIndex, overlappedYScale.Side == YScaleSide.Left ? YScaleSide.Right : YScaleSide.Left);
+                        int swapPosition = GetYScalePosition(overlappedYScaleIndex, overlappedYScale.Side == YScaleSide.Left ? YScaleSide.Right : YScaleSide.Left);
 
                         if (swapPosition <= position)
                         {
