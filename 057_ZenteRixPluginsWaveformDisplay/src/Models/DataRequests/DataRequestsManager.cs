@@ -823,7 +823,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.DataRequests
                 {
                     if (!this.sessionValidator.ShouldDisplayProcessingExecute(compositeSessionContainerController))
                     {
-                        this.MakeDataRequests(compositeSessionContainerController);
+                        this.MakeLeftToRightDataRequests(compositeSessionContainerController);
                         return;
                     }
 
