@@ -112,6 +112,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.DataRequests
 
             RequestEosDataRefresh();
             SubscribeToEvents();
+            SubscribeToCompositeSessionContainerControllerEvents();
             SubscribeToSignals();
         }
 
