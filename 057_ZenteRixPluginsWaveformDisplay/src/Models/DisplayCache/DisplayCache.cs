@@ -112,7 +112,10 @@ internal sealed class DisplayCache : IDisplayCache
 
     public void DropCache()
     {
-        paramCache.Clear();
+        lock (cacheLock)
+        {
+            paramCache.Clear();
+        }
     }
 
     public List<EventTooltipData> GetEventsForEventMarkerBlob(ICompositeSessionContainerController compositeSessionContainerController, bool inGenericXAxisMode, long markerAxisNanoValue)
@@ -485,7 +488,7 @@ internal sealed class DisplayCache : IDisplayCache
                 // the parameter potentially missed some number of boxes, so we have to compensate before
                 // copying the AxisRangeData.DataMax/Min values into the BoxedMax/Min arrays.
                 firstAxisValueInBoxedData = resultTimestampOffset;
-                var missingBoxCount = TimeRangeHelpers.GetSampleCount(resultTimestampOffset, boxedDisplayData.XAxisStartNanoValue, paramCacheItem.DataResultSampleIntervalNanoValue);
+                var missingBoxCount = TimeRangeHelpers.GetSampleCount(resultTimestampOffset, boxedDisplayData.XAxisStartNanoValue, boxedDisplayData.XAxisNanoInterval);
                 boxedMissingSampleOffsetIndex += (int)missingBoxCount;
                 boxIndexOffset = box;
                 break;
