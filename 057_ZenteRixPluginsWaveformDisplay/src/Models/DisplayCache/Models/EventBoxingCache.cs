@@ -249,7 +249,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.DisplayCache.Models
                 }
 
                 // Fill in missing (too small) boxes until box hit
-                while (rawNanoValueAbsCorrected > endNanoValue)
+                while (rawNanoValueAbsCorrected >= endNanoValue)
                 {
                     // Writes the box just passed and moves on, including empty gap boxes, which
                     // become None. Once past the index limit this fails for every later event and
@@ -334,6 +334,11 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.DisplayCache.Models
             // The early break relies on RawData being in time order.
             for (var index = 0; index < RawDataLastUpdatedIndex; index++)
             {
+                if (RawData[index] == null)
+                {
+                    continue;
+                }
+
                 var rawNanoValue = RawData[index].TimeStamp;
                 var rawNanoValueAbsCorrected = rawNanoValue;
 
