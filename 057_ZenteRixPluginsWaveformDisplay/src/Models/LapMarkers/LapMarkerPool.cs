@@ -32,6 +32,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.LapMarkers
             lock (lockPool)
             {
                 currentPoolSize = 0;
+                itemInsertIndex = 0;
                 itemPool = null;
             }
         }
