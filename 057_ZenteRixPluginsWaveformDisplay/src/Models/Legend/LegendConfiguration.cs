@@ -34,6 +34,8 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.Legend
         internal void Clone(LegendConfiguration existingConfiguration)
         {
             referenceDeltaWidthOffset = existingConfiguration.referenceDeltaWidthOffset;
+            numberOfCompareSetSessions = existingConfiguration.numberOfCompareSetSessions;
+            showReferenceColumn = existingConfiguration.showReferenceColumn;
             columnReferenceWidth = existingConfiguration.columnReferenceWidth;
             columnStatusWidth = existingConfiguration.columnStatusWidth;
             columnUnitsWidth = existingConfiguration.columnUnitsWidth;
