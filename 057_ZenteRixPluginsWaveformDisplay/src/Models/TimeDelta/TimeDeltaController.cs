@@ -110,6 +110,8 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.TimeDelta
                 this.compositeSessionContainerController.CompositeSessionRemoving += this.CompositeSessionContainerController_CompositeSessionRemoving;
                 this.compositeSessionContainerController.ParametersChanged += this.CompositeSessionContainerController_ParametersChanged;
             }
+
+            this.SetTimeDiffVisibility();
         }
 
         private void RegisterEvents()
