@@ -149,6 +149,11 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.TimeDelta
             this.ActivePrimarySession = session;
 
             var cursorLap = session.GetLapUnderPoint(cursorPosition);
+            if (fromCursor && cursorLap == null)
+            {
+                this.ClearAllTimeDeltaParameterData();
+                return;
+            }
 
             // Pass one records each primary sample's offset and its axis distance into the lap;
             // timeDeltas ends up as the last index written.
@@ -177,9 +182,8 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.TimeDelta
                 var startTime = session.GetLapUnderPoint(this.tempBoxedDataForCache.DataResultTimestamps[i])?.StartTime;
                 if (!startTime.HasValue)
                 {
-                    // Stops filling here, leaving later secondary samples uncleared; timeDeltas
-                    // still marks the last index already written.
-                    return;
+                    // Stops filling here; timeDeltas still marks the last index already written.
+                    break;
                 }
                 // Example: a sample at 5_000_000_000 ns in a lap starting at 2_000_000_000 ns
                 // gives 3_000_000_000 ns from lap start.
