@@ -306,7 +306,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.Zoom
 
                 // if these values have been altered outside of the application UI whilst a live session is still running
                 // then the timebase will not zoom as per the timebase generated using these values so the timebase interval needs resetting here
-                if (LivePrivateTimebaseInterval != 0)
+                if (LivePrivateTimebaseInterval > 0)
                 {
                     // The stored live width is measured back from the latest data so that the zoom
                     // stays attached to the live end.
@@ -317,7 +317,8 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.Zoom
                 {
                     newPanningTimebase = session.CalculateZoomTimebase(isMouseZoom, true, true);
                     // When no width is stored yet, the one just worked out becomes the baseline.
-                    LivePrivateTimebaseInterval = newPanningTimebase.Length;
+                    if (newPanningTimebase != null)
+                        LivePrivateTimebaseInterval = newPanningTimebase.Length;
                 }
 
                 if (newPanningTimebase == null)
