@@ -61,9 +61,9 @@ namespace ZenteRix.Plugins.WaveformDisplay.Services {
         this.timebaseValidator.ExtendedEndTime);
 
       // If we're in left-to-right mode, we need a second read. We've got to check it, though, in case it's subsumed by the first read. If it is, skip it!
-      if (isLeftToRight && timebaseValidator.LeftToRightRequestData.StartTime < timebaseValidator.LeftToRightRequestData.EndTime && timebaseValidator.LeftToRightRequestData.StartTime <= timebaseValidator.ExtendedStartTime && timebaseValidator.LeftToRightRequestData.EndTime <= timebaseValidator.ExtendedEndTime) {
+      if (isLeftToRight && timebaseValidator.LeftToRightRequestData.StartTime < timebaseValidator.LeftToRightRequestData.EndTime && (timebaseValidator.LeftToRightRequestData.StartTime < timebaseValidator.ExtendedStartTime || timebaseValidator.LeftToRightRequestData.EndTime > timebaseValidator.ExtendedEndTime)) {
         // This second read fills the overlay lap events and runs only for a non-empty
-        // left-to-right range that starts no later and ends no later than the extended range.
+        // left-to-right range that starts before or ends after the extended range.
         this.ProcessRequestEventDataForTimebaseAndUpdateCache(
           compositeSessionContainerController,
           inGenericXAxisMode,
