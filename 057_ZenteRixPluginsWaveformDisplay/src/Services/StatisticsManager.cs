@@ -158,6 +158,8 @@ namespace ZenteRix.Plugins.WaveformDisplay.Services
       {
         UnregisterLevel(compositeSessionContainerController, xAxisMappingInstance, parameterControllers, owner, level, option);
       }
+
+      UpdateParameterStatistics(parameterControllers, compositeSessionContainerController, xAxisMappingInstance);
     }
 
     private void RefreshCombinedStatisticOption()
@@ -221,9 +223,9 @@ namespace ZenteRix.Plugins.WaveformDisplay.Services
           return;
         }
 
-        // XOR acts as a union here, because the check above ensures not all of option's bits are
-        // set already. If only some of them are, those shared bits flip off.
-        statisticOptions[owner] = existingOption ^ option;
+        // OR acts as a union here. The check above ensures not all of option's bits are set
+        // already. Any shared bits are kept.
+        statisticOptions[owner] = existingOption | option;
       }
     }
 
