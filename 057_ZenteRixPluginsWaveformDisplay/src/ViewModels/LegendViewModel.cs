@@ -566,13 +566,14 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         string legendItemName = parameterSet.Name;
         List<string> stringValues = new List<string>();
         List<string> statisticsStringValues = new List<string>();
-        // Starts at 1 to skip the name column and stops one short of the end, so the last column
-        // is never read; headers are used to find the statistic property, so a header that differs
-        // from the property name will not resolve.
-        for (int j = 1; j < this.Columns.Count - 1; j++)
+        // Starts at 1 to skip the name column and runs through the last column; the unit column
+        // (last when shown) is skipped because the unit is written at the end of each row. Headers
+        // are used to find the statistic property, so a header that differs from the property
+        // name will not resolve.
+        for (int j = 1; j < this.Columns.Count; j++)
         {
           LegendColumnDefinition c = this.Columns[j];
-          if (!c.Header.Equals(string.Empty))
+          if (!c.Header.Equals(string.Empty) && c != this.unitsColumn)
           {
             // c.Index is the parameter index given to the column by RefreshColumns, so it selects
             // the compared session's parameter, not the column position.
@@ -1124,10 +1125,9 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
       {
         if (!currentStatisticOption.HasFlag(kvp.Value))
         {
-          // The flags of each level are merged into one option; XOR only adds bits here when the
-          // value is not already fully contained, so with Min at one level and Min|Max at another
-          // the result is Min|Max, while overlapping partial sets would toggle shared bits off.
-          currentStatisticOption ^= kvp.Value;
+          // The flags of each level are merged into one option, so with Min at one level and
+          // Min|Max at another the result is Min|Max.
+          currentStatisticOption |= kvp.Value;
         }
       }
 
@@ -1326,7 +1326,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
     private void HandleToggleTraceVisibilityKeyboardInput(object sender, KeyInputInfo keyInputInfo)
     {
       ICompositeSessionContainerController container = this.getCompositeSessionContainerController();
-      if (container.InCompareMode)
+      if (container != null && container.InCompareMode)
       {
         string keyAsString = keyInputInfo.Key.ToString();
         // The session number is taken from the last character of the key name, so a key ending in
@@ -1441,7 +1441,12 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         if (newTimeEquivalent - secondsSessionTimeOffset < currentTarget)
         {
           // Find the next lap (if there is one)
-          ILap nextLapOnMainSession = primarySession.Laps[(int)currentSelectedLap.Number]; // 0-index will work without -1
+          ILap nextLapOnMainSession = primarySession.Laps.ElementAtOrDefault((int)currentSelectedLap.Number); // 0-index will work without -1
+          if (nextLapOnMainSession == null)
+          {
+            return -1;
+          }
+
           if (!this.IsTargetPointVisibleOnSecondarySession(nextLapOnMainSession.LapTime.GetValueOrDefault(), compareLap.LapTime.GetValueOrDefault(), targetTimeRelativeToSessionPlusOffset, selectedSession))
           {
             return -1;
