@@ -367,6 +367,11 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             addParameterSubscription.Dispose();
             removeParameterSubscription.Dispose();
             UnsubscribeFromParameterSetControllerEvents();
+
+            foreach (var parameter in Parameters)
+            {
+                UnsubscribeFromParameterControllerEvents(parameter.Model);
+            }
         }
 
         #endregion
@@ -415,7 +420,8 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 
                 foreach (var parameterController in parameterControllers)
                 {
-                    if (Parameters.Any(p => p.Model == parameterController))
+                    // Controllers already removed from the model while queued get no row.
+                    if (Parameters.Any(p => p.Model == parameterController) || !Model.ParameterControllers.Contains(parameterController))
                     {
                         continue;
                     }
@@ -444,7 +450,8 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 
             return new ParameterViewModel(statisticsSettings, displayCache, activeStatistics, ShowWarningIndicators, IsReferenceCursorMode, cursorMode, parameterController)
             {
-                ParameterSetViewModel = this
+                ParameterSetViewModel = this,
+                ReferenceCursorUses = ReferenceCursorUses
             };
         }
 
