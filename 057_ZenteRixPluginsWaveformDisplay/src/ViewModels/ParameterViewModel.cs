@@ -107,7 +107,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             {
                 if (SetProperty(ref isReferenceCursorMode, value))
                 {
-                    RefreshSharedReferenceCursorStatistics();
+                    RefreshSharedReferenceCursorStatistics(ReferenceCursorUses);
                 }
             }
         }
@@ -144,10 +144,12 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             set
             {
                 // In reference cursor mode, choosing a different column changes what that column's
-                // getters return, so that column is refreshed.
+                // getters return and gives the previous column back its own, so both are refreshed.
+                var previousLevel = referenceCursorUses;
                 if (SetProperty(ref referenceCursorUses, value) && IsReferenceCursorMode)
                 {
-                    RefreshSharedReferenceCursorStatistics();
+                    RefreshSharedReferenceCursorStatistics(value);
+                    RefreshSharedReferenceCursorStatistics(previousLevel);
                 }
             }
         }
@@ -420,9 +422,9 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         }
 
         // Refresh the UI with different statistic values, while keeping the actual StatisticLevels the same
-        private void RefreshSharedReferenceCursorStatistics()
+        private void RefreshSharedReferenceCursorStatistics(StatisticLevel level)
         {
-            switch (ReferenceCursorUses)
+            switch (level)
             {
                 case StatisticLevel.Left:
                     OnPropertyChanged("LDelta");
