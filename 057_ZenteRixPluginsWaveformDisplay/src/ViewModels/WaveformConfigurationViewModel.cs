@@ -233,10 +233,8 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 
             // Grab the existing tracking definition details
             string existingDescription = waveformConfigurationService.GetEventTrackingDefinition();
-            // Matches by substring, so a stored value that is only part of a description resolves
-            // to the first description containing it; an empty stored value matches the first
-            // description.
-            string completeDescription = existingEventDefinitions.FirstOrDefault(x => x.Contains(existingDescription));
+            // Matches a description equal to the stored value or whose id equals the stored value.
+            string completeDescription = existingEventDefinitions.FirstOrDefault(x => x == existingDescription || x.ConvertDefinitionToId() == existingDescription);
 
             // This handles the case where, the definition isn't present in the definition list (due to being removed)
             completeDescription ??= existingDescription;
