@@ -106,9 +106,8 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             {
                 // The old value passed in is Statistics.ShowStatistics, not this property's
                 // getter, so the change check compares against the statistics object's flag, which
-                // can lag ViewModel.ShowStatistics until HandleShowStatisticsChanged copies it
-                // across.
-                SetPropertyValue(Statistics.ShowStatistics, value, v => { ViewModel.ShowStatistics = v; }, nameof(ShowStatistics));
+                // is kept in step with ViewModel.ShowStatistics here.
+                SetPropertyValue(Statistics.ShowStatistics, value, v => { ViewModel.ShowStatistics = v; Statistics.ShowStatistics = v; }, nameof(ShowStatistics));
             }
         }
 
@@ -829,9 +828,8 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             this.SortComparer = new OrderedCategorySortComparer(OrderedCategories);
 
             this.circuitService = circuitService;
-            // Both circuit events keep the drop-down list current. They are not detached in
-            // OnDisposeManagedResources, so the circuit service keeps this object reachable after
-            // it is disposed.
+            // Both circuit events keep the drop-down list current. They are detached in
+            // OnDisposeManagedResources.
             this.circuitService.CircuitChanged += HandleCircuitChanged;
             this.circuitService.CircuitCollectionChanged += this.HandleCircuitCollectionChanged;
             // Starting snapshot of the circuits. It is only refreshed by the two circuit handlers.
@@ -912,10 +910,12 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 
         protected override void OnDisposeManagedResources()
         {
-            // Only this handler is detached here. The circuit-service events and the
-            // PropertyChangedEventManager handler are left registered; the latter holds only a
+            // This handler and the circuit-service events are detached here. The
+            // PropertyChangedEventManager handler is left registered; it holds only a
             // weak reference, so it does not keep this object alive.
             this.DisplayViewModelChanged -= HandleDisplayViewModelChanged;
+            this.circuitService.CircuitChanged -= HandleCircuitChanged;
+            this.circuitService.CircuitCollectionChanged -= this.HandleCircuitCollectionChanged;
 
             base.OnDisposeManagedResources();
         }
