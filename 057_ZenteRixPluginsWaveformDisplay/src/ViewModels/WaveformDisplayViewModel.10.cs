@@ -213,8 +213,6 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
                 xAxisMappingInstance = defaultXAxisMappingInstance;
 
                 this.xAxisMappingAdapter = xAxisMappingsController.DefaultXAxisMapping;
-
-                return;
             }
 
             xAxisMappingInstance.MappingSetupComplete += HandleXAxisMappingInstanceMappingSetupComplete;
