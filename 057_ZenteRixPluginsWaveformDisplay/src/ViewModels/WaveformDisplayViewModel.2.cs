@@ -475,9 +475,8 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             {
                 if (this.SetPropertyValue(this.IsLegendKeyboardFocusWithin, value))
                 {
-                    // Focus in either the legend or the scene sets SceneIsActive; the later of the
-                    // two changes wins.
-                    this.SceneIsActive = value; 
+                    // Focus in the legend sets LegendIsActive.
+                    this.LegendIsActive = value; 
                 }
             }
         }
