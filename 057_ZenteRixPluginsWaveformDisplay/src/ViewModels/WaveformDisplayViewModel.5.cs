@@ -345,9 +345,9 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         {
             var controllers =
                 parameterSetProvider.ParameterSetControllers.Where(
-                    parameterSetController => parameterSetController.ParameterControllers.Any(s => s.IsSelected));
-            // The query is deferred, so the set is re-evaluated while controllers are removed.
-            // Removing an entry changes the list being enumerated.
+                    parameterSetController => parameterSetController.ParameterControllers.Any(s => s.IsSelected)).ToList();
+            // The query is materialised first, so the set is fixed before controllers are removed.
+            // Removing an entry does not change the list being enumerated.
             foreach (var controller in controllers)
             {
                 parameterSetProvider.RemoveParameterSetController(controller);
