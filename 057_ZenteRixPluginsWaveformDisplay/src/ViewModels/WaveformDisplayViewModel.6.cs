@@ -359,14 +359,15 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
          Display.SetValueWithoutNotify("LivePrivateTimebaseInterval", livePrivateTimebaseInterval);
          Display.SetValueWithoutNotify("LivePrivateTimebaseGenericInterval", this.LivePrivateTimebaseGenericInterval);
 
-         if (CompositeSessionContainerController == null)
+         ICompositeSessionContainerController compositeSessionContainerController = CompositeSessionContainerController;
+         if (compositeSessionContainerController == null)
             return;
 
          // The data range refresh runs on the task pool rather than in this handler. The container
-         // is read again inside the lambda, so it may have changed or become null by the time the
-         // refresh runs.
+         // is captured here, so the refresh uses this container even if the property changes
+         // before it runs.
          Scheduler.Schedule(DispatcherSchedulerProvider.TaskPool,
-                            () => OnDataRangeChanged(CompositeSessionContainerController.PrimaryCompositeSession));
+                            () => OnDataRangeChanged(compositeSessionContainerController.PrimaryCompositeSession));
       }
 
       private void HandleMaximumUpdateIntervalsChanged(object sender, MaximumUpdateIntervalsChangedEventArgs e)
