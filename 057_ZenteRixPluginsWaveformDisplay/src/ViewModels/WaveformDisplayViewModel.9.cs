@@ -214,7 +214,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         {
             // isPanned is computed here but not passed on. The stripe refresh is told time mode as
             // the opposite of generic-axis mode.
-            bool isPreview = this.CompositeSessionContainerController?.PrimaryCompositeSession.State == SessionState.Preview;
+            bool isPreview = this.CompositeSessionContainerController?.PrimaryCompositeSession?.State == SessionState.Preview;
             bool isPanned = isPreview && this.CompositeSessionContainerController?.PannerState() == PanningState.Inspect;
 
             timebaseValidator.RefreshCircuitStripeOffsets(!InGenericXAxisMode, CompositeSessionContainerController?.PrimaryCompositeSession, isPanned);
