@@ -257,6 +257,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 
 		public event EventHandler ShowDockingAreaEvent;
 		private IEnumerable<IParameterController> hiddenParameterControllers = Enumerable.Empty<IParameterController>();
+		private IDisposable printEventsSubscription;
 
 		/// <summary>Called if copy to clipboard failed.</summary>
 		public void OnCopyToClipboardError(Exception ex)
@@ -299,8 +300,8 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 			// renders, so this runs before the property notifications below.
 			SetupDistanceXAxisMappingAssistantForCurrentContainer();
 			SessionDetailsPrintOptionViewModel.RefreshSessionDetails();
-			// Each preview adds another subscription to the disposables collection; these are only
-			// released when that collection is disposed.
+			// Each preview replaces the previous print subscription in the disposables collection;
+			// the current one is released when that collection is disposed.
 			SubscribeToPrintEvents();
 
 			NotifyPropertyChanged(nameof(IsInPrintMode));
@@ -373,8 +374,13 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 
 		private void SubscribeToPrintEvents()
 		{
-			disposables.Add(
-				WaveformPrintOptionsViewModel.SubscribeToPropertyChangedEvent(vm => vm.ShowHiddenParameters, SetShowHiddenParameters));
+			if (printEventsSubscription != null)
+			{
+				disposables.Remove(printEventsSubscription);
+			}
+			printEventsSubscription =
+				WaveformPrintOptionsViewModel.SubscribeToPropertyChangedEvent(vm => vm.ShowHiddenParameters, SetShowHiddenParameters);
+			disposables.Add(printEventsSubscription);
 			SetShowHiddenParameters(WaveformPrintOptionsViewModel.ShowHiddenParameters);
 		}
 
