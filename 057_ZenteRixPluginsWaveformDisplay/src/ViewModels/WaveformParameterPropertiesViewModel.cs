@@ -616,15 +616,15 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 
         // Every comma-separated entry must parse as a number in invariant culture, or the whole
         // string is rejected and the stored markers stay as they were. For example "1.5,2" is
-        // stored, while "1.5,x" changes nothing. A null value throws here, and an empty entry such
-        // as the one in "1,,2" fails to parse.
-        foreach (string s in value.Split(','))
+        // stored, while "1.5,x" changes nothing. A null or empty value clears the markers, while an
+        // empty entry such as the one in "1,,2" fails to parse.
+        foreach (string s in string.IsNullOrEmpty(value) ? new string[0] : value.Split(','))
         {
           if (!Double.TryParse(s, NumberStyles.Any, CultureInfo.InvariantCulture, out _))
             return;
         }
 
-        this.ParameterController.AdditionalMarkers = value;
+        this.ParameterController.AdditionalMarkers = value ?? string.Empty;
 
         this.NotifyPropertyChanged(nameof(AdditionalMarkers));
       }
