@@ -94,7 +94,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Views.LegendLayout
 
         private void DrawSeparator(DrawingContext dc)
         {
-            if (!BothChildrenAreVisible)
+            if (InternalChildren.Count < Enum.GetValues(typeof(ChildrenIndexes)).Length || !BothChildrenAreVisible)
             {
                 return;
             }
