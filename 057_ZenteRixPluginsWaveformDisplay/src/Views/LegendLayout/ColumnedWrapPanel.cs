@@ -102,21 +102,20 @@ namespace ZenteRix.Plugins.WaveformDisplay.Views.LegendLayout
                 var childSize = childCollection[childIndex].DesiredSize;
 
                 // The child that overflows starts a new column. A child taller than the whole
-                // panel gets a column to itself, and the index is advanced past it.
-                if (currentColumnSize.Height + childSize.Height > arrangeBounds.Height)
+                // panel gets a column to itself, and the next column starts after it.
+                if (currentColumnSize.Height + childSize.Height > arrangeBounds.Height - HeaderHeight)
                 {
                     ArrangeColumn(x, currentColumnSize.Width, firstChildInColumn, childIndex);
                     x += currentColumnSize.Width;
                     currentColumnSize = childSize;
-                    if (childSize.Height > arrangeBounds.Height)
+                    firstChildInColumn = childIndex;
+                    if (childSize.Height > arrangeBounds.Height - HeaderHeight)
                     {
-                        ArrangeColumn(x, childSize.Width, childIndex, ++childIndex);
+                        ArrangeColumn(x, childSize.Width, childIndex, childIndex + 1);
                         x += childSize.Width;
                         currentColumnSize = new Size();
+                        firstChildInColumn = childIndex + 1;
                     }
-                    // After an oversized child this points at the next child; the loop's own
-                    // increment then skips one more.
-                    firstChildInColumn = childIndex;
                 }
                 else
                 {
