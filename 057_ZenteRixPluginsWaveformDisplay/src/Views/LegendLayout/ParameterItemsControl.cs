@@ -1,3 +1,4 @@
+using System.Collections.Specialized;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -9,9 +10,22 @@ namespace ZenteRix.Plugins.WaveformDisplay.Views.LegendLayout
     public class ParameterItemsControl : ItemsControl
     {
         /// <summary>
-        /// The counter is never reset, so numbers keep rising over the control's lifetime.
+        /// The counter is reset when the items are reset, so regenerated containers start again at 1.
         /// </summary>
         private int columnNumber = 1;
+
+        public ParameterItemsControl()
+        {
+            // The generator regenerates the containers before OnItemsChanged runs, so the reset is
+            // made in its own event, which this handler receives before the items panel.
+            ItemContainerGenerator.ItemsChanged += (sender, e) =>
+            {
+                if (e.Action == NotifyCollectionChangedAction.Reset)
+                {
+                    columnNumber = 1;
+                }
+            };
+        }
 
         protected override DependencyObject GetContainerForItemOverride()
         {
