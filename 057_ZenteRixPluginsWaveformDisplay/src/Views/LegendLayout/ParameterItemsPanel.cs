@@ -83,6 +83,10 @@ namespace ZenteRix.Plugins.WaveformDisplay.Views.LegendLayout
 
                     child.Arrange(new Rect(totalWidthsBeforeChild, 0, width, child.DesiredSize.Height));
                 }
+                else
+                {
+                    child.Arrange(new Rect(0, 0, child.DesiredSize.Width, child.DesiredSize.Height));
+                }
             }
             return arrangeSize;
         }
