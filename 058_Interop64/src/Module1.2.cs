@@ -515,11 +515,11 @@ internal partial class Module1
             // The size query counts the terminator, so subtract 1. For "abc" the call returns 4
             // and length is 3. A failed query returns 0, which gives -1 and ends up on the empty
             // path.
-            int length = MultiByteToWideChar(GetCurrentThreadId(), 0u, source, -1, null, 0) - 1;
+            int length = MultiByteToWideChar(0u, 0u, source, -1, null, 0) - 1;
             if (length > 0)
             {
                 char* destination = GetCharBufferForWrite((ATL.NativeCharBufferRef*)buffer, length);
-                MultiByteToWideChar(GetCurrentThreadId(), 0u, source, -1, destination, length);
+                MultiByteToWideChar(0u, 0u, source, -1, destination, length);
                 // Releasing with the explicit length sets the buffer's logical size to the
                 // converted characters only.
                 ReleaseCharBuffer((ATL.NativeCharBufferRef*)buffer, length);
