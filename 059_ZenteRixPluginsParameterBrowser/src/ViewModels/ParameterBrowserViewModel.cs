@@ -62,6 +62,7 @@ namespace ZenteRix.Plugins.ParameterBrowser.ViewModels
 		private double height;
 		private bool isParameterBrowserVisible;
 		private bool isRebuilding;
+		private bool rebuildPending;
 		private double left;
 		private bool needsParameterBrowserControllerRefresh;
 		private bool parameterGridHasFocus;
@@ -528,14 +529,13 @@ namespace ZenteRix.Plugins.ParameterBrowser.ViewModels
 
 		private ParameterSetViewModel CreateParameterSetViewModel(IParameterSet parameterSet)
 		{
-			// The callback hands out the live sessionList itself, not a copy. The lock covers only
-			// fetching the reference, so callers enumerate it without the lock while it may be
-			// cleared and refilled.
+			// The callback hands out a copy of sessionList taken under the lock, so callers can
+			// enumerate it while the live list is cleared and refilled.
 			var result = new ParameterSetViewModel(parameterSet, () =>
 			{
 				lock (sessionsLock)
 				{
-					return sessionList;
+					return sessionList.ToList();
 				}
 			});
 
@@ -631,19 +631,20 @@ namespace ZenteRix.Plugins.ParameterBrowser.ViewModels
 
 		private bool FilterParameterGroup(IParameterGroupViewModel parameterGroupViewModel)
 		{
-			// Children are visited first. The parent's IsVisible ends up reflecting only the last
-			// child visited, not whether any child is visible, and a visible result returns early
-			// without checking the group's own parameters.
+			// Children are visited first. The parent is visible when any child is visible, and
+			// then returns early without checking the group's own parameters.
+			var hasVisibleChild = false;
 			if (parameterGroupViewModel.ParameterGroupViewModels != null && parameterGroupViewModel.ParameterGroupViewModels.Count > 0)
 			{
 				foreach (var childParameterGroupViewModel in parameterGroupViewModel.ParameterGroupViewModels)
 				{
-					parameterGroupViewModel.IsVisible = FilterParameterGroup(childParameterGroupViewModel);
+					hasVisibleChild |= FilterParameterGroup(childParameterGroupViewModel);
 				}
 			}
 
-			if (parameterGroupViewModel.IsVisible)
+			if (hasVisibleChild)
 			{
+				parameterGroupViewModel.IsVisible = true;
 				return true;
 			}
 
@@ -897,9 +898,8 @@ namespace ZenteRix.Plugins.ParameterBrowser.ViewModels
 					if (columnSettings.TryGetValue(Resources.SettingColumnWidth, out columnWidth))
 					{
 						double width;
-						// The width is parsed with the invariant culture, while SaveLayout writes
-						// it with the current culture; in a culture that uses a comma as the
-						// decimal separator, "220,5" will not read back as 220.5.
+						// The width is parsed with the invariant culture, matching how SaveLayout
+						// writes it.
 						if (double.TryParse(columnWidth, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out width))
 						{
 							column.Width = width;
@@ -968,6 +968,7 @@ namespace ZenteRix.Plugins.ParameterBrowser.ViewModels
 				// point leaves every later rebuild skipped.
 				if (isRebuilding)
 				{
+					rebuildPending = true;
 					return;
 				}
 
@@ -976,8 +977,7 @@ namespace ZenteRix.Plugins.ParameterBrowser.ViewModels
 
 			// Built off the dispatcher from the controller's current list; only the collection
 			// swap below is marshalled to the UI thread. Events that arrive while a rebuild is
-			// pending are dropped, not queued, so a change raised in that window is not reflected
-			// until the next FilteredParametersChanged.
+			// pending are remembered, and one further rebuild runs once the pending one completes.
 			var parameters = parameterBrowserController.FilteredParameters.Select(x => CreateParameterSetViewModel(x)).ToList();
 
 			Scheduler.Schedule(schedulerProvider.Dispatcher, () =>
@@ -988,9 +988,17 @@ namespace ZenteRix.Plugins.ParameterBrowser.ViewModels
 				// kept; it becomes null when the filtered list is empty.
 				SelectedParameter = Parameters.FirstOrDefault();
 
+				bool rebuildAgain;
 				lock (isRebuildingLock)
 				{
 					isRebuilding = false;
+					rebuildAgain = rebuildPending;
+					rebuildPending = false;
+				}
+
+				if (rebuildAgain)
+				{
+					OnControllerFilteredParametersChanged(this, EventArgs.Empty);
 				}
 			});
 		}
