@@ -280,8 +280,8 @@ namespace ZenteRix.Plugins.ParameterBrowser.Views
             }
 
             //Find the corresponding grid column
-            if (ParameterBrowserGridView.FindChildren<GridViewColumnHeader>()
-                                       .FirstOrDefault(a => a.Content is not null && a.Content.Equals(menuItem.Header)) is not { } column)
+            if (ParameterBrowserGridView.Columns
+                                       .FirstOrDefault(a => a.Header is not null && a.Header.Equals(menuItem.Header)) is not { } column)
             {
                 return;
             }
