@@ -70,9 +70,8 @@ namespace ZenteRix.Plugins.ErrorFilterDisplay.ViewModel
 
         private void HandleWorkbookLoaded(WorkbookLoaded payload)
         {
-            // After a workbook loads, the global filter id is cleared instead of being set back to
-            // the global id.
-            GlobalErrorFilterViewModel.FilterId = string.Empty;
+            // After a workbook loads, the global filter id is set back to the global id.
+            GlobalErrorFilterViewModel.FilterId = GroupedFiltersConstants.GlobalFiltersId;
             ConfigureCurrentDisplayTab();
         }
 
