@@ -302,10 +302,11 @@ namespace ZenteRix.Plugins.ErrorFilterDisplay.ViewModel
 
         private void HandleCompositeSessionContainerPrimaryCompositeSessionChanged(object sender, PrimaryCompositeSessionChangedEventArgs args)
         {
-            // With no old primary session there is nothing to release, so the new primary is not
-            // synced here either.
+            // With no old primary session there is nothing to release, so only the new primary is
+            // synced.
             if (args.OldPrimaryCompositeSessionController == null)
             {
+                SyncErrorDefinitionsFrom(args.NewPrimaryCompositeSessionController);
                 return;
             }
 
