@@ -146,6 +146,7 @@ public class GoToWindowViewModel : ViewModelBase, IGoToWindowViewModel
         UnsubscribeToActiveDisplayManagerEvents();
         UnsubscribeFromCompositeSessionContainerEvents();
         UnsubscribeFromActiveDisplayViewModelEvents();
+        disposables.Dispose();
     }
 
     #endregion
@@ -290,9 +291,10 @@ public class GoToWindowViewModel : ViewModelBase, IGoToWindowViewModel
     /// </summary>
     private void SyncActiveDisplayCompositeSessionContainerAndXAxisMapping()
     {
+        UnsubscribeFromActiveDisplayViewModelEvents();
         activeDisplay = activeDisplayManager.GetActiveDisplay();
-        // The previous display's handler is not detached here, so changes from earlier displays
-        // still arrive. The key check in the handler filters them out.
+        // The previous display's handler is detached above, so changes from earlier displays no
+        // longer arrive. The key check in the handler still filters out any other sender.
         SubscribeToActiveDisplayViewModelEvents();
         ICompositeSessionContainerController compositeSessionContainerController = activeDisplay?.CompositeSessionContainerController;
         if (compositeSessionContainerController != null)
