@@ -202,9 +202,9 @@ namespace ZenteRix.Graphics.Api.Geometry
             var d1 = point.DistanceTo(Start);
             var d2 = point.DistanceTo(End);
 
-            // double.Epsilon is the smallest positive double, so in practice only exact sums pass
-            // and rounding usually makes this false.
-            return Math.Abs(d1 + d2 - Length) < double.Epsilon;
+            // The sum is compared with the shared tolerance, so rounding in the distances does
+            // not make this false.
+            return ExtendedMath.Is(d1 + d2, Length);
         }
 
         public GraphicsDoublePoint PointOnLine(double param)
