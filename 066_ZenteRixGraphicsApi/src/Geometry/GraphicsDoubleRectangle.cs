@@ -211,7 +211,7 @@ namespace ZenteRix.Graphics.Api.Geometry
                             return true;
                         }
                     }
-                    else if (line.Start.X > line.End.X)
+                    else if ((line.Start.X > line.End.X) != (firstPoint.X > point.X))
                     {
                         clampedLine = new GraphicsDoubleLine(point, firstPoint);
                         return true;
