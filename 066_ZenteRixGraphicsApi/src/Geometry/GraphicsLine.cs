@@ -135,14 +135,16 @@ namespace ZenteRix.Graphics.Api.Geometry
         }
 
         /// <summary>
-        /// Requires the sum of distances to match Length almost exactly, so only points lying
-        /// exactly on the segment pass.
+        /// Uses an exact integer collinearity and bounds test, so only points lying exactly on
+        /// the segment pass.
         /// </summary>
         public bool IsPointOnLine(GraphicsPoint point)
         {
-            var ap = point.DistanceTo(Start);
-            var bp = point.DistanceTo(End);
-            return Math.Abs(ap + bp - Length) < Double.Epsilon;
+            var cross = ((long)point.X - Start.X) * ((long)End.Y - Start.Y) -
+                        ((long)point.Y - Start.Y) * ((long)End.X - Start.X);
+            return cross == 0 &&
+                   point.X >= Math.Min(Start.X, End.X) && point.X <= Math.Max(Start.X, End.X) &&
+                   point.Y >= Math.Min(Start.Y, End.Y) && point.Y <= Math.Max(Start.Y, End.Y);
         }
 
         /// <summary>
