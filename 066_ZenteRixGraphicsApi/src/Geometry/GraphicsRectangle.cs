@@ -304,13 +304,13 @@ public struct GraphicsRectangle : IEquatable<GraphicsRectangle>
         var foundPoint = side.Intersect(line, out var intersectPoint);
         if (foundPoint)
         {
-            if (isStartPointContained)
+            if (isStartPointContained && intersectPoint != line.Start)
             {
                 clampedLine = new GraphicsLine(line.Start, intersectPoint);
                 return true;
             }
 
-            if (isEndPointContained)
+            if (isEndPointContained && intersectPoint != line.End)
             {
                 clampedLine = new GraphicsLine(intersectPoint, line.End);
                 return true;
@@ -332,7 +332,7 @@ public struct GraphicsRectangle : IEquatable<GraphicsRectangle>
                 }
                 else
                 {
-                    if (line.Start.X > line.End.X)
+                    if ((line.Start.X > line.End.X) != (firstSideIntersectPoint.Value.X > intersectPoint.X))
                     {
                         clampedLine = new GraphicsLine(intersectPoint, firstSideIntersectPoint.Value);
                         return true;
