@@ -36,11 +36,13 @@ public class Manager
 		ApplicationIdentifier = applicationIdentifier;
 
 		// Set the local file watcher
+		Directory.CreateDirectory(Path.GetDirectoryName(GetFilePath(SettingSource.Local)));
 		localFileSystemWatcher = new FileSystemWatcher(Path.GetDirectoryName(GetFilePath(SettingSource.Local)), Path.GetFileName(GetFilePath(SettingSource.Local)));
 		localFileSystemWatcher.Changed += LocalFileSystemWatcher_Changed;
 		localFileSystemWatcher.EnableRaisingEvents = true;
 
 		// Set the global file watcher
+		Directory.CreateDirectory(Path.GetDirectoryName(GetFilePath(SettingSource.Global)));
 		globalFileSystemWatcher = new FileSystemWatcher(Path.GetDirectoryName(GetFilePath(SettingSource.Global)), Path.GetFileName(GetFilePath(SettingSource.Global)));
 		globalFileSystemWatcher.Changed += GlobalFileSystemWatcher_Changed;
 		globalFileSystemWatcher.EnableRaisingEvents = true;
@@ -366,9 +368,8 @@ public class Manager
 			// priority over the defaults.
 			LoadSettings(SettingSource.Global);
 
-			// This relies on ShowOptionsForm having set optionsForm, which is the case because the
-			// reset request comes from that dialog.
-			optionsForm.SetSettings(Settings);
+			// optionsForm is set only once ShowOptionsForm has run for this Manager.
+			optionsForm?.SetSettings(Settings);
 		}
 	}
 
