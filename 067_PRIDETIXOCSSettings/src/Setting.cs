@@ -51,14 +51,8 @@ namespace PRIDETIX.OCS.Settings
 
         public object Clone()
         {
-            object clone = null;
-            using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
-            {
-                JsonSerializer.Serialize(stream, this);
-                stream.Position = 0;
-                clone = JsonSerializer.Deserialize(stream, this.GetType());
-                stream.Close();
-            }
+            Setting clone = (Setting)this.MemberwiseClone();
+            clone.Category = Category?.ToList<string>();
             return clone;
         }
 
@@ -185,6 +179,10 @@ namespace PRIDETIX.OCS.Settings
             {
                 // The string is taken as-is. For IPAddress units anything other than "Any" must
                 // parse as an address.
+                if (Unit == SettingUnit.IPAddress && value != IPAddressAny && !System.Net.IPAddress.TryParse(value, out _))
+                {
+                    throw new ValidateSettingException("The value is an invalid IP address");
+                }
                 changed = !Equal(Value, value);
                 Value = value;
                 if (Unit == SettingUnit.IPAddress)
