@@ -287,6 +287,11 @@ namespace ZenteRix.Plugins.ErrorDisplay.ViewModels
         {
             UnsubscribeFromEvents();
 
+            if (PrimaryCompositeSession is { } primaryCompositeSession)
+            {
+                UnsubscribeFromSessionEvents(primaryCompositeSession);
+            }
+
             setPointTimer.Dispose();
             keyHandlingService.Dispose();
             Errors.Dispose();
