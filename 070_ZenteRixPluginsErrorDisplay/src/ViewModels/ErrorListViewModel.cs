@@ -350,15 +350,15 @@ namespace ZenteRix.Plugins.ErrorDisplay.ViewModels
                         continue;
                     }
 
-                    // A group with no filter entry is unmasked. When a group is filtered but the
-                    // id is absent, the existing flag is left as is, so manual masks survive.
+                    // A group with no filter entry is unmasked. When a group is filtered, the
+                    // flag follows whether the id is in that group's filters.
                     if (!currentErrorFilters.TryGetValue(errorInGrid.GroupName, out var filteredErrorIds))
                     {
                         UpdateMaskFlag(errorInGrid, false, ref isRefreshingRequired);
                     }
-                    else if (filteredErrorIds.Contains(eventId))
+                    else
                     {
-                        UpdateMaskFlag(errorInGrid, true, ref isRefreshingRequired);
+                        UpdateMaskFlag(errorInGrid, filteredErrorIds.Contains(eventId), ref isRefreshingRequired);
                     }
                 }
             }
