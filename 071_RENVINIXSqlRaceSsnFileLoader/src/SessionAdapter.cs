@@ -82,6 +82,7 @@ namespace RENVINIX.SqlRace.SsnFileLoader
         public void CloseSession()
         {
             initialisedForData = false;
+            Thread.MemoryBarrier();
             if (loadSessionFileInterop != null)
             {
                 if (!SpinWait.SpinUntil(
@@ -283,6 +284,13 @@ namespace RENVINIX.SqlRace.SsnFileLoader
             try
             {
                 Interlocked.Increment(ref dataRequestsInProgressCount);
+                if (!initialisedForData)
+                {
+                    sample = 0.0;
+                    timestamp = 0;
+                    return DataStatusType.Sentinel;
+                }
+
                 var sampleStatus = loadSessionFileInterop.GetNextSample(parameterIdentifier, dataStartTime, out sample,
                     out timestamp);
                 return ConvertSampleStatus(sampleStatus);
@@ -308,6 +316,13 @@ namespace RENVINIX.SqlRace.SsnFileLoader
             try
             {
                 Interlocked.Increment(ref dataRequestsInProgressCount);
+                if (!initialisedForData)
+                {
+                    sample = 0.0;
+                    timestamp = 0;
+                    return DataStatusType.Sentinel;
+                }
+
                 var sampleStatus = loadSessionFileInterop.GetPrevSample(parameterIdentifier, dataStartTime, out sample,
                     out timestamp);
                 return ConvertSampleStatus(sampleStatus);
@@ -349,6 +364,11 @@ namespace RENVINIX.SqlRace.SsnFileLoader
             try
             {
                 Interlocked.Increment(ref dataRequestsInProgressCount);
+                if (!initialisedForData)
+                {
+                    return new DataResult(0, null, null);
+                }
+
                 var dataBytes = new List<byte>();
                 var timestamps = new List<long>();
 
@@ -367,8 +387,8 @@ namespace RENVINIX.SqlRace.SsnFileLoader
 
         /// <summary>
         /// Events are fetched lazily and cached in one sorted list under eventsLock. eventsRange
-        /// records the span already covered, and only the parts of the request outside it are read
-        /// from the file.
+        /// records the span already covered, and when a request reaches outside it the whole
+        /// widened span is read from the file again.
         /// </summary>
         public IEnumerable<Event> GetEventData(long startTimestamp, long endTimestamp)
         {
@@ -382,6 +402,11 @@ namespace RENVINIX.SqlRace.SsnFileLoader
             try
             {
                 Interlocked.Increment(ref dataRequestsInProgressCount);
+                if (!initialisedForData)
+                {
+                    return Enumerable.Empty<Event>();
+                }
+
                 lock (eventsLock)
                 {
                     sessionInformation = GetConfiguration();
@@ -391,29 +416,29 @@ namespace RENVINIX.SqlRace.SsnFileLoader
                     }
 
                     var requestedRange = (startTimestamp, endTimestamp);
-                    // The cached span is taken as the first and last event timestamps, not the
-                    // requested range. A request that returns no events leaves eventsRange
-                    // unchanged, so the same empty range is read again on the next call.
+                    // The cached span runs from the earliest requested start to the latest
+                    // requested end. When a request widens it, the cache is cleared and the whole
+                    // widened span is read again.
                     var rangesToGet = eventsRange.RangesMissingFrom(requestedRange);
                     if (rangesToGet.Any())
                     {
-                        foreach (var missingRange in rangesToGet)
+                        var fetchRange = eventsRange == (long.MinValue, long.MinValue)
+                            ? requestedRange
+                            : (Math.Min(eventsRange.StartTime, startTimestamp), Math.Max(eventsRange.EndTime, endTimestamp));
+                        events.Clear();
+                        foreach (var eventInstance in sessionInformation.EventInstances.Values)
                         {
-                            foreach (var eventInstance in sessionInformation.EventInstances.Values)
-                            {
-                                ProcessEventInstances(eventInstance, events, missingRange.Item1, missingRange.Item2);
-                            }
+                            ProcessEventInstances(eventInstance, events, fetchRange.Item1, fetchRange.Item2);
                         }
 
-                        // Sorting keeps the cache in timestamp order after new ranges are
-                        // appended. Both the range bookkeeping and ExtractRangeIncluding depend on
-                        // that order.
+                        // Sorting puts the events of all instance lists in timestamp order,
+                        // which ExtractRangeIncluding depends on.
                         if (events.Count != 0)
                         {
                             events.Sort(EventComparer);
-
-                            eventsRange = (events.First().TimeStamp, events.Last().TimeStamp);
                         }
+
+                        eventsRange = fetchRange;
                     }
 
                     return events.ExtractRangeIncluding(e => e.TimeStamp, startTimestamp,
