@@ -233,7 +233,7 @@ namespace ZenteRix.Plugins.BitDisplay.Services
 
                 File.WriteAllLines(filePath, bitConfigList);
             }
-            catch (IOException e)
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {
                 this.signalBus.SendStatusMessage(@"Error saving Bit Config File : " + e.Message, StatusMessageState.Error);
             }
