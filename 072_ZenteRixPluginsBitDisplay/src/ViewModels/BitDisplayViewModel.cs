@@ -79,9 +79,9 @@ namespace ZenteRix.Plugins.BitDisplay.ViewModels
             // parametersView without a null check, so it must run before events are subscribed.
             BindToParameters();
 
-            // Subscribing here, and again whenever ShouldRetrieveData becomes true, can attach the
-            // same handlers more than once. Each += adds another delegate and each -= removes only
-            // one.
+            // Subscribing here, and again whenever ShouldRetrieveData becomes true, attaches each
+            // handler once, because SubscribeToEvents first removes any handlers already attached.
+            // Each += adds another delegate and each -= removes only one.
             SubscribeToEvents();
 
             // Add and remove notifications from the provider can come from any thread. They are
@@ -406,8 +406,8 @@ namespace ZenteRix.Plugins.BitDisplay.ViewModels
                             }
 
                             // This cast throws OverflowException when the sample is outside the
-                            // decimal range or is NaN or infinity. The outer catch handles that
-                            // case, so the rest of this refresh pass is abandoned for the set.
+                            // decimal range or is NaN or infinity. The catch below handles that
+                            // case for this parameter, and the remaining parameters still update.
                             decimal dataValueDecimal = (decimal)result.Result.Data[0];
 
                             BitArray value = ConvertParameterValueToBitArray(availableParameterController, dataValueDecimal);
@@ -424,6 +424,10 @@ namespace ZenteRix.Plugins.BitDisplay.ViewModels
                                 parameterViewModel.UpdateBit(i, value.Get(i));
                             }
                         }
+                    }
+                    catch (OverflowException ex)
+                    {
+                        Logger.Trace(ex.Message, ex);
                     }
                     finally
                     {
@@ -533,6 +537,7 @@ namespace ZenteRix.Plugins.BitDisplay.ViewModels
                 return;
             }
 
+            UnsubscribeFromEvents();
             ParameterSetProvider.DisplayIndexesRefreshed += HandleParameterSetProviderDisplayIndexesRefreshed;
             ParameterSetProvider.ParameterSetControllerAdded += HandleParameterSetProviderParameterControllerAdded;
             ParameterSetProvider.ParameterSetControllerRemoved += HandleParameterSetProviderParameterControllerRemoved;
@@ -758,6 +763,7 @@ namespace ZenteRix.Plugins.BitDisplay.ViewModels
                 {
                     parameterSet.PropertyChanged -= HandleParameterSetViewModelPropertyChanged;
                     parameterSet.Parameters.CollectionChanged -= HandleParameterCollectionChanged;
+                    parameterSet.Model.RefreshSampleDataCompleted -= HandleParameterSetRefreshCompleted;
                     parameterSet.Dispose();
                 }
             }
