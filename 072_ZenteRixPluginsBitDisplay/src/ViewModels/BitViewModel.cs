@@ -30,7 +30,7 @@ namespace ZenteRix.Plugins.BitDisplay.ViewModels
     /// When the on and off texts match, only Colour is raised on a state change; otherwise all
     /// properties are raised.
     /// </summary>
-    private PropertyChangedEventArgs propertyNameToUpdate;
+    private PropertyChangedEventArgs propertyNameToUpdate = AllPropertyChangedEventArgs;
     private Timer recentlyActivatedResetTimer = null;
     private bool state;
 
