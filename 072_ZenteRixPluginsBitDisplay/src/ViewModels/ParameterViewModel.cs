@@ -173,6 +173,8 @@ namespace ZenteRix.Plugins.BitDisplay.ViewModels
                 .Where(vm => vm.Model.Active || !HideInactiveBits)
                 .Select(vm => vm.Model.Active ? vm : null));
 
+            TryReverseBits();
+
             if (size != Bits.Count)
             {
                 // For example, 16 configured bits and a size of 0 give a size of 16.
@@ -184,8 +186,6 @@ namespace ZenteRix.Plugins.BitDisplay.ViewModels
 
                 UpdateBitsWithSize();
             }
-
-            TryReverseBits();
         }
 
         internal void UpdateConfiguration()
@@ -330,7 +330,12 @@ namespace ZenteRix.Plugins.BitDisplay.ViewModels
                 var bitCount = this.BitViewModels.Count;
                 for (int i = 0; i < bitCount; i++)
                 {
-                    if (!this.bitViewModels[i].Model.Active)
+                    var vm = this.bitViewModels[i];
+                    if (i >= Bits.Count)
+                    {
+                        Bits.Add(vm.Model.Active ? vm : null);
+                    }
+                    else if (!vm.Model.Active)
                     {
                         // Inserting in ascending i puts each null at its configuration index,
                         // because the earlier positions are already rebuilt.
@@ -338,10 +343,17 @@ namespace ZenteRix.Plugins.BitDisplay.ViewModels
                     }
                 }
 
-                // Pads to Size with trailing nulls, as UpdateBitsWithSize does.
+                // Pads or trims to Size at the end, as UpdateBitsWithSize does.
                 if (Size > bitCount)
                 {
                     AddNullBits(Size - bitCount);
+                }
+                else
+                {
+                    while (Bits.Count > Size)
+                    {
+                        Bits.RemoveAt(Bits.Count - 1);
+                    }
                 }
             }
 
