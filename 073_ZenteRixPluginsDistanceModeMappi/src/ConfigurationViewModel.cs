@@ -138,6 +138,8 @@ internal sealed class ConfigurationViewModel : ViewModelBase, IConfigurationView
     {
         // Subscriptions are disposed first so that no handler runs while the removal is being
         // announced.
+        this.sessionService.CompositeSessionLoaded -= this.HandleCompositeSessionLoaded;
+        this.sessionService.CompositeSessionUnloaded -= this.HandleCompositeSessionUnloaded;
         this.disposables.Dispose();
         this.signalBus.Send(new XAxisMappingRemoved(this.distanceModeMappingConfigurationScopeIdentity));
         base.OnDisposeManagedResources();
