@@ -129,7 +129,15 @@ namespace ZenteRix.Plugins.StreamApiRecorder.Configuration.StreamApi.Options
             streamApiConfigurationEditorService.OpenStreamApiConfigurationEditor(
                 SelectedStreamApiConfiguration);
 
-            // This assumes a configuration is selected. The old index is captured before the list
+            if (SelectedStreamApiConfiguration == null)
+            {
+                StreamApiConfigurations =
+                    new ObservableCollection<IStreamApiConfiguration>(
+                        streamApiConfigurationPersistenceService.GetAll());
+                return;
+            }
+
+            // A configuration is selected here. The old index is captured before the list
             // is replaced below.
             var oldIndex = StreamApiConfigurations.ToList().FindIndex(x => x.UniqueGuid == SelectedStreamApiConfiguration.UniqueGuid); //get index of old configuration
 
