@@ -59,8 +59,8 @@ namespace ZenteRix.Plugins.StreamApiRecorder.Configuration.StreamApi.PartitionMa
         }
 
         /// <summary>
-        /// Replaces the collection object rather than its contents, so a bound grid sees the new
-        /// rows only if it reads the property again.
+        /// Replaces the collection object rather than its contents, and raises the property change
+        /// so a bound grid reads the new rows.
         /// </summary>
         public void UpdatePartitionMappings(IReadOnlyList<PartitionMapping> newPartitionMappings)
         {
@@ -70,6 +70,7 @@ namespace ZenteRix.Plugins.StreamApiRecorder.Configuration.StreamApi.PartitionMa
                     Partition = x.Partition,
                     StreamName = x.Stream
                 }));
+            this.NotifyPropertyChanged(nameof(PartitionMappings));
         }
 
         private void HandleAddingPartitionMapping()
