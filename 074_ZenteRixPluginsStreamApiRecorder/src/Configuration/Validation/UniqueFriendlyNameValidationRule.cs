@@ -27,7 +27,7 @@ namespace ZenteRix.Plugins.StreamApiRecorder.Configuration.Validation
                 return new ValidationResult(true, null);    
             }
 
-            if (!configurations.Any(x => x.Name != newFriendlyName))
+            if (configurations.Any(x => x.Name == newFriendlyName))
             {
                 return new ValidationResult(false, Resources.DuplicateFriendlyNameMessage);
             }
