@@ -453,6 +453,7 @@ namespace ZenteRix.Plugins.StreamApiRecorder.Recorder
                 try
                 {
                     await this.CreateRecorderModule(token);
+                    token.ThrowIfCancellationRequested();
                     await sqlRaceRecorder.InitialiseAsync(token);
 
                     if (!sqlRaceRecorder.IsInitialised)
