@@ -569,7 +569,7 @@ namespace PRIDETIX.SqlRace.UI
                 TestDistributionDefinition def = new TestDistributionDefinition();
                 // Only the local controller starts the test. Success is judged by two terminated
                 // dialogues in UpdateTestMessageNotifications.
-                localController.InitiateDistribution(def, ((DatabaseConnection)textBoxLocal.Tag).ServerName);
+                localController.InitiateDistribution(def, ((DatabaseConnection)textBoxRemote.Tag).ServerName);
             }
 
             catch (Exception ex)
