@@ -249,8 +249,8 @@ internal sealed class PcuSimulator(string setupPath, PcuDashInfo pcuDash) : Disp
 
     protected override void OnDisposeUnmanagedResources()
     {
-        // The native destroy call is made only while the simulator is started.
-        if (((IPcuSimulator)this).IsValid && ((IPcuSimulator)this).IsStarted)
+        // The native destroy call is made whenever a simulator handle exists.
+        if (((IPcuSimulator)this).IsValid)
         {
             NativeMethods.CdscSimDestroy(simulatorPointer);
         }
