@@ -503,7 +503,7 @@ namespace SELNEVO.FFC.Configuration
         }
 
         /// <summary>
-        /// Returns null for ids outside the channel count window. It reuses the preloaded array
+        /// Returns null for ids outside the ref table window. It reuses the preloaded array
         /// when there is one. Otherwise it reads a single record through the ref table.
         /// </summary>
         public override Channel FindChannelById(uint id)
@@ -511,8 +511,8 @@ namespace SELNEVO.FFC.Configuration
             var channels = layout.Channels;
             if (channels == null) return null;
             uint firstChannelId = channels.FirstChannelId;
-            // This bound uses ChannelCount, while ChannelIdRange uses the size of the ref table.
-            if (id < firstChannelId || id >= firstChannelId + channels.ChannelCount) return null;
+            // This bound uses the size of the ref table, as ChannelIdRange does.
+            if (id < firstChannelId || id >= firstChannelId + channels.ChannelRefs.BlockNumbers.Count) return null;
             // The slot index is the id minus the first id. For example, with a first id of 100, id
             // 104 is slot 4.
             int channelIndex = (int)(id - firstChannelId);
@@ -534,7 +534,7 @@ namespace SELNEVO.FFC.Configuration
             var channels = layout.Channels;
             if (channels == null) return ImmutableDictionary<uint, Channel>.Empty;
             var firstChannelId = channels.FirstChannelId;
-            var lastChannelId = channels.FirstChannelId + channels.ChannelCount - 1;
+            var lastChannelId = channels.FirstChannelId + channels.ChannelRefs.BlockNumbers.Count - 1;
             // When all channels are loaded, the array is indexed directly. An id that falls on a
             // gap maps to a null value in that case.
             if (lazyChannelsById.IsValueCreated)
