@@ -194,6 +194,10 @@ namespace ZenteRix.Plugins.CircuitDisplay.Controllers
             {
                 this.compositeSessionContainerController.PrimaryCompositeSessionStateChanged -=
                     this.HandleCompositeSessionContainerControllerPrimaryCompositeSessionStateChanged;
+                this.compositeSessionContainerController.PrimaryCompositeSessionChanged -=
+                    this.HandleCompositeSessionContainerControllerPrimaryCompositeSessionChanged;
+                this.compositeSessionContainerController.CompositeSessionRemoved -=
+                    this.HandleCompositeSessionContainerControllerCompositeSessionRemoved;
             }
         }
 
@@ -1244,13 +1248,13 @@ namespace ZenteRix.Plugins.CircuitDisplay.Controllers
             {
                 var sampleDataResult = availableParameterController.GetSampleDataResultLocked();
 
-                if (sampleDataResult?.Result != null)
+                if (sampleDataResult != null)
                 {
                     try
                     {
                         // An empty result leaves that car where it was. The lock is still released
                         // by the finally block.
-                        if (sampleDataResult.Result.Data.Length == 0)
+                        if (sampleDataResult.Result == null || sampleDataResult.Result.Data.Length == 0)
                         {
                             continue;
                         }
@@ -2122,11 +2126,13 @@ namespace ZenteRix.Plugins.CircuitDisplay.Controllers
 
             if (result == null || lookupMap == null)
             {
+                result?.Unlock();
                 return;
             }
 
             if (this.model.XAxisMappingInstance == null)
             {
+                result.Unlock();
                 return;
             }
 
