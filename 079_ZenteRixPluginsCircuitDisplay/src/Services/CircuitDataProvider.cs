@@ -58,14 +58,14 @@ namespace ZenteRix.Plugins.CircuitDisplay.Services
       var sector = GetSectorPoints(distance, this.Circuit.DataPoints, this.distanceRatio);
       var lastSegmentAngle = new Point();
       // The second-to-last sector point gives the heading into the end point; without one, the
-      // second data point is used.
+      // second data point mirrored behind the first is used, so the heading faces along the track.
       if(sector.Count >= 2)
       {
         lastSegmentAngle = sector[sector.Count - 2];
       }
       else if(this.Circuit?.DataPoints != null && this.Circuit.DataPoints.Count >= 2)
       {
-        lastSegmentAngle = this.Circuit.DataPoints[1];
+        lastSegmentAngle = this.Circuit.DataPoints[0] + (this.Circuit.DataPoints[0] - this.Circuit.DataPoints[1]);
       }
       return GetCircuitPositionData(sector, lastSegmentAngle, distance);
     }
