@@ -410,7 +410,7 @@ namespace ZenteRix.Plugins.CircuitDisplay.Services
             {
                 indexofdata++;
                 // A zero radius cannot be divided by, so the previous position is copied instead;
-                // at index 0 this throws.
+                // at index 0 the start position is used.
                 if (Math.Abs(point.Rad) >= double.Epsilon)
                 {
                     double newrad = point.Rad * epsilon;
@@ -443,8 +443,8 @@ namespace ZenteRix.Plugins.CircuitDisplay.Services
                 }
                 else
                 {
-                    point.X = points[indexofdata - 1].X;
-                    point.Y = points[indexofdata - 1].Y;
+                    point.X = indexofdata > 0 ? points[indexofdata - 1].X : xcoord;
+                    point.Y = indexofdata > 0 ? points[indexofdata - 1].Y : ycoord;
                 }
             }
 
