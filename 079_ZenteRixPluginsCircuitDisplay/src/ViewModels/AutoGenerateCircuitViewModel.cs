@@ -263,9 +263,13 @@ namespace ZenteRix.Plugins.CircuitDisplay.ViewModels
                     {
                         var cscc = this.CompositeSessionContainers.FirstOrDefault(x => x.InstanceIdentifier == payload.Data.InstanceIdentifier);
                         this.CompositeSessionContainers.Remove(cscc);
+                        if (this.selectedCompositeSessionContainer == cscc)
+                        {
+                            this.SelectedCompositeSessionContainer = null;
+                        }
                         // This only fills an empty selection. If the removed container was the
-                        // selected one, the selection still holds it, because the field is not
-                        // null.
+                        // selected one, the selection was cleared above, so the first remaining
+                        // container is picked.
                         this.UpdateSelectedCompositeSessionContainer();
                     }
                 });
