@@ -346,6 +346,7 @@ namespace ZenteRix.Plugins.CircuitDisplay.ViewModels
             NotifyPropertyChanged(nameof(CircuitsLocation));
             NotifyPropertyChanged(nameof(CircuitsLocationParameter));
             NotifyPropertyChanged(nameof(CarSpeedParameter));
+            NotifyPropertyChanged(nameof(EosParameter));
             NotifyPropertyChanged(nameof(GLatParameter));
             NotifyPropertyChanged(nameof(GlobalCircuitDefinition));
             NotifyPropertyChanged(nameof(InvertCircuit));
