@@ -152,9 +152,10 @@ namespace ZenteRix.Plugins.CircuitDisplay.ViewModels
 
         private void HandleCircuitChanged(object sender, CircuitData e)
         {
-            // Only the list is reloaded here; the selection is not re-announced because the
-            // selected file name itself has not changed.
+            // The list is reloaded and the selection re-announced, so the path and timestamp
+            // rows pick up the changed circuit data.
             Circuits = circuitService.GetCircuits();
+            NotifyPropertyChanged(nameof(CircuitFile));
         }
 
         private void HandleCircuitCollectionChanged(object sender, EventArgs e)
