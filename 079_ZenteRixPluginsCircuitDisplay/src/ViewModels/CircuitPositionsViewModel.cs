@@ -374,10 +374,10 @@ namespace ZenteRix.Plugins.CircuitDisplay.ViewModels
         private void UpdateBoundaries(TItemViewModel item)
         {
             var index = this.Items.IndexOf(item);
-            // The movable range is bounded by the neighbours' start distances, with 0 and the lap
+            // The movable range is bounded by the neighbours' end distances, with 0 and the lap
             // distance at the ends.
-            this.PreviousDistance = index == 0 ? 0 : this.Items[index - 1].StartDistance;
-            this.NextDistance = index == this.Items.Count - 1 ? this.Model.Distance : this.Items[index + 1].StartDistance;
+            this.PreviousDistance = index == 0 ? 0 : this.Items[index - 1].Distance;
+            this.NextDistance = index == this.Items.Count - 1 ? this.Model.Distance : this.Items[index + 1].Distance;
         }
 
         /// <summary>
