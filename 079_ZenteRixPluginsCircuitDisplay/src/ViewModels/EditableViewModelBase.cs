@@ -99,7 +99,7 @@ namespace ZenteRix.Plugins.CircuitDisplay.ViewModels
 
       if (prop != null)
       {
-        prop.SetValue(this, value);
+        prop.SetValue(Model, value);
       }
     }
   }
