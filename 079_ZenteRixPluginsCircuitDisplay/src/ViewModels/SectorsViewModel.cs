@@ -130,7 +130,7 @@ namespace ZenteRix.Plugins.CircuitDisplay.ViewModels
     {
       // When the used set reaches this size, it is cleared and colours repeat from the start of
       // the palette.
-      if (usedColours.Count == AtlasColors.AtlasSystemColours.Length - 2)
+      if (usedColours.Count >= AtlasColors.AtlasSystemColours.Length - 2)
       {
         usedColours.Clear();
       }
