@@ -34,7 +34,7 @@ namespace ZenteRix.Plugins.CircuitDisplay.ViewModels
         {
           // Demotion from main straight is signalled with a null sender, and promotion with this
           // item as sender, before the field changes.
-          if(this.type == SegmentViewType.MainStraight && value == SegmentViewType.Straight) 
+          if(this.type == SegmentViewType.MainStraight && value != SegmentViewType.MainStraight) 
             MainStraightChanged?.Invoke(null,null);
 
           if(value == SegmentViewType.MainStraight)
