@@ -63,7 +63,7 @@ namespace ZenteRix.Plugins.CircuitDisplay.Views.Behaviours
             // the angle is zero it is trivial
             if (angle == 0)
             {
-                return new Size(width - margin, height - margin);
+                return new Size(Math.Abs(width - margin), Math.Abs(height - margin));
             }
             // normalizing the width and height with the given angle
             var normalizedWidthAndHeight = new Point(width, height).RotatePoint(angle);
