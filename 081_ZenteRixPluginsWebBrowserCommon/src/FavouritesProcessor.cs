@@ -114,6 +114,7 @@ namespace ZenteRix.Plugins.WebBrowser.Common
 									// bitmap must finish decoding inside EndInit while it is still
 									// open.
 									bitmapImage.BeginInit();
+									bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
 									memoryStream.Seek(0, SeekOrigin.Begin);
 									bitmapImage.StreamSource = memoryStream;
 									bitmapImage.EndInit();
@@ -446,12 +447,15 @@ namespace ZenteRix.Plugins.WebBrowser.Common
 		} // end SaveCachedFavourites()
 
 		/// <summary>
-		/// Returns the live list without copying or locking, and it is null until background
+		/// Returns a copy of the list taken under the lock, and it is null until background
 		/// loading has assigned it.
 		/// </summary>
 		internal List<FavoriteItem> GetCachedFavourites()
 		{
-			return cachedFavourites;
+			lock (cachedItemLock)
+			{
+				return cachedFavourites == null ? null : new List<FavoriteItem>(cachedFavourites);
+			}
 		} // end GetCachedFavourites()
 
 		#endregion Methods
