@@ -47,6 +47,8 @@ namespace ZenteRix.Plugins.WebBrowser.View
 
             QuickAccessForm.SetActiveWebBrowserUrl += this.HandleQuickAccessFormSetActiveWebBrowserUrl;
             QuickAccessForm.SetActiveWebBrowserHome += this.HandleQuickAccessFormSetActiveWebBrowserHome;
+            this.Loaded += this.HandleWebBrowserViewLoaded;
+            this.Unloaded += this.HandleWebBrowserViewUnloaded;
 
             // Called on every construction of a view, before any page is navigated to.
             BrowserEmulation.SetBrowserEmulationVersion();
@@ -74,22 +76,26 @@ namespace ZenteRix.Plugins.WebBrowser.View
             try
             {
                 // Bounds are in device-independent units while CopyFromScreen works in screen
-                // pixels, so the cast values match pixels only at 100% scaling.
+                // pixels, so both corners are converted to screen pixels first.
                 Rect walkerBounds = VisualTreeHelper.GetDescendantBounds(this.WebBrowser);
 
                 System.Windows.Point locationFromScreen = this.WebBrowser.PointToScreen(walkerBounds.TopLeft);
 
                 System.Drawing.Point screenLocation = new System.Drawing.Point((int)locationFromScreen.X, (int)locationFromScreen.Y);
 
+                System.Windows.Point bottomRightFromScreen = this.WebBrowser.PointToScreen(walkerBounds.BottomRight);
+
+                System.Drawing.Size pixelSize = new System.Drawing.Size((int)(bottomRightFromScreen.X - locationFromScreen.X), (int)(bottomRightFromScreen.Y - locationFromScreen.Y));
+
                 // A zero width or height here makes the Bitmap constructor throw, which is caught
                 // below and reported as a snapshot error.
-                using (Bitmap bitmap = new Bitmap((int)walkerBounds.Width, (int)walkerBounds.Height))
+                using (Bitmap bitmap = new Bitmap(pixelSize.Width, pixelSize.Height))
                 {
                     using (Graphics g = Graphics.FromImage(bitmap))
                     {
                         // Copies whatever is on screen at that spot, so any window overlapping the
                         // browser appears in the snapshot.
-                        g.CopyFromScreen(screenLocation.X, screenLocation.Y, 0, 0, new System.Drawing.Size((int)walkerBounds.Width, (int)walkerBounds.Height));
+                        g.CopyFromScreen(screenLocation.X, screenLocation.Y, 0, 0, pixelSize);
                         bitmap.Save(fileName, ImageFormat.Png);
                     }
                 }
@@ -325,6 +331,20 @@ namespace ZenteRix.Plugins.WebBrowser.View
         }
 
         #region Event Handlers
+
+        private void HandleWebBrowserViewLoaded(object sender, RoutedEventArgs e)
+        {
+            QuickAccessForm.SetActiveWebBrowserUrl -= this.HandleQuickAccessFormSetActiveWebBrowserUrl;
+            QuickAccessForm.SetActiveWebBrowserHome -= this.HandleQuickAccessFormSetActiveWebBrowserHome;
+            QuickAccessForm.SetActiveWebBrowserUrl += this.HandleQuickAccessFormSetActiveWebBrowserUrl;
+            QuickAccessForm.SetActiveWebBrowserHome += this.HandleQuickAccessFormSetActiveWebBrowserHome;
+        }
+
+        private void HandleWebBrowserViewUnloaded(object sender, RoutedEventArgs e)
+        {
+            QuickAccessForm.SetActiveWebBrowserUrl -= this.HandleQuickAccessFormSetActiveWebBrowserUrl;
+            QuickAccessForm.SetActiveWebBrowserHome -= this.HandleQuickAccessFormSetActiveWebBrowserHome;
+        }
 
         /// <summary>
         /// Quick Access events are static and reach every open browser view; only the selected
