@@ -178,6 +178,9 @@ internal class DiskBackedBufferDecorator<TItem> : IDiskBackedBufferDecorator<TIt
         }
         disposed = true;
 
+        // Stop the reader first so a writer waiting on a full queue can give up.
+        cancellationTokenSource.Cancel();
+
         // Flush anything pending, then delete entire buffer folder
         lock (batchLock)
         {
@@ -284,9 +287,13 @@ internal class DiskBackedBufferDecorator<TItem> : IDiskBackedBufferDecorator<TIt
             File.WriteAllBytes(filePath, data);
 
             // Spins in 10 ms steps while the queue holds maxDiskBatches paths, holding batchLock
-            // and so blocking Write.
+            // and so blocking Write, until the reader is cancelled.
             while (!fileQueue.Writer.TryWrite(filePath))
             {
+                if (cancellationTokenSource.IsCancellationRequested)
+                {
+                    break;
+                }
                 Thread.Sleep(10);
             }
         }
