@@ -35,9 +35,16 @@ internal class DataFeeder : IDataFeeder,
 
     public async Task Consume(IPacketContainer item)
     {
-        // Throws KeyNotFoundException if the session was stopped after the packet entered the
-        // reading buffer.
-        feedingBuffers[item.SessionKey].Write(item);
+        // If the session was stopped after the packet entered the reading buffer, the packet is
+        // routed again through Handle, which holds it until the session is started again.
+        if (feedingBuffers.TryGetValue(item.SessionKey, out var feedingBuffer))
+        {
+            feedingBuffer.Write(item);
+        }
+        else
+        {
+            Handle(item);
+        }
         await Task.CompletedTask;
     }
 
