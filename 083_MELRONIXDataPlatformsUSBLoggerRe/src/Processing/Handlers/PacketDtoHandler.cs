@@ -119,7 +119,10 @@ namespace MELRONIX.DataPlatforms.USB.Logger.Recorder.Processing.Handlers
 
         private void ConfigurationProcessor_ConfigProcessed(object? sender, DataRecorder.Core.Abstractions.IPacketContainer e)
         {
-            HandleConfigPacket(e.SessionKey, e.DataSource);
+            lock (this.writeLock)
+            {
+                HandleConfigPacket(e.SessionKey, e.DataSource);
+            }
         }
 
         private void HandleDataPacket(IPacketDto packet)
@@ -172,7 +175,7 @@ namespace MELRONIX.DataPlatforms.USB.Logger.Recorder.Processing.Handlers
             {
                 // With three processing buffers, the third end packet for a session key raises its
                 // counter to 3 and lets the end proceed.
-                if (endSessionCounter.Value >= this.numberOfProcessingBuffers)
+                if (endSessionCounter.Key == sessionEndDto.SessionKey && endSessionCounter.Value >= this.numberOfProcessingBuffers)
                 {
                     // An end with no tracking entry is cached as not yet configured rather than
                     // sent.
