@@ -280,7 +280,7 @@ namespace ZenteRix.Plugins.NotepadDisplay.ViewModel
             {
                 contextMenuManager.CreateMenuItem(Properties.Resources.ContextMenuTextSnapshotToDataFile,
                     executeCommand: ExecuteContextMenuSnapshotToDataFileCommand,
-                    isEnabled: false)
+                    isEnabled: true)
             };
             contextMenuItemViewModels.AddRange(GetContextMenuKeyboardShortcutsItemsForDisplay(true));
             contextMenuItemViewModels.AddRange(base.GetContextMenuItemsForDisplay());
