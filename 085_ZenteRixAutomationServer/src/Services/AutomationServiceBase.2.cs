@@ -471,7 +471,7 @@ namespace ZenteRix.Automation.Server.Services
 
         /// <summary>
         /// For each composite session found for the started telemetry, every recorder mapping that
-        /// has a recorder is broadcast and then remembered. Remembering it lets OnTelemetryStopped
+        /// names it and has a recorder is broadcast and then remembered. Remembering it lets OnTelemetryStopped
         /// report the stop later. With no mappings or no composite sessions, nothing is sent.
         /// </summary>
         private void OnTelemetryStarted(TelemetryStarted obj)
@@ -486,10 +486,8 @@ namespace ZenteRix.Automation.Server.Services
                 return;
             }
 
-            // The cross product yields each mapping once per composite session. With two sessions
-            // and three mappings, that is six broadcasts. TryAdd then fails for every repeat of an
-            // id, and each failure is logged as an error.
-            foreach (var mapping in compositeSessions.SelectMany(_ => recorderMappings, (_, m) => m)
+            // A mapping names one composite session, so each mapping is visited at most once.
+            foreach (var mapping in compositeSessions.SelectMany(cs => recorderMappings.Where(m => m.CompositeSessionId == cs.InstanceIdentifier))
                 .Where(cs => cs.Recorder is not null)
                 .Select(cs => cs))
             {
