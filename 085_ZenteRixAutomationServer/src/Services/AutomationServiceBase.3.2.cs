@@ -80,7 +80,7 @@ public abstract partial class AutomationServiceBase : IAlarmsService, IAutomatio
         // Only the first session controller's summary is touched. With no controllers the
         // null-conditional gives null, and "?? true" turns that into a fault, the same as a failed
         // removal.
-        if (!FindCompositeSession<SessionServiceFault>(sessionId).SessionControllers.FirstOrDefault()?.SessionSummary.RemoveProperty(name, true) ?? true)
+        if (!CallOnMainThread(() => FindCompositeSession<SessionServiceFault>(sessionId).SessionControllers.FirstOrDefault()?.SessionSummary.RemoveProperty(name, true)) ?? true)
 #pragma warning restore CS8629 // Nullable value type may be null.
         {
             throw FaultFactory.CreateReceiverFault<SessionServiceFault>(nameof(Properties.Resources.FailedToRemoveSessionDetail), nameof(this.RemoveSessionDetail));
@@ -138,7 +138,7 @@ public abstract partial class AutomationServiceBase : IAlarmsService, IAutomatio
     {
         CallOnMainThread(() =>
         {
-            ICompositeSessionContainerController collectionCSC = FindSet<SessionServiceFault>(compositeSessionId.Set.Id);
+            ICompositeSessionContainerController collectionCSC = FindSet<SessionServiceFault>(compositeSessionId.Set);
             ICompositeSessionController compositeSessionController = FindCompositeSession<SessionServiceFault>(compositeSessionId);
 
             // The primary session is the reference for offsets, so giving it an offset is refused
