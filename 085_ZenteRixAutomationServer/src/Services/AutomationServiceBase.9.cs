@@ -154,9 +154,9 @@ namespace ZenteRix.Automation.Server.Services
 
             protected override void OnDisposeManagedResources()
             {
-                if (!ReferenceEquals(displayViewModel, previousDisplayViewModel))
+                if (displayPropertiesViewModel != null && !ReferenceEquals(displayViewModel, previousDisplayViewModel))
                 {
-                    displayPropertiesViewModel.SetDisplayViewModel(displayViewModel);
+                    displayPropertiesViewModel.SetDisplayViewModel(previousDisplayViewModel);
                 }
             }
 
