@@ -182,10 +182,10 @@ namespace ZenteRix.Automation.Server.Services
 
         /// <summary>
         /// Any flag other than 1 falls back to a plain single-file load; only 1 also gathers the
-        /// sibling .ssv files of the same name. Being async void, faults thrown after the first
-        /// await do not reach the caller.
+        /// sibling .ssv files of the same name. Faults from the summary query and the load that
+        /// follow the checks do not reach the caller.
         /// </summary>
-        public async void LoadFileSessionEx(Models.ObjectId setId, string filePath, long flag)
+        public void LoadFileSessionEx(Models.ObjectId setId, string filePath, long flag)
         {
             if (flag != 1L)
             {
@@ -214,10 +214,19 @@ namespace ZenteRix.Automation.Server.Services
             // identifier.version are added after it, keeping one path per identifier.
             sessionsFilePaths.AddRange(GetGroupedHighestVersionSsvFilePath(allSsvFilePaths));
 
+            _ = LoadFileSessionExAsync(setId, sessionsFilePaths);
+        }
+
+        private async Task LoadFileSessionExAsync(Models.ObjectId setId, List<string> sessionsFilePaths)
+        {
             ITransientFilesDataSource transientFilesDataSource = GetTransientFilesDataSource(sessionsFilePaths);
-            // GetSessionSummariesAsync returns null if the data source fails, and the next line
-            // would then throw, which this async void method cannot report to the client.
+            // GetSessionSummariesAsync returns null if the data source fails; the error is logged
+            // there and nothing is loaded.
             var sessionSummaries = await GetSessionSummariesAsync(transientFilesDataSource, sessionsFilePaths.ToArray());
+            if (sessionSummaries is null)
+            {
+                return;
+            }
 
             // The first summary is treated as the file session itself and the rest are passed on
             // as its associated sessions, so the order built above matters.
