@@ -559,6 +559,8 @@ namespace ZenteRix.Plugins.PCUDash.Controllers
             if (CompositeSessionContainerController != null)
             {
                 CompositeSessionContainerController.PrimaryCompositeSessionStateChanged -= HandleCompositeSessionContainerControllerPrimaryCompositeSessionStateChanged;
+                CompositeSessionContainerController.PrimaryCompositeSessionChanged -= HandleCompositeSessionContainerControllerPrimaryCompositeSessionChanged;
+                CompositeSessionContainerController.CompositeSessionRemoved -= HandleCompositeSessionContainerControllerCompositeSessionRemoved;
             }
 
             DisposeSimulators(data.Simulators);
