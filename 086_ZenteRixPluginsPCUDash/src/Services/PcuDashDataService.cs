@@ -161,7 +161,7 @@ namespace ZenteRix.Plugins.PCUDash.Services
         {
             // The result is applied only from a run that was not cancelled. A superseded worker
             // therefore cannot overwrite the maps built by a newer run.
-            if (!e.Cancelled && e.Result != null)
+            if (!e.Cancelled && e.Error == null && e.Result != null)
             {
                 // Removes everything first and then re-adds it, so listeners rebuild from scratch
                 // instead of diffing.
@@ -177,6 +177,10 @@ namespace ZenteRix.Plugins.PCUDash.Services
                     this.RaiseRawFilesAddedEvent(dictionary.Values.ToArray());
                 }
 
+            }
+            else if (e.Error != null)
+            {
+                this.logger.Error("PCUDash Service: Loading raw files failed", e.Error);
             }
             // Cleared even on cancellation. A cancelled old worker can clear this while a newer
             // load is still running.
@@ -264,18 +268,29 @@ namespace ZenteRix.Plugins.PCUDash.Services
                 return;
             }
 
-            // A rename event carries only the new path. The old path is inferred as the first
-            // stored path that no longer exists on disk, which pairs the rename with whichever
-            // entry is found first.
-            var collection = dictionary.Values.Select(d => new { Data = d, DeletedFileName = d.FileNames.FirstOrDefault(f => !fileSystemProvider.FileExists(f)) }).FirstOrDefault(r => !string.IsNullOrEmpty(r.DeletedFileName));
-            if (collection == null)
+            // A rename event carries only the new path. The file is hashed into its entry, and the
+            // old path is inferred as a stored path of that entry that no longer exists on disk.
+            RawFileData addedData = this.AddRawFileData(dictionary, fullPath, notify: false);
+            if (addedData == null)
             {
+                return;
+            }
+            var collection = new { Data = addedData, DeletedFileName = addedData.FileNames.FirstOrDefault(f => !fileSystemProvider.FileExists(f)) };
+            if (string.IsNullOrEmpty(collection.DeletedFileName))
+            {
+                if (addedData.FileNames.Count == 1)
+                {
+                    this.RaiseRawFilesAddedEvent(addedData);
+                }
+                else
+                {
+                    this.RaiseRawFilesReplacedEvent(addedData);
+                }
                 return;
             }
 
             RawFileData data = collection.Data;
             data.RemovePath(collection.DeletedFileName);
-            data.AddPath(fullPath);
             RaiseRawFilesReplacedEvent(data);
             this.logger.Warning("PCU Dash Service: File has been renamed. ({0} -> {1})", collection.DeletedFileName, fullPath);
         }
@@ -287,15 +302,14 @@ namespace ZenteRix.Plugins.PCUDash.Services
             {
                 return;
             }
-            // Removes and re-adds the path without events, because the new contents may hash to a
-            // different entry. A single Replace is raised only when re-hashing succeeds.
-            RawFileData removedItem = this.RemoveRawFileData(dictionary, fullPath, notify: false);
+            // Removes and re-adds the path, because the new contents may hash to a different
+            // entry. Each step raises its own event.
+            RawFileData removedItem = this.RemoveRawFileData(dictionary, fullPath, notify: true);
             if (removedItem != null)
             {
-                RawFileData addedItem = this.AddRawFileData(this.rawFileDataDictionaries[fileType], fullPath, notify: false);
+                RawFileData addedItem = this.AddRawFileData(this.rawFileDataDictionaries[fileType], fullPath, notify: true);
                 if (addedItem != null)
                 {
-                    this.RaiseRawFilesReplacedEvent(addedItem);
                     this.logger.Warning("PCUDash Service: File has been changed. ({0})", fullPath);
                 }
             }
@@ -312,9 +326,11 @@ namespace ZenteRix.Plugins.PCUDash.Services
                 this.logger.Warning("PCUDash Service: Monitored folder has been removed. ({0})", folderName);
                 return;
             }
-            // The indexer throws when the extension has no map, unlike the TryGetValue paths used
-            // for other event types.
-            this.RemoveRawFileData(this.rawFileDataDictionaries[fileType], fullPath, true);
+            // Files whose extension has no loaded map are ignored, as for other event types.
+            if (this.rawFileDataDictionaries.TryGetValue(fileType, out ConcurrentDictionary<string, RawFileData> dictionary))
+            {
+                this.RemoveRawFileData(dictionary, fullPath, true);
+            }
             this.logger.Warning("PCUDash Service: File has been deleted. ({0})", folderName);
         }
 
@@ -369,7 +385,7 @@ namespace ZenteRix.Plugins.PCUDash.Services
             {
                 // Folders are scanned once per persisted extension. A folder listed under two
                 // extensions is walked twice.
-                IEnumerable<string> extensions = this.persistenceService.Get().Select(p => p.RawFileExtension);
+                IEnumerable<string> extensions = this.persistenceService.Get().Select(p => p.RawFileExtension).Distinct();
                 foreach (string extension in extensions)
                 {
                     ConcurrentDictionary<string, RawFileData> resultRawFileDataDictionary = new ConcurrentDictionary<string, RawFileData>();
@@ -387,8 +403,18 @@ namespace ZenteRix.Plugins.PCUDash.Services
                     resultWatchers.TryAdd(extension, resultRawFileWatchersDictionary);
                 }
                 // Watchers are swapped here on the worker thread, but the data maps are swapped
-                // only in FileLoadingCompleted.
-                this.rawFileWatcherDictionaries = resultWatchers;
+                // only in FileLoadingCompleted. A superseded run disposes its own watchers instead.
+                if (sender is BackgroundWorker worker && worker != this.BackgroundWorker)
+                {
+                    foreach (IDisposable staleWatcher in resultWatchers.Values.SelectMany(w => w.Values))
+                    {
+                        staleWatcher.TryDispose();
+                    }
+                }
+                else
+                {
+                    this.rawFileWatcherDictionaries = resultWatchers;
+                }
             }
             e.Result = resultRawFileDataDictionaries;
         }
@@ -471,9 +497,13 @@ namespace ZenteRix.Plugins.PCUDash.Services
             var removedItems = new List<RawFileData>();
             foreach (var name in names)
             {
-                // Null results are not filtered out here. Entries with no paths left were removed
+                // Paths already removed elsewhere are skipped. Entries with no paths left were removed
                 // from the map and are reported Removed, and the rest are reported Replaced.
-                removedItems.Add(this.RemoveRawFileData(dictionary, name, false));
+                RawFileData removedData = this.RemoveRawFileData(dictionary, name, false);
+                if (removedData != null)
+                {
+                    removedItems.Add(removedData);
+                }
             }
 
             RawFileData[] toRemoveItems = removedItems.Where(d => d.FileNames.Count == 0).ToArray();
