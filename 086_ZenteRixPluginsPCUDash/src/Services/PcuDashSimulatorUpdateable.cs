@@ -130,11 +130,11 @@ internal sealed class PcuDashSimulatorUpdateable : WorkQueueUpdateableBase
         WorkQueue.Enqueue(UpdateValuesId, currentPoint, isLive);
     }
 
-    protected override async void OnDisposeManagedResources()
+    protected override void OnDisposeManagedResources()
     {
-        // Queues are cancelled off the calling thread, and disposal continues only after
-        // cancellation finishes, so no processor uses the simulator after it is disposed.
-        await Task.Run(() => CancelWorkQueues(true));
+        // Queues are cancelled off the calling thread, and disposal waits for cancellation to
+        // finish, so no processor uses the simulator after it is disposed.
+        Task.Run(() => CancelWorkQueues(true)).GetAwaiter().GetResult();
 
         this.pcuSimulator?.Dispose();
         this.pcuSimulator = null;
