@@ -28,7 +28,7 @@ namespace ZenteRix.Plugins.PCUDash.ViewModels
 
     private IParameterSetProvider currentParameterSetProvider;
 
-    private IEnumerable<IParameterSetController> parameters;
+    private IEnumerable<IParameterSetController> parameters = Enumerable.Empty<IParameterSetController>();
     public PcuDashSelectedParameterPresenterViewModel(IParameterSetProviderCacheService parameterSetProviderCacheService, IDispatcherSchedulerProvider schedulerProvider)
     {
       this.parameterSetProviderCacheService = parameterSetProviderCacheService;
@@ -100,6 +100,11 @@ namespace ZenteRix.Plugins.PCUDash.ViewModels
 
     private void RefreshParameters()
     {
+      if (currentParameterSetProvider == null)
+      {
+        return;
+      }
+
       Parameters = currentParameterSetProvider.ParameterSetControllers ?? new List<IParameterSetController>();
 
       // Raised explicitly because SetProperty stays silent when the provider returns the same
