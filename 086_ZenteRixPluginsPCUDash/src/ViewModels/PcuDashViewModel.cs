@@ -413,6 +413,7 @@ namespace ZenteRix.Plugins.PCUDash.ViewModels
             SessionService.CompositeSessionLoaded -= HandleCompositeSessionLoaded;
             SessionService.CompositeSessionUnloaded -= HandleCompositeSessionUnloaded;
             configurationService.ConfigurationSaved -= HandleConfigurationSaved;
+            PropertyChanged -= HandlePropertyChanged;
         }
     }
 }
