@@ -228,9 +228,8 @@ namespace ZenteRix.Plugins.PCUDash.ViewModels
         {
             parametersInitialised = true;
 
-            // Only mapping entries whose controller name equals the LED status parameter are kept;
-            // every other mapping is dropped here.
-            var dictionary = parameterMapping.Where(p => p.Key.Name == ledStatusParameter).ToDictionary(k => k.Key, v => v.Value);
+            // All mapping entries are copied into a new dictionary.
+            var dictionary = parameterMapping.ToDictionary(k => k.Key, v => v.Value);
             
             SetAllParameters(ledStatusParameter, dictionary, md5Parameters);
            
