@@ -186,12 +186,12 @@ namespace PRIDETIX.OCS.Metrics
         }
 
         /// <summary>
-        /// Waits until the buffer is empty, which only means the sender has taken every metric, not
-        /// that each packet has gone out.
+        /// Waits until the buffer is empty or the sender has stopped, which only means the sender
+        /// has taken every metric, not that each packet has gone out.
         /// </summary>
         public static void Flush()
         {
-            while (circularBuffer.Size > 0)
+            while (isRunning && circularBuffer.Size > 0)
             {
                 Thread.Sleep(1);
             }
