@@ -38,10 +38,12 @@ namespace PRIDETIX.OCS.Metrics
         {
             get
             {
-                QueryPerformanceCounter(out stopTime);
+                long endTime = stopTime;
+                if (endTime == 0)
+                    QueryPerformanceCounter(out endTime);
                 // Before Start or after Reset the result is 0.
                 if (startTime != 0)
-                    return ((stopTime - startTime) * (double)tickMultiplier / frequency);
+                    return ((endTime - startTime) * (double)tickMultiplier / frequency);
                 return 0;
             }
         }
@@ -55,6 +57,7 @@ namespace PRIDETIX.OCS.Metrics
         public void Start()
         {
             QueryPerformanceCounter(out startTime);
+            stopTime = 0;
         }
         public void Stop()
         {
