@@ -89,7 +89,14 @@ namespace PRIDETIX.OCS.Metrics
                 // Zero-length datagrams are dropped rather than passed to the callback.
                 if (bytesRead > 0)
                 {
-                    this.processMessage(tempData);
+                    try
+                    {
+                        this.processMessage(tempData);
+                    }
+                    catch (Exception)
+                    {
+                        // A failure in handling one datagram does not stop receiving the next.
+                    }
                 }
 
                 //continue receiving
@@ -103,7 +110,7 @@ namespace PRIDETIX.OCS.Metrics
             }
             catch (Exception)
             {
-                // Any failure, including the ObjectDisposedException raised after StopListening
+                // Any socket failure, including the ObjectDisposedException raised after StopListening
                 // closes the socket, ends the receive loop for good.
                 this.StopListening();
             }
