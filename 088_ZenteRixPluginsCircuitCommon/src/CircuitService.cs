@@ -400,6 +400,12 @@ namespace ZenteRix.Plugins.Circuit.Common
             var folder = e.Argument.ToString();
             this.ProcessFolder(folder, resultCircuits, e);
 
+            if (sender is BackgroundWorker worker && worker.CancellationPending)
+            {
+                e.Cancel = true;
+                return;
+            }
+
             // One watcher per extension, for legacy .ckt and JSON .cktx files.
             if (!this.fileWatcherFactory.TryCreate(this.CircuitsLocation, ".ckt", this.HandleCircuitFileFolderContentChanged, ref this.a9FileWatcher))
             {
@@ -440,8 +446,8 @@ namespace ZenteRix.Plugins.Circuit.Common
             var files = new List<IFileSystemInfoAdapter>();
             files.AddRange(this.fileSystemProvider.GetFiles(folder, ".ckt", false, false, SearchOption.TopDirectoryOnly));
             files.AddRange(this.fileSystemProvider.GetFiles(folder, ".cktx", false, false, SearchOption.TopDirectoryOnly));
-            // Checks for cancellation between files, so a cancelled run stops partway and its
-            // result is not used.
+            // e.Cancel is set by LoadFiles only after the scan, so a cancelled run scans to the end
+            // and LoadFiles then drops its result.
             foreach (var file in files.TakeWhile(f => !e.Cancel))
             {
                 this.AddCircuit(file.Path, resultCircuits, false);
