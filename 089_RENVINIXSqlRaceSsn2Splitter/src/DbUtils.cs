@@ -237,6 +237,8 @@ namespace RENVINIX.SqlRace.Ssn2Splitter
                     if (val is byte[]) return (byte[])val;
                     break;
                 case DbType.Binary:
+                case DbType.Byte:
+                case DbType.Object:
                 case DbType.Boolean:
                 case DbType.DateTime:
                     break;
