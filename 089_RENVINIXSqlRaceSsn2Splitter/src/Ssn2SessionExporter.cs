@@ -42,8 +42,12 @@ namespace RENVINIX.SqlRace.Ssn2Splitter
 
             string inputConnectionString = DbUtils.CreateSQLiteConnectionString(ssn2InputPath);
             // The output connection string is returned but not used here; a null return (rename
-            // timeout) does not raise.
+            // timeout) raises.
             outputConnectionString = ExportWithConnection(sessionGuid, inputConnectionString, ssn2OutputDirectory, progressCallback);
+            if (outputConnectionString == null)
+            {
+                throw new IOException("ERROR: Exported file for session " + sessionGuid + " did not become readable in time");
+            }
 
             stopWatch.Stop();
             Log.Info($"Time taken to export the session: {stopWatch.Elapsed}");
