@@ -57,13 +57,17 @@ namespace ZenteRix.Plugins.ConfigurationManagement.Services
                 // add important folders to package
                 var profileFolder = Path.Combine(configPackagePath, exportProfileName);
                 // The config file must be built before the source files are copied, because when
-                // the target zip already exists it is extracted into this folder and then deleted,
-                // which can also remove the old profile folder that CopySourceFiles refills.
+                // the target zip already exists it is extracted into this folder, and replacing a
+                // profile can also remove the old profile folder that CopySourceFiles refills.
                 CreateConfigFile(exportFolder, exportFileNameOnly, exportProfileName, configPackagePath, replaceProfile,
                     settingsToExclude);
                 CopySourceFiles(copyFunctions, copyConstants, copyCircuits, copyPcuDash, copyBitConfig, copyAlarms, profileFolder);
 
                 // Zip Configuration
+                if (fileSystemProvider.FileExists(exportFileName))
+                {
+                    fileSystemProvider.DeleteFile(exportFileName);
+                }
                 ZipFile.CreateFromDirectory(configPackagePath, exportFileName);
 
                 // delete folder ExportConfig
@@ -438,11 +442,10 @@ namespace ZenteRix.Plugins.ConfigurationManagement.Services
             }
             else
             {
-                // An existing package is unpacked into the staging folder and the original zip is
-                // deleted, so ZipFile.CreateFromDirectory can write to the same file name
-                // afterwards; if export fails past this point, the old zip is gone.
+                // An existing package is unpacked into the staging folder; the original zip is
+                // deleted by ExportConfiguration only once staging is complete, just before
+                // ZipFile.CreateFromDirectory writes to the same file name.
                 ZipFile.ExtractToDirectory(exportFile, configPackagePath);
-                fileSystemProvider.DeleteFile(exportFile);
                 if (replaceProfile)
                 {
                     // This removes the profile folder using the name as given, while profile XML
