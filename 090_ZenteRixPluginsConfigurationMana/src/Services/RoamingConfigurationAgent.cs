@@ -47,18 +47,17 @@ namespace ZenteRix.Plugins.ConfigurationManagement.Services
         {
             foreach (var settingsToAppl in settingsToApply)
             {
-                if (!settingsToExclude.Contains(settingsToAppl.Name.ToString()))
+                if (!settingsToExclude.Contains(SettingConstants.PutBackSpaces(settingsToAppl.Name.ToString())))
                 {
                     foreach (var element in settingsToAppl.Elements())
                     {
-                        if (!settingsToExclude.Contains(element.Name.ToString()))
+                        if (!settingsToExclude.Contains(SettingConstants.PutBackSpaces(element.Name.ToString())))
                         {
                             foreach (var element2 in element.Elements())
                             {
-                                // The exclusion name uses the value as stored in the file, still
-                                // holding any special-folder placeholder, which is how
-                                // ExtractSettings built it.
-                                if (!settingsToExclude.Contains(SettingConstants.GetValueName(element2.Name.ToString(), element2.Attributes().First().Value)))
+                                // The exclusion name is the tree's: the stored name and value,
+                                // placeholder included, with spaces put back.
+                                if (!settingsToExclude.Contains(SettingConstants.PutBackSpaces(SettingConstants.GetValueName(element2.Name.ToString(), element2.Attributes().First().Value))))
                                 {
                                     // Put the space characters back (only one per word so that we don't double space)
                                     string category = SettingConstants.PutBackSpaces(settingsToAppl.Name.ToString());
@@ -133,7 +132,7 @@ namespace ZenteRix.Plugins.ConfigurationManagement.Services
             return new XElement(ConfigurationName, categories.Where(t => IsExportableRoamingConfigSection(t.Name) && !settingsToExclude.Contains(t.Name))
                 .Select(i => new XElement(SettingConstants.RemoveSpaces(i.Name),
                     i.SubCategories.Where(t => IsExportableRoamingConfigSection(t.Name) && !settingsToExclude.Contains(t.Name)).OrderBy(t => t.Name).Select(s =>
-                        new XElement(SettingConstants.RemoveSpaces(s.Name), s.Settings.Where(t => IsExportableRoamingConfigSection(t.Name) && !settingsToExclude.Contains(SettingConstants.GetValueName(t.Name, t.Value))).OrderBy(t => t.Name).Select(c =>
+                        new XElement(SettingConstants.RemoveSpaces(s.Name), s.Settings.Where(t => IsExportableRoamingConfigSection(t.Name) && !settingsToExclude.Contains(SettingConstants.PutBackSpaces(SettingConstants.GetValueName(t.Name, SettingConstants.ConvertLocalFolderToSpecialFolder(t.Value))))).OrderBy(t => t.Name).Select(c =>
                             new XElement(SettingConstants.RemoveSpaces(c.Name),
                             new XAttribute("Value", SettingConstants.ConvertLocalFolderToSpecialFolder(c.Value)), new XAttribute("Type", c.Type))))))));
         }
