@@ -802,8 +802,8 @@ namespace ZenteRix.Plugins.ConfigurationManagement.ViewModels
 					// are never overwritten.
 					var backupFileName = Path.Combine(rootFolder, $"A10ConfigBackup_{DateTime.Now.ToFileTime()}.acgx");
 					// The backup uses the export check boxes, not the import ones, and excludes
-					// nothing; its result is not checked.
-					importExportService.ExportConfiguration(
+					// nothing; if it fails, the import does not go ahead.
+					var backedUp = importExportService.ExportConfiguration(
 						backupFileName,
 						"Backup",
 						IsFunctionsExportChecked,
@@ -814,6 +814,16 @@ namespace ZenteRix.Plugins.ConfigurationManagement.ViewModels
 						IsAlarmsExportChecked,
 						false,
 						new List<string>());
+					if (!backedUp)
+					{
+						IsBusy = false;
+						schedulerProvider.Dispatcher.Schedule(() =>
+						{
+							dialogProvider.ShowOkMessageBox("An error occurred whilst backing up the current configuration, so the profile was not imported. Please check the log file for details.", null);
+						});
+						return;
+					}
+
 					message = $"Profile {SelectedProfileToImport} successfully imported. Please restart ATLAS to use the updated configurations. \n\nA backup of your previous configuration has been saved to {backupFileName}.";
 				}
 
