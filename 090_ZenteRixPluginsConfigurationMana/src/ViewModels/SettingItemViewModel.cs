@@ -77,6 +77,7 @@ namespace ZenteRix.Plugins.ConfigurationManagement.ViewModels
 		public void AddNode(ISettingItemViewModel node)
 		{
 			SettingItemsViewModels.Add(node);
+			SettingItemsView.Refresh();
 			NotifyPropertyChanged("SettingItemsView");
 		}
 
@@ -105,7 +106,7 @@ namespace ZenteRix.Plugins.ConfigurationManagement.ViewModels
 		private ICollectionView CreateSettingItemsView()
 		{
 			// The view wraps the same list AddNode appends to, so nodes added later show up after
-			// the change notification.
+			// the view is refreshed.
 			return new ListCollectionView(SettingItemsViewModels as IList);
 		}
 	}
