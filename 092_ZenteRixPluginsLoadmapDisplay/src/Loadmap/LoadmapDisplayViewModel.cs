@@ -63,6 +63,7 @@ namespace ZenteRix.Plugins.LoadmapDisplay.Loadmap
 
         private HeatmapColorPalette colourMap;
         private DataRange lastLapDataRange;
+        private ICompositeSessionController subscribedCompositeSession;
 
         public LoadmapDisplayViewModel(ILoadmapScene scene,
                                        IColorBarProvider colorBarProvider,
@@ -445,6 +446,9 @@ namespace ZenteRix.Plugins.LoadmapDisplay.Loadmap
             updateLoop.Unregister(loadmapDataController);
             updateLoop.Unregister(Scene);
 
+            if (subscribedCompositeSession != null)
+                UnSubscribteToCompositeEvents(subscribedCompositeSession);
+
             foreach (var parameterController in ParameterSetProvider.ParameterSetControllers.SelectMany(c => c.ParameterControllers))
                 parameterController.IsHiddenChanged -= HandleParameterControllerIsHiddenChanged;
 
@@ -493,7 +497,7 @@ namespace ZenteRix.Plugins.LoadmapDisplay.Loadmap
 
         protected override void OnLoadCompareSetSessionCompleted(object sender, ParameterSetControllersEventArgs e)
         {
-            base.OnLoadParametersFromModelCompleted(sender, e);
+            base.OnLoadCompareSetSessionCompleted(sender, e);
 
             Scheduler.Schedule(DispatcherSchedulerProvider.BackgroundDispatcher, () =>
             {
@@ -931,9 +935,11 @@ namespace ZenteRix.Plugins.LoadmapDisplay.Loadmap
                 return;
             }
 
-            // This subscribes on every reset. The handler is removed only in
-            // OnCompositeSessionRemoving, so repeated resets on the same session add the handler
-            // once per call.
+            // The handler is moved from the previously subscribed session to the current primary
+            // session, so repeated resets keep a single subscription.
+            if (subscribedCompositeSession != null)
+                UnSubscribteToCompositeEvents(subscribedCompositeSession);
+            subscribedCompositeSession = primaryCompositeSession;
             SubscribeToCompositeEvents(primaryCompositeSession);
 
             Scene.SetCurrentSession(primaryCompositeSession);
