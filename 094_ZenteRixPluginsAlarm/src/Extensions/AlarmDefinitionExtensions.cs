@@ -27,7 +27,7 @@ internal static class AlarmDefinitionExtensions
                 string? dataToReplace = null;
                 dataToReplace = data?.ElementAtOrDefault(dataSourceIndex);
 
-                comment = comment.ReplaceFirst($@"#{dataSourceIndex + 1}", dataToReplace ?? "");
+                comment = new Regex("#[0-9]+").Replace(comment, _ => dataToReplace ?? "", 1);
             }
             else
                 comment = comment.ReplaceFirst("#", "");
