@@ -195,7 +195,7 @@ internal sealed class AlarmsConfigurationService : IAlarmsConfigurationService
         this.WriteItemValue(source, item.Identifier.ToString(), Resources.SettingsSource, ((int)item.AlarmSource).ToString(CultureInfo.InvariantCulture));
         this.WriteItemValue(source, item.Identifier.ToString(), Resources.SettingsEvaluateForManual, item.EvaluateForManual.ToString(CultureInfo.InvariantCulture));
         this.WriteItemValue(source, item.Identifier.ToString(), Resources.SettingsEvaluateForLive, item.EvaluateForLive.ToString(CultureInfo.InvariantCulture));
-        this.WriteItemValue(source, item.Identifier.ToString(), Resources.SettingsEvaluateForLoadSession, item.EvaluateForLive.ToString(CultureInfo.InvariantCulture));
+        this.WriteItemValue(source, item.Identifier.ToString(), Resources.SettingsEvaluateForLoadSession, item.EvaluateForLoadSession.ToString(CultureInfo.InvariantCulture));
     }
 
     /// <summary>
@@ -211,7 +211,7 @@ internal sealed class AlarmsConfigurationService : IAlarmsConfigurationService
         this.WriteItemValue(source, item.Identifier.ToString(), Resources.SettingsSource, ((int)item.AlarmSource).ToString(CultureInfo.InvariantCulture));
         this.WriteItemValue(source, item.Identifier.ToString(), Resources.SettingsEvaluateForManual, item.EvaluateForManual.ToString());
         this.WriteItemValue(source, item.Identifier.ToString(), Resources.SettingsEvaluateForLive, item.EvaluateForLive.ToString());
-        this.WriteItemValue(source, item.Identifier.ToString(), Resources.SettingsEvaluateForLoadSession, item.EvaluateForLive.ToString());
+        this.WriteItemValue(source, item.Identifier.ToString(), Resources.SettingsEvaluateForLoadSession, item.EvaluateForLoadSession.ToString());
     }
 
     /// <summary>
