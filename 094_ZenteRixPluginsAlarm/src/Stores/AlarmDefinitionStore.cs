@@ -8,8 +8,8 @@ namespace ZenteRix.Plugins.Alarm.Stores
 {
     /// <summary>
     /// Holds the alarm definitions and re-raises their property and condition changes as store
-    /// events. Reads and writes of the list are locked, but the condition lookup dictionary is used
-    /// outside the lock.
+    /// events. Reads and writes of the list are locked, and so are those of the condition lookup
+    /// dictionary.
     /// </summary>
     internal sealed class AlarmDefinitionStore:IAlarmDefinitionStore
     {
@@ -83,6 +83,9 @@ namespace ZenteRix.Plugins.Alarm.Stores
                     return false;
 
                 alarmDefinitions.Remove(alarmDefinition);
+
+                alarmConditionToAlarmDefinitions.Remove(alarmDefinition.PrimaryCondition.Guid);
+                alarmConditionToAlarmDefinitions.Remove(alarmDefinition.SecondaryCondition.Guid);
             }
 
             // Handlers are detached after the lock is released. A change raised in between can
@@ -90,9 +93,6 @@ namespace ZenteRix.Plugins.Alarm.Stores
             alarmDefinition.PropertyChanged -= OnAlarmDefinitionPropertyChanged;
             alarmDefinition.PrimaryCondition.PropertyChanged -= OnConditionPropertyChanged;
             alarmDefinition.SecondaryCondition.PropertyChanged -= OnConditionPropertyChanged;
-
-            alarmConditionToAlarmDefinitions.Remove(alarmDefinition.PrimaryCondition.Guid);
-            alarmConditionToAlarmDefinitions.Remove(alarmDefinition.SecondaryCondition.Guid);
 
             ElementRemoved?.Invoke(this, alarmDefinition);
 
@@ -114,19 +114,24 @@ namespace ZenteRix.Plugins.Alarm.Stores
                 if (alarmDefinitions.Contains(alarmDefinition))
                     return false;
 
+                // A definition is rejected before anything is added if either condition Guid is
+                // already a key, or if its primary and secondary conditions share a Guid.
+                var primaryGuid = alarmDefinition.PrimaryCondition.Guid;
+                var secondaryGuid = alarmDefinition.SecondaryCondition.Guid;
+                if (primaryGuid == secondaryGuid
+                    || alarmConditionToAlarmDefinitions.ContainsKey(primaryGuid)
+                    || alarmConditionToAlarmDefinitions.ContainsKey(secondaryGuid))
+                    return false;
+
                 alarmDefinitions.Add(alarmDefinition);
+
+                alarmConditionToAlarmDefinitions.Add(primaryGuid, alarmDefinition);
+                alarmConditionToAlarmDefinitions.Add(secondaryGuid, alarmDefinition);
             }
 
             alarmDefinition.PropertyChanged += OnAlarmDefinitionPropertyChanged;
             alarmDefinition.PrimaryCondition.PropertyChanged += OnConditionPropertyChanged;
             alarmDefinition.SecondaryCondition.PropertyChanged += OnConditionPropertyChanged;
-
-            // Dictionary.Add throws if either condition Guid is already a key. That includes a
-            // definition whose primary and secondary conditions share a Guid, and in that case the
-            // definition is already in the list and subscribed by the time the exception is
-            // thrown.
-            alarmConditionToAlarmDefinitions.Add(alarmDefinition.PrimaryCondition.Guid, alarmDefinition);
-            alarmConditionToAlarmDefinitions.Add(alarmDefinition.SecondaryCondition.Guid, alarmDefinition);
 
             // ElementAdded or ElementLoaded is chosen by the caller, so listeners can tell a user
             // addition from one loaded from a file.
@@ -147,7 +152,11 @@ namespace ZenteRix.Plugins.Alarm.Stores
             if (!(sender is AlarmCondition alarmCondition))
                 return;
 
-            var alarmDefinition = alarmConditionToAlarmDefinitions.TryGetValue(alarmCondition.Guid, out var foundAlarmDefinition) ? foundAlarmDefinition : null;
+            AlarmDefinition alarmDefinition;
+            lock (alarmDefinitionsLock)
+            {
+                alarmDefinition = alarmConditionToAlarmDefinitions.TryGetValue(alarmCondition.Guid, out var foundAlarmDefinition) ? foundAlarmDefinition : null;
+            }
             if (alarmDefinition == null)
                 return;
 
