@@ -447,10 +447,10 @@ namespace ZenteRix.Plugins.Alarm.ViewModels
 
 		private void OnAlarmDefinitionRemoved(object sender, AlarmDefinition alarmDefinition)
 		{
-			// Only the selected group is searched. A definition in any other group returns early
-			// here and its view item stays in place. The lookup runs on the event's thread and the
-			// removal runs on the dispatcher.
-			AlarmEditorAlarmItemViewModel? alarmViewItem = SelectedAlarmEditorGroupViewItem?.AlarmViewItems.FirstOrDefault(x => x.AlarmDefinition.Guid == alarmDefinition.Guid);
+			// Every group is searched for the definition's view item. The lookup runs on the
+			// event's thread and the removal runs on the dispatcher.
+			AlarmEditorGroupItemViewModel? groupViewItem = GroupViewItems.Select(g => g.Value).FirstOrDefault(g => g.AlarmViewItems.Any(x => x.AlarmDefinition.Guid == alarmDefinition.Guid));
+			AlarmEditorAlarmItemViewModel? alarmViewItem = groupViewItem?.AlarmViewItems.FirstOrDefault(x => x.AlarmDefinition.Guid == alarmDefinition.Guid);
 
 			if (alarmViewItem == null)
 			{
@@ -460,11 +460,10 @@ namespace ZenteRix.Plugins.Alarm.ViewModels
 			IDisposable _ = this.dispatcherSchedulerProvider.Dispatcher.Schedule(
 				() =>
 				{
-					// The selection may have been cleared between the event and the dispatcher
-					// running this.
-					if (SelectedAlarmEditorGroupViewItem != null)
+					// The view item is removed from the group where it was found.
+					if (groupViewItem != null)
 					{
-						SelectedAlarmEditorGroupViewItem.AlarmViewItems.Remove(alarmViewItem);
+						groupViewItem.AlarmViewItems.Remove(alarmViewItem);
 					}
 				});
 		}
@@ -568,10 +567,12 @@ namespace ZenteRix.Plugins.Alarm.ViewModels
 		{
 			this.GroupViewItems.CollectionChanged -= this.GroupViewItemsCollectionChanged;
 
+			this.alarmDefinitionStore.ElementLoaded -= this.OnAlarmDefinitionLoaded;
 			this.alarmDefinitionStore.ElementAdded -= this.OnAlarmDefinitionAdded;
 			this.alarmDefinitionStore.ElementRemoved -= this.OnAlarmDefinitionRemoved;
 			this.alarmDefinitionStore.ElementGroupChanged -= this.OnAlarmDefinitionGroupChanged;
 
+			this.alarmGroupStore.ElementLoaded -= OnGroupLoaded;
 			this.alarmGroupStore.ElementAdded -= OnGroupAdded;
 			this.alarmGroupStore.ElementRemoved -= this.OnAlarmGroupRemoved;
 
