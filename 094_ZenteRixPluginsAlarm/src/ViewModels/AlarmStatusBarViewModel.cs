@@ -325,9 +325,10 @@ internal sealed class AlarmStatusBarViewModel : ViewModelBase, IAlarmStatusBarVi
 
         lock (viewItemBufferLock)
         {
-            // Sorts highest priority first then oldest first, and Reverse flips that to lowest
-            // priority, newest first, so Take(5) keeps the five newest of the lowest-priority
-            // warnings. Example: two High and six Low items give the five newest Low items.
+            // High is 0, so the descending sort puts the lowest priority first, then oldest first,
+            // and Reverse flips that to highest priority, newest first, so Take(5) keeps the
+            // highest-priority warnings, newest first. Example: two High and six Low items give
+            // both High items and the three newest Low items.
             itemsCopy = viewItemBuffer
                 .OrderByDescending(x => x.AlarmSummaryViewItem.Priority)
                 .ThenBy(x => x.AlarmSummaryViewItem.TimeNS)
