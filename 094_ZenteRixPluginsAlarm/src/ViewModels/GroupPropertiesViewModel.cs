@@ -96,7 +96,7 @@ internal sealed class GroupPropertiesViewModel : ViewModelBase, IGroupProperties
 	private void OnAlarmGroupRemoved(object sender, AlarmGroup group)
 	{
 		// Closes the editor when the group it is showing is removed from the store.
-		if (group.Equals(ViewItem.AlarmGroup))
+		if (ViewItem != null && group.Equals(ViewItem.AlarmGroup))
 		{
 			CloseCommand?.Execute(null);
 		}
