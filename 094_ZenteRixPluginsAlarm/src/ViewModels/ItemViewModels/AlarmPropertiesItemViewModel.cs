@@ -263,9 +263,9 @@ namespace ZenteRix.Plugins.Alarm.ViewModels.ItemViewModels
             GroupGuid = AlarmDefinition.GroupGuid;
             Priority = AlarmDefinition.Priority;
             AudioWarningType = AlarmDefinition.AudioWarningType;
-            // This assigns the field, not the PopUp property, so no PropertyChanged is raised for
-            // PopUp during a sync.
-            popUp = AlarmDefinition.PopUp;
+            // This assigns through the PopUp property, so a changed value raises PropertyChanged
+            // for PopUp during a sync.
+            PopUp = AlarmDefinition.PopUp;
             RaiseEvent = AlarmDefinition.RaiseEvent;
             SetMarker = AlarmDefinition.RaiseMarker;
             SuspendOnFirstOccurrence = AlarmDefinition.SuspendOnFirstOccurrence;
