@@ -87,8 +87,8 @@ namespace ZenteRix.Plugins.Alarm.ViewModels.ItemViewModels
         }
 
         /// <summary>
-        /// The hash uses CompositeSessionIdentifier, the display-name string, whereas Equals
-        /// compares CompositeSessionInstanceIdentifier. 397 is a prime multiplier that mixes the
+        /// The hash uses CompositeSessionInstanceIdentifier, the same identifier that Equals
+        /// compares. 397 is a prime multiplier that mixes the
         /// fields, and unchecked lets the products wrap instead of throwing.
         /// </summary>
         public override int GetHashCode()
@@ -97,7 +97,7 @@ namespace ZenteRix.Plugins.Alarm.ViewModels.ItemViewModels
             {
                 var hashCode = AlarmGuid.GetHashCode();
                 hashCode = (hashCode * 397) ^ CompositeSessionContainerIdentifier.GetHashCode();
-                hashCode = (hashCode * 397) ^ CompositeSessionIdentifier.GetHashCode();
+                hashCode = (hashCode * 397) ^ CompositeSessionInstanceIdentifier.GetHashCode();
                 hashCode = (hashCode * 397) ^ TimeNS.GetHashCode();
                 hashCode = (hashCode * 397) ^ Value.GetHashCode();
                 return hashCode;
