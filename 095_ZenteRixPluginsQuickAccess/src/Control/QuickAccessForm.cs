@@ -651,6 +651,7 @@ namespace ZenteRix.Plugins.QuickAccess.Control
             var parameterItemsUsedInFunction = new List<string>();
             if (parameterItemsCollectionToSearch != null)
             {
+                var identifiersByWord = new Dictionary<string, string>();
                 // Starts at 1 because word 0 is the function name. Words that do not name a
                 // parameter in the target session are left in the text unchanged, so the validator
                 // sees them as written.
@@ -665,12 +666,16 @@ namespace ZenteRix.Plugins.QuickAccess.Control
                     {
                         continue;
                     }
+                    if (identifiersByWord.ContainsKey(functionWordsForSearchesList[wordCounter]))
+                    {
+                        continue;
+                    }
+                    identifiersByWord.Add(functionWordsForSearchesList[wordCounter], matchedParameterItem.Identifier);
                     parameterItemsUsedInFunction.Add(matchedParameterItem.Identifier);
-                    // Replace is a plain substring replace, so a parameter name that is also a
-                    // substring of another word in the expression is replaced inside that word
-                    // too, and words are replaced in the order they appear.
-                    text = text.Replace(functionWordsForSearchesList[wordCounter], "$" + matchedParameterItem.Identifier);
                 }
+                // Whole words are replaced in a single pass, so words inside other words and
+                // identifiers already inserted are left untouched.
+                text = regexPattern.Replace(text, m => identifiersByWord.TryGetValue(m.Value, out var identifier) ? "$" + identifier : m.Value);
             }
 
             // Create function data object
@@ -974,15 +979,14 @@ namespace ZenteRix.Plugins.QuickAccess.Control
             }
             stopwatchSearchDuration.Restart();
 
-            // Only the search text is lower-cased, so names or URLs that contain capital letters
-            // can miss a match.
+            // The search text, names and URLs are all lower-cased so matching ignores case.
             searchString = searchString.ToLower();
             var matchesCount = 0;
             var resultsList = new List<QuickAccessStructs.ResultsDisplayItem>();
 
             foreach (var item in webFavouritesCollection)
             {
-                if (item.Name.Contains(searchString) || item.Url.Contains(searchString))
+                if (item.Name.ToLower().Contains(searchString) || item.Url.ToLower().Contains(searchString))
                 {
                     var resultItem = new QuickAccessStructs.ResultsDisplayItem
                     {
