@@ -377,9 +377,9 @@ namespace ZenteRix.Plugins.QuickAccess.Control
 
                 GdiHelper.DeleteObject(hTextUnderlineBrush);
 
-                // Clean up for the font chosen through SelectObject and the one built by ToHfont,
-                // done before the HDC goes back to the Graphics.
-                GdiHelper.DeleteObject(hOldFont);
+                // Reselect the original font and delete the one built by ToHfont, done before the
+                // HDC goes back to the Graphics.
+                GdiHelper.SelectObject(hdc, hOldFont);
 
                 GdiHelper.DeleteObject(hFont);
 
@@ -560,7 +560,7 @@ namespace ZenteRix.Plugins.QuickAccess.Control
                         }
                     }
 
-                    GdiHelper.DeleteObject(hOldFont);
+                    GdiHelper.SelectObject(hdc, hOldFont);
 
                     GdiHelper.DeleteObject(hFont);
 
