@@ -675,9 +675,13 @@ namespace ZenteRix.Plugins.QuickAccess
         private bool AddParameterToDisplay(QuickAccessStructs.ParameterToAdd parameterDisplayData, bool queueUnavailableParameters)
         {
             IDisplayViewModel activeDisplay = activeDisplayManager.GetActiveDisplay();
+            if (activeDisplay == null)
+            {
+                return false;
+            }
+
             // The active session is the container whose SetNumber matches the active display's
-            // container. activeDisplay is dereferenced here without a check, so a display must be
-            // active.
+            // container. Without an active display nothing is added.
             ICompositeSessionContainerController activeSession = sessionService.CompositeSessionContainerControllers.FirstOrDefault(p => p.SetNumber == activeDisplay.CompositeSessionContainerController.SetNumber);
 
             if (activeSession == null)
