@@ -181,9 +181,32 @@ namespace ATLAS
             "11d50a3a")]
         new IEnumerator GetEnumerator();
 
+        [DispId(0)]
+        new IDisplay this[[In] [MarshalAs(UnmanagedType.BStr)] string strIndex]
+        {
+            [DispId(0)]
+            [return: MarshalAs(UnmanagedType.Interface)]
+            get;
+        }
+
+        [DispId(1)]
+        new int Count
+        {
+            [DispId(1)]
+            get;
+        }
+
         [DispId(10)]
         [return: MarshalAs(UnmanagedType.Interface)]
         new IDisplay get_Index([In] int nIndex);
+
+        [DispId(11)]
+        new IDisplay ActiveDisplay
+        {
+            [DispId(11)]
+            [return: MarshalAs(UnmanagedType.Interface)]
+            get;
+        }
         
         [DispId(100)]
         [return: MarshalAs(UnmanagedType.Interface)]
