@@ -97,6 +97,12 @@ namespace ATLAS
     [ComImport, Guid("E7CDC076-EF6B-4A77-A280-80AAEBC3BB7D"), InterfaceType(ComInterfaceType.InterfaceIsDual), TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
     public interface IParameterDataAccessObject2 : IParameterDataAccessObject
     {
+        [DispId(1)]
+        new bool Interpolate { get; [DispId(1)] [param: In] set; }
+        [DispId(2)]
+        new double SampleTime { get; [DispId(2)] [param: In] set; }
+        [DispId(3)]
+        new ESampleMode SampleMode { get; [DispId(3)] [param: In] set; }
         /// <summary>
         /// Object parameters marked Struct marshal as VARIANT and usually arrive as boxed arrays.
         /// Optional out parameters still need a variable in C#, because the language cannot omit an
@@ -212,8 +218,16 @@ namespace ATLAS
         [TypeLibFunc(TypeLibFuncFlags.FRestricted | TypeLibFuncFlags.FHidden)]
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
         new IEnumerator GetEnumerator();
+        [DispId(0)]
+        new IParameter this[[In, MarshalAs(UnmanagedType.BStr)] string strIndex] { [DispId(0)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+        [DispId(1)]
+        new Int32 Count { [DispId(1)] get; }
         [DispId(10)]
         new IParameter get_Index([In] Int32 nIndex);
+        [DispId(11)]
+        new bool ShowSlowRowParameters { get; set; }
+        [DispId(12)]
+        new bool ShowChannelParameters { get; set; }
         [DispId(100)]
         new IParameter Add([In, MarshalAs(UnmanagedType.BStr)] string strParamID, [In, MarshalAs(UnmanagedType.BStr)] string strParamName, [In, MarshalAs(UnmanagedType.BStr)] string strDescription, [In] double dfPhysicalMin, [In] double dfPhysicalMax, [In, MarshalAs(UnmanagedType.BStr)] string strGroups);
         [DispId(101)]
