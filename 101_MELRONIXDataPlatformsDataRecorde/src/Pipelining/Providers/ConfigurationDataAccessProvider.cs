@@ -20,20 +20,23 @@ internal class ConfigurationDataAccessProvider(ILogger logger) : IConfigurationD
     private readonly Dictionary<string, ConfigurationDataAccess> configurationDataAccessCache = new();
     
     /// <summary>
-    /// The cache is a plain Dictionary with no lock, so calls are expected from one thread at a
-    /// time.
+    /// The cache is a plain Dictionary guarded by a lock on itself, so calls may come from several
+    /// threads at a time.
     /// </summary>
     public IConfigurationDataAccess GetConfigurationDataAccess(string connectionString)
     {
-        // One default 1:1 conversion is made lazily and shared by every cached data access.
-        defaultConversion ??= RationalConversion.CreateSimple1To1Conversion("DefaultConversion", "", "%5.2f");
-        if (configurationDataAccessCache.TryGetValue(connectionString, out var configurationDataAccess))
+        lock (configurationDataAccessCache)
         {
+            // One default 1:1 conversion is made lazily and shared by every cached data access.
+            defaultConversion ??= RationalConversion.CreateSimple1To1Conversion("DefaultConversion", "", "%5.2f");
+            if (configurationDataAccessCache.TryGetValue(connectionString, out var configurationDataAccess))
+            {
+                return configurationDataAccess;
+            }
+
+            configurationDataAccess = new ConfigurationDataAccess(new ConfigurationSetManagerWrapper(new ConfigurationSetManager(),connectionString), defaultConversion, logger);
+            configurationDataAccessCache.Add(connectionString, configurationDataAccess);
             return configurationDataAccess;
         }
-        
-        configurationDataAccess = new ConfigurationDataAccess(new ConfigurationSetManagerWrapper(new ConfigurationSetManager(),connectionString), defaultConversion, logger);
-        configurationDataAccessCache.Add(connectionString, configurationDataAccess);
-        return configurationDataAccess;
     }
 }
