@@ -6,7 +6,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Pipelining;
 
 /// <summary>
 /// Holds back the end of a session until all of its streams have stopped. An end request that
-/// arrives early is remembered and is not replayed later.
+/// arrives early is remembered and is replayed when the last stream stops.
 /// </summary>
 internal class SessionCompletionMonitor : ISessionCompletionMonitor
 {
@@ -31,12 +31,12 @@ internal class SessionCompletionMonitor : ISessionCompletionMonitor
     }
 
     /// <summary>
-    /// This locks the dictionary itself, not streamMonitorLock. The other callers already hold
-    /// streamMonitorLock and are reentrant.
+    /// This locks streamMonitorLock. The other callers already hold streamMonitorLock and the
+    /// lock is reentrant.
     /// </summary>
     public void OnSessionStarted(string sessionKey, string streamName)
     {
-        lock (sessionCompletionInfoTrackers)
+        lock (streamMonitorLock)
         {
             if (!sessionCompletionInfoTrackers.TryGetValue(sessionKey, out var sessionStreamMonitor))
             {
@@ -64,7 +64,7 @@ internal class SessionCompletionMonitor : ISessionCompletionMonitor
                 return;
             }
             sessionStreamMonitor.SessionEnded = true;
-            // If more streams are active than stopped, the end is deferred. Nothing here calls
+            // If more streams are active than stopped, the end is deferred. OnStreamStopped calls
             // this method again when the last stream stops.
             if (sessionStreamMonitor.ActiveStreams.Count > sessionStreamMonitor.StoppedStreams.Count)
             {
@@ -108,6 +108,10 @@ internal class SessionCompletionMonitor : ISessionCompletionMonitor
             }
 
             sessionStreamMonitor.StoppedStreams.Add(streamName);
+            if (sessionStreamMonitor.SessionEnded && sessionStreamMonitor.ActiveStreams.Count <= sessionStreamMonitor.StoppedStreams.Count)
+            {
+                OnSessionStopped(packetContainer.SessionKey);
+            }
         }
     }
 
