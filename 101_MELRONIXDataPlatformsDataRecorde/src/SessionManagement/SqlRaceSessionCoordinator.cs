@@ -103,8 +103,8 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SessionManagement
         /// </summary>
         private readonly ConcurrentDictionary<string, (RecorderSessionInfo mainSessionInfo, List<RecorderSessionInfo> associateSessions)> futureSessionAssociations = new ConcurrentDictionary<string, (RecorderSessionInfo mainSessionInfo, List<RecorderSessionInfo> associateSessions)>();
         /// <summary>
-        /// Only the association event path takes this lock; CreateSession touches the same
-        /// dictionary without it.
+        /// The association event path and the pending-association pickup in CreateSession both
+        /// take this lock.
         /// </summary>
         private readonly object dicLock = new object();
 
@@ -258,6 +258,8 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SessionManagement
             }
 
             //Correlate future associations with the main session we just created.
+            lock (dicLock)
+            {
             if (futureSessionAssociations.TryGetValue(sessionInfo.SessionKey, out var futureAssociationList))
             {
                 // A child arriving late: link it to its recorded main session, if that main
@@ -282,6 +284,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SessionManagement
                 // Removed even when some links failed, so a pending association is tried only
                 // once.
                 futureSessionAssociations.TryRemove(sessionInfo.SessionKey, out _);
+            }
             }
 
 
