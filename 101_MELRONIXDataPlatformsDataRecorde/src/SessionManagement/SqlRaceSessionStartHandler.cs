@@ -55,9 +55,8 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SessionManagement
             string identifier;
             if (config.UseStreamApiSessionIdentifier)
             {
-                // A stream identifier that is exactly empty becomes "Untitled"; a null identifier
-                // is passed through unchanged.
-                identifier = sessionStartDto.Identifier == "" ? "Untitled" : sessionStartDto.Identifier;
+                // A stream identifier that is null or empty becomes "Untitled".
+                identifier = string.IsNullOrEmpty(sessionStartDto.Identifier) ? "Untitled" : sessionStartDto.Identifier;
             }
             else if (sessionStartDto.Type == "Session")
             {
