@@ -35,9 +35,9 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SqlRaceConfigProcessor.Fac
             // need at least three entries each.
             for (var i = 0; i < 3; i++)
             {
-                // The Count check only rules out an empty list. A list that holds one to three
-                // entries still throws on index i.
-                if (eventDefinition.ConversionDefinitions.Count > 0 &&
+                // The Count check makes sure slot i exists before it is indexed, so a shorter
+                // list falls back to the 1:1 conversion for the missing slots.
+                if (eventDefinition.ConversionDefinitions.Count > i &&
                     eventDefinition.ConversionDefinitions[i] != null &&
                     eventDefinition.ConversionDefinitions[i]?.InputValues.Count > 0 &&
                     eventDefinition.ConversionDefinitions[i]?.StringValues.Count > 0)
