@@ -136,17 +136,13 @@ internal class SqlRaceDataCommitterBuffer : ISqlRaceDataCommitterBuffer, IBuffer
     {
       return;
     }
-    // Without a placeholder the method returns only when the detail is missing; if present,
-    // Replace leaves the identifier unchanged and it is re-saved as is.
-    if (!oldIdentifier.Contains("%O", StringComparison.InvariantCulture))
+    // The method returns when there is no placeholder or when the detail is missing.
+    if (!oldIdentifier.Contains("%O", StringComparison.InvariantCulture) ||
+        sessionDataItemsCollection.All(x => x.Name != "Unit Data Source"))
     {
-      if (sessionDataItemsCollection.All(x => x.Name != "Unit Data Source"))
-      {
-        return;
-      }
+      return;
     }
-    // First throws when "%O" is present but no "Unit Data Source" item exists; the caller's catch
-    // then logs it and the session stays open.
+    // A "Unit Data Source" item is known to exist here.
     var deviceorder = (string)sessionDataItemsCollection
                       .First(x => x.Name == "Unit Data Source").Value;
     var identifier = oldIdentifier.Replace("%O", deviceorder);
