@@ -57,107 +57,124 @@ internal class DataFeeder : IDataFeeder, IBufferConsumer<IReceivedPacketDto>, ME
     }
 
     /// <summary>
-    /// Reading buffer consumer: it moves the packet to the same session's running buffer, which
-    /// must already exist because both are created together.
+    /// Reading buffer consumer: it moves the packet to the same session's running buffer. If the
+    /// session was stopped after the packet entered the reading buffer, the packet is routed again
+    /// through Handle, which holds it until the session is started again.
     /// </summary>
     public async Task Consume(IReceivedPacketDto packetDto)
     {
-        runningBuffers[packetDto.SessionKey].Write(packetDto);
+        lock (creationBufferLock)
+        {
+            if (runningBuffers.TryGetValue(packetDto.SessionKey, out var runningBuffer))
+            {
+                runningBuffer.Write(packetDto);
+            }
+            else
+            {
+                Handle(packetDto);
+            }
+        }
         await Task.CompletedTask;
     }
 
     public void Start(string dataSource, string sessionKey, IPacketContainerHandler packetContainerHandler)
     {
-        // The first Start for a session creates its buffers; a repeat Start only swaps in the
-        // handler. The running consumer keeps the handler it was built with.
-        if (!packetContainerHandlers.TryGetValue(sessionKey, out _))
+        lock (creationBufferLock)
         {
-            packetContainerHandlers.Add(sessionKey, packetContainerHandler);
+            // The first Start for a session creates its buffers; a repeat Start only swaps in the
+            // handler. The running consumer keeps the handler it was built with.
+            if (!packetContainerHandlers.TryGetValue(sessionKey, out _))
+            {
+                packetContainerHandlers.Add(sessionKey, packetContainerHandler);
 
-            // The handler must be added before this call, because the running consumer is built
-            // from packetContainerHandlers[sessionKey].
-            CheckBuffersAndCreateIfNeeded(dataSource, sessionKey);
+                // The handler must be added before this call, because the running consumer is built
+                // from packetContainerHandlers[sessionKey].
+                CheckBuffersAndCreateIfNeeded(dataSource, sessionKey);
 
-            runningBuffers[sessionKey].Run();
-        }
-        else
-        {
-            packetContainerHandlers[sessionKey] = packetContainerHandler;
-        }
+                runningBuffers[sessionKey].Run();
+            }
+            else
+            {
+                packetContainerHandlers[sessionKey] = packetContainerHandler;
+            }
 
-        if (!retryBuffers.TryGetValue(sessionKey, out var retryBuffer))
-        {
-            return;
-        }
+            if (!retryBuffers.TryGetValue(sessionKey, out var retryBuffer))
+            {
+                return;
+            }
 
-        // Packets held before Start are replayed in the background through Handle, which now finds
-        // the handler and buffers them normally.
-        _ = Task.Run(() =>
-        {
+            // Packets held before Start are replayed under the lock through Handle, which now finds
+            // the handler and buffers them ahead of any later packet.
             foreach (var receivedPacketDto in retryBuffer.GetRetryPackets())
             {
                 Handle(receivedPacketDto);
             }
-        });
+        }
     }
 
     public void Stop(string sessionKey)
     {
-        if (readingBuffer.TryGetValue(sessionKey, out var buffer))
+        lock (creationBufferLock)
         {
-            buffer.Stop();
-            readingBuffer.Remove(sessionKey);
+            if (readingBuffer.TryGetValue(sessionKey, out var buffer))
+            {
+                buffer.Stop();
+                readingBuffer.Remove(sessionKey);
+            }
+
+            if (runningBuffers.TryGetValue(sessionKey, out var runningBuffer))
+            {
+                runningBuffer.Stop();
+                runningBuffers.Remove(sessionKey);
+            }
+
+            // The retry buffer is only disposed when a container handler was present; otherwise it
+            // stays in place.
+            if (!packetContainerHandlers.TryGetValue(sessionKey, out var containerHandler))
+            {
+                return;
+            }
+
+            containerHandler.Dispose();
+            packetContainerHandlers.Remove(sessionKey);
+
+            if (!retryBuffers.TryGetValue(sessionKey, out var retryBuffer))
+            {
+                return;
+            }
+
+            retryBuffer.Dispose();
+            retryBuffers.Remove(sessionKey);
         }
-
-        if (runningBuffers.TryGetValue(sessionKey, out var runningBuffer))
-        {
-            runningBuffer.Stop();
-            runningBuffers.Remove(sessionKey);
-        }
-
-        // The retry buffer is only disposed when a container handler was present; otherwise it
-        // stays in place.
-        if (!packetContainerHandlers.TryGetValue(sessionKey, out var containerHandler))
-        {
-            return;
-        }
-
-        containerHandler.Dispose();
-        packetContainerHandlers.Remove(sessionKey);
-
-        if (!retryBuffers.TryGetValue(sessionKey, out var retryBuffer))
-        {
-            return;
-        }
-
-        retryBuffer.Dispose();
-        retryBuffers.Remove(sessionKey);
     }
 
     public void Handle(IReceivedPacketDto packetDto)
     {
-        // When there is no handler yet, the packet is parked and not counted in the metrics.
-        if (!packetContainerHandlers.TryGetValue(packetDto.SessionKey, out _))
+        lock (creationBufferLock)
         {
-            if (!retryBuffers.TryGetValue(packetDto.SessionKey, out var retryBuffer))
+            // When there is no handler yet, the packet is parked and not counted in the metrics.
+            if (!packetContainerHandlers.TryGetValue(packetDto.SessionKey, out _))
             {
-                retryBuffer = new RetryBuffer<IReceivedPacketDto>();
-                retryBuffers[packetDto.SessionKey] = retryBuffer;
+                if (!retryBuffers.TryGetValue(packetDto.SessionKey, out var retryBuffer))
+                {
+                    retryBuffer = new RetryBuffer<IReceivedPacketDto>();
+                    retryBuffers[packetDto.SessionKey] = retryBuffer;
+                }
+
+                retryBuffer.AddPacket(packetDto);
+                return;
             }
 
-            retryBuffer.AddPacket(packetDto);
-            return;
+            readingModuleMetricsUpdater.IncrementReadMessagesCounter(packetDto.SessionKey, packetDto.DataSource,
+                                                                     packetDto.Packet.Type, 1);
+            readingModuleMetricsUpdater.IncrementStreamReadMessagesCounter(packetDto.SessionKey, packetDto.DataSource,
+                                                                           packetDto.Stream, 1);
+
+            // Buffers are created on demand in case Stop removed them while the handler remains.
+            CheckBuffersAndCreateIfNeeded(packetDto.DataSource, packetDto.SessionKey);
+
+            readingBuffer[packetDto.SessionKey].Write(packetDto);
         }
-
-        readingModuleMetricsUpdater.IncrementReadMessagesCounter(packetDto.SessionKey, packetDto.DataSource,
-                                                                 packetDto.Packet.Type, 1);
-        readingModuleMetricsUpdater.IncrementStreamReadMessagesCounter(packetDto.SessionKey, packetDto.DataSource,
-                                                                       packetDto.Stream, 1);
-
-        // Buffers are created on demand in case Stop removed them while the handler remains.
-        CheckBuffersAndCreateIfNeeded(packetDto.DataSource, packetDto.SessionKey);
-
-        readingBuffer[packetDto.SessionKey].Write(packetDto);
     }
 
     private void CheckBuffersAndCreateIfNeeded(string dataSource, string sessionKey)
