@@ -45,8 +45,8 @@ internal class PacketReaderManager : IPacketReaderManager
     /// </summary>
     private readonly ConcurrentDictionary<(string dataSource, string sessionType), SessionPacketReaderContainer> packetReaders = new();
     /// <summary>
-    /// Queues are plain Queue instances, so enqueue and dequeue on the same key are not
-    /// synchronised by the concurrent dictionary around them.
+    /// Queues are plain Queue instances, so enqueue and dequeue on the same key lock on the
+    /// queue itself.
     /// </summary>
     private readonly ConcurrentDictionary<(string dataSource, string sessionType), Queue<SessionPacketReaderContainer>> queuedPacketReaders = new();
     /// <summary>
@@ -172,14 +172,9 @@ internal class PacketReaderManager : IPacketReaderManager
         if (packetReaders.TryAdd((dataSource, sessionType), packetReaderContainer))
             return;
 
-        if (!queuedPacketReaders.TryGetValue((dataSource, sessionType), out var queue))
-        {
-            queue = new Queue<SessionPacketReaderContainer>();
-            // If another thread added a queue first, TryAdd fails and this container goes into a
-            // queue that is not stored, so it is never promoted.
-            queuedPacketReaders.TryAdd((dataSource, sessionType), queue);
-        }
-        queue.Enqueue(packetReaderContainer);
+        var queue = queuedPacketReaders.GetOrAdd((dataSource, sessionType), _ => new Queue<SessionPacketReaderContainer>());
+        lock (queue)
+            queue.Enqueue(packetReaderContainer);
     }
 
     /// <inheritdoc />
@@ -187,6 +182,18 @@ internal class PacketReaderManager : IPacketReaderManager
     {
         if (!packetReaders.TryGetValue((dataSource, sessionType), out var sessionPacketReaderContainer))
             return;
+        if (sessionPacketReaderContainer.SessionKey != sessionKey)
+        {
+            if (queuedPacketReaders.TryGetValue((dataSource, sessionType), out var pending))
+                lock (pending)
+                {
+                    var remaining = pending.Where(x => x.SessionKey != sessionKey).ToList();
+                    pending.Clear();
+                    foreach (var item in remaining)
+                        pending.Enqueue(item);
+                }
+            return;
+        }
         sessionPacketReaderContainer.MainPacketReaderService.StreamReadingStarted -= MainPacketReader_StreamReadingStarted;
         sessionPacketReaderContainer.MainPacketReaderService.StreamReadingCompleted -= MainPacketReader_StreamReadingCompleted;
         sessionPacketReaderContainer.MainPacketReaderService.CoverageCursorReceived -= MainPacketReader_CoverageCursorReceived;
@@ -205,7 +212,7 @@ internal class PacketReaderManager : IPacketReaderManager
             return;
         }
 
-        if (!queuedPackets.TryDequeue(out var queuedPacketReaderContainer))
+        if (!TryDequeueLocked(queuedPackets, out var queuedPacketReaderContainer))
         {
             return;
         }
@@ -245,7 +252,7 @@ internal class PacketReaderManager : IPacketReaderManager
                     // switch starts it below.
                     if (queuedPacketReaders.TryGetValue((dataSource, sessionType), out var queue))
                     {
-                        if (queue.TryDequeue(out var queuedPacketReaderContainer))
+                        if (TryDequeueLocked(queue, out var queuedPacketReaderContainer))
                         {
                             packetReaders[(dataSource, sessionType)] = queuedPacketReaderContainer;
                             packetReaderContainer = queuedPacketReaderContainer;
@@ -396,6 +403,12 @@ internal class PacketReaderManager : IPacketReaderManager
         StreamReadingStarted?.Invoke(this, e);
     }
     
+    private static bool TryDequeueLocked(Queue<SessionPacketReaderContainer> queue, out SessionPacketReaderContainer container)
+    {
+        lock (queue)
+            return queue.TryDequeue(out container);
+    }
+
     private void SendEndSessionPacket(string dataSource, string sessionKey, string streamName)
     {
         // Stop time uses UTC for the packet but local time for the received stamp.
