@@ -51,9 +51,9 @@ internal class SessionBasedRunnableBufferNode
             {
                 buffer = new RunnableBuffer<IReadOnlyList<IPacketContainer>>(logger,
                     $"session_buffer_{packetContainer.SessionKey}", null, this);
-                // If a concurrent caller wins TryAdd, this buffer is not stored but is still
-                // written to below, and those items never reach Next.
-                sessionBuffers.TryAdd(packetContainer.SessionKey, buffer);
+                // If a concurrent caller stores its buffer first, that stored buffer is used
+                // instead, so all items for the key go to one buffer.
+                buffer = sessionBuffers.GetOrAdd(packetContainer.SessionKey, buffer);
                 logger.Info($"Created new session buffer for session {packetContainer.SessionKey}");
             }
             buffer.Write(new [] {packetContainer});
@@ -69,7 +69,7 @@ internal class SessionBasedRunnableBufferNode
             logger.Info($"Created new session buffer for session {writingSessionStarted.SessionKey}.");
             buffer = new RunnableBuffer<IReadOnlyList<IPacketContainer>>(logger,
                 $"session_buffer_{writingSessionStarted.SessionKey}", null, this);
-            sessionBuffers.TryAdd(writingSessionStarted.SessionKey, buffer);
+            buffer = sessionBuffers.GetOrAdd(writingSessionStarted.SessionKey, buffer);
         }
         buffer.Run();
         logger.Info($"Session Buffer started for session {writingSessionStarted.SessionKey}");
