@@ -36,6 +36,8 @@ internal class SessionStateChangeNotifier(ISessionInfoProvider sessionInfoProvid
     /// </summary>
     private readonly Dictionary<string, RecorderSessionInfo> activeSessionInfos = [];
 
+    private readonly object syncRoot = new();
+
     public event EventHandler<RecorderSessionInfo> SessionStarted;
 
     public event EventHandler<RecorderSessionInfo> SessionStopped;
@@ -56,21 +58,27 @@ internal class SessionStateChangeNotifier(ISessionInfoProvider sessionInfoProvid
     /// </summary>
     public void MarkSessionAsComplete(string sessionKey)
     {
-        if (!activeSessionInfos.TryGetValue(sessionKey, out var session))
+        lock (syncRoot)
         {
-            return;
-        }
-
-        if (queuedSessions.TryGetValue((session.DataSource, session.Type), out var sessionQueue) &&
-            sessionQueue.TryDequeue(out var nextSession))
-        {
-            // Runs off the caller's thread so the two second wait does not block whoever reported
-            // completion, giving the previous reader time to shut down.
-            Task.Run(() =>
+            if (!activeSessionInfos.TryGetValue(sessionKey, out var session))
             {
-                Task.Delay(2000).Wait();
-                CheckAndStartSession(nextSession);
-            });
+                return;
+            }
+
+            if (queuedSessions.TryGetValue((session.DataSource, session.Type), out var sessionQueue) &&
+                sessionQueue.TryDequeue(out var nextSession))
+            {
+                // Runs off the caller's thread so the two second wait does not block whoever reported
+                // completion, giving the previous reader time to shut down.
+                Task.Run(() =>
+                {
+                    Task.Delay(2000).Wait();
+                    lock (syncRoot)
+                    {
+                        CheckAndStartSession(nextSession);
+                    }
+                });
+            }
         }
     }
 
@@ -93,7 +101,25 @@ internal class SessionStateChangeNotifier(ISessionInfoProvider sessionInfoProvid
 
         // Existing sessions are picked up before the flag is set, so a failure here leaves
         // Initialise callable again.
-        GetAndStartRecordingCurrentSessions();
+        try
+        {
+            lock (syncRoot)
+            {
+                GetAndStartRecordingCurrentSessions();
+            }
+        }
+        catch
+        {
+            sessionInfoProvider.SessionStarted -= SessionInfoProvider_SessionStarted;
+            sessionInfoProvider.SessionStopped -= SessionInfoProvider_SessionStopped;
+            sessionInfoProvider.SessionUpdated -= SessionInfoProvider_SessionUpdated;
+            sessionInfoProvider.SessionAssociationUpdated -= SessionInfoProvider_SessionAssociationUpdated;
+            packetReaderManager.StreamReadingStarted -= SupportLibApi_StreamReadingStarted;
+            packetReaderManager.StreamReadingCompleted -= SupportLibApi_StreamReadingCompleted;
+            packetReaderManager.CoverageCursorUpdated -= SupportLibApi_SessionCoverageCursorUpdated;
+            throw;
+        }
+
         IsInitialized = true;
     }
 
@@ -117,12 +143,15 @@ internal class SessionStateChangeNotifier(ISessionInfoProvider sessionInfoProvid
         
         // Stops every reader still active; sessions the provider no longer knows are skipped and
         // keep their entries.
-        foreach (var (key, value) in activeSessions)
+        lock (syncRoot)
         {
-            var session = sessionInfoProvider.GetSessionInfo(key.DataSource, value);
-            if (session != null)
+            foreach (var (key, value) in activeSessions)
             {
-                StopPacketReaderAndUnsubscribe(session);
+                var session = sessionInfoProvider.GetSessionInfo(key.DataSource, value);
+                if (session != null)
+                {
+                    StopPacketReaderAndUnsubscribe(session);
+                }
             }
         }
         
@@ -138,7 +167,10 @@ internal class SessionStateChangeNotifier(ISessionInfoProvider sessionInfoProvid
             return;
         }
         
-        CheckAndStopSession(session);
+        lock (syncRoot)
+        {
+            CheckAndStopSession(session);
+        }
     }
 
     /// <summary>
@@ -195,9 +227,21 @@ internal class SessionStateChangeNotifier(ISessionInfoProvider sessionInfoProvid
         SessionAssociationUpdated?.Invoke(this, e);
     }
 
-    private void SessionInfoProvider_SessionUpdated(object sender, RecorderSessionInfo e) => SessionUpdatedNotified(e);
+    private void SessionInfoProvider_SessionUpdated(object sender, RecorderSessionInfo e)
+    {
+        lock (syncRoot)
+        {
+            SessionUpdatedNotified(e);
+        }
+    }
 
-    private void SessionInfoProvider_SessionStopped(object sender, RecorderSessionInfo e) => SessionStoppedNotified(e);
+    private void SessionInfoProvider_SessionStopped(object sender, RecorderSessionInfo e)
+    {
+        lock (syncRoot)
+        {
+            SessionStoppedNotified(e);
+        }
+    }
 
     private void SessionUpdatedNotified(RecorderSessionInfo recorderSessionInfo)
     {
@@ -243,7 +287,13 @@ internal class SessionStateChangeNotifier(ISessionInfoProvider sessionInfoProvid
         StopPacketReaderAndUnsubscribe(recorderSessionInfo);
     }
 
-    private void SessionInfoProvider_SessionStarted(object sender, RecorderSessionInfo e) => CheckCreateAndStartPacketReader(e);
+    private void SessionInfoProvider_SessionStarted(object sender, RecorderSessionInfo e)
+    {
+        lock (syncRoot)
+        {
+            CheckCreateAndStartPacketReader(e);
+        }
+    }
 
     /// <summary>
     /// Converts a glob pattern to an anchored regex: "*" matches any run of characters, "?" exactly
