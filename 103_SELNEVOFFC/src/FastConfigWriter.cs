@@ -538,16 +538,15 @@ namespace SELNEVO.FFC
             {
                 if (nextBlock)
                 {
-                    // The offset is recorded when the block starts, which is also where FlushBlock
-                    // writes it.
-                    blockOffsets.Add(outputStream.Position);
+                    // The offset is recorded by FlushBlock, at the position where the block is
+                    // actually written.
                     blockStream = new MemoryStream();
                     codedBlockStream = new CodedOutputStream(blockStream);
                     nextBlock = false;
                 }
 
                 // Block numbers index into the block list's Offsets.
-                var blockNumber = blockOffsets.Count - 1;
+                var blockNumber = blockOffsets.Count;
                 var uncompressedOffset = (int)codedBlockStream.Position;
                 recordRefs.BlockNumbers.Add(blockNumber);
                 recordRefs.UncompressedOffsets.Add(uncompressedOffset);
@@ -569,6 +568,7 @@ namespace SELNEVO.FFC
                 if (nextBlock)
                     return;
                 codedBlockStream.Flush();
+                blockOffsets.Add(outputStream.Position);
                 bool success = false;
                 var transform = encrypting ? cryptoPool.AcquireCryptoTransform() : null;
                 try
