@@ -32,7 +32,7 @@ namespace ZenteRix.Plugins.Recorders.EthernetTelemetry
 
         public bool DataVersionsAvailable => ethernetOffloadRecorder.GetDataVersionsAvailable();
 
-        public bool EventsAvailable => ethernetOffloadRecorder.AutoRecordAvailable;
+        public bool EventsAvailable => ethernetOffloadRecorder.GetEventsAvailable();
 
         public bool ExportConfigAsTextAvailable => ethernetOffloadRecorder.GetExportConfigAsTextAvailable();
 
