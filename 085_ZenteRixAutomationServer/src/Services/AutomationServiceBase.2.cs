@@ -178,6 +178,11 @@ namespace ZenteRix.Automation.Server.Services
         {
             var dataSource = GetTransientFilesDataSource(filePaths);
             var sessionSummaries = await GetSessionSummariesAsync(dataSource, filePaths.ToArray());
+            if (sessionSummaries is null)
+            {
+                return;
+            }
+
             Load(setId, sessionSummaries);
         }
 
