@@ -80,5 +80,41 @@ namespace ZenteRix.Tests.P079
             Assert.Equal(points[0].X, points[^1].X, 1.0);
             Assert.Equal(points[0].Y, points[^1].Y, 1.0);
         }
+
+        /// <summary>
+        /// A lap that starts from standstill has no turning radius at its first point, which then stays at the start.
+        /// </summary>
+        [Fact]
+        public void ALapStartingFromStandstillStillGivesEveryPoint()
+        {
+            var sessionKey = CompositeSessionKey.NewKey();
+            var mapping = Make<IXAxisMappingInstance>(new()
+            {
+                ["DisplayUnits"] = _ => "m",
+                ["GetLapLength"] = _ => 1000.0,
+                ["CalculateTimeFromValue"] = args => (long)(double)args[^1]
+            });
+            var standstillThenMoving = Make<ICompositePdaAdapter>(new()
+            {
+                ["GetNextData"] = args =>
+                {
+                    var times = (long[])args[0];
+                    var values = new ParameterValues();
+                    values.AssignData(times.Length, times.Select(t => t == 0 ? 0.0 : 36).ToArray(), times, times.Select(_ => DataStatusType.Sample).ToArray());
+                    values.SampleCount = times.Length;
+                    return values;
+                }
+            });
+            var pdaService = Make<IPdaService>(new()
+            {
+                ["GetCompositePda"] = args => (string)args[1] == "vCar" ? standstillThenMoving : ConstantParameter(0.5)
+            });
+
+            var points = new CircuitGenerationService().GenerateCircuit(Make<ICompositeSessionController>(new() { ["Key"] = _ => sessionKey }),
+                Make<ILap>(new() { ["StartTime"] = _ => 0L }), "vCar", "gLat", "kph", mapping, pdaService, false, 1, 0, CircuitShapes.Circle, 0, out _);
+
+            Assert.Equal(500, points.Count);
+            Assert.All(points, p => Assert.True(double.IsFinite(p.X) && double.IsFinite(p.Y)));
+        }
     }
 }
