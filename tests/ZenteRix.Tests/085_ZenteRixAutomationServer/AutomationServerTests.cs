@@ -211,6 +211,18 @@ namespace ZenteRix.Tests.P085
         });
 
         [Fact]
+        public Task LoadingAMissingFileWithItsAssociatesAnswersFileDoesNotExist() => WithServer(async (http, container) =>
+        {
+            var created = await http.PostAsync("Workbook/CreateSet", new StringContent("{\"name\":\"Laps\"}", Encoding.UTF8, "application/json"));
+            var setId = Result(await created.Content.ReadAsStringAsync(), "CreateSet").GetProperty("Id").GetProperty("Id").GetString();
+            var body = $"{{\"setId\":{{\"Id\":\"{setId}\"}},\"filePath\":\"/no/such/run.ssv\",\"flag\":1}}";
+
+            var load = await http.PostAsync("Application/LoadFileSessionEx", new StringContent(body, Encoding.UTF8, "application/json"));
+            Assert.Equal(HttpStatusCode.BadRequest, load.StatusCode);
+            Assert.Equal("\"FileDoesNotExist\"", await load.Content.ReadAsStringAsync());
+        });
+
+        [Fact]
         public Task GotoThenGetNextSamplesReadsTheSamplesFromThatTime() => WithServer(async (http, container) =>
         {
             var (session, sessionJson) = LoadSession(container);
