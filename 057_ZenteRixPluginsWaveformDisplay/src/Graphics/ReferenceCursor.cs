@@ -68,7 +68,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
             }
 
             // Draw the reference cursor value.
-            graphics.Draw( this.referenceCursorText, graphics.DipToPixels( start + 330 ), graphics.DipToPixels( this.referenceCursorTextY ), Context.FontBold, AtlasColors.Red );
+            graphics.Draw( this.referenceCursorText, start + graphics.DipToPixels( 330 ), this.referenceCursorTextY, Context.FontBold, AtlasColors.Red );
         }
 
         protected override RenderType OnUpdate(IGraphicsMeasurement measurement)
