@@ -90,7 +90,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
             }
             // The label is queued in the shared text pool and is not drawn here. It always uses
             // the full colour, and only the grid lines get the alpha.
-            Context.TextItemPool.AddItemToPool(graphics.DipToPixels(traceAreaLeft + 225), graphics.DipToPixels(top), labelToDraw, color, false);
+            Context.TextItemPool.AddItemToPool(traceAreaLeft + graphics.DipToPixels(225), top, labelToDraw, color, false);
 
             var gridColor = new AtlasColor(alpha, color.R, color.G, color.B);
 
