@@ -1392,7 +1392,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
                 {
                     // The live window width is taken once, at the first manual cursor set, and
                     // reused so the visible span stays fixed while paused.
-                    if (timebaseHelper.LivePrivateTimebaseInterval == 0)
+                    if (timebaseHelper.LivePrivateTimebaseInterval <= 0)
                     {
                         timebaseHelper.LivePrivateTimebaseInterval = session.Timebase.End - session.Timebase.Start;
                     }
