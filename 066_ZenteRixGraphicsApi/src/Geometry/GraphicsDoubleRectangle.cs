@@ -185,13 +185,13 @@ namespace ZenteRix.Graphics.Api.Geometry
         {
             if (side.Intersect(line, out var point))
             {
-                if (isStartPointContained)
+                if (isStartPointContained && point != line.Start)
                 {
                     clampedLine = new GraphicsDoubleLine(line.Start, point);
                     return true;
                 }
 
-                if (isEndPointContained)
+                if (isEndPointContained && point != line.End)
                 {
                     clampedLine = new GraphicsDoubleLine(point, line.End);
                     return true;
