@@ -31,6 +31,20 @@ namespace ZenteRix.Tests.P066
         }
 
         [Fact]
+        public void Clamp_RunsAlongTheLine_FromAStartOnASideOrAcrossTopAndBottom()
+        {
+            var rectangle = new GraphicsRectangle(10, 10, 20, 20);
+
+            // Starting on the left side, the line is cut where it leaves, not at its start.
+            Assert.True(rectangle.Clamp(new GraphicsLine(10, 15, 30, 15), out var clamped));
+            Assert.Equal(new GraphicsLine(10, 15, 20, 15), clamped);
+
+            // Down and to the left, through the top and then the bottom side.
+            Assert.True(rectangle.Clamp(new GraphicsLine(18, 0, 12, 30), out clamped));
+            Assert.Equal(new GraphicsLine(16, 10, 14, 20), clamped);
+        }
+
+        [Fact]
         public void FpsCalculator_MeasuresFramesInSeconds()
         {
             var calculator = new FpsCalculator();
