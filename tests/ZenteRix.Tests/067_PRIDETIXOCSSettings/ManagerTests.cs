@@ -53,6 +53,17 @@ class TempFolderManager : Manager
         }
 
         [Fact]
+        public void FirstRun_CreatesTheMissingSettingsFolder()
+        {
+            var folder = Directory.CreateTempSubdirectory("p067").FullName;
+            var program = Compile(folder);
+            var settings = Path.Combine(folder, "Settings");
+
+            Assert.Equal("500", Run(program, settings));
+            Assert.True(File.Exists(Path.Combine(settings, "Local.settings")));
+        }
+
+        [Fact]
         public void GlobalFile_IsAppliedAfterTheLocalFile()
         {
             var folder = Directory.CreateTempSubdirectory("p067").FullName;
