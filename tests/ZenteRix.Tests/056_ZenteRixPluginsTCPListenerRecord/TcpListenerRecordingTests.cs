@@ -105,6 +105,30 @@ namespace ZenteRix.Tests.P056
             Assert.IsType<AuthenticationException>(Assert.ThrowsAny<Exception>(() => processing.Wait(10_000)).InnerException);
         }
 
+        [Fact]
+        public void AfterAConnectionThatFailedToStartTheServerAcceptsTheNextSource()
+        {
+            var port = FreePort();
+            using var server = new TCPListenerServer(new ServerProtocol(), new Collector(), IPAddress.Loopback, port, logger, new SignalBus());
+            var connections = 0;
+            // The first connection fails as the recorder's session start does when its database is unreachable.
+            server.NewClientConnected += (s, e) =>
+            {
+                if (Interlocked.Increment(ref connections) == 1)
+                {
+                    throw new InvalidOperationException("no session");
+                }
+            };
+
+            using var first = new TcpClient();
+            first.Connect(IPAddress.Loopback, port);
+            Assert.True(SpinWait.SpinUntil(() => connections == 1, 10_000));
+            using var second = new TcpClient();
+            second.Connect(IPAddress.Loopback, port);
+
+            Assert.True(SpinWait.SpinUntil(() => connections == 2, 10_000));
+        }
+
         private (string connection, ProcessData processData, List<ChannelDataInfo> layouts, string configSetName) StartRecording(Collector handler)
         {
             Core.Initialize();
