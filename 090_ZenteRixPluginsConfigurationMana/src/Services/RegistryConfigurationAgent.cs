@@ -26,7 +26,7 @@ namespace ZenteRix.Plugins.ConfigurationManagement.Services
         {
             foreach (var settingsToAppl in settingsToApply)
             {
-                if (!settingsToExclude.Contains(settingsToAppl.Name.ToString()))
+                if (!settingsToExclude.Contains(SettingConstants.PutBackSpaces(settingsToAppl.Name.ToString())))
                 {
                     foreach (var registrySetting in settingsToAppl.Elements())
                     {
@@ -38,10 +38,9 @@ namespace ZenteRix.Plugins.ConfigurationManagement.Services
                         // the sub key as the last, matching the order ExtractSettings writes them.
                         string registryValue = SettingConstants.ConvertSpecialFolderToLocalFolder(registrySetting.Attributes().First().Value);
 
-                        // The exclusion name is built from the key with spaces put back and then
-                        // removed again, so it matches the name ExtractSettings used for the same
-                        // value.
-                        if (!settingsToExclude.Contains(SettingConstants.GetValueName(registryKey, registryValue)))
+                        // The exclusion name is the tree's: the stored key and value, placeholder
+                        // included, with spaces put back, as ExtractSettings checks it.
+                        if (!settingsToExclude.Contains(SettingConstants.PutBackSpaces(SettingConstants.GetValueName(registrySetting.Name.ToString(), registrySetting.Attributes().First().Value))))
                         {
                             legacyConfigurationService.WriteValue(subKey, registryKey, registryValue);
                         }
@@ -55,9 +54,9 @@ namespace ZenteRix.Plugins.ConfigurationManagement.Services
             var oldSettings = legacyConfigurationService.GetAllSettings();
 
             return new XElement(ConfigurationName, oldSettings
-                .Where(i => !settingsToExclude.Contains(SettingConstants.RemoveSpaces(i.Key)))
+                .Where(i => !settingsToExclude.Contains(SettingConstants.PutBackSpaces(SettingConstants.RemoveSpaces(i.Key))))
                 .Select(i => new XElement(SettingConstants.RemoveSpaces(i.Key),
-                    i.Value.Where(r => !settingsToExclude.Contains(SettingConstants.GetValueName(r.RegistryKey, r.RegistryValue))).Select(r =>
+                    i.Value.Where(r => !settingsToExclude.Contains(SettingConstants.PutBackSpaces(SettingConstants.GetValueName(r.RegistryKey, SettingConstants.ConvertLocalFolderToSpecialFolder(r.RegistryValue))))).Select(r =>
                         new XElement(SettingConstants.RemoveSpaces(r.RegistryKey),
                                 new XAttribute("Registry_Value", SettingConstants.ConvertLocalFolderToSpecialFolder(r.RegistryValue)),
                                 new XAttribute("SubKey", r.SubKey))))));
