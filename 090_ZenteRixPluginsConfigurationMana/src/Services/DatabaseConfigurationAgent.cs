@@ -37,9 +37,8 @@ namespace ZenteRix.Plugins.ConfigurationManagement.Services
         {
             foreach (var databaseConnection in settingsToApply)
             {
-                // Exclusion keys here are the friendly name with spaces removed, without the
-                // "Database_Connection_-_" prefix that extraction checks against.
-                if(!settingsToExclude.Contains(SettingConstants.RemoveSpaces(databaseConnection.Element("Friendly_Name").FirstAttribute.Value)))
+                // The exclusion key is the tree's name for the connection, as extraction checks it.
+                if(!settingsToExclude.Contains(SettingConstants.PutBackSpaces("Database_Connection_-_" + databaseConnection.Element("Friendly_Name").FirstAttribute.Value)))
                 {
                     DatabaseConnection connection = new DatabaseConnection()
                     {
@@ -72,14 +71,14 @@ namespace ZenteRix.Plugins.ConfigurationManagement.Services
         }
 
         /// <summary>
-        /// Exclusion keys take the form "Database_Connection_-_" plus the friendly name with spaces
-        /// removed, e.g. "Test Server" becomes "Database_Connection_-_TestServer".
+        /// Exclusion keys take the tree's form, "Database Connection - " plus the friendly name with
+        /// underscores as spaces, e.g. "Test Server" becomes "Database Connection - Test Server".
         /// </summary>
         public XElement ExtractSettings(IReadOnlyList<string> settingsToExclude)
         {
             return new XElement(ConfigurationName,
                 from d in databaseConnectionConfigurationService.DatabaseConnections
-                where !settingsToExclude.Contains("Database_Connection_-_" + SettingConstants.RemoveSpaces(d.FriendlyName)) && !d.IsSqlite
+                where !settingsToExclude.Contains(SettingConstants.PutBackSpaces("Database_Connection_-_" + d.FriendlyName)) && !d.IsSqlite
                 select new XElement("Database_Connection",
                 new XElement("Server_Name",
                     new XAttribute("Value", d.ServerName),
