@@ -274,13 +274,17 @@ namespace ZenteRix.Plugins.Circuit.Common
         {
             // A cancelled run leaves the current circuits in place; IsBusy is still reset below
             // either way.
-            if (!e.Cancelled && e.Result != null)
+            if (!e.Cancelled && e.Error == null && e.Result != null)
             {
                 this.circuits = (ConcurrentDictionary<string, CircuitData>)e.Result;
 
                 var count = this.circuits.Count;
                 this.logger.Information($"Circuit Service: Processed {count} circuit files");
                 this.CircuitCollectionChanged?.Invoke(this, EventArgs.Empty);
+            }
+            else if (e.Error != null)
+            {
+                this.logger.Error("Circuit Service: Loading circuit files failed", e.Error);
             }
 
             this.IsBusy = false;
