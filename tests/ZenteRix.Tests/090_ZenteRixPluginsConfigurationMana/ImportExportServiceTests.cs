@@ -43,6 +43,39 @@ namespace ZenteRix.Tests.P090
             Assert.Equal("Lap time", caption);
         }
 
+        [Fact]
+        public void FailedExportIntoAnExistingPackageKeepsThePackage()
+        {
+            var alarms = Directory.CreateDirectory(Path.Combine(root, "Alarms")).FullName;
+            File.WriteAllText(Path.Combine(alarms, "oil.alm"), "alarm");
+            var source = new ConfigurationService(Path.Combine(root, "source.xml"));
+            source.WriteValue("Plugins", "Alarms", "AlarmFolderLocation", alarms);
+            // No agent is registered: the profile holds only the alarm files.
+            var service = new ImportExportFactory().Create(new FileService(), source, null, new FileSystemProvider(), new TestEnvironment(root), new Logger(nameof(ImportExportServiceTests)));
+            var bundle = Path.Combine(root, "Atlas10Configuration.acgx");
+            Assert.True(service.ExportConfiguration(bundle, "Race", false, false, false, false, false, true, false, Array.Empty<string>()));
+
+            // The profile's Alarms.zip is already staged, so zipping the second export fails.
+            service.ExportConfiguration(bundle, "Race", false, false, false, false, false, true, false, Array.Empty<string>());
+
+            Assert.Contains(service.GetProfilesIncludedInPackage(bundle), p => p.StartsWith("Race - "));
+        }
+
+        [Fact]
+        public void SettingsUntickedInTheTreeAreNotApplied()
+        {
+            var target = new ConfigurationService(Path.Combine(root, "target.xml"));
+            var plugins = new XElement("Plugins",
+                new XElement("Numeric_Display", new XElement("Font_Size", new XAttribute("Value", "14"), new XAttribute("Type", "int"))),
+                new XElement("Bar_Display", new XElement("Caption", new XAttribute("Value", "Lap time"), new XAttribute("Type", "string"))));
+
+            // Excluded names as the import tree shows them, with spaces put back.
+            new RoamingConfigurationAgent(target, new TestEnvironment(root)).ApplySettings(new[] { plugins }, new[] { "Font Size - 14", "Bar Display" });
+
+            Assert.False(target.TryGetInt32Value("Plugins", "Numeric Display", "Font Size", out _));
+            Assert.False(target.TryGetStringValue("Plugins", "Bar Display", "Caption", out _));
+        }
+
         public void Dispose()
         {
             Directory.Delete(root, true);
