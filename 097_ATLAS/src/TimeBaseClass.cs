@@ -104,8 +104,8 @@ namespace ATLAS
         public virtual extern void SetOverlayTimebase([In] int nLayer, [In] double dfStartTime, [In] double dfEndTime);
 
         /// <summary>
-        /// Read-only, and declared only as an explicit ITimeBase member. Reading the range or
-        /// cursor from a class reference needs a cast to ITimeBase.
+        /// Read-only, and declared only as explicit ITimeBase and ITimeBase2 members. Reading the
+        /// range or cursor from a class reference needs a cast to one of them.
         /// </summary>
         extern double ITimeBase.StartTime
         {
@@ -120,6 +120,24 @@ namespace ATLAS
         }
 
         extern double ITimeBase.CursorTime
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
+
+        extern double ITimeBase2.StartTime
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
+
+        extern double ITimeBase2.EndTime
+        {
+            [MethodImpl(MethodImplOptions.InternalCall)]
+            get;
+        }
+
+        extern double ITimeBase2.CursorTime
         {
             [MethodImpl(MethodImplOptions.InternalCall)]
             get;
