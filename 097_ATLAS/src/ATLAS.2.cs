@@ -144,55 +144,6 @@ namespace ATLAS {
     [System.Runtime.InteropServices.Guid("6eabffc0-2c38-4ec4-acbe-192499f15cd1")]
     public interface IATLAS8 : ATLAS.IATLAS7 {
         
-        [System.Runtime.InteropServices.DispId(1)]
-        new ATLAS.IWorkbook Workbook {
-            [System.Runtime.InteropServices.DispId(1), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
-            get;
-        }
-        
-        [System.Runtime.InteropServices.DispId(2)]
-        new string Version {
-            [System.Runtime.InteropServices.DispId(2), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
-            get;
-        }
-        
-        [System.Runtime.InteropServices.DispId(3)]
-        new ATLAS.IATLAS Application {
-            [System.Runtime.InteropServices.DispId(3), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
-            get;
-        }
-        
-        [System.Runtime.InteropServices.DispId(4)]
-        new ATLAS.IATLAS Parent {
-            [System.Runtime.InteropServices.DispId(4), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
-            get;
-        }
-        
-        [System.Runtime.InteropServices.DispId(5)]
-        new string Name {
-            [System.Runtime.InteropServices.DispId(5), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
-            get;
-        }
-        
-        [System.Runtime.InteropServices.DispId(6)]
-        new string VBAVersion {
-            [System.Runtime.InteropServices.DispId(6), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
-            get;
-        }
-        
-        [System.Runtime.InteropServices.DispId(7)]
-        new object VBE {
-            [System.Runtime.InteropServices.DispId(7), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.IDispatch)]
-            get;
-        }
-        
         /// <summary>
         /// This re-declares LoadSession from IATLAS7 with the same DispId and signature so that
         /// IATLAS8's vtable repeats the inherited slots in order before its new members; dropping
@@ -220,15 +171,6 @@ namespace ATLAS {
             [System.Runtime.InteropServices.In()] int nLayer, 
             [System.Runtime.InteropServices.In()] [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)] string strSessionPath, 
             [System.Runtime.InteropServices.In()] int lFlags);
-        
-        [System.Runtime.CompilerServices.IndexerName("DataStreamName")]
-        [System.Runtime.InteropServices.DispId(107)]
-        new string this[
-            [System.Runtime.InteropServices.In()] int nLayer] {
-            [System.Runtime.InteropServices.DispId(107), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
-            get;
-        }
         
         [System.Runtime.InteropServices.DispId(108), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         void RecorderStatus(
@@ -593,95 +535,8 @@ namespace ATLAS {
                     | System.Runtime.InteropServices.TypeLibTypeFlags.FDispatchable)))]
     public interface IDisplay2 : ATLAS.IDisplay {
         
-        [System.Runtime.InteropServices.DispId(1)]
-        new ATLAS.DisplayLayers Layers {
-            [System.Runtime.InteropServices.DispId(1), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
-            get;
-        }
-        
-        [System.Runtime.InteropServices.DispId(2)]
-        new ATLAS.DisplayParameters Parameters {
-            [System.Runtime.InteropServices.DispId(2), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
-            get;
-        }
-        
-        [System.Runtime.InteropServices.DispId(3)]
-        new ATLAS.ITimeBase TimeBase {
-            [System.Runtime.InteropServices.DispId(3), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
-            get;
-        }
-        
-        [System.Runtime.InteropServices.DispId(4)]
-        new string Name {
-            [System.Runtime.InteropServices.DispId(4), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
-            get;
-            
-            [System.Runtime.InteropServices.DispId(4), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [param: System.Runtime.InteropServices.In()]
-            [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)]
-            set;
-        }
-        
-        [System.Runtime.InteropServices.DispId(5)]
-        new ATLAS.ILayer ActiveLayer {
-            [System.Runtime.InteropServices.DispId(5), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)]
-            get;
-        }
-        
-        [System.Runtime.InteropServices.DispId(6)]
-        new int ActiveLayerIndex {
-            [System.Runtime.InteropServices.DispId(6), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            get;
-            
-            [System.Runtime.InteropServices.DispId(6), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [param: System.Runtime.InteropServices.In()]
-            set;
-        }
-        
-        [System.Runtime.InteropServices.DispId(7)]
-        new ATLAS.EActiveLink ActiveLink {
-            [System.Runtime.InteropServices.DispId(7), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            get;
-            
-            [System.Runtime.InteropServices.DispId(7), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [param: System.Runtime.InteropServices.In()]
-            set;
-        }
-        
-        [System.Runtime.InteropServices.DispId(8)]
-        new bool LiveMode {
-            [System.Runtime.InteropServices.DispId(8), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            get;
-            
-            [System.Runtime.InteropServices.DispId(8), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [param: System.Runtime.InteropServices.In()]
-            set;
-        }
-        
-        [System.Runtime.InteropServices.DispId(9)]
-        new string Type {
-            [System.Runtime.InteropServices.DispId(9), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)]
-            get;
-        }
-        
         [System.Runtime.InteropServices.DispId(100), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         void Refresh();
-        
-        [System.Runtime.InteropServices.DispId(10)]
-        new bool StayLive {
-            [System.Runtime.InteropServices.DispId(10), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            get;
-            
-            [System.Runtime.InteropServices.DispId(10), System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-            [param: System.Runtime.InteropServices.In()]
-            set;
-        }
         
         /// <summary>
         /// Pause(true) and Pause(false) toggle the state that IsPaused reports.

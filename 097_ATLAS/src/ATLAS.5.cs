@@ -14,6 +14,13 @@ namespace ATLAS
     public interface ISession7 : ISession6
     {
         /// <summary>
+        /// This member is first in vtable order even though its DispId is 100. Slot order follows
+        /// declaration order, not DispId order, so DispId 1 through 12 come after it.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.InternalCall), DispId(100)]
+        [return: MarshalAs(UnmanagedType.Interface)]
+        IParameterDataAccessObject CreateParamDataAccess([In, MarshalAs(UnmanagedType.Interface)] IParameter pParameter);
+        /// <summary>
         /// Strings are returned as BSTRs. The marshaler copies each one into a managed string and
         /// frees the native copy.
         /// </summary>
@@ -52,10 +59,6 @@ namespace ATLAS
 
         [DispId(12)]
         int SessionBuildNumber { [MethodImpl(MethodImplOptions.InternalCall), DispId(12)] get; }
-
-        [MethodImpl(MethodImplOptions.InternalCall), DispId(100)]
-        [return: MarshalAs(UnmanagedType.Interface)]
-        IParameterDataAccessObject CreateParamDataAccess([In, MarshalAs(UnmanagedType.Interface)] IParameter pParameter);
 
         /// <summary>
         /// Load and LoadAll return the native success flag instead of throwing, so callers must
@@ -138,6 +141,9 @@ namespace ATLAS
     [ComImport, Guid("0FB7A18B-3EDB-4BEF-AE50-F6598CCD9674"), TypeLibType((short) 0x10d0)]
     public interface ISession8 : ISession7
     {
+        [DispId(100), MethodImpl(MethodImplOptions.InternalCall)]
+        [return: MarshalAs(UnmanagedType.Interface)]
+        IParameterDataAccessObject CreateParamDataAccess([In, MarshalAs(UnmanagedType.Interface)] IParameter pParameter);
         [DispId(1)]
         string Path { [DispId(1), MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.BStr)] get; }
 
@@ -173,10 +179,6 @@ namespace ATLAS
 
         [DispId(12)]
         int SessionBuildNumber { [DispId(12), MethodImpl(MethodImplOptions.InternalCall)] get; }
-
-        [DispId(100), MethodImpl(MethodImplOptions.InternalCall)]
-        [return: MarshalAs(UnmanagedType.Interface)]
-        IParameterDataAccessObject CreateParamDataAccess([In, MarshalAs(UnmanagedType.Interface)] IParameter pParameter);
 
         [DispId(0x65), MethodImpl(MethodImplOptions.InternalCall)]
         bool Load([In, MarshalAs(UnmanagedType.BStr)] string strPath);

@@ -97,12 +97,6 @@ namespace ATLAS
     [ComImport, Guid("E7CDC076-EF6B-4A77-A280-80AAEBC3BB7D"), InterfaceType(ComInterfaceType.InterfaceIsDual), TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FDual | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDispatchable)]
     public interface IParameterDataAccessObject2 : IParameterDataAccessObject
     {
-        [DispId(1)]
-        new bool Interpolate { get; [DispId(1)] [param: In] set; }
-        [DispId(2)]
-        new double SampleTime { get; [DispId(2)] [param: In] set; }
-        [DispId(3)]
-        new ESampleMode SampleMode { get; [DispId(3)] [param: In] set; }
         /// <summary>
         /// Object parameters marked Struct marshal as VARIANT and usually arrive as boxed arrays.
         /// Optional out parameters still need a variable in C#, because the language cannot omit an

@@ -14,42 +14,6 @@ namespace ATLAS
   [TypeLibType(4304)]
   public interface ISession12 : ISession11
   {
-    [DispId(1)]
-    new string Path { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(1)] [return: MarshalAs(UnmanagedType.BStr)] get; }
-
-    [DispId(2)]
-    new IParameters Parameters { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(2)] [return: MarshalAs(UnmanagedType.Interface)] get; }
-
-    [DispId(3)]
-    new Laps Laps { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(3)] [return: MarshalAs(UnmanagedType.Interface)] get; }
-
-    [DispId(4)]
-    new Markers Markers { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(4)] [return: MarshalAs(UnmanagedType.Interface)] get; }
-
-    [DispId(5)]
-    new SessionDetails SessionDetails { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(5)] [return: MarshalAs(UnmanagedType.Interface)] get; }
-
-    [DispId(6)]
-    new double StartTime { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(6)] get; }
-
-    [DispId(7)]
-    new double EndTime { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(7)] get; }
-
-    [DispId(8)]
-    new DateTime TimeOfRecording { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(8)] get; }
-
-    [DispId(9)]
-    new string Version { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(9)] [return: MarshalAs(UnmanagedType.BStr)] get; }
-
-    [DispId(10)]
-    new int SessionMajorVersion { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(10)] get; }
-
-    [DispId(11)]
-    new int SessionMinorVersion { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(11)] get; }
-
-    [DispId(12)]
-    new int SessionBuildNumber { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(12)] get; }
-
     /// <summary>
     /// Each method is implemented by the COM object, not in managed code; InternalCall only marks
     /// the stub, and member order defines the vtable slot, so members must not be reordered.
@@ -114,18 +78,6 @@ namespace ATLAS
     [DispId(111)]
     bool LoadAll([In] [MarshalAs(UnmanagedType.BStr)] string strPath);
 
-    [DispId(112)]
-    new double CoverageCursor { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(112)] get; }
-
-    [DispId(113)]
-    new ISessionEvents Events
-    {
-      [MethodImpl(MethodImplOptions.InternalCall)]
-      [DispId(113)]
-      [return: MarshalAs(UnmanagedType.Interface)]
-      get;
-    }
-
     /// <summary>
     /// astrSessionFiles is marshalled as a VARIANT, so it must hold an array the COM side accepts,
     /// passed by reference.
@@ -141,18 +93,9 @@ namespace ATLAS
     [DispId(115)]
     void AddDataTimeArray([In] [MarshalAs(UnmanagedType.BStr)] string strParamID, [In] int dwSamples, [In] ref Array adfTime, [In] ref Array adfData);
 
-    [DispId(116)]
-    new SessionConstants SessionConstants { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(116)] [return: MarshalAs(UnmanagedType.Interface)] get; }
-
     [MethodImpl(MethodImplOptions.InternalCall)]
     [DispId(117)]
     void SaveSessionAs([In] [MarshalAs(UnmanagedType.BStr)] string strPath);
-
-    [DispId(118)]
-    new double LastPacketTime { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(118)] get; }
-
-    [DispId(119)]
-    new IVTSStatus VTSStatus { [MethodImpl(MethodImplOptions.InternalCall)] [DispId(119)] [return: MarshalAs(UnmanagedType.Interface)] get; }
 
     [MethodImpl(MethodImplOptions.InternalCall)]
     [DispId(120)]

@@ -38,9 +38,9 @@ namespace ATLAS
         /// <summary>
         /// This ComImport class has no managed bodies: the runtime forwards every InternalCall
         /// member to the COM object created from the class Guid, so extern and InternalCall must
-        /// stay. The public members implicitly implement IATLAS8 and Application; IATLAS8's
-        /// properties and the other interfaces are implemented explicitly below. A failing HRESULT
-        /// from the server is raised as an exception rather than returned.
+        /// stay. The public members implicitly implement IATLAS8 and Application, the only
+        /// interfaces not implemented explicitly below. A failing HRESULT from the server is raised
+        /// as an exception rather than returned.
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(101)]
@@ -546,55 +546,5 @@ namespace ATLAS
         extern void IATLAS7.RecorderStatus([In] int nLayer, out bool bConnected, [ComAliasName("ATLAS.EComRecorderType")] out EComRecorderType eRecorderType, [ComAliasName("ATLAS.EComRecordState")] out EComRecordState eRecorderState);
         [MethodImpl(MethodImplOptions.InternalCall)]
         extern void IATLAS7.SessionStartAndEndTime([In, MarshalAs(UnmanagedType.BStr)] string strSessionPath, out double pdfStartTime, out double pdfEndTime);
-        extern IWorkbook IATLAS8.Workbook
-        {
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [return: MarshalAs(UnmanagedType.Interface)]
-            get;
-        }
-        extern string IATLAS8.Version
-        {
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            get;
-        }
-        extern IATLAS IATLAS8.Application
-        {
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [return: MarshalAs(UnmanagedType.Interface)]
-            get;
-        }
-        extern IATLAS IATLAS8.Parent
-        {
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [return: MarshalAs(UnmanagedType.Interface)]
-            get;
-        }
-        extern string IATLAS8.Name
-        {
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            get;
-        }
-        extern string IATLAS8.VBAVersion
-        {
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            get;
-        }
-        extern object IATLAS8.VBE
-        {
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [return: MarshalAs(UnmanagedType.IDispatch)]
-            get;
-        }
-        extern string IATLAS8.this[
-        [In]
-        int nLayer]
-        {
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            get;
-        }
     }
 }

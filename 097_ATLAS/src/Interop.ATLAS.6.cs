@@ -16,42 +16,6 @@ namespace ATLAS
     public interface IParameter6 : ATLAS.IParameter5
     {
         
-        [System.Runtime.InteropServices.DispIdAttribute(1)]
-        new string Identifier { [System.Runtime.InteropServices.DispIdAttribute(1), System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] get; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(2)]
-        new string Name { get; [param: System.Runtime.InteropServices.InAttribute(), System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] [System.Runtime.InteropServices.DispIdAttribute(2)] set; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(3)]
-        new string Description { get; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(4)]
-        new string Units { get; [param: System.Runtime.InteropServices.InAttribute(), System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] [System.Runtime.InteropServices.DispIdAttribute(4)] set; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(5)]
-        new string Format { get; [param: System.Runtime.InteropServices.InAttribute(), System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.BStr)] [System.Runtime.InteropServices.DispIdAttribute(5)] set; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(6)]
-        new float DisplayMax { get; [param: System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.DispIdAttribute(6)] set; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(7)]
-        new float DisplayMin { get; [param: System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.DispIdAttribute(7)] set; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(8)]
-        new float WarningMax { get; [param: System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.DispIdAttribute(8)] set; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(9)]
-        new float WarningMin { get; [param: System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.DispIdAttribute(9)] set; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(10)]
-        new float PhysicalMax { get; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(11)]
-        new float PhysicalMin { get; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(12)]
-        new double Frequency { get; }
-        
         /// <summary>
         /// This uses the same DispId (100) as GetValueText on IParameter5. Both must keep naming
         /// the same server method.
@@ -60,24 +24,6 @@ namespace ATLAS
         [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)]
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         object GetValueText([System.Runtime.InteropServices.InAttribute()] int nSamples, [System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Struct)] ref object afData);
-        
-        [System.Runtime.InteropServices.DispIdAttribute(13), System.Runtime.InteropServices.ComAliasNameAttribute("ATLAS.EParameterDataSource")]
-        new ATLAS.EParameterDataSource DataSource { [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall), System.Runtime.InteropServices.DispIdAttribute(13)] [return: System.Runtime.InteropServices.ComAliasNameAttribute("ATLAS.EParameterDataSource")] get; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(14)]
-        new ATLAS.IParameters DataSourceParameters { [System.Runtime.InteropServices.DispIdAttribute(14), System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)] [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.Interface)] get; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(15)]
-        new double MaxFrequency { get; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(16)]
-        new double MinFrequency { get; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(17)]
-        new ATLAS.EYScaleMode YScale { get; [param: System.Runtime.InteropServices.InAttribute()] [System.Runtime.InteropServices.DispIdAttribute(17)] set; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(18)]
-        new bool Interpolate { get; [System.Runtime.InteropServices.DispIdAttribute(18)] [param: System.Runtime.InteropServices.InAttribute()] set; }
         
         /// <summary>
         /// DispId 19 here equals 0x13 on IParameter5's GetProperties. The limits come back as
@@ -103,27 +49,12 @@ namespace ATLAS
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         void SetDistribution([System.Runtime.InteropServices.InAttribute()] int nMin, [System.Runtime.InteropServices.InAttribute()] int nMax);
         
-        [System.Runtime.InteropServices.DispIdAttribute(23)]
-        new string DataType { get; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(24)]
-        new string DataBitMask { get; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(25)]
-        new string ErrorBitMask { get; }
-        
-        [System.Runtime.InteropServices.DispIdAttribute(26)]
-        new string ConversionType { get; }
-        
         /// <summary>
         /// Six coefficients are always returned, whatever the value of ConversionType.
         /// </summary>
         [System.Runtime.InteropServices.DispIdAttribute(27)]
         [System.Runtime.CompilerServices.MethodImplAttribute(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         void GetRationalConversionCoeffs(out double pCoeff1, out double pCoeff2, out double pCoeff3, out double pCoeff4, out double pCoeff5, out double pCoeff6);
-        
-        [System.Runtime.InteropServices.DispIdAttribute(28)]
-        new int ChannelId { get; }
     }
 
 	#region IParameter5

@@ -39,23 +39,6 @@ namespace ATLAS
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
         IEnumerator GetEnumerator();
 
-        [DispId(0)]
-        new ISessionEvent this[[In] int lEvent]
-        {
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [DispId(0)]
-            [return: MarshalAs(UnmanagedType.Interface)]
-            get;
-        }
-
-        [DispId(1)]
-        new int Count
-        {
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [DispId(1)]
-            get;
-        }
-
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(2)]
         void Add([In][MarshalAs(UnmanagedType.BStr)] string strEventName, [In][MarshalAs(UnmanagedType.BStr)] string strDescription, [MarshalAs(UnmanagedType.BStr), In] string strGroupName, [In] int nPriority, [In] bool bVolatile, [In] double dfTime);
@@ -577,151 +560,17 @@ namespace ATLAS
     }
 
     /// <summary>
-    /// Redeclares every IWorkbook member with "new" so they stay in the vtable of this interface
-    /// ahead of the two page methods.
+    /// Redeclares Refresh with "new" so it stays in the vtable of this interface ahead of the two
+    /// page methods.
     /// </summary>
     [Guid("7694D85B-9F24-4FC8-9A5C-679F0417364C")]
     [TypeLibType(TypeLibTypeFlags.FHidden | TypeLibTypeFlags.FNonExtensible | TypeLibTypeFlags.FDual | TypeLibTypeFlags.FDispatchable)]
     [ComImport]
     public interface IWorkbook2 : IWorkbook
     {
-        [DispId(1)]
-        new IDisplays Displays
-        {
-            [DispId(1)]
-            [return: MarshalAs(UnmanagedType.Interface)]
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            get;
-        }
-
-        [DispId(2)]
-        new Layers Layers
-        {
-            [DispId(2)]
-            [return: MarshalAs(UnmanagedType.Interface)]
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            get;
-        }
-
-        [DispId(3)]
-        new string LiveDistanceParameter
-        {
-            [DispId(3)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            get;
-            [param: MarshalAs(UnmanagedType.BStr)]
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [DispId(3)]
-            [param: In]
-            set;
-        }
-
-        [DispId(4)]
-        new string HistoricDistanceParameter
-        {
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [DispId(4)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            get;
-            [DispId(4)]
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [param: MarshalAs(UnmanagedType.BStr)]
-            [param: In]
-            set;
-        }
-
-        [DispId(5)]
-        new string SpeedParameter
-        {
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [DispId(5)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            get;
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [param: In]
-            [DispId(5)]
-            [param: MarshalAs(UnmanagedType.BStr)]
-            set;
-        }
-
-        [DispId(6)]
-        new string GearParameter
-        {
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [DispId(6)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            get;
-            [DispId(6)]
-            [param: MarshalAs(UnmanagedType.BStr)]
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [param: In]
-            set;
-        }
-
-        [DispId(7)]
-        new string ThrottleParameter
-        {
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            [DispId(7)]
-            get;
-            [param: MarshalAs(UnmanagedType.BStr)]
-            [DispId(7)]
-            [param: In]
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            set;
-        }
-
-        [DispId(8)]
-        new string RevsParameter
-        {
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            [DispId(8)]
-            get;
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [DispId(8)]
-            [param: In]
-            [param: MarshalAs(UnmanagedType.BStr)]
-            set;
-        }
-
-        [DispId(9)]
-        new string LateralGParameter
-        {
-            [DispId(9)]
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            get;
-            [param: In]
-            [DispId(9)]
-            [param: MarshalAs(UnmanagedType.BStr)]
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            set;
-        }
-
-        [DispId(10)]
-        new string Path
-        {
-            [DispId(10)]
-            [return: MarshalAs(UnmanagedType.BStr)]
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            get;
-        }
-
         [DispId(100)]
         [MethodImpl(MethodImplOptions.InternalCall)]
         new void Refresh();
-
-        [DispId(11)]
-        new UserProperties UserProperties
-        {
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [DispId(11)]
-            [return: MarshalAs(UnmanagedType.Interface)]
-            get;
-        }
 
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(12)]

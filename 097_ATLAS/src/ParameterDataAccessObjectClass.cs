@@ -171,7 +171,7 @@ namespace ATLAS
 
         /// <summary>
         /// The three properties are implemented explicitly, so they are reachable only through an
-        /// IParameterDataAccessObject or IParameterDataAccessObject2 reference.
+        /// IParameterDataAccessObject reference. IParameterDataAccessObject2 does not declare them.
         /// </summary>
         extern bool IParameterDataAccessObject.Interpolate
         {
@@ -198,42 +198,6 @@ namespace ATLAS
 
 
         extern ESampleMode IParameterDataAccessObject.SampleMode
-        {
-
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            get;
-
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [param: In]
-            set;
-        }
-
-
-        extern bool IParameterDataAccessObject2.Interpolate
-        {
-
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            get;
-
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [param: In]
-            set;
-        }
-
-
-        extern double IParameterDataAccessObject2.SampleTime
-        {
-
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            get;
-
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [param: In]
-            set;
-        }
-
-
-        extern ESampleMode IParameterDataAccessObject2.SampleMode
         {
 
             [MethodImpl(MethodImplOptions.InternalCall)]

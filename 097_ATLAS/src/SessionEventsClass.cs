@@ -49,8 +49,7 @@ namespace ATLAS
 
         /// <summary>
         /// The class declares the indexer and Count only as explicit members. A reference to the
-        /// class must be cast to ISessionEvents, ISessionEvents2, ISessionEvents3 or
-        /// ISessionEvents4 to use them.
+        /// class must be cast to ISessionEvents, ISessionEvents2 or ISessionEvents3 to use them.
         /// </summary>
         extern ISessionEvent ISessionEvents.this[[In] int lEvent]
         {
@@ -108,18 +107,5 @@ namespace ATLAS
 
         [MethodImpl(MethodImplOptions.InternalCall)]
         extern void ISessionEvents3.Add([In, MarshalAs(UnmanagedType.BStr)] string strEventName, [In, MarshalAs(UnmanagedType.BStr)] string strDescription, [In, MarshalAs(UnmanagedType.BStr)] string strGroupName, [In] int nPriority, [In] bool bVolatile, [In] double dfTime);
-
-        extern ISessionEvent ISessionEvents4.this[[In] int lEvent]
-        {
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            [return: MarshalAs(UnmanagedType.Interface)]
-            get;
-        }
-
-        extern int ISessionEvents4.Count
-        {
-            [MethodImpl(MethodImplOptions.InternalCall)]
-            get;
-        }
     }
 }
