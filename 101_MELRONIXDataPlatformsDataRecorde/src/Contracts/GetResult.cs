@@ -6,10 +6,8 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.Contracts;
 internal class GetResult<T>
 {
     public readonly T Item;
-    public readonly bool Exist;
     public GetResult(bool exist, T item)
     {
-        this.Exist = exist;
         this.Item = item;
     }
 }
