@@ -330,12 +330,11 @@ namespace SELNEVO.FFC.Configuration.Format.Protobuf {
         }
         Metadata.MergeFrom(other.Metadata);
       }
-      // Entries from other are added one by one through MapField.Add, which throws
-      // ArgumentException when a key is already present. Merging two layouts that share an
-      // application name therefore fails partway through: Metadata is already merged and earlier
-      // entries are already added. Parsing differs, because there a repeated key replaces the
-      // earlier entry.
-      applications_.Add(other.applications_);
+      // Entries from other are stored one by one through the indexer, so an application name
+      // already present is overwritten with the entry from other, as when parsing a repeated key.
+      foreach (var entry in other.applications_) {
+        applications_[entry.Key] = entry.Value;
+      }
       if (other.parameters_ != null) {
         if (parameters_ == null) {
           Parameters = new global::SELNEVO.FFC.Configuration.Format.Protobuf.FFCLayout.Types.Parameters();
