@@ -131,9 +131,9 @@ namespace PRIDETIX.SqlRace.Domain.Collections
         {
             var allConversions = GetEventConversionDictionary();
             EventDefinition ed = GetEventDefinition(@event);
-            // Conversion runs when a definition exists or the group is not "Unknown"; an "Unknown"
-            // event without a definition is left unconverted here.
-            if (ed != null || @event.GroupName != "Unknown")
+            // Conversion runs when a definition exists or the group is "Unknown"; an "Unknown"
+            // event without a definition goes through the null conversion.
+            if (ed != null || @event.GroupName == "Unknown")
                 ApplyConversions(@event, ed, allConversions);
         }
 
@@ -409,6 +409,10 @@ namespace PRIDETIX.SqlRace.Domain.Collections
         {
             EventDefinition evdEventDefinition = this.GetEventDefinition(eventData);
             StringBuilder stringBuilder = new StringBuilder();
+            if (evdEventDefinition == null)
+            {
+                return string.Empty;
+            }
             // Stops at the first null conversion, so values from that position on are not shown.
             for (int i = 0; i < evdEventDefinition.ConversionFunctionNames.Count; i++)
             {
@@ -418,6 +422,10 @@ namespace PRIDETIX.SqlRace.Domain.Collections
                     break;
                 }
                 ConversionBase conversion = this.GetConversion(text);
+                if (conversion == null)
+                {
+                    continue;
+                }
                 stringBuilder.Append(ConversionRuleFormatting.GetConvertedText(conversion, eventData.GetConvertedData(i), "") + conversion.Units + " ");
             }
             return stringBuilder.ToString().Trim();
