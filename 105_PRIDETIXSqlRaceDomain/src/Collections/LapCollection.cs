@@ -303,9 +303,8 @@ public class LapCollection : PersistableCollection<Lap>, ILapCollection, ILapCol
         newLap.SessionId = this.session.Id;
         newLap.SessionKey = this.session.Key;
         newLap.GetSessionEndTime = () => this.session.EndTimeInternal;
-        // SingleOrDefault throws if two existing laps both lie within the debounce period of the
-        // new lap, which can happen when DebouncePeriod is larger than half the gap between stored
-        // laps.
+        // If two existing laps both lie within the debounce period of the new lap, the one whose
+        // start time is closest to the new lap is used.
         var enclosingLap =
             GetMatchingItemWithinDebouncePeriod(newLap);
 
@@ -497,7 +496,8 @@ public class LapCollection : PersistableCollection<Lap>, ILapCollection, ILapCol
         // The comparison is inclusive: a difference equal to DebouncePeriod still counts as a
         // match. With the default of 0, only identical start times match.
         return Items.Where(item => TimeDifferenceBetweenItemTimestamps(newItem, item) <= this.DebouncePeriod)
-            .SingleOrDefault();
+            .OrderBy(item => TimeDifferenceBetweenItemTimestamps(newItem, item))
+            .FirstOrDefault();
     }
 
     private static long TimeDifferenceBetweenItemTimestamps(Lap newLap, Lap existingLap)
@@ -571,6 +571,6 @@ public class LapCollection : PersistableCollection<Lap>, ILapCollection, ILapCol
             this.InsertItem(index++, lap, updateRepository: false, raiseEvents: false);
         }
 
-        ((IItemRepository<Lap>)lapRepository).Add(laps);
+        ((IItemRepository<Lap>)lapRepository).Add(laps.Where(lap => Items.Any(item => ReferenceEquals(item, lap))).ToList());
     }
 }

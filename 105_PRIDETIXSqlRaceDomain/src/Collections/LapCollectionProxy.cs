@@ -276,7 +276,7 @@ internal class LapCollectionProxy : ILapCollection
     /// <param name="elements"></param>
     public void Add(IEnumerable<Lap> elements)
     {
-        // Uses the batch override, which skips events and persists the whole input in one call.
+        // Uses the batch override, which skips events and persists the laps it keeps in one call.
         this.lapCollectionImplementation.Add(elements);
     }
 
