@@ -24,8 +24,8 @@ internal class LapEqualityComparer : IEqualityComparer<Lap>
 
     public int GetHashCode(Lap obj)
     {
-        // The hash is per-instance, so hash-based operations such as Distinct only compare laps
-        // that happen to share a hash; most debounce-equal pairs are never passed to Equals.
-        return obj.GetHashCode();
+        // The hash is constant, so hash-based operations such as Distinct pass every pair of laps
+        // to Equals; no bucketing by start time can respect a non-transitive tolerance.
+        return 0;
     }
 }
