@@ -220,13 +220,12 @@ namespace PRIDETIX.SqlRace.Domain.Collections
 
 		internal virtual void AddNoEvent(IEnumerable<T> items)
 		{
-			// Every item goes in at the same index, so a batch is stored in reverse order after
-			// existing items.
+			// Items go in after existing items, in the order of the batch.
 			var index = Count;
 			foreach (T item in items)
 			{
 				item.SessionId = SessionContext.SessionId;
-				base.InsertItem(index, item);
+				base.InsertItem(index++, item);
 			}
 
 			this.repository.Add(items);
@@ -245,7 +244,11 @@ namespace PRIDETIX.SqlRace.Domain.Collections
 		internal void RemoveNoEvent(T item)
 		{
 			repository.Remove(item);
-			this.Remove(item);
+			var index = IndexOf(item);
+			if (index != -1)
+			{
+				base.RemoveItem(index);
+			}
 		}
 
 		internal virtual void SetNoRepository(int index, T newItem)
