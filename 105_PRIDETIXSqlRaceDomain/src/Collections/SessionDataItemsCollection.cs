@@ -57,7 +57,7 @@ namespace PRIDETIX.SqlRace.Domain.Collections
 			// the repository.
 			itemsDal.Replace(SessionContext.SessionId, existingItemsList, newItemList);
 
-			foreach (T item in Items)
+			foreach (T item in Items.ToList())
 			{
 				RemoveNoRepository(item);
 			}
