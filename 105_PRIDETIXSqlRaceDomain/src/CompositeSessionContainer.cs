@@ -206,12 +206,22 @@ namespace PRIDETIX.SqlRace.Domain
                 // Works on a copy and swaps it in, so readers holding the old list are unaffected.
                 // Removing index 0 makes the next session the primary.
                 List<ICompositeSession> sessions = CompositeSessions.ToList();
+                bool wasPrimary = sessions.Count > 0 && sessions[0] == session;
 
                 sessions.Remove(session);
 
                 lock (compositeSessionsLock)
                 {
                     CompositeSessions = sessions;
+                }
+
+                if (wasPrimary && sessions.Count > 0)
+                {
+                    ResetOffsets(sessions[0]);
+                    for (int i = 0; i < sessions.Count; i++)
+                    {
+                        SetDefaultSessionStartTimeOffset(sessions[i].Key);
+                    }
                 }
             }
         }
@@ -636,14 +646,15 @@ namespace PRIDETIX.SqlRace.Domain
             };
 
             // If no fastest lap exists, this falls back to repeating the first lap of the
-            // session's own primary. The fallback uses lapSessionKey, so it takes effect only if
-            // that key is in Laps.
+            // session's own primary, looked up under that primary's key.
             if (compareMode == SessionCompareMode.FastestLap)
             {
                 ILap comparisonLap = session.GetFastestLap();
                 if (comparisonLap == null)
                 {
                     compareMode = SessionCompareMode.SingleLapRepeat;
+                    session.CompareSessionMode.CompareMode = compareMode;
+                    lapSessionKey = session.PrimarySession.Key;
                     lapId = session.PrimarySession.LapCollection.FirstOrDefault()?.LapId;
                 }
                 else
