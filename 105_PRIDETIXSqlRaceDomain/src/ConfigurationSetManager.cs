@@ -717,10 +717,12 @@ namespace PRIDETIX.SqlRace.Domain
 
             try
             {
-                // The tested flag is set before the call, so a false result is also never retried.
-                // Only an exception marks the access as failed.
+                // The tested flag is set before the call, so the result is never retried.
+                // A false result or an exception marks the access as failed.
                 this.filestreamTested = true;
-                return Domain.DatabaseConnectionManager.TestFilestreamAccess(connectionInformation.ConnectionString, rootPath, readOnly);
+                var accessible = Domain.DatabaseConnectionManager.TestFilestreamAccess(connectionInformation.ConnectionString, rootPath, readOnly);
+                FilestreamAccessFailed = !accessible;
+                return accessible;
             }
             catch (Exception ex)
             {
