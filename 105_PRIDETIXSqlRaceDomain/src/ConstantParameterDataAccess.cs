@@ -107,10 +107,10 @@ namespace PRIDETIX.SqlRace.Domain
         public override ParameterValues GetSamplesBetween(long startTimeStamp, long endTimeStamp, int sampleSizeCap = 10000)
         {
             var index = 0;
-            var samples = GetSamplesInTimerange(startTimeStamp, endTimeStamp).ToList();
+            var samples = GetSamplesInTimerange(startTimeStamp, endTimeStamp).Take(sampleSizeCap).ToList();
             var count = samples.Count;
-            // The buffer is sized by sampleSizeCap, not by count, so count is expected not to
-            // exceed the cap. With the default of 10000 that is at most 10000 samples.
+            // At most sampleSizeCap samples are taken, so count never exceeds the buffer, which is
+            // sized by sampleSizeCap.
             var values = CreateOrValidate(null, sampleSizeCap, parameterValueObjectPool: parameterValueObjectPool);
             values.SampleCount = count;
 
@@ -309,7 +309,7 @@ namespace PRIDETIX.SqlRace.Domain
                 ? StepDirection.Forward
                 : StepDirection.Reverse;
             long startPosition = this.ValidateStartPositionOfPda();
-            ParameterValues samples = this.GetSamples(1, startPosition, direction);
+            ParameterValues samples = this.GetSamplesBetween(Math.Min(startPosition, endTimeStamp), Math.Max(startPosition, endTimeStamp), sampleSizeCap);
 
             if (samples.SampleCount > 0)
             {
@@ -321,7 +321,7 @@ namespace PRIDETIX.SqlRace.Domain
                 }
                 else
                 {
-                    this.PdaCurrentPosition.Set(samples.Timestamp[samples.SampleCount - 1] - 1);
+                    this.PdaCurrentPosition.Set(samples.Timestamp[0] - 1);
                 }
             }
             return samples;
