@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Common;
 using System.Data.SqlClient;
+using System.Data.SQLite;
 using System.Linq;
+using PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess.Dapper;
 
 namespace PRIDETIX.SqlRace.Domain
@@ -31,9 +34,11 @@ namespace PRIDETIX.SqlRace.Domain
         {
             List<string> names = new List<string>();
 
-            using (SqlConnection connection = GetOpenConnection(connectionInformation))
+            using (DbConnection connection = GetOpenConnection(connectionInformation))
             {
-                names = connection.Query<string>("SELECT AttributeName FROM PRIDETIX.Attribute").ToList();
+                names = connection.Query<string>(connectionInformation.DbEngine == DbEngine.SqLite
+                    ? "SELECT AttributeName FROM Attribute"
+                    : "SELECT AttributeName FROM PRIDETIX.Attribute").ToList();
             }
             return names;
         }
@@ -46,7 +51,7 @@ namespace PRIDETIX.SqlRace.Domain
         {
             List<DataItem> items = new List<DataItem>();
 
-            using (SqlConnection connection = GetOpenConnection(connectionInformation))
+            using (DbConnection connection = GetOpenConnection(connectionInformation))
             {
                 if (connectionInformation.DbEngine == DbEngine.SqLite)
                 {
@@ -80,7 +85,7 @@ namespace PRIDETIX.SqlRace.Domain
         {
             List<DataItem> items = new List<DataItem>();
 
-            using (SqlConnection connection = GetOpenConnection(connectionInformation))
+            using (DbConnection connection = GetOpenConnection(connectionInformation))
             {
                 if (connectionInformation.DbEngine == DbEngine.SqLite)
                 {
@@ -115,14 +120,16 @@ namespace PRIDETIX.SqlRace.Domain
         /// caller owns the returned open connection and must dispose it, as each public method does
         /// with using.
         /// </summary>
-        private static SqlConnection GetOpenConnection(ConnectionInformationBase connectionInformation)
+        private static DbConnection GetOpenConnection(ConnectionInformationBase connectionInformation)
         {
             if (connectionInformation is RemoteConnectionInformation)
             {
                 throw new ArgumentException("A remote connection is not supported when retrieving data items");
             }
 
-            var connection = new SqlConnection(connectionInformation.ConnectionString);
+            DbConnection connection = connectionInformation.DbEngine == DbEngine.SqLite
+                ? new SQLiteConnection(SQLiteDataHelper.BuildPooledConnectionString(connectionInformation.ConnectionString))
+                : new SqlConnection(connectionInformation.ConnectionString);
             connection.Open();
             return connection;
         }
