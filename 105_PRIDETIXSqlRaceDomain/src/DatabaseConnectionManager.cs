@@ -235,16 +235,29 @@ namespace PRIDETIX.SqlRace.Domain
 
         public void SaveConnections()
         {
-            // Deleting first means that if the lock times out in SaveConfigurationFile, no
-            // settings file is left on disk.
+            // The lock is taken before deleting, so if it times out the existing settings file
+            // is left on disk.
             Directory.CreateDirectory(settingsFileRoot);
 
-            if(File.Exists(configurationSettingsFile))
+            if (!Monitor.TryEnter(connectionsLock, AccessConnectionFileLockTimeout))
             {
-                File.Delete(configurationSettingsFile);
+                Log.Error("Error saving the SQLRace database connection configuration file. Timed out aquiring lock.");
+                return;
             }
 
-            SaveConfigurationFile(configurationSettingsFile);
+            try
+            {
+                if(File.Exists(configurationSettingsFile))
+                {
+                    File.Delete(configurationSettingsFile);
+                }
+
+                SaveConfigurationFile(configurationSettingsFile);
+            }
+            finally
+            {
+                Monitor.Exit(connectionsLock);
+            }
         }
 
         public void UpdateConnectionsList(IList<DatabaseConnection> loadedConnections)
