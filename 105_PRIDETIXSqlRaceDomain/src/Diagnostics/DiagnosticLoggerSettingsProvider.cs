@@ -34,9 +34,9 @@ namespace PRIDETIX.SqlRace.Domain.Diagnostics
 
         public bool LoggingEnabled(string loggerKey)
         {
-            // A logger key absent from the section is looked up through the indexer, which returns
-            // null.
-            return configuration != null && configuration.Loggers[loggerKey].Enabled;
+            // A logger key absent from the section makes the indexer return null, and that logger
+            // counts as disabled.
+            return configuration != null && configuration.Loggers[loggerKey] != null && configuration.Loggers[loggerKey].Enabled;
         }
     }
 }
