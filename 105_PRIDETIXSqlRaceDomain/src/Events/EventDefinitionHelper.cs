@@ -60,12 +60,12 @@ namespace PRIDETIX.SqlRace.Domain.Events
         }
 
         /// <summary>
-        /// Prefix match is ordinal and case-sensitive, so "Lap" also matches a definition described
-        /// "Lap2:...".
+        /// Prefix match is ordinal and case-sensitive and includes the ':' separator, so "Lap" does
+        /// not match a definition described "Lap2:...".
         /// </summary>
         private static bool EventDefinitionAlreadyAddedBySetEventProcessor(string eventName, EventDefinition eventDef) =>
             eventDef.EventDefinitionId >= 500000
-            && eventDef.Description.StartsWith(eventName, StringComparison.Ordinal);
+            && eventDef.Description.StartsWith(eventName + ":", StringComparison.Ordinal);
 
         /// <summary>
         /// Always creates a new definition, even when one with the same description already exists.
