@@ -168,7 +168,16 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
             int length = stream.ReadLength(1);
             byte[] serialisedString = new byte[length];
             ASCIIEncoding encoding = new ASCIIEncoding();
-            stream.Read(serialisedString, 0, length);
+            int offset = 0;
+            while (offset < length)
+            {
+                int read = stream.Read(serialisedString, offset, length - offset);
+                if (read == 0)
+                {
+                    throw new EndOfStreamException();
+                }
+                offset += read;
+            }
             return encoding.GetString(serialisedString);
         }
 
