@@ -80,7 +80,7 @@ namespace PRIDETIX.SqlRace.Domain.Functions.DotNetCompilation
             {
                 var spinWait = new System.Threading.SpinWait();
 
-                // Keeps retrying until the file no longer exists. There is no limit on attempts.
+                // Keeps retrying until the file no longer exists or the spin wait would start yielding.
                 do
                 {
                     try
@@ -93,7 +93,7 @@ namespace PRIDETIX.SqlRace.Domain.Functions.DotNetCompilation
                         Log.Warn(ex, "Failed to delete no longer used cached assembly file");
                     }
                 }
-                while (fileAdapter.ExistsWithTimeout(filename));
+                while (fileAdapter.ExistsWithTimeout(filename) && !spinWait.NextSpinWillYield);
             }
         }
     }
