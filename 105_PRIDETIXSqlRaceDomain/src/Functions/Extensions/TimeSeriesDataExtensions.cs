@@ -35,7 +35,8 @@ namespace PRIDETIX.SqlRace.Domain.Functions.Extensions
                 if((totalRows <= maximumNumberOfTimestamps &&
                        stepDirection == Infrastructure.Enumerators.StepDirection.Forward &&
                        timeSeriesData.Timestamps.First() >= executionStartTime) ||
-                   (stepDirection == Infrastructure.Enumerators.StepDirection.Reverse &&
+                   (totalRows <= maximumNumberOfTimestamps &&
+                    stepDirection == Infrastructure.Enumerators.StepDirection.Reverse &&
                     timeSeriesData.Timestamps.Last() < executionEndTime))
                 {
                     timeStamps = timeSeriesData.Timestamps;
