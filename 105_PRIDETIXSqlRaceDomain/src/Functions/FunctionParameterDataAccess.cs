@@ -66,7 +66,7 @@ namespace PRIDETIX.SqlRace.Domain.Functions
             for (int i = 0; i < sourceSamples.Count; i++)
             {
                 var sampleArray = sourceSamples[i].Value;
-                // Every source needs at least one sample; times[0] below fails on an empty source.
+                // Every source needs at least one sample; an empty source gives no output.
                 var sampleValues = new double[sampleArray.Count];
                 var timestamps = new long[sampleArray.Count];
                 var statuses = new DataStatusType[sampleArray.Count];
@@ -74,6 +74,10 @@ namespace PRIDETIX.SqlRace.Domain.Functions
                 sampleSources[i] = sampleValues;
                 timeSources[i] = timestamps;
                 sourceLength[i] = sampleArray.Count;
+            }
+            if (sourceLength.Any(l => l == 0))
+            {
+                return 0;
             }
 
             var sw = new Stopwatch();
@@ -146,7 +150,7 @@ namespace PRIDETIX.SqlRace.Domain.Functions
                     // samples produce one output, e.g. sources at 10,20 and 20,30 both step at 20.
                     if (iTime >= 0 && iTime < sourceLength[i] && times[iTime] == nextTime)
                     {
-                        lastTime = nextTime;
+                        lastTime = Math.Max(lastTime, nextTime);
                         iAdances[i]++;
                         nextSampleTimes[i]++;
                         // Set by the last source that advanced; when no source advances the loop
