@@ -75,10 +75,11 @@ internal sealed class MatlabFunction : IFunction
             var outputParameterValues = functionOutput.OutputParametersValues[outputParameterIndex];
 
             // Copies the shorter of the two lengths, so surplus MATLAB values are dropped and
-            // output slots past the result keep their prior values. Only row 0 is read, while
-            // Length counts every element, so for a 1x5 result and 3 slots, three values are
+            // output slots past the result keep their prior values. Only row 0 is read, so its
+            // column count bounds the copy; for a 1x5 result and 3 slots, three values are
             // copied.
-            for (var i = 0; i < Math.Min(matlabResult.Length, outputParameterValues.Length); i++)
+            var matlabColumnCount = matlabResult.Length == 0 ? 0 : matlabResult.GetLength(1);
+            for (var i = 0; i < Math.Min(matlabColumnCount, outputParameterValues.Length); i++)
             {
                 outputParameterValues[i] = matlabResult[0, i];
             }
