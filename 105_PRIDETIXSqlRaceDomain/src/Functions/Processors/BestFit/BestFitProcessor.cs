@@ -30,9 +30,10 @@ namespace PRIDETIX.SqlRace.Domain.Functions.Processors.BestFit
             const double goodnessThreshold = GoodnessAcceptabilityDefault;
 
             var result = new PolyfitResult();
+            var pointCount = sample.Count();
             // Tries orders 0 to 5 and stops at the first with R squared of at least 0.7; if none
-            // reaches it, the order 5 result is returned.
-            for (int order = 0; order <= maxOrder; order++)
+            // reaches it, the result of the highest order the sample supports is returned.
+            for (int order = 0; order <= maxOrder && (order == 0 || order < pointCount); order++)
             {
                 result = ComputeBestFit(sample, order);
 
