@@ -177,7 +177,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Cache
             long firstTimestampInRange = startTimestamp + (long)Math.Ceiling((decimal)(startTime - startTimestamp) / this.interval) * this.interval;
 
             // check that the first timestamp in this SampleDelta that is ≥ startTime is also ≤ endTime
-            if (firstTimestampInRange > endTime || firstTimestampInRange < startTime)
+            if (firstTimestampInRange > endTime || firstTimestampInRange < startTime || firstTimestampInRange > this.endTimestamp)
                 return null;
 
             return firstTimestampInRange;
@@ -193,9 +193,10 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Cache
         {
             // Clamps the run to the requested range, then counts the grid steps inclusively. For
             // example, a run of [1000, 1040] with interval 10 and a range of [1015, 2000] give
-            // start 1015, end 1040, and 25 / 10 + 1 = 3. The start is not snapped to the grid
+            // start 1020, end 1040, and 20 / 10 + 1 = 3. The start is snapped up to the grid
             // first.
             var start = Math.Max(this.startTimestamp, minTimestamp);
+            start = this.startTimestamp + (start - this.startTimestamp + this.interval - 1) / this.interval * this.interval;
             var end = Math.Min(this.endTimestamp, maxTimestamp);
 
             if (end >= start)
