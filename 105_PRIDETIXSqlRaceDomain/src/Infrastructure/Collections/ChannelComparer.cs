@@ -26,7 +26,19 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Collections
             }
             // Covers any other source that is not periodic on both sides; it sorts after
             // everything except row data.
-            return y.DataSource != ChannelDataSourceType.RowData ? 1 : -1;
+            if (y.DataSource == ChannelDataSourceType.RowData)
+            {
+                return -1;
+            }
+            if (y.DataSource == ChannelDataSourceType.Synchro)
+            {
+                return 1;
+            }
+            if (x.DataSource == ChannelDataSourceType.Periodic)
+            {
+                return -1;
+            }
+            return y.DataSource == ChannelDataSourceType.Periodic ? 1 : 0;
             
         }
     }
