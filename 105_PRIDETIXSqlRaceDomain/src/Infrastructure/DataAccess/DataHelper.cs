@@ -342,9 +342,9 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
                      string date = splittedDates[i].Trim();
                     if(!string.IsNullOrEmpty(date))
                     {
-                            // The comma comes from the array position. For example "2020-01-05,
+                            // The comma goes before every date except the first one written. For example "2020-01-05,
                             // 2020-02-10" gives '2020-01-05','2020-02-10'.
-                            format = (i == 0) ? "'{0}'" : ",'{0}'";
+                            format = (outputList.Length == 0) ? "'{0}'" : ",'{0}'";
                             // Parsing follows the current culture, and text that is not a date
                             // throws a FormatException.
                             DateTime curDate = Convert.ToDateTime(date);
