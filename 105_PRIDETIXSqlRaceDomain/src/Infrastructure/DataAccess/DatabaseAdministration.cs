@@ -33,10 +33,10 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
         /// </returns>
         public static string BackupDatabase(string masterConnectionString, string databaseName, string backupLocation, DateTime backupDate)
         {
-            // The name and file carry the time to the minute, so two backups in the same minute
-            // share a file. NOINIT appends rather than overwrites.
+            // The name and file carry the time to the minute, and the file also carries a unique
+            // suffix, so each backup has its own file. NOINIT appends rather than overwrites.
             var backupName = $"{databaseName}_{backupDate.ToString("yyyyMMddHHmm")}_FULL";
-            var backupFilename = $"{backupLocation}\\SQLRACE_{backupDate.ToString("yyyyMMddHHmm")}_FULL.BAK";
+            var backupFilename = $"{backupLocation}\\SQLRACE_{backupDate.ToString("yyyyMMddHHmm")}_{Guid.NewGuid():N}_FULL.BAK";
 
             using (var dataHelper = new DataHelper(masterConnectionString))
             {
