@@ -383,6 +383,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
 
             this.command.CommandText = commandText;
             this.command.CommandType = commandType;
+            ExecuteAddArrayParameter();
 
             this.OpenConnection();
 
@@ -423,6 +424,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
 
             this.command.CommandType = commandType;
             this.command.CommandText = commandText;
+            ExecuteAddArrayParameter();
 
             this.OpenConnection();
 
@@ -442,6 +444,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
             }
 
             this.command.CommandText = commandText;
+            ExecuteAddArrayParameter();
 
             this.OpenConnection();
 
@@ -714,7 +717,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
             if (this.addArrayParameters != null)
             {
                 this.addArrayParameters();
-                // Cleared so that the next reader call does not add the same parameters a second
+                // Cleared so that the next call does not add the same parameters a second
                 // time.
                 this.addArrayParameters = null;
 
@@ -729,6 +732,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
             }
 
             this.command.CommandText = commandText;
+            ExecuteAddArrayParameter();
 
             this.OpenConnection();
 
