@@ -572,7 +572,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
 
             this.OpenConnection();
 
-            return SqlMapper.Query<T>(this.connection, commandText, param: param, buffered: buffered);
+            return SqlMapper.Query<T>(this.connection, commandText, param: param, transaction: this.command.Transaction, buffered: buffered);
         }
 
         public void Reset()
