@@ -96,12 +96,17 @@ internal class RowDataProvider : IRowDataProvider
     }
 
     /// <summary>
-    /// Unlike the other readers this does not check for a missing store. Rows already held by the
+    /// Returns an empty array when no store exists for the channel. Rows already held by the
     /// requestor are dropped by timestamp.
     /// </summary>
     public KeyValuePair<long, byte[]>[] GetDifferenceRowData(uint channelId, IEnumerable<long> timestampsOnRequestor, TimeRange timeRange)
     {
         var rowDataStore = this.rowDataCache.GetRowDataStoreToRead(channelId);
+
+        if (rowDataStore == null)
+        {
+            return new KeyValuePair<long, byte[]>[0];
+        }
 
         return rowDataStore.GetRows(timeRange.StartTime, timeRange.EndTime).Where(pair => !timestampsOnRequestor.Contains(pair.Key)).ToArray();
     }
@@ -227,15 +232,12 @@ internal class RowDataProvider : IRowDataProvider
     public Action<long, byte[]> GetRowDataSink(IReadOnlyList<uint> channelIds)
     {
         //Assume channelIds.Count > 0
-        var id = channelIds[0];
-
-        var rowDataStore = this.rowDataCache.GetRowDataStoreToWrite(id);
-        if (rowDataStore == null)
+        // The store is created on first use from the registered channels; the returned
+        // delegate writes straight into the store without size checks or range updates.
+        // When no store can be made, the error event is raised and the rows are dropped.
+        if (!TryGetOrCreateRowDataStoreToWrite(channelIds, out var rowDataStore))
         {
-            // The store is created on first use from the registered channels; the returned
-            // delegate writes straight into the store without size checks or range updates.
-            this.AddRowDefinition(channelIds);
-            rowDataStore = this.rowDataCache.GetRowDataStoreToWrite(id);
+            return (timestamp, data) => { };
         }
 
         return rowDataStore.Add;
