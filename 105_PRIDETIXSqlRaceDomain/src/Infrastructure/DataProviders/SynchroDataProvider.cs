@@ -110,7 +110,13 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders
                 }
             }
 
-            channels[channel.Id] = synchroChannel;
+            lock (locker)
+            {
+                if (!channels.ContainsKey(channel.Id))
+                {
+                    channels[channel.Id] = synchroChannel;
+                }
+            }
         }
         
         private long GetCoverageCursor()
@@ -156,7 +162,10 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders
 
         public bool ContainsChannel(uint channelId)
         {
-            return channels.ContainsKey(channelId);
+            lock (locker)
+            {
+                return channels.ContainsKey(channelId);
+            }
         }
 
         /// <summary>
