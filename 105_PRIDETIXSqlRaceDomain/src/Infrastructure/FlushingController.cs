@@ -59,12 +59,13 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure
 
         /// <summary>
         /// A read-only session discards its cached events without writing them. Otherwise data is
-        /// flushed before updates, and then the cache is cleared. The timer is not stopped here.
+        /// flushed before updates, and then the cache is cleared. The timer is disposed first.
         /// </summary>
         public void Close()
         {
             if (eventCache != null)
             {
+                timer.Dispose();
                 if (!sessionContext.IsReadonly)
                 {
                     eventCache.FlushData();
