@@ -248,8 +248,8 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces
         }
 
         /// <summary>
-        /// Removes the whole session entry and moves all its slots to the free list. Clearing and
-        /// byte counting run outside the lock, so the counters can race with GetSlot.
+        /// Removes the whole session entry and moves all its slots to the free list. Clearing runs
+        /// outside the lock; the counters are updated under it.
         /// </summary>
         public int ReleaseSlots(SessionKey sessionKey, IEnumerable<ISlotReference> slotReferences)
         {
@@ -272,16 +272,19 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces
                     foreach (var slot in slotsList)
                     {
                         slot.Clear();
-                        cacheAmountReleased += slot.SlotSize;
                         result++; 
                     }
                     lock (locker)
                     {
+                        cacheAmountReleased += slotsList.Sum(slot => (long)slot.SlotSize);
                         AddSlotsToCollection(slotsFree, slots.Key, slotsList);                    
                     }
                 }
-                totalSlotsReleased += result;
-                UpdateCounters();
+                lock (locker)
+                {
+                    totalSlotsReleased += result;
+                    UpdateCounters();
+                }
                 return result;
             }
             return 0;
