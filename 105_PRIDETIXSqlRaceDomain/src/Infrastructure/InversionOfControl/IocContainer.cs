@@ -168,9 +168,10 @@ internal class IocContainer : IIocContainer
         {
             Type contractType = typeof(T);
 
-            // The match is on the exact runtime type of each instance, not the contract key, so
-            // instances of types derived from T are left out. The list is copied before yielding.
-            var matches = registeredInstances.Where(x => x.Value.GetType() == contractType).ToList();
+            // The match is on the contract key or the exact runtime type of each instance, so
+            // instances of types derived from T registered under other contracts are left out.
+            // The list is copied before yielding.
+            var matches = registeredInstances.Where(x => x.Key.Value == contractType || x.Value.GetType() == contractType).ToList();
 
             foreach (var match in matches)
             {
