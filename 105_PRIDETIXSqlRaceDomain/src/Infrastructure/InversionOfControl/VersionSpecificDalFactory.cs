@@ -37,10 +37,9 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl
         {
             Type contract = typeof(T);
 
-            // Dictionary key order is not sorted by version, so "last" means last in enumeration
-            // order. That is the newest only if registrations were made in ascending version
-            // order.
-            var key = registeredFactories.Keys.ToList()
+            // Keys are ordered by version first, so "last" is the highest matching version
+            // regardless of registration order.
+            var key = registeredFactories.Keys.OrderBy(x => x.Version).ToList()
                 .LastOrDefault(x => x.Type == contract && x.Version <= version && x.DbEngine == connectionContext.DbEngine);
 
             // When nothing matches, key is null and TryGetValue throws ArgumentNullException
