@@ -27,11 +27,13 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.InversionOfControl
         public T GetInstance<T>(Version version)
         {
             Type contract = typeof(T);
-            // As with the DAL factory, the chosen key is the last match in dictionary order, not
-            // necessarily the highest version. With no match the default pair has a null version
+            // The chosen key is the matching registration with the highest version not above the
+            // requested one. With no match the default pair has a null version
             // and the lookup fails.
             var key = registeredFactories.Keys
-                .LastOrDefault(x => x.Value == contract && x.Key <= version);
+                .Where(x => x.Value == contract && x.Key <= version)
+                .OrderBy(x => x.Key)
+                .LastOrDefault();
 
             if (registeredFactories.TryGetValue(key, out var match))
             {
