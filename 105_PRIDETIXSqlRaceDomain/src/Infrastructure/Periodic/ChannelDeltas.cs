@@ -195,6 +195,8 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Periodic
         /// <returns>True if the delta at the given timestamp can be merged.</returns>
         public bool CanMerge(long timestamp)
         {
+            lock (locker)
+            {
             if (deltas.First == null)
                 return true;
 
@@ -248,6 +250,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Periodic
                 }
             }
             return true;
+            }
         }
 
         #endregion
