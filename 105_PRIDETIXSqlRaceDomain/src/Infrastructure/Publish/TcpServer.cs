@@ -17,6 +17,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Publish
         private readonly BlockingCollection<CacheSample> sampleCollections = new BlockingCollection<CacheSample>();
         private readonly bool isRunning;
         private volatile bool isClientConnected;
+        private int connectedClients;
         private readonly TcpListener server;
 
         public TcpServer(int port)
@@ -41,7 +42,11 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Publish
         {
             TcpClient client = (TcpClient)obj;
             NetworkStream stream = client.GetStream();
-            isClientConnected = true;
+            lock (sampleCollections)
+            {
+                connectedClients++;
+                isClientConnected = true;
+            }
             Console.WriteLine("Client connected");
 
             while (isClientConnected)
@@ -75,8 +80,12 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Publish
                     }
                     catch (Exception e)
                     {
-                        // On a write error the thread ends, but isClientConnected stays true, so
-                        // new samples keep being queued.
+                        // On a write error the thread ends, and once no client remains connected
+                        // new samples are no longer queued.
+                        lock (sampleCollections)
+                        {
+                            isClientConnected = --connectedClients > 0;
+                        }
                         return;
                     }
                 }
