@@ -18,6 +18,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Queues
         private readonly EventWaitHandle itemArrived = new AutoResetEvent(false);
         private readonly Queue<BackgroundAction> items = new Queue<BackgroundAction>();
         private readonly object locker = new object();
+        private BackgroundAction currentItem;
 
         /// <summary>
         /// Constructor - takes a name parameter
@@ -84,6 +85,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Queues
                     if (items.Count > 0)
                     {
                         item = items.Dequeue();
+                        currentItem = item;
                         // A null item is the stop signal queued by Dispose. It ends the loop, so
                         // any items queued behind it are never run.
                         if (item == null) break;
@@ -98,12 +100,18 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Queues
                     }
                     catch (Exception ex)
                     {
-                        // Subscribers get the failure before the rethrow ends this loop, and later
-                        // items remain queued.
+                        // Subscribers get the failure, and the loop goes on with the later items.
                         var handler = WorkCompleted;
                         if (handler != null) handler(this, new AsyncEventArgs(ex, item.SessionKey));
 
-                        throw new ApplicationException(String.Format("Error processing background action {0}", item), ex);
+                        Log.Write(LoggerEventType.Critical, new ApplicationException(String.Format("Error processing background action {0}", item), ex).ToString());
+                    }
+                    finally
+                    {
+                        lock (locker)
+                        {
+                            currentItem = null;
+                        }
                     }
                 }
                 else
@@ -163,7 +171,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Queues
         public void Flush(Guid sessionKey)
         {
             // Polls once a second until the worker is idle or no queued item has this session key.
-            // An item already dequeued and running is not counted.
+            // An item already dequeued and running is counted too.
             while (workProcessor.IsBusy && HasItemsForSession(sessionKey))
             {
                 Thread.Sleep(1000);
@@ -178,6 +186,8 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Queues
             // The worker dequeues concurrently, and enumerating a Queue while it changes throws.
             lock (locker)
             {
+                if (currentItem != null && currentItem.SessionKey == sessionKey)
+                    return true;
                 foreach (var item in items)
                 {
                     if (item.SessionKey == sessionKey)
