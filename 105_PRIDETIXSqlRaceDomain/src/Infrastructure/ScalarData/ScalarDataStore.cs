@@ -7,6 +7,7 @@ using PRIDETIX.SqlRace.Enumerators;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.ScalarData
 {
@@ -140,13 +141,14 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.ScalarData
 			{
 				if (scalarDataFilestreams == null)
 				{
-					scalarDataFilestreams = channelDataStreamRepository.GetDataStreamInfosForChannel(channelIdKey, ChannelDataSourceType.ScalarData);
+					var filestreams = channelDataStreamRepository.GetDataStreamInfosForChannel(channelIdKey, ChannelDataSourceType.ScalarData);
 					// With no stored streams the existing empty list is kept, so later writes
 					// start a fresh segment.
-					if (scalarDataFilestreams.Count > 0)
+					if (filestreams.Count > 0)
 					{
-						scalarDataSegments = BuildChannelSegments(scalarDataFilestreams);
+						scalarDataSegments = BuildChannelSegments(filestreams);
 					}
+					Volatile.Write(ref scalarDataFilestreams, filestreams);
 				}
 			}
 		}
