@@ -19,8 +19,8 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.SlowRow
     internal class RowDataCache : IRowDataCache, IDisposable
     {
         /// <summary>
-        /// Guards only the two store dictionaries while a new store is registered; the reads and
-        /// SetRowData go through them without taking it.
+        /// Guards the two store dictionaries while a new store is registered, while row data is
+        /// set and while a store is looked up or the stores are listed.
         /// </summary>
         private readonly object locker = new object();
         private readonly IRowDefinitionRepository definitionRepository;
@@ -61,12 +61,15 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.SlowRow
         {
             List<RowStoreInformation> information = new List<RowStoreInformation>();
             
-            foreach (KeyValuePair<uint, IRowDataStore> rowDataDictionaryForWriting in rowDataDictionaryForWrite)
-            { 
-                TimeRange? rowstoreTimeRage = rowDataDictionaryForWriting.Value.GetTimeRange();
-                if (rowstoreTimeRage.HasValue && rowstoreTimeRage.Value.Overlaps(timeRange))
-                {
-                    information.Add(new RowStoreInformation(rowDataDictionaryForWriting.Value.Definition.RowDataCells));
+            lock (locker)
+            {
+                foreach (KeyValuePair<uint, IRowDataStore> rowDataDictionaryForWriting in rowDataDictionaryForWrite)
+                { 
+                    TimeRange? rowstoreTimeRage = rowDataDictionaryForWriting.Value.GetTimeRange();
+                    if (rowstoreTimeRage.HasValue && rowstoreTimeRage.Value.Overlaps(timeRange))
+                    {
+                        information.Add(new RowStoreInformation(rowDataDictionaryForWriting.Value.Definition.RowDataCells));
+                    }
                 }
             }
 
@@ -75,7 +78,10 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.SlowRow
 
         public IEnumerable<RowStoreInformation> GetRowStoreInformation()
         {
-            return rowDataDictionaryForWrite.Select(rowDataDictionaryForWriting => new RowStoreInformation(rowDataDictionaryForWriting.Value.Definition.RowDataCells));
+            lock (locker)
+            {
+                return rowDataDictionaryForWrite.Select(rowDataDictionaryForWriting => new RowStoreInformation(rowDataDictionaryForWriting.Value.Definition.RowDataCells)).ToList();
+            }
         }
         
         /// <summary>
@@ -84,7 +90,11 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.SlowRow
         /// </summary>
         public IRowDataStore GetRowDataStoreToWrite(uint channelId)
         {
-            rowDataDictionaryForWrite.TryGetValue(channelId, out IRowDataStore rowDataStore);
+            IRowDataStore rowDataStore;
+            lock (locker)
+            {
+                rowDataDictionaryForWrite.TryGetValue(channelId, out rowDataStore);
+            }
             return rowDataStore;
         }
 
@@ -93,7 +103,11 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.SlowRow
         /// </summary>
         public IRowDataStore GetRowDataStoreToRead(uint channelId)
         {
-            rowDataDictionaryForRead.TryGetValue(channelId, out IRowDataStore rowDataStore);
+            IRowDataStore rowDataStore;
+            lock (locker)
+            {
+                rowDataDictionaryForRead.TryGetValue(channelId, out rowDataStore);
+            }
             return rowDataStore;
         }
 
@@ -182,15 +196,18 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.SlowRow
         /// <param name="rowDatas"></param>
         public void SetRowData(IEnumerable<IRowDataStore> rowDatas)
         {
-            foreach (var rowData in rowDatas)
+            lock (locker)
             {
-                // Dictionary.Add throws if a store with the same first channel id is already
-                // registered, unlike the indexer used in the read loop below.
-                rowDataDictionaryForWrite.Add(rowData.Definition.RowDataCells[0].ChannelId, rowData);
-
-                foreach (var cell in rowData.Definition.RowDataCells)
+                foreach (var rowData in rowDatas)
                 {
-                    rowDataDictionaryForRead[cell.ChannelId] = rowData;
+                    // A store already registered under the same first channel id is replaced,
+                    // as in the read loop below.
+                    rowDataDictionaryForWrite[rowData.Definition.RowDataCells[0].ChannelId] = rowData;
+
+                    foreach (var cell in rowData.Definition.RowDataCells)
+                    {
+                        rowDataDictionaryForRead[cell.ChannelId] = rowData;
+                    }
                 }
             }
         }
