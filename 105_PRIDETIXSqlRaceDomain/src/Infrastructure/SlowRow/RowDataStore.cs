@@ -108,11 +108,14 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.SlowRow
                     "data");
             }
             // Picking the segment can create and register a new empty segment as a side effect.
-            var rowDataPart = GetRowDataPartToWriteTo(timestamp);
-            rowDataPart.Add(timestamp, data);
-            // A single timestamp widens the stored range only if it falls outside it. For example,
-            // with a range of 100..200, adding 250 gives 100..250.
-            UpdateTimeRange(timestamp, timestamp);
+            lock (locker)
+            {
+                var rowDataPart = GetRowDataPartToWriteTo(timestamp);
+                rowDataPart.Add(timestamp, data);
+                // A single timestamp widens the stored range only if it falls outside it. For example,
+                // with a range of 100..200, adding 250 gives 100..250.
+                UpdateTimeRange(timestamp, timestamp);
+            }
         }
 
         /// <summary>
