@@ -82,9 +82,12 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Synchro
 
         public void Clear()
         {
-            // Unlike the other members this runs without taking the lock.
-            dataArray.Clear();
-            dataAdded = 0;
+            // Like the other members this runs under the lock.
+            lock (this.locker)
+            {
+                dataArray.Clear();
+                dataAdded = 0;
+            }
         }
 
         public IEnumerable<SynchroDataBurst> GetData(TimeRange timeRange)
