@@ -141,26 +141,32 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Synchro
         }
 
         /// <summary>
-        /// Unlike GetData, these lookups do not take Locker.
+        /// Like GetData, these lookups take Locker.
         /// </summary>
         public long GetNextLowerTimestamp(long timestamp)
         {
-            if (NeedsToBePopulated())
+            lock (Locker)
             {
-                MemoryManager.PopulatePartFromStorage(this);
-            }
+                if (NeedsToBePopulated())
+                {
+                    MemoryManager.PopulatePartFromStorage(this);
+                }
 
-            return BurstIndex.GetNextLowerTimestamp(timestamp);
+                return BurstIndex.GetNextLowerTimestamp(timestamp);
+            }
         }
 
         public long GetNextHigherTimestamp(long timestamp)
         {
-            if (NeedsToBePopulated())
+            lock (Locker)
             {
-                MemoryManager.PopulatePartFromStorage(this);
-            }
+                if (NeedsToBePopulated())
+                {
+                    MemoryManager.PopulatePartFromStorage(this);
+                }
 
-            return BurstIndex.GetNextHigherTimestamp(timestamp);      
+                return BurstIndex.GetNextHigherTimestamp(timestamp);      
+            }
         }
 
         public override ICanSerialize Deltas { get { return BurstIndex; } }
