@@ -117,9 +117,9 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure
                         currentTime = processedRange.EndTime + 1;
                     }
                 }
-                // The strict comparison means that a single uncovered final tick equal to
-                // currentTime is not reported.
-                if (endTimeStamp > currentTime)
+                // The inclusive comparison means that a single uncovered final tick equal to
+                // currentTime is reported.
+                if (endTimeStamp >= currentTime)
                 {
                     notProcessedRanges.Add(new TimeRange(currentTime, endTimeStamp));
                 }
