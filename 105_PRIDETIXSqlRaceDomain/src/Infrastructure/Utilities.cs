@@ -333,7 +333,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure
                             ResetPendingData(ref pendingData, ref pendingTimestamps, ref pendingIndex);
 
                             foundIndex = true;
-                            currentIndex = index - 1;
+                            currentIndex = currentIndex + tIndex - 1;
                         }
                         else if (pendingIndex > 0)
                         {
