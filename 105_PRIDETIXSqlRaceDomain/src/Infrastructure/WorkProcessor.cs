@@ -81,10 +81,9 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure
             {
                 if (this.worker != null)
                 {
-                    // Unhooking before disposal leaves the old worker with no reference back to
-                    // this processor.
+                    // The completion handler is left to unhook itself once it has run, so a
+                    // completion still to come after Join is raised.
                     this.worker.DoWork -= this.OnWorkerDoWork;
-                    this.worker.RunWorkerCompleted -= this.OnWorkerCompleted;
 
                     this.worker.Dispose();
                     this.worker = null;
@@ -103,6 +102,8 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure
 
         private void OnWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            ((BackgroundWorker)sender).RunWorkerCompleted -= this.OnWorkerCompleted;
+
             // Copied to a local so a subscriber leaving between the check and the call cannot
             // cause a null call.
             EventHandler<AsyncEventArgs> handler = this.WorkCompleted;
