@@ -51,8 +51,7 @@ namespace PRIDETIX.SqlRace.Domain.Query
             // building for the query. In particular, ensure that the default combination type is AND for the query.
             var filter = this.BoxFilter();
 
-            // Only this overload disposes its repository; the paged and count paths below keep
-            // theirs alive.
+            // Each query disposes its repository once the repository call returns.
             using var repository = ServiceLocator.GetInstance<ISessionManagerRepository>(this.connectionInformation);
 
             return repository.Find(filter, this.sortCriteria, this.SearchOptions, null, null);
@@ -63,14 +62,14 @@ namespace PRIDETIX.SqlRace.Domain.Query
         {
             var filter = this.BoxFilter();
 
-            var sessionManagerRepository = ServiceLocator.GetInstance<ISessionManagerRepository>(this.connectionInformation);
+            using var sessionManagerRepository = ServiceLocator.GetInstance<ISessionManagerRepository>(this.connectionInformation);
 
             return sessionManagerRepository.Find(filter, this.sortCriteria, this.SearchOptions, startIndex, itemCount);
         }
 
         internal int GetVirtualizationQueryResultsCount()
         {
-            var sessionManagerRepository = ServiceLocator.GetInstance<ISessionManagerRepository>(this.connectionInformation);
+            using var sessionManagerRepository = ServiceLocator.GetInstance<ISessionManagerRepository>(this.connectionInformation);
             var filter = this.BoxFilter();
             return sessionManagerRepository.GetQueryResultsCount(filter);
         }
@@ -83,7 +82,7 @@ namespace PRIDETIX.SqlRace.Domain.Query
         {
             var filter = this.BoxFilter();
 
-            var sessionManagerRepository = ServiceLocator.GetInstance<ISessionManagerRepository>(this.connectionInformation);
+            using var sessionManagerRepository = ServiceLocator.GetInstance<ISessionManagerRepository>(this.connectionInformation);
 
             return sessionManagerRepository.Find(filter, this.sortCriteria, this.SearchOptions, pageNumber, pageSize);
         }
@@ -114,13 +113,13 @@ namespace PRIDETIX.SqlRace.Domain.Query
 
         public bool SessionExists(SessionKey sessionKey)
         {
-            var sessionManagerRepository = ServiceLocator.GetInstance<ISessionManagerRepository>(this.connectionInformation);
+            using var sessionManagerRepository = ServiceLocator.GetInstance<ISessionManagerRepository>(this.connectionInformation);
             return sessionManagerRepository.SessionExists(sessionKey);
         }
 
         public void RemoveSession(SessionKey sessionKey)
         {
-            var sessionManagerRepository = ServiceLocator.GetInstance<ISessionManagerRepository>(this.connectionInformation);
+            using var sessionManagerRepository = ServiceLocator.GetInstance<ISessionManagerRepository>(this.connectionInformation);
             sessionManagerRepository.Remove(sessionKey);
         }
 
