@@ -288,17 +288,17 @@ namespace PRIDETIX.SqlRace.Domain.Query
             switch (Rule)
             {
                 case MatchingRule.EqualTo:                    
-                    return value.Equals(Convert.ToDouble(SpecifiedValue));
+                    return value.Equals(Convert.ToDouble(SpecifiedValue, CultureInfo.InvariantCulture));
                 case MatchingRule.NotEqualTo:
-                    return !value.Equals(Convert.ToDouble(SpecifiedValue));
+                    return !value.Equals(Convert.ToDouble(SpecifiedValue, CultureInfo.InvariantCulture));
                 case MatchingRule.LessThan:
-                    return value < Convert.ToDouble(SpecifiedValue);
+                    return value < Convert.ToDouble(SpecifiedValue, CultureInfo.InvariantCulture);
                 case MatchingRule.GreaterThan:
-                    return value > Convert.ToDouble(SpecifiedValue);
+                    return value > Convert.ToDouble(SpecifiedValue, CultureInfo.InvariantCulture);
                 case MatchingRule.LessThanOrEquals:
-                    return value <= Convert.ToDouble(SpecifiedValue);
+                    return value <= Convert.ToDouble(SpecifiedValue, CultureInfo.InvariantCulture);
                 case MatchingRule.GreaterThanOrEquals:
-                    return value >= Convert.ToDouble(SpecifiedValue);
+                    return value >= Convert.ToDouble(SpecifiedValue, CultureInfo.InvariantCulture);
                 default:
                     return false;
             }
