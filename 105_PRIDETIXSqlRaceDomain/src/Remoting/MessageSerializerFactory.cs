@@ -202,6 +202,8 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
             SortedList<ushort, object> factories;
             // Registration and lookup both use this method. A GetInstance call for a type that was
             // never registered therefore leaves an empty list behind.
+            lock (messageTypeFactories)
+            {
             if (messageTypeFactories.TryGetValue(messageEntityType, out factories))
                 return factories;
 
@@ -213,6 +215,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
             // The new list is returned after it is stored, so a later registration for the same
             // type adds to this same list.
             return factories;
+            }
         }
 
         /// <summary>
@@ -228,6 +231,8 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
             SortedList<ushort, object> instances;
             // The instance lists are built the same way as the factory lists. An unknown type gets
             // an empty list, and that empty list is kept.
+            lock (messageTypeInstances)
+            {
             if (messageTypeInstances.TryGetValue(messageEntityType, out instances))
                 return instances;
 
@@ -239,6 +244,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
             // A caller that adds to the returned list changes the registry, because no copy is
             // made.
             return instances;
+            }
         }
 
         /// <summary>
