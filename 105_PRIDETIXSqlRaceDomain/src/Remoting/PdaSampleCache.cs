@@ -81,12 +81,18 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
             // The timer is stopped while updating so that a slow fetch cannot overlap the next
             // tick.
             this.timer.Stop();
-            TimeRange? timerange = this.pda.GetTimeRange();
-            if (timerange != null)
+            try
             {
-                this.UpdateCache(timerange.Value);
+                TimeRange? timerange = this.pda.GetTimeRange();
+                if (timerange != null)
+                {
+                    this.UpdateCache(timerange.Value);
+                }
             }
-            this.timer.Start();
+            finally
+            {
+                this.timer.Start();
+            }
         }
 
         /// <summary>
