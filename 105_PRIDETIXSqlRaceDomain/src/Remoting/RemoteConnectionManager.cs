@@ -320,7 +320,10 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
         /// </summary>
         public bool CloseClientChannel(string contextKey, bool normalClose)
         {
-            if (clientChannels.TryGetValue(contextKey, out var channel))
+            bool found;
+            IClientControlChannel channel;
+            lock (locker) found = clientChannels.TryGetValue(contextKey, out channel);
+            if (found)
             {
                 if (normalClose)
                 {
@@ -340,21 +343,24 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
         /// </summary>
         public void CloseServerChannel(int portNumber)
         {
-            if (messageChannelControllers.TryGetValue(portNumber, out var controller))
+            lock (locker)
             {
-                if (controller.ServerChannel != null)
+                if (messageChannelControllers.TryGetValue(portNumber, out var controller))
                 {
-                    controller.ServerChannel.MessageSent -= ServerMessageSent;
-                    controller.ServerChannel.MessageReceived -= ServerMessageReceived;
-                    controller.SafeDispose();
-                    Log.Debug("RemoteConnectionManager:CloseServerChannel: channel stopped on port: " + portNumber);
-                }
+                    if (controller.ServerChannel != null)
+                    {
+                        controller.ServerChannel.MessageSent -= ServerMessageSent;
+                        controller.ServerChannel.MessageReceived -= ServerMessageReceived;
+                        controller.SafeDispose();
+                        Log.Debug("RemoteConnectionManager:CloseServerChannel: channel stopped on port: " + portNumber);
+                    }
 
-                messageChannelControllers.Remove(portNumber);
-            }
-            else
-            {
-                Log.Debug("RemoteConnectionManager:CloseServerChannel: no controller for port: {0}", portNumber);
+                    messageChannelControllers.Remove(portNumber);
+                }
+                else
+                {
+                    Log.Debug("RemoteConnectionManager:CloseServerChannel: no controller for port: {0}", portNumber);
+                }
             }
         }
 
