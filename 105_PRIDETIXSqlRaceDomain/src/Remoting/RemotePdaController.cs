@@ -30,6 +30,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
 
         private readonly object locker = new object();
         private readonly IDictionary<string, ParameterDataAccessBase> activePdas;
+        private readonly ConcurrentDictionary<IClientChannel, bool> subscribedChannels = new ConcurrentDictionary<IClientChannel, bool>();
 
         private readonly IRemoteConnectionManager remoteConnectionManager;
         private readonly IFunctionPdaProvider functionPdaProvider;
@@ -105,6 +106,13 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
                 int maxIndex = activePdas.Count;
 
                 CleanupActivePdas();
+
+                foreach (var channel in subscribedChannels.Keys)
+                {
+                    channel.ErrorOccurred -= OnClientChannelErrorOccurred;
+                }
+
+                subscribedChannels.Clear();
 
                 bool isFirstCall = true;
 
@@ -220,9 +228,13 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
 
             string clientChannelKey = ConstructPdaClientChannelKey(currentPdaIndex);
             var clientChannel = remoteConnectionManager.GetClientChannel(activeSession.SessionContext.ConnectionContext, clientChannelKey, MessageBufferSize, SocketBufferSize);
-            // Adds the handler each time a channel is handed out, so a reused channel collects
-            // several subscriptions until a socket error removes one.
-            clientChannel.ErrorOccurred += OnClientChannelErrorOccurred;
+            // Adds the handler only the first time a channel is handed out, so a reused channel
+            // holds a single subscription until a socket error or dispose removes it.
+            if (subscribedChannels.TryAdd(clientChannel, true))
+            {
+                clientChannel.ErrorOccurred += OnClientChannelErrorOccurred;
+            }
+
             return clientChannel;
         }
 
@@ -243,6 +255,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
                 {
                     remoteConnectionManager.CloseClientChannelOnSocketError(clientChannel);
                     clientChannel.ErrorOccurred -= OnClientChannelErrorOccurred;
+                    subscribedChannels.TryRemove(clientChannel, out _);
                 }
             }
         }
