@@ -2,6 +2,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Xml.Linq;
 
     using PRIDETIX.SqlRace.Domain.Extensions;
@@ -53,11 +54,11 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
                     xmlElement.AttributeStringValue("id"),
                     xmlElement.AttributeStringValue("name"),
                     xmlElement.AttributeStringValue("desc"),
-                    Convert.ToDouble(xmlElement.AttributeStringValue("max")),
-                    Convert.ToDouble(xmlElement.AttributeStringValue("min")),
-                    Convert.ToDouble(xmlElement.AttributeStringValue("wMax")),
-                    Convert.ToDouble(xmlElement.AttributeStringValue("wMin")),
-                    Convert.ToDouble(xmlElement.AttributeStringValue("offSet")),
+                    Convert.ToDouble(xmlElement.AttributeStringValue("max"), CultureInfo.InvariantCulture),
+                    Convert.ToDouble(xmlElement.AttributeStringValue("min"), CultureInfo.InvariantCulture),
+                    Convert.ToDouble(xmlElement.AttributeStringValue("wMax"), CultureInfo.InvariantCulture),
+                    Convert.ToDouble(xmlElement.AttributeStringValue("wMin"), CultureInfo.InvariantCulture),
+                    Convert.ToDouble(xmlElement.AttributeStringValue("offSet"), CultureInfo.InvariantCulture),
                     Convert.ToUInt32(xmlElement.AttributeStringValue("dBit")),
                     Convert.ToUInt32(xmlElement.AttributeStringValue("eBit")),
                     xmlElement.AttributeStringValue("conversion"),
