@@ -128,7 +128,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories
             // Reads the setting on every call, not just at construction. When it is false the
             // action runs at once on the caller's thread, any exception reaches the caller, and
             // ActionCompleted is not raised, because only the queue raises that notice.
-            if (_sqlRaceConfiguration.PersistSessionConfigAsync)
+            if (_sqlRaceConfiguration.PersistSessionConfigAsync && this.backgroundQueue != null)
             {
                 this.backgroundQueue.EnqueueItem(action);
             }
