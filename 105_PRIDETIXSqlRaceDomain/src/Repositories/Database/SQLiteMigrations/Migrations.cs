@@ -289,7 +289,7 @@ DROP TABLE [_ConfigurationSet_old];
             paramMarkerGuid.DbType = DbType.String;
             paramMarkerGuid.ParameterName = "pMarkerGuid";
             var paramEndTimestamp = command.CreateParameter();
-            paramEndTimestamp.DbType = DbType.Int32;
+            paramEndTimestamp.DbType = DbType.Int64;
             paramEndTimestamp.ParameterName = "pEndTimestamp";
             var paramMarkerId = command.CreateParameter();
             paramMarkerId.DbType = DbType.Int32;
