@@ -81,9 +81,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Database
         {
             using (var idh = new SqlServerDataHelper(this.ConnectionString, 5))
             {
-                // This checks for prc_SystemSettingGet, not the delete procedure, so the delete is
-                // attempted whenever the get procedure exists.
-                var procExists = idh.ExecuteScalar(SystemSettingGetExists, CommandType.Text);
+                // This checks for prc_SystemSettingDelete, so the delete is attempted only when
+                // the delete procedure exists.
+                var procExists = idh.ExecuteScalar(SystemSettingDeleteExists, CommandType.Text);
                 if (procExists == null || !"yes".Equals(procExists.ToString()))
                 {
                     return false;
