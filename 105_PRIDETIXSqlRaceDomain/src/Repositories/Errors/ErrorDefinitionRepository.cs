@@ -63,20 +63,26 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Errors
         }
 
         /// <summary>
-        /// Removal goes straight to the data layer and is not queued, so it can run before a queued
-        /// Add for the same item.
+        /// Removal is queued on the background processor, so it runs after any Add for the same
+        /// item that was queued earlier.
         /// </summary>
         public void Remove(ErrorDefinition item)
         {
-            var dataAccess = DataAccessFactory.GetInstance<IErrorDefinitionDal>(this.SessionContext);
+            this.backgroundProcessor.AddActionToProcess(
+                new BackgroundAction(
+                () =>
+                {
+                    var dataAccess = DataAccessFactory.GetInstance<IErrorDefinitionDal>(this.SessionContext);
 
-            dataAccess.Delete(item);
+                    dataAccess.Delete(item);
+                },
+                BackgroundActionType.ErrorDefinitions, item.SessionKey));
         }
 
         public void Remove(List<ErrorDefinition> items)
         {
-            // Each item is deleted with its own call; a failure stops the loop and leaves the
-            // earlier deletions in place.
+            // Each item is queued for deletion with its own call; a failure in one deletion does
+            // not undo the earlier deletions.
             foreach (var item in items)
             {
                 this.Remove(item);
