@@ -219,7 +219,10 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Events
 
                 {
 
-                    Repopulate(cancellationToken);
+                    lock (itemsLocker)
+                    {
+                        Repopulate(cancellationToken);
+                    }
 
                     populated = true;
 
@@ -387,6 +390,17 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Events
 
 
 
+            // Pending in memory deletions are kept and applied to the loaded events.
+            foreach (var pending in this.eventUpdates.Where(u => u.EventUpdateType == EventUpdateType.Deletion))
+            {
+                var pendingAffected = pending.EventAffected;
+                var pendingToDelete = flushedItems.FirstOrDefault(item => item.EventDefinitionKey == pendingAffected.EventDefinitionKey && item.RawData.SequenceEqual(pendingAffected.RawData));
+                if (pendingToDelete != null)
+                {
+                    flushedItems.Remove(pendingToDelete);
+                }
+            }
+
             var filestreamInfoList = fileStreamDal.GetFileStreamDetails(sessionContext.SessionId, sessionContext.SessionKey).Where(x => x.DataType == FilestreamDataType.EventUpdates).Select(x => x.FileStreamInfo).ToList();
 
 
@@ -401,8 +415,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Events
 
 
 
-            // Loaded updates replace any pending in memory list.
-            this.eventUpdates = new List<EventUpdate>();
+            // Loaded updates are applied after the pending in memory ones.
 
 
 
@@ -520,11 +533,11 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Events
                 // write the same items.
                 flushingTaskCancellationTokenSource?.Cancel();
 
+                flushingTask?.Wait();
+
                 flushingTaskCancellationTokenSource?.SafeDispose();
 
                 flushingTaskCancellationTokenSource = null;
-
-                flushingTask?.Wait();
 
 
 
