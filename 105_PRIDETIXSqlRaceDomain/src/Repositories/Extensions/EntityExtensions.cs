@@ -69,9 +69,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Extensions
                 string.IsNullOrEmpty(parentName) ? null : new XAttribute("parentParameterGroupIdentifier", parentName),
                 string.IsNullOrEmpty(parameterGroup.Description) ? null : new XAttribute("description", parameterGroup.Description));
 
-            // The key is identifier plus parent identifier concatenated without a separator, so
-            // "ab"+"c" and "a"+"bc" give the same key and the second is skipped.
-            string key = parameterGroup.Identifier + parentName;
+            // The key is the identifier length, identifier and parent identifier, so distinct
+            // identifier and parent pairs always give distinct keys.
+            string key = (parameterGroup.Identifier ?? string.Empty).Length + ":" + parameterGroup.Identifier + parentName;
             if (!addedNodes.Contains(key))
             {
                 // Marked before recursing, so a cycle back to this group under the same parent
@@ -127,7 +127,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Extensions
 
             // Same key rule as the XML builder, so both produce the same set of groups for one
             // application group.
-            string key = parameterGroup.Identifier + parentName;
+            string key = (parameterGroup.Identifier ?? string.Empty).Length + ":" + parameterGroup.Identifier + parentName;
             if (!addedNodes.Contains(key))
             {
                 addedNodes.Add(key);
