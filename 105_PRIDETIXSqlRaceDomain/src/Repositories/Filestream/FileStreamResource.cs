@@ -236,11 +236,16 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
                     // The final position will reference the last byte in the data (in the full data stream), so do a final check to get the number of bytes to copy/write
                     var bytesToWrite = Math.Min(StreamBufferSize, dataLength - totalBytesWritten);
 
-                    stream.Read(buffer, 0, (int)bytesToWrite);
+                    var bytesRead = stream.Read(buffer, 0, (int)bytesToWrite);
 
-                    fileStream.Write(buffer, 0, (int)bytesToWrite);
+                    if (bytesRead == 0)
+                    {
+                        break;
+                    }
 
-                    totalBytesWritten += StreamBufferSize;
+                    fileStream.Write(buffer, 0, bytesRead);
+
+                    totalBytesWritten += bytesRead;
                 }
             }
         }
