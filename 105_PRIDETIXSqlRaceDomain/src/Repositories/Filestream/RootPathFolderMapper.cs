@@ -87,6 +87,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
     {
       // The getter runs Initialise inside this lock, and AddRootPathFoldersFrom takes the same
       // lock again. That nesting works only because Monitor locks are reentrant.
+      this.Initialise();
       lock (this.rootPathFolderMapsLock)
       {
         // Ordinal prefix match on FullPath. Any map whose "*.bin" folder sits under the given root
