@@ -269,7 +269,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
 
         /// <summary>
         /// Null or empty data is logged and skipped, so no empty write is ever issued. Write errors
-        /// are also only logged, which means Insert can return info for a record whose data was
+        /// are logged and rethrown, so Insert does not return info for a record whose data was
         /// never written.
         /// </summary>
         protected virtual void WriteToFilestream(FileStreamInfo fileStreamInfo, byte[] data)
@@ -296,6 +296,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
             catch (Exception exception)
             {
                 Log.Error(exception, "Failed to write to fileStream: {0}", exception.Message);
+                throw;
             }
         }
 
