@@ -89,8 +89,8 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
 
         public override IFileStreamResource GetFilestreamResource(FileStreamInfo filestreamInfo, string connectionContextConnectionString, bool encrypt, AccessMode read)
         {
-            // The access mode argument is ignored; the resource factory's default is used.
-            return MatFileStreamResource.CreateMatFileStreamResource(filestreamInfo.Path);
+            // The requested access mode and encryption flag are passed to the resource factory.
+            return MatFileStreamResource.CreateMatFileStreamResource(filestreamInfo.Path, read, encrypt);
         }
 
         public override FileStreamType GetFileStreamType()
@@ -128,7 +128,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
                 // Building this path also makes the mapper add the session folder
                 // (AddSessionFolder), so every insert goes through it.
                 var fileStreamPath = Path.Combine(GetSessionRootPath(sessionId), ((Guid)fileStreamGuid.Value).ToString() + FileStreamDataExtension);
-                return new FileStreamInfo((Guid)fileStreamGuid.Value, fileStreamPath, new Version(this.ConnectionContext.DatabaseVersion));
+                return new FileStreamInfo((Guid)fileStreamGuid.Value, fileStreamPath, new Version(databaseVersion));
             }
         }
 
