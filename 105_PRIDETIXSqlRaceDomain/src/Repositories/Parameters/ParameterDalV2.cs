@@ -192,9 +192,12 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Parameters
                 }
             }
 
-            // Reached with a null parameter when the procedure returns no rows, so the list then
-            // holds a single null entry.
-            ApplyRdaInformation(session, new List<ParameterBase> { parameter });
+            // Reached with a null parameter when the procedure returns no rows, so RDA information
+            // is only applied when a parameter was built.
+            if (parameter != null)
+            {
+                ApplyRdaInformation(session, new List<ParameterBase> { parameter });
+            }
 
             return parameter;
         }
