@@ -141,6 +141,11 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
 			else
 			{
 				var sessionLoader = fileSessionLoaderStore.GetSessionLoaderForFile(fileSessionPath, true);
+				if (sessionLoader is null)
+				{
+					Log.Debug("MEF Composition for [{0}] Failed", fileSessionPath);
+					return false;
+				}
 				var associateType = string.Empty;
 				// A loader without associate-type metadata leaves associateType empty, which never
 				// matches a non-empty extension, so its files count as not associate.
