@@ -122,8 +122,8 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
         }
 
         /// <summary>
-        /// True only for exactly one affected row, so a parent with several associations can report
-        /// false even after they are removed.
+        /// True when at least one row is affected, so a parent with several associations reports
+        /// true once they are removed.
         /// </summary>
         public bool RemoveAllAssociations(Guid parentSessionKey)
         {
@@ -131,7 +131,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
             {
                 dh.AddParameter("pParentSessionKey", ParameterDirection.Input, SqlDbType.UniqueIdentifier, parentSessionKey);
 
-                return dh.ExecuteNonQuery("prc_SessionAssociateRemoveAllBySession") == 1;
+                return dh.ExecuteNonQuery("prc_SessionAssociateRemoveAllBySession") >= 1;
             }
         }
 
