@@ -58,9 +58,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
 				if(session.ServerIPEndPoint != null)
 				{
 					dataHelper.AddParameter("@pServerIPAddress", ParameterDirection.Input, SqlDbType.NVarChar, session.ServerIPEndPoint.Address.ToString());
-					// Port goes in as SmallInt, so only ports up to 32767 fit;
-					// GetEndPointFromReader reads it back as Int16.
-					dataHelper.AddParameter("@pServerPort", ParameterDirection.Input, SqlDbType.SmallInt, session.ServerIPEndPoint.Port);
+					// Port goes in as SmallInt holding the port's 16 bits, so ports above 32767 are
+					// stored as negative values; GetEndPointFromReader reads it back as UInt16.
+					dataHelper.AddParameter("@pServerPort", ParameterDirection.Input, SqlDbType.SmallInt, unchecked((Int16)session.ServerIPEndPoint.Port));
 				}
 				dataHelper.AddParameter("pState", ParameterDirection.Input, SqlDbType.SmallInt, session.State);
 
@@ -311,7 +311,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
 
 			if (!string.IsNullOrEmpty(ipAddress))
 			{
-				int port = (Int16)reader[ordinals.ServerPort];
+				int port = unchecked((UInt16)(Int16)reader[ordinals.ServerPort]);
 				IPEndPoint endpoint = new IPEndPoint(IPAddress.Parse(ipAddress), port);
 
 				return endpoint;
