@@ -24,8 +24,8 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.SlowRowData
         private readonly object collectionLocker = new object();
         private readonly Dictionary<int, List<RowDefinition>> rowDefinitionCache = new Dictionary<int, List<RowDefinition>>();
         /// <summary>
-        /// Last id handed out per session; the first Add for a session seeds it from the stored row
-        /// count.
+        /// Last id handed out per session; the first Add for a session seeds it from the highest
+        /// stored id.
         /// </summary>
         private readonly Dictionary<int, int> rowDefinitionsPrimaryKeys = new Dictionary<int, int>();
 
@@ -61,8 +61,8 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.SlowRowData
                     using (var helper = new SQLiteDataHelper(connectionContext.ConnectionString, false))
                     {
                         helper.AddParameter("pSessionId", ParameterDirection.Input, DbType.Int32, item.SessionId);
-                        // get database row definition count first time
-                        rowDefinitionsPrimaryKeys[item.SessionId] = (int)(long)helper.ExecuteScalar(@"SELECT COUNT(*) FROM [RowDataDefinition]
+                        // get database highest row definition id first time
+                        rowDefinitionsPrimaryKeys[item.SessionId] = (int)(long)helper.ExecuteScalar(@"SELECT IFNULL(MAX([RowDataDefinitionId]), 0) FROM [RowDataDefinition]
                             WHERE [SessionId] = @pSessionId");
                     }
                 }
@@ -190,15 +190,15 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.SlowRowData
                             }
                             catch (Exception)
                             {
-                                // The exception is caught here, so QueryRetry never sees this
-                                // failure.
+                                // Rolled back and rethrown so QueryRetry sees this failure.
                                 transaction.Rollback();
+                                throw;
                             }
                         };
                     }
                 }, 5, 500);
 
-                // The cache is cleared whatever the outcome inside the retry.
+                // The cache is cleared once the batch has been written or every retry has failed.
                 rowDefinitionCache.Clear();
             }
         }
