@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml.Linq;
 using PRIDETIX.SqlRace.Domain;
 using PRIDETIX.SqlRace.Domain.Extensions;
@@ -21,12 +22,12 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
                 element.Attribute("name") == null ? string.Empty : element.AttributeStringValue("name"),
                 element.Attribute("units") == null ? string.Empty : element.AttributeStringValue("units"),
                 element.Attribute("formatString") == null ? string.Empty : element.AttributeStringValue("formatString"),
-                Convert.ToDouble(element.Element("rationalConversion").AttributeStringValue("coefficient1")),
-                Convert.ToDouble(element.Element("rationalConversion").AttributeStringValue("coefficient2")),
-                Convert.ToDouble(element.Element("rationalConversion").AttributeStringValue("coefficient3")),
-                Convert.ToDouble(element.Element("rationalConversion").AttributeStringValue("coefficient4")),
-                Convert.ToDouble(element.Element("rationalConversion").AttributeStringValue("coefficient5")),
-                Convert.ToDouble(element.Element("rationalConversion").AttributeStringValue("coefficient6")));
+                Convert.ToDouble(element.Element("rationalConversion").AttributeStringValue("coefficient1"), CultureInfo.InvariantCulture),
+                Convert.ToDouble(element.Element("rationalConversion").AttributeStringValue("coefficient2"), CultureInfo.InvariantCulture),
+                Convert.ToDouble(element.Element("rationalConversion").AttributeStringValue("coefficient3"), CultureInfo.InvariantCulture),
+                Convert.ToDouble(element.Element("rationalConversion").AttributeStringValue("coefficient4"), CultureInfo.InvariantCulture),
+                Convert.ToDouble(element.Element("rationalConversion").AttributeStringValue("coefficient5"), CultureInfo.InvariantCulture),
+                Convert.ToDouble(element.Element("rationalConversion").AttributeStringValue("coefficient6"), CultureInfo.InvariantCulture));
         }
 
         public XElement Serialize(RationalConversion item)
