@@ -27,19 +27,22 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
 
         protected static object GetValue(XElement element)
         {
-            // The case labels match the CLR Type.Name values written by AddValueAttribute. An
-            // Int32 or Single value written as "Int32" or "Single" falls to the default branch and
-            // is read back as 0.
+            // The case labels match the CLR Type.Name values written by AddValueAttribute. Any
+            // other type falls to the default branch and is read back as 0.
             switch (element.AttributeStringValue("type"))
             {
                 case "String":
                     return element.AttributeStringValue("value");
                 case "Int64":
                     return Convert.ToInt64(element.AttributeStringValue("value"));
+                case "Int32":
+                    return Convert.ToInt32(element.AttributeStringValue("value"));
                 case "Double":
-                    // Only Double is parsed with the invariant culture. Int64 and DateTime are
-                    // parsed with the current culture.
+                    // Only Double and Single are parsed with the invariant culture. Int64, Int32 and
+                    // DateTime are parsed with the current culture.
                     return Convert.ToDouble(element.AttributeStringValue("value"), CultureInfo.InvariantCulture);
+                case "Single":
+                    return Convert.ToSingle(element.AttributeStringValue("value"), CultureInfo.InvariantCulture);
                 case "DateTime":
                     return Convert.ToDateTime(element.AttributeStringValue("value"));
                 case "Boolean":
