@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml.Linq;
 using PRIDETIX.SqlRace.Domain.Extensions;
 
@@ -19,14 +20,14 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
 
                 if (rawValuesElement != null)
                     foreach (var valueElement in rawValuesElement.Elements("value"))
-                        rawValues[valueElement.AttributeIntValue("index")] = Convert.ToDouble(valueElement.AttributeStringValue("value"));
+                        rawValues[valueElement.AttributeIntValue("index")] = Convert.ToDouble(valueElement.AttributeStringValue("value"), CultureInfo.InvariantCulture);
 
                 var calibratedValuesElement = tableConversionElement.Element("calibratedValues");
                 var calibratedValues = new double[calibratedValuesElement.AttributeIntValue("Length")];
 
                 if (calibratedValuesElement != null)
                     foreach (var valueElement in calibratedValuesElement.Elements("value"))
-                        calibratedValues[valueElement.AttributeIntValue("index")] = Convert.ToDouble(valueElement.AttributeStringValue("value"));
+                        calibratedValues[valueElement.AttributeIntValue("index")] = Convert.ToDouble(valueElement.AttributeStringValue("value"), CultureInfo.InvariantCulture);
 
                 // The name, units and formatString attributes are read from the outer element, not
                 // from tableConversion.
