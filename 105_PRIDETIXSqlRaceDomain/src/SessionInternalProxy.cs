@@ -71,9 +71,19 @@ namespace PRIDETIX.SqlRace.Domain
         }
 
         /// <summary>
-        /// Unlike the other events, this one is held by the proxy and not forwarded to the session.
+        /// Like the other events, this one is forwarded to the session.
         /// </summary>
-        public event EventHandler<SessionClosedArgs> SessionClosed;
+        public event EventHandler<SessionClosedArgs> SessionClosed
+        {
+            add
+            {
+                session.SessionClosed += value;
+            }
+            remove
+            {
+                session.SessionClosed -= value;
+            }
+        }
         public event EventHandler<SessionStatusChangedEventArgs> SessionStatusChangedEventOccurred
         {
             add
