@@ -210,7 +210,7 @@ namespace PRIDETIX.SqlRace.Domain
                 {
                     var time = TimeSpan.FromTicks(ts / 100);
 
-                    var formatted = string.Format("D{0} {1}:{2}:{3}.{4}", time.Days, time.Hours, time.Minutes, time.Seconds, time.Milliseconds);
+                    var formatted = string.Format("D{0} {1}:{2}:{3}.{4:D3}", time.Days, time.Hours, time.Minutes, time.Seconds, time.Milliseconds);
 
                     foreach (var dic in dataDictionary)
                     {
