@@ -54,9 +54,9 @@ namespace PRIDETIX.SqlRace.Domain.VirtualParameters
                 }                
             }
 
-            // Replacements run in dictionary order over the whole string, so a later key that is a
-            // prefix of an earlier replaced text can rewrite it again.
-            return replacedTokens.Aggregate(tokenString, (current, tokenToReplace) => current.Replace(tokenToReplace.Key, tokenToReplace.Value));
+            // Replacements run longest key first over the whole string, so a shorter key that is a
+            // prefix of a longer one cannot rewrite the longer operand.
+            return replacedTokens.OrderByDescending(x => x.Key.Length).Aggregate(tokenString, (current, tokenToReplace) => current.Replace(tokenToReplace.Key, tokenToReplace.Value));
         }
     }
 }
