@@ -69,7 +69,7 @@ namespace PRIDETIX.SqlRace.Domain.VirtualParameters
                         var level = 1;
                         var reset = i;
                         i += reverse ? -1 : 1;
-                        while (i > 0 && i < characters.Length && level > 0)
+                        while (i >= 0 && i < characters.Length && level > 0)
                         {
                             ch = characters[i];
                             switch (ch)
