@@ -116,13 +116,13 @@ namespace PRIDETIX.SqlRace.Domain.VirtualParameters.FdlSharp
         }
 
         /// <summary>
-        /// Removes every "return" substring, including ones inside names, then prepends a single
-        /// return.
+        /// Removes every standalone "return" keyword, leaving names that contain it intact, then
+        /// prepends a single return.
         /// </summary>
         private static string SanitiseFunctionCode(string code)
         {
             // sanitise - just get rid of any return in the header
-            code = code.Replace(Return, string.Empty);
+            code = Regex.Replace(code, @"(?<![A-Za-z0-9:_$])" + Return + @"(?![A-Za-z0-9:_])", string.Empty);
             return string.Format("{0} {1}", Return, code);
         }
     }
