@@ -131,9 +131,10 @@ namespace PRIDETIX.SqlRace.Domain.VirtualParameters
                     foreach (var virtualParameter in virtualParameters.Cast<Match>().Select(x => x.Value).Distinct())
                     {
                         var currentParameter = SfdlTransformer.Process(virtualParameter);
-                        // Prefix match on the identifier, so one token can add several children,
-                        // e.g. "speed" matching both "speed:A" and "speedMax:B".
-                        var matchedParameters = session.Parameters.Where(csp => csp.Identifier.StartsWith(currentParameter.Replace("$", string.Empty), StringComparison.Ordinal));
+                        // The identifier must equal the token or continue with ":", and only the
+                        // first match is taken, e.g. "speed" matches "speed:A" but not "speedMax:B".
+                        var tokenName = currentParameter.Replace("$", string.Empty);
+                        var matchedParameters = session.Parameters.Where(csp => csp.Identifier == tokenName || csp.Identifier.StartsWith(tokenName + ":", StringComparison.Ordinal)).Take(1);
                         foreach (var matchedParameter in matchedParameters)
                         {
                             var vp = matchedParameter as VirtualParameter;
@@ -435,9 +436,14 @@ namespace PRIDETIX.SqlRace.Domain.VirtualParameters
             int count = 0;
             foreach (var virtualParameter in virtualParameters.Cast<Match>().Select(x => x.Value).Distinct())
             {
-                // Values are taken by distinct-token index; fewer values than distinct tokens
-                // raises an out-of-range exception.
-                processedString = processedString.Replace(virtualParameter, Convert.ToString(values[count]));
+                // Values are taken by distinct-token index; tokens beyond the available values
+                // are left as written.
+                if (count >= values.Count)
+                {
+                    break;
+                }
+
+                processedString = Regex.Replace(processedString, Regex.Escape(virtualParameter) + "(?![a-zA-Z0-9:_])", Convert.ToString(values[count]));
                 count++;
             }
 
@@ -561,9 +567,9 @@ namespace PRIDETIX.SqlRace.Domain.VirtualParameters
         static string GetFunctionCode(SessionBase session, string identifier)
         {
             var virtualParameterIdentifier = string.Format("{0}", identifier.Replace("$", string.Empty));
-            // Prefix match takes the first parameter found; a non-virtual match or one with empty
-            // code returns the identifier itself.
-            var parameter = session.Parameters.FirstOrDefault(c => c.Identifier.StartsWith(virtualParameterIdentifier, StringComparison.Ordinal)) as VirtualParameter;
+            // The identifier must equal the name or continue with ":"; the first such parameter is
+            // taken, and a non-virtual match or one with empty code returns the identifier itself.
+            var parameter = session.Parameters.FirstOrDefault(c => c.Identifier == virtualParameterIdentifier || c.Identifier.StartsWith(virtualParameterIdentifier + ":", StringComparison.Ordinal)) as VirtualParameter;
             if (parameter != null && !string.IsNullOrEmpty(parameter.FunctionCode))
             {
                 return parameter.FunctionCode;
