@@ -44,7 +44,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
         public static short ReadInt16(this Stream stream)
         {
             byte[] buffer = new byte[2];
-            stream.Read(buffer, 0, 2);
+            stream.ReadExactly(buffer, 0, 2);
             return BitConverter.ToInt16(buffer, 0);
         }
 
@@ -57,7 +57,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
         public static UInt16 ReadUInt16(this Stream stream)
         {
             byte[] intBuffer = new byte[2];
-            stream.Read(intBuffer, 0, 2);
+            stream.ReadExactly(intBuffer, 0, 2);
             return BitConverter.ToUInt16(intBuffer, 0);
         }
 
@@ -70,7 +70,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
         public static UInt32 ReadUInt32(this Stream stream)
         {
             byte[] intBuffer = new byte[4];
-            stream.Read(intBuffer, 0, 4);
+            stream.ReadExactly(intBuffer, 0, 4);
             return BitConverter.ToUInt32(intBuffer, 0);
         }
 
@@ -83,7 +83,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
         public static Int32 ReadInt32(this Stream stream)
         {
             byte[] intBuffer = new byte[4];
-            stream.Read(intBuffer, 0, 4);
+            stream.ReadExactly(intBuffer, 0, 4);
             return BitConverter.ToInt32(intBuffer, 0);
         }
 
@@ -96,7 +96,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
         public static UInt64 ReadUInt64(this Stream stream)
         {
             byte[] intBuffer = new byte[8];
-            stream.Read(intBuffer, 0, 8);
+            stream.ReadExactly(intBuffer, 0, 8);
             return BitConverter.ToUInt64(intBuffer, 0);
         }
 
@@ -109,14 +109,14 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
         public static Int64 ReadInt64(this Stream stream)
         {
             byte[] data = new byte[8];
-            stream.Read(data, 0, 8);
+            stream.ReadExactly(data, 0, 8);
             return BitConverter.ToInt64(data, 0);
         }
 
         public static Double ReadDouble(this Stream stream)
         {
             byte[] buffer = new byte[8];
-            stream.Read(buffer, 0, buffer.Length);
+            stream.ReadExactly(buffer, 0, buffer.Length);
             return BitConverter.ToDouble(buffer, 0);
         }
 
@@ -220,7 +220,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
             // ReadLength(8) has already bounded length * 8 to Int32.MaxValue, so this size cannot
             // overflow.
             byte[] buffer = new byte[length * 8];
-            stream.Read(buffer, 0, buffer.Length);
+            stream.ReadExactly(buffer, 0, buffer.Length);
             Double[] result = new Double[length];
             Buffer.BlockCopy(buffer, 0, result, 0, buffer.Length);
             return result;
@@ -286,7 +286,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
         {
             int length = stream.ReadLength(1);
             byte[] result = new byte[length];
-            stream.Read(result, 0, length);
+            stream.ReadExactly(result, 0, length);
             return result;
         }
 
@@ -344,7 +344,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
         public static Guid ReadGuid(this Stream stream)
         {
             byte[] buffer = new byte[16];
-            stream.Read(buffer, 0, 16);
+            stream.ReadExactly(buffer, 0, 16);
             return new Guid(buffer);
         }
 
