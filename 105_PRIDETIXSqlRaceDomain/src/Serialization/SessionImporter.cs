@@ -177,7 +177,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             }
 
             var buffer = new byte[blockLength];
-            this.stream.Read(buffer, 0, buffer.Length);
+            this.stream.ReadExactly(buffer, 0, buffer.Length);
             return SessionConfigurationFileBlock.ProcessBlock(buffer);
         }
     }
