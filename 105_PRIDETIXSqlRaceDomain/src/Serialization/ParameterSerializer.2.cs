@@ -2,6 +2,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Linq;
     using System.Xml.Linq;
     using PRIDETIX.SqlRace.Domain.Extensions;
@@ -10,8 +11,8 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
     internal class ParameterSerializer : ParameterSerializerBase, IXmlSerializer<Parameter>
     {
         /// <summary>
-        /// Channel and group lists are optional and become empty lists when absent. The numeric and
-        /// boolean attributes are parsed with the current culture.
+        /// Channel and group lists are optional and become empty lists when absent. The limits are
+        /// parsed with the invariant culture that XAttribute writes them in.
         /// </summary>
         public Parameter Deserialize(XElement element)
         {
@@ -39,11 +40,11 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
                 element.AttributeStringValue("identifier"),
                 element.AttributeStringValue("name"),
                 element.AttributeStringValue("description"),
-                Convert.ToDouble(element.AttributeStringValue("maximumValue")),
-                Convert.ToDouble(element.AttributeStringValue("minimumValue")),
-                Convert.ToDouble(element.AttributeStringValue("warningMaximumValue")),
-                Convert.ToDouble(element.AttributeStringValue("warningMinimumValue")),
-                Convert.ToDouble(element.AttributeStringValue("offsetValue")),
+                Convert.ToDouble(element.AttributeStringValue("maximumValue"), CultureInfo.InvariantCulture),
+                Convert.ToDouble(element.AttributeStringValue("minimumValue"), CultureInfo.InvariantCulture),
+                Convert.ToDouble(element.AttributeStringValue("warningMaximumValue"), CultureInfo.InvariantCulture),
+                Convert.ToDouble(element.AttributeStringValue("warningMinimumValue"), CultureInfo.InvariantCulture),
+                Convert.ToDouble(element.AttributeStringValue("offsetValue"), CultureInfo.InvariantCulture),
                 Convert.ToUInt32(element.AttributeStringValue("dataBitMask")),
                 Convert.ToUInt32(element.AttributeStringValue("errorBitmask")),
                 element.Element("parameter").AttributeStringValue("conversionName"),
