@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Linq;
 using PRIDETIX.SqlRace.Domain.Enumerators;
 using PRIDETIX.SqlRace.Domain.Extensions;
@@ -23,12 +24,11 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
                     identifierList.Add(child.AttributeStringValue("id"));
                 }
             }
-            // Numeric and boolean attributes pass through System.Convert, which follows the
-            // current culture; the virtualParameter child must exist or reading functionCode
-            // fails.
+            // The limits are parsed with the invariant culture that XAttribute writes them in; the
+            // virtualParameter child must exist or reading functionCode fails.
             return new VirtualParameter(
                                         element.AttributeStringValue("identifier"), element.AttributeStringValue("name"), element.AttributeStringValue("description"),
-                                        System.Convert.ToDouble(element.AttributeStringValue("maximumValue")), System.Convert.ToDouble(element.AttributeStringValue("minimumValue")), System.Convert.ToDouble(element.AttributeStringValue("warningMaximumValue")), System.Convert.ToDouble(element.AttributeStringValue("warningMinimumValue")), System.Convert.ToDouble(element.AttributeStringValue("offsetValue")),
+                                        System.Convert.ToDouble(element.AttributeStringValue("maximumValue"), CultureInfo.InvariantCulture), System.Convert.ToDouble(element.AttributeStringValue("minimumValue"), CultureInfo.InvariantCulture), System.Convert.ToDouble(element.AttributeStringValue("warningMaximumValue"), CultureInfo.InvariantCulture), System.Convert.ToDouble(element.AttributeStringValue("warningMinimumValue"), CultureInfo.InvariantCulture), System.Convert.ToDouble(element.AttributeStringValue("offsetValue"), CultureInfo.InvariantCulture),
                                         element.AttributeStringValue("conversionFunctionName"), System.Convert.ToUInt32(element.AttributeStringValue("dataBitMask")), System.Convert.ToUInt32(element.AttributeStringValue("errorBitmask")), element.Element("virtualParameter").AttributeStringValue("functionCode"), (LanguageType)System.Convert.ToByte(element.Element("virtualParameter").AttributeStringValue("languageType")), element.AttributeStringValue("applicationName"), System.Convert.ToBoolean(element.AttributeStringValue("rda"))
                                         ,
                                         identifierList);
