@@ -32,9 +32,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
             if (!string.IsNullOrEmpty(ipAddress))
             {
                 // The port column is unboxed as short, so it must hold a 16-bit value; an Int32
-                // column throws InvalidCastException, and ports above 32767 cannot be stored
-                // without going negative.
-                int port = (short)reader[ordinals.ServerPort];
+                // column throws InvalidCastException. Ports above 32767 are stored as negative
+                // values and read back as UInt16.
+                int port = unchecked((ushort)(short)reader[ordinals.ServerPort]);
                 // IPAddress.Parse throws FormatException on text that is neither an IPv4 nor an
                 // IPv6 address.
                 return new IPEndPoint(IPAddress.Parse(ipAddress), port);
