@@ -302,7 +302,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
 
         /// <summary>
         /// The GUID and path are produced by the stored procedure. The returned info carries the
-        /// connection's database version, not the databaseVersion argument.
+        /// databaseVersion argument, the version stored with the record.
         /// </summary>
         protected virtual FileStreamInfo CreateEmptyFilestreamWithIndex(int sessionId, FilestreamDataType dataType, byte[] indexData, string databaseVersion)
         {
@@ -328,7 +328,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
                 helper.ExecuteNonQuery(GetStoredProcedureName("DataStreamInsertV1"));
 
                 var fileStreamPath = filestreamPath.Value.ToString();
-                return new FileStreamInfo((Guid)filestreamGuid.Value, fileStreamPath, new Version(this.ConnectionContext.DatabaseVersion));
+                return new FileStreamInfo((Guid)filestreamGuid.Value, fileStreamPath, new Version(databaseVersion));
             }
         }
 
