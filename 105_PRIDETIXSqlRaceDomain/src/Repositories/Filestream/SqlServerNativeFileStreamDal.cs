@@ -79,9 +79,9 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
         public override IFileStreamResource GetFilestreamResource(FileStreamInfo filestreamInfo, 
             string connectionContextConnectionString, bool encryptData, AccessMode read)
         {
-            // Uses this instance's ConnectionString and ignores the connection string and mode
-            // passed in.
-            return NativeFileStreamResource.CreateNativeFileStreamResource(ConnectionString, filestreamInfo.Path);
+            // Uses this instance's ConnectionString and ignores the connection string passed in;
+            // the requested access mode and encryption flag are passed on.
+            return NativeFileStreamResource.CreateNativeFileStreamResource(ConnectionString, filestreamInfo.Path, read, encryptData);
         }
 
         public override FileStreamType GetFileStreamType()
