@@ -158,8 +158,11 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Parameters
                 }
             }
 
-            // When no row matched, the list passed here holds a single null entry.
-            ApplyRdaInformation(session, new List<ParameterBase> {result});
+            // When no row matched, result is null and no RDA information is applied.
+            if (result != null)
+            {
+                ApplyRdaInformation(session, new List<ParameterBase> {result});
+            }
 
             return result;
         }
