@@ -640,9 +640,8 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
 
                 if (!string.IsNullOrEmpty(dt))
                 {
-                    // The separator depends on the index rather than on output already written, so
-                    // a blank first entry such as ",2020-01-02" yields a leading comma.
-                    var dateFormat = i == 0 ? "'{0}'" : ",'{0}'";
+                    // The comma goes before every date except the first one written.
+                    var dateFormat = sqlText.Length == 0 ? "'{0}'" : ",'{0}'";
                     // Parsing uses the current culture and throws FormatException for text it
                     // cannot read. For example, "1-Feb-2020, 3-Mar-2020" gives
                     // '2020-02-01','2020-03-03'.
