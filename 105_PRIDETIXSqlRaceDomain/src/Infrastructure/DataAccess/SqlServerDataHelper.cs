@@ -474,7 +474,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
 
                 if (!string.IsNullOrEmpty(dt))
                 {
-                    var dateFormat = i == 0 ? "'{0}'" : ",'{0}'";
+                    var dateFormat = sqlText.Length == 0 ? "'{0}'" : ",'{0}'";
                     var testDate = Convert.ToDateTime(dt);
                     sqlText += string.Format(dateFormat, testDate.ToString("yyyy-MM-dd"));
                 }
