@@ -211,9 +211,10 @@ namespace PRIDETIX.SqlRace.Domain.VirtualParameters
                     }
                 }
             }
-            // Replaced one key at a time; chained powers such as "a^b^c" are built from the
-            // original operands, so later keys may no longer be found after the first replace.
-            foreach (var pair in replacedTokens)
+            // Replaced one key at a time, longest first so that a shorter key cannot rewrite part
+            // of a longer operand; chained powers such as "a^b^c" are built from the original
+            // operands, so later keys may no longer be found after the first replace.
+            foreach (var pair in replacedTokens.OrderByDescending(x => x.Key.Length))
             {
                 if (tokenString.Contains(pair.Key))
                 {
