@@ -71,7 +71,7 @@ namespace PRIDETIX.SqlRace.Domain.VirtualParameters.FdlSharp
                     foreach (var token in matches.Cast<Match>().Select(x => x.Value).OrderByDescending(s => s.Length).Distinct())
                     {
                         var updatedToken = sfdlTokenTransformer.Process(token);
-                        sanitisedCode = sanitisedCode.Replace(token, updatedToken);
+                        sanitisedCode = Regex.Replace(sanitisedCode, Regex.Escape(token) + "(?![a-zA-Z0-9:_])", m => updatedToken);
                         if (!replacementTokens.ContainsKey(updatedToken))
                         {
                             replacementTokens[updatedToken] = string.Format(PdaTokenReplacementValue, count++);
@@ -91,9 +91,9 @@ namespace PRIDETIX.SqlRace.Domain.VirtualParameters.FdlSharp
                 sanitisedCode = bitwiseTokenTransformer.Process(sanitisedCode);
                 sanitisedCode = mathFunctionTokenTransformer.Process(sanitisedCode);
 
-                // This swap is made by plain substring replace in dictionary order, so one name
-                // that prefixes another can be partly rewritten.
-                var updatedCode = replacementTokens.Aggregate(sanitisedCode, (current, token) => current.Replace(token.Key, token.Value)).Trim();
+                // This swap is made by plain substring replace, longest name first, so one name
+                // that prefixes another cannot be partly rewritten.
+                var updatedCode = replacementTokens.OrderByDescending(x => x.Key.Length).Aggregate(sanitisedCode, (current, token) => current.Replace(token.Key, token.Value)).Trim();
 
                 // insert into boilerplate code
                 FunctionText = FunctionBoilerPlateCode.Replace(CSharpCodePlaceHolder, updatedCode);
