@@ -168,16 +168,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
             int length = stream.ReadLength(1);
             byte[] serialisedString = new byte[length];
             ASCIIEncoding encoding = new ASCIIEncoding();
-            int offset = 0;
-            while (offset < length)
-            {
-                int read = stream.Read(serialisedString, offset, length - offset);
-                if (read == 0)
-                {
-                    throw new EndOfStreamException();
-                }
-                offset += read;
-            }
+            stream.ReadExactly(serialisedString, 0, length);
             return encoding.GetString(serialisedString);
         }
 

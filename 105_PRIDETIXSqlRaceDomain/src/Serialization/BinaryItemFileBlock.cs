@@ -56,12 +56,12 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             // negative, oversized or past-end buffer.
             CheckLength(stream, nameAsDataLength);
             var nameAsData = new byte[nameAsDataLength];
-            ReadFully(stream, nameAsData, nameAsDataLength);
+            stream.ReadAtLeast(nameAsData, nameAsDataLength, throwOnEndOfStream: false);
             var itemName = Encoding.UTF8.GetString(nameAsData);
 
             CheckLength(stream, binaryDataLength);
             var itemValue = new byte[binaryDataLength];
-            ReadFully(stream, itemValue, (int)binaryDataLength);
+            stream.ReadAtLeast(itemValue, (int)binaryDataLength, throwOnEndOfStream: false);
 
             // Only a positive lap number creates a lap item. Zero and -1 both become session
             // items.
@@ -83,20 +83,6 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             if (length < 0 || length > int.MaxValue || (stream.CanSeek && length > stream.Length - stream.Position))
             {
                 throw new InvalidDataException("Binary item block length is out of range.");
-            }
-        }
-
-        private static void ReadFully(Stream stream, byte[] buffer, int count)
-        {
-            var offset = 0;
-            while (offset < count)
-            {
-                var read = stream.Read(buffer, offset, count - offset);
-                if (read <= 0)
-                {
-                    break;
-                }
-                offset += read;
             }
         }
     }
