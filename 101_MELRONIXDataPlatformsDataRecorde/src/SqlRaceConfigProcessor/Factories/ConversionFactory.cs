@@ -13,7 +13,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SqlRaceConfigProcessor.Fac
     /// </summary>
     internal class ConversionFactory : IConversionFactory
     {
-        // Issue [G]: as in ParameterFactory, the shared pipeline's VPS flag and expression
+        // As in ParameterFactory, the shared pipeline's VPS flag and expression
         // serializer are kept; nothing in the tree shows how they change the conversions made here.
         private readonly IExpressionJsonSerializer expressionJsonSerializer;
         private readonly bool recordVpsSessions;

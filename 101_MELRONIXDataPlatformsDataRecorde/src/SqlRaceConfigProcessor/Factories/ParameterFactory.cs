@@ -10,7 +10,7 @@ namespace MELRONIX.DataPlatforms.DataRecorder.SqlRace.SqlRaceConfigProcessor.Fac
 {
     internal class ParameterFactory : IParameterFactory
     {
-        // Issue [G]: the shared pipeline hands in whether VPS sessions are recorded and the
+        // The shared pipeline hands in whether VPS sessions are recorded and the
         // expression serializer of formula parameters; nothing in the tree shows how they change
         // the parameters made here, so they are kept for that and parameters are made as before.
         private readonly bool recordVpsSessions;
