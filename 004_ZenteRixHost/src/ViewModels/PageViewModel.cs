@@ -740,7 +740,7 @@ namespace ZenteRix.Host.ViewModels
             if (activePageScopeIdentity.Identity != ScopeIdentity.Identity)
             {
                 //This page is no longer the active page, meaning the display has been added
-                //to one of its child pages[PBI 241654], so we need to exit and let
+                //to one of its child pages, so we need to exit and let
                 //the correct page deal with the event
                 return;
             }

@@ -26,7 +26,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
         public const long IntervalHelperSecondsDividedByTen = 100000000;
 
         public const int TextPaddingAdditionalPaddingBetweenDistanceStrings = 20; // Min Gap between Time Values Text
-        public const int TextPaddingBetweenStringsMinimum = 20; // We no longer draw the Time Value and this is used to calculate horizontal Cursor values, an extra 20px to account for font non-mono-spaced font at high frequencies issue DE29519 - June 2022
+        public const int TextPaddingBetweenStringsMinimum = 20; // We no longer draw the Time Value and this is used to calculate horizontal Cursor values, an extra 20px to account for font non-mono-spaced font at high frequencies
 
         public const int TextMinimumXOffsetToNextLapMarker = 40;
         public const int GridIntervalTextXPositionOffset = 225;

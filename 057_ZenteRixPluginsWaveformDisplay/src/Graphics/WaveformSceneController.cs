@@ -1728,13 +1728,13 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
                                 break;
                             case InteractionItemType.ItemType.ParameterSizingHandle:
                                 // Do not call InvalidateTheDisplay here. Instead call it on Mouse Move. Since
-                                // we store interactionItems based on MouseDown see work item 488191
+                                // we store interactionItems based on MouseDown
                                 currentResizeHandle = (SizingHandleType)interactionItem.ItemData;
                                 SetMouseInteractionMode(MouseInteraction.SetParameterDistribution);
                                 break;
                             case InteractionItemType.ItemType.GradientCursorHandle:
                                 // Do not call InvalidateTheDisplay here. Instead call it on Mouse Move. Since
-                                // we store interactionItems based on MouseDown see work item 488191
+                                // we store interactionItems based on MouseDown
                                 currentGradientCursorHandle = (GradientCursorType)interactionItem.ItemData;
                                 SetMouseInteractionMode(MouseInteraction.SetGradientCursor);
                                 break;
@@ -1891,7 +1891,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
             switch (newState)
             {
                 case MouseInteraction.Panning:
-                    // hack for bug 490636; by using the default cursor the panning cursor won't show unless
+                    // by using the default cursor the panning cursor won't show unless
                     // you are hovering over the default cursor, so this forces the Hand cursor icon for the 
                     // duration of panning (just using RightButton panning for now) - may need to refine later
                     graphicsCursor = GraphicsCursor.Hand;
