@@ -28,7 +28,7 @@ namespace ATLAS
 			// that outgoing interface.
 			m_ConnectionPointContainer.FindConnectionPoint(ref __uuid, out retval);
 
-			m_ConnectionPoint = (System.Runtime.InteropServices.ComTypes.IConnectionPoint)retval;
+			m_ConnectionPoint = retval;
 
 			// Create the list of sink helpers.
 			m_aEventSinkHelpers = new System.Collections.ArrayList();
