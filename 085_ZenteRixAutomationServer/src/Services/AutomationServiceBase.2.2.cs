@@ -1,3 +1,0 @@
-namespace ZenteRix.Automation.Server.Services;
-
-public partial class AutomationServiceBase { }
