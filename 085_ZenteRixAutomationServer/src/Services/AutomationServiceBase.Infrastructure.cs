@@ -26,7 +26,6 @@ using ZenteRix.Diagnostics.Tracer;
 using ZenteRix.Platform.Presentation.Wpf.Interfaces.Page;
 using ZenteRix.Platform.Services;
 using SELNEVO.Core;
-using DataGuid = System.Guid;
 using IAlarmsServiceDto = ZenteRix.Automation.Api.IAlarmsService;
 using IApplicationServiceDto = ZenteRix.Automation.Api.IApplicationService;
 using IApplicationServiceWebDto = ZenteRix.Automation.Api.IApplicationServiceWeb;
@@ -82,7 +81,7 @@ namespace ZenteRix.Automation.Server.Services
         IWorkbookServiceDto
     {
 
-        private readonly ConcurrentDictionary<DataGuid, IRecorderMappingItem> recorderMappingsWithTelemetry = new();
+        private readonly ConcurrentDictionary<Guid, IRecorderMappingItem> recorderMappingsWithTelemetry = new();
 
         private readonly ConcurrentDictionary<ObjectId, TimeBaseDataBase> timeBases = new();
 
