@@ -502,12 +502,12 @@ namespace ZenteRix.Automation.Server.Services
 
                 // The counter is the parameter's position in Parameters, and it is passed to the
                 // DTO as its index.
-                int __sessionIdx = 0;
+                int parameterIndex = 0;
                 foreach (ZenteRix.Api.Data.Parameters.IParameter p in compositeSession.Parameters)
                 {
                     if (p.Identifier == parameterIdentifier)
-                        return bySet.ToDto(__sessionIdx);
-                    __sessionIdx++;
+                        return bySet.ToDto(parameterIndex);
+                    parameterIndex++;
                 }
 
                 throw FaultFactory.CreateSenderFault<SessionServiceFault>("NoParameterFound", nameof(GetSessionParameter));
@@ -521,12 +521,12 @@ namespace ZenteRix.Automation.Server.Services
                 var compositeSession = FindCompositeSession<SessionServiceFault>(sessionId);
                 // The DTO index is the position in Parameters, so it matches the index used by
                 // GetSessionParameterByIndex.
-                int __sessionIdx = 0;
+                int parameterIndex = 0;
                 foreach (var parameter in compositeSession.Parameters)
                 {
                     if (parameter.InstanceIdentifier == parameterInstanceIdentifier)
-                        return parameter.ToDto(__sessionIdx);
-                    __sessionIdx++;
+                        return parameter.ToDto(parameterIndex);
+                    parameterIndex++;
                 }
 
                 throw FaultFactory.CreateSenderFault<SessionServiceFault>("NoParameterFound", nameof(GetSessionParameterById));
