@@ -445,8 +445,7 @@ namespace ZenteRix.Automation.Server.Services
                 // on it staying alive.
                 using (ParameterProperties parameterProperties = new ParameterProperties(parameterPropertiesController, displayViewModel, parameterController))
                 {
-                    Property[] properties = parameterProperties.GetProperties();
-                    return properties;
+                    return parameterProperties.GetProperties();
                 }
             });
         }
@@ -498,8 +497,7 @@ namespace ZenteRix.Automation.Server.Services
                 // disposed on the UI thread.
                 using (DisplayProperties displayProperties = new DisplayProperties(displayPropertiesController, displayViewModel))
                 {
-                    Property[] properties = displayProperties.GetProperties();
-                    return properties;
+                    return displayProperties.GetProperties();
                 }
             });
         }

@@ -73,15 +73,14 @@ namespace ZenteRix.Automation.Server.Services
                 throw FaultFactory.CreateSenderFault<InvalidArgumentFault>(new InvalidArgumentFault("propertyName", Resources.PropertyNameCannotBeEmpty), "InvalidPropertyName", "SetDisplayParameterPropertyValue");
             }
 
-            Action action = () =>
+            CallOnMainThread(() =>
             {
                 var display = FindDisplay<DisplayServiceFault>(displayId);
                 var parameterSet = FindDisplayParameter<DisplayServiceFault>(display, parameterIdentifier);
                 // The properties wrapper is disposed right after the single set.
                 using (var props = new ParameterProperties(parameterPropertiesController, display, parameterSet))
                     props.SetPropertyValue(propertyName, propertyValue);
-            };
-            CallOnMainThread(action);
+            });
         }
 
         public void SetDisplayPropertyValue(AutomationObjectId displayId, String propertyName, Value propertyValue)
@@ -91,18 +90,17 @@ namespace ZenteRix.Automation.Server.Services
                 throw FaultFactory.CreateSenderFault<InvalidArgumentFault>(new InvalidArgumentFault("propertyName", Resources.PropertyNameCannotBeEmpty), "InvalidPropertyName", "SetDisplayPropertyValue");
             }
 
-            Action action = () =>
+            CallOnMainThread(() =>
             {
                 var display = FindDisplay<DisplayServiceFault>(displayId);
                 using (var props = new DisplayProperties(displayPropertiesController, display))
                     props.SetPropertyValue(propertyName, propertyValue);
-            };
-            CallOnMainThread(action);
+            });
         }
 
         public void TogglePause(AutomationObjectId displayId)
         {
-            Action action = () =>
+            CallOnMainThread(() =>
             {
                 var display = FindDisplay<DisplayServiceFault>(displayId);
                 var controller = display.CompositeSessionContainerController;
@@ -117,8 +115,7 @@ namespace ZenteRix.Automation.Server.Services
                     else
                         controller.PausePanner();
                 }
-            };
-            CallOnMainThread(action);
+            });
         }
 
         private static IParameterSetController FindDisplayParameter<TFault>(IDisplayViewModel display, AutomationObjectId parameterInstanceIdentifier) where TFault : new()
