@@ -638,7 +638,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
                  ShouldDisplayProcessingExecute,
                  () => CompositeSessionContainerController,
                  () => this.CompositeSessions.Where(c => c.Enabled).ToList(),
-                 this as IStatisticsSettings,
+                 this,
                  windowLoader, InstanceIdentifier, LegendShowWarningIndicators, LegendShowUnits,
                  IsReferenceCursorActive,
                  referenceCursorSharedStatisticLevel
@@ -651,7 +651,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             Legend.PrincipleColumnWidthChanged += PrincipleColumnWidthChanged;
 
             // Legend value refreshes are throttled to at most one every 200 ms.
-            throttleUpdateLegend = invalidateThrottleFactory.Create<ICompositeSessionContainerController>(Legend.UpdateParameterValues, TimeSpan.FromMilliseconds(200));
+            throttleUpdateLegend = invalidateThrottleFactory.Create<ICompositeSessionContainerController>(Legend.UpdateParameterValues, TimeSpan.FromMilliseconds(ThrottleLegendUpdateIntervalMilliseconds));
 
             dataRequestsManager.DataRequestsMaximumUpdateInterval = DataRequestsMaximumUpdateInterval;
             scene.DisplayRefreshMaximumUpdateInterval = DisplayRefreshMaximumUpdateInterval;

@@ -59,7 +59,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             {
                 NotifyPropertyChanged("LegendAvailable");
                 IParameterController parameter = e.Parameter;
-                ((INotifyOfDisposal)parameter).Disposed += HandleParameterControllerDisposed;
+                parameter.Disposed += HandleParameterControllerDisposed;
                 parameter.ColorChanged += HandleParameterControllerColorChanged;
                 parameter.ShowUnitsChanged += HandleParamControllerShowUnitsChanged;
                 parameter.SampleModeChanged += HandleParameterControllerSampleModeChanged;
@@ -86,7 +86,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
                 parameter.IsAvailableChanged += HandleParameterControllerIsAvailableChanged;
                 parameter.WeightedStatisticsChanged += HandleParameterControllerWeightedStatisticsChanged;
                 parameter.IsDifferenceChanged += HandleParameterControllerUnderlyingDataSourceChanged;
-                ((IParameterControllerProperties)parameter).SampleMode = SampleMode.Distribution;
+                parameter.SampleMode = SampleMode.Distribution;
                 ICompositeSessionContainerController compositeSessionContainerController = base.CompositeSessionContainerController;
                 // These handlers are added once per added parameter, so a set controller with
                 // several parameters gets the same handler several times; the removal path takes
@@ -115,7 +115,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         {
             NotifyPropertyChanged("LegendAvailable");
             IParameterController parameter = e.Parameter;
-            ((INotifyOfDisposal)parameter).Disposed -= HandleParameterControllerDisposed;
+            parameter.Disposed -= HandleParameterControllerDisposed;
             parameter.ColorChanged -= HandleParameterControllerColorChanged;
             parameter.ShowUnitsChanged -= HandleParamControllerShowUnitsChanged;
             parameter.SampleModeChanged -= HandleParameterControllerSampleModeChanged;
@@ -445,7 +445,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             string text = payload.Data.PageIdentifier;
             // A null page identifier applies the mapping to every page; otherwise only displays on
             // the matching page react.
-            if (text == null || text.Equals(((EntityBase)base.Display).ParentIdentity))
+            if (text == null || text.Equals(base.Display.ParentIdentity))
             {
                 if (xAxisMappingAdapter != mapping)
                 {
@@ -523,7 +523,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         /// </summary>
         private void HandleShowScatterplot(object arg1, KeyInputInfo arg2)
         {
-            if (((DisplayContainer)base.Display).IsSelected)
+            if (base.Display.IsSelected)
             {
                 ExecuteShowScatterplotCommand();
             }
