@@ -183,9 +183,9 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             base.OnCompositeSessionContainerChanged();
         }
 
-        bool CanDeselectAll(DeselectSource obj)
+        bool CanDeselectAll(DeselectSource source)
         {
-            if (obj == DeselectSource.WaveformDisplay)
+            if (source == DeselectSource.WaveformDisplay)
             {
                 // Deselect requests from waveform displays are refused while nested displays
                 // exist.
@@ -354,7 +354,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             }
         }
 
-        void ExecuteDeselectAllCommand(DeselectSource obj)
+        void ExecuteDeselectAllCommand(DeselectSource source)
         {
             Legend.DeselectAll();
         }

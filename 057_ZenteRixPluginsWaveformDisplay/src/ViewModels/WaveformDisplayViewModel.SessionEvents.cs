@@ -39,13 +39,13 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         {
             // A direct cast throws if the sender is something other than an IParameterSetProvider;
             // only a null sender reaches the guard below.
-            IParameterSetProvider obj = (IParameterSetProvider)sender;
-            if (obj != null)
+            IParameterSetProvider provider = (IParameterSetProvider)sender;
+            if (provider != null)
             {
-                ((INotifyOfDisposal)obj).Disposed -= HandleParameterSetProviderDisposed;
-                obj.DisplayIndexesRefreshed -= HandleParameterSetProviderDisplayIndexesRefreshed;
-                obj.ParameterControllerAdded -= HandleParameterSetProviderParameterControllerAdded;
-                obj.ParameterControllerRemoved -= HandleParameterSetProviderParameterControllerRemoved;
+                ((INotifyOfDisposal)provider).Disposed -= HandleParameterSetProviderDisposed;
+                provider.DisplayIndexesRefreshed -= HandleParameterSetProviderDisplayIndexesRefreshed;
+                provider.ParameterControllerAdded -= HandleParameterSetProviderParameterControllerAdded;
+                provider.ParameterControllerRemoved -= HandleParameterSetProviderParameterControllerRemoved;
             }
         }
 
@@ -442,10 +442,10 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         private void HandleSetAxisMapping(SetXAxisMapping payload)
         {
             IXAxisMappingAdapter mapping = payload.Data.XAxisMappingAdapter;
-            string text = payload.Data.PageIdentifier;
+            string pageIdentifier = payload.Data.PageIdentifier;
             // A null page identifier applies the mapping to every page; otherwise only displays on
             // the matching page react.
-            if (text == null || text.Equals(base.Display.ParentIdentity))
+            if (pageIdentifier == null || pageIdentifier.Equals(base.Display.ParentIdentity))
             {
                 if (xAxisMappingAdapter != mapping)
                 {
