@@ -501,7 +501,7 @@ namespace PRIDETIX.SqlRace.RTA.Cache
                     var actualStartTime = startTime ?? pageStartTime;
                     var actualEndTime = endTime ?? pageEndTime;
 
-                    var num = 0;
+                    var copiedCount = 0;
 
                     foreach (var e in rtaEvents)
                     {
@@ -511,10 +511,10 @@ namespace PRIDETIX.SqlRace.RTA.Cache
                             continue;
 
                         domainEvents.Add(e.ToDomain());
-                        num++;
+                        copiedCount++;
                     }
 
-                    return num;
+                    return copiedCount;
                 }
             }
             #endregion
