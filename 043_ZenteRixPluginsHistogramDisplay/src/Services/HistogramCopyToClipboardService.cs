@@ -38,29 +38,29 @@ namespace ZenteRix.Plugins.HistogramDisplay.Services
             
             var sb = new StringBuilder();
             // N bins have N+1 edges: N lower edges, then the last upper edge.
-            var array = new string[binsCount + 1];
+            var edgeCells = new string[binsCount + 1];
 
-            var index = 0;
+            var edgeIndex = 0;
             foreach (var edge in bins.Select(bin => bin.LowerEdge))
             {
                 // The parameter formatter is used when one is given; otherwise edges are written
                 // in invariant culture, so the decimal point stays a dot.
-                array[index++] = parameterController != null
+                edgeCells[edgeIndex++] = parameterController != null
                     ? parameterController.FormatValue(edge).RemoveWhitespace()
                     : edge.ToString(CultureInfo.InvariantCulture).RemoveWhitespace();
             }
 
-            array[binsCount] = parameterController != null
+            edgeCells[binsCount] = parameterController != null
                 ? parameterController.FormatValue(bins[bins.Count - 1].UpperEdge)
                     .RemoveWhitespace()
                 : bins[bins.Count - 1].UpperEdge.ToString(CultureInfo.InvariantCulture).RemoveWhitespace();
 
-            sb.AppendLine(string.Join("\t", array));
+            sb.AppendLine(string.Join("\t", edgeCells));
 
             foreach (var histogram in histograms.Select(h => h.Bins))
             {
-                var array2 = new string[histogram.Count];
-                var index2 = 0;
+                var percentageCells = new string[histogram.Count];
+                var percentageIndex = 0;
                 foreach (var percentages in histogram)
                 {
                     // Count mode copies each bin's own percentage; any other mode copies the
@@ -68,10 +68,10 @@ namespace ZenteRix.Plugins.HistogramDisplay.Services
                     var percentage = displayMode == HistogramDisplayMode.Spectral
                         ? percentages.Percentage
                         : percentages.AggregatedPercentage;
-                    array2[index2++] = percentage + "%";
+                    percentageCells[percentageIndex++] = percentage + "%";
                 }
 
-                sb.AppendLine(string.Join("\t", array2));
+                sb.AppendLine(string.Join("\t", percentageCells));
             }
 
             clipboardService.CopyToClipboard(sb.ToString());
