@@ -137,25 +137,25 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
             }
 
             // Get object references.
-            object val1;
-            object val2;
+            object xValue;
+            object yValue;
             
             // Are we comparing properties, or the objects themselves.
             if (this.propertyInfo == null)
             {
                 // Both pinned or both unpinned: fall through to the value comparison.
-                val1 = x.Identifier;
-                val2 = y.Identifier;
+                xValue = x.Identifier;
+                yValue = y.Identifier;
             }
             else
             {
                 // Get value to compare on.
-                val1 = this.propertyInfo.GetValue(x, this.propertyArgs);
-                val2 = this.propertyInfo.GetValue(y, this.propertyArgs);
+                xValue = this.propertyInfo.GetValue(x, this.propertyArgs);
+                yValue = this.propertyInfo.GetValue(y, this.propertyArgs);
             }
 
             // Do comparison.
-            int ret = comparer.Compare(val1, val2);
+            int ret = comparer.Compare(xValue, yValue);
 
             // Return.
             return this.direction == ListSortDirection.Ascending
