@@ -307,8 +307,8 @@ namespace ZenteRix.Plugins.Recorders.EthernetTelemetry
             var uniqueName = NewCarBaseName;
             if (Cars.Any(car => car.CarName == uniqueName))
             {
-                var num = 2;
-                do { uniqueName = $"{NewCarBaseName} {num++}"; } while (Cars.Any(car => car.CarName == uniqueName));
+                var suffix = 2;
+                do { uniqueName = $"{NewCarBaseName} {suffix++}"; } while (Cars.Any(car => car.CarName == uniqueName));
             }
 
             return uniqueName;
