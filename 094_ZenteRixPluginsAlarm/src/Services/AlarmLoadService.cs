@@ -207,14 +207,14 @@ namespace ZenteRix.Plugins.Alarm.Services
                 logger.Warning(string.Format(Resources.LoadAlarmFailedBecauseAlarmIsAlreadyLoaded, alarmDefinition.Guid, alarmDefinition.Name));
                 return;
             }
-            int num = 0;
+            int suffix = 0;
             string name = alarmDefinition.Name;
             // Keeps the name unique within the definition's group only: the first free suffix is
             // taken, so "Speed" becomes "Speed (1)", or "Speed (2)" if "Speed (1)" is also taken.
             // The suffix is always built from the original name, never stacked.
             while (alarmDefinitionStore.Elements.FirstOrDefault((AlarmDefinition x) => x.GroupGuid == alarmDefinition.GroupGuid && x.Name == name) != null)
             {
-                name = $"{alarmDefinition.Name} ({++num})";
+                name = $"{alarmDefinition.Name} ({++suffix})";
             }
             alarmDefinition.Name = name;
             alarmDefinitionStore.AddFromFile(alarmDefinition);
@@ -231,14 +231,14 @@ namespace ZenteRix.Plugins.Alarm.Services
                 logger.Warning(string.Format(Resources.LoadAlarmGroupFailedBecauseGroupIsAlreadyLoaded, alarmGroup.Guid, alarmGroup.Name));
                 return;
             }
-            int num = 0;
+            int suffix = 0;
             string name = alarmGroup.Name;
             // Group names must be unique across the whole store, unlike definition names, which
             // only need to be unique within their group. The suffix search is otherwise the same,
             // starting at " (1)".
             while (alarmGroupStore.Elements.FirstOrDefault((AlarmGroup x) => x.Name == name) != null)
             {
-                name = $"{alarmGroup.Name} ({++num})";
+                name = $"{alarmGroup.Name} ({++suffix})";
             }
             alarmGroup.Name = name;
             alarmGroupStore.AddFromFile(alarmGroup);

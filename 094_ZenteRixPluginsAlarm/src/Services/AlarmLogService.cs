@@ -43,12 +43,12 @@ namespace ZenteRix.Plugins.Alarm.Services
             {
                 AlarmCondition primaryCondition = signalData.AlarmDefinition.PrimaryCondition;
                 AlarmCondition secondaryCondition = signalData.AlarmDefinition.SecondaryCondition;
-                string text = FormatAlarmCondition(primaryCondition);
-                string text2 = FormatAlarmCondition(secondaryCondition);
+                string primaryLine = FormatAlarmCondition(primaryCondition);
+                string secondaryLine = FormatAlarmCondition(secondaryCondition);
                 // The "?? \"\"" fallbacks can never apply, because FormatAlarmCondition always
                 // returns an interpolated string.
-                Log(signalData.TimeNs, signalData.SessionEpoch, text ?? "");
-                Log(signalData.TimeNs, signalData.SessionEpoch, text2 ?? "");
+                Log(signalData.TimeNs, signalData.SessionEpoch, primaryLine ?? "");
+                Log(signalData.TimeNs, signalData.SessionEpoch, secondaryLine ?? "");
             }
         }
 

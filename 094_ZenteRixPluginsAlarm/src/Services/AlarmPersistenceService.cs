@@ -199,17 +199,17 @@ namespace ZenteRix.Plugins.Alarm.Services
                 return;
             }
 
-            AlarmWorkbookConfiguration alarmWorkbookConfiguration = alarmWorkbookConfigurationFactory.ReadAlarmWorkbookConfiguration(currentWorkbook);
-            AlarmWorkbookConfiguration value = alarmWorkbookConfigurationFactory.CreateAlarmWorkbookConfiguration();
+            AlarmWorkbookConfiguration storedConfiguration = alarmWorkbookConfigurationFactory.ReadAlarmWorkbookConfiguration(currentWorkbook);
+            AlarmWorkbookConfiguration currentConfiguration = alarmWorkbookConfigurationFactory.CreateAlarmWorkbookConfiguration();
             // The workbook is marked dirty only when the alarm configuration actually differs.
             // Unchanged state does not flag the workbook as modified on every save.
-            if (!object.Equals(alarmWorkbookConfiguration, value))
+            if (!object.Equals(storedConfiguration, currentConfiguration))
             {
-                WorkbookSection value2 = alarmWorkbookConfigurationFactory.CreateWorkbookSection(value);
+                WorkbookSection workbookSection = alarmWorkbookConfigurationFactory.CreateWorkbookSection(currentConfiguration);
                 // Workbooks without a sections dictionary get one created, and then the alarm
                 // section replaces any earlier section with the same name.
                 currentWorkbook.Sections = currentWorkbook.Sections ?? new ZenteRix.Api.Data.Serialization.SerializableDictionary<string, WorkbookSection>();
-                currentWorkbook.Sections[value2.Name] = value2;
+                currentWorkbook.Sections[workbookSection.Name] = workbookSection;
                 workbookService.SetWorkbookDirty();
             }
         }
