@@ -83,31 +83,32 @@ public class BilinearMap : MapBase
         var xincrement = xlocation < (BreakXPoints.Length - 1) ? (xlocation + 1) : xlocation;
         var yincrement = ylocation < (BreakYPoints.Length - 1) ? (ylocation + 1) : ylocation;
 
-        // value1 sits at (x, y), value2 at (x, y+1), value3 at (x+1, y) and value4 at (x+1, y+1).
-        var value1 = Values[ylocation * BreakXPoints.Length + xlocation];
-        var value2 = Values[yincrement * BreakXPoints.Length + xlocation];
-        var value3 = Values[ylocation * BreakXPoints.Length + xincrement];
-        var value4 = Values[yincrement * BreakXPoints.Length + xincrement];
+        // bottomLeftValue sits at (x, y), topLeftValue at (x, y+1), bottomRightValue at (x+1, y)
+        // and topRightValue at (x+1, y+1).
+        var bottomLeftValue = Values[ylocation * BreakXPoints.Length + xlocation];
+        var topLeftValue = Values[yincrement * BreakXPoints.Length + xlocation];
+        var bottomRightValue = Values[ylocation * BreakXPoints.Length + xincrement];
+        var topRightValue = Values[yincrement * BreakXPoints.Length + xincrement];
 
         // On the last X column, interpolation runs along Y only.
         if (rawXValue == BreakXPoints[BreakXPoints.Length - 1])
         {
-            result = ((rawYValue - BreakYPoints[ylocation]) / (BreakYPoints[yincrement] - BreakYPoints[ylocation]) * (value4 - value1)) + value1;
+            result = ((rawYValue - BreakYPoints[ylocation]) / (BreakYPoints[yincrement] - BreakYPoints[ylocation]) * (topRightValue - bottomLeftValue)) + bottomLeftValue;
             return conversionValue.Convert(result);
         }
         // On the last Y row, interpolation runs along X only.
         if (rawYValue == BreakYPoints[BreakYPoints.Length - 1])
         {
-            result = ((rawXValue - BreakXPoints[xlocation]) / (BreakXPoints[xincrement] - BreakXPoints[xlocation]) * (value4 - value1)) + value1;
+            result = ((rawXValue - BreakXPoints[xlocation]) / (BreakXPoints[xincrement] - BreakXPoints[xlocation]) * (topRightValue - bottomLeftValue)) + bottomLeftValue;
             return conversionValue.Convert(result);
         }
 
         // Standard bilinear weights. Example: with the cell spanning 0 to 1 on both axes and the
         // input at (0.5, 0.5), each weight is 0.25 and the result is the mean of the four corners.
-        var term1 = value1 / ((BreakXPoints[xincrement] - BreakXPoints[xlocation]) * (BreakYPoints[yincrement] - BreakYPoints[ylocation])) * (BreakXPoints[xincrement] - rawXValue) * (BreakYPoints[yincrement] - rawYValue);
-        var term2 = value3 / ((BreakXPoints[xincrement] - BreakXPoints[xlocation]) * (BreakYPoints[yincrement] - BreakYPoints[ylocation])) * (rawXValue - BreakXPoints[xlocation]) * (BreakYPoints[yincrement] - rawYValue);
-        var term3 = value2 / ((BreakXPoints[xincrement] - BreakXPoints[xlocation]) * (BreakYPoints[yincrement] - BreakYPoints[ylocation])) * (BreakXPoints[xincrement] - rawXValue) * (rawYValue - BreakYPoints[ylocation]);
-        var term4 = value4 / ((BreakXPoints[xincrement] - BreakXPoints[xlocation]) * (BreakYPoints[yincrement] - BreakYPoints[ylocation])) * (rawXValue - BreakXPoints[xlocation]) * (rawYValue - BreakYPoints[ylocation]);
+        var term1 = bottomLeftValue / ((BreakXPoints[xincrement] - BreakXPoints[xlocation]) * (BreakYPoints[yincrement] - BreakYPoints[ylocation])) * (BreakXPoints[xincrement] - rawXValue) * (BreakYPoints[yincrement] - rawYValue);
+        var term2 = bottomRightValue / ((BreakXPoints[xincrement] - BreakXPoints[xlocation]) * (BreakYPoints[yincrement] - BreakYPoints[ylocation])) * (rawXValue - BreakXPoints[xlocation]) * (BreakYPoints[yincrement] - rawYValue);
+        var term3 = topLeftValue / ((BreakXPoints[xincrement] - BreakXPoints[xlocation]) * (BreakYPoints[yincrement] - BreakYPoints[ylocation])) * (BreakXPoints[xincrement] - rawXValue) * (rawYValue - BreakYPoints[ylocation]);
+        var term4 = topRightValue / ((BreakXPoints[xincrement] - BreakXPoints[xlocation]) * (BreakYPoints[yincrement] - BreakYPoints[ylocation])) * (rawXValue - BreakXPoints[xlocation]) * (rawYValue - BreakYPoints[ylocation]);
 
         result = term1 + term2 + term3 + term4;
         return conversionValue.Convert(result);

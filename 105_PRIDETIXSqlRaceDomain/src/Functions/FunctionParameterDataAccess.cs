@@ -96,7 +96,7 @@ namespace PRIDETIX.SqlRace.Domain.Functions
             double[] parameters = new double[nSources];
 
             // find the latest of all the first samples sample
-            int i2 = 0;
+            int outputCount = 0;
             // The first output is stamped with the latest of the first sample times, the earliest
             // moment when every source has a value.
             long lastTime = long.MinValue;
@@ -109,7 +109,7 @@ namespace PRIDETIX.SqlRace.Domain.Functions
             }
 
             // The caller's arrays must hold at least maximumNumberOfSamples entries.
-            while (i2 < maximumNumberOfSamples)
+            while (outputCount < maximumNumberOfSamples)
             {
                 // find the next time from anywhere
                 long nextTime = long.MaxValue;
@@ -133,13 +133,13 @@ namespace PRIDETIX.SqlRace.Domain.Functions
                 }
                 // call function
                 sw.Start();
-                data[i2] = function.GetValue(parameters);
+                data[outputCount] = function.GetValue(parameters);
                 sw.Stop();
                 // Output time is the time at which the current set of inputs took effect, not
                 // nextTime.
-                time[i2] = lastTime;
-                status[i2] = DataStatusType.Sample;
-                i2++;
+                time[outputCount] = lastTime;
+                status[outputCount] = DataStatusType.Sample;
+                outputCount++;
                 // find all that are using this time and advance
                 bool shouldContinue = false;
                 for (int i = 0; i < nSources; i++)
@@ -164,7 +164,7 @@ namespace PRIDETIX.SqlRace.Domain.Functions
                 }
             }
             Log.Write(LoggerEventType.Error, string.Format("Time spent in execution of user function: {0}", sw.ElapsedMilliseconds));
-            return i2;
+            return outputCount;
         }
 
         /// <summary>

@@ -39,21 +39,21 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
             this.session = session;
             this.clientMessagingCounters = clientMessagingCounters;
 
-            this.lapsProcessor = new LapCollectionProcessor(session.LapCollectionInternal, session.Key, (arg1, arg2) => arg1.Number == arg2.Number);
-            this.markersProcessor = new CollectionProcessor<Marker>(session.Markers, session.Key, (arg1, arg2) => arg1.MarkerGuid == arg2.MarkerGuid);
-            this.constantsProcessor = new CollectionProcessor<Constant>(session.Constants, session.Key, (arg1, arg2) => arg1.Name == arg2.Name);
+            this.lapsProcessor = new LapCollectionProcessor(session.LapCollectionInternal, session.Key, (local, received) => local.Number == received.Number);
+            this.markersProcessor = new CollectionProcessor<Marker>(session.Markers, session.Key, (local, received) => local.MarkerGuid == received.MarkerGuid);
+            this.constantsProcessor = new CollectionProcessor<Constant>(session.Constants, session.Key, (local, received) => local.Name == received.Name);
             // The matcher compares the two selectors first and then tests that result against
             // true, so it only matches when the selectors are equal, and then also requires equal
             // names.
-            this.lapConstantsProcessor = new CollectionProcessor<LapConstant>(session.LapCollection.Constants, session.Key, (arg1, arg2) => arg1.AdditionalSelector == arg2.AdditionalSelector == true && arg1.Name == arg2.Name);
-            this.sessionDataItemsProcessor = new CollectionProcessor<SessionDataItem>(session.Items, session.Key, (arg1, arg2) => arg1.Name == arg2.Name);
-            this.lapDataItemsProcessor = new CollectionProcessor<LapDataItem>(session.LapCollection.LapItems, session.Key, (arg1, arg2) => arg1.LapNumber == arg2.LapNumber && arg1.Name == arg2.Name);
+            this.lapConstantsProcessor = new CollectionProcessor<LapConstant>(session.LapCollection.Constants, session.Key, (local, received) => local.AdditionalSelector == received.AdditionalSelector == true && local.Name == received.Name);
+            this.sessionDataItemsProcessor = new CollectionProcessor<SessionDataItem>(session.Items, session.Key, (local, received) => local.Name == received.Name);
+            this.lapDataItemsProcessor = new CollectionProcessor<LapDataItem>(session.LapCollection.LapItems, session.Key, (local, received) => local.LapNumber == received.LapNumber && local.Name == received.Name);
             this.eventsProcessor = new EventCollectionProcessor(session.Events);
             this.errorDataProcessor = new ErrorCollectionProcessor(session.ErrorsInternal);
             this.canDataProcessor = new CanCollectionProcessor(session.CanDataInternal);
 
-            this.mapsProcessor = new MapCollectionProcessor(session.Maps, (arg1, arg2) => arg1.Name == arg2.Name);
-            this.lapMapsProcessor = new LapMapCollectionProcessor(session.LapCollection.Maps, (arg1, arg2) => arg1.Name == arg2.Name && arg1.LapNumber == arg2.LapNumber);
+            this.mapsProcessor = new MapCollectionProcessor(session.Maps, (local, received) => local.Name == received.Name);
+            this.lapMapsProcessor = new LapMapCollectionProcessor(session.LapCollection.Maps, (local, received) => local.Name == received.Name && local.LapNumber == received.LapNumber);
         }
 
         /// <summary>

@@ -86,23 +86,23 @@ namespace PRIDETIX.SqlRace.Domain.Functions.Processors
 			{
 				pda.GoTo(timestamp);
 			}
-			int num = 0;
+			int cacheIndex = 0;
 			var filterDataValues = pda.GetNextSamples(1, StepDirection.Forward);
-			sampleCache[num] = filterDataValues.Data[0];
-			timeCache[num] = filterDataValues.Timestamp[0];
+			sampleCache[cacheIndex] = filterDataValues.Data[0];
+			timeCache[cacheIndex] = filterDataValues.Timestamp[0];
 			// A bad first sample leaves the filter uninitialised, so every later CalcValue returns
 			// false.
 			if (filterDataValues.DataStatus[0] != DataStatusType.Sample)
 			{
 				return false;
 			}
-			num++;
-			for (; num < PhaseCompFilterOrder; num++)
+			cacheIndex++;
+			for (; cacheIndex < PhaseCompFilterOrder; cacheIndex++)
 			{
-				sampleCache[num] = 0D;
+				sampleCache[cacheIndex] = 0D;
 				// Unfilled slots copy the first timestamp so the catch-up loop in CalcValue reads
 				// forward.
-				timeCache[num] = timeCache[num - 1];
+				timeCache[cacheIndex] = timeCache[cacheIndex - 1];
 			}
 			nextCacheIndex = 1;
 			workingValue = sampleCache[0];
@@ -116,15 +116,15 @@ namespace PRIDETIX.SqlRace.Domain.Functions.Processors
 			{
 				return false;
 			}
-			int num = nextCacheIndex;
+			int oldestIndex = nextCacheIndex;
 			// Reads forward until the cache reaches timestamp; ends without reading once the
 			// cached time is at or past it.
-			while (timeCache[num] < timestamp)
+			while (timeCache[oldestIndex] < timestamp)
 			{
-				num = (nextCacheIndex + 1) % PhaseCompFilterOrder;
+				oldestIndex = (nextCacheIndex + 1) % PhaseCompFilterOrder;
 				// After the first fill, a slot newer than timestamp means the cache is already
 				// ahead.
-				if (!initialisingBuffer && timeCache[num] > timestamp)
+				if (!initialisingBuffer && timeCache[oldestIndex] > timestamp)
 				{
 					break;
 				}
@@ -137,22 +137,22 @@ namespace PRIDETIX.SqlRace.Domain.Functions.Processors
 				}
 				if (!initialisingBuffer)
 				{
-					int num2 = nextCacheIndex;
-					double num3 = omega * sampleCache[num2];
+					int slotIndex = nextCacheIndex;
+					double weightedSum = omega * sampleCache[slotIndex];
 					// Walks backwards from the newest slot, wrapping to 99, weighting older
 					// samples by further powers of omega.
-					while (num2 != num)
+					while (slotIndex != oldestIndex)
 					{
-						num2--;
-						if (num2 < 0)
+						slotIndex--;
+						if (slotIndex < 0)
 						{
-							num2 = 99;
+							slotIndex = 99;
 						}
-						num3 = (num3 + sampleCache[num2]) * omega;
+						weightedSum = (weightedSum + sampleCache[slotIndex]) * omega;
 					}
-					num3 += sampleCache[num];
+					weightedSum += sampleCache[oldestIndex];
 					workingValue *= omega;
-					workingValue += alpha * alpha * num3 / gain;
+					workingValue += alpha * alpha * weightedSum / gain;
 					CurrentValue = workingValue;
 				}
 				nextCacheIndex++;
