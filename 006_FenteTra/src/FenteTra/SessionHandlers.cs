@@ -74,11 +74,11 @@ namespace FenteTra
         }
 
         //
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // Dispose() passes true. With false, nothing is detached and every handler stays
             // attached to the session.
-            if (A_0)
+            if (disposing)
             {
                 DetachSessionEvents();
             }
@@ -137,11 +137,11 @@ namespace FenteTra
 
 
         //
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // Only the true path detaches from the session manager. With false, the
             // AsyncErrorOccurred subscription stays in place.
-            if (A_0)
+            if (disposing)
             {
                 DetachAsyncErrorEvents();
             }
@@ -196,11 +196,11 @@ namespace FenteTra
 
 
         //
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
             // Only the true path detaches from the session manager. With false, the
             // LoggerEventOccurred subscription stays in place.
-            if (A_0)
+            if (disposing)
             {
                 DetachLogMessageEvents();
             }
