@@ -12,11 +12,11 @@ internal partial class Module1
     /// itself (8 bytes). With flag 0 only the contents are released, as for an object that is not
     /// heap-owned. The pointer is returned either way.
     /// </summary>
-    internal static unsafe void* DestroyMemoryBlock(global::ATL.MemoryBlock* r, uint A_0)
+    internal static unsafe void* DestroyMemoryBlock(global::ATL.MemoryBlock* r, uint flags)
     {
         ReleaseMemoryBlockBase((global::ATL.MemoryBlockBase*)r);
         // Only bit 0 is tested; other bits in the flag have no effect here.
-        if ((A_0 & 1u) != 0U)
+        if ((flags & 1u) != 0U)
         {
             delete((void*)r, (ulong)8);
         }
@@ -250,10 +250,10 @@ internal partial class Module1
     /// Clears the variant and, when bit 0 of the flag is set, frees its 24-byte storage. With flag
     /// 0 the variant is only cleared in place.
     /// </summary>
-    internal static unsafe void* ReleaseVariant(global::ATL.CComVariant* r, uint A_0)
+    internal static unsafe void* ReleaseVariant(global::ATL.CComVariant* r, uint flags)
     {
         ClearVariant(r);
-        if ((A_0 & 1u) != 0U)
+        if ((flags & 1u) != 0U)
         {
             delete((void*)r, (ulong)24);
         }

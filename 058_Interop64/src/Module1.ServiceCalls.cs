@@ -909,9 +909,9 @@ internal partial class Module1 {
     /// Follows the C++ deleting-destructor convention: the object is always destroyed, and bit 0 of
     /// the flag decides whether its storage is also freed.
     /// </summary>
-    internal static unsafe void* DeleteAtlHandleF(ATL.AtlHandleF* pa, uint A_0) {
+    internal static unsafe void* DeleteAtlHandleF(ATL.AtlHandleF* pa, uint flags) {
         ims(((ATL.AtlHandleFImpl*)(pa)));
-        if (((A_0 & 1u) != 0u)) {
+        if (((flags & 1u) != 0u)) {
             // Frees 8 bytes, the size of this object, which holds a single pointer. The returned
             // pointer must not be dereferenced after this runs.
             delete(((void*)(pa)), 8ul);
@@ -922,9 +922,9 @@ internal partial class Module1 {
     /// <summary>
     /// Same deleting-destructor convention as DeleteAtlHandleF, applied to the G handle.
     /// </summary>
-    internal static unsafe void* DeleteAtlHandleG(ATL.AtlHandleG* pa, uint A_0) {
+    internal static unsafe void* DeleteAtlHandleG(ATL.AtlHandleG* pa, uint flags) {
         ieg(((ATL.AtlHandleGImpl*)(pa)));
-        if (((A_0 & 1u) != 0u)) {
+        if (((flags & 1u) != 0u)) {
             delete(((void*)(pa)), 8ul);
         }
         return pa;
@@ -933,9 +933,9 @@ internal partial class Module1 {
     /// <summary>
     /// Same deleting-destructor convention as DeleteAtlHandleF, applied to the M handle.
     /// </summary>
-    internal static unsafe void* DeleteAtlHandleM(ATL.AtlHandleM* pa, uint A_0) {
+    internal static unsafe void* DeleteAtlHandleM(ATL.AtlHandleM* pa, uint flags) {
         imp(((ATL.AtlHandleMImpl*)(pa)));
-        if (((A_0 & 1u) != 0u)) {
+        if (((flags & 1u) != 0u)) {
             delete(((void*)(pa)), 8ul);
         }
         return pa;
@@ -944,9 +944,9 @@ internal partial class Module1 {
     /// <summary>
     /// Same deleting-destructor convention as DeleteAtlHandleF, applied to the T handle.
     /// </summary>
-    internal static unsafe void* DeleteAtlHandleT(ATL.AtlHandleT* pa, uint A_0) {
+    internal static unsafe void* DeleteAtlHandleT(ATL.AtlHandleT* pa, uint flags) {
         imm(((ATL.AtlHandleTImpl*)(pa)));
-        if (((A_0 & 1u) != 0u)) {
+        if (((flags & 1u) != 0u)) {
             delete(((void*)(pa)), 8ul);
         }
         return pa;
@@ -955,9 +955,9 @@ internal partial class Module1 {
     /// <summary>
     /// Same deleting-destructor convention as DeleteAtlHandleF, applied to the W handle.
     /// </summary>
-    internal static unsafe void* DeleteAtlHandleW(ATL.AtlHandleW* pa, uint A_0) {
+    internal static unsafe void* DeleteAtlHandleW(ATL.AtlHandleW* pa, uint flags) {
         ieo(((ATL.AtlHandleWImpl*)(pa)));
-        if (((A_0 & 1u) != 0u)) {
+        if (((flags & 1u) != 0u)) {
             delete(((void*)(pa)), 8ul);
         }
         return pa;
@@ -966,9 +966,9 @@ internal partial class Module1 {
     /// <summary>
     /// Same deleting-destructor convention as DeleteAtlHandleF, applied to the V handle.
     /// </summary>
-    internal static unsafe void* DeleteAtlHandleV(ATL.AtlHandleV* pa, uint A_0) {
+    internal static unsafe void* DeleteAtlHandleV(ATL.AtlHandleV* pa, uint flags) {
         imj(((ATL.AtlHandleVImpl*)(pa)));
-        if (((A_0 & 1u) != 0u)) {
+        if (((flags & 1u) != 0u)) {
             delete(((void*)(pa)), 8ul);
         }
         return pa;
@@ -977,9 +977,9 @@ internal partial class Module1 {
     /// <summary>
     /// Same deleting-destructor convention as DeleteAtlHandleF, applied to the X handle.
     /// </summary>
-    internal static unsafe void* DeleteAtlHandleX(ATL.AtlHandleX* pa, uint A_0) {
+    internal static unsafe void* DeleteAtlHandleX(ATL.AtlHandleX* pa, uint flags) {
         img(((ATL.AtlHandleXImpl*)(pa)));
-        if (((A_0 & 1u) != 0u)) {
+        if (((flags & 1u) != 0u)) {
             delete(((void*)(pa)), 8ul);
         }
         return pa;
@@ -988,9 +988,9 @@ internal partial class Module1 {
     /// <summary>
     /// Same deleting-destructor convention as DeleteAtlHandleF, applied to the A handle.
     /// </summary>
-    internal static unsafe void* DeleteAtlHandleA(ATL.AtlHandleA* pa, uint A_0) {
+    internal static unsafe void* DeleteAtlHandleA(ATL.AtlHandleA* pa, uint flags) {
         imd(((ATL.AtlHandleAImpl*)(pa)));
-        if (((A_0 & 1u) != 0u)) {
+        if (((flags & 1u) != 0u)) {
             delete(((void*)(pa)), 8ul);
         }
         return pa;
