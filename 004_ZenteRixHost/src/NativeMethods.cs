@@ -27,7 +27,7 @@ namespace ZenteRix.Host
         public static void SwitchToPrimaryInstance()
         {
             PostMessage(
-                (IntPtr)HwndBroadcast,
+                HwndBroadcast,
                 WmShowme,
                 IntPtr.Zero,
                 IntPtr.Zero);

@@ -272,14 +272,14 @@ namespace SELNEVO.FFC.ConfigSerializer
                         appLayout.HasApplicationCommsPath = identity.CommsPath.Length > 0;
                         // The id and version are cast to uint, and OwnerId below is cast to long,
                         // to fit the protobuf field types.
-                        appLayout.ApplicationId = (uint)identity.ApplicationVersionId.Id;
-                        appLayout.ApplicationVersion = (uint)identity.ApplicationVersionId.Version;
+                        appLayout.ApplicationId = identity.ApplicationVersionId.Id;
+                        appLayout.ApplicationVersion = identity.ApplicationVersionId.Version;
                         appLayout.ApplicationCommsPath = identity.CommsPath;
                     }
                     var rdaInfo = app.RdaInfo;
                     if (rdaInfo != null)
                     {
-                        appLayout.OwnerId = (long)rdaInfo.OwnerId;
+                        appLayout.OwnerId = rdaInfo.OwnerId;
                         appLayout.RdaSupport = (Configuration.Format.Protobuf.RdaSupport)rdaInfo.RdaSupport;
                     }
                     // A protobuf map's Add throws on a duplicate key, so application names must be
@@ -555,7 +555,7 @@ namespace SELNEVO.FFC.ConfigSerializer
                     Name = errorDefinition.Name,
                     Group = errorDefinition.Group,
                     Description = errorDefinition.Description,
-                    Bit = (int)errorDefinition.Bit,
+                    Bit = errorDefinition.Bit,
                     CurrentErrorIdentifier = errorDefinition.CurrentErrorIdentifier,
                     LoggedErrorIdentifier = errorDefinition.LoggedErrorIdentifier
                 };
@@ -861,7 +861,7 @@ namespace SELNEVO.FFC.ConfigSerializer
                         MaximumValue = parameter.MaximumValue,
                         WarningMinimumValue = parameter.WarningMinimumValue,
                         WarningMaximumValue = parameter.WarningMaximumValue,
-                        BitShift = (int)parameter.BitShift,
+                        BitShift = parameter.BitShift,
                         DataBitMask = parameter.DataBitMask,
                         ErrorBitMask = parameter.ErrorBitMask,
                         OffsetValue = parameter.OffsetValue

@@ -258,7 +258,7 @@ namespace RENVINIX.OAuth {
                     prompt.Markup = TemplateResources.GenericErrorMarkup.Replace("{{error_description}}", errorMarkup ?? error);
                     await RenderPostLoginPage(context.Response, prompt.Status, TemplateResources.GenericErrorTitle, prompt.Markup);
                     throw error == "access_denied" ?
-                        new AuthorizationDeniedException("Failed to get authorization code") as AuthorizationException :
+                        new AuthorizationDeniedException("Failed to get authorization code") :
                         new AuthorizationException("Failed to get authorization code", error);
                 }
                 if (pendingAuth == null) {

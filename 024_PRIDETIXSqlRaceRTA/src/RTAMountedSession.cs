@@ -541,7 +541,7 @@ namespace PRIDETIX.SqlRace.RTA
         {
             // The cast assumes the mounted configuration is the OCS type. Channel IDs here are
             // already local, offset IDs.
-            if (((SELNEVO.Configuration.Configuration)Configuration).FindChannelById(channelId) is not Channel channel)
+            if (Configuration.FindChannelById(channelId) is not Channel channel)
             {
                 throw new InvalidOperationException($"Channel not defined: 0x{channelId:X4}");
             }

@@ -70,7 +70,7 @@ namespace PRIDETIX.SqlRace.DataServices
                 return;
             }
             
-            Session session = GetSession((Dictionary<string, object>)e.EventDetails);
+            Session session = GetSession(e.EventDetails);
             if (session.SessionContext.ConnectionContext.IsRemote)
             {
                 return;
@@ -184,7 +184,7 @@ namespace PRIDETIX.SqlRace.DataServices
         public void RegisterService(IModelDataService dataService, IModelMetadata model)
         {
             ValidationHelper.ValidateForNull(model, "Attempted to register model with null metadata");
-            RegisterService((IDataService) dataService);
+            RegisterService(dataService);
             registeredModels.TryAdd(model, dataService);
         }
 
@@ -223,7 +223,7 @@ namespace PRIDETIX.SqlRace.DataServices
             ValidationHelper.ValidateForNull(dataService, "Attempted to register transform with null data service");
             ValidationHelper.ValidateForNull(transform, "Attempted to register transform with null data service transform");
             
-            RegisterService((IDataService) dataService);
+            RegisterService(dataService);
             registeredTransforms.TryAdd(transform, dataService);
         }
 

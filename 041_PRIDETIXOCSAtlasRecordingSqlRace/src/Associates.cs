@@ -18,7 +18,7 @@ namespace PRIDETIX.OCS.Atlas.Recording.SqlRace.Domain.Session
             // With no matching associates this stays 0, so the result is "001".
             int version = 0;
 
-            IEnumerable<SessionSummary> associates = ((SessionManagerBase)SessionManager.CreateSessionManager()).LoadAssociatesForSession((SessionKey)key, connectionString)
+            IEnumerable<SessionSummary> associates = SessionManager.CreateSessionManager().LoadAssociatesForSession((SessionKey)key, connectionString)
                 .Where(associate => associate.SessionType == sessionType);
 
             foreach (var associate in associates)

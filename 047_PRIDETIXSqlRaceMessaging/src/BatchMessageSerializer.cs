@@ -63,7 +63,7 @@ namespace PRIDETIX.SqlRace.Messaging
                 // The batch wrapper carries an empty Guid, entity type 0xFFFF and version 0, so
                 // the receiver can tell it apart from ordinary messages. A list with no messages
                 // still yields a 4-byte payload holding zero.
-                return new DataMessage(System.Guid.Empty, (MessageEntityType)ushort.MaxValue, (MessageVersion)0, ms.ToArray());
+                return new DataMessage(System.Guid.Empty, (MessageEntityType)ushort.MaxValue, 0, ms.ToArray());
             }
         }
     }

@@ -385,7 +385,7 @@ namespace PRIDETIX.SqlRace.Messaging
                                 stream.ReadIntoBuffer(msgBuffer);
 
                                 var messageType = DataMessage.FromBytes(msgBuffer);
-                                var currentMessageVersion = (ushort)Math.Min((ushort)messageType.MessageVersion,
+                                var currentMessageVersion = Math.Min((ushort)messageType.MessageVersion,
                                     (ushort)TargetVersion);
                                 messageType.MessageVersion = (MessageVersion)currentMessageVersion;
 

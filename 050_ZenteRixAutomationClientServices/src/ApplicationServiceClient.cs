@@ -104,23 +104,23 @@ namespace ZenteRix.Automation.Client.Services
         /// These members cast the channel to IApplicationServiceWeb, so the service proxy must also
         /// implement that contract or an InvalidCastException follows.
         /// </summary>
-        public string GetVersion() { return ((IApplicationServiceWeb)AutomationService).GetVersion(); }
+        public string GetVersion() { return AutomationService.GetVersion(); }
 
-        public void LoadFileSessionEx(ObjectId setId, string filePath, long flag) { ((IApplicationServiceWeb)AutomationService).LoadFileSessionEx(setId, filePath, flag); }
+        public void LoadFileSessionEx(ObjectId setId, string filePath, long flag) { AutomationService.LoadFileSessionEx(setId, filePath, flag); }
 
         public void LoadFileSessions(ObjectId setId, string[] filePaths) {
-            ((IApplicationServiceWeb)AutomationService).LoadFileSessions(setId, filePaths);
+            AutomationService.LoadFileSessions(setId, filePaths);
         }
 
         public void LoadServiceSession(ObjectId setId, ObjectId connectionId, ObjectId sessionId) {
-            ((IApplicationServiceWeb)AutomationService).LoadServiceSession(setId, connectionId, sessionId);
+            AutomationService.LoadServiceSession(setId, connectionId, sessionId);
         }
 
         public void LoadSqlRaceSessions(ObjectId setId, string[] keys, string[] connectionStrings) {
-            ((IApplicationServiceWeb)AutomationService).LoadSqlRaceSessions(setId, keys, connectionStrings);
+            AutomationService.LoadSqlRaceSessions(setId, keys, connectionStrings);
         }
 
-        public void RemoveSession(SessionId sessionId) { ((IApplicationServiceWeb)AutomationService).RemoveSession(sessionId); }
+        public void RemoveSession(SessionId sessionId) { AutomationService.RemoveSession(sessionId); }
 
 
         public void ShowMessage(string message) { AutomationService.ShowMessage(message); }

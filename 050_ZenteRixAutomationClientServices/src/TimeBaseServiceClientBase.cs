@@ -53,22 +53,22 @@ namespace ZenteRix.Automation.Client.Services
         {
             // These calls cast the service to the web contract, so the service in use must also
             // implement that contract or the cast throws.
-            return ((ITimeBaseServiceWeb)AutomationService).GetTimeBase(timeBaseId);
+            return AutomationService.GetTimeBase(timeBaseId);
         }
 
         public void SetCursor(ObjectId timeBaseId, long time)
         {
-            ((ITimeBaseServiceWeb)AutomationService).SetCursor(timeBaseId, time);
+            AutomationService.SetCursor(timeBaseId, time);
         }
 
         public void SetCursorToDistance(ObjectId timeBaseId, double distance)
         {
-            ((ITimeBaseServiceWeb)AutomationService).SetCursorToDistance(timeBaseId, distance);
+            AutomationService.SetCursorToDistance(timeBaseId, distance);
         }
 
         public void SetCursorToDistanceIntoLap(ObjectId timeBaseId, double distance, short lapNumber)
         {
-            ((ITimeBaseServiceWeb)AutomationService).SetCursorToDistanceIntoLap(timeBaseId, distance, lapNumber);
+            AutomationService.SetCursorToDistanceIntoLap(timeBaseId, distance, lapNumber);
         }
 
         /// <summary>
@@ -82,22 +82,22 @@ namespace ZenteRix.Automation.Client.Services
 
         public void SetTimeBase(ObjectId timeBaseId, long startTime, long endTime)
         {
-            ((ITimeBaseServiceWeb)AutomationService).SetTimeBase(timeBaseId, startTime, endTime);
+            AutomationService.SetTimeBase(timeBaseId, startTime, endTime);
         }
 
         public void SetTimeBaseByLap(ObjectId timeBaseId, short lapNumber)
         {
-            ((ITimeBaseServiceWeb)AutomationService).SetTimeBaseByLap(timeBaseId, lapNumber);
+            AutomationService.SetTimeBaseByLap(timeBaseId, lapNumber);
         }
 
         public void SetTimeBaseByLaps(ObjectId timeBaseId, short lapNumberStart, short lapNumberEnd)
         {
-            ((ITimeBaseServiceWeb)AutomationService).SetTimeBaseByLaps(timeBaseId, lapNumberStart, lapNumberEnd);
+            AutomationService.SetTimeBaseByLaps(timeBaseId, lapNumberStart, lapNumberEnd);
         }
 
         public void SetTimeBaseFastestLap(ObjectId timeBaseId)
         {
-            ((ITimeBaseServiceWeb)AutomationService).SetTimeBaseFastestLap(timeBaseId);
+            AutomationService.SetTimeBaseFastestLap(timeBaseId);
         }
 
         /// <summary>

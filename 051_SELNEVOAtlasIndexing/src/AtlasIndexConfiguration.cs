@@ -34,7 +34,7 @@ namespace SELNEVO.Atlas.Indexing
                     Registry.CurrentUser.Name + @"\" + INDEX_REG_PREF_KEY,
                     INDEX_REBUILD_NAME,
                     null) ??
-                    (Object)INDEX_REBUILD_INTERVAL_DEFAULT_MS);
+                    INDEX_REBUILD_INTERVAL_DEFAULT_MS);
             }
         }
 

@@ -1153,7 +1153,7 @@ namespace SELNEVO.Configuration.Json
 
                     if (!shift.HasValue)
                     {
-                        shift = (short)0;
+                        shift = 0;
                     }
 
                     uint dataBitMask;

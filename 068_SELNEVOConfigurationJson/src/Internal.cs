@@ -413,7 +413,7 @@ namespace SELNEVO.Configuration.Json {
             }
             object value = reader.Value;
             if (value is int) {
-                return (long) (int) value;
+                return (int)value;
             }
             if (value is long) {
                 return (long) value;
@@ -438,10 +438,10 @@ namespace SELNEVO.Configuration.Json {
             }
             object value = reader.Value;
             if ( value is int ) {
-                return (double) (int) value;
+                return (int)value;
             }
             if ( value is long ) {
-                return (double) (long) value;
+                return (long)value;
             }
             // Float tokens are expected to box as double. A reader set to parse floats as decimal
             // would reach the throw below.
@@ -470,9 +470,9 @@ namespace SELNEVO.Configuration.Json {
             while ( reader.Read() && ( reader.TokenType == JsonToken.Float || reader.TokenType == JsonToken.Integer) ) {
                 object value = reader.Value;
                 if ( value is int ) {
-                    result.Add( (double) (int) value );
+                    result.Add((int)value);
                 } else if (value is long) {
-                    result.Add((double) (long) value);
+                    result.Add((long)value);
                 } else if (value is double) {
                     result.Add((double) value);
                 }  else {

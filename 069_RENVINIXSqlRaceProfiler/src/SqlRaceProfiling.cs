@@ -53,9 +53,9 @@ namespace RENVINIX.SqlRace.Profiler
 
             // The work is queued on the task pool, so the "Started" log below can appear before
             // the queued action runs.
-            this.schedulerProvider.TaskPool.Schedule((Action)(() =>
+            this.schedulerProvider.TaskPool.Schedule(() =>
             {
-            }));
+            });
 
             Log.Info("Started Memory Profiling");
         }
@@ -66,9 +66,9 @@ namespace RENVINIX.SqlRace.Profiler
 
             currentProfilingKind = ProfileKind.Performance;
 
-            this.schedulerProvider.TaskPool.Schedule((Action)(() =>
+            this.schedulerProvider.TaskPool.Schedule(() =>
             {
-            }));
+            });
 
             Log.Info("Started Performance Profiling");
         }
@@ -79,9 +79,9 @@ namespace RENVINIX.SqlRace.Profiler
 
             currentProfilingKind = ProfileKind.Timeline;
 
-            this.schedulerProvider.TaskPool.Schedule((Action)(() =>
+            this.schedulerProvider.TaskPool.Schedule(() =>
             {
-            }));
+            });
 
             Log.Info("Started Timeline Profiling");
         }
@@ -94,9 +94,9 @@ namespace RENVINIX.SqlRace.Profiler
             // profiling runs also clears the timeline state.
             currentProfilingKind = ProfileKind.None;
 
-            this.schedulerProvider.TaskPool.Schedule((Action)(() =>
+            this.schedulerProvider.TaskPool.Schedule(() =>
             {
-            }));
+            });
 
             Log.Info("Stopped Memory Profiling");
         }
@@ -107,9 +107,9 @@ namespace RENVINIX.SqlRace.Profiler
 
             currentProfilingKind = ProfileKind.None;
 
-            this.schedulerProvider.TaskPool.Schedule((Action)(() =>
+            this.schedulerProvider.TaskPool.Schedule(() =>
             {
-            }));
+            });
 
             Log.Info("Stopped Performance Profiling");
         }
@@ -120,9 +120,9 @@ namespace RENVINIX.SqlRace.Profiler
 
             currentProfilingKind = ProfileKind.None;
 
-            this.schedulerProvider.TaskPool.Schedule((Action)(() =>
+            this.schedulerProvider.TaskPool.Schedule(() =>
             {
-            }));
+            });
 
             Log.Info("Stopped Timeline Profiling");
         }
@@ -138,9 +138,9 @@ namespace RENVINIX.SqlRace.Profiler
 
             Log.Info("Taking Memory Snapshot");
 
-            this.schedulerProvider.TaskPool.Schedule((Action)(() =>
+            this.schedulerProvider.TaskPool.Schedule(() =>
             {
-            }));
+            });
 
             Log.Info("Taken Memory Snapshot");
         }

@@ -140,7 +140,7 @@ namespace PRIDETIX.SqlRace.UI
             //
             // buttonOk
             //
-            this.buttonOk.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.buttonOk.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
             this.buttonOk.Location = new Point(581, 334);
             this.buttonOk.Name = "buttonOk";
             this.buttonOk.Size = new Size(75, 23);
@@ -169,7 +169,7 @@ namespace PRIDETIX.SqlRace.UI
             //
             // checkBoxLoging
             //
-            this.checkBoxLoging.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
+            this.checkBoxLoging.Anchor = (AnchorStyles.Top | AnchorStyles.Right);
             this.checkBoxLoging.AutoSize = true;
             this.checkBoxLoging.Checked = true;
             this.checkBoxLoging.CheckState = CheckState.Checked;
@@ -198,7 +198,7 @@ namespace PRIDETIX.SqlRace.UI
             //
             // buttonBind
             //
-            this.buttonBind.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
+            this.buttonBind.Anchor = (AnchorStyles.Top | AnchorStyles.Right);
             this.buttonBind.Enabled = false;
             this.buttonBind.Location = new Point(581, 29);
             this.buttonBind.Name = "buttonBind";
@@ -210,7 +210,7 @@ namespace PRIDETIX.SqlRace.UI
             //
             // buttonUnbind
             //
-            this.buttonUnbind.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
+            this.buttonUnbind.Anchor = (AnchorStyles.Top | AnchorStyles.Right);
             this.buttonUnbind.Enabled = false;
             this.buttonUnbind.Location = new Point(581, 62);
             this.buttonUnbind.Name = "buttonUnbind";
@@ -222,7 +222,7 @@ namespace PRIDETIX.SqlRace.UI
             //
             // buttonExport
             //
-            this.buttonExport.Anchor = ((AnchorStyles)((AnchorStyles.Bottom | AnchorStyles.Right)));
+            this.buttonExport.Anchor = (AnchorStyles.Bottom | AnchorStyles.Right);
             this.buttonExport.Location = new Point(12, 334);
             this.buttonExport.Name = "buttonExport";
             this.buttonExport.Size = new Size(75, 23);
@@ -276,7 +276,7 @@ namespace PRIDETIX.SqlRace.UI
             //
             // buttonTest
             //
-            this.buttonTest.Anchor = ((AnchorStyles)((AnchorStyles.Top | AnchorStyles.Right)));
+            this.buttonTest.Anchor = (AnchorStyles.Top | AnchorStyles.Right);
             this.buttonTest.Enabled = false;
             this.buttonTest.Location = new Point(581, 96);
             this.buttonTest.Name = "buttonTest";

@@ -173,7 +173,7 @@ namespace SELNEVO.FFC.Configuration
                     if (lazyParametersByRef.IsValueCreated)
                         return lazyParametersByApp.Value.TryGetValue(name, out var appParameters)
                             ? appParameters
-                            : (IReadOnlyCollection<Parameter>)ImmutableList<Parameter>.Empty;
+                            : ImmutableList<Parameter>.Empty;
                     return lazyAppParametersByRef.Value.Values.ToList().AsReadOnly();
                 });
 
@@ -219,7 +219,7 @@ namespace SELNEVO.FFC.Configuration
                     if (lazyConversions.IsValueCreated)
                         return lazyConversionsByApp.Value.TryGetValue(name, out var appConversions)
                             ? appConversions
-                            : (IReadOnlyCollection<Conversion>)ImmutableList<Conversion>.Empty;
+                            : ImmutableList<Conversion>.Empty;
                     // No conversion group for this application means it has no conversions, so the
                     // scroll is skipped.
                     var appGroup = layout.Conversions?.ApplicationGroups?.FirstOrDefault(a => a.Name == name);
@@ -238,12 +238,12 @@ namespace SELNEVO.FFC.Configuration
                     if (lazyErrorDefinitions.IsValueCreated)
                         return lazyErrorDefinitionsByApp.Value.TryGetValue(name, out var appErrorDefinitions)
                             ? appErrorDefinitions
-                            : (IReadOnlyCollection<ErrorDefinition>)ImmutableList<ErrorDefinition>.Empty;
+                            : ImmutableList<ErrorDefinition>.Empty;
                     var appGroup = layout.ErrorDefinitions?.ApplicationGroups?.FirstOrDefault(a => a.Name == name);
                     if (appGroup == null) return ImmutableList<ErrorDefinition>.Empty;
                     return lazyErrorDefinitions.IsValueCreated
                         ? lazyErrorDefinitions.Value.Where(c => c.ApplicationName == name).ToList().AsReadOnly()
-                        : (IReadOnlyCollection<ErrorDefinition>) dataReader.ScrollRecords(Format.Protobuf.ErrorDefinition.Parser, layout.ErrorDefinitions.ErrorDefinitionBlocks, appGroup.All)
+                        : dataReader.ScrollRecords(Format.Protobuf.ErrorDefinition.Parser, layout.ErrorDefinitions.ErrorDefinitionBlocks, appGroup.All)
                                                                            .Select(e => new FastConfigErrorDefinition(name, e))
                                                                            .ToList().AsReadOnly();
                 });
@@ -253,12 +253,12 @@ namespace SELNEVO.FFC.Configuration
                     if (lazyEventDefinitions.IsValueCreated)
                         return lazyEventDefinitionsByApp.Value.TryGetValue(name, out var appEventDefinitions)
                             ? appEventDefinitions
-                            : (IReadOnlyCollection<EventDefinition>)ImmutableList<EventDefinition>.Empty;
+                            : ImmutableList<EventDefinition>.Empty;
                     var appGroup = layout.EventDefinitions?.ApplicationGroups?.FirstOrDefault(a => a.Name == name);
                     if (appGroup == null) return ImmutableList<EventDefinition>.Empty;
                     return lazyEventDefinitions.IsValueCreated
                         ? lazyEventDefinitions.Value.Where(c => c.ApplicationName == name).ToList().AsReadOnly()
-                        : (IReadOnlyCollection<EventDefinition>) dataReader.ScrollRecords(Format.Protobuf.EventDefinition.Parser, layout.EventDefinitions.EventDefinitionBlocks, appGroup.All)
+                        : dataReader.ScrollRecords(Format.Protobuf.EventDefinition.Parser, layout.EventDefinitions.EventDefinitionBlocks, appGroup.All)
                                                                            .Select(e => new FastConfigEventDefinition(name, e))
                                                                            .ToList().AsReadOnly();
                 });
@@ -984,7 +984,7 @@ namespace SELNEVO.FFC.Configuration
         public override IReadOnlyCollection<int> GetEventDefinitionIds()
         {
             var defs = layout.EventDefinitions;
-            return defs == null ? (IReadOnlyCollection<int>)ImmutableList<int>.Empty
+            return defs == null ? ImmutableList<int>.Empty
                 : GetIndexKeys(defs.HexIdIndex).Select(hexId => int.Parse(hexId, System.Globalization.NumberStyles.HexNumber))
                     .ToList().AsReadOnly();
         }
@@ -1026,7 +1026,7 @@ namespace SELNEVO.FFC.Configuration
         public override IReadOnlyCollection<string> GetEventDefinitionIdCodes()
         {
             var defs = layout.EventDefinitions;
-            return defs == null ? (IReadOnlyCollection<string>)ImmutableList<string>.Empty
+            return defs == null ? ImmutableList<string>.Empty
                 : GetIndexKeys(defs.IdCodeIndex).ToList().AsReadOnly();
         }
 
@@ -1079,7 +1079,7 @@ namespace SELNEVO.FFC.Configuration
         public override IReadOnlyDictionary<string, IReadOnlyCollection<int>> GetEventDefinitionQualifiedIds()
         {
             var defs = layout.EventDefinitions;
-            return defs == null ? (IReadOnlyDictionary<string, IReadOnlyCollection<int>>)ImmutableDictionary<string, IReadOnlyCollection<int>>.Empty
+            return defs == null ? ImmutableDictionary<string, IReadOnlyCollection<int>>.Empty
                 : new ReadOnlyDictionary<string, IReadOnlyCollection<int>>(
                   GetEventDefinitions()
                         .GroupBy(e => e.ApplicationName)

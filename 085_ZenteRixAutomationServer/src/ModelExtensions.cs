@@ -222,8 +222,8 @@ namespace ZenteRix.Automation.Server
                     displayParameter.WarningMin = firstParameterController.WarningMinimum;
                     displayParameter.YScale = firstParameterController.YScaleMode.ToDto();
                     // The distribution limits are cast to double for the transfer object.
-                    displayParameter.DistributionBottom = (double)firstParameterController.DistributionMinimum;
-                    displayParameter.DistributionTop = (double)firstParameterController.DistributionMaximum;
+                    displayParameter.DistributionBottom = firstParameterController.DistributionMinimum;
+                    displayParameter.DistributionTop = firstParameterController.DistributionMaximum;
 
                     // Frequency limits come from the underlying parameter. When there is none,
                     // those two fields keep their defaults.

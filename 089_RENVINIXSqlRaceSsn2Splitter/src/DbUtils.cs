@@ -221,12 +221,12 @@ namespace RENVINIX.SqlRace.Ssn2Splitter
                     break;
                 case DbType.Single:
                     if (val is double) return (float)(double)val;
-                    if (val is decimal) return (float)(float)(decimal)val;
+                    if (val is decimal) return (float)(decimal)val;
                     break;
                 case DbType.Double:
                     if (val is float) return (double)(float)val;
                     if (val is double) return (double)val;
-                    if (val is decimal) return (double)(double)(decimal)val;
+                    if (val is decimal) return (double)(decimal)val;
                     break;
                 case DbType.String:
 					// A Guid becomes its hyphenated 36-character text.

@@ -12,7 +12,7 @@ namespace ATLAS
     /// flags when calling through dispatch, so changing them can alter how calls reach the
     /// application.
     /// </summary>
-    [TypeLibType(((short)(4304)))]
+    [TypeLibType(4304)]
     [Guid("3C250CD3-6CC9-11D2-9457-00004B48467E")]
     [ComImport()]
     public interface IDisplayParameters : IEnumerable
@@ -23,7 +23,7 @@ namespace ATLAS
         /// IEnumVARIANT into a .NET IEnumerator so foreach works over the parameters.
         /// </summary>
         [DispId(-4)]
-        [TypeLibFunc(((short)(65)))]
+        [TypeLibFunc(65)]
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarsha" +
             "ler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f" +
             "11d50a3a")]
@@ -49,7 +49,7 @@ namespace ATLAS
         IParameter get_Index([In] int nIndex);
     }
 
-    [TypeLibType(((short)(4304)))]
+    [TypeLibType(4304)]
     [Guid("3C250CB2-6CC9-11D2-9457-00004B48467E")]
     [ComImport()]
     public interface IDisplays : IEnumerable
@@ -60,7 +60,7 @@ namespace ATLAS
         /// slot and marshaler would not apply to this interface.
         /// </summary>
         [DispId(-4)]
-        [TypeLibFunc(((short)(65)))]
+        [TypeLibFunc(65)]
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarsha" +
             "ler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f" +
             "11d50a3a")]
@@ -164,7 +164,7 @@ namespace ATLAS
     /// IDisplays2 extends IDisplays and adds LoadDisplay; callers must query for this interface
     /// before using it, because an object that only supports IDisplays will fail the cast.
     /// </summary>
-    [TypeLibType(((short)(4304)))]
+    [TypeLibType(4304)]
     [Guid("64BDB8FD-37BE-42B2-BF0C-FF0F38AE126F")]
     [ComImport()]
     public interface IDisplays2 : IDisplays
@@ -175,7 +175,7 @@ namespace ATLAS
         /// its own full member list in the order the application expects.
         /// </summary>
         [DispId(-4)]
-        [TypeLibFunc(((short)(65)))]
+        [TypeLibFunc(65)]
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarsha" +
             "ler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f" +
             "11d50a3a")]
@@ -272,14 +272,14 @@ namespace ATLAS
         IDisplay LoadDisplay([In] [MarshalAs(UnmanagedType.BStr)] string strPath);
     }
 
-    [TypeLibType(((short)(4304)))]
+    [TypeLibType(4304)]
     [Guid("3C250CC2-6CC9-11D2-9457-00004B48467E")]
     [ComImport()]
     public interface ILaps : IEnumerable
     {
         
         [DispId(-4)]
-        [TypeLibFunc(((short)(65)))]
+        [TypeLibFunc(65)]
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarsha" +
             "ler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f" +
             "11d50a3a")]
@@ -304,7 +304,7 @@ namespace ATLAS
     /// ILayer has no enumerator and exposes only read-only properties; DispId 3 is not declared
     /// here.
     /// </summary>
-    [TypeLibType(((short)(4304)))]
+    [TypeLibType(4304)]
     [Guid("D62BDAE9-C98B-11D6-97EA-00300503D548")]
     [ComImport()]
     public interface ILayer
@@ -361,7 +361,7 @@ namespace ATLAS
     /// ILayer2 repeats every ILayer property with new and the same DispIds, and then adds Sessions
     /// at DispId 8; the order and IDs must stay aligned with the application.
     /// </summary>
-    [TypeLibType(((short)(4304)))]
+    [TypeLibType(4304)]
     [Guid("8E544A47-22A8-4CA0-8D18-483ECBF2F3FB")]
     [ComImport()]
     public interface ILayer2 : ILayer
@@ -425,28 +425,28 @@ namespace ATLAS
     /// <summary>
     /// ILayers exposes only enumeration; layers are reached by iterating.
     /// </summary>
-    [TypeLibType(((short)(4304)))]
+    [TypeLibType(4304)]
     [Guid("3C250CB6-6CC9-11D2-9457-00004B48467E")]
     [ComImport()]
     public interface ILayers : IEnumerable
     {
         
         [DispId(-4)]
-        [TypeLibFunc(((short)(65)))]
+        [TypeLibFunc(65)]
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarsha" +
             "ler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f" +
             "11d50a3a")]
         new IEnumerator GetEnumerator();
     }
 
-    [TypeLibType(((short)(4304)))]
+    [TypeLibType(4304)]
     [Guid("3C250CC6-6CC9-11D2-9457-00004B48467E")]
     [ComImport()]
     public interface IMarkers : IEnumerable
     {
         
         [DispId(-4)]
-        [TypeLibFunc(((short)(65)))]
+        [TypeLibFunc(65)]
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarsha" +
             "ler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f" +
             "11d50a3a")]
@@ -467,14 +467,14 @@ namespace ATLAS
     /// IOverlayLayers, like ILayers, only supports enumeration and has its own GUID; the two
     /// collections are not interchangeable through a cast.
     /// </summary>
-    [TypeLibType(((short)(4304)))]
+    [TypeLibType(4304)]
     [Guid("B992CADD-9EED-4369-94FC-A5C82A8A7C21")]
     [ComImport()]
     public interface IOverlayLayers : IEnumerable
     {
         
         [DispId(-4)]
-        [TypeLibFunc(((short)(65)))]
+        [TypeLibFunc(65)]
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType="System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarsha" +
             "ler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f" +
             "11d50a3a")]

@@ -10,7 +10,7 @@ namespace ATLAS
     /// ISession6 are not reused. Moving, adding or removing a member shifts the later slots, and
     /// calls then land on the wrong native method.
     /// </summary>
-    [ComImport, Guid("8BF7EF1D-26A1-46E2-A13C-3EDD2CE0F11C"), TypeLibType((short) 0x10d0)]
+    [ComImport, Guid("8BF7EF1D-26A1-46E2-A13C-3EDD2CE0F11C"), TypeLibType(0x10d0)]
     public interface ISession7 : ISession6
     {
         /// <summary>
@@ -138,7 +138,7 @@ namespace ATLAS
     /// ISession8 restates all of ISession7 in the same order and then appends its own members.
     /// Members added later must also go at the end, so the existing slots keep their positions.
     /// </summary>
-    [ComImport, Guid("0FB7A18B-3EDB-4BEF-AE50-F6598CCD9674"), TypeLibType((short) 0x10d0)]
+    [ComImport, Guid("0FB7A18B-3EDB-4BEF-AE50-F6598CCD9674"), TypeLibType(0x10d0)]
     public interface ISession8 : ISession7
     {
         [DispId(100), MethodImpl(MethodImplOptions.InternalCall)]

@@ -9,7 +9,7 @@ namespace ATLAS
     /// vtable and type library exactly; reordering, inserting or renumbering members breaks calls
     /// into the wrong slot.
     /// </summary>
-    [ComImport, Guid("C53B1CF3-04CA-40F0-AA1C-6CAC151B58E6"), TypeLibType((short)0x1110)]
+    [ComImport, Guid("C53B1CF3-04CA-40F0-AA1C-6CAC151B58E6"), TypeLibType(0x1110)]
     public interface ISession9 : ISession8
     {
         /// <summary>

@@ -8,7 +8,7 @@ namespace ATLAS
     /// Indexed collection of name and value constants. Enumeration goes through the standard COM
     /// enumerator DispId -4.
     /// </summary>
-    [ComImport, Guid("DE8C9116-7ABD-4D9B-92F5-CE7EF94C9699"), TypeLibType((short)0x1110)]
+    [ComImport, Guid("DE8C9116-7ABD-4D9B-92F5-CE7EF94C9699"), TypeLibType(0x1110)]
     public interface ISessionConstants : IEnumerable
     {
         /// <summary>

@@ -7,7 +7,7 @@ namespace ATLAS
     /// <summary>
     /// Collection of named session details, enumerable through DispId -4.
     /// </summary>
-    [ComImport, Guid("3C250CCA-6CC9-11D2-9457-00004B48467E"), TypeLibType((short)0x1110)]
+    [ComImport, Guid("3C250CCA-6CC9-11D2-9457-00004B48467E"), TypeLibType(0x1110)]
     public interface ISessionDetails : IEnumerable
     {
         [DispId(-4), MethodImpl(MethodImplOptions.InternalCall), TypeLibFunc(0x41)] [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]

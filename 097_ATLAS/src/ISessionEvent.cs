@@ -6,7 +6,7 @@ namespace ATLAS
     /// <summary>
     /// Read-only view of one timed event in a session.
     /// </summary>
-    [ComImport, Guid("3C250CDB-6CC9-11D2-9457-00004B48467E"), TypeLibType((short)0x1110)]
+    [ComImport, Guid("3C250CDB-6CC9-11D2-9457-00004B48467E"), TypeLibType(0x1110)]
     public interface ISessionEvent
     {
         [DispId(1)]

@@ -7,7 +7,7 @@ namespace ATLAS
     /// Extends ISessionEvent. The base members are declared again with the same DispIds because a
     /// COM vtable must list every inherited slot in order ahead of the new ones.
     /// </summary>
-    [ComImport, Guid("A48D8035-3629-4FBC-A8FE-1555A62680C9"), TypeLibType((short)0x1110)]
+    [ComImport, Guid("A48D8035-3629-4FBC-A8FE-1555A62680C9"), TypeLibType(0x1110)]
     public interface ISessionEvent2 : ISessionEvent
     {
         [DispId(1)]

@@ -8,7 +8,7 @@ namespace ATLAS
     /// Read-only event collection. DispId 0 marks the indexer as the default member, so script
     /// callers can index the collection directly.
     /// </summary>
-    [ComImport, Guid("3C250CD9-6CC9-11D2-9457-00004B48467E"), TypeLibType((short)0x1110)]
+    [ComImport, Guid("3C250CD9-6CC9-11D2-9457-00004B48467E"), TypeLibType(0x1110)]
     public interface ISessionEvents : IEnumerable
     {
         [DispId(-4), TypeLibFunc(0x41), MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]

@@ -8,7 +8,7 @@ namespace ATLAS
     /// Adds event creation. Inherited members are repeated in the same order and with the same
     /// DispIds to keep the vtable layout; removing them shifts Add into the wrong slot.
     /// </summary>
-    [ComImport, Guid("BA8F0667-4300-4E5C-8F8E-A4EE98F48FFA"), TypeLibType((short)0x1110)]
+    [ComImport, Guid("BA8F0667-4300-4E5C-8F8E-A4EE98F48FFA"), TypeLibType(0x1110)]
     public interface ISessionEvents2 : ISessionEvents
     {
         [DispId(-4), MethodImpl(MethodImplOptions.InternalCall), TypeLibFunc(0x41)] [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]

@@ -8,7 +8,7 @@ namespace ATLAS
     /// Adds lookup by event id. As in the earlier versions, every inherited member is repeated in
     /// order so that get_EventById takes the next vtable slot after Add.
     /// </summary>
-    [ComImport, Guid("4F3EB91C-816D-4AE8-B82E-3BF42D8BE13E"), TypeLibType((short)0x1110)]
+    [ComImport, Guid("4F3EB91C-816D-4AE8-B82E-3BF42D8BE13E"), TypeLibType(0x1110)]
     public interface ISessionEvents3 : ISessionEvents2
     {
         [DispId(-4), TypeLibFunc(0x41), MethodImpl(MethodImplOptions.InternalCall)] [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]

@@ -8,7 +8,7 @@ namespace ATLAS {
     /// </summary>
     [System.Runtime.InteropServices.ComImport]
     [System.Runtime.InteropServices.Guid("4C64F12B-2229-11D7-9805-00300503D548")]
-    [System.Runtime.InteropServices.TypeLibType((short)4304)]
+    [System.Runtime.InteropServices.TypeLibType(4304)]
     public interface IATLAS {
         /// <summary>
         /// The result arrives wrapped in a runtime-callable wrapper. The underlying COM reference
@@ -103,7 +103,7 @@ namespace ATLAS {
     /// Dropping or moving one redeclaration shifts every later slot.
     /// </summary>
     [System.Runtime.InteropServices.ComImport]
-    [System.Runtime.InteropServices.TypeLibType((short)4304)]
+    [System.Runtime.InteropServices.TypeLibType(4304)]
     [System.Runtime.InteropServices.Guid("2DC6A9E5-3642-425F-8F82-67427466702F")]
     public interface IATLAS2 : IATLAS {
         /// <summary>
@@ -186,7 +186,7 @@ namespace ATLAS {
     /// </summary>
     [System.Runtime.InteropServices.ComImport]
     [System.Runtime.InteropServices.Guid("C7D5FB1B-41BE-418E-97F6-B592F8AEFB87")]
-    [System.Runtime.InteropServices.TypeLibType((short)4304)]
+    [System.Runtime.InteropServices.TypeLibType(4304)]
     public interface IATLAS3 : IATLAS2 {
         /// <summary>
         /// Redeclared block: order and DispIds must match IATLAS2 exactly.
@@ -270,7 +270,7 @@ namespace ATLAS {
     /// at DispId 107.
     /// </summary>
     [System.Runtime.InteropServices.ComImport]
-    [System.Runtime.InteropServices.TypeLibType((short)4304)]
+    [System.Runtime.InteropServices.TypeLibType(4304)]
     [System.Runtime.InteropServices.Guid("4194FC93-D5C2-49D3-B9EF-0E7EFAFC43AF")]
     public interface IATLAS4 : IATLAS3 {
         /// <summary>
@@ -366,7 +366,7 @@ namespace ATLAS {
     /// </summary>
     [System.Runtime.InteropServices.ComImport]
     [System.Runtime.InteropServices.Guid("8B4F9A87-1F3A-4B68-8863-C3EB30923F82")]
-    [System.Runtime.InteropServices.TypeLibType((short)4304)]
+    [System.Runtime.InteropServices.TypeLibType(4304)]
     public interface IATLAS5 : IATLAS4 {
         /// <summary>
         /// Redeclared block: order and DispIds must match IATLAS4 exactly.
@@ -470,7 +470,7 @@ namespace ATLAS {
     /// </summary>
     [System.Runtime.InteropServices.ComImport]
     [System.Runtime.InteropServices.Guid("C03AC080-B490-4A99-B879-40EFABC36E9B")]
-    [System.Runtime.InteropServices.TypeLibType((short)4304)]
+    [System.Runtime.InteropServices.TypeLibType(4304)]
     public interface IATLAS6 : IATLAS5 {
         /// <summary>
         /// Redeclared block: order and DispIds must match IATLAS5 exactly.

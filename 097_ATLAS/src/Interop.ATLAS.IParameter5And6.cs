@@ -12,7 +12,7 @@ namespace ATLAS
     /// </summary>
     [System.Runtime.InteropServices.ComImportAttribute()]
     [System.Runtime.InteropServices.GuidAttribute("B6E69A85-8504-49C9-9633-19D8EEE9B046")]
-    [System.Runtime.InteropServices.TypeLibTypeAttribute(((short)(4304)))]
+    [System.Runtime.InteropServices.TypeLibTypeAttribute(4304)]
     public interface IParameter6 : ATLAS.IParameter5
     {
         
@@ -63,7 +63,7 @@ namespace ATLAS
 	/// In a ComImport interface, member order sets the vtable slot. Reordering or inserting members
 	/// breaks early-bound calls even when the DispIds stay correct.
 	/// </summary>
-	[ComImport, TypeLibType((short)4304), Guid("B122EAEC-8F28-4AEF-A89E-3D5232760867")]
+	[ComImport, TypeLibType(4304), Guid("B122EAEC-8F28-4AEF-A89E-3D5232760867")]
 	public interface IParameter5 : IParameter4
 	{
 		/// <summary>
@@ -185,7 +185,7 @@ namespace ATLAS
 	/// This interface holds a read position in the recorded samples. The GetNext and GetPrev calls
 	/// move it, and Goto sets it.
 	/// </summary>
-	[Guid("3C250CC0-6CC9-11D2-9457-00004B48467E"), ComImport, TypeLibType((short)4304)]
+	[Guid("3C250CC0-6CC9-11D2-9457-00004B48467E"), ComImport, TypeLibType(4304)]
 	public interface IParameterDataAccessObject
 	{
 		[DispId(1)]

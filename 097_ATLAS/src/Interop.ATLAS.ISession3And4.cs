@@ -10,7 +10,7 @@ namespace ATLAS
 	/// object, so it must stay unchanged.
 	/// </summary>
 	[ComImport]
-	[TypeLibType(((System.Int16)(4304)))]
+	[TypeLibType(4304)]
 	[Guid("2DFF1AD8-F22D-4CB1-AA71-4713E2E885D6")]
 	public interface ISession3 : ISession2
 	{
@@ -238,7 +238,7 @@ namespace ATLAS
 	/// is therefore declared again here, in the same order, ahead of the new member.
 	/// </summary>
 	[ComImport]
-	[TypeLibType(((System.Int16)(4304)))]
+	[TypeLibType(4304)]
 	[Guid("57A4820C-FAF0-4D04-85AB-1813650228EF")]
 	public interface ISession4 : ISession3
 	{

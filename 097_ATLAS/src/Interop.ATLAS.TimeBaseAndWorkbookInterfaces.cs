@@ -26,7 +26,7 @@ namespace ATLAS
     /// </summary>
     [ComImport]
     [Guid("6E0C6914-85D6-4428-8079-8BBE491F499F")]
-    [TypeLibType((short)0x10d0)]
+    [TypeLibType(0x10d0)]
     public interface ISessionEvents4 : ISessionEvents3
     {
         /// <summary>
@@ -35,7 +35,7 @@ namespace ATLAS
         /// </summary>
         [DispId(-4)]
         [MethodImpl(MethodImplOptions.InternalCall)]
-        [TypeLibFunc((short)0x41)]
+        [TypeLibFunc(0x41)]
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
         IEnumerator GetEnumerator();
 
@@ -71,7 +71,7 @@ namespace ATLAS
         /// </summary>
         [DispId(-4)]
         [MethodImpl(MethodImplOptions.InternalCall)]
-        [TypeLibFunc((short)65)]
+        [TypeLibFunc(65)]
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
         new IEnumerator GetEnumerator();
     }
@@ -345,7 +345,7 @@ namespace ATLAS
     {
         [MethodImpl(MethodImplOptions.InternalCall)]
         [DispId(-4)]
-        [TypeLibFunc((short)65)]
+        [TypeLibFunc(65)]
         [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalType = "System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler, CustomMarshalers, Version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
         new IEnumerator GetEnumerator();
 

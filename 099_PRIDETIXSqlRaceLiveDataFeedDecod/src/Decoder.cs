@@ -146,7 +146,7 @@ namespace PRIDETIX.SqlRace.LiveDataFeedDecoder
                     if (this.dataServerSqlRaceSession == null)
                     {
                         // Creating a session here when called from FTP and Feb Logger.
-                        var liveSession = this.liveSessionManager.CreateLiveSession(connectionString, new AtlasCommunication(dataCallBack, (ushort)15));
+                        var liveSession = this.liveSessionManager.CreateLiveSession(connectionString, new AtlasCommunication(dataCallBack, 15));
 
                         //Whenever first record is received from CnD a new session is created with empty as its key, key is set as per the incoming messages are decryped. 
 

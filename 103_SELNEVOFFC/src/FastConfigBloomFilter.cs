@@ -188,7 +188,7 @@ namespace SELNEVO.FFC
         /// </summary>
         private int DillingerManolios(uint primaryHash, uint secondaryHash, int i)
         {
-            return (int)(((uint)primaryHash + i * (uint)secondaryHash) % bits.Count);
+            return (int)((primaryHash + i * secondaryHash) % bits.Count);
         }
     }
 }

@@ -171,7 +171,7 @@ namespace SELNEVO.FFC
             // The fetch step runs to completion in ToList before any parallel work starts, so
             // seeks and reads on the shared reader stay serialized under its lock while unpacking
             // runs concurrently.
-            return blockOffsets.Select((Func<long, Tuple<long, byte[], bool>>) (blockOffset => {
+            return blockOffsets.Select(blockOffset => {
                     // First try reading from the cache
                     var maybeDataBlockFromCache = cache.FindCachedBlock(shortHash, blockOffset);
                     if (maybeDataBlockFromCache != null)
@@ -185,7 +185,7 @@ namespace SELNEVO.FFC
                         reader.Seek(blockOffset);
                         return Tuple.Create(blockOffset, reader.ReadBlock(), false);
                     }
-                }))
+                })
                 .ToList()
                 .AsParallel() // Decode the fetched bytes in parallel below
                 .AsOrdered() // Thread pool will decode each record, and we need to keep them in the same order

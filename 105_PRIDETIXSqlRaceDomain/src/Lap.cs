@@ -157,7 +157,7 @@ namespace PRIDETIX.SqlRace.Domain
                 // 90,000,000,000 ns.
                 long? lt = EndTime;
                 long ls = StartTime;
-                return lt.HasValue ? lt.Value - ls : (long?) null;
+                return lt.HasValue ? lt.Value - ls : null;
             }
         }
 

@@ -107,7 +107,7 @@ namespace PRIDETIX.SqlRace.Domain
 			for (int c = 0; c < data.Length; c++)
 			{
 				// The mean is taken as given from Data and is not computed here.
-				data[c] = new MinimumMaximumMeanDouble(parameterValues.DataMin[c], parameterValues.DataMax[c], ((ParameterValuesBase)parameterValues).Data[c]);
+				data[c] = new MinimumMaximumMeanDouble(parameterValues.DataMin[c], parameterValues.DataMax[c], parameterValues.Data[c]);
 			}
 
 			// The array is filled in place and returned as the same instance.

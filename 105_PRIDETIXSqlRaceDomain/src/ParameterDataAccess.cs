@@ -228,7 +228,7 @@ namespace PRIDETIX.SqlRace.Domain
         public override long? GetMaximumSampleRate()
         {
             var interval = GetMinimumSampleInterval(SampleTime, UseSubSampledChannels);
-            return interval > 0 ? interval : (long?)null;
+            return interval > 0 ? interval : null;
         }
 
         /// <summary>

@@ -87,7 +87,7 @@ namespace PRIDETIX.SqlRace.Domain
         /// <summary>
         /// The current read position, or null before the first GoTo.
         /// </summary>
-        public long? CurrentTime => PdaCurrentPosition.HasValue ? PdaCurrentPosition.LongValue : (long?)null;
+        public long? CurrentTime => PdaCurrentPosition.HasValue ? PdaCurrentPosition.LongValue : null;
 
         /// <summary>
         /// Changes each time data of the parameter is added or changed.

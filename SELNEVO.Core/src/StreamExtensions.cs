@@ -90,7 +90,7 @@ namespace SELNEVO.Core
 
         public static long? ReadNullableInt64(this Stream stream)
         {
-            return stream.ReadBoolean() ? stream.ReadInt64() : (long?)null;
+            return stream.ReadBoolean() ? stream.ReadInt64() : null;
         }
 
         public static void WriteDouble(this Stream stream, double value)

@@ -357,7 +357,7 @@ namespace ZenteRix.Plugins.BarDisplay.ViewModels
         private void HandleParameterControllerDisposed(object sender, EventArgs e)
         {
             var paramController = (IParameterController)sender;
-            ((INotifyOfDisposal)paramController).Disposed -= HandleParameterControllerDisposed;
+            paramController.Disposed -= HandleParameterControllerDisposed;
             paramController.UnderlyingDataSourceChanged -= HandlerParameterControllerUnderlyingDataSourceChanged;
             paramController.FormatStringChanged -= HandlerParameterControllerFormatStringChanged;
         }
@@ -476,7 +476,7 @@ namespace ZenteRix.Plugins.BarDisplay.ViewModels
             if (ParametersView.All(p => p.Model.InstanceIdentifier != paramController.InstanceIdentifier))
                 return;
 
-            ((INotifyOfDisposal)paramController).Disposed -= HandleParameterControllerDisposed;
+            paramController.Disposed -= HandleParameterControllerDisposed;
             paramController.UnderlyingDataSourceChanged -= HandlerParameterControllerUnderlyingDataSourceChanged;
             paramController.FormatStringChanged -= HandlerParameterControllerFormatStringChanged;
             // A zero-length statistics range stops statistics being requested for a parameter that
@@ -574,7 +574,7 @@ namespace ZenteRix.Plugins.BarDisplay.ViewModels
                 if (ParametersView.Any(p => p.Model.InstanceIdentifier == paramController.InstanceIdentifier))
                     return;
 
-                ((INotifyOfDisposal)paramController).Disposed += HandleParameterControllerDisposed;
+                paramController.Disposed += HandleParameterControllerDisposed;
                 paramController.UnderlyingDataSourceChanged += HandlerParameterControllerUnderlyingDataSourceChanged;
                 paramController.FormatStringChanged += HandlerParameterControllerFormatStringChanged;
 

@@ -49,7 +49,7 @@ namespace ZenteRix.Host.Docking {
       atlasDockSiteManager.LinkDockSite(this);
       MenuOpening += HandleMenuOpening;
       ContextMenuOpening += HandleContextMenuOpening;
-      ToolWindowsTitleBarContextContentAlignment = (ContextContentAlignment)0;
+      ToolWindowsTitleBarContextContentAlignment = 0;
 
       // These commands are static, yet every constructor replaces them. Menus built earlier still
       // hold the previous command objects.
@@ -310,7 +310,7 @@ namespace ZenteRix.Host.Docking {
 
     private static void ExecuteShowContextMenuCommand(ToolWindowContainer toolWindowContainer) {
       var mousePosition = Mouse.GetPosition(toolWindowContainer);
-      mouse_event((uint)24, (uint)mousePosition.X, (uint)mousePosition.Y, 0, 0);
+      mouse_event(24, (uint)mousePosition.X, (uint)mousePosition.Y, 0, 0);
     }
 
     // The multi-windows hack - https://community.actiprosoftware.com/kb/help/11.0/Docking/MultiDockSiteImplementation.htm
@@ -448,10 +448,10 @@ namespace ZenteRix.Host.Docking {
       // This only displays custom items
 
       // If the window is a page or a display that allows it, show the custom menu
-      if (((DockingWindowEventArgs)eventArgs).Window.DataContext is IPageViewModel window &&
+      if (eventArgs.Window.DataContext is IPageViewModel window &&
           window.CanModifyWindowContextMenu) {
         HandlePageContextMenuOpening(eventArgs, window);
-      } else if (((DockingWindowEventArgs)eventArgs).Window.DataContext is IDisplayViewModel displayWindow &&
+      } else if (eventArgs.Window.DataContext is IDisplayViewModel displayWindow &&
                  displayWindow.CanModifyWindowContextMenu) {
         HandleDisplayContextMenuOpening(eventArgs, displayWindow);
       }

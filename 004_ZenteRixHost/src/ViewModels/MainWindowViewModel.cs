@@ -2227,7 +2227,7 @@ namespace ZenteRix.Host.ViewModels
             // The cast to object forces a virtual Equals call instead of any operator or
             // interface-specific overload, so the match depends on how the scope identity
             // implements Equals.
-            IPageViewModel page = Pages.FirstOrDefault(a => ((object)a.ScopeIdentity).Equals(pageScopeIdentity));
+            IPageViewModel page = Pages.FirstOrDefault(a => a.ScopeIdentity.Equals(pageScopeIdentity));
 
             if (page == null)
             {

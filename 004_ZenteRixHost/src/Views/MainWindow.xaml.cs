@@ -90,7 +90,7 @@ internal sealed partial class MainWindow : Window, IMainWindow
     private bool ClickedMainMenuOrToolBarItem()
     {
         mainMenuOrToolBarClicked = false;
-        var absoluteMouseLocation = Mouse.GetPosition(this as IInputElement);
+        var absoluteMouseLocation = Mouse.GetPosition(this);
         VisualTreeHelper.HitTest(
             this,
             null,

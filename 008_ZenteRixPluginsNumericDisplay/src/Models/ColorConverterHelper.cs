@@ -30,7 +30,7 @@ namespace ZenteRix.Plugins.NumericDisplay.Models
         {
             // Same value as the unsigned form; a Win32 colour has the top byte zero, so the cast
             // to int never goes negative.
-            return (int)ColorTranslator.ToWin32(ColorTranslator.FromHtml(colourString));
+            return ColorTranslator.ToWin32(ColorTranslator.FromHtml(colourString));
         }
 
         /// <summary>

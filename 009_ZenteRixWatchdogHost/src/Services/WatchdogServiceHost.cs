@@ -221,12 +221,12 @@ namespace ZenteRix.WatchdogHost.Services
         private void OnKillWatchdogProcess(int exitCode)
         {
             Diagnostics.Watchdog.Logger.Log(LogLevel.Info, $"{nameof(OnKillWatchdogProcess)}: {nameof(exitCode)}={exitCode}");
-            Application.Current.Dispatcher.BeginInvoke((Action)(() => { Application.Current.Shutdown(exitCode); }));
+            Application.Current.Dispatcher.BeginInvoke(() => { Application.Current.Shutdown(exitCode); });
         }
 
         private void OnOtherProcessStateChanged(IOtherProcess processInfo)
         {
-            Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, (Action)(() => { this.mainWindowViewModel.OnOtherProcessStateChanged(processInfo); }));
+            Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.Background, () => { this.mainWindowViewModel.OnOtherProcessStateChanged(processInfo); });
         }
 
         private void OnRestartOtherProcess()

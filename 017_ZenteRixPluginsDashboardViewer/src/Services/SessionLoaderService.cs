@@ -189,7 +189,7 @@ namespace ZenteRix.Plugins.Dashboard.Viewer.Services
                 sessionLoadersByName.TryAdd(sessionLoader.Name, sessionLoader);
                 // Each loader is owned and disposed by this service, and each must implement
                 // IDisposable or this cast throws.
-                disposables.Add((IDisposable)sessionLoader);
+                disposables.Add(sessionLoader);
             }
 
             // Enable menu items on the dispatcher

@@ -66,7 +66,7 @@ internal sealed class Atlas10SessionLoader : DisposableBase, ISessionLoader, IDi
     // not empty and still builds the menu.
     if (selectedSessionKey != string.Empty)
     {
-      IContextMenuItemViewModel contextMenuItemViewModel1 = this.contextMenuManager.CreateMenuItem(Resources.MenuItemAddToSet, false, (ICommand) null, (object) null, (ImageSource) null);
+      IContextMenuItemViewModel contextMenuItemViewModel1 = this.contextMenuManager.CreateMenuItem(Resources.MenuItemAddToSet, false, null, null, null);
       // One submenu entry per existing set; each carries its own target as the command parameter,
       // so all entries can share LoadSessionToSet.
       foreach (ICompositeSessionContainerController containerController in this.sessionService.CompositeSessionContainerControllers)
@@ -76,8 +76,8 @@ internal sealed class Atlas10SessionLoader : DisposableBase, ISessionLoader, IDi
           SessionKey = selectedSessionKey,
           CompositeSessionContainerController = containerController
         };
-        IContextMenuItemViewModel contextMenuItemViewModel2 = this.contextMenuManager.CreateMenuItem(containerController.DisplayName, false, (ICommand) new DelegateCommand<Atlas10SessionLoader.SessionTarget>(new Action<Atlas10SessionLoader.SessionTarget>(this.LoadSessionToSet), (Func<Atlas10SessionLoader.SessionTarget, bool>) null), (object) sessionTarget, IconGenerator.CreateSessionTagIcon(containerController.SetColor));
-        contextMenuItemViewModel1.AddSubMenu((IMenuItemViewModel) contextMenuItemViewModel2);
+        IContextMenuItemViewModel contextMenuItemViewModel2 = this.contextMenuManager.CreateMenuItem(containerController.DisplayName, false, new DelegateCommand<Atlas10SessionLoader.SessionTarget>(new Action<Atlas10SessionLoader.SessionTarget>(this.LoadSessionToSet), null), sessionTarget, IconGenerator.CreateSessionTagIcon(containerController.SetColor));
+        contextMenuItemViewModel1.AddSubMenu(contextMenuItemViewModel2);
       }
       // No container controller is set here, so LoadInternal sees a null target and creates a new
       // set.
@@ -85,11 +85,11 @@ internal sealed class Atlas10SessionLoader : DisposableBase, ISessionLoader, IDi
       {
         SessionKey = selectedSessionKey
       };
-      IContextMenuItemViewModel contextMenuItemViewModel3 = this.contextMenuManager.CreateMenuItem(Resources.MenuItemAddToNewSet, false, (ICommand) new DelegateCommand<Atlas10SessionLoader.SessionTarget>(new Action<Atlas10SessionLoader.SessionTarget>(this.LoadSessionToSet), (Func<Atlas10SessionLoader.SessionTarget, bool>) null), (object) sessionTarget1, (ImageSource) null);
-      contextMenuItemViewModel1.AddSubMenu((IMenuItemViewModel) contextMenuItemViewModel3);
+      IContextMenuItemViewModel contextMenuItemViewModel3 = this.contextMenuManager.CreateMenuItem(Resources.MenuItemAddToNewSet, false, new DelegateCommand<Atlas10SessionLoader.SessionTarget>(new Action<Atlas10SessionLoader.SessionTarget>(this.LoadSessionToSet), null), sessionTarget1, null);
+      contextMenuItemViewModel1.AddSubMenu(contextMenuItemViewModel3);
       contextMenuItems.Add(contextMenuItemViewModel1);
     }
-    return (IList<IContextMenuItemViewModel>) contextMenuItems;
+    return contextMenuItems;
   }
 
   public void Load(
@@ -121,13 +121,13 @@ internal sealed class Atlas10SessionLoader : DisposableBase, ISessionLoader, IDi
       return;
     // The request is built before the flags are checked, because ClearContainer is set on this
     // same object before it is queued.
-    ISessionLoadRequest loadRequest = this.sessionLoadRequestFactory.Create(sessionContainerController.InstanceIdentifier, CompositeSessionIdentifier.Empty, sessionSummary, (ISessionLoadRequestContext) new DatabaseSessionLoadRequestContext(session.ConnectionString, (IEnumerable<SessionKey>) sessionSummary.AssociateKeys), sessionLoadStrategy, Guid.Empty);
+    ISessionLoadRequest loadRequest = this.sessionLoadRequestFactory.Create(sessionContainerController.InstanceIdentifier, CompositeSessionIdentifier.Empty, sessionSummary, new DatabaseSessionLoadRequestContext(session.ConnectionString, sessionSummary.AssociateKeys), sessionLoadStrategy, Guid.Empty);
     // Only explicit loads switch the active set association to the target set's number; menu loads
     // use Append and leave it alone.
-    if (sessionLoadStrategy.HasFlag((Enum) SessionLoadStrategy.Explicit))
+    if (sessionLoadStrategy.HasFlag(SessionLoadStrategy.Explicit))
       this.signalBus.Send<SetActiveSetAssociation>(new SetActiveSetAssociation(new int?(sessionContainerController.SetNumber)));
     // UnloadAll empties the target container before this session is loaded into it.
-    if (sessionLoadStrategy.HasFlag((Enum) SessionLoadStrategy.UnloadAll))
+    if (sessionLoadStrategy.HasFlag(SessionLoadStrategy.UnloadAll))
       loadRequest.ClearContainer = true;
     // Queued rather than run, so the load happens later and any failure is not seen by the caller.
     this.sessionService.QueueSessionLoadRequest(loadRequest, parameterIdentifiersToLoad);

@@ -58,7 +58,7 @@ namespace ZenteRix.Plugins.Dashboard.Viewer.ViewModels
       get => this.displayData;
       set
       {
-        if (object.Equals((object) this.displayData, (object) value))
+        if (object.Equals(this.displayData, value))
           return;
         this.displayData = value;
         this.NotifyPropertyChanged(nameof (DisplayData));
@@ -82,7 +82,7 @@ namespace ZenteRix.Plugins.Dashboard.Viewer.ViewModels
       get => this.icon;
       set
       {
-        if (object.Equals((object) this.icon, (object) value))
+        if (object.Equals(this.icon, value))
           return;
         this.icon = value;
         this.NotifyPropertyChanged(nameof (Icon));
@@ -117,7 +117,7 @@ namespace ZenteRix.Plugins.Dashboard.Viewer.ViewModels
       get => this.rawData;
       set
       {
-        if (object.Equals((object) this.rawData, (object) value))
+        if (object.Equals(this.rawData, value))
           return;
         this.rawData = value;
         this.NotifyPropertyChanged(nameof (RawData));
@@ -153,7 +153,7 @@ namespace ZenteRix.Plugins.Dashboard.Viewer.ViewModels
       get => this.tooltipText;
       set
       {
-        if (object.Equals((object) this.tooltipText, (object) value))
+        if (object.Equals(this.tooltipText, value))
           return;
         this.tooltipText = value;
         this.NotifyPropertyChanged(nameof (TooltipText));
@@ -191,12 +191,12 @@ namespace ZenteRix.Plugins.Dashboard.Viewer.ViewModels
     /// Invariant culture with NumberStyles.Any accepts "1,234.5" as 1234.5 on every machine,
     /// whatever the user's locale.
     /// </summary>
-    private bool IsNumeric(string value) => double.TryParse(value, NumberStyles.Any, (IFormatProvider) CultureInfo.InvariantCulture, out double _);
+    private bool IsNumeric(string value) => double.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out double _);
 
     /// <summary>
     /// Unparseable text maps to -1, but CompareTo only calls this after IsNumeric passed for both
     /// sides.
     /// </summary>
-    private double ToDouble(string value) => double.TryParse(value, NumberStyles.Any, (IFormatProvider) CultureInfo.InvariantCulture, out double result) ? result : -1.0;
+    private double ToDouble(string value) => double.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture, out double result) ? result : -1.0;
   }
 }

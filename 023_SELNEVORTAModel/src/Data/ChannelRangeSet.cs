@@ -36,7 +36,7 @@ namespace SELNEVO.RTA.Model.Data
                 if (merged.Count > 0)
                 {
                     var last = merged[merged.Count - 1];
-                    if ((long)range.First <= (long)last.Last + 1)
+                    if (range.First <= (long)last.Last + 1)
                     {
                         merged[merged.Count - 1] = new ChannelRange(last.First, Math.Max(last.Last, range.Last));
                         continue;

@@ -25,7 +25,7 @@ namespace SELNEVO.Configuration.Impl
             this.format = format ?? throw new ArgumentNullException(nameof(format));
             // A null table makes the conditional yield null, which triggers the throw; otherwise
             // the caller's dictionary is snapshotted so later edits do not leak in.
-            this.table = (ImmutableDictionary<double, string>)(table?.ToImmutableDictionary()) ?? throw new ArgumentNullException(nameof(table));
+            this.table = (table?.ToImmutableDictionary()) ?? throw new ArgumentNullException(nameof(table));
             this.defaultValue = defaultValue ?? throw new ArgumentNullException(nameof(defaultValue));
         }
 

@@ -56,8 +56,8 @@ namespace ZenteRix.Plugins.ExportData.Formatters
                 structData["Units", i] = new MLChar("@", def.ParameterUnits);
                 structData["Format", i] = new MLChar("@", def.ParameterFormat);
                 structData["ParameterInterval", i] = new MLDouble("@", new double[] { def.ParameterInterval }, 1);
-                structData["DisplayMax", i] = new MLDouble("@", new double[] { (double)def.ParameterMax }, 1);
-                structData["DisplayMin", i] = new MLDouble("@", new double[] { (double)def.ParameterMin }, 1);
+                structData["DisplayMax", i] = new MLDouble("@", new double[] { def.ParameterMax }, 1);
+                structData["DisplayMin", i] = new MLDouble("@", new double[] { def.ParameterMin }, 1);
                 i++;
             }
             dataToSave.Add(structData);            

@@ -44,7 +44,7 @@ namespace ZenteRix.Plugins.ExportData.ViewModels
             private set
             {
                 // Reference comparison, so an equal but distinct report still swaps subscriptions.
-                if ((object)progressReport == (object)value)
+                if (progressReport == value)
                     return;
                 // Unsubscribes from the old report so it no longer drives this view model's
                 // notifications.

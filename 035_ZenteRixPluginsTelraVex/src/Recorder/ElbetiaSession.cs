@@ -362,7 +362,7 @@ namespace ZenteRix.Plugins.TelraVex.Recorder
                 this.recorderSession.AddLap(message.Timestamp, this.lapId++, TriggerSourceStart, Resources.OutLap, false);
 
                 // update type identifies, series
-                this.UpdateTypeIdentifiers((SeriesType)(int)message.SessionInfo.SeriesId, (RunType)(int)message.SessionInfo.RunType);
+                this.UpdateTypeIdentifiers((SeriesType)message.SessionInfo.SeriesId, (RunType)message.SessionInfo.RunType);
                 this.AddData(Resources.SeriesId, message.Timestamp, message.SessionInfo.SeriesId);
                 this.AddData(Resources.RunType, message.Timestamp, message.SessionInfo.RunType);
                 this.AddData(Resources.RaceId, message.Timestamp, message.SessionInfo.RaceId);
@@ -459,7 +459,7 @@ namespace ZenteRix.Plugins.TelraVex.Recorder
                     this.dataStarted = true;
 
                     // update type identifies, series
-                    this.UpdateTypeIdentifiers((SeriesType)(int)message.SessionInfo.SeriesId, (RunType)(int)message.SessionInfo.RunType);
+                    this.UpdateTypeIdentifiers((SeriesType)message.SessionInfo.SeriesId, (RunType)message.SessionInfo.RunType);
                     this.AddData(Resources.SeriesId, message.Timestamp, message.SessionInfo.SeriesId);
                     this.AddData(Resources.RunType, message.Timestamp, message.SessionInfo.RunType);
                     this.AddData(Resources.RaceId, message.Timestamp, message.SessionInfo.RaceId);

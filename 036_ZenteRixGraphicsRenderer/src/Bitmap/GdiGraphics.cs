@@ -244,7 +244,7 @@ namespace ZenteRix.Graphics.Renderer.Bitmap
                         lastForeground = colour;
                     }
 
-                    g.DrawString(messages[i], fontDetails.Font, foreBrush, (float)locations[i].X, (float)locations[i].Y);
+                    g.DrawString(messages[i], fontDetails.Font, foreBrush, locations[i].X, locations[i].Y);
                 }
             }
             finally
@@ -1351,9 +1351,9 @@ namespace ZenteRix.Graphics.Renderer.Bitmap
                 double weight = (double)a / 255;
                 double invweight = 1 - weight;
 
-                double resultR = (double)r * weight + existingR * invweight;
-                double resultG = (double)g * weight + existingG * invweight;
-                double resultB = (double)b * weight + existingB * invweight;
+                double resultR = r * weight + existingR * invweight;
+                double resultG = g * weight + existingG * invweight;
+                double resultB = b * weight + existingB * invweight;
 
                 *(pixel + 0) = (byte)resultB;
                 *(pixel + 1) = (byte)resultG;

@@ -54,7 +54,7 @@ namespace ZenteRix.Plugins.VideoDisplay.UI
             var contextMenu = AssociatedObject.ContextMenu;
             if (contextMenu != null)
             {
-                contextMenu.ItemsSource = (IEnumerable)videoPlayerViewModel.GetContextMenuItems();
+                contextMenu.ItemsSource = videoPlayerViewModel.GetContextMenuItems();
                 contextMenu.IsOpen = true;
                 contextMenu.StaysOpen = true;
             }

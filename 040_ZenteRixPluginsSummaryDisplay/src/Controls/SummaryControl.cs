@@ -748,7 +748,7 @@ namespace ZenteRix.Plugins.SummaryDisplay.Controls
             // A new Font is created only when family or size actually differs, so a matching style
             // does not reset the font.
             if (Font.FontFamily.Name != viewModel.GridTextFontFamily || Font.Size != viewModel.GridTextFontSize)
-                Font = new Font(viewModel.GridTextFontFamily, (float)viewModel.GridTextFontSize);
+                Font = new Font(viewModel.GridTextFontFamily, viewModel.GridTextFontSize);
 
             DataGridViewHeaderControl.BackgroundColor = viewModel.BackgroundColor.ToDrawingColor();
             DataGridViewControl.BackgroundColor = viewModel.BackgroundColor.ToDrawingColor();

@@ -390,7 +390,7 @@ namespace ZenteRix.Plugins.EventDisplay.ViewModel
         // round-trips through the workbook as text and is parsed back by the getter.
         if (this.SetProperty(ref this.dataGridColumnDescriptionWidth, value))
         {
-          this.SetPropertyValue((string) this.dataGridLengthConverter.ConvertToString(value), nameof(EventDisplayViewModel.DataGridColumnDescriptionWidth));
+          this.SetPropertyValue(this.dataGridLengthConverter.ConvertToString(value), nameof(EventDisplayViewModel.DataGridColumnDescriptionWidth));
         }
       }
     }
@@ -415,7 +415,7 @@ namespace ZenteRix.Plugins.EventDisplay.ViewModel
       {
         if (this.SetProperty(ref this.dataGridColumnGroupWidth, value))
         {
-          this.SetPropertyValue((string)this.dataGridLengthConverter.ConvertToString(value), nameof(EventDisplayViewModel.DataGridColumnGroupWidth));
+          this.SetPropertyValue(this.dataGridLengthConverter.ConvertToString(value), nameof(EventDisplayViewModel.DataGridColumnGroupWidth));
         }
       }
     }
@@ -440,7 +440,7 @@ namespace ZenteRix.Plugins.EventDisplay.ViewModel
       {
         if (this.SetProperty(ref this.dataGridColumnIdWidth, value))
         {
-          this.SetPropertyValue((string)this.dataGridLengthConverter.ConvertToString(value), nameof(EventDisplayViewModel.DataGridColumnIdWidth));
+          this.SetPropertyValue(this.dataGridLengthConverter.ConvertToString(value), nameof(EventDisplayViewModel.DataGridColumnIdWidth));
         }
       }
     }
@@ -465,7 +465,7 @@ namespace ZenteRix.Plugins.EventDisplay.ViewModel
       {
         if (this.SetProperty(ref this.dataGridColumnStatusWidth, value))
         {
-          this.SetPropertyValue((string)this.dataGridLengthConverter.ConvertToString(value), nameof(EventDisplayViewModel.DataGridColumnStatusWidth));
+          this.SetPropertyValue(this.dataGridLengthConverter.ConvertToString(value), nameof(EventDisplayViewModel.DataGridColumnStatusWidth));
         }
       }
     }
@@ -490,7 +490,7 @@ namespace ZenteRix.Plugins.EventDisplay.ViewModel
       {
         if (this.SetProperty(ref this.dataGridColumnTimeStampWidth, value))
         {
-          this.SetPropertyValue((string)this.dataGridLengthConverter.ConvertToString(value), nameof(EventDisplayViewModel.DataGridColumnTimeStampWidth));
+          this.SetPropertyValue(this.dataGridLengthConverter.ConvertToString(value), nameof(EventDisplayViewModel.DataGridColumnTimeStampWidth));
         }
       }
     }
@@ -1072,7 +1072,7 @@ namespace ZenteRix.Plugins.EventDisplay.ViewModel
     {
       // Width changes are saved under the column's current display index, so reordering columns
       // through UpdateColumnIndexes moves where later widths are saved.
-      this.SetPropertyValue((string)this.dataGridLengthConverter.ConvertToString(e.Column.Width), Constants.ParameterColumnWidthProperty(e.Column.DisplayIndex));
+      this.SetPropertyValue(this.dataGridLengthConverter.ConvertToString(e.Column.Width), Constants.ParameterColumnWidthProperty(e.Column.DisplayIndex));
     }
 
     private void CreateCustomContextMenuItems()

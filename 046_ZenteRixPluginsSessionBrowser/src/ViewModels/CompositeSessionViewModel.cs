@@ -484,7 +484,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
       if (HasAssociates)
       {
         // The child whose identifier matches the group's summary. It may be null.
-        var primarySession = (SessionViewModel)Children.OfType<SessionViewModel>().FirstOrDefault(s => s.Identifier == SessionSummary.Identifier);
+        var primarySession = Children.OfType<SessionViewModel>().FirstOrDefault(s => s.Identifier == SessionSummary.Identifier);
         foreach (var loadedController in CompositeSessionController.SessionControllers)
         {
           if (loadedController.LoadedAssociates.Any())
@@ -795,7 +795,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
     private void UpdateChildSessionCount()
     {
       // Only shown for two or more children. For example, one child gives null and three give 3.
-      CompositeSessionCount = Children.Count <= 1 ? (int?)null : Children.Count;
+      CompositeSessionCount = Children.Count <= 1 ? null : Children.Count;
     }
 
     private void UpdateChildSessions()

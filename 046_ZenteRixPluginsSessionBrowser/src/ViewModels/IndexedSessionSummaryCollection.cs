@@ -76,7 +76,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
                     this.AddSessionKeys(value);
                 }
 
-                this.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, (object)value, (object)oldItem, index));
+                this.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, oldItem, index));
             }
         }
 
@@ -416,7 +416,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
             }
 
             this.RaisePropertyChanged("Count");
-            this.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, (object)item, index));
+            this.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, index));
         }
 
         // <summary>
@@ -436,7 +436,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
             }
 
             this.RaisePropertyChanged("Count");
-            this.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, (object)removedItem, index));
+            this.RaiseCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, removedItem, index));
         }
 
         /// <summary>
@@ -486,7 +486,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
             {
                 this.CollectionChanged(this, action == NotifyCollectionChangedAction.Reset || affectedItems.Count != 1
                     ? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset)
-                    : new NotifyCollectionChangedEventArgs(action, (object)affectedItems[0]));
+                    : new NotifyCollectionChangedEventArgs(action, affectedItems[0]));
             }
         }
 

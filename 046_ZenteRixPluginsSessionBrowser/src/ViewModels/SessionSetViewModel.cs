@@ -376,7 +376,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
 
             compositeSession.IsLoading = true;
 
-            ((SynchronizationContext)dispatcherSchedulerProvider.ImmediateDispatcher)
+            dispatcherSchedulerProvider.ImmediateDispatcher
                 .Send(
                     arg =>
                     {
@@ -418,7 +418,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
                 return;
             }
 
-            ((SynchronizationContext)dispatcherSchedulerProvider.ImmediateDispatcher)
+            dispatcherSchedulerProvider.ImmediateDispatcher
                 .Send(
                     arg =>
                     {
@@ -1833,7 +1833,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
 
             if (recorderLine != null)
             {
-                ((SynchronizationContext)dispatcherSchedulerProvider.ImmediateDispatcher)
+                dispatcherSchedulerProvider.ImmediateDispatcher
                     .Send(
                         arg =>
                         {

@@ -257,7 +257,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
 
         private void ExecuteRowEditEndingCommand(DataGridRowEditEndingEventArgs arg)
         {
-            PropertyViewModel sessionSummaryProperty = ((FrameworkElement)arg.Row).DataContext as PropertyViewModel;
+            PropertyViewModel sessionSummaryProperty = arg.Row.DataContext as PropertyViewModel;
             if (sessionSummaryProperty == null)
             {
                 return;

@@ -860,7 +860,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
     protected override void OnInitialise() {
       // The same 10 Hz period is used as both the normal and the maximum update interval, so the
       // renderer starts with a fixed rate.
-      TimeSpan refreshInternal = ((Api.Presentation.CommonDisplayProperties.DisplayPropertyOptions.AutoDataRefreshRatesHz)DisplayRefreshUpdateRateInHz).ConvertToTimeSpan();
+      TimeSpan refreshInternal = DisplayRefreshUpdateRateInHz.ConvertToTimeSpan();
       GraphicsRenderer.UpdateInterval = refreshInternal;
       GraphicsRenderer.MaximumUpdateInterval = refreshInternal;
     }

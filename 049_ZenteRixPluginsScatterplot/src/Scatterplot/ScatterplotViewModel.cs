@@ -667,7 +667,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
         /// </summary>
         public IGraphicsInteraction GraphicsInteraction => (IGraphicsInteraction)Scene;
 
-        public IGraphicsRenderer GraphicsRenderer => ((IGraphicsScene)Scene).GraphicsRenderer;
+        public IGraphicsRenderer GraphicsRenderer => Scene.GraphicsRenderer;
 
         public GridLines GridLines
         {
@@ -1033,7 +1033,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
         {
             scatterplotDataController.Update(elapsedTime);
 
-            ((IUpdateable)Scene).Update(elapsedTime);
+            Scene.Update(elapsedTime);
 
             if (scatterplotDataController.IsShutdown && Scene.IsShutdown)
             {
@@ -1245,7 +1245,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot
                 return;
             }
 
-            ((IGraphicsScene)Scene).ShouldUpdate = ShouldRetrieveData;
+            Scene.ShouldUpdate = ShouldRetrieveData;
 
             // Retrieval on registers the update loop; retrieval off asks the controller and Scene
             // to shut down so Update can unregister.

@@ -54,13 +54,13 @@ namespace ZenteRix.Plugins.SurfaceMapDisplay.SurfaceMap
             {
                 // The display view model holds its own colour type. It is converted to a WPF
                 // colour for the editor here and converted back in the setter.
-                return ((IDisplayViewModel)ViewModel).BackgroundColor.ToMediaColor();
+                return ViewModel.BackgroundColor.ToMediaColor();
             }
             set
             {
                 // The current value is passed in, presumably so SetPropertyValue can compare it
                 // with the new one before writing through the delegate.
-                SetPropertyValue(this.BackgroundColor, value, v => ((IDisplayViewModel)ViewModel).BackgroundColor = v.ToAtlasColor(), "BackgroundColor");
+                SetPropertyValue(this.BackgroundColor, value, v => ViewModel.BackgroundColor = v.ToAtlasColor(), "BackgroundColor");
             }
         }
 

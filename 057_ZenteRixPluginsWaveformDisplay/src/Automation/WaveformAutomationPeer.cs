@@ -36,13 +36,13 @@ namespace ZenteRix.Plugins.WaveformDisplay.Automation
         /// </summary>
         double IRangeValueProvider.LargeChange => 0;
 
-        double IRangeValueProvider.Maximum => ((IAutomationRangeValueControl)waveformDisplayViewModel).MaxValue;
+        double IRangeValueProvider.Maximum => waveformDisplayViewModel.MaxValue;
 
-        double IRangeValueProvider.Minimum => ((IAutomationRangeValueControl)waveformDisplayViewModel).MinValue;
+        double IRangeValueProvider.Minimum => waveformDisplayViewModel.MinValue;
 
         double IRangeValueProvider.SmallChange => 0;
 
-        double IRangeValueProvider.Value => ((IAutomationRangeValueControl)waveformDisplayViewModel).CurrentValue;
+        double IRangeValueProvider.Value => waveformDisplayViewModel.CurrentValue;
 
         /// <summary>
         /// Deliberately does nothing because IsReadOnly is true.

@@ -88,7 +88,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
             // Keeps a dashed line style in phase with absolute time as the axis scrolls. Example:
             // interval 10 ns, width 4 and start 130 ns give 130 % 40 = 10, then 10 / 10 = 1, then
             // (1 + startX) % 4.
-            long numberOfNanosBetweenPixels = TimebaseData.XAxisNanoInterval * (long)lineStyleWidth;
+            long numberOfNanosBetweenPixels = TimebaseData.XAxisNanoInterval * lineStyleWidth;
             return ((int)((TimebaseData.XAxisStartNanoValue % numberOfNanosBetweenPixels) / TimebaseData.XAxisNanoInterval) + startX) % lineStyleWidth;
         }
 

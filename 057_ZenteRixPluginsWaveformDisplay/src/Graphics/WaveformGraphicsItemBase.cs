@@ -16,7 +16,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
     internal abstract class WaveformGraphicsItemBase : GraphicsItemBase, IWaveformGraphicsItem
     {
         protected WaveformGraphicsItemBase(ILogger logger, IWaveformScene scene, IGraphicsContext context)
-            : base(logger, (IGraphicsRenderTarget)scene)
+            : base(logger, scene)
         {
             Context = context;
             Scene = scene;
@@ -47,7 +47,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Graphics
         /// </summary>
         protected sealed override RenderType OnUpdate(IGraphics graphics)
         {
-            return OnUpdate((IGraphicsMeasurement)graphics);
+            return OnUpdate(graphics);
         }
 
         /// <summary>

@@ -1441,7 +1441,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
         if (newTimeEquivalent - secondsSessionTimeOffset < currentTarget)
         {
           // Find the next lap (if there is one)
-          ILap nextLapOnMainSession = primarySession.Laps.ElementAtOrDefault((int)currentSelectedLap.Number); // 0-index will work without -1
+          ILap nextLapOnMainSession = primarySession.Laps.ElementAtOrDefault(currentSelectedLap.Number); // 0-index will work without -1
           if (nextLapOnMainSession == null)
           {
             return -1;

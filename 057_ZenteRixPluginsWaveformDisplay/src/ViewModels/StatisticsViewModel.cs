@@ -200,7 +200,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             // All unchecked gives false, all checked gives true, a mix gives null (indeterminate).
             // SetIsChecked assigns without notifying, so this cannot re-enter
             // StatisticPropertyChanged.
-            value.SetIsChecked(unchecked_ ? false : checked_ ? true : (bool?)null);
+            value.SetIsChecked(unchecked_ ? false : checked_ ? true : null);
         }
 
         private void StatisticPropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -80,11 +80,11 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             {
                 // The base view model stores an Atlas colour, so the value is converted both ways
                 // between WPF and Atlas colour types.
-                return ((IDisplayViewModel)ViewModel).BackgroundColor.ToMediaColor();
+                return ViewModel.BackgroundColor.ToMediaColor();
             }
             set
             {
-                SetPropertyValue(this.BackgroundColor, value, v => { ((IDisplayViewModel)ViewModel).BackgroundColor = v.ToAtlasColor(); }, nameof(BackgroundColor));
+                SetPropertyValue(this.BackgroundColor, value, v => { ViewModel.BackgroundColor = v.ToAtlasColor(); }, nameof(BackgroundColor));
             }
         }
 
@@ -954,14 +954,14 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             // Registered through the weak PropertyChangedEventManager so the display view model
             // does not keep this panel alive. A repeated change to the same ViewModel adds a
             // second handler, which only repeats the same assignment.
-            PropertyChangedEventManager.AddHandler((INotifyPropertyChanged)ViewModel, HandleShowStatisticsChanged, nameof(ViewModel.ShowStatistics));
+            PropertyChangedEventManager.AddHandler(ViewModel, HandleShowStatisticsChanged, nameof(ViewModel.ShowStatistics));
         }
 
         private void HandleEnabledStatisticsChanged(StatisticsChanged payload)
         {
             // The signal bus is shared by every display, so only payloads sent by this panel's own
             // view model are applied.
-            if (payload.Data.Sender == (object)ViewModel)
+            if (payload.Data.Sender == ViewModel)
             {
                 // Statistics is not null-checked here, unlike HandleDisplayViewModelChanged; a
                 // matching payload before the statistics exist would throw.

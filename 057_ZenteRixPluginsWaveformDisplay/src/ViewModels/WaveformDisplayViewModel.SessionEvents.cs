@@ -314,7 +314,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             ICompositeSessionContainerController compositeSessionContainerController = base.CompositeSessionContainerController;
             // Loads into any other container are ignored; a null container compares unequal and
             // also returns.
-            if (((compositeSessionContainerController != null) ? new CompositeSessionContainerIdentifier?(compositeSessionContainerController.InstanceIdentifier) : ((CompositeSessionContainerIdentifier?)null)) != e.CompositeSessionContainerController.InstanceIdentifier)
+            if (((compositeSessionContainerController != null) ? new CompositeSessionContainerIdentifier?(compositeSessionContainerController.InstanceIdentifier) : null) != e.CompositeSessionContainerController.InstanceIdentifier)
             {
                 return;
             }

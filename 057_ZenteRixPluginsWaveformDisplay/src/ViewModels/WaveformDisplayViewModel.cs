@@ -184,7 +184,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 				if (SetPropertyValue(AlignGridYScale, value))
 				{
 					UpdateDisplayProperties();
-					((IWaveformSceneRenderer)scene).InvalidateTheDisplay();
+					scene.InvalidateTheDisplay();
 				}
 			}
 		}
@@ -235,8 +235,8 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 
 		public bool IsInPrintMode
 		{
-			get { return ((IGraphicsScene)scene).IsInPrintMode; }
-			set { ((IGraphicsScene)scene).IsInPrintMode = value; }
+			get { return scene.IsInPrintMode; }
+			set { scene.IsInPrintMode = value; }
 		}
 
 		public IEnumerable<PrintOption> PrintOptions => printOptions;
@@ -562,7 +562,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 			PropertyEvents.Add(nameof(ShowTimeAs), () =>
 			   {
 				   this.scene.SetXAxisTimeOption(GetPropertyValue(TimeOption.ClockTime, nameof(ShowTimeAs)));
-				   ((IWaveformSceneRenderer)this.scene).InvalidateTheDisplay();
+				   this.scene.InvalidateTheDisplay();
 			   });
 
 			InitialiseCommands();
@@ -596,7 +596,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
 			// Outside display update signal logic
 			Disposables.AddSubscription<StatisticsChanged>(SignalBus, HandleStatisticsChanged,
 				x => x.Data.WaveformIdentifier == InstanceIdentifier &&
-					!(x.Data.Sender == (object)this),
+					!(x.Data.Sender == this),
 				DispatcherSchedulerProvider.Dispatcher);
 
 			// The legend window stays open when this display's other windows are closed.

@@ -58,13 +58,13 @@ namespace ZenteRix.Plugins.BitDisplay.ViewModels
             // The view model stores its colour as the Atlas colour type while the editor works
             // with WPF Color, so every read converts through ToMediaColor and every write back
             // through ToAtlasColor.
-            get { return ((DisplayViewModelBase)this.ViewModel).BackgroundColor.ToMediaColor(); }
+            get { return this.ViewModel.BackgroundColor.ToMediaColor(); }
             set
             {
                 // The current value is passed first, before the new one, and the store happens
                 // only in the callback, which writes the converted value to the base display view
                 // model.
-                SetPropertyValue(this.BackgroundColor, value, v => ((DisplayViewModelBase)this.ViewModel).BackgroundColor = v.ToAtlasColor());
+                SetPropertyValue(this.BackgroundColor, value, v => this.ViewModel.BackgroundColor = v.ToAtlasColor());
             }
         }
 

@@ -24,22 +24,22 @@ namespace ZenteRix.Plugins.StreamApiRecorder.Helpers
         /// </summary>
         public void Debug(string message)
         {
-            ((ILogger) secuLoggerToAtlasLogger).Debug(message);
+            secuLoggerToAtlasLogger.Debug(message);
         }
 
         public void Error(string message)
         {
-            ((ILogger)secuLoggerToAtlasLogger).Error(message);
+            secuLoggerToAtlasLogger.Error(message);
         }
 
         public void Info(string message)
         {
-            ((ILogger)secuLoggerToAtlasLogger).Info(message);
+            secuLoggerToAtlasLogger.Info(message);
         }
 
         public void Warning(string message)
         {
-            ((ILogger)secuLoggerToAtlasLogger).Warning(message);
+            secuLoggerToAtlasLogger.Warning(message);
         }
 
         /// <summary>

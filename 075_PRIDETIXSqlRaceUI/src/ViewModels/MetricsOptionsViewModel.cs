@@ -40,14 +40,14 @@ namespace PRIDETIX.SqlRace.UI.ViewModels
             SelectedDatabaseConnection = connectionsList.FirstOrDefault(x => x.GetConnectionString() == metricsSettings.ConnectionString);
 
             sqlRaceMetricsSettings.Enabled = metricsSettings.Enabled;
-            ((IMetricsSettings)externalMetricsSettings).Enabled = metricsSettings.UseExternalMetrics;
+            externalMetricsSettings.Enabled = metricsSettings.UseExternalMetrics;
             externalMetricsSettings.Port = metricsSettings.PortNumber;
             externalMetricsSettings.IpAddress = metricsSettings.IpAddress;
 
             recordersMetricsSettings.Enabled = metricsSettings.RecorderMetricsEnabled;
 
             prometheusMetricsSettings.Port = metricsSettings.PrometheusMetricsPort;
-            ((IMetricsSettings)prometheusMetricsSettings).Enabled = metricsSettings.PrometheusMetricsEnabled;
+            prometheusMetricsSettings.Enabled = metricsSettings.PrometheusMetricsEnabled;
             Network.GetIpAddressesV4();
         }
 
@@ -84,15 +84,15 @@ namespace PRIDETIX.SqlRace.UI.ViewModels
         {
             // True when external or SqlRace metrics are on. The recorder and Prometheus flags are
             // ignored here.
-            get => ((IMetricsSettings)externalMetricsSettings).Enabled || sqlRaceMetricsSettings.Enabled;
+            get => externalMetricsSettings.Enabled || sqlRaceMetricsSettings.Enabled;
         }
 
         public PRIDETIX.SqlRace.Common.ConfigurationStore.MetricsSettings GetSettings() => new (sqlRaceMetricsSettings.Enabled,
                                      recordersMetricsSettings.Enabled,
-                                     ((IMetricsSettings)externalMetricsSettings).Enabled,
+                                     externalMetricsSettings.Enabled,
                                      GetIpEndPoint(externalMetricsSettings.IpAddress, externalMetricsSettings.Port),
                                      selectedDatabaseConnection?.GetConnectionString(),
-                                     ((IMetricsSettings)prometheusMetricsSettings).Enabled,
+                                     prometheusMetricsSettings.Enabled,
                                      prometheusMetricsSettings.Port);
 
         private IPEndPoint GetIpEndPoint(string serverIpAddress, string portNumber)

@@ -33,7 +33,7 @@ internal sealed class PcuSimulator(string setupPath, PcuDashInfo pcuDash) : Disp
 
             // An invalid or stopped simulator reports no error rather than querying the native
             // side.
-            if (!((IPcuSimulator)this).IsValid || !((IPcuSimulator)this).IsStarted)
+            if (!this.IsValid || !this.IsStarted)
             {
                 return String.Empty;
             }
@@ -56,7 +56,7 @@ internal sealed class PcuSimulator(string setupPath, PcuDashInfo pcuDash) : Disp
             throw new ObjectDisposedException(nameof(PcuSimulator));
         }
 
-        return !((IPcuSimulator)this).IsValid || !((IPcuSimulator)this).IsStarted
+        return !this.IsValid || !this.IsStarted
             ? false
             : NativeMethods.CdscSimPoll(simulatorPointer, deadlineMs) == 0;
     }
@@ -87,7 +87,7 @@ internal sealed class PcuSimulator(string setupPath, PcuDashInfo pcuDash) : Disp
             return;
         }
 
-        if (!((IPcuSimulator)this).IsValid || !((IPcuSimulator)this).IsStarted)
+        if (!this.IsValid || !this.IsStarted)
         {
             return;
         }
@@ -146,7 +146,7 @@ internal sealed class PcuSimulator(string setupPath, PcuDashInfo pcuDash) : Disp
             throw new ObjectDisposedException(nameof(PcuSimulator));
         }
 
-        if (!((IPcuSimulator)this).IsValid || !((IPcuSimulator)this).IsStarted)
+        if (!this.IsValid || !this.IsStarted)
         {
             return;
         }
@@ -180,7 +180,7 @@ internal sealed class PcuSimulator(string setupPath, PcuDashInfo pcuDash) : Disp
             throw new ObjectDisposedException(nameof(PcuSimulator));
         }
 
-        if (!((IPcuSimulator)this).IsValid || ((IPcuSimulator)this).IsStarted)
+        if (!this.IsValid || this.IsStarted)
         {
             return;
         }
@@ -196,7 +196,7 @@ internal sealed class PcuSimulator(string setupPath, PcuDashInfo pcuDash) : Disp
             throw new ObjectDisposedException(nameof(PcuSimulator));
         }
 
-        if (!((IPcuSimulator)this).IsValid || !((IPcuSimulator)this).IsStarted)
+        if (!this.IsValid || !this.IsStarted)
         {
             return;
         }
@@ -218,7 +218,7 @@ internal sealed class PcuSimulator(string setupPath, PcuDashInfo pcuDash) : Disp
 
         // The native call compares against the counter last recorded by CdscSimLockFrame; the
         // value 1 means a newer frame exists.
-        return !((IPcuSimulator)this).IsValid || !((IPcuSimulator)this).IsStarted
+        return !this.IsValid || !this.IsStarted
             ? false
             : NativeMethods.CdscSimFrameWasUpdated(simulatorPointer, frameCounter) == 1;
     }
@@ -250,7 +250,7 @@ internal sealed class PcuSimulator(string setupPath, PcuDashInfo pcuDash) : Disp
     protected override void OnDisposeUnmanagedResources()
     {
         // The native destroy call is made whenever a simulator handle exists.
-        if (((IPcuSimulator)this).IsValid)
+        if (this.IsValid)
         {
             NativeMethods.CdscSimDestroy(simulatorPointer);
         }

@@ -39,7 +39,7 @@ namespace ZenteRix.Plugins.CircuitDisplay.Commands
         {
             // Launch the circuit editor not requiring a new circuit
             this.viewService.OpenOrActivateWindow(Resources.CircuitEditorWindow, 
-                new Parameter<CircuitData>((CircuitData)null));
+                new Parameter<CircuitData>(null));
         }
 
         #endregion ICommand implementation

@@ -44,7 +44,7 @@ namespace ZenteRix.Plugins.CircuitDisplay.Services
           previous = current;
         }
       }
-      CircuitDirection = (int)Math.Sign(direction);
+      CircuitDirection = Math.Sign(direction);
     }
 
     public Circuit.Common.Circuit Circuit { get; }

@@ -361,7 +361,7 @@ namespace ZenteRix.Automation.Server.Services
 
                 IParameterSet definition = FindParameterSet<AddDisplayParameterFailedFault>(displayViewModel, parameterIdentifier);
                 // A null model and false are passed, so the set is added with no saved settings.
-                IParameterSetController controller = provider.AddParameterSet(definition, (ParameterSetModel)null, false);
+                IParameterSetController controller = provider.AddParameterSet(definition, null, false);
 
                 return controller.ToDto();
             });

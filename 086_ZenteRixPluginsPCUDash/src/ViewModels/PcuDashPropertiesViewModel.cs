@@ -79,8 +79,8 @@ namespace ZenteRix.Plugins.PCUDash.ViewModels
     {
       // BackgroundColor is reached through DisplayViewModelBase and converted between the Atlas
       // and WPF colour types in both directions.
-      get => ((DisplayViewModelBase)ViewModel).BackgroundColor.ToMediaColor();
-      set => SetPropertyValue(BackgroundColor, value, v => ((DisplayViewModelBase)ViewModel).BackgroundColor = v.ToAtlasColor());
+      get => ViewModel.BackgroundColor.ToMediaColor();
+      set => SetPropertyValue(BackgroundColor, value, v => ViewModel.BackgroundColor = v.ToAtlasColor());
     }
 
     [LocalizedCategory("DisplayPropertyCategoryAppearance", typeof(Resources))]

@@ -76,7 +76,7 @@ namespace ZenteRix.Plugins.ConfigurationManagement.Services
                     {
                         // A missing Type attribute throws here. A malformed int or bool value
                         // throws from Parse and stops the remaining settings from being applied.
-                        switch ((string) setting.Attribute("Type").Value)
+                        switch (setting.Attribute("Type").Value)
                         {
                             case "int":
                                 sqlRaceConfigurationService.CreateOrUpdateApplicationSetting(setting.Name.ToString(), int.Parse(setting.FirstAttribute.Value));

@@ -58,7 +58,7 @@ namespace ZenteRix.Plugins.FilterDisplay.Common.ViewModel
             {
                 // Any value other than true, including the indeterminate null, is treated as
                 // false, so clicking a mixed checkbox clears every child.
-                var filter = (bool?)value == (bool?)AllChildrenSelected;
+                var filter = value == AllChildrenSelected;
                 SetIsSelected(filter);
 
                 // Children raise IsNotFilteredChanged as they flip; blocking keeps the group from

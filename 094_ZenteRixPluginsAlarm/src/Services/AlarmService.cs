@@ -57,7 +57,7 @@ namespace ZenteRix.Plugins.Alarm.Services
                             IAlarmParameterService alarmParameterService,
                             ISignalBus signalBus,
                             IAlarmRequestTimeRangeFactory alarmRequestTimeRangeFactory,
-                            IAlarmInfosProvider alarmInfosProvider) : base(componentResolver, (string)null)
+                            IAlarmInfosProvider alarmInfosProvider) : base(componentResolver, null)
         {
             this.sessionService = sessionService;
             this.alarmSessionStore = alarmSessionStore;

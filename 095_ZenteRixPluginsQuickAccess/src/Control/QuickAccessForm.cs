@@ -706,7 +706,7 @@ namespace ZenteRix.Plugins.QuickAccess.Control
             functionDefinition.Name = functionData.Name;
 
             functionDefinition.AddInputParameterIdentifiers(functionData.InputParameterIdentifiers);
-            functionDefinition.AddOutputParameterDefinition(functionsFactory.CreateFunctionOutputParameterDefinition(functionData.Name, functionConstants.FunctionsApplication, string.Empty, (short)0, null, null, 0, null, null, "%4.2f",
+            functionDefinition.AddOutputParameterDefinition(functionsFactory.CreateFunctionOutputParameterDefinition(functionData.Name, functionConstants.FunctionsApplication, string.Empty, 0, null, null, 0, null, null, "%4.2f",
                 GetMaximumForInputIdentifiers(functionData.InputParameterIdentifiers, functionData.FunctionText),
                 GetMinimumForInputIdentifiers(functionData.InputParameterIdentifiers, functionData.FunctionText), 0, true, "", null, null));
 

@@ -107,7 +107,7 @@ namespace SELNEVO.FFC.Diagnostics
 
             return new BloomFilterStatistics
             {
-                K = (int)bloomFilter.K,
+                K = bloomFilter.K,
                 M = bitSet.Count,
                 MSetFraction = mSetFraction,
                 KSetFraction = kSetFraction,

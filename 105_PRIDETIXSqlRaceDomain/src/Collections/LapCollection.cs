@@ -571,6 +571,6 @@ public class LapCollection : PersistableCollection<Lap>, ILapCollection, ILapCol
             this.InsertItem(index++, lap, updateRepository: false, raiseEvents: false);
         }
 
-        ((IItemRepository<Lap>)lapRepository).Add(laps.Where(lap => Items.Any(item => ReferenceEquals(item, lap))).ToList());
+        lapRepository.Add(laps.Where(lap => Items.Any(item => ReferenceEquals(item, lap))).ToList());
     }
 }

@@ -198,7 +198,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
         /// </summary>
         public static void WriteDoubleArray(this Stream stream, ICollection<double> values)
         {
-            stream.WriteInt32((int)values.Count);
+            stream.WriteInt32(values.Count);
             values.ForEach(x =>
                 {
                     stream.WriteDouble(x);

@@ -63,7 +63,7 @@ namespace PRIDETIX.SqlRace.Domain.Functions
             {
                 return (IFunctionTemplate)Activator.CreateInstance(FunctionTemplateType);
             }
-            return (IFunctionTemplate)(null);
+            return null;
         }
     }
 }

@@ -195,7 +195,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure
                 case DataType.Unsigned32Bit:
                     return Convert.ToDouble(BitConverter.ToUInt32(rawData, dataOffset));
                 case DataType.Unsigned8Bit:
-                    return Convert.ToDouble((byte)rawData[dataOffset]);
+                    return Convert.ToDouble(rawData[dataOffset]);
                 case DataType.Double:
                     return BitConverter.ToDouble(rawData, dataOffset);
                 default:

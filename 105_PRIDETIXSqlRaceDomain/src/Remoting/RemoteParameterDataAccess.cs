@@ -196,7 +196,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
         public override long? GetMaximumSampleRate()
         {
             var interval = GetMinimumSampleInterval(SampleTime, UseSubSampledChannels);
-            return interval > 0 ? interval : (long?)null;
+            return interval > 0 ? interval : null;
         }
 
         public override double GetMinimumFrequency()

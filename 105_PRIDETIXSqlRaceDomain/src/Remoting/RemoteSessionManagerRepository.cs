@@ -186,7 +186,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
                     result = response.Session;
                     // The context must be set before ResolveDependencies, which receives it, and
                     // before the collections are populated.
-                    result.SessionContext = (ISessionContext) new SessionContext(result, remoteConnectionContext);
+                    result.SessionContext = new SessionContext(result, remoteConnectionContext);
 
                     result.ResolveDependencies(result.SessionContext);
                     result.SetAssociates(response.Associates);

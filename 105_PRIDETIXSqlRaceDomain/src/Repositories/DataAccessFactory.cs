@@ -61,7 +61,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories
             // TV2, with no common type other than T.
             return DatabaseConnectionManager.GetDbEngine(connectionString) == DbEngine.SqLite
                 ? sqLiteImpl
-                : (T)sqlServerImpl;
+                : sqlServerImpl;
         }
 
         /// <summary>

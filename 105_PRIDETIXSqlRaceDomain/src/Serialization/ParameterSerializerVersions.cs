@@ -66,9 +66,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             stream.WriteString(parameter.ApplicationName);
             stream.WriteBoolean(parameter.Rda);
             stream.WriteInt16(parameter.BitShift);
-            // The cast requires GroupIdentifiers to be an IList<string> at runtime. Any other
-            // enumerable throws InvalidCastException here.
-            stream.WriteStringList((IList<string>)parameter.GroupIdentifiers);
+            stream.WriteStringList(parameter.GroupIdentifiers);
             stream.WriteUInt32List(parameter.ChannelIds.ToList());
         }
 
@@ -133,7 +131,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             stream.WriteString(parameter.ApplicationName);
             stream.WriteBoolean(parameter.Rda);
             stream.WriteInt16(parameter.BitShift);
-            stream.WriteStringList((IList<string>)parameter.GroupIdentifiers);
+            stream.WriteStringList(parameter.GroupIdentifiers);
             stream.WriteUInt32List(parameter.ChannelIds.ToList());
             // FormatOverride is written as it stands. Unlike Description it is not turned from
             // null into empty here.
@@ -204,7 +202,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             stream.WriteString(parameter.ApplicationName);
             stream.WriteBoolean(parameter.Rda);
             stream.WriteInt16(parameter.BitShift);
-            stream.WriteStringList((IList<string>)parameter.GroupIdentifiers);
+            stream.WriteStringList(parameter.GroupIdentifiers);
             stream.WriteUInt32List(parameter.ChannelIds.ToList());
             stream.WriteString(parameter.FormatOverride);
             stream.WriteByte((byte)parameter.ByteOrder);

@@ -13,7 +13,7 @@ internal class SampleDeltaSerializerV0 : ISerializer<SampleDelta>
         {
             var currentSample = stream.ReadInt64();
             var nextSample = stream.ReadInt64();
-            var diff = (int)stream.ReadInt32();
+            var diff = stream.ReadInt32();
             var numberSamples = stream.ReadInt32(); 
             return new SampleDelta(currentSample, diff, numberSamples, nextSample);
         }

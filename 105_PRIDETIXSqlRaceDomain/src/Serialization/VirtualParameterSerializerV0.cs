@@ -71,7 +71,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             stream.WriteInt16(parameter.BitShift);
             // The cast requires GroupIdentifiers to be an IList<string> at runtime; any other
             // collection type throws here.
-            stream.WriteStringList((IList<string>) parameter.GroupIdentifiers);
+            stream.WriteStringList(parameter.GroupIdentifiers);
             stream.WriteString(parameter.FunctionCode ?? string.Empty);
             stream.WriteByte((byte) parameter.LanguageType);
         }

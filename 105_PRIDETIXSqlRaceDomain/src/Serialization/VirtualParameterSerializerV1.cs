@@ -65,7 +65,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             stream.WriteString(parameter.ApplicationName);
             stream.WriteBoolean(parameter.Rda);
             stream.WriteInt16(parameter.BitShift);
-            stream.WriteStringList((IList<string>)parameter.GroupIdentifiers);
+            stream.WriteStringList(parameter.GroupIdentifiers);
             // A null function code is written as an empty string, so it reads back as empty, not
             // null.
             stream.WriteString(parameter.FunctionCode ?? string.Empty);

@@ -114,12 +114,12 @@ namespace PRIDETIX.SqlRace.Domain.VirtualParameters
 
         public double? DetermineMaximumFrequency(bool useSubSampledChannels)
         {
-            return sourcePdas.Count == 0 ? (double?)null : sourcePdas.Max(x => x.GetMaximumFrequency());
+            return sourcePdas.Count == 0 ? null : sourcePdas.Max(x => x.GetMaximumFrequency());
         }
 
         public double? DetermineMinimumFrequency(bool useSubSampledChannels)
         {
-            return sourcePdas.Count == 0 ? (double?)null : sourcePdas.Min(x => x.GetMinimumFrequency());
+            return sourcePdas.Count == 0 ? null : sourcePdas.Min(x => x.GetMinimumFrequency());
         }
 
         public override string ToString()

@@ -21,7 +21,7 @@ namespace ZenteRix.Api.Extensions
             }
 
             var timeOfDay = sessionEpoch.Value.AddTicks(nanoseconds / 100).TimeOfDay;
-            return ((long)(timeOfDay.Ticks * 100)).ToTimeString(decimals);
+            return (timeOfDay.Ticks * 100).ToTimeString(decimals);
         }
 
         /// <summary>

@@ -122,7 +122,7 @@ namespace ZenteRix.Client.Platform.Sessions
             {
                 case DateTime date: return new SessionDataItem(name, date);
                 case long number: return new SessionDataItem(name, number);
-                case int number: return new SessionDataItem(name, (long)number);
+                case int number: return new SessionDataItem(name, number);
                 case double number: return new SessionDataItem(name, number);
                 case bool flag: return new SessionDataItem(name, flag);
                 case byte[] bytes: return new SessionDataItem(name, bytes);

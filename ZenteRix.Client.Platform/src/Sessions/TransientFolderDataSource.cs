@@ -19,7 +19,7 @@ namespace ZenteRix.Client.Platform.Sessions
 
         public int? GetNumberOfFiles()
         {
-            return Directory.Exists(FolderPath) ? FindSessionFiles().Count : (int?)null;
+            return Directory.Exists(FolderPath) ? FindSessionFiles().Count : null;
         }
     }
 }

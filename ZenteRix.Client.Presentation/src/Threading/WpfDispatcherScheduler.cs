@@ -36,7 +36,7 @@ namespace ZenteRix.Client.Presentation.Threading
             var delay = Scheduler.Normalize(dueTime);
             if (delay == TimeSpan.Zero)
             {
-                dispatcher.BeginInvoke(priority, (Action)Run);
+                dispatcher.BeginInvoke(priority, Run);
                 return new CompositeDisposable(cancelled, result);
             }
 

@@ -146,7 +146,7 @@ namespace ZenteRix.Plugins.Recorders.Common.Configuration.Programmatic
         {
             var param = new PRIDETIX.SqlRace.Domain.Parameter(this.CreateIdentifier(identifier, appGroupName), parameter.Name, parameter.Description, parameter.PhysicalRange.Max, parameter.PhysicalRange.Min, parameter.WarningRange.Max, parameter.WarningRange.Min, 0.0, parameter.Mask, 0, conversionId, new List<string>(), channelIds, appGroupName, parameter.Format);
             // Any byte order other than MsbFirst, including MsbUndefined, is stored as MsbLast.
-            param.ByteOrder = ((int)parameter.ByteOrder == (int)ByteOrder.MsbFirst) ? PRIDETIX.SqlRace.Enumerators.ByteOrderType.BigEndian : PRIDETIX.SqlRace.Enumerators.ByteOrderType.LittleEndian;
+            param.ByteOrder = (parameter.ByteOrder == (int)ByteOrder.MsbFirst) ? PRIDETIX.SqlRace.Enumerators.ByteOrderType.BigEndian : PRIDETIX.SqlRace.Enumerators.ByteOrderType.LittleEndian;
             this.ConfigurationSet.AddParameter(param);
         }
     }

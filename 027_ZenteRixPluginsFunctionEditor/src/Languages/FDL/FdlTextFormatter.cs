@@ -191,7 +191,7 @@ namespace ZenteRix.Plugins.FunctionEditor.Languages.FDL
                         else if (FdlTokenId.IsOperatorClassificationType(lastTokenId))
                         {
                             // lastTokenId is an operator.
-                            if (lastTokenId != (int)FdlTokenId.Increment && lastTokenId != (int)FdlTokenId.Decrement && lastTokenId != (int)FdlTokenId.BitwiseNot)
+                            if (lastTokenId != FdlTokenId.Increment && lastTokenId != FdlTokenId.Decrement && lastTokenId != FdlTokenId.BitwiseNot)
                             {
                                 fmt = " ";
                             }

@@ -86,7 +86,7 @@ namespace ZenteRix.Graphics.Renderer.DirectX.Extensions
         {
             // Narrowing to float loses precision for coordinates beyond about 7 significant
             // digits.
-            return new RawVector2((float)point.X, (float)point.Y);
+            return new RawVector2(point.X, point.Y);
         }
 
         /// <summary>

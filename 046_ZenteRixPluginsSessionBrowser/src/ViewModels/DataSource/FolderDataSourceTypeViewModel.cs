@@ -15,7 +15,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels.DataSource
         protected override void ExecuteAddDataSourceCommand()
         {
             // There is no owner, so there's no dialog owner to pass
-            this.DialogProvider.ShowIndexingFolderDialog((IWindow)null);
+            this.DialogProvider.ShowIndexingFolderDialog(null);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels.DataSource
         protected override void ExecuteAddDataSourceCommand()
         {
             // There is no owner, so there's no dialog owner to pass
-            this.DialogProvider.ShowServiceConnectionManagerDialog((IWindow)null);
+            this.DialogProvider.ShowServiceConnectionManagerDialog(null);
         }
     }
 }

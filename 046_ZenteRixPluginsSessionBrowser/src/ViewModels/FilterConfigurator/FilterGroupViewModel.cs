@@ -25,7 +25,7 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels.FilterConfigurator
 		/// null (indeterminate). Empty is checked first, so a group that is both empty and full
 		/// reads false.
 		/// </summary>
-		public bool? IsChecked => IsEmpty ? false : IsFull ? true : (bool?)null;
+		public bool? IsChecked => IsEmpty ? false : IsFull ? true : null;
 
 		public bool IsEnabled => Items.Any();
 

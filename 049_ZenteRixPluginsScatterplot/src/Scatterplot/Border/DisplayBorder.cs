@@ -367,12 +367,12 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Border
             #region Calculate borders (in data space)
 
             RectangleF dataCoords = conversions.DataSpaceCoords;
-            float actualLeft =  dataCoords.Left + conversions.PixelToDataWidth((int)pixelLeft);
+            float actualLeft =  dataCoords.Left + conversions.PixelToDataWidth(pixelLeft);
             // Data space grows upward, so the top inset is subtracted from Top. Pixel space grows
             // downward, which is why the pixel Top below is just the inset.
-            float actualTop = dataCoords.Top - conversions.PixelToDataHeight((int)pixelTop);
-            float actualRight = dataCoords.Right - conversions.PixelToDataWidth((int)pixelRight);
-            float actualBottom = dataCoords.Bottom + conversions.PixelToDataHeight((int)pixelBottom);
+            float actualTop = dataCoords.Top - conversions.PixelToDataHeight(pixelTop);
+            float actualRight = dataCoords.Right - conversions.PixelToDataWidth(pixelRight);
+            float actualBottom = dataCoords.Bottom + conversions.PixelToDataHeight(pixelBottom);
 
             // Left, Bottom,... all in data space.
             Left = actualLeft;
@@ -393,12 +393,12 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Border
 
             #region Calculate borders (in pixel space).
 
-            ActualLeft = (int)pixelLeft;
-            ActualTop = (int)pixelTop;
+            ActualLeft = pixelLeft;
+            ActualTop = pixelTop;
             // Right and Bottom are absolute pixel coordinates measured from the client size.
             // Example: a width of 800 with a right margin of 31 gives 769.
-            ActualRight = conversions.ClientDetails.PixelWidth - (int)pixelRight;
-            ActualBottom = conversions.ClientDetails.PixelHeight - (int)pixelBottom;
+            ActualRight = conversions.ClientDetails.PixelWidth - pixelRight;
+            ActualBottom = conversions.ClientDetails.PixelHeight - pixelBottom;
 
             int actualPixelWidth = ActualRight - ActualLeft;
             // The pixel width and height are clamped to at least 1, matching the clamp in data

@@ -384,7 +384,7 @@ internal sealed class DisplayCache : IDisplayCache
 
             if (inGenericXAxisMode)
             {
-                paramCacheItem.DataResultStartXAxisNanoValue = (long)dataRequestGenericXAxisData!.AxisValueStart;
+                paramCacheItem.DataResultStartXAxisNanoValue = dataRequestGenericXAxisData!.AxisValueStart;
                 // (this convert to nanoseconds) For reasons, the GenericXAxisDataRequest DesiredInterval is in seconds and not nanoseconds
                 paramCacheItem.DataResultSampleIntervalNanoValue = (long)(dataResult.Request.DesiredInterval * 1E9);
             }

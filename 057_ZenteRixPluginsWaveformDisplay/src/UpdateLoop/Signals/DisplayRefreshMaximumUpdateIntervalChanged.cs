@@ -16,7 +16,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.UpdateLoop.Signals
         public override bool Execute(WaveformSceneUpdateContext context)
         {
             context.DisplayRefreshMaximumUpdateInterval = this.MaximumUpdateInterval;
-            ((IGraphicsRendererState)context.GraphicsRenderer).MaximumUpdateInterval = context.DisplayRefreshMaximumUpdateInterval;
+            context.GraphicsRenderer.MaximumUpdateInterval = context.DisplayRefreshMaximumUpdateInterval;
             return true;
         }
     }

@@ -226,7 +226,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Views.LegendLayout
 
                 // Because the tags can sometimes not be included, and we also need the locations for columns other
                 // than the predefined StatisticTypes, we need to do some extra checks here.
-                foreach (var textBlock in ((DependencyObject)child).FindChildren<TextBlock>())
+                foreach (var textBlock in child.FindChildren<TextBlock>())
                 {
                     // Text blocks without a tag get no header, but a width change still has to
                     // move the headers, so it triggers a redraw.

@@ -23,7 +23,7 @@ namespace MELRONIX.DataPlatforms.USB.Logger.Recorder.Configuration.Factories
         {
             // The numeric Identifier is used twice, once as text for the id and once cast to uint.
             return new EventDefinition(
-                eventDescriptionInfo.Identifier.ToString(), eventDescriptionInfo.Key, (uint)eventDescriptionInfo.Identifier,
+                eventDescriptionInfo.Identifier.ToString(), eventDescriptionInfo.Key, eventDescriptionInfo.Identifier,
                 eventDescriptionInfo.AppName, eventDescriptionInfo.Description, GetEventPriority(eventDescriptionInfo.Priority),
                 Array.Empty<string>(),
                 new[]

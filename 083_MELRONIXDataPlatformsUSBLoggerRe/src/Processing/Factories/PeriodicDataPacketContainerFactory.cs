@@ -43,7 +43,7 @@ internal sealed class PeriodicDataPacketContainerFactory : IPacketContainerFacto
                 doubleSamples[sampleIndex] = doubleSample;
             }
 
-            List<DoubleSample> doubleSampleList = new List<DoubleSample>(doubleSamples as IEnumerable<DoubleSample>);
+            List<DoubleSample> doubleSampleList = new List<DoubleSample>(doubleSamples);
             SampleColumn sampleColumn = new(SampleType.Double, doubleSampleList);
 
             sampleColumns[columnIndex] = sampleColumn;
@@ -51,7 +51,7 @@ internal sealed class PeriodicDataPacketContainerFactory : IPacketContainerFacto
 
         // The interval is cast to uint without a check, so a negative interval wraps to a large
         // value; for example -1 becomes 4294967295.
-        PeriodicData periodicData = new(packet.StartTime, (uint)packet.Interval, sampleColumns, false,
+        PeriodicData periodicData = new(packet.StartTime, packet.Interval, sampleColumns, false,
             packet.ParameterIdentifiers);
 
         return new PacketContainer<PeriodicData>(packet.DataSource, packet.SessionKey, "PeriodicData",

@@ -40,7 +40,7 @@ namespace PRIDETIX.SqlRace.Domain.Functions.Processors
 					// The new lap takes the next number after the matched lap; nothing is added if
 					// no lap covers the current time.
 					lapCollection.Add(new Lap(timestamp, (short)(lap.Number + 1),
-						(byte)0, "Lap", true));
+						0, "Lap", true));
 					break;	// as we have added a new lap, no need to continue with the loop
 				}
 #pragma warning restore CA1062

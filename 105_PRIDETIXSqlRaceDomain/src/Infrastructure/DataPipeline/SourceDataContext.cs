@@ -112,13 +112,13 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline
         public double? DetermineMaximumFrequency(bool useSubSampledChannels)
         {
             var intervals = GetPeriodicIntervals(0, useSubSampledChannels);
-            return intervals.Count == 0 ? (double?)null : NanosecondsPerSecond / intervals.Min();
+            return intervals.Count == 0 ? null : NanosecondsPerSecond / intervals.Min();
         }
 
         public double? DetermineMinimumFrequency(bool useSubSampledChannels)
         {
             var intervals = GetPeriodicIntervals(long.MaxValue, useSubSampledChannels);
-            return intervals.Count == 0 ? (double?)null : NanosecondsPerSecond / intervals.Max();
+            return intervals.Count == 0 ? null : NanosecondsPerSecond / intervals.Max();
         }
 
         public void Dispose()

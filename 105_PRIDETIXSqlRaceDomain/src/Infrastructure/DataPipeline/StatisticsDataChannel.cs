@@ -27,7 +27,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataPipeline
 
             var nextSample = peekNextSample();
             var statistics = ParameterDataStatistics.FromSamples(samples, new TimeRange(startTime, endTime), default, weightStatistics,
-                nextSample.IsSample() ? nextSample : (Sample?)null);
+                nextSample.IsSample() ? nextSample : null);
             if (statisticsResult == null)
             {
                 return statistics;

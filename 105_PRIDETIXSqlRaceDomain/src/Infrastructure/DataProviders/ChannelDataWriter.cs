@@ -155,7 +155,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders
         /// </summary>
         public TimeRange? GetSessionTimeRange()
         {
-            return this.SessionStartTime.HasValue && this.SessionEndTime.HasValue ? new TimeRange(this.SessionStartTime.Value, this.SessionEndTime.Value) : (TimeRange?)null;
+            return this.SessionStartTime.HasValue && this.SessionEndTime.HasValue ? new TimeRange(this.SessionStartTime.Value, this.SessionEndTime.Value) : null;
         }
 
         /// <summary>

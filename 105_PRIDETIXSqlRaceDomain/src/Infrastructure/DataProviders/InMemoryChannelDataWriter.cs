@@ -133,7 +133,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders
         {
             lock (locker)
             {
-                return sessionStartTime.HasValue && sessionEndTime.HasValue ? new TimeRange(sessionStartTime.Value, sessionEndTime.Value) : (TimeRange?)null;
+                return sessionStartTime.HasValue && sessionEndTime.HasValue ? new TimeRange(sessionStartTime.Value, sessionEndTime.Value) : null;
             }
         }
 

@@ -87,7 +87,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Interfaces
             var signBit = 1u << (sizeInBits - 1);
             var widthMask = sizeInBits == 32 ? uint.MaxValue : (1u << sizeInBits) - 1;
             shifted &= widthMask;
-            long value = (shifted & signBit) != 0 ? (long)shifted - (1L << sizeInBits) : shifted;
+            long value = (shifted & signBit) != 0 ? shifted - (1L << sizeInBits) : shifted;
             return (value, inError);
         }
 

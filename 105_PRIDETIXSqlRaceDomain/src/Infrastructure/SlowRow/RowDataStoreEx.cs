@@ -42,7 +42,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.SlowRow
         {
             lock (locker)
             {
-                return rows.Count == 0 ? (TimeRange?)null : new TimeRange(rows.Keys[0], rows.Keys[rows.Count - 1]);
+                return rows.Count == 0 ? null : new TimeRange(rows.Keys[0], rows.Keys[rows.Count - 1]);
             }
         }
 

@@ -39,7 +39,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
         }
 
         public SerializerSelector selector => new SerializerSelector(MessageEntityType.MarkSessionAsTransient, MessageVersion);
-        public MessageVersion MessageVersion => (MessageVersion)(int)MessageConstants.MARK_SESSION_AS_TRANSIENT_MESSAGE_VERSION;
+        public MessageVersion MessageVersion => MessageConstants.MARK_SESSION_AS_TRANSIENT_MESSAGE_VERSION;
     }
 
     /// <summary>
@@ -50,7 +50,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
     internal class MarkSessionAsTransientSerializerV1 : IMessageSerializer, ISelectableSerializer
     {
 
-        public MessageVersion MessageVersion => (MessageVersion)(int)MessageConstants.MARK_SESSION_AS_TRANSIENT_MESSAGE_VERSION2;
+        public MessageVersion MessageVersion => (MessageVersion)MessageConstants.MARK_SESSION_AS_TRANSIENT_MESSAGE_VERSION2;
 
         public SerializerSelector selector => new SerializerSelector(MessageEntityType.MarkSessionAsTransient, MessageVersion);
 

@@ -15,7 +15,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
     internal sealed class PdaMaximumFrequencyRequestSerialiser : IMessageSerializer, ISelectableSerializer
     {
         private const MessageVersion MessageVersion
-            = (MessageVersion)MessageConstants.PDA_MAXIMUM_FREQUENCY_REQUEST_VERSION;
+            = MessageConstants.PDA_MAXIMUM_FREQUENCY_REQUEST_VERSION;
 
 
         public SerializerSelector selector
@@ -67,7 +67,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             }
 
             return new DataMessage(
-                message.MessageKey, message.MessageType, (MessageVersion)MessageConstants.PDA_MAXIMUM_FREQUENCY_REQUEST_VERSION, ms.ToArray());
+                message.MessageKey, message.MessageType, MessageConstants.PDA_MAXIMUM_FREQUENCY_REQUEST_VERSION, ms.ToArray());
         }
     }
 }

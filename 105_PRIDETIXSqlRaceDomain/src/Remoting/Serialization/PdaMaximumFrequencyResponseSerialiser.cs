@@ -12,7 +12,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
     internal sealed class PdaMaximumFrequencyResponseSerialiser : IMessageSerializer, ISelectableSerializer
     {
         private const MessageVersion MessageVersion
-            = (MessageVersion)MessageConstants.PDA_MAXIMUM_FREQUENCY_RESPONSE_VERSION;
+            = MessageConstants.PDA_MAXIMUM_FREQUENCY_RESPONSE_VERSION;
 
         public SerializerSelector selector
             => new SerializerSelector(MessageEntityType.PdaMaximumFrequencyResponse, MessageVersion);
@@ -38,7 +38,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             ms.WriteDouble(response.Frequency);
 
             return new DataMessage(
-                message.MessageKey, message.MessageType, (MessageVersion)MessageConstants.PDA_MAXIMUM_FREQUENCY_RESPONSE_VERSION, ms.ToArray());
+                message.MessageKey, message.MessageType, MessageConstants.PDA_MAXIMUM_FREQUENCY_RESPONSE_VERSION, ms.ToArray());
         }
     }
 }

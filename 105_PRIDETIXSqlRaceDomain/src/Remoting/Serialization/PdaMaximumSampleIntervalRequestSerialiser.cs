@@ -15,7 +15,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
     internal class PdaMaximumSampleIntervalRequestSerialiser : IMessageSerializer, ISelectableSerializer
     {
         private const MessageVersion MessageVersion
-             = (MessageVersion)MessageConstants.PDA_MAXIMUM_SAMPLE_INTERVAL_REQUEST_VERSION;
+             = MessageConstants.PDA_MAXIMUM_SAMPLE_INTERVAL_REQUEST_VERSION;
 
         public SerializerSelector selector
             => new SerializerSelector(MessageEntityType.PdaMaximumSampleIntervalRequest, MessageVersion);

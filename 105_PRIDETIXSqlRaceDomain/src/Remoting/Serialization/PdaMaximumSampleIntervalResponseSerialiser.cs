@@ -11,7 +11,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
     /// </summary>
     internal class PdaMaximumSampleIntervalResponseSerialiser : IMessageSerializer, ISelectableSerializer
     {
-        private const MessageVersion MessageVersion = (MessageVersion)MessageConstants.PDA_MAXIMUM_SAMPLE_INTERVAL_RESPONSE_VERSION;
+        private const MessageVersion MessageVersion = MessageConstants.PDA_MAXIMUM_SAMPLE_INTERVAL_RESPONSE_VERSION;
 
         public SerializerSelector selector
             => new SerializerSelector(MessageEntityType.PdaMaximumSampleIntervalResponse, MessageVersion);

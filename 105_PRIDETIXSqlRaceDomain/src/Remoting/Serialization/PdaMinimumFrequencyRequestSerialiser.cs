@@ -15,7 +15,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
     internal sealed class PdaMinimumFrequencyRequestSerialiser : IMessageSerializer, ISelectableSerializer
     {
         private const MessageVersion MessageVersion
-            = (MessageVersion)MessageConstants.PDA_MINIMUM_FREQUENCY_REQUEST_VERSION;
+            = MessageConstants.PDA_MINIMUM_FREQUENCY_REQUEST_VERSION;
 
         public SerializerSelector selector
             => new SerializerSelector(MessageEntityType.PdaMinimumFrequencyRequest, MessageVersion);
@@ -66,7 +66,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             }
 
             return new DataMessage(
-                message.MessageKey, message.MessageType, (MessageVersion)MessageConstants.PDA_MINIMUM_FREQUENCY_REQUEST_VERSION, ms.ToArray());
+                message.MessageKey, message.MessageType, MessageConstants.PDA_MINIMUM_FREQUENCY_REQUEST_VERSION, ms.ToArray());
         }
     }
 }

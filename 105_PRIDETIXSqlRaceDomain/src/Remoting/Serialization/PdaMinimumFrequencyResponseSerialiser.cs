@@ -12,7 +12,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
     internal sealed class PdaMinimumFrequencyResponseSerialiser : IMessageSerializer, ISelectableSerializer
     {
         private const MessageVersion MessageVersion
-            = (MessageVersion)MessageConstants.PDA_MINIMUM_FREQUENCY_RESPONSE_VERSION;
+            = MessageConstants.PDA_MINIMUM_FREQUENCY_RESPONSE_VERSION;
 
         public SerializerSelector selector
             => new SerializerSelector(MessageEntityType.PdaMinimumFrequencyResponse, MessageVersion);
@@ -35,7 +35,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             ms.WriteGuid(response.MessageKey);
             ms.WriteDouble(response.Frequency);
             return new DataMessage(
-                message.MessageKey, message.MessageType, (MessageVersion)MessageConstants.PDA_MINIMUM_FREQUENCY_RESPONSE_VERSION, ms.ToArray());
+                message.MessageKey, message.MessageType, MessageConstants.PDA_MINIMUM_FREQUENCY_RESPONSE_VERSION, ms.ToArray());
         }
     }
 }

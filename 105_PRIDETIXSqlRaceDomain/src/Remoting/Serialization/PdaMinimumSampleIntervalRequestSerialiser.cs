@@ -15,7 +15,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
     internal sealed class PdaMinimumSampleIntervalRequestSerialiser : IMessageSerializer, ISelectableSerializer
     {
         private const MessageVersion MessageVersion
-            = (MessageVersion)MessageConstants.PDA_MINIMUM_SAMPLE_INTERVAL_REQUEST_VERSION;
+            = MessageConstants.PDA_MINIMUM_SAMPLE_INTERVAL_REQUEST_VERSION;
 
         public SerializerSelector selector
             => new SerializerSelector(MessageEntityType.PdaMinimumSampleIntervalRequest, MessageVersion);
@@ -65,7 +65,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             }
 
             return new DataMessage(
-                message.MessageKey, message.MessageType, (MessageVersion)MessageConstants.PDA_MINIMUM_SAMPLE_INTERVAL_REQUEST_VERSION, ms.ToArray());
+                message.MessageKey, message.MessageType, MessageConstants.PDA_MINIMUM_SAMPLE_INTERVAL_REQUEST_VERSION, ms.ToArray());
         }
     }
 }

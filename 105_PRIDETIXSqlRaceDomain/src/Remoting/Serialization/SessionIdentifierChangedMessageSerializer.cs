@@ -20,7 +20,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
             {
                 // The session key is written from MessageKey; Deserialize reads this first GUID
                 // back as the session key, so both must stay first.
-                strm.WriteGuid((Guid)deserializedMessage.MessageKey);
+                strm.WriteGuid(deserializedMessage.MessageKey);
 
                 // The identifier follows the key; reordering these writes breaks messages already
                 // exchanged at V0.

@@ -21,7 +21,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
                 // Layout is one GUID followed by three Int64 values: coverage cursor, start time,
                 // end time. A receiver reading a different order would silently swap the time
                 // range.
-                strm.WriteGuid((Guid)deserializedMessage.MessageKey);
+                strm.WriteGuid(deserializedMessage.MessageKey);
 
                 strm.WriteInt64(deserializedMessage.Args.CoverageCursor);
 
@@ -51,7 +51,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting.Serialization
 
                 // No identifier is carried in this format, so the rebuilt message always has a
                 // null identifier.
-                return new SessionInformationChangedMessage(sessionKey, (string)null, coverageCursor, startTime, endTime);
+                return new SessionInformationChangedMessage(sessionKey, null, coverageCursor, startTime, endTime);
             }
         }
 

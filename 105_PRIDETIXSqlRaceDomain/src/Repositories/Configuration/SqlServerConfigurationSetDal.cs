@@ -122,7 +122,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Configuration
             {
                 helper.AddParameter("pIdentifier", ParameterDirection.Input, DbType.String, identifier);
                 var id = helper.ExecuteScalar("SELECT [ConfigurationSetId] FROM [ConfigurationSet] WHERE [ConfigurationSetIdentifier] = @pIdentifier", CommandType.Text);
-                return id == null || id is DBNull ? (int?)null : Convert.ToInt32(id);
+                return id == null || id is DBNull ? null : Convert.ToInt32(id);
             }
         }
 

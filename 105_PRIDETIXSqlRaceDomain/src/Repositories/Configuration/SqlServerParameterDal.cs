@@ -235,7 +235,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Configuration
             if (HasDetailColumns)
             {
                 applicationName = reader.IsDBNull(16) ? string.Empty : reader.GetString(16);
-                byteOrder = reader.IsDBNull(17) ? (short?)null : reader.GetInt16(17);
+                byteOrder = reader.IsDBNull(17) ? null : reader.GetInt16(17);
                 bitShift = reader.IsDBNull(18) ? (short)0 : reader.GetInt16(18);
                 formatOverride = reader.IsDBNull(19) ? null : reader.GetString(19);
                 units = reader.IsDBNull(20) ? null : reader.GetString(20);

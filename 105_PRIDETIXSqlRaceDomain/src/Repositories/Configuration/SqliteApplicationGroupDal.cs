@@ -95,7 +95,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Configuration
                 rows.Add((reader.GetInt64(1),
                           reader.GetString(2),
                           reader.IsDBNull(3) ? null : reader.GetString(3),
-                          reader.IsDBNull(4) ? (uint?)null : (uint)reader.GetInt64(4),
+                          reader.IsDBNull(4) ? null : (uint)reader.GetInt64(4),
                           !reader.IsDBNull(5) && reader.GetBoolean(5),
                           reader.IsDBNull(6) ? 0u : (uint)reader.GetInt64(6),
                           reader.IsDBNull(7) ? null : reader.GetString(7),

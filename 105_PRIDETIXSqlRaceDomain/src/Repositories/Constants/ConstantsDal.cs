@@ -68,7 +68,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Constants
 				reader[formatOrd].ToString())
 								{
 									SessionId = sessionId,
-									AdditionalSelector = reader.IsDBNull(additionalSelectorOrd) ? (int?) null : (int) reader[additionalSelectorOrd]
+									AdditionalSelector = reader.IsDBNull(additionalSelectorOrd) ? null : (int) reader[additionalSelectorOrd]
 								};
 
 			return constant;
@@ -95,7 +95,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Constants
 				reader[formatOrd].ToString())
 								{
 									SessionId = sessionId,
-									AdditionalSelector = reader.IsDBNull(additionalSelectorOrd) ? (int?) null : (int) reader[additionalSelectorOrd],
+									AdditionalSelector = reader.IsDBNull(additionalSelectorOrd) ? null : (int) reader[additionalSelectorOrd],
 									BinaryDataGuid = (System.Guid) reader[guidOrd]
 								};
 

@@ -37,7 +37,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
          // has no buffer.
          bufferStream = (accessMode == AccessMode.Write)
             ? (isEncrypted
-               ? (Stream)SerializationMemoryStreamPool.GetStream()
+               ? SerializationMemoryStreamPool.GetStream()
                : new BufferedStream(fileStream, TargetChunkSize))
             : null;
 

@@ -102,7 +102,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Laps
             while (reader.Read())
             {
                 long startTime = (long)reader[startTsIndex];
-                long? endTime = reader.IsDBNull(endTsIndex) ? (long?)null : (long?)reader[endTsIndex];
+                long? endTime = reader.IsDBNull(endTsIndex) ? null : (long?)reader[endTsIndex];
                 // An end before the start counts as an open lap. For example, start 5000 and end
                 // 4000 gives a null end time.
                 if (endTime != null && endTime < startTime)

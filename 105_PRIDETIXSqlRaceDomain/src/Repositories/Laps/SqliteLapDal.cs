@@ -185,7 +185,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Laps
             while (reader.Read())
             {
                 long startTime = reader.GetInt64(startTsIndex);
-                long? endTime = reader.IsDBNull(endTsIndex) ? (long?)null : reader.GetInt64(endTsIndex);
+                long? endTime = reader.IsDBNull(endTsIndex) ? null : reader.GetInt64(endTsIndex);
                 if (endTime != null && endTime < startTime)
                 {
                     endTime = null;

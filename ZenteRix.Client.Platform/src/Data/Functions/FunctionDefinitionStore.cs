@@ -104,7 +104,7 @@ namespace ZenteRix.Client.Platform.Data.Functions
                 var byteOrder = (string)o.Attribute("ByteOrder");
                 functionDefinition.AddOutputParameterDefinition(new FunctionOutputParameterDefinition((string)o.Attribute("Name"),
                     (string)o.Attribute("ApplicationName"), (string)o.Attribute("Description"), (short)(int)o.Attribute("BitShift"),
-                    byteOrder == null ? (ByteOrderType?)null : Enum.Parse<ByteOrderType>(byteOrder), (string)o.Attribute("ConversionFunctionName"),
+                    byteOrder == null ? null : Enum.Parse<ByteOrderType>(byteOrder), (string)o.Attribute("ConversionFunctionName"),
                     (uint)o.Attribute("DataBitMask"), (uint?)o.Attribute("ErrorBitMask"), (string)o.Attribute("FormatOverride"),
                     (string)o.Attribute("Format"), (string)o.Attribute("MaximumValue"), (string)o.Attribute("MinimumValue"),
                     (double)o.Attribute("OffsetValue"), (bool)o.Attribute("ShowInBrowser"), (string)o.Attribute("Units"),

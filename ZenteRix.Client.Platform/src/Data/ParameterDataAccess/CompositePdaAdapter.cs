@@ -114,7 +114,7 @@ namespace ZenteRix.Client.Platform.Data.ParameterDataAccess
                 .Where(i => (values.DataStatus[i] & DataStatusType.Sample) != 0 && !double.IsNaN(values.Data[i]))
                 .Select(i => (time: values.Timestamp[i], value: values.Data[i], status: values.DataStatus[i])).ToList();
             var endTime = startTime + duration;
-            var weights = samples.Select((s, i) => weightedStatistics ? (double)((i + 1 < samples.Count ? samples[i + 1].time : endTime) - s.time) : 1.0).ToList();
+            var weights = samples.Select((s, i) => weightedStatistics ? (i + 1 < samples.Count ? samples[i + 1].time : endTime) - s.time : 1.0).ToList();
 
             validDataCount = samples.Count;
             numerator = samples.Select((s, i) => s.value * weights[i]).Sum();

@@ -142,7 +142,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.Models.DisplayDrawing.Models
                     foreach (var timeInterval in axisIntervals.AllowedTimeIntervals)
                     {
                         var nanoSecondInterval = timeInterval * 1_000_000_000;
-                        divisions = (long)((decimal)displayedRange / nanoSecondInterval);
+                        divisions = (long)(displayedRange / nanoSecondInterval);
                         gridIntervalInNs = (long)nanoSecondInterval;
                         gridIntervalInSeconds = timeInterval;
 
