@@ -270,8 +270,6 @@ namespace SELNEVO.FFC.ConfigSerializer
                         // when it is non-empty.
                         appLayout.HasApplicationVersion = version.Version != 0;
                         appLayout.HasApplicationCommsPath = identity.CommsPath.Length > 0;
-                        // The id and version are cast to uint, and OwnerId below is cast to long,
-                        // to fit the protobuf field types.
                         appLayout.ApplicationId = identity.ApplicationVersionId.Id;
                         appLayout.ApplicationVersion = identity.ApplicationVersionId.Version;
                         appLayout.ApplicationCommsPath = identity.CommsPath;

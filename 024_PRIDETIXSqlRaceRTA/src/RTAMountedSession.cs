@@ -539,8 +539,7 @@ namespace PRIDETIX.SqlRace.RTA
         /// <exception cref="System.InvalidOperationException">Channel not defined: {channelId}</exception>
         private int SampleSize(uint channelId)
         {
-            // The cast assumes the mounted configuration is the OCS type. Channel IDs here are
-            // already local, offset IDs.
+            // Channel IDs here are already local, offset IDs.
             if (Configuration.FindChannelById(channelId) is not Channel channel)
             {
                 throw new InvalidOperationException($"Channel not defined: 0x{channelId:X4}");

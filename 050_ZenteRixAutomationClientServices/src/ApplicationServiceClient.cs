@@ -100,10 +100,6 @@ namespace ZenteRix.Automation.Client.Services
 
         public void Disconnect() { AutomationService.Disconnect(); }
 
-        /// <summary>
-        /// These members cast the channel to IApplicationServiceWeb, so the service proxy must also
-        /// implement that contract or an InvalidCastException follows.
-        /// </summary>
         public string GetVersion() { return AutomationService.GetVersion(); }
 
         public void LoadFileSessionEx(ObjectId setId, string filePath, long flag) { AutomationService.LoadFileSessionEx(setId, filePath, flag); }

@@ -51,8 +51,6 @@ namespace ZenteRix.Automation.Client.Services
 
         public TimeBase GetTimeBase(ObjectId timeBaseId)
         {
-            // These calls cast the service to the web contract, so the service in use must also
-            // implement that contract or the cast throws.
             return AutomationService.GetTimeBase(timeBaseId);
         }
 

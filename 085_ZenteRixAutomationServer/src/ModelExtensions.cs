@@ -221,7 +221,6 @@ namespace ZenteRix.Automation.Server
                     displayParameter.WarningMax = firstParameterController.WarningMaximum;
                     displayParameter.WarningMin = firstParameterController.WarningMinimum;
                     displayParameter.YScale = firstParameterController.YScaleMode.ToDto();
-                    // The distribution limits are cast to double for the transfer object.
                     displayParameter.DistributionBottom = firstParameterController.DistributionMinimum;
                     displayParameter.DistributionTop = firstParameterController.DistributionMaximum;
 

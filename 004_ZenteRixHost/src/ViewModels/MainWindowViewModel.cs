@@ -2224,9 +2224,7 @@ namespace ZenteRix.Host.ViewModels
 
         private void RemovePage(IScopeIdentity pageScopeIdentity)
         {
-            // The cast to object forces a virtual Equals call instead of any operator or
-            // interface-specific overload, so the match depends on how the scope identity
-            // implements Equals.
+            // The match depends on how the scope identity implements Equals.
             IPageViewModel page = Pages.FirstOrDefault(a => a.ScopeIdentity.Equals(pageScopeIdentity));
 
             if (page == null)

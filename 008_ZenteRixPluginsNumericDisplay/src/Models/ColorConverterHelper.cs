@@ -28,8 +28,6 @@ namespace ZenteRix.Plugins.NumericDisplay.Models
         /// <returns></returns>
         internal static int ConvertColourToInt(string colourString)
         {
-            // Same value as the unsigned form; a Win32 colour has the top byte zero, so the cast
-            // to int never goes negative.
             return ColorTranslator.ToWin32(ColorTranslator.FromHtml(colourString));
         }
 

@@ -187,8 +187,7 @@ namespace ZenteRix.Plugins.Dashboard.Viewer.Services
                 // If two loaders share a name, only the first is kept here, although a menu item
                 // is registered for each.
                 sessionLoadersByName.TryAdd(sessionLoader.Name, sessionLoader);
-                // Each loader is owned and disposed by this service, and each must implement
-                // IDisposable or this cast throws.
+                // Each loader is owned and disposed by this service.
                 disposables.Add(sessionLoader);
             }
 

@@ -10,8 +10,7 @@ using ZenteRix.Plugins.WaveformDisplay.Graphics.Interfaces;
 namespace ZenteRix.Plugins.WaveformDisplay.Graphics
 {
     /// <summary>
-    /// Adapts the graphics item to the waveform scene. The scene passed in must also be an
-    /// IGraphicsRenderTarget, or the cast in the constructor throws.
+    /// Adapts the graphics item to the waveform scene.
     /// </summary>
     internal abstract class WaveformGraphicsItemBase : GraphicsItemBase, IWaveformGraphicsItem
     {

@@ -19,9 +19,6 @@ namespace ZenteRix.Plugins.StreamApiRecorder.Helpers
             this.secuLoggerToAtlasLogger = secuLoggerToAtlasLogger;
         }
 
-        /// <summary>
-        /// The explicit casts pick the ILogger implementation of the wrapped logger for each level.
-        /// </summary>
         public void Debug(string message)
         {
             secuLoggerToAtlasLogger.Debug(message);
@@ -43,7 +40,7 @@ namespace ZenteRix.Plugins.StreamApiRecorder.Helpers
         }
 
         /// <summary>
-        /// Trace bypasses the cast and writes directly to the underlying host logger.
+        /// Trace writes directly to the underlying host logger.
         /// </summary>
         public void Trace(string message)
         {

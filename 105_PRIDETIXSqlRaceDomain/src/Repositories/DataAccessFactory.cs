@@ -56,9 +56,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories
             where TV2 : T
             where TV1 : T
         {
-            // Any engine other than SQLite falls through to the SQL Server implementation. The
-            // cast to T is required because the two branches have different static types, TV1 and
-            // TV2, with no common type other than T.
+            // Any engine other than SQLite falls through to the SQL Server implementation.
             return DatabaseConnectionManager.GetDbEngine(connectionString) == DbEngine.SqLite
                 ? sqLiteImpl
                 : sqlServerImpl;

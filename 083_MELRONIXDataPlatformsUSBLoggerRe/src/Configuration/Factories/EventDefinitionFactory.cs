@@ -21,7 +21,7 @@ namespace MELRONIX.DataPlatforms.USB.Logger.Recorder.Configuration.Factories
         /// </summary>
         public EventDefinition Create(EventDescriptionInfo eventDescriptionInfo)
         {
-            // The numeric Identifier is used twice, once as text for the id and once cast to uint.
+            // The numeric Identifier is used twice, once as text for the id and once as the number.
             return new EventDefinition(
                 eventDescriptionInfo.Identifier.ToString(), eventDescriptionInfo.Key, eventDescriptionInfo.Identifier,
                 eventDescriptionInfo.AppName, eventDescriptionInfo.Description, GetEventPriority(eventDescriptionInfo.Priority),

@@ -49,8 +49,6 @@ internal sealed class PeriodicDataPacketContainerFactory : IPacketContainerFacto
             sampleColumns[columnIndex] = sampleColumn;
         }
 
-        // The interval is cast to uint without a check, so a negative interval wraps to a large
-        // value; for example -1 becomes 4294967295.
         PeriodicData periodicData = new(packet.StartTime, packet.Interval, sampleColumns, false,
             packet.ParameterIdentifiers);
 
