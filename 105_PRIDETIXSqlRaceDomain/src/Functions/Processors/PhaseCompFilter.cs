@@ -72,9 +72,8 @@ namespace PRIDETIX.SqlRace.Domain.Functions.Processors
 				alpha = MinAlpha;
 			}
 			omega = 1D - alpha;
-			// Normalises the 100-term weighted sum; it must stay in step with
-			// PhaseCompFilterOrder.
-			gain = 1D - Math.Pow(omega, 100D);
+			// Normalises the weighted sum of PhaseCompFilterOrder terms.
+			gain = 1D - Math.Pow(omega, PhaseCompFilterOrder);
 			pda.SampleTime = sampleTime;
 			pda.GoTo(timestamp);
 			var stabilizationTestValues = pda.GetNextSamples(1, StepDirection.Reverse);
