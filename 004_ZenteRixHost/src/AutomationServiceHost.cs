@@ -29,8 +29,7 @@ namespace ZenteRix.Host
                 // The active page is looked up by the scope identity of the active display.
                 // GetPage decides what happens when no page matches.
                 var activePageScopeIdentity = ActiveDisplayManager.GetActivePageScopeIdentity();
-                var activePage = atlasDockSiteManager.GetPage(activePageScopeIdentity);
-                return activePage;
+                return atlasDockSiteManager.GetPage(activePageScopeIdentity);
             }
         }
 

@@ -53,8 +53,7 @@ namespace PRIDETIX.SqlRace.Messaging
 
             using (var memStream = new MemoryStream(data.Message))
             {
-                var span = new SupportedMessagesRequest(memStream.ReadGuid());
-                return span;
+                return new SupportedMessagesRequest(memStream.ReadGuid());
             }
         }
 

@@ -48,8 +48,7 @@ namespace ZenteRix.Host.Docking
             dp.Children.Add(textBox);
 
             // Build the context menu item
-            var menuItem = new MenuItem { Header = dp, IsCheckable = false, IsEnabled = true };
-            return menuItem;
+            return new MenuItem { Header = dp, IsCheckable = false, IsEnabled = true };
         }
     }
 }

@@ -723,8 +723,7 @@ namespace ZenteRix.Host.ViewModels
             // which would otherwise change the sequence while it is being enumerated.
             List<IPageViewModel> newFloaterPages = pageViewModels.Select(pageViewModel => // Use select instead of for each loop because we want a copy of the collection since we will be moving around the pages.
                                                     {
-                                                        IPageViewModel newPageViewModel = DuplicatePage(pageViewModel.Page, appendCopyText: false);
-                                                        return newPageViewModel;
+                                                        return DuplicatePage(pageViewModel.Page, appendCopyText: false);
                                                     }).ToList();
 
             DockSite mainDockSite = ((IAtlasDockSiteManager)serialisedLayoutProvider).GetMainDockSite();

@@ -27,8 +27,7 @@ using System.Windows.Forms;
         public IEnumerable<string> GetPathsFromPathString(string paths, char[] splitters)
         {
             // Empty entries are kept, so "a;;b" split on ';' gives three paths, one of them empty.
-            var pathCollection = new List<string>(paths.Split(splitters));
-            return pathCollection;
+            return new List<string>(paths.Split(splitters));
         }
 
         public string OpenFolderDialog(string defaultPath)

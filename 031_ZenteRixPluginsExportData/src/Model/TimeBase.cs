@@ -28,8 +28,7 @@ namespace ZenteRix.Plugins.ExportData.Model
         public static TimeBase ConvertTo(TimeSpan sessionStartTime, TimeBase from, TimebaseDefinition definition)
         {
             var timeOfDayTimeBase = ConvertToTimeOfDay(sessionStartTime, from);
-            var result = ConvertFromTimeOfDay(sessionStartTime, timeOfDayTimeBase, definition);
-            return result;
+            return ConvertFromTimeOfDay(sessionStartTime, timeOfDayTimeBase, definition);
         }
 
         public void Set(TimeSpan start, TimeSpan end)

@@ -132,8 +132,7 @@ namespace ZenteRix.Plugins.Recorders.DSTRecorder
                 // recorder.
                 if (!IsInitialised)
                 {
-                    IReadOnlyList<string> serverList = new List<string>();
-                    return serverList;
+                    return new List<string>();
                 }
 
                 return this.Recorder.GetServerList();

@@ -601,8 +601,7 @@ namespace ZenteRix.Plugins.WaveformDisplay.ViewModels
             // mapping the generic x-axis value back to a time from session start.
             var xAxisValue = xAxisNanoValue / 1e9;
 
-            var distanceInCompositeSession = genericXAxisAssistant.GetTimeFromValueFromSessionStartAtAbsoluteValue(compositeSession, xAxisValue);
-            return distanceInCompositeSession;
+            return genericXAxisAssistant.GetTimeFromValueFromSessionStartAtAbsoluteValue(compositeSession, xAxisValue);
         }
 
         void HandleActiveDisplayManagerActiveDisplayChanged(object sender, ScopeIdentityEventArgs e)

@@ -154,8 +154,7 @@ namespace ZenteRix.Plugins.CircuitDisplay.Services
     private double GetDistance(List<Point> newSector)
     {
       var sectorDistance = newSector.GetDistance();
-      var realDistance = sectorDistance * this.distanceRatio;
-      return realDistance;
+      return sectorDistance * this.distanceRatio;
     }
 
     private static List<Point> GetSectorPoints(double distance, IReadOnlyList<Point> dataPoints, double distanceRatio)

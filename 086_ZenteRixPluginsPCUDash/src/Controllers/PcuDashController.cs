@@ -263,8 +263,7 @@ namespace ZenteRix.Plugins.PCUDash.Controllers
 
         private static IDictionary<string, string> GetAutoMappings()
         {
-            var autoMappings = new Dictionary<string, string>();
-            return autoMappings;
+            return new Dictionary<string, string>();
         }
 
         private Dictionary<IParameterController, IList<string>> GetMappedParameterControllers(ICompositeSessionController sessionController)

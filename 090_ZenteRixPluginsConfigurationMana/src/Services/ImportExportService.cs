@@ -118,8 +118,7 @@ namespace ZenteRix.Plugins.ConfigurationManagement.Services
 
                 var element = new XElement("Current", profileElements,
                     new XAttribute("Date", DateTime.Now.ToString(CultureInfo.InvariantCulture)));
-                var profile = element.ToString();
-                return profile;
+                return element.ToString();
             }
             else
             {

@@ -320,8 +320,7 @@ namespace PRIDETIX.SqlRace.Domain.Extensions
 
 		public static DataStatusType ReadStatus(this Stream stream)
 		{
-			var value = (DataStatusType)(byte)stream.ReadByte();
-			return value;
+			return (DataStatusType)(byte)stream.ReadByte();
 		}
 
         public static void WriteGuid(this Stream stream, Guid value)

@@ -437,8 +437,7 @@ namespace PRIDETIX.SqlRace.Domain.Query
         public bool IsMatch(ISessionSummary sessionSummary)
         {
             var matcher = GetMatcher(this.ItemName);
-            var match = matcher(sessionSummary);
-            return match;
+            return matcher(sessionSummary);
         }
 
         public override string ToString() => $"ItemName: {this.ItemName}, Rule: {this.Rule}, SpecifiedValue: {this.SpecifiedValue}, IgnoreCase: {this.IgnoreCase}";

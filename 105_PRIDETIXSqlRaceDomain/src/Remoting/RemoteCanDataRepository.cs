@@ -39,8 +39,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
             {
                 return response.CanDataInstances;
             }
-            IList<CanInstance> list = new List<CanInstance>();
-            return list;
+            return new List<CanInstance>();
         }
 
         public IList<CanInstance> GetCanData(ushort busId, long startTime, long endTime)
@@ -51,8 +50,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
             {
                 return response.CanDataInstances;
             }
-            IList<CanInstance> list = new List<CanInstance>();
-            return list;
+            return new List<CanInstance>();
         }
 
         public IList<CanInstance> GetCanData(long startTime, long endTime)
@@ -63,8 +61,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
             {
                 return response.CanDataInstances;
             }
-            IList<CanInstance> list = new List<CanInstance>();
-            return list;
+            return new List<CanInstance>();
         }
 
         /// <summary>
@@ -79,8 +76,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
             {
                 return response.CanDataInstances;
             }
-            IList<CanInstance> list = new List<CanInstance>();
-            return list;
+            return new List<CanInstance>();
         }
 
 		/// <summary>

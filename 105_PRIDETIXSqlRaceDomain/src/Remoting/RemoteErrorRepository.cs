@@ -30,8 +30,7 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
             if (SendAndReceiveMessage(request) is GetErrorDataMessageResponse response)
                 return response.ErrorDatas;
 
-            IEnumerable<ErrorData> errorDatas = new List<ErrorData>();
-            return errorDatas;
+            return new List<ErrorData>();
         }
 
         /// <summary>

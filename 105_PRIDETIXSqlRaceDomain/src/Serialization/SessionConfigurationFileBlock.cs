@@ -33,8 +33,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
 		public static XElement ProcessBlock(byte[] buffer)
 		{
 			var blob = Encoding.UTF8.GetString(buffer);
-			var sessionXml = XElement.Parse(blob);
-			return sessionXml;
+			return XElement.Parse(blob);
 		}
 	}
 }

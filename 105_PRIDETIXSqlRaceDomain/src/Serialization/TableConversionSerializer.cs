@@ -52,8 +52,7 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
                     stream.WriteDouble(item.CalibratedValues[i]);
                 }
 
-                var bytes = stream.ToArray();
-                return bytes;
+                return stream.ToArray();
             }
         }
     }

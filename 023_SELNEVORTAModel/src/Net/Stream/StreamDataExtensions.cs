@@ -23,8 +23,7 @@ namespace SELNEVO.RTA.Model.Net.Stream
             // throw.
             var json = JsonConvert.SerializeObject( session, Formatting.None, JsonSettings );
 
-            var data = new StreamData {SessionJson = json};
-            return data;
+            return new StreamData {SessionJson = json};
         }
 
         /// <summary>

@@ -35,8 +35,7 @@ namespace ZenteRix.Plugins.SessionBrowser.Views.Converters
 
             // Negative sizes throw above; fractional sizes round up to whole pixels, e.g. 10.2 by
             // 4.5 gives an 11 by 5 bitmap.
-            var renderTarget = GetBitmapSource(visual, width, height);
-            return renderTarget;
+            return GetBitmapSource(visual, width, height);
         }
 
         public ImageSource GetImageSourceWithLayoutUpdate(FrameworkElement frameworkElement)

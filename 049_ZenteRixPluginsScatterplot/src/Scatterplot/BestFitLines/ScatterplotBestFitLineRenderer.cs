@@ -285,8 +285,7 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.BestFitLines
         private static float GetActualValueFromPixelValue(float pixel, int pixelRangeStart, int pixelRange, float actualRangeStart, float actualRange)
         {
             var percentOfPixelRange = (pixel - pixelRangeStart) / pixelRange;
-            var actualValue = actualRangeStart + (percentOfPixelRange * actualRange);
-            return actualValue;
+            return actualRangeStart + (percentOfPixelRange * actualRange);
         }
 
         /// <summary>

@@ -13,7 +13,6 @@ internal class GroupDefinitionFactory : IGroupDefinitionFactory
         // stack.
         var subGroupDefinitions = groupDefinition.Groups.Select(Create).ToList();
 
-        var converted = new GroupDefinition(groupDefinition.Identifier, groupDefinition.Name, groupDefinition.ApplicationName, groupDefinition.Description, subGroupDefinitions);
-        return converted;
+        return new GroupDefinition(groupDefinition.Identifier, groupDefinition.Name, groupDefinition.ApplicationName, groupDefinition.Description, subGroupDefinitions);
     }
 }

@@ -62,8 +62,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders
             }
             else
             {
-                IList<DataSegmentBase> dataSegments = new List<DataSegmentBase>();
-                return dataSegments;
+                return new List<DataSegmentBase>();
             }
         }
 
@@ -77,8 +76,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders
             }
             else
             {
-                IList<DataSegmentBase> dataSegments = new List<DataSegmentBase>();
-                return dataSegments;
+                return new List<DataSegmentBase>();
             }
         }
 

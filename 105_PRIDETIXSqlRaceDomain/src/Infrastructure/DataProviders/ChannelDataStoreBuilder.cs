@@ -145,14 +145,12 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders
 
         private SubSampledDataProviderBuilder GetSubSampledDataProviderBuilder(Session session, IChannelDataStreamRepository channelDataStreamRepository)
         {
-            SubSampledDataProviderBuilder subSampledDataProviderBuilder = new SubSampledDataProviderBuilder(session, DataAccessFactory.GetInstance<IChannelMetaDataDal>(session.SessionContext), memoryManager, channelDataStreamRepository);
-            return subSampledDataProviderBuilder;
+            return new SubSampledDataProviderBuilder(session, DataAccessFactory.GetInstance<IChannelMetaDataDal>(session.SessionContext), memoryManager, channelDataStreamRepository);
         }
 
         private PeriodicDataProviderBuilder GetPeriodicDataProviderBuilder(Session session, IChannelDataStreamRepository channelDataStreamRepository)
         {
-            PeriodicDataProviderBuilder periodicDataProviderBuilder = new PeriodicDataProviderBuilder(session, DataAccessFactory.GetInstance<IChannelMetaDataDal>(session.SessionContext), memoryManager, channelDataStreamRepository);
-            return periodicDataProviderBuilder;
+            return new PeriodicDataProviderBuilder(session, DataAccessFactory.GetInstance<IChannelMetaDataDal>(session.SessionContext), memoryManager, channelDataStreamRepository);
         }
 
         private RowDataProviderBuilder GetRowDataProviderBuilder(Session session, IChannelDataStreamRepository channelDataStreamRepository)
@@ -161,21 +159,18 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders
             // The counters are assigned here as well, so the repository carries them whichever
             // caller passed it in.
             channelDataStreamRepository.FilestreamCounters = session.FilestreamCounters;
-            RowDataProviderBuilder rowDataProviderBuilder = new RowDataProviderBuilder(session, channelDataStreamRepository, memoryManager, slowRowDataRepository);
-            return rowDataProviderBuilder;
+            return new RowDataProviderBuilder(session, channelDataStreamRepository, memoryManager, slowRowDataRepository);
         }
 
         private ScalarDataProviderBuilder GetScalarDataProviderBuilder(Session session, IChannelDataStreamRepository channelDataStreamRepository)
         {
             IScalarDataDefinitionRepository scalarDataRepository = ServiceLocator.GetInstance<IScalarDataDefinitionRepository>(session.SessionContext);
-            ScalarDataProviderBuilder scalarDataProviderBuilder = new ScalarDataProviderBuilder(session, channelDataStreamRepository, memoryManager, scalarDataRepository);
-            return scalarDataProviderBuilder;
+            return new ScalarDataProviderBuilder(session, channelDataStreamRepository, memoryManager, scalarDataRepository);
         }
 
         private SynchroDataProviderBuilder GetSynchroDataProviderBuilder(Session session, IChannelDataStreamRepository channelDataStreamRepository)
         {
-            SynchroDataProviderBuilder synchroDataProviderBuilder = new SynchroDataProviderBuilder(session, DataAccessFactory.GetInstance<IChannelMetaDataDal>(session.SessionContext), memoryManager, channelDataStreamRepository);
-            return synchroDataProviderBuilder;
+            return new SynchroDataProviderBuilder(session, DataAccessFactory.GetInstance<IChannelMetaDataDal>(session.SessionContext), memoryManager, channelDataStreamRepository);
         }
 
         public IEventRepository ResolveCorrectEventDataStore(ConnectionContextBase connectionContext, Session session)
@@ -202,8 +197,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders
             // stream-backed EventDataStore; older ones use EventCache.
             if (version >= CompatibilityChecker.VersionSupportingEventsInCache)
             {
-                var sessionEventRepository = new EventDataStore(session, memoryManager, channelDataStreamRepository);
-                return sessionEventRepository;
+                return new EventDataStore(session, memoryManager, channelDataStreamRepository);
             }
 
             return new EventCache(session.SessionContext) { FilestreamCounters = session.FilestreamCounters };

@@ -90,8 +90,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.BinaryData
         {
             // The parameter name must match the one declared by the stored procedures passed in by
             // callers.
-            var sqlParameters = new List<SqlParameter> { new SqlParameter("pDataItemGUID", binaryGuid) };
-            return sqlParameters;
+            return new List<SqlParameter> { new SqlParameter("pDataItemGUID", binaryGuid) };
         }
     }
 }

@@ -177,8 +177,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
 
                 dataHelper.ExecuteNonQuery(storedProcedureName);
 
-                var index = (byte[])outputParam.Value;
-                return index;
+                return (byte[])outputParam.Value;
             }
         }
 

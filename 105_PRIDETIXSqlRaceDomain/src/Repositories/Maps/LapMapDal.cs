@@ -58,8 +58,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Maps
                 new SqlParameter("pGetLapMaps", 1)
             };
 
-            var maps = GetItems(sessionId, parameters);
-            return maps;
+            return GetItems(sessionId, parameters);
         }
 
         /// <summary>

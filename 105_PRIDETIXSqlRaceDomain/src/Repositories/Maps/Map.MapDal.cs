@@ -78,8 +78,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Maps
         public IList<MapBase> GetMaps(int sessionId)
         {
             var parameters = new List<SqlParameter> { new SqlParameter("pSessionId", sessionId) };
-            var list = GetItems(sessionId, parameters);
-            return list;
+            return GetItems(sessionId, parameters);
         }
 
         /// <summary>

@@ -114,8 +114,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Sessions
         public IList<SessionDataItem> GetItems(System.Collections.Generic.List<int> sessionIds)
         {
             // Unlike the single-session overload, binary items are not loaded here.
-            IList<SessionDataItem> result = GetItems<SessionDataItem>(sessionIds, GetItemsBySessionItemsProcedureName, CreateItemFromReader, false);
-            return result;
+            return GetItems<SessionDataItem>(sessionIds, GetItemsBySessionItemsProcedureName, CreateItemFromReader, false);
         }
 
         /// <summary>

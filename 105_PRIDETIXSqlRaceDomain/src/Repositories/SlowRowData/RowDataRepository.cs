@@ -160,8 +160,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.SlowRowData
             // Integer division, so a partial row at the end is not counted. With 120 bytes and a
             // 12-byte row there are 10 rows, giving 10 * 8 + 120 = 200 bytes.
             var rows = indexEntry.CompressedDataLength / rowDataSegment.SizeInBytes;
-            var totalSizeInBytes = rows * timestampSizeInBytes + indexEntry.CompressedDataLength;
-            return totalSizeInBytes;
+            return rows * timestampSizeInBytes + indexEntry.CompressedDataLength;
         }
     }
 }
