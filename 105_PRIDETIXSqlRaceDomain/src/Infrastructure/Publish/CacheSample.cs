@@ -192,7 +192,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Publish
 			AddedSamplesCount = 0;
 			// For size 100 this gives 800 + 200 + 800 = 1800 bytes.
 			SizeInByte = (size * SizeOfDouble) + SizeOfDataStatus * size +
-						 8 * size;
+						 SizeOfLong * size;
 		}
 
 		/// <summary>
@@ -210,7 +210,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.Publish
 			AddedSamplesCount = 0;
 			// Three value arrays per sample: for size 100 this gives 2400 + 200 + 800 = 3400
 			// bytes.
-			SizeInByte = 3 * size * SizeOfDouble + SizeOfDataStatus * size + 8 * size;
+			SizeInByte = 3 * size * SizeOfDouble + SizeOfDataStatus * size + SizeOfLong * size;
 		}
 	}
 
