@@ -347,8 +347,8 @@ namespace ZenteRix.Plugins.F1Timeline.CanvasManagerAndItems
 
             bitmapFastestIcon = new Image
                                 {
-                                    Height = 18,
-                                    Width = 18,
+                                    Height = UiImageIconHeight,
+                                    Width = UiImageIconWidth,
                                     Source = new BitmapImage(new
                                         Uri("pack://application:,,,/ZenteRix.Plugins.F1Timeline;component/" +
                                             @"Resources/Images/MetroDark/MoveToFastestLap_18x18.png"))
@@ -356,7 +356,7 @@ namespace ZenteRix.Plugins.F1Timeline.CanvasManagerAndItems
 
             bitmapPrevLapIcon = new Image
                                 {
-                                    Height = 18, Width = 18,
+                                    Height = UiImageIconHeight, Width = UiImageIconWidth,
                                     Source = new BitmapImage(new
                                         Uri("pack://application:,,,/ZenteRix.Plugins.F1Timeline;component/" +
                                             @"Resources/Images/MetroDark/MoveToPrevious_18x18.png"))
@@ -364,7 +364,7 @@ namespace ZenteRix.Plugins.F1Timeline.CanvasManagerAndItems
 
             bitmapNextLapIcon = new Image
                                 {
-                                    Height = 18, Width = 18,
+                                    Height = UiImageIconHeight, Width = UiImageIconWidth,
                                     Source = new BitmapImage(new
                                         Uri("pack://application:,,,/ZenteRix.Plugins.F1Timeline;component/" +
                                             @"Resources/Images/MetroDark/MoveToNext_18x18.png"))
@@ -457,8 +457,8 @@ namespace ZenteRix.Plugins.F1Timeline.CanvasManagerAndItems
 
             imagePrevLap = new Image
                            {
-                               Height = 18,
-                               Width = 18,
+                               Height = UiImageIconHeight,
+                               Width = UiImageIconWidth,
                                Source = bitmapPrevLapIcon.Source
                            };
 
@@ -469,8 +469,8 @@ namespace ZenteRix.Plugins.F1Timeline.CanvasManagerAndItems
 
             imageNextLap = new Image
                            {
-                               Height = 18,
-                               Width = 18,
+                               Height = UiImageIconHeight,
+                               Width = UiImageIconWidth,
                                Source = bitmapNextLapIcon.Source
                            };
 
@@ -481,8 +481,8 @@ namespace ZenteRix.Plugins.F1Timeline.CanvasManagerAndItems
 
             imageFastestLap = new Image
                               {
-                                  Height = 18,
-                                  Width = 18,
+                                  Height = UiImageIconHeight,
+                                  Width = UiImageIconWidth,
                                   Source = bitmapFastestIcon.Source
                               };
 
