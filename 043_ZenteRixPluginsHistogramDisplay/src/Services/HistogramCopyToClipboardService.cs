@@ -61,13 +61,13 @@ namespace ZenteRix.Plugins.HistogramDisplay.Services
             {
                 var percentageCells = new string[histogram.Count];
                 var percentageIndex = 0;
-                foreach (var percentages in histogram)
+                foreach (var bin in histogram)
                 {
-                    // Count mode copies each bin's own percentage; any other mode copies the
+                    // Spectral mode copies each bin's own percentage; cumulative mode copies the
                     // aggregated one.
                     var percentage = displayMode == HistogramDisplayMode.Spectral
-                        ? percentages.Percentage
-                        : percentages.AggregatedPercentage;
+                        ? bin.Percentage
+                        : bin.AggregatedPercentage;
                     percentageCells[percentageIndex++] = percentage + "%";
                 }
 
