@@ -372,8 +372,8 @@ namespace ZenteRix.Plugins.HistogramDisplay.ViewModels
 
         /// <summary>
         /// The index is looked up before the entry is removed, because the renderable series is
-        /// found by its old position. Later series keep their old StackedGroupIds, so position and
-        /// group id no longer line up until the next full re-render.
+        /// found by its old position. Later series move up one place and take their new position
+        /// as StackedGroupId, so position and group id still line up.
         /// </summary>
         public void RemoveHistogram(Guid identifier)
         {
@@ -387,6 +387,11 @@ namespace ZenteRix.Plugins.HistogramDisplay.ViewModels
                 {
                     this.seriesViewModels.RemoveAll(a => a.Identifier == identifier);
                     this.RenderableSeriesViewModels.RemoveAll(a => a.StackedGroupId == seriesIndex.ToString());
+                    for (var index = seriesIndex; index < this.RenderableSeriesViewModels.Count; index++)
+                    {
+                        this.RenderableSeriesViewModels[index].StackedGroupId = index.ToString();
+                    }
+
                     this.OnPropertyChanged(nameof(this.RenderableSeriesViewModels));
                 }
             });
