@@ -194,9 +194,12 @@ namespace ZenteRix.Plugins.Scatterplot.Scatterplot.Cursors
 
             var renderDetails = displayModel.SelectedScatterplot;
 
-            // Returning Interactive without rebuilding leaves the previous cursorPoints in place.
+            // With nothing to mark, the previous cursorPoints are dropped so no stale lines are drawn.
             if ((crosshairPoint == null && hoverPoint == null) || renderDetails?.IsDrawable == false)
+            {
+                cursorPoints = null;
                 return RenderType.RenderInteractiveGraphics;
+            }
 
             var minX = conversions.DataToPixelX(border.Left);
             var maxX = conversions.DataToPixelX(border.Right);
