@@ -8,6 +8,8 @@ using System.Reactive.Concurrency;
 using System.Windows.Media;
 using System.Xml.Linq;
 
+using Microsoft.VisualBasic.FileIO;
+
 using ZenteRix.Api;
 using ZenteRix.Api.Configuration;
 using ZenteRix.Api.Core;
@@ -266,18 +268,25 @@ namespace ZenteRix.Plugins.BitDisplay.Services
             {
                 exportLine += $",{configLine.BitNumber}";
                 exportLine += $",{(configLine.Active ? 1 : 0)}";
-                exportLine += $",{configLine.Caption}";
+                exportLine += $",{ToExportField(configLine.Caption)}";
                 exportLine += $",{this.ConvertToFileColor(configLine.ColourOff)}";
                 exportLine += $",{this.ConvertToFileColor(configLine.ColourOn)}";
                 // An empty label is exported as the caption, so after a round trip the label is
                 // never empty.
-                exportLine += $",{(String.IsNullOrEmpty(configLine.LabelOff) ? configLine.Caption : configLine.LabelOff)}";
-                exportLine += $",{(String.IsNullOrEmpty(configLine.LabelOn) ? configLine.Caption : configLine.LabelOn)}";
+                exportLine += $",{ToExportField(String.IsNullOrEmpty(configLine.LabelOff) ? configLine.Caption : configLine.LabelOff)}";
+                exportLine += $",{ToExportField(String.IsNullOrEmpty(configLine.LabelOn) ? configLine.Caption : configLine.LabelOn)}";
             }
 
             // The trailing comma leaves an empty last field, which the reader skips.
             exportLine += @",";
             return exportLine;
+        }
+
+        private static string ToExportField(string value)
+        {
+            // Text holding a comma or a quote is written in quotes with its quotes doubled, which
+            // the reader takes back as one field.
+            return value != null && value.IndexOfAny(new[] { ',', '"' }) >= 0 ? "\"" + value.Replace("\"", "\"\"") + "\"" : value;
         }
 
         private SolidColorBrush ConvertToMediaColor(string fileColor)
@@ -355,7 +364,13 @@ namespace ZenteRix.Plugins.BitDisplay.Services
             {
                 try
                 {
-                    var configElements = thisLine.Split(',');
+                    // Split on commas; a field in quotes may hold commas, and a doubled quote in it
+                    // reads as one.
+                    string[] configElements;
+                    using (var parser = new TextFieldParser(new StringReader(thisLine)) { Delimiters = new[] { "," }, HasFieldsEnclosedInQuotes = true, TrimWhiteSpace = false })
+                    {
+                        configElements = parser.ReadFields() ?? new string[0];
+                    }
 
                     var parameterName = String.Empty;
                     if (configElements.Length != 0)
