@@ -276,7 +276,7 @@ namespace ZenteRix.Plugins.BitDisplay.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Are the bit indicators separated by grid lines. Default is true.
+        ///   Looks up a localized string similar to Hide the grid lines that separate the bit indicators. Default is false.
         /// </summary>
         public static string DisplayPropertyHideGridDescription {
             get {

@@ -153,14 +153,10 @@ namespace ZenteRix.Plugins.BitDisplay.ViewModels
         LocalizedDescription(nameof(Resources.DisplayPropertyHideGridDescription), typeof(Resources))]
         public Boolean HideGrid
         {
-            // The grid shows the inverse of the stored flag: a ticked box here stores false in
-            // ViewModel.HideGrid, so the two read as opposite values.
-            get { return !ViewModel.HideGrid; }
+            get { return ViewModel.HideGrid; }
             set
             {
-                // Negates again on write so that a read after a write returns the value just set;
-                // dropping either negation alone makes the box flip on every edit.
-                SetPropertyValue(HideGrid, value, v => ViewModel.HideGrid = !v);
+                SetPropertyValue(HideGrid, value, v => ViewModel.HideGrid = v);
             }
         }
 
