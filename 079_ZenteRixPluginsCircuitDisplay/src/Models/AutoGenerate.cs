@@ -12,7 +12,7 @@ namespace ZenteRix.Plugins.CircuitDisplay.Models
 {
     /// <summary>
     /// Settings for generating a circuit from one lap of one composite session container, with
-    /// parameter identifiers for distance, speed and GPS position.
+    /// parameter identifiers for distance, speed, lateral g and GPS position.
     /// </summary>
     public class AutoGenerate
     {
@@ -20,6 +20,7 @@ namespace ZenteRix.Plugins.CircuitDisplay.Models
         public double Gain { get; set; }
         public string GpsLatParameterIdentifier { get; set; }
         public string GpsLongParameterIdentifier { get; set; }
+        public string LatGParameterIdentifier { get; set; }
         public int LapNumber { get; set; }
         public double Offset { get; set; }
         public string CompositeSessionContainerKey { get; set; }

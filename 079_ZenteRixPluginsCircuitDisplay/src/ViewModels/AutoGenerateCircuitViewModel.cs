@@ -128,9 +128,7 @@ namespace ZenteRix.Plugins.CircuitDisplay.ViewModels
             set
             {
                 this.gpslatGParameter = value;
-                // This writes GpsLatParameterIdentifier, the same model field the GPS latitude
-                // setter writes. Whichever of the two is set last wins.
-                this.model.GpsLatParameterIdentifier = value.Identifier;
+                this.model.LatGParameterIdentifier = value.Identifier;
                 this.OnPropertyChanged(nameof(LatGParameter));
             }
         }
