@@ -248,10 +248,11 @@ namespace ZenteRix.Plugins.CircuitDisplay.ViewModels
         /// <param name="filePath">The filePath<see cref="string"/>.</param>
         private void LoadCircuitFromFilePath(string filePath)
         {
-            // A file the service does not know as a newer-format circuit is retried through the
-            // legacy loader; if both fail the current model is left untouched.
+            // A file the service does not hold (it answers with the Auto circuit) is loaded from
+            // the file itself, legacy or newer format; if that fails the current model is left
+            // untouched.
             var circuit = this.circuitService.GetCircuitByFile(filePath);
-            if (circuit == null)
+            if (circuit == null || circuit.IsAuto)
             {
                 var legacyCircuit = this.circuitService.LoadCircuit(filePath);
                 if (legacyCircuit == null)
