@@ -248,11 +248,11 @@ namespace ZenteRix.Plugins.CircuitDisplay.ViewModels
         /// <param name="filePath">The filePath<see cref="string"/>.</param>
         private void LoadCircuitFromFilePath(string filePath)
         {
-            // A file the service does not hold (it answers with the Auto circuit) is loaded from
-            // the file itself, legacy or newer format; if that fails the current model is left
-            // untouched.
+            // A file that exists but that the service does not hold (it answers with the Auto
+            // circuit) is loaded from the file itself, legacy or newer format; if that fails the
+            // current model is left untouched.
             var circuit = this.circuitService.GetCircuitByFile(filePath);
-            if (circuit == null || circuit.IsAuto)
+            if (circuit == null || (circuit.IsAuto && this.fileSystemProvider.FileExists(filePath)))
             {
                 var legacyCircuit = this.circuitService.LoadCircuit(filePath);
                 if (legacyCircuit == null)
