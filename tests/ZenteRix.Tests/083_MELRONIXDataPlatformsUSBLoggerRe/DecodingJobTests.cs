@@ -1,9 +1,15 @@
 using System;
 using System.Buffers.Binary;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using MELRONIX.DataPlatforms.Abstractions;
+using MELRONIX.DataPlatforms.Contracts.EngineeringConversion;
+using MELRONIX.DataPlatforms.Contracts.MessageValidator.Entities;
+using MELRONIX.DataPlatforms.Contracts.QuadDecoder.Entities;
 using MELRONIX.DataPlatforms.Contracts.Specification.Entities;
 using MELRONIX.DataPlatforms.DataRecorder.Core.Abstractions;
 using MELRONIX.DataPlatforms.DataRecorder.Core.Contracts;
@@ -14,6 +20,7 @@ using MELRONIX.DataPlatforms.QuadDecoder.Core.Configs;
 using MELRONIX.DataPlatforms.USB.Logger.Recorder.Abstraction;
 using MELRONIX.DataPlatforms.USB.Logger.Recorder.Processing;
 using MELRONIX.DataPlatforms.USB.Logger.Recorder.Processing.Configs;
+using MELRONIX.DataPlatforms.USB.Logger.Recorder.Processing.Handlers;
 using MELRONIX.DataPlatforms.USB.Logger.Recorder.Processing.Utilities;
 using MELRONIX.DataPlatforms.USB.Logger.Recorder.Reading.Configs;
 using Xunit;
@@ -90,6 +97,23 @@ namespace ZenteRix.Tests.P083
             Assert.Contains(logger.Lines, x => x.StartsWith("WARN") && x.Contains("checksum"));
         }
 
+        /// <summary>
+        /// A batch that holds a session's last data and its end, as the decoder hands on when it
+        /// gathers blocks, reaches the conversion worker with the data ahead of the end.
+        /// </summary>
+        [Fact]
+        public void DataBatchedWithTheSessionEndIsConvertedBeforeTheEnd()
+        {
+            var converted = new ConcurrentQueue<IPacketDto>();
+            var handler = new ProcessingConcurrentValidatedMessageBlockInfoHandler(new TestLogger(), null, new Converted(converted), null);
+
+            handler.Handle([new ValidatedStartOfSessionInfo("usb", "A"),
+                new ValidatedMessageBlockInfo("usb", "A", DateTimeOffset.Now, MessageBlockType.Lap, new byte[6]), new ValidatedEndOfSessionInfo("usb", "A")]);
+
+            Assert.True(SpinWait.SpinUntil(() => converted.Count == 3, 30000));
+            Assert.Equal([typeof(SessionStartDto), typeof(LapPacketDto), typeof(SessionEndDto)], converted.Select(x => x.GetType()));
+        }
+
         private static (ProcessingService, IUsbLogFileReader) Build(string folder, TestLogger logger) =>
             new ProcessingServiceBuilder().Build("p083", logger,
                 new ProcessingConfig(1, 4, BatchDecodingLevel.Internal), new RdaConfig(), new EssentialsConfig([folder], [folder]),
@@ -124,6 +148,17 @@ namespace ZenteRix.Tests.P083
         private sealed class Folder(string path) : ILoggingDirectoryProvider
         {
             public string Provide() => path;
+        }
+
+        private sealed class Converted(ConcurrentQueue<IPacketDto> converted) : IHandler<IReadOnlyList<IPacketDto>>
+        {
+            public void Handle(IReadOnlyList<IPacketDto> packets)
+            {
+                foreach (var packet in packets)
+                {
+                    converted.Enqueue(packet);
+                }
+            }
         }
     }
 }

@@ -81,11 +81,11 @@ internal class ProcessingConcurrentValidatedMessageBlockInfoHandler : IValidated
             messages.Add(message);
         }
 
-        // Start is sent before end and both before the data, so when one list holds start, data
-        // and end, each worker sees the session boundaries ahead of that data.
+        // Start is sent before the data and end after it, so when one list holds start, data and
+        // end, each worker sees that data inside the session boundaries.
         if (sessionStartMessage != null) SendStartSessionMessageToAllBuffers(sessionStartMessage);
-        if (sessionEndMessage != null) SendEndSessionMessageToAllBuffers(sessionEndMessage);
         if (messages.Count > 0) WriteLoadBalancedBuffers(messages);
+        if (sessionEndMessage != null) SendEndSessionMessageToAllBuffers(sessionEndMessage);
 
         await Task.CompletedTask;
     }
