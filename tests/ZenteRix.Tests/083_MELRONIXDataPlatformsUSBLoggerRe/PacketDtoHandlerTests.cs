@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using MELRONIX.DataPlatforms.Abstractions;
 using MELRONIX.DataPlatforms.Contracts.EngineeringConversion;
@@ -24,9 +27,19 @@ namespace ZenteRix.Tests.P083
         {
             public event EventHandler<IPacketContainer> ConfigProcessed;
 
+            public ConcurrentQueue<IPacketDto> Written { get; } = new();
+
             public IBufferConsumer<IReadOnlyList<IPacketDto>> Create() => this;
 
-            public Task Consume(IReadOnlyList<IPacketDto> item) => Task.CompletedTask;
+            public Task Consume(IReadOnlyList<IPacketDto> item)
+            {
+                foreach (var packet in item)
+                {
+                    Written.Enqueue(packet);
+                }
+
+                return Task.CompletedTask;
+            }
 
             public void Configure(string sessionKey) =>
                 ConfigProcessed?.Invoke(this, new PacketContainer<object>("usb", sessionKey, "ConfigurationData", null, "USBLogger"));
@@ -52,6 +65,23 @@ namespace ZenteRix.Tests.P083
             handler.Handle([new SessionEndDto("usb", "B")]);
             writers.Configure("A");
             Assert.Equal(["B", "A"], stopped);
+        }
+
+        /// <summary>
+        /// A batch holding a session's last data and its end, as a conversion worker hands on, is
+        /// written with the data ahead of the end.
+        /// </summary>
+        [Fact]
+        public void DataBatchedWithTheSessionEndIsWrittenBeforeTheEnd()
+        {
+            var writers = new Writers();
+            var handler = new PacketDtoHandler(new TestLogger(), 1, writers, 1, writers);
+            writers.Configure("C");
+
+            handler.Handle([new SessionStartDto("usb", "C"), new PeriodicDataPacketDto("usb", "C", null, 0, 0, null), new SessionEndDto("usb", "C")]);
+
+            Assert.True(SpinWait.SpinUntil(() => writers.Written.Count == 2, 30000));
+            Assert.IsType<SessionEndDto>(writers.Written.Last());
         }
     }
 }

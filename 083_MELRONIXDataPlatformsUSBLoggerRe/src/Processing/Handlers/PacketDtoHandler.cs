@@ -106,14 +106,14 @@ namespace MELRONIX.DataPlatforms.USB.Logger.Recorder.Processing.Handlers
                     HandleSessionStartPacket(sessionStartDto);
                 }
 
+                // Everything except start and end packets goes to a single buffer, ahead of the end
+                // packet; start and end packets are never forwarded from here.
+                PickAndWriteDataToBuffer(packetsToCache);
+
                 if (sessionEndDto is not null)
                 {
                     HandleSessionEndPacket(sessionEndDto);
                 }
-
-                // Everything except start and end packets goes to a single buffer; start and end
-                // packets are never forwarded from here.
-                PickAndWriteDataToBuffer(packetsToCache);
             }
         }
 
