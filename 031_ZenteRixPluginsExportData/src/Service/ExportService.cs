@@ -97,7 +97,7 @@ namespace ZenteRix.Plugins.ExportData.Service
                 {
                     ConnectionStringFrom = setting.ConnectionStringFrom,
                     ConnectionStringTo = setting.ConnectionStringTo,
-                    SessionKey = new SessionKey(session.Source.CompareLapSessionKey.ToString()),
+                    SessionKey = new SessionKey(session.Source.SessionSummary.Key.ToString()),
                     FilePath = fileName,
                     ParametersToExport = exportParameterList,
                     LapsToExport = setting.LapMode == LapMode.Custom ? session.Source.Laps.Select((l, i) => new { Lap = l, Index = i }).Where(x => (x.Lap.StartTime >= startTime && x.Lap.StartTime < endTime) || (x.Lap.EndTime > startTime && x.Lap.EndTime <= endTime) || (x.Lap.StartTime <= startTime && x.Lap.EndTime >= endTime)).Select(x => x.Index).ToList() : setting.SelectedLapNumbers,

@@ -37,19 +37,8 @@ namespace ZenteRix.Tests.P031
         public void TwoParametersAreExportedOverALapWithTheChosenSeparatorAndTimeBase()
         {
             using var container = ClientPresentation.ParameterSetProviderTests.BuildContainer();
-
             string folder = Directory.CreateTempSubdirectory("p031-").FullName;
-            string file = Path.Combine(folder, "run.ssndb");
-            WriteSession(file);
-            ClientPlatform.SessionLoadingTests.LoadSessionFile(container, file);
-            var sessionService = container.Resolve<ISessionService>();
-
-            var controller = new ExportController(sessionService, container.Resolve<IParameterSetProvider>(), container.Resolve<ISignalBus>(),
-                container.Resolve<IPdaService>(), null,
-                new LicenceService(Path.Combine(folder, "no-licence.lic")), container.Resolve<ISessionExportService>(),
-                container.Resolve<ISessionSourceTypeProvider>());
-            controller.LapMode = LapMode.Fastest;
-            controller.Session = controller.GetLoadedSessions().Single();
+            var controller = LoadedController(container, folder);
             controller.SetSelectedParameters(controller.GetAvailableParameters().Where(p => p.ParameterName != "gLat").ToList());
             controller.FileFormat = ExportFormatType.Text;
             controller.FileFolder = folder;
@@ -76,6 +65,25 @@ namespace ZenteRix.Tests.P031
         }
 
         [Fact]
+        public void AnSsn2ExportWritesTheSelectedSession()
+        {
+            using var container = ClientPresentation.ParameterSetProviderTests.BuildContainer();
+            string folder = Directory.CreateTempSubdirectory("p031-").FullName;
+            var controller = LoadedController(container, folder);
+            controller.ConnectionStringFrom = controller.Session.Source.SessionSummary.ConnectionString;
+            controller.FileFormat = ExportFormatType.Ssn2;
+            controller.FileFolder = folder;
+            controller.FileAutoName = false;
+            var report = new ProgressReport();
+
+            string written = new ExportService(container.Resolve<ISessionExportService>()).Export(controller.ExportSetting, controller.Session,
+                controller.ParameterValuesProvider, ref report);
+
+            Assert.Equal(Path.Combine(folder, "Run 7.ssn2"), written);
+            Assert.True(new FileInfo(written).Length > 0);
+        }
+
+        [Fact]
         public void AnSsn2SetupWithNoConsortiumChosenIsSavedAsUnchanged()
         {
             using var container = ClientPresentation.ParameterSetProviderTests.BuildContainer();
@@ -88,6 +96,23 @@ namespace ZenteRix.Tests.P031
             controller.SaveConfiguration(ref configuration);
 
             Assert.Equal(0u, configuration.ConsortiumId);
+        }
+
+        /// <summary>
+        /// An export controller over the session of <see cref="WriteSession"/> loaded from a file in the folder, on its fastest lap.
+        /// </summary>
+        private static ExportController LoadedController(IContainer container, string folder)
+        {
+            string file = Path.Combine(folder, "run.ssndb");
+            WriteSession(file);
+            ClientPlatform.SessionLoadingTests.LoadSessionFile(container, file);
+            var controller = new ExportController(container.Resolve<ISessionService>(), container.Resolve<IParameterSetProvider>(), container.Resolve<ISignalBus>(),
+                container.Resolve<IPdaService>(), null,
+                new LicenceService(Path.Combine(folder, "no-licence.lic")), container.Resolve<ISessionExportService>(),
+                container.Resolve<ISessionSourceTypeProvider>());
+            controller.LapMode = LapMode.Fastest;
+            controller.Session = controller.GetLoadedSessions().Single();
+            return controller;
         }
 
         /// <summary>
