@@ -69,23 +69,11 @@ namespace ZenteRix.Plugins.ExportData.Model
         }
 
         /// <summary>
-        /// GetHashCode mixes fields other than the identifier and leaves the identifier out.
+        /// Hashes the identifier alone, as equality does.
         /// </summary>
         public override int GetHashCode()
         {
-            unchecked
-            {
-                var hashCode = ParameterDescription != null ? ParameterDescription.GetHashCode() : 0;
-                hashCode = (hashCode * 397) ^ (ParameterFormat != null ? ParameterFormat.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (ParameterGroup != null ? ParameterGroup.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ ParameterInterval.GetHashCode();
-                hashCode = (hashCode * 397) ^ ParameterMax.GetHashCode();
-                hashCode = (hashCode * 397) ^ ParameterMin.GetHashCode();
-                hashCode = (hashCode * 397) ^ (ParameterName != null ? ParameterName.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (GroupDefinition != null ? GroupDefinition.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (ParameterUnits != null ? ParameterUnits.GetHashCode() : 0);
-                return hashCode;
-            }
+            return ParameterIdentifier != null ? ParameterIdentifier.GetHashCode() : 0;
         }
 
         public override string ToString()

@@ -84,6 +84,18 @@ namespace ZenteRix.Tests.P031
         }
 
         [Fact]
+        public void DefinitionsWithOneIdentifierAreOneInAHashSet()
+        {
+            var set = new HashSet<ParameterDefinition>
+            {
+                new ParameterDefinition { ParameterIdentifier = "vCar:Chassis", ParameterUnits = "kph" },
+                new ParameterDefinition { ParameterIdentifier = "vCar:Chassis", ParameterUnits = "m/s", ParameterDescription = "car speed" }
+            };
+
+            Assert.Single(set);
+        }
+
+        [Fact]
         public void AnSsn2SetupWithNoConsortiumChosenIsSavedAsUnchanged()
         {
             using var container = ClientPresentation.ParameterSetProviderTests.BuildContainer();
