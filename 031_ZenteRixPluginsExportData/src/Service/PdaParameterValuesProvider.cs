@@ -71,9 +71,9 @@ namespace ZenteRix.Plugins.ExportData.Service
             {
                 case SampleMode.ActualOrInterpolate:
                 case SampleMode.Smooth:
+                case SampleMode.SmoothNoInterpolate:
                     return parameterValues.Data;
                 case SampleMode.Max:
-                case SampleMode.SmoothNoInterpolate:
                     return parameterValues.DataMax;
                 case SampleMode.ActualOrPrevious:
                     return parameterValues.DataFirst;

@@ -84,6 +84,19 @@ namespace ZenteRix.Tests.P031
         }
 
         [Fact]
+        public void SmoothValuesWithoutInterpolationAreFormattedFromTheHeldValues()
+        {
+            using var container = ClientPresentation.ParameterSetProviderTests.BuildContainer();
+            var provider = LoadedController(container, Directory.CreateTempSubdirectory("p031-").FullName).ParameterValuesProvider;
+
+            // Every 2 s, so each interval holds two samples of the rising vCar.
+            var held = provider.GetData("vCar:Chassis", Start, Start + 10 * Interval, 0.5, SampleMode.Smooth);
+            var notInterpolated = provider.GetData("vCar:Chassis", Start, Start + 10 * Interval, 0.5, SampleMode.SmoothNoInterpolate);
+
+            Assert.Equal(held.FormattedValues, notInterpolated.FormattedValues);
+        }
+
+        [Fact]
         public void DefinitionsWithOneIdentifierAreOneInAHashSet()
         {
             var set = new HashSet<ParameterDefinition>
