@@ -55,7 +55,7 @@ namespace ZenteRix.Api
         Max,
 
         /// <summary>
-        /// The largest sample within each time's interval, not interpolated.
+        /// At each time, the value the data holds there, not interpolated.
         /// </summary>
         SmoothNoInterpolate,
 
