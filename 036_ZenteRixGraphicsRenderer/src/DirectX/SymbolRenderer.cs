@@ -13,10 +13,10 @@ using Buffer = SharpDX.Direct3D11.Buffer;
 namespace ZenteRix.Graphics.Renderer.DirectX;
 
 /// <summary>
-/// Draws runs of symbols as instanced line lists: each symbol type has its outline (the vertices
-/// that <see cref="DirectXExtensions.VertexCount(SymbolType)"/> counts, in pixels about the centre,
-/// and the line segments joining them) in buffers of its own, and each instance in the shared
-/// vertex buffer moves it to its centre and gives it its colour.
+/// Draws runs of symbols as instanced line lists (a triangle list for the filled arrow head): each
+/// symbol type has its outline (the vertices that <see cref="DirectXExtensions.VertexCount(SymbolType)"/>
+/// counts, in pixels about the centre, and the line segments or triangle joining them) in buffers of
+/// its own, and each instance in the shared vertex buffer moves it to its centre and gives it its colour.
 /// </summary>
 internal sealed class SymbolRenderer : DirectXBase
 {
@@ -175,7 +175,7 @@ float4 PS(PixelInput input) : SV_TARGET
 
     /// <summary>
     /// Pairs of outline vertices joined by a line: closed shapes go round; the open arrow head has
-    /// its two barbs only; the filled one adds the line from tip to base to its closed outline.
+    /// its two barbs only; the filled one is the triangle of its tip and barbs.
     /// </summary>
     private static int[] GetSegments(SymbolType symbolType)
     {
@@ -186,7 +186,7 @@ float4 PS(PixelInput input) : SV_TARGET
             case SymbolType.ClosedArrowHead:
                 return [0, 1, 1, 2, 2, 0];
             case SymbolType.FilledArrowHead:
-                return [0, 1, 1, 2, 2, 0, 0, 3];
+                return [0, 1, 2];
             default:
                 int count = symbolType.VertexCount();
                 var segments = new int[count * 2];

@@ -55,10 +55,11 @@ namespace ZenteRix.Graphics.Renderer.DirectX.Extensions
                 case SymbolType.ClosedArrowHead:
                 case SymbolType.Square:
                 case SymbolType.OpenArrowHead:
-                case SymbolType.FilledArrowHead:
                 case SymbolType.Circle:
-                    // Every symbol is drawn as line segments, including the filled arrow head.
+                    // The outlined symbols are drawn as line segments.
                     return PrimitiveTopology.LineList;
+                case SymbolType.FilledArrowHead:
+                    return PrimitiveTopology.TriangleList;
                 default:
                     throw new NotImplementedException();
             }
