@@ -5,6 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Interop;
+using System.Windows.Media;
 
 namespace ZenteRix.Host.WindowsOrganize
 {
@@ -24,14 +25,15 @@ namespace ZenteRix.Host.WindowsOrganize
         /// </summary>
         public IDisplayScreen GetAtlasMainWindowScreen()
         {
-            return new DisplayScreen(Screen.FromHandle(new WindowInteropHelper(mainWindow).Handle));
+            return new DisplayScreen(Screen.FromHandle(new WindowInteropHelper(mainWindow).Handle), VisualTreeHelper.GetDpi(mainWindow));
         }
 
         public IReadOnlyList<IDisplayScreen> Provide()
         {
             // Returns a new snapshot on each call, so monitors added or removed since the last
             // call are reflected.
-            return Screen.AllScreens.Select(screen => new DisplayScreen(screen)).ToList();
+            var dpiScale = VisualTreeHelper.GetDpi(mainWindow);
+            return Screen.AllScreens.Select(screen => new DisplayScreen(screen, dpiScale)).ToList();
         }
     }
 }
