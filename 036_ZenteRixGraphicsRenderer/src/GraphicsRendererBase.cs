@@ -296,6 +296,7 @@ namespace ZenteRix.Graphics.Renderer
         public bool Invalidate(Action<InvalidationStatus> onComplete = null)
         {
             Action<InvalidationStatus> completeAction = onComplete ?? NotifyInvalidateComplete;
+            InvalidationStatus? refusedStatus = null;
 
             using (var iLockTry = new Interlock.TryLock(invalidateInterlock))
             {
@@ -309,23 +310,28 @@ namespace ZenteRix.Graphics.Renderer
 
                 if (isShutdown)
                 {
-                    completeAction(InvalidationStatus.Shutdown);
-                    return false;
+                    refusedStatus = InvalidationStatus.Shutdown;
                 }
-
-                if (isDisabled)
+                else if (isDisabled)
                 {
-                    completeAction(InvalidationStatus.Disabled);
-                    return false;
+                    refusedStatus = InvalidationStatus.Disabled;
                 }
-
-                if (invalidationStatusCallback != null)
+                else if (invalidationStatusCallback != null)
                 {
-                    completeAction(InvalidationStatus.Invalidated);
-                    return false;
+                    refusedStatus = InvalidationStatus.Invalidated;
                 }
+                else
+                {
+                    invalidationStatusCallback = completeAction;
+                }
+            }
 
-                invalidationStatusCallback = completeAction;
+            // A refused invalidation is reported once the lock is released, so the callback may
+            // disable or shut down the renderer.
+            if (refusedStatus.HasValue)
+            {
+                completeAction(refusedStatus.Value);
+                return false;
             }
 
             // The refresh timing started here ends in RedrawGraphics when no present follows, or
