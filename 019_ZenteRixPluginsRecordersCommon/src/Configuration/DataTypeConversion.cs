@@ -17,7 +17,8 @@ namespace ZenteRix.Plugins.Recorders.Common.Configuration
                 { DataType.Short, PRIDETIX.SqlRace.Enumerators.DataType.Signed16Bit },
                 { DataType.UInt, PRIDETIX.SqlRace.Enumerators.DataType.Unsigned32Bit },
                 { DataType.Int, PRIDETIX.SqlRace.Enumerators.DataType.Signed32Bit },
-                { DataType.LLong, PRIDETIX.SqlRace.Enumerators.DataType.Signed32Bit },
+                // A 64-bit value is carried in the one 64-bit channel type, written as a double; it reads back as Double.
+                { DataType.LLong, PRIDETIX.SqlRace.Enumerators.DataType.Double },
                 { DataType.Float, PRIDETIX.SqlRace.Enumerators.DataType.FloatingPoint32Bit },
                 { DataType.TripleFloat, PRIDETIX.SqlRace.Enumerators.DataType.TripleFloatingPoint32Bit },
                 { DataType.Double, PRIDETIX.SqlRace.Enumerators.DataType.Double },

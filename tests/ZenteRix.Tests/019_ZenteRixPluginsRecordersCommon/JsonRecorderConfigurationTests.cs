@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using PRIDETIX.SqlRace.Domain;
 using PRIDETIX.SqlRace.Enumerators;
 using SELNEVO.Core;
@@ -54,7 +55,8 @@ namespace ZenteRix.Tests.P019
             var process = new ConfigurationProcess(connection, name, layouts, new List<string> { "vCar" });
 
             process.AddConfigurationIntoDatabase(Parse(Json),
-                new[] { new ChannelDefinition("SR_PendingPackets", "PendingPackets", "Pending packets in queue", DataType.Int) });
+                new[] { new ChannelDefinition("SR_PendingPackets", "PendingPackets", "Pending packets in queue", DataType.Int),
+                    new ChannelDefinition("SR_Timestamp", "Timestamp", "Timestamp of received data", DataType.LLong) });
 
             Assert.True(ConfigurationSetManager.CreateConfigurationSetManager().Exists(new DatabaseConnectionInformation(connection), name));
             Assert.Equal(2, layouts.Count);
@@ -71,6 +73,8 @@ namespace ZenteRix.Tests.P019
             Assert.Equal(("speed", ByteOrderType.LittleEndian, 0xFFu), (nGear.ConversionFunctionName, nGear.ByteOrder, nGear.DataBitMask));
             Assert.Equal(new List<string> { "Wheels:Chassis" }, nGear.GroupIdentifiers);
             Assert.NotNull(clientSession.Session.GetParameter("SR_PendingPackets"));
+            // A 64-bit value needs a 64-bit channel; the TCP listener writes its timestamp as a double.
+            Assert.Equal(PRIDETIX.SqlRace.Enumerators.DataType.Double64Bit, clientSession.Session.Channels.Single(c => c.Name == "SR_Timestamp").DataType);
         }
 
         [Fact]
