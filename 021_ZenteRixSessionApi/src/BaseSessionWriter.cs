@@ -273,12 +273,10 @@ namespace ZenteRixSessionApi
         ByteOrder byteOrder = ByteOrder.LittleEndian
       )
     {
-      // The count passed to WritePeriodicData is values.Length, not the count argument. The count
-      // argument only goes to ConvertValues. The same holds for every overload below.
       WritePeriodicData(
         channel,
         timestamp,
-        values.Length,
+        count,
         Converter(channel, byteOrder).ConvertValues(values, count)
       );
     }
@@ -305,7 +303,7 @@ namespace ZenteRixSessionApi
       WritePeriodicData(
         channel,
         timestamp,
-        values.Length,
+        count,
         Converter(channel, byteOrder).ConvertValues(values, count)
       );
     }
@@ -332,7 +330,7 @@ namespace ZenteRixSessionApi
       WritePeriodicData(
         channel,
         timestamp,
-        values.Length,
+        count,
         Converter(channel, byteOrder).ConvertValues(values, count)
       );
     }
@@ -359,7 +357,7 @@ namespace ZenteRixSessionApi
       WritePeriodicData(
         channel,
         timestamp,
-        values.Length,
+        count,
         Converter(channel, byteOrder).ConvertValues(values, count)
       );
     }
@@ -386,7 +384,7 @@ namespace ZenteRixSessionApi
       WritePeriodicData(
         channel,
         timestamp,
-        values.Length,
+        count,
         Converter(channel, byteOrder).ConvertValues(values, count)
       );
     }
@@ -413,7 +411,7 @@ namespace ZenteRixSessionApi
       WritePeriodicData(
         channel,
         timestamp,
-        values.Length,
+        count,
         Converter(channel, byteOrder).ConvertValues(values, count)
       );
     }
@@ -440,7 +438,7 @@ namespace ZenteRixSessionApi
       WritePeriodicData(
         channel,
         timestamp,
-        values.Length,
+        count,
         Converter(channel, byteOrder).ConvertValues(values, count)
       );
     }
