@@ -115,7 +115,7 @@ namespace ZenteRixSessionApi
                 hashCode = SubGroups.Aggregate(hashCode, (aggr, sg) => aggr ^ sg.GetHashCode());
                 hashCode = (hashCode * 397) ^ PhysicalRange.GetHashCode();
                 hashCode = (hashCode * 397) ^ WarningRange.GetHashCode();
-                hashCode = (hashCode * 397) ^ Offset.GetHashCode();
+                // Offset is left out: Equals compares it within Epsilon, so equal instances may differ in it.
                 return hashCode;
             }
         }
