@@ -252,8 +252,7 @@ namespace PRIDETIX.SqlRace.Common.ConfigurationStore
             MaximumTimeInMemoryBeforeFreeingInSeconds = maximumTimeInMemoryBeforeFreeingInSeconds;
             CacheSize = cacheSize;
             SampleCacheSize = sampleCacheSize;
-            // SampleCacheActive is always set to false here, whatever value the list held for it.
-            SampleCacheActive = false;
+            SampleCacheActive = sampleCacheActive;
             ObjectPoolingSize = objectPoolingSize;
             ParameterDataPoolingSize = parameterDataPoolingSize;
             PercentageToFree = percentageToFree;

@@ -62,5 +62,12 @@ namespace ZenteRix.Tests.P030
             var reloaded = new CacheSettings(new CacheSettings(2048, 300, 60).GetSettings());
             Assert.Equal(60, reloaded.MaximumTimeInMemoryBeforeFreeingInSeconds);
         }
+
+        [Fact]
+        public void CacheSettingsReadBackAnActiveSampleCache()
+        {
+            var saved = new CacheSettings(1024, 1024, 10, 20, 80000, 10000, 300, 300, 512, 512, true).GetSettings();
+            Assert.True(new CacheSettings(saved).SampleCacheActive);
+        }
     }
 }
