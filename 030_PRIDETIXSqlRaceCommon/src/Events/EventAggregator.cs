@@ -27,18 +27,14 @@ namespace PRIDETIX.SqlRace.Common.Events
         {
             EventBase existingEvent;
 
-            if (!events.TryGetValue(typeof(TEventType), out existingEvent))
+            lock (locker)
             {
-                lock (locker)
+                // Read under the lock as well, since another thread may be adding a type meanwhile.
+                if (!events.TryGetValue(typeof(TEventType), out existingEvent))
                 {
-                    // Checked again under the lock so that two threads asking for a new type
-                    // receive the same instance.
-                    if (!events.TryGetValue(typeof(TEventType), out existingEvent))
-                    {
-                        var newEvent = new TEventType();
-                        events[typeof(TEventType)] = newEvent;
-                        return newEvent;
-                    }
+                    var newEvent = new TEventType();
+                    events[typeof(TEventType)] = newEvent;
+                    return newEvent;
                 }
             }
 
