@@ -367,6 +367,10 @@ namespace ZenteRix.Plugins.TCPListenerRecorder.Recorder
 
 						case DataType.TripleFloat:
 						case DataType.Float:
+							any = true;
+							modifiedSessionId = modifiedSessionId.Replace(key, BitConverter.ToSingle(channelDataInBytes, 0).ToString("F2"));
+							break;
+
 						case DataType.Double:
 							any = true;
 							modifiedSessionId = modifiedSessionId.Replace(key, BitConverter.ToDouble(channelDataInBytes, 0).ToString("F2"));
