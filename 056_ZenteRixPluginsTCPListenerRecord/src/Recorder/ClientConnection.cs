@@ -37,7 +37,7 @@ namespace ZenteRix.Plugins.TCPListenerRecorder.Recorder
 
 			this.cts.Token.Register(() => { this.client.Close(); });
 
-			this.readTask = Task.Run(this.RunReceive, this.cts.Token);
+			this.readTask = Task.Run(this.RunReceive);
 
 			this.readTask.ContinueWith(task =>
 			{
