@@ -13,10 +13,11 @@ using Buffer = SharpDX.Direct3D11.Buffer;
 namespace ZenteRix.Graphics.Renderer.DirectX;
 
 /// <summary>
-/// Draws runs of symbols as instanced line lists (a triangle list for the filled arrow head): each
-/// symbol type has its outline (the vertices that <see cref="DirectXExtensions.VertexCount(SymbolType)"/>
-/// counts, in pixels about the centre, and the line segments or triangle joining them) in buffers of
-/// its own, and each instance in the shared vertex buffer moves it to its centre and gives it its colour.
+/// Draws runs of symbols as instanced line lists: each symbol type has its outline (the vertices
+/// that <see cref="DirectXExtensions.VertexCount(SymbolType)"/> counts, in pixels about the centre,
+/// and the line segments joining them) in buffers of its own, and each instance in the shared
+/// vertex buffer moves it to its centre and gives it its colour. The filled arrow head is drawn as
+/// a triangle list, its one triangle joining its tip and barbs.
 /// </summary>
 internal sealed class SymbolRenderer : DirectXBase
 {
