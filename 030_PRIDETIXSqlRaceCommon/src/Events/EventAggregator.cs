@@ -2,6 +2,7 @@
 namespace PRIDETIX.SqlRace.Common.Events
 {
     using System;
+    using System.Collections.Concurrent;
     using System.Collections.Generic;
 
     /// <summary>
@@ -13,7 +14,7 @@ namespace PRIDETIX.SqlRace.Common.Events
         /// <summary>
         /// One event per exact type; a subclass gets its own entry and its own subscribers.
         /// </summary>
-        private readonly Dictionary<Type, EventBase> events = new Dictionary<Type, EventBase>();
+        private readonly ConcurrentDictionary<Type, EventBase> events = new ConcurrentDictionary<Type, EventBase>();
         private readonly object locker = new object();
 
         /// <summary>
@@ -27,14 +28,18 @@ namespace PRIDETIX.SqlRace.Common.Events
         {
             EventBase existingEvent;
 
-            lock (locker)
+            if (!events.TryGetValue(typeof(TEventType), out existingEvent))
             {
-                // Read under the lock as well, since another thread may be adding a type meanwhile.
-                if (!events.TryGetValue(typeof(TEventType), out existingEvent))
+                lock (locker)
                 {
-                    var newEvent = new TEventType();
-                    events[typeof(TEventType)] = newEvent;
-                    return newEvent;
+                    // Checked again under the lock so that two threads asking for a new type
+                    // receive the same instance.
+                    if (!events.TryGetValue(typeof(TEventType), out existingEvent))
+                    {
+                        var newEvent = new TEventType();
+                        events[typeof(TEventType)] = newEvent;
+                        return newEvent;
+                    }
                 }
             }
 
