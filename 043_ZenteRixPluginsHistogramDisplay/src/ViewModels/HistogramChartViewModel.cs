@@ -387,6 +387,7 @@ namespace ZenteRix.Plugins.HistogramDisplay.ViewModels
                 {
                     this.seriesViewModels.RemoveAll(a => a.Identifier == identifier);
                     this.RenderableSeriesViewModels.RemoveAll(a => a.StackedGroupId == seriesIndex.ToString());
+                    this.ChartLabels.RemoveAll(a => a.ParentIdentifier == identifier);
                     for (var index = seriesIndex; index < this.RenderableSeriesViewModels.Count; index++)
                     {
                         this.RenderableSeriesViewModels[index].StackedGroupId = index.ToString();
