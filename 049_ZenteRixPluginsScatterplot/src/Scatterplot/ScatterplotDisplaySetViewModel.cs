@@ -79,10 +79,10 @@ internal sealed class ScatterplotDisplaySetViewModel : DisposableBase, IScatterp
     }
 
     /// <summary>
-    /// Throws if no provider is found, because this line reads through the lookup result without a
-    /// null check.
+    /// Colours can be changed unless the provider's sessions are in compare mode, and also when no
+    /// provider is found.
     /// </summary>
-    public bool AllowChangeColor => !GetParameterSetProvider().CompositeSessionContainerController.InCompareMode;
+    public bool AllowChangeColor => !(GetParameterSetProvider()?.CompositeSessionContainerController.InCompareMode ?? false);
 
     public Type[] DataTypes => SupportedDragDropTypes;
 
