@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Autofac;
 using Xunit;
@@ -11,6 +12,7 @@ using ZenteRix.Api.Data.Sessions;
 using ZenteRix.Client.Platform.AxisMapping;
 using ZenteRix.Client.Platform.Data;
 using ZenteRix.Plugins.WaveformDisplay.Models;
+using ZenteRix.Plugins.WaveformDisplay.Models.DisplayCache.Models;
 using ZenteRix.Plugins.WaveformDisplay.Models.EventVisibility;
 using ZenteRix.Plugins.WaveformDisplay.Models.ParameterPropertyCache;
 using ZenteRix.Plugins.WaveformDisplay.Models.XAxis;
@@ -53,6 +55,30 @@ namespace ZenteRix.Tests.P057
 
             Assert.True(Read(parameterSet, Start, Start + 10 * Interval, 5, 2 * Interval));
             Assert.False(Store(cache, controller));
+        }
+
+        [Fact]
+        public void DifferenceCachedAtAnotherIntervalIsDrawnAsTheDifferenceFromThePrimary()
+        {
+            // Distance compare: both sessions cached every 5 ms from 1 s, shown every 10 ms. The variant reads 100 more
+            // than the primary at each cached sample, so each of the five shown values is a difference of 100.
+            var primary = new ParameterBoxedDataForCache { ValidDataLength = 10, DataResultSampleIntervalNanoValue = Interval / 2 };
+            var variant = new ParameterBoxedDataForCache { ValidDataLength = 10, DataResultSampleIntervalNanoValue = Interval / 2 };
+            for (var i = 0; i < 10; i++)
+            {
+                primary.DataResultScaledMaxs[i] = primary.DataResultScaledMins[i] = i;
+                variant.DataResultScaledMaxs[i] = variant.DataResultScaledMins[i] = i + 100;
+            }
+
+            var display = new DisplayedAxisAndParameterData { XAxisStartNanoValue = Start, XAxisNanoInterval = Interval };
+            var slot = new ParameterBoxedDataForDisplay();
+            var offset = Activator.CreateInstance(typeof(Cache).GetNestedType("Offset", BindingFlags.NonPublic), 0, 0, Start);
+            typeof(Cache).GetMethod("PopulateDisplayInterpolated", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(new Cache(null, null, null, null, null, null), new[] { variant, offset, slot, 5, display, true, primary });
+
+            Assert.Equal(5, slot.SampleCount);
+            Assert.Equal(Enumerable.Repeat(100.0, 5), slot.BoxedScaledMaxs.Take(5));
+            Assert.Equal(Enumerable.Repeat(100.0, 5), slot.BoxedScaledMins.Take(5));
         }
 
         private static bool Read(IParameterSetController parameterSet, long start, long end, int sampleCount, double interval)

@@ -559,6 +559,17 @@ internal sealed class DisplayCache : IDisplayCache
         Array.Copy(paramCacheItem.DataResultScaledMins, offset.BoxIndexOffset, tempBoxedParameterData.BoxedScaledMins, 0, totalSampleCount);
         Array.Copy(paramCacheItem.DataResultSampleStatus, offset.BoxIndexOffset, tempBoxedParameterData.BoxedSampleStatus, 0, totalSampleCount);
 
+        if (isDistanceCompareMode && primaryparamCacheItem is not null)
+        {
+            // A difference parameter is taken from the primary on the cached grid both share (as in
+            // PopulateDisplayUninterpolated), before the fit onto the display grid below.
+            for (var i = 0; i < totalSampleCount; i++)
+            {
+                tempBoxedParameterData.BoxedScaledMaxs[i] -= primaryparamCacheItem.DataResultScaledMaxs[i + offset.BoxIndexOffset];
+                tempBoxedParameterData.BoxedScaledMins[i] -= primaryparamCacheItem.DataResultScaledMins[i + offset.BoxIndexOffset];
+            }
+        }
+
         /*
              * The Temp Boxed stuffs are more "raw" data
              * The Boxed stuffs are more like the sample to show
@@ -655,8 +666,9 @@ internal sealed class DisplayCache : IDisplayCache
 
                 for (var i = 0; i < sampleCountToRetrieve; i++)
                 {
-                    tempMaxArray[i] = tempInterpolatedBoxedParameterData.BoxedScaledMaxs[i] - boxedParameterData.BoxedScaledMaxs[i];
-                    tempminArray[i] = tempInterpolatedBoxedParameterData.BoxedScaledMins[i] - boxedParameterData.BoxedScaledMins[i];
+                    // The fitted values are already differences from the primary.
+                    tempMaxArray[i] = tempInterpolatedBoxedParameterData.BoxedScaledMaxs[i];
+                    tempminArray[i] = tempInterpolatedBoxedParameterData.BoxedScaledMins[i];
                 }
 
                 Array.Copy(tempMaxArray, 0, boxedParameterData.BoxedScaledMaxs, 0, sampleCountToRetrieve);
