@@ -41,9 +41,9 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             // round trip.
             var languageType = (LanguageType) stream.ReadByte();
 
-            // The constructor takes minimum before maximum, unlike the stream order, so arguments
-            // are matched by position here rather than by read order.
-            return new VirtualParameter(identifier, name, description, minimumValue, maximumValue,  warningMinimumValue, warningMaximumValue, offsetValue, 
+            // The constructor takes the offset after the four limits, unlike the stream order, so
+            // arguments are matched by position here rather than by read order.
+            return new VirtualParameter(identifier, name, description, maximumValue, minimumValue,  warningMaximumValue, warningMinimumValue, offsetValue, 
                                         conversionFunctionName, dataBitMask, errorBitMask, virtualParameterFunctionCode, languageType, applicationName, groupIdentifiers)
                                     {
                                         BitShift = bitShift,

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using PRIDETIX.SqlRace.Domain;
 using PRIDETIX.SqlRace.Enumerators;
 using PRIDETIX.SqlRace.Domain.Serialization;
@@ -34,6 +35,32 @@ namespace ZenteRix.Tests.P105
             {
                 CultureInfo.CurrentCulture = culture;
             }
+        }
+
+        // The V0 binary layout writes maximum before minimum; reading it back keeps each limit in
+        // its own slot.
+        [Fact]
+        public void V0VirtualParameterLimitsReadBackInTheirOwnSlots()
+        {
+            var serializer = new VirtualParameterSerializerV0();
+            var stream = new MemoryStream();
+            serializer.Serialize(Twice(), stream);
+            stream.Position = 0;
+
+            Assert.Equal(TwiceLimits, Limits(serializer.Deserialize(stream)));
+        }
+
+        private static readonly double[] TwiceLimits = { 1000.5, -0.5, 900.25, 0.75, 1.5 };
+
+        private static VirtualParameter Twice()
+        {
+            return new VirtualParameter("vTwice:Chassis", "vTwice", "twice", 1000.5, -0.5, 900.25, 0.75, 1.5,
+                "speedConversion", 0xFFFF, 0, "$vCar * 2", LanguageType.Sfdl, "Chassis");
+        }
+
+        private static double[] Limits(VirtualParameter read)
+        {
+            return new[] { read.MaximumValue, read.MinimumValue, read.WarningMaximumValue, read.WarningMinimumValue, read.OffsetValue };
         }
     }
 }
