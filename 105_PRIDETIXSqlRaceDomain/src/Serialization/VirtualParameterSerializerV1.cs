@@ -38,9 +38,9 @@ namespace PRIDETIX.SqlRace.Domain.Serialization
             // order.
             var formatOverride = stream.ReadString();
 
-            // Minimum precedes maximum in the constructor, unlike the stream order, so arguments
-            // follow position, not read order.
-            return new VirtualParameter(identifier, name, description, minimumValue, maximumValue, warningMinimumValue, warningMaximumValue, offsetValue,
+            // The offset follows the four limits in the constructor, unlike the stream order, so
+            // arguments follow position, not read order.
+            return new VirtualParameter(identifier, name, description, maximumValue, minimumValue, warningMaximumValue, warningMinimumValue, offsetValue,
                                         conversionFunctionName, dataBitMask, errorBitMask, virtualParameterFunctionCode, languageType, applicationName, groupIdentifiers)
             {
                 BitShift = bitShift,

@@ -50,6 +50,19 @@ namespace ZenteRix.Tests.P105
             Assert.Equal(TwiceLimits, Limits(serializer.Deserialize(stream)));
         }
 
+        // The layout of V2-tagged messages (written by VirtualParameterSerializerV1) keeps the
+        // limits in their own slots too.
+        [Fact]
+        public void V2TaggedVirtualParameterLimitsReadBackInTheirOwnSlots()
+        {
+            var serializer = new VirtualParameterSerializerV1();
+            var stream = new MemoryStream();
+            serializer.Serialize(Twice(), stream);
+            stream.Position = 0;
+
+            Assert.Equal(TwiceLimits, Limits(serializer.Deserialize(stream)));
+        }
+
         private static readonly double[] TwiceLimits = { 1000.5, -0.5, 900.25, 0.75, 1.5 };
 
         private static VirtualParameter Twice()
