@@ -35,13 +35,13 @@ namespace PRIDETIX.SqlRace.Domain.Remoting
 
         public void Remove(SessionDataItem item)
         {
-            var message = new EntityMessage<SessionDataItem>(SessionContext.SessionKey, SessionContext.ConnectionString, item, ItemActionType.Add, MessageEntityType.SessionDataItemMessage);
+            var message = new EntityMessage<SessionDataItem>(SessionContext.SessionKey, SessionContext.ConnectionString, item, ItemActionType.Remove, MessageEntityType.SessionDataItemMessage);
             SendMessage(message);
         }
 
         public void Remove(List<SessionDataItem> items)
         {
-            var message = new EntityMessage<SessionDataItem>(SessionContext.SessionKey, SessionContext.ConnectionString, items, ItemActionType.Add, MessageEntityType.SessionDataItemMessage);
+            var message = new EntityMessage<SessionDataItem>(SessionContext.SessionKey, SessionContext.ConnectionString, items, ItemActionType.Remove, MessageEntityType.SessionDataItemMessage);
             SendMessage(message);
         }
 
