@@ -40,8 +40,8 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Parameters
         }
 
         /// <summary>
-        /// The callback ignores the batch it receives and inserts the whole parameters sequence on
-        /// each batch; clearing a ToList copy leaves the source unchanged.
+        /// The callback inserts the batch it receives, then clears it so the batching helper can
+        /// refill the same collection for the next 1000 items.
         /// </summary>
         public void AddModifiedParameters(SessionContext sessionContext, IEnumerable<ParameterBase> parameters)
         {
@@ -49,8 +49,8 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Parameters
                                    1000,
                                    (context, list) =>
                                        {
-                                           BulkAdd(parameters);
-                                           parameters.ToList().Clear();
+                                           BulkAdd(list);
+                                           list.Clear();
                                        });
         }
 
