@@ -10,8 +10,8 @@ using PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess.Dapper;
 namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
 {
     /// <summary>
-    /// Defaults to stored-procedure mode. Calls that take no CommandType reuse whatever type the
-    /// last call left on the shared command.
+    /// Defaults to stored-procedure mode. The stored-procedure overloads, which take no
+    /// CommandType, set that mode again, whatever type the last call left on the shared command.
     /// </summary>
     internal class SqlServerDataHelper : IDataHelper, IDisposable
     {
@@ -294,9 +294,9 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
                 throw new ArgumentNullException("storedProcedure");
             }
 
-            // Leaves CommandType as it stands, which is StoredProcedure unless an earlier call on
-            // this helper changed it.
+            // Resets the type, so a text command run earlier on this helper does not carry over.
             this.command.CommandText = storedProcedure;
+            this.command.CommandType = CommandType.StoredProcedure;
 
             this.OpenConnection();
 
@@ -358,6 +358,7 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
             }
 
             this.command.CommandText = storedProcedure;
+            this.command.CommandType = CommandType.StoredProcedure;
 
             this.OpenConnection();
 
