@@ -345,6 +345,7 @@ namespace PRIDETIX.SqlRace.Messaging
                     Log.Warn(errorMessage);
                     RaiseErrorOccurredEvent(this, new MessagingErrorEventArgs(errorMessage, MessagingErrorEventType.ClientConnectionError));
                     responseReceivedBlocker.Signal();
+                    return;
                 }
 
                 // merge any previously un-processed data
