@@ -376,9 +376,9 @@ namespace PRIDETIX.SqlRace.Messaging
                         {
                             throw new InvalidDataException("ClientChannel:ReceiveCallBack, negative message length received");
                         }
-                        // This is equivalent to "remaining bytes >= body length". A zero-length
-                        // body counts as complete even with no bytes left.
-                        if ((mstream.Length - mstream.Position) > (incomingMessageDataLength - 1))
+                        // Once all 4 length bytes are read, this is equivalent to "remaining bytes >=
+                        // body length". A zero-length body counts as complete even with no bytes left.
+                        if (readLength == messageDataLengthAsBytes.Length && (mstream.Length - mstream.Position) > (incomingMessageDataLength - 1))
                         {
                             // full message is present in the stream
                             var messageData = new byte[incomingMessageDataLength];

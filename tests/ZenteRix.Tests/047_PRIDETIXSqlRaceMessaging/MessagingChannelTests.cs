@@ -3,6 +3,8 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using PRIDETIX.SqlRace.Messaging;
 using PRIDETIX.SqlRace.Messaging.Interface;
@@ -70,6 +72,53 @@ namespace ZenteRix.Tests.P047
             Assert.Empty(server.GetConnectedClients());
         }
 
+        [Fact]
+        public void ClientChannelReadsAFrameWhoseLengthArrivesInALaterRead()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var endPoint = (IPEndPoint)listener.LocalEndpoint;
+            var pushed = new BlockingCollection<MessageBase>();
+            var channel = new ClientChannel(new ClientInformation(MessageVersion.Version29, endPoint, pushed.Add), GetSerializer, 5000, 5000, BufferSize, BufferSize);
+            try
+            {
+                // version handshake: the client's two bytes, then the server's
+                var accepted = System.Threading.Tasks.Task.Run(() =>
+                {
+                    var client = listener.AcceptTcpClient();
+                    client.NoDelay = true;
+                    client.GetStream().ReadTimeout = 5000;
+                    var version = new byte[2];
+                    client.GetStream().ReadExactly(version, 0, 2);
+                    client.GetStream().Write(BitConverter.GetBytes((ushort)MessageVersion.Version29), 0, 2);
+                    return client;
+                });
+                channel.ConnectToServer();
+                Assert.True(accepted.Wait(5000));
+                using var server = accepted.Result;
+                var stream = server.GetStream();
+                Assert.True(channel.Available);
+
+                // a one-way frame whose flag byte comes in one read and its length and body in the next
+                var body = new TextSerializer(MessageEntityType.HeartBeatMessage, MessageVersion.Version29)
+                    .Serialize(new TextMessage(MessageEntityType.HeartBeatMessage, "split")).ToBytes();
+                stream.Write(new byte[] { 0 }, 0, 1);
+                stream.Flush();
+                Thread.Sleep(300);
+                stream.Write(BitConverter.GetBytes(body.Length), 0, 4);
+                stream.Write(body, 0, body.Length);
+                stream.Flush();
+
+                Assert.True(pushed.TryTake(out var push, 5000));
+                Assert.Equal("split", ((TextMessage)push).Text);
+            }
+            finally
+            {
+                channel.FlushAndClose();
+                channel.Dispose();
+                listener.Stop();
+            }
+        }
 
         private static IMessageSerializer GetSerializer(MessageEntityType type, MessageVersion version)
         {
