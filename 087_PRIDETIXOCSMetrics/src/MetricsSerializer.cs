@@ -20,10 +20,6 @@ namespace PRIDETIX.OCS.Metrics
             using (var stream = new MemoryStream())
             {
                 stream.WriteByte((byte)MetricsType.Batch);
-                // This writes the input count, while the loop below writes one record per distinct
-                // key, so the two can differ.
-                stream.WriteInt32(metricsBatch.Count);
-
                 // Parameters are keyed by name plus groups, events by text only; the first metric
                 // of a key keeps its description, units and event type.
                 var metric = new Dictionary<string, MetricsBase>();
@@ -69,6 +65,9 @@ namespace PRIDETIX.OCS.Metrics
                             metric[currmet.Text] = new MetricsEvent(me.TimeStamps, me.Text, me.Description, me.EventType, me.Values, me.Values2, me.Values3);
                     }
                 }
+                // The count is written after merging, so it matches the one record per distinct key
+                // written below.
+                stream.WriteInt32(metric.Count);
                 foreach (var x in metric.Values)
                 {
                     var result = Serialize(x);

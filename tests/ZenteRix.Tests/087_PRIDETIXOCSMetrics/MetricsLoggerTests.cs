@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
@@ -48,6 +49,48 @@ namespace ZenteRix.Tests.P087
             {
                 MetricsLogger.StopLogging();
                 MetricsListener.StopListening();
+            }
+        }
+
+        [Fact]
+        public void MergedMetrics_PacketCountMatchesRecordsWritten()
+        {
+            using var receiver = new UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            receiver.Client.ReceiveTimeout = 10000;
+            var endPoint = (IPEndPoint)receiver.Client.LocalEndPoint;
+
+            MetricsLogger.Initialize(endPoint);
+            try
+            {
+                // the same name and group, so one packet holds them merged into one record
+                for (var i = 0; i < 5; i++)
+                {
+                    MetricsLogger.LogData(1000L + i, "vCar", "Car speed", "Chassis", "km/h", i);
+                }
+                MetricsLogger.Flush();
+
+                // packet: type byte, Int32 record count, then length-prefixed records whose
+                // second field is the time stamp count
+                var stamps = 0;
+                while (stamps < 5)
+                {
+                    var remote = new IPEndPoint(IPAddress.Any, 0);
+                    var packet = receiver.Receive(ref remote);
+                    var count = BitConverter.ToInt32(packet, 1);
+                    var records = 0;
+                    for (var position = 5; position < packet.Length; records++)
+                    {
+                        var length = BitConverter.ToInt32(packet, position);
+                        stamps += BitConverter.ToInt32(packet, position + 5);
+                        position += 4 + length;
+                    }
+                    Assert.Equal(records, count);
+                }
+                Assert.Equal(5, stamps);
+            }
+            finally
+            {
+                MetricsLogger.StopLogging();
             }
         }
     }
