@@ -54,7 +54,6 @@ namespace PRIDETIX.OCS.Metrics
                 udpReceiverChannel = new UdpChannel(endPoint);
                 processDataFunc = processMetricsDataFunc;
                 processEventFunc = processMetricsEventFunc;
-                udpReceiverChannel.StartListening(ProcessData);
                 startedListening = true;
                 TotalDataReceived = 0;
                 // The thread is created here but only started when the first valid packet arrives.
@@ -62,6 +61,7 @@ namespace PRIDETIX.OCS.Metrics
                 {
                     IsBackground = true
                 };
+                udpReceiverChannel.StartListening(ProcessData);
             }
         }
 
