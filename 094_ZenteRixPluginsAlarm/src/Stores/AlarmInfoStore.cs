@@ -119,10 +119,11 @@ namespace ZenteRix.Plugins.Alarm.Stores
 					return false;
 				}
 
-				alarmInfos.Add(alarmInfo);
 				// Dictionary.Add throws if a different AlarmInfo with the same definition Guid is
-				// already stored, because the Contains check above only compares list entries.
+				// already stored, because the Contains check above only compares list entries. It
+				// runs before the list insert, so a refused item leaves the store as it was.
 				alarmInfoDictionary.Add(alarmInfo.AlarmDefinition.Guid, alarmInfo);
+				alarmInfos.Add(alarmInfo);
 				alarmInfo.PropertyChanged += OnPropertyChanged;
 			}
 
