@@ -16,8 +16,8 @@ namespace PRIDETIX.SqlRace.UI.ViewModels
 
         public PerformanceProfilingOptionsViewModel(PerformanceProfilingOptions settings)
         {
-            // The selection always starts at None.
-            ProfilingKind = ProfileKind.None;
+            // The selection starts at the stored profile kind.
+            ProfilingKind = settings.ProfilingKind;
             // Start is enabled only while the profiler is not running, and Stop only while it is
             // running.
             StartCommand = new RelayCommand(DoProfilingActionStart, () => PerformanceProfiler.Running == false);

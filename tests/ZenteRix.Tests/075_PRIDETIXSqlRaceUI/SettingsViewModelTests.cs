@@ -1,5 +1,6 @@
 using PRIDETIX.SqlRace.Common;
 using PRIDETIX.SqlRace.Common.ConfigurationStore;
+using PRIDETIX.SqlRace.Enumerators;
 using PRIDETIX.SqlRace.UI.ViewModels;
 using Xunit;
 
@@ -34,6 +35,15 @@ namespace ZenteRix.Tests.P075
             Assert.True(viewModel.HasErrors);
             Assert.Equal(new[] { "Please provide log file path." }, viewModel.GetErrors(nameof(LoggingOptionsViewModel.LogFilePath)));
             Assert.False(viewModel.OkCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void TheStoredProfileKindIsShownAndKeptWhenConfirmedUnchanged()
+        {
+            var viewModel = new PerformanceProfilingOptionsViewModel(new PerformanceProfilingOptions(ProfileKind.Memory));
+
+            Assert.Equal(ProfileKind.Memory, viewModel.ProfilingKind);
+            Assert.Equal(ProfileKind.Memory, viewModel.GetSettings().ProfilingKind);
         }
     }
 }
