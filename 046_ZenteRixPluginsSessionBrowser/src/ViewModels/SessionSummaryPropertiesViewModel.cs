@@ -147,9 +147,10 @@ namespace ZenteRix.Plugins.SessionBrowser.ViewModels
 
             sessionSummary = newSessionSummary;
             SubscribeToSessionSummaryEvents(sessionSummary);
-            SynchronisePropertyViewModels();
-            // Runs after synchronising, so rows created by that pass take the old read-only flag.
+            // Runs before synchronising, so rows created by that pass take the new session's
+            // read-only flag.
             IsSessionReadOnly = IsSessionSummaryReadOnly(newSessionSummary);
+            SynchronisePropertyViewModels();
         }
 
         protected override void OnDisposeManagedResources()
