@@ -231,7 +231,7 @@ namespace ZenteRix.Plugins.FunctionEditor.Docking
             }
             return (bool)obj.GetValue(IsManagedProperty);
         }
-        internal static void SetDockSiteManager(FunctionDockSite obj, bool value)
+        internal static void SetDockSiteManager(FunctionDockSite obj, IFunctionDockSiteManager value)
         {
             if (obj == null)
             {
