@@ -273,11 +273,11 @@ namespace ZenteRix.Plugins.BlockBarDisplay.ViewModels
             if (ShouldRetrieveData)
             {
                 SubscribeToEvents();
-                // This handler is attached only if ShouldRetrieveData is true at initialisation.
-                // It is never attached or detached when ShouldRetrieveData changes later, so in
-                // that case background colour changes are not forwarded.
-                PropertyChanged += UpdatePropertyRelatedItems;
             }
+
+            // Attached whatever ShouldRetrieveData is at initialisation, so background colour
+            // changes are forwarded also after data retrieval is switched on later.
+            PropertyChanged += UpdatePropertyRelatedItems;
 
             // Pushes every current setting once, so the controller starts with the stored values
             // and does not rely on its own defaults.
