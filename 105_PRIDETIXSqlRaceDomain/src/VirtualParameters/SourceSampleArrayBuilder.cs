@@ -130,11 +130,11 @@ namespace PRIDETIX.SqlRace.Domain.VirtualParameters
                 }
                 else
                 {
-                    // Backward reads start from endTime, not startTime.
+                    // Backward reads start from endTime, not startTime. The read is not repeated,
+                    // as a second read from the same endTime would return the same samples.
                     pdaSamples = pda.GetSamples(maxSampleCount, endTime, stepDirection, new ParameterValuesTemplate { Data = this.pdaData, DataStatus = this.pdaStatus, Timestamp = this.pdaTimestamps });
 
-                    if (requestedNumberOfSamples > 0)
-                        shouldContinue = true;
+                    shouldContinue = true;
                 }
 
                 // An empty read always ends the loop, which also covers a window with no data.
