@@ -30,9 +30,9 @@ namespace PRIDETIX.SqlRace.Domain.Parameters
 		{
 			ParameterDataAccess pda;
 
-			// Metrics take precedence: when enabled, a trend statistic option is ignored and a
-			// counting access object is built instead.
-			if (metricsService.MetricsEnabled)
+			// A trend statistic option takes precedence: a counting access object is built only
+			// when metrics are enabled and no trend is asked for.
+			if (metricsService.MetricsEnabled && trendStatisticOption == StatisticOption.None)
 			{
 				pda = new PerformanceCountingPda(parameter, conversion, sourceDataContext, pdaCounters, selectedPdaExecutionTimingsCounters, activeSession, parameterValueObjectPool, sampleArrayFactory);
 			}
