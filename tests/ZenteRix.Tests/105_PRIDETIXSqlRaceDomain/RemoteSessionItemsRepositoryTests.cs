@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Reflection;
 using PRIDETIX.SqlRace.Domain;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataProviders;
 using PRIDETIX.SqlRace.Domain.Infrastructure.Performance;
@@ -9,6 +7,7 @@ using PRIDETIX.SqlRace.Domain.Remoting.Messages;
 using PRIDETIX.SqlRace.Messaging.Interface;
 using SELNEVO.Core;
 using Xunit;
+using Fake = ZenteRix.Tests.P002.ParameterViewModelTests.Fake;
 
 namespace ZenteRix.Tests.P105
 {
@@ -17,48 +16,22 @@ namespace ZenteRix.Tests.P105
     /// </summary>
     public class RemoteSessionItemsRepositoryTests
     {
-        /// <summary>
-        /// Answers each call on the interface through a function; unanswered value types give their default.
-        /// </summary>
-        public class Stub : DispatchProxy
-        {
-            private Func<MethodInfo, object[], object> answer;
-
-            public static T Create<T>(Func<MethodInfo, object[], object> answer)
-            {
-                var proxy = DispatchProxy.Create<T, Stub>();
-                ((Stub)(object)proxy).answer = answer;
-                return proxy;
-            }
-
-            protected override object Invoke(MethodInfo targetMethod, object[] args)
-            {
-                var value = answer(targetMethod, args);
-                if (value == null && targetMethod.ReturnType.IsValueType && targetMethod.ReturnType != typeof(void))
-                {
-                    return Activator.CreateInstance(targetMethod.ReturnType);
-                }
-
-                return value;
-            }
-        }
-
         private readonly List<MessageBase> sent = new List<MessageBase>();
 
         private RemoteSessionItemsRepository CreateRepository()
         {
             var key = SessionKey.NewKey();
-            var channel = Stub.Create<PRIDETIX.SqlRace.Messaging.Interface.IClientChannel>((m, a) =>
+            var channel = Fake.Create<PRIDETIX.SqlRace.Messaging.Interface.IClientChannel>((m, a) =>
             {
-                if (m.Name == nameof(IMessageChannel.SendMessage))
+                if (m == nameof(IMessageChannel.SendMessage))
                 {
                     sent.Add((MessageBase)a[0]);
                 }
                 return null;
             });
-            var manager = Stub.Create<IRemoteConnectionManager>((m, a) => m.Name == nameof(IRemoteConnectionManager.GetClientChannel) ? channel : null);
-            var context = Stub.Create<ISessionContext>((m, a) => m.Name == "get_" + nameof(ISessionContext.SessionKey) ? key : null);
-            return new RemoteSessionItemsRepository(context, manager, Stub.Create<IClientMessagingCounters>((m, a) => null));
+            var manager = Fake.Create<IRemoteConnectionManager>((m, a) => m == nameof(IRemoteConnectionManager.GetClientChannel) ? channel : null);
+            var context = Fake.Create<ISessionContext>((m, a) => m == "get_" + nameof(ISessionContext.SessionKey) ? key : null);
+            return new RemoteSessionItemsRepository(context, manager, Fake.Create<IClientMessagingCounters>((m, a) => null));
         }
 
         [Fact]
