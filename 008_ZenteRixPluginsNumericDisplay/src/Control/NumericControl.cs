@@ -211,6 +211,7 @@ namespace ZenteRix.Plugins.NumericDisplay.Control
                 if (disposing)
                 {
                     UnsubscribeFromEvents();
+                    this.numericControlUpdater.Dispose();
                 }
             }
 
