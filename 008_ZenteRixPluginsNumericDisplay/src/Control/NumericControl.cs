@@ -548,7 +548,7 @@ namespace ZenteRix.Plugins.NumericDisplay.Control
             var dcFont = GdiHelper.SelectObject(hdc, hf);
             var rowHeightTemp = CalculateRowHeight(hdc);
             var rowWidthTemp = CalculateRowWidth(hdc, requiredRowPaddingX, rowHeightTemp);
-            GdiHelper.DeleteObject(dcFont);
+            GdiHelper.SelectObject(hdc, dcFont);
             GdiHelper.DeleteObject(hf);
             fontText.Dispose();
 
@@ -678,7 +678,7 @@ namespace ZenteRix.Plugins.NumericDisplay.Control
                     //Function requires the font to be selected to gets the text dimensions.
                     CalculateColumnWidths(hdc);
 
-                    GdiHelper.DeleteObject(dcFont);
+                    GdiHelper.SelectObject(hdc, dcFont);
                     GdiHelper.DeleteObject(hf);
                     dc.ReleaseHdc();
                 }
@@ -1381,8 +1381,8 @@ namespace ZenteRix.Plugins.NumericDisplay.Control
             GdiHelper.DeleteObject(selectedFgBrush);
             GdiHelper.DeleteObject(criticalBrush);
             GdiHelper.DeleteObject(warningBrush);
+            GdiHelper.SelectObject(displayHdc, dcFont);
             GdiHelper.DeleteObject(hf);
-            GdiHelper.DeleteObject(dcFont);
 
             // The HDC must be released before DrawImage is called on the same Graphics.
             graphics.ReleaseHdc(displayHdc);
