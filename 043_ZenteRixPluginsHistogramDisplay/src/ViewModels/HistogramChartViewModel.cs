@@ -284,6 +284,11 @@ namespace ZenteRix.Plugins.HistogramDisplay.ViewModels
         /// </summary>
         public void ClearDisplay()
         {
+            foreach (var histogram in this.Model.Histograms)
+            {
+                histogram.Value.ParameterController.IsAvailableChanged -= this.HandleParameterControllerIsAvailableChanged;
+            }
+
             this.Model.ClearHistograms();
 
             Scheduler.Schedule(this.dispatcherSchedulerProvider.Dispatcher, () =>
@@ -299,8 +304,8 @@ namespace ZenteRix.Plugins.HistogramDisplay.ViewModels
 
         /// <summary>
         /// Subscribes before the availability check, so a controller that is not yet available gets
-        /// its display range applied once it becomes available. The handler is removed only in
-        /// OnDisposeManagedResources, not by RemoveHistogram.
+        /// its display range applied once it becomes available. The handler is removed by
+        /// RemoveHistogram and ClearDisplay, or in OnDisposeManagedResources for histograms still in the model.
         /// </summary>
         public void CreateHistogram(IParameterController parameterController, IXAxisMappingInstance xAxisMappingInstance, Color color)
         {
@@ -377,6 +382,11 @@ namespace ZenteRix.Plugins.HistogramDisplay.ViewModels
         /// </summary>
         public void RemoveHistogram(Guid identifier)
         {
+            if (this.Model.Histograms.TryGetValue(identifier, out var removedHistogram))
+            {
+                removedHistogram.ParameterController.IsAvailableChanged -= this.HandleParameterControllerIsAvailableChanged;
+            }
+
             this.Model.RemoveHistogram(identifier);
 
             Scheduler.Schedule(this.dispatcherSchedulerProvider.Dispatcher, () =>
