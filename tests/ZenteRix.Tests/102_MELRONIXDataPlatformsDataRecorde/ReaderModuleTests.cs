@@ -7,12 +7,15 @@ using MA.Streaming.Abstraction;
 using MA.Streaming.Core.Configs;
 using MA.Streaming.Core.InProcess;
 using MA.Streaming.OpenData;
+using MELRONIX.DataPlatforms.Core.Pipelining;
+using MELRONIX.DataPlatforms.Core.Pipelining.SyncPipelining;
 using MELRONIX.DataPlatforms.DataRecorder.Core.Abstractions;
 using MELRONIX.DataPlatforms.DataRecorder.Core.Contracts;
 using MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.Configuration;
 using MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.DataPackets;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader;
 using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Configs;
+using MELRONIX.DataPlatforms.DataRecorder.StreamAPI.Reader.Pipelining;
 using MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.ReadingModule;
 using Xunit;
 using CoreDataStatus = MELRONIX.DataPlatforms.DataRecorder.Core.Contracts.Samples.DataStatus;
@@ -187,6 +190,41 @@ namespace ZenteRix.Tests.P102
 
             Assert.Equal("Out lap", Assert.Single(containers.OfType<IPacketContainer<MarkerData>>()).Packet.Label);
             Assert.Single(containers.OfType<SessionEndMessage>());
+        }
+
+        [Fact]
+        public void PacketsArrivingAfterTheirSessionStoppedGetNoBufferThatIsNeverRun()
+        {
+            var logger = new TestLogger();
+            var leaf = PipelineFactory.CreateSync<IReadOnlyList<IPacketContainer>>("leaf", new MessageBus()).ThenLeaf(new IgnoringLeaf());
+            var converter = new RaisingConverter();
+            var runner = new StreamApiReaderModulePipelineRunner(leaf, converter, logger);
+            runner.Run();
+
+            leaf.Publish(new WritingSessionStarted("key-7"));
+            leaf.Publish(new WritingSessionStopped("key-7"));
+            converter.Raise(new SessionStartMessage(DataSource, "key-7", "Main"));
+            runner.Stop();
+
+            Assert.Single(logger.Lines, x => x.Contains("Created new session buffer for session key-7"));
+        }
+
+        private sealed class IgnoringLeaf() : SyncLeafNode<IReadOnlyList<IPacketContainer>>(null)
+        {
+            public override void Process(IReadOnlyList<IPacketContainer> input)
+            {
+            }
+        }
+
+        private sealed class RaisingConverter : IPacketContainerConverter
+        {
+            public event EventHandler<IReadOnlyList<IPacketContainer>> PacketContainerReady;
+
+            public void Handle(MELRONIX.DataPlatforms.Streaming.Support.Lib.Core.Contracts.ReadingModule.Abstractions.IReceivedPacketDto obj)
+            {
+            }
+
+            public void Raise(IPacketContainer container) => PacketContainerReady?.Invoke(this, new[] { container });
         }
     }
 }

@@ -22,6 +22,11 @@ internal class SessionBasedRunnableBufferNode
         sessionBuffers = new();
 
     /// <summary>
+    /// Keys whose session has stopped and not started again; their packets are dropped.
+    /// </summary>
+    private readonly ConcurrentDictionary<string, bool> stoppedSessions = new();
+
+    /// <summary>
     /// A null next node is passed to the base, so forwarding relies on Next being set when the
     /// pipeline is chained.
     /// </summary>
@@ -45,6 +50,13 @@ internal class SessionBasedRunnableBufferNode
     {
         foreach (var packetContainer in input)
         {
+            // A packet that arrives after its session's stop would wait in a buffer that is never
+            // run or removed, so it is dropped.
+            if (stoppedSessions.ContainsKey(packetContainer.SessionKey))
+            {
+                continue;
+            }
+
             // A buffer created here is not run yet; data waits in it until StartBuffer for that
             // session calls Run.
             if (!sessionBuffers.TryGetValue(packetContainer.SessionKey, out var buffer))
@@ -62,6 +74,8 @@ internal class SessionBasedRunnableBufferNode
 
     public void StartBuffer(WritingSessionStarted writingSessionStarted)
     {
+        // A key started again takes packets again.
+        stoppedSessions.TryRemove(writingSessionStarted.SessionKey, out _);
         // A start may arrive before any packet, so it creates the buffer itself and the two paths
         // share one buffer per key.
         if (!sessionBuffers.TryGetValue(writingSessionStarted.SessionKey, out var buffer))
@@ -77,8 +91,9 @@ internal class SessionBasedRunnableBufferNode
 
     public void StopBuffer(WritingSessionStopped writingSessionStopped)
     {
-        // An unknown key is ignored. Removal comes before Stop, so a later packet for that key
-        // creates a fresh buffer that is never run.
+        // The key is marked stopped first, so a later packet for it creates no fresh buffer that
+        // is never run. An unknown key is otherwise ignored.
+        stoppedSessions[writingSessionStopped.SessionKey] = true;
         if (!sessionBuffers.TryRemove(writingSessionStopped.SessionKey, out var buffer))
         {
             return;
