@@ -81,8 +81,9 @@ internal class DataFeeder : IDataFeeder, IBufferConsumer<IReceivedPacketDto>, ME
     {
         lock (creationBufferLock)
         {
-            // The first Start for a session creates its buffers; a repeat Start only swaps in the
-            // handler. The running consumer keeps the handler it was built with.
+            // The first Start for a session creates its buffers. The running consumer keeps the
+            // handler it was built with, which Stop disposes, so a repeat Start's other handler goes
+            // unused and is disposed at once.
             if (!packetContainerHandlers.TryGetValue(sessionKey, out _))
             {
                 packetContainerHandlers.Add(sessionKey, packetContainerHandler);
@@ -93,9 +94,9 @@ internal class DataFeeder : IDataFeeder, IBufferConsumer<IReceivedPacketDto>, ME
 
                 runningBuffers[sessionKey].Run();
             }
-            else
+            else if (packetContainerHandlers[sessionKey] != packetContainerHandler)
             {
-                packetContainerHandlers[sessionKey] = packetContainerHandler;
+                packetContainerHandler.Dispose();
             }
 
             if (!retryBuffers.TryGetValue(sessionKey, out var retryBuffer))

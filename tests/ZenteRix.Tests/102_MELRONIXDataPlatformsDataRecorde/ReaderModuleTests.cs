@@ -193,6 +193,18 @@ namespace ZenteRix.Tests.P102
         }
 
         [Fact]
+        public void StopDisposesTheHandlerTheFeederUsesAfterARepeatStart()
+        {
+            var (module, _, _) = CreateReader();
+            var first = new CollectingHandler();
+            module.DataFeeder.Start(DataSource, "key-6", first);
+            module.DataFeeder.Start(DataSource, "key-6", new CollectingHandler());
+            module.DataFeeder.Stop("key-6");
+
+            Assert.True(first.Disposed);
+        }
+
+        [Fact]
         public void PacketsArrivingAfterTheirSessionStoppedGetNoBufferThatIsNeverRun()
         {
             var logger = new TestLogger();
