@@ -281,6 +281,8 @@ namespace PRIDETIX.SqlRace.Messaging
 
             if (disposing)
             {              
+                clientSocket.SocketExceptionOccurred -= OnSocketExceptionOccurred;
+                clientSocket.Close();
                 batchingTimer.Stop();
                 batchingTimer.Elapsed -= BatchingTimerElapsed;
                 batchingTimer.SafeDispose();

@@ -120,6 +120,38 @@ namespace ZenteRix.Tests.P047
             }
         }
 
+        [Fact]
+        public void DisposeWithoutFlushAndCloseClosesTheClientSocket()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var channel = new ClientChannel(new ClientInformation(MessageVersion.Version29, (IPEndPoint)listener.LocalEndpoint, null), GetSerializer, 5000, 5000, BufferSize, BufferSize);
+            try
+            {
+                var accepted = System.Threading.Tasks.Task.Run(() =>
+                {
+                    var client = listener.AcceptTcpClient();
+                    client.GetStream().ReadTimeout = 5000;
+                    client.GetStream().ReadExactly(new byte[2], 0, 2);
+                    client.GetStream().Write(BitConverter.GetBytes((ushort)MessageVersion.Version29), 0, 2);
+                    return client;
+                });
+                channel.ConnectToServer();
+                Assert.True(accepted.Wait(5000));
+                using var server = accepted.Result;
+
+                channel.Dispose();
+
+                // the server sees the connection end
+                Assert.Equal(0, server.GetStream().Read(new byte[1], 0, 1));
+            }
+            finally
+            {
+                channel.Dispose();
+                listener.Stop();
+            }
+        }
+
         private static IMessageSerializer GetSerializer(MessageEntityType type, MessageVersion version)
         {
             switch (type)
