@@ -1,3 +1,4 @@
+using System.Data.SQLite;
 using System.IO;
 using PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess;
 using Xunit;
@@ -21,6 +22,22 @@ namespace ZenteRix.Tests.P105
                 helper.Reset();
                 helper.AddArrayParameters(new[] { 2 }, "Id");
                 Assert.Equal(1, helper.ExecuteNonQuery("DELETE FROM Item WHERE Id IN ({Id})"));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void QueryRetryPassesTheLastErrorToTheCaller()
+        {
+            var folder = Directory.CreateTempSubdirectory("p105-").FullName;
+            try
+            {
+                using var helper = new SQLiteDataHelper($"DbEngine=SQLite;Data Source={Path.Combine(folder, "retry.ssndb")};Pooling=False");
+
+                Assert.Throws<SQLiteException>(() => SQLiteDataHelper.QueryRetry<object>(() => helper.ExecuteScalar("SELECT FROM"), 2, 0));
             }
             finally
             {

@@ -501,8 +501,8 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
         }
 
         /// <summary>
-        /// When all attempts fail it returns default(T), so callers cannot tell that from a real
-        /// default result.
+        /// When the last attempt fails its error is rethrown; a retryCount of 0 or less never runs
+        /// the action and returns default(T).
         /// </summary>
         public static T QueryRetry<T>(Func<T> actionToRepeat, int retryCount, int sleepBetweenRetryMs = 500)
         {
@@ -516,6 +516,11 @@ namespace PRIDETIX.SqlRace.Domain.Infrastructure.DataAccess
                 catch (SQLiteException ex)
                 {
                     Log.Error($"SQLite database locked while executing query. Retry count {i}", ex);
+                    if (i >= retryCount - 1)
+                    {
+                        throw;
+                    }
+
                     Thread.Sleep(sleepBetweenRetryMs);
                 }
             }
