@@ -140,7 +140,7 @@ namespace PRIDETIX.SqlRace.Domain.Repositories.Filestream
 
         public void CopyToStream(Stream stream, FilestreamDetails filestreamDetails)
         {
-            using (var fileStreamResource = new FileStreamResource(ConnectionContext.ConnectionString, filestreamDetails.FilestreamInfo.Path, AccessMode.Read))
+            using (var fileStreamResource = new FileStreamResource(ConnectionContext.ConnectionString, filestreamDetails.FileStreamInfo.Path, AccessMode.Read))
             {
                 fileStreamResource.CopyToStream(stream);
                 fileStreamResource.Close();
