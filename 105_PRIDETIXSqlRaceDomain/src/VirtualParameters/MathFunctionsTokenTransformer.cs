@@ -127,8 +127,10 @@ namespace PRIDETIX.SqlRace.Domain.VirtualParameters
             var operators = Regex.Matches(tokenString, OperatorsPattern);
             var replacedTokens = new Dictionary<string, string>();
             var numberFinder = new NumberFinder();
+            string nextToken = null, nextValue = null;
 
-            foreach (Match match in operators.Cast<Match>().OrderBy(x => x.Index))
+            // Right to left, so in a chain such as "a^b^c" the power to the right is known first.
+            foreach (Match match in operators.Cast<Match>().OrderByDescending(x => x.Index))
             {
                 if (match.Value == PowerOf)
                 {
@@ -204,16 +206,25 @@ namespace PRIDETIX.SqlRace.Domain.VirtualParameters
                             token += " ";
                         }
                         token += right;
+                        var value = string.Format(PowerOfTokenFormatString, left, right);
+                        // "^" is right associative: a power that starts at the right operand is
+                        // taken whole as the exponent, so "a^b^c" is one key, pow(a,pow(b,c)).
+                        if (nextToken != null && reverse.Substring(1).TrimStart().StartsWith(nextToken, StringComparison.Ordinal))
+                        {
+                            token = token.Substring(0, token.Length - right.Length) + nextToken;
+                            value = string.Format(PowerOfTokenFormatString, left, nextValue);
+                        }
                         if (!replacedTokens.ContainsKey(token))
                         {
-                            replacedTokens.Add(token, string.Format(PowerOfTokenFormatString, left, right));
+                            replacedTokens.Add(token, value);
                         }
+                        nextToken = token;
+                        nextValue = value;
                     }
                 }
             }
             // Replaced one key at a time, longest first so that a shorter key cannot rewrite part
-            // of a longer operand; chained powers such as "a^b^c" are built from the original
-            // operands, so later keys may no longer be found after the first replace.
+            // of a longer operand; a chain's key is longer than the keys of its parts.
             foreach (var pair in replacedTokens.OrderByDescending(x => x.Key.Length))
             {
                 if (tokenString.Contains(pair.Key))
