@@ -34,10 +34,10 @@ namespace PRIDETIX.SqlRace.Domain.Collections
         private readonly SessionIndexer sessionIndexer;
         private readonly IAutoResetEventAdapterFactory autoResetEventAdapterFactory;
         /// <summary>
-        /// Each read registers a reset event that is set when it finishes, so Close can wait for
-        /// reads still in progress.
+        /// Each read registers a reset event that is set and removed when it finishes, so Close
+        /// can wait for reads still in progress.
         /// </summary>
-        private readonly ConcurrentBag<IAutoResetEventAdapter> autoResetEvents = new ConcurrentBag<IAutoResetEventAdapter>();
+        private readonly ConcurrentDictionary<IAutoResetEventAdapter, bool> autoResetEvents = new ConcurrentDictionary<IAutoResetEventAdapter, bool>();
         private readonly System.Threading.CancellationTokenSource cancellationTokenSource = new System.Threading.CancellationTokenSource();
         internal EventCollection(IEventRepository repository, Session session, IEventAggregator eventAggregator, IAutoResetEventAdapterFactory autoResetEventAdapterFactory)
         {
@@ -74,13 +74,14 @@ namespace PRIDETIX.SqlRace.Domain.Collections
             IList<Event> events;
             try
             {
-                this.autoResetEvents.Add(resetEventAdapter);
+                this.autoResetEvents.TryAdd(resetEventAdapter, true);
                 events = GetEventsForTimeRange(startTime, endTime);
                 ApplyConversionToEvents(events);
             }
             finally
             {
                 resetEventAdapter.Set();
+                this.autoResetEvents.TryRemove(resetEventAdapter, out _);
             }
 
             return events;
@@ -459,7 +460,7 @@ namespace PRIDETIX.SqlRace.Domain.Collections
         {
             this.cancellationTokenSource.Cancel();
             
-            foreach (var resetEvent in this.autoResetEvents)
+            foreach (var resetEvent in this.autoResetEvents.Keys)
             {
                 if (!resetEvent.WaitOne(TimeSpan.FromSeconds(30)))
                 {
