@@ -47,8 +47,8 @@ public class Manager
 		globalFileSystemWatcher.Changed += GlobalFileSystemWatcher_Changed;
 		globalFileSystemWatcher.EnableRaisingEvents = true;
 		
-		// These are static events on Options, so every Manager built adds its own handlers and
-		// reacts to every Options dialog.
+		// These are static events on Options, so every Manager built adds its own handlers, and
+		// each handler acts only on the Options dialog that its own Manager opened.
 		Forms.Options.UpdateSettings += OptionsForm_UpdateSettings;
 		Forms.Options.ResetSettings += OptionsForm_ResetSettings;
 		// Defaults must exist before anything else. CreateInitialLocalFile writes them out, and
@@ -348,6 +348,10 @@ public class Manager
 
 	private void OptionsForm_UpdateSettings(object sender, SettingsEventArgs e)
 	{
+		if (sender != optionsForm)
+		{
+			return;
+		}
 		SaveSettings(e.Settings);
 	}
 
@@ -358,6 +362,10 @@ public class Manager
 	/// </summary>
 	private void OptionsForm_ResetSettings(object sender, SettingsEventArgs e)
 	{
+		if (sender != optionsForm)
+		{
+			return;
+		}
 		if (MessageBox.Show("Are you sure you want to reset the settings back to their default values?", "Default local settings", MessageBoxButtons.YesNo) == DialogResult.Yes)
 		{
 			foreach (Setting setting in e.Settings)

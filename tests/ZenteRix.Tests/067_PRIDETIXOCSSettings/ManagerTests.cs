@@ -15,12 +15,15 @@ namespace ZenteRix.Tests.P067
         private const string Program = @"
 using System;
 using System.IO;
+using System.Reflection;
 using PRIDETIX.OCS.Settings;
+using PRIDETIX.OCS.Settings.Forms;
 using PRIDETIX_OCS_ATLASCORE_INTEROP_ENUMERATORS;
 
 class TempFolderManager : Manager
 {
-    static string folder;
+    static string nextFolder;
+    string folder = nextFolder;
     TempFolderManager() : base(ApplicationIdentifier.OCS_Analysis) { }
     protected override string GetFilePath(SettingSource settingSource)
     {
@@ -28,10 +31,21 @@ class TempFolderManager : Manager
     }
     static void Main(string[] args)
     {
-        folder = args[0];
+        nextFolder = args[0];
         Manager.SettingsUpdated += (sender, e) => { };
         var manager = new TempFolderManager();
-        Console.WriteLine(args.Length > 2 ? (object)manager.GetValue<float>(args[1]).Value : manager.GetValue<int>(args[1]).Value);
+        if (args.Length > 3)
+        {
+            // A second manager on the folder args[3]; OK is pressed in the first one's dialog,
+            // and the value printed is the second one's.
+            nextFolder = args[3];
+            var other = new TempFolderManager();
+            var options = new Options(manager.Settings, manager.ApplicationIdentifier);
+            typeof(Manager).GetField(""optionsForm"", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, options);
+            typeof(Options).GetMethod(""OkButton_Click"", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(options, new object[] { null, EventArgs.Empty });
+            manager = other;
+        }
+        Console.WriteLine(args.Length > 2 && args[2] == ""float"" ? (object)manager.GetValue<float>(args[1]).Value : manager.GetValue<int>(args[1]).Value);
     }
 }";
 
@@ -87,6 +101,24 @@ class TempFolderManager : Manager
             Assert.Equal("75.5", Run(program, folder, "\"Coverage minimum percentage\" float"));
         }
 
+        /// <summary>
+        /// Pressing OK in one manager's Options dialog saves that manager's settings only; another
+        /// manager in the same process keeps its own value and file.
+        /// </summary>
+        [Fact]
+        public void OptionsOk_LeavesAnotherManagersSettingsAlone()
+        {
+            var folder = Directory.CreateTempSubdirectory("p067").FullName;
+            var program = Compile(folder);
+            var other = Directory.CreateTempSubdirectory("p067").FullName;
+            File.WriteAllText(Path.Combine(other, "Local.settings"), "<Settings><Setting Name=\"Minimum disk space\" Value=\"750\" /></Settings>");
+
+            // The dialog is a Form, which needs an X display under Mono; the search for a free one starts
+            // away from the 055 test's, which may start at the same time.
+            Assert.Equal("750", Exec("xvfb-run", $"-a -n 67 mono {program} {folder} \"{MinimumDiskSpace}\" int {other}").Trim());
+            Assert.Contains("Value=\"750\"", File.ReadAllText(Path.Combine(other, "Local.settings")));
+        }
+
         private static string Net48Output()
         {
             var dir = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd('/'));
@@ -119,7 +151,9 @@ class TempFolderManager : Manager
             {
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
-                UseShellExecute = false
+                UseShellExecute = false,
+                // Not the test output folder, whose System.Windows.Forms.dll mcs would take first.
+                WorkingDirectory = Path.GetTempPath()
             };
             startInfo.Environment["MONO_PATH"] = Net48Output();
             using var process = Process.Start(startInfo);
