@@ -114,8 +114,9 @@ class TempFolderManager : Manager
             File.WriteAllText(Path.Combine(other, "Local.settings"), "<Settings><Setting Name=\"Minimum disk space\" Value=\"750\" /></Settings>");
 
             // The dialog is a Form, which needs an X display under Mono; the search for a free one starts
-            // away from the 055 test's, which may start at the same time.
-            Assert.Equal("750", Exec("xvfb-run", $"-a -n 67 mono {program} {folder} \"{MinimumDiskSpace}\" int {other}").Trim());
+            // away from the 055 test's, which may start at the same time. Mono may print a thread abort
+            // of the form's thread at exit, after the value.
+            Assert.Equal("750", Exec("xvfb-run", $"-a -n 67 mono {program} {folder} \"{MinimumDiskSpace}\" int {other}").Split('\n')[0]);
             Assert.Contains("Value=\"750\"", File.ReadAllText(Path.Combine(other, "Local.settings")));
         }
 
