@@ -82,17 +82,7 @@ namespace ZenteRix.Tests.P047
             var channel = new ClientChannel(new ClientInformation(MessageVersion.Version29, endPoint, pushed.Add), GetSerializer, 5000, 5000, BufferSize, BufferSize);
             try
             {
-                // version handshake: the client's two bytes, then the server's
-                var accepted = System.Threading.Tasks.Task.Run(() =>
-                {
-                    var client = listener.AcceptTcpClient();
-                    client.NoDelay = true;
-                    client.GetStream().ReadTimeout = 5000;
-                    var version = new byte[2];
-                    client.GetStream().ReadExactly(version, 0, 2);
-                    client.GetStream().Write(BitConverter.GetBytes((ushort)MessageVersion.Version29), 0, 2);
-                    return client;
-                });
+                var accepted = AcceptWithHandshake(listener);
                 channel.ConnectToServer();
                 Assert.True(accepted.Wait(5000));
                 using var server = accepted.Result;
@@ -128,14 +118,7 @@ namespace ZenteRix.Tests.P047
             var channel = new ClientChannel(new ClientInformation(MessageVersion.Version29, (IPEndPoint)listener.LocalEndpoint, null), GetSerializer, 5000, 5000, BufferSize, BufferSize);
             try
             {
-                var accepted = System.Threading.Tasks.Task.Run(() =>
-                {
-                    var client = listener.AcceptTcpClient();
-                    client.GetStream().ReadTimeout = 5000;
-                    client.GetStream().ReadExactly(new byte[2], 0, 2);
-                    client.GetStream().Write(BitConverter.GetBytes((ushort)MessageVersion.Version29), 0, 2);
-                    return client;
-                });
+                var accepted = AcceptWithHandshake(listener);
                 channel.ConnectToServer();
                 Assert.True(accepted.Wait(5000));
                 using var server = accepted.Result;
@@ -150,6 +133,20 @@ namespace ZenteRix.Tests.P047
                 channel.Dispose();
                 listener.Stop();
             }
+        }
+
+        // version handshake: the client's two bytes, then the server's
+        private static System.Threading.Tasks.Task<System.Net.Sockets.TcpClient> AcceptWithHandshake(TcpListener listener)
+        {
+            return System.Threading.Tasks.Task.Run(() =>
+            {
+                var client = listener.AcceptTcpClient();
+                client.NoDelay = true;
+                client.GetStream().ReadTimeout = 5000;
+                client.GetStream().ReadExactly(new byte[2], 0, 2);
+                client.GetStream().Write(BitConverter.GetBytes((ushort)MessageVersion.Version29), 0, 2);
+                return client;
+            });
         }
 
         private static IMessageSerializer GetSerializer(MessageEntityType type, MessageVersion version)
